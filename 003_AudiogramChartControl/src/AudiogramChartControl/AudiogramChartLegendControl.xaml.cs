@@ -1,0 +1,288 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Markup;
+using System.Windows.Resources;
+using System.IO;
+using AudiogramChartControlFormat200;
+
+namespace AudiogramChartControl {
+    /// <summary>
+    /// Interaction logic for AudiogramChartLegendControl.xaml
+    /// </summary>
+    public partial class AudiogramChartLegendControl : UserControl {
+		public enum ShowLegendsForAudiogramEnum {
+
+			All,
+
+			Tone,
+
+			Speech
+		}
+		
+        private int _RegionCode;
+        private int _LanguageCode;
+        public static DependencyProperty LegendFontSizeProperty;
+        public static DependencyProperty LegendIconSpacingProperty;
+        public static DependencyProperty ScalingProperty;
+        public static DependencyProperty ShowLegendsForAudiogramProperty;
+        public static DependencyProperty ShowEarProperty;
+        public static DependencyProperty UseHighFreqIfPresentProperty;
+        public static DependencyProperty Use130DbIfPresentProperty;
+        public static DependencyProperty SymbolVertLineBrushProperty;
+        public static DependencyProperty SymbolVertLineThicknessProperty;
+        public int RegionCode { get; set; }
+        public int LanguageCode { get; set; }
+        public double LegendFontSize { get; set; }
+		public double LegendIconSpacing { get; set; }
+		public double Scaling { get; set; }
+        public ShowLegendsForAudiogramEnum ShowLegendsForAudiogram { get; set; }
+        public Ear ShowEar { get; set; }
+		public bool UseHighFreqIfPresent { get; set; }
+		public bool Use130DbIfPresent { get; set; }
+		public Brush SymbolVertLineBrush { get; set; }
+        public double SymbolVertLineThickness { get; set; }
+
+		internal object _AudiogramData;
+
+		public static DependencyProperty AudiogramActionProperty;
+
+		private readonly Binding symbolvertlinebrush;
+
+		private readonly Binding symbolvertlinethickness;
+
+		private readonly Binding audiogramdata;
+
+		private AudiogramCurves Audiogram;
+
+		private Exception convertException;
+		
+        static AudiogramChartLegendControl() {
+            LegendFontSizeProperty = DependencyProperty.Register("LegendFontSize", typeof(double), typeof(AudiogramChartLegendControl), new PropertyMetadata(8.0));
+            LegendIconSpacingProperty = DependencyProperty.Register("LegendIconSpacing", typeof(double), typeof(AudiogramChartLegendControl), new PropertyMetadata(15.0));
+            ScalingProperty = DependencyProperty.Register("Scaling", typeof(double), typeof(AudiogramChartLegendControl), new PropertyMetadata(0.7));
+            ShowLegendsForAudiogramProperty = DependencyProperty.Register("ShowLegendsForAudiogram", typeof(ShowLegendsForAudiogramEnum), typeof(AudiogramChartLegendControl), new PropertyMetadata(ShowLegendsForAudiogramEnum.Speech));
+            ShowEarProperty = DependencyProperty.Register("ShowEar", typeof(Ear), typeof(AudiogramChartLegendControl), new PropertyMetadata(Ear.Binural));
+            UseHighFreqIfPresentProperty = DependencyProperty.Register("UseHighFreqIfPresent", typeof(bool), typeof(AudiogramChartLegendControl), new PropertyMetadata(true));
+            Use130DbIfPresentProperty = DependencyProperty.Register("Use130DbIfPresent", typeof(bool), typeof(AudiogramChartLegendControl), new PropertyMetadata(true));
+            SymbolVertLineBrushProperty = DependencyProperty.Register("SymbolVertLineBrush", typeof(Brush), typeof(AudiogramChartLegendControl), new PropertyMetadata(Brushes.LightGray));
+            SymbolVertLineThicknessProperty = DependencyProperty.Register("SymbolVertLineThickness", typeof(double), typeof(AudiogramChartLegendControl), new PropertyMetadata(1.0));
+            AudiogramActionProperty = DependencyProperty.Register("AudiogramAction", typeof(Object), typeof(AudiogramChartLegendControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(OnAudiogramChanged)));
+        }
+
+        public AudiogramChartLegendControl() {
+            InitializeComponent();
+            
+			this.symbolvertlinebrush = new Binding("SymbolVertLineBrush") {
+				Mode = BindingMode.TwoWay,
+				NotifyOnValidationError = true,
+				Source = this,
+				ValidatesOnDataErrors = true,
+				Path = new PropertyPath("SymbolVertLineBrush", new object[0])
+			};
+			BindingOperations.SetBinding(this, AudiogramChartLegendControl.SymbolVertLineBrushProperty, this.symbolvertlinebrush);
+			this.symbolvertlinethickness = new Binding("SymbolVertLineThickness") {
+				Mode = BindingMode.TwoWay,
+				NotifyOnValidationError = true,
+				Source = this,
+				ValidatesOnDataErrors = true,
+				Path = new PropertyPath("SymbolVertLineThickness", new object[0])
+			};
+			BindingOperations.SetBinding(this, AudiogramChartLegendControl.SymbolVertLineThicknessProperty, this.symbolvertlinethickness);
+			this.audiogramdata = new Binding("AudiogramAction") {
+				Mode = BindingMode.TwoWay,
+				NotifyOnValidationError = true,
+				Source = this,
+				ValidatesOnDataErrors = true,
+				Path = new PropertyPath("AudiogramAction", new object[0])
+			};
+			BindingOperations.SetBinding(this, AudiogramChartLegendControl.AudiogramActionProperty, this.audiogramdata);
+        }
+        
+        public object AudiogramAction {
+			get {
+				return this._AudiogramData;
+			}
+			set {
+				this._AudiogramData = value;
+			}
+		}
+		
+		private void AudiogramChartControl_SizeChanged(object sender, SizeChangedEventArgs e) {
+			this.Refresh();
+		}
+		
+		/// <summary>
+		/// The small padding is added to the actual size before the canvas is scaled and the wrap
+		/// limit is computed.
+		/// </summary>
+		private double UseWidth {
+			get {
+				return this.ActualWidth + 0.3;
+			}
+		}
+		
+		private double UseHeight {
+			get {
+				return this.ActualHeight + 0.7;
+			}
+		}
+		
+		public static void OnAudiogramChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args) {
+			((AudiogramChartLegendControl)obj).Refresh();
+		}
+		
+		/// <summary>
+		/// Only a TAudioSession200 value rebuilds the curves. Any other value leaves the previously
+		/// built Audiogram in place, so Refresh redraws the old legend.
+		/// </summary>
+		private void ParseAudiogramData() {
+            if (this.AudiogramAction is TAudioSession200 audiogramSession)
+			{
+				TAudioSession200 session = audiogramSession;
+				_RegionCode = (int)session.eRegionID;
+				_LanguageCode = session.iLangLCID;
+				// The curves are requested with LCID 2057 for region 39 and 1033 for every other
+				// region, independent of the session's own language.
+				int languageCode = ((int)session.eRegionID == 39) ? 2057 : 1033;
+				Audiogram = SessionAPI200.Audiogram_GetSessionAudiogramCurves(ref session, languageCode, 16, this.UseHighFreqIfPresent, this.Use130DbIfPresent);
+			}
+		}
+		
+		public void Refresh() {
+			ParseAudiogramData();
+			clearElements();
+			if (Audiogram != null && Audiogram.Canvas != null) {
+				AudiogramCurves audiogram = Audiogram;
+				// The scaled canvas replaces the stored one. Each later Refresh, including every
+				// size change, scales the result of the previous scaling.
+				TCanvas200 scaledCanvas = Audiogram.Canvas.ScalePlot(UseWidth, UseHeight);
+				audiogram.Canvas = scaledCanvas;
+				// Layout cursor. Symbols and captions flow left to right and wrap to a new line
+				// once the cursor passes 5 units before the right edge.
+				double left = 0.2;
+				double top = 1.4;
+				TCanvasLegendList200 legendList = Audiogram.Canvas.GetCanvasLegendList(this.LegendFontSize, 1.2 * this.LegendFontSize);
+				foreach (TCanvasLegend200 canvasLegend in legendList.CanvasLegends) {
+					EarType earType = canvasLegend.EarType;
+					SoundFieldType soundField = canvasLegend.SoundField;
+					TransducerTypeSideType transducerTypeSide = canvasLegend.TransducerTypeSide;
+					MaskingType maskingType = canvasLegend.MaskingType;
+					TestType testType = canvasLegend.TestType;
+					string compactLegendFileName = Audiogram.Canvas.GetCompactLegendFileName(earType, soundField, transducerTypeSide, maskingType, testType);
+					// Symbol drawings are looked up in a folder named after the session language
+					// LCID. A missing resource, or only an IO failure while reading, leaves no
+					// symbol; the caption is still added.
+					Uri uri = new Uri("/AudiogramChartControlFormat200.dll;component/audiogram/legends/" + _LanguageCode + "/" + compactLegendFileName, UriKind.Relative);
+					//setup color for word recognition testing, the language code represents the language option of the software
+					if (compactLegendFileName == "CompactLegend_WORD_RECOGNITION.xaml" && _LanguageCode == 1029) {
+						uri = new Uri("/AudiogramChartControlFormat200.dll;component/audiogram/legends/2057/CompactLegend_WORD_RECOGNITION.xaml", UriKind.Relative);
+					}
+
+					DrawingGroup drawings = null;
+					try {
+						StreamResourceInfo resourceInfo = Application.GetResourceStream(uri);
+						if (resourceInfo != null) {
+							using (Stream stream = resourceInfo.Stream) {
+								drawings = XamlReader.Load(stream) as DrawingGroup;
+							}
+						}
+					}
+					catch (IOException) {
+						drawings = null;
+					}
+
+					// Drawings with zero width are skipped, because they would produce a zero-size
+					// bitmap.
+					if (drawings != null && drawings.Bounds.Width != 0.0) {
+						// Bounds are scaled by 100 into pixels. For example, bounds of 0.3 x 0.2
+						// give a 30 x 20 bitmap at 96 DPI, and the image shows it at the same
+						// size.
+						int pixelWidth = (int)(drawings.Bounds.Width * 100.0);
+						int pixelHeight = (int)(drawings.Bounds.Height * 100.0);
+						RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap(pixelWidth, pixelHeight, 96.0, 96.0,
+							PixelFormats.Pbgra32);
+						DrawingVisual drawingVisual = new DrawingVisual();
+						DrawingContext drawingContext = drawingVisual.RenderOpen();
+						drawings.Transform = new ScaleTransform(drawings.Bounds.Width * 100.0,
+							drawings.Bounds.Height * 100.0);
+						drawingContext.DrawDrawing(drawings);
+						drawingContext.Close();
+						renderTargetBitmap.Render(drawingVisual);
+						Image image = new Image();
+						image.Source = renderTargetBitmap;
+						image.Width = drawings.Bounds.Width * 100.0;
+						image.Height = drawings.Bounds.Height * 100.0;
+						image.Margin = new Thickness(left, top, 100.0, 2.0);
+						image.HorizontalAlignment = HorizontalAlignment.Left;
+						image.VerticalAlignment = VerticalAlignment.Top;
+						addElement(image);
+						// After a symbol, the cursor moves by its width plus the spacing plus 0.2.
+						// On wrap, the next line starts 3.6 below the symbol.
+						left = left + image.Width + this.LegendIconSpacing + 0.2;
+						if (left > this.UseWidth - 5.0) {
+							left = 0.2;
+							top = top + image.Height + 3.6;
+						}
+					}
+
+					TextBlock legendText = new TextBlock();
+					legendText.Text = "• " + canvasLegend.Text;
+					legendText.TextWrapping = TextWrapping.WrapWithOverflow;
+					legendText.FontFamily = new FontFamily("Lucida Sans Unicode");
+					// The font size rises at half the rate of LegendFontSize, then is scaled by
+					// 1.5. The default of 8 gives 1.5 * (2 + 4) = 9.
+					legendText.FontSize = 1.5 * ((LegendFontSize - 4.0) / 2.0 + 4.0);
+					legendText.Padding = new Thickness(0.0);
+					legendText.VerticalAlignment = VerticalAlignment.Top;
+					legendText.HorizontalAlignment = HorizontalAlignment.Left;
+					// Caption colour follows ShowEar, not the ear of the legend entry: red for
+					// right, blue for left, black otherwise.
+					legendText.Foreground = GetBrush4Ear(ShowEar);
+					legendText.Margin = new Thickness(left, top, 0.0, 0.0);
+					addElement(legendText);
+					// The caption is measured by hand because DesiredSize is still zero before the
+					// layout pass, and the cursor advance depends on it.
+					legendText.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+					left += legendText.DesiredSize.Width + this.LegendIconSpacing + 0.2;
+					if (left > this.UseWidth - 5.0) {
+						left = 0.2;
+						top += legendText.DesiredSize.Height + LegendFontSize;
+					}
+				}
+			}
+		}
+		
+		private void addElement(UIElement elm) {
+			Panel panel = this.Content as Panel;
+			// Adds only to a Panel that is the content, and never adds the same element twice.
+			if (panel != null && !panel.Children.Contains(elm)) {
+				panel.Children.Add(elm);
+			}
+		}
+		
+		private void clearElements() {
+			Panel panel = this.Content as Panel;
+			if (panel != null) {
+				panel.Children.Clear();
+			}
+		}
+		
+		private Brush GetBrush4Ear(Ear ear) {
+			if (ear == Ear.Right) {
+				return Brushes.Red;
+			}
+			if (ear == Ear.Left) {
+				return Brushes.Blue;
+			}
+			return Brushes.Black;
+		}
+		
+		private void DumpLegends() {
+		}
+	}
+}

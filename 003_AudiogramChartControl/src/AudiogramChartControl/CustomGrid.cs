@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+using Audiogram.AudiometryClasses;
+using System.Windows.Media;
+
+namespace AudiogramChartControl {
+    public class CustomGrid : Grid {
+        /// <summary>
+        /// Readonly, so it can only be assigned in a constructor of this class.
+        /// </summary>
+        readonly Pen line;
+    }
+}

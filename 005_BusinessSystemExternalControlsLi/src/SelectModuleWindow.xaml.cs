@@ -1,0 +1,23 @@
+using System.Runtime.Remoting.Lifetime;
+using System.Security.Principal;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+namespace BusinessSystemExternalControlsLibrary
+{
+	/// <summary>
+	/// Interaction logic for SelectModuleWindow.xaml
+	/// </summary>
+	public partial class SelectModuleWindow : Window
+	{
+		#region Constructor
+
+		public SelectModuleWindow()
+		{
+			InitializeComponent();
+		}
+
+		#endregion
+	}
+}

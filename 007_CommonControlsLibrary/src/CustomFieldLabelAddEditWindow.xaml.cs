@@ -1,0 +1,30 @@
+using System.Windows;
+using System.Windows.Controls;
+using CommonControlsLibrary.Properties;
+using CommonControlsLibrary.ViewModel;
+using log4net;
+using BusinessSystemExternalControlsLibrary;
+using System.Windows.Interop;
+using Privevex.Noah.NoahSystemWCFCS_SharedLib;
+using PluginDataInterfaces;
+
+namespace CommonControlsLibrary
+{
+    /// <summary>
+    /// CustomFieldLabelAddEditWindow.xaml is used to add and if exists then edit custom fields of the patient data. 
+    /// </summary>
+    public partial class CustomFieldLabelAddEditWindow : Window
+    {
+
+        /// <summary>
+        /// Default constructor
+        /// </summary>
+        public CustomFieldLabelAddEditWindow()
+        {
+            // Only loads the markup; the markup defines no controls, so the window opens empty.
+            InitializeComponent();
+
+        }
+
+    }
+}

@@ -1,0 +1,101 @@
+namespace CommonUtil {
+	using System;
+	using System.Runtime.InteropServices;
+	using System.Text;
+	using System.Threading;
+	using System.Security.Cryptography;
+	using NoahDataObjects;
+	/// <summary>
+	/// Wraps a trial licence file opened through keylib32v3.dll; the native calls share the handle
+	/// held in lfhandle.
+	/// </summary>
+	public class WELVOLIALicensMgr {
+		private readonly System.Threading.Mutex lfAccess;
+		public static string lfPath;
+		private string welvoliaLFFilepath;
+		private string welvoliaDemoLFFilepath;
+		public LicenseInfo licenseinfo;
+		/// <summary>
+		/// Handle set by pp_eztrial1 and passed to every other native call; it is a plain int, so
+		/// nothing releases it automatically.
+		/// </summary>
+		private int lfhandle;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public WELVOLIALicensMgr() {
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void Uninitialize() {
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void SetProperties() {
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private bool IsValidEvenEZreturnsExpired() {
+			return true;
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void Initialize() {
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private int Eztrial1(string demoLFFilepath, string passWord, ref int errorCode) {
+			return 0;
+		}
+		/// <summary>
+		/// The filename and password strings are marshalled with the default ANSI conversion;
+		/// errorcode and lfhandle are written back by the native side.
+		/// </summary>
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_eztrial1")]
+		private static extern int pp_eztrial1(string filename, string password, ref int errorcode, ref int lfhandle);
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_lfclose")]
+		private static extern int pp_lfclose(int handle);
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_expired")]
+		public static extern int pp_expired(int handle);
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_valdate")]
+		public static extern int pp_valdate(int handle);
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_daysleft")]
+		public static extern int pp_daysleft(int handle, ref int daysLeft);
+		/// <summary>
+		/// The native side writes into buffer, so its capacity must be set before the call to hold
+		/// the longest expected value.
+		/// </summary>
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_getvarchar")]
+		private static extern int pp_getvarchar(int handle, int varNo, [MarshalAs(UnmanagedType.LPStr)]StringBuilder buffer);
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_getvarnum")]
+		private static extern int pp_getvarnum(int handle, int varNo, ref int value);
+		/// <summary>
+		/// Each out parameter carries two possible meanings, month or hours, day or minutes, year
+		/// or seconds, depending on which field varNo selects.
+		/// </summary>
+		[DllImport("keylib32v3.dll", EntryPoint = "pp_getvardate")]
+		private static extern int pp_getvardate(int handle, int varNo, ref int monthHours, ref int dayMinutes, ref int yearSeconds);
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal string GetString(PP_VAR_CHAR varNo) {
+			return null;
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal int GetValue(PP_VAR_NUM varNo) {
+			return 0;
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public DateTime GetDate(PP_VAR_DATE varNo) {
+			return default(DateTime);
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal int expired() {
+			return 0;
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal int daysleft() {
+			return 0;
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal int valdate() {
+			return 0;
+		}
+	}
+	internal class PP_RET_CODE {
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public PP_RET_CODE() {
+		}
+	}
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Text;
+using System.IO;
+
+
+namespace NoahFrameworkUtility
+{
+	/// <summary>
+	/// Subclass of BinaryWriter.
+	/// </summary>
+	public class BlobWriter : BinaryWriter
+	{
+		/// <summary> Constructor </summary>
+		/// <param name="s"> Stream to write to </param>
+		public BlobWriter(Stream s) : base(s)
+		{
+		}
+
+		/// <summary> Writes out a bytestring by first converting it to bytearray </summary>
+		/// <param name="s"> string </param>
+		/// <param name="count"> length of string </param>
+		public void WriteStringBytes(string s, int count)
+		{
+			// Uses the same ANSI code page as the reader, so both ends must share the system
+			// locale.
+			byte[] b = System.Text.Encoding.Default.GetBytes(s);
+			base.Write(b);
+			// Padding counts characters, not bytes, so a multibyte character shifts the total
+			// size. Text longer than count is written in full and never cut off.
+			for(int i=s.Length;i<count;i++)
+			{
+				base.Write((byte)0x0);
+			}
+		}
+
+		/// <summary> Writes out an unicode string by first converting it to bytearray </summary>
+		/// <param name="s"> string </param>
+		/// <param name="count"> length of string </param>
+		public void WriteStringWChars(string s, int count)
+		{
+			try
+			{
+				UnicodeEncoding enUny = new UnicodeEncoding();
+				// Writes 2 bytes per character as little-endian UTF-16 with no byte-order mark.
+				byte [] b = enUny.GetBytes(s);
+				base.Write(b);
+				// Pads with 2-byte zeros up to count characters. For example, "Test1" with count
+				// 16 gives 10 bytes of text plus 22 bytes of zeros, 32 in all.
+				for(int i=s.Length;i<count;i++)
+				{
+					base.Write((ushort)0x0);
+				}
+			}
+			catch(Exception exc)
+			{
+				System.Diagnostics.Trace.WriteLine(exc);
+				// The error is rethrown after tracing, so the stream may be left holding a partly
+				// written field.
+				throw;
+			}
+		}
+
+		/// <summary> Writes out an unicode string preceded with the length </summary>
+		/// <param name="s"> string </param>
+		/// <param name="count"> length of string </param>
+		public void WriteStringWCharsWithLen(string s, int count)
+		{
+			try
+			{
+				// The length is the real character count and is not limited to count. Above 65535
+				// characters the cast wraps.
+				ushort len = (ushort)s.Length;
+				// This 2-byte length comes before the padded text, and the reader expects that
+				// order.
+				base.Write(len);
+				WriteStringWChars(s, count);
+			}
+			catch(Exception exc)
+			{
+				System.Diagnostics.Trace.WriteLine(exc);
+				throw;
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Privevex.Noah.Modules
+{
+    /// <summary>
+    /// Unknown is 0, so a default-initialised value reads as Unknown.
+    /// </summary>
+    public enum FastViewDataFormat
+    {
+        Unknown,
+        Pdf,
+        Rtf,
+        Jpg
+    }
+}

@@ -1,0 +1,9 @@
+namespace Privevex.Noah.Modules
+{
+    using System;
+
+    internal interface IEventPublisher
+    {
+        event EventHandler Notify;
+    }
+}

@@ -1,0 +1,245 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Privevex.DataAccess;
+using Privevex.Debug;
+using Privevex.Noah.ClientIF;
+using IMCLauncher;
+using log4net;
+using log4net.Util;
+
+namespace Privevex.Noah.Modules {
+	/// <summary>
+	/// One installed module entry. The copy constructors build it from an IModule (with or without
+	/// a parent Modules collection) or from another Module.
+	/// </summary>
+	public sealed class Module : NoahObjectBase {
+		private readonly string _ens;
+		private readonly string _lns;
+		private static readonly ILog log;
+
+		private Launch _imcServer;
+		private readonly NoahVersionType _exeType;
+		private DataTypes _canMake;
+		private DataTypes _canShow;
+		private ModuleCategory _category;
+		private string _classId;
+		private string _IMCServer;
+		private int _moduleId;
+		private string _name;
+		private string _version;
+		private Modules _parent;
+		private string _path;
+		private string _progId;
+		private Protocols _protocols;
+		private bool _show;
+		private short _code;
+		private string _logoDllPath;
+		private NoahVersionType _versionType;
+
+		internal Module()
+			: base(null, null) {
+		}
+
+		/// <summary>
+		/// Copies only the plain fields. _canMake, _canShow, _protocols and _parent stay null.
+		/// </summary>
+		internal Module(IModule clone)
+			: base(null, null) {
+				// A null category on the source stays null instead of throwing. Otherwise it is
+				// wrapped in a new ModuleCategory with no parent.
+				_category = clone.Category == null ? null : new ModuleCategory(clone.Category, null);
+				                             _classId = clone.ClassId;
+				                                            _code = clone.Code;
+				                                                        // _exeType is readonly, so only a constructor can
+				                                                        // set it. The parameterless constructor leaves it at
+				                                                        // its default.
+				                                                        _exeType = clone.ExeType;
+				                                                                       _IMCServer = clone.IMCServer;
+				                                                                                        _logoDllPath = clone.LogoDllPath;
+				                                                                                                           _moduleId = clone.ModuleId;
+				                                                                                                                       _name = clone.Name;
+				                                                                                                                               _path = clone.Path;
+				                                                                                                                                       _progId = clone.ProgId;
+				                                                                                                                                                 _show = clone.Show;
+				                                                                                                                                                         _version = clone.Version;
+				                                                                                                                                                                    // This is a plain cast, not a mapping, so the
+				                                                                                                                                                                    // numeric values of VersionType must line up with
+				                                                                                                                                                                    // NoahVersionType.
+				                                                                                                                                                                    _versionType = (NoahVersionType)clone.VersionType;
+        }
+
+		internal Module(IModule clone, Modules parent)
+			: base(null, null) {
+			// Checking IsDebugEnabled first avoids building the stack path and message when debug
+			// logging is off.
+			if (log.IsDebugEnabled) {
+				log.Debug(new LogDetails {
+					TopMostMessage = new StackFrame().GetStackPath(),
+					Message = "Parent = " + (parent == null ? "<null>" : parent.ToString())
+				});
+			}
+			// A null clone still gives a module attached to parent. Only the copied fields are
+			// skipped.
+			if (clone != null) {
+				_category = clone.Category == null ? null : new ModuleCategory(clone.Category, null);
+				// Both lists come from parent.Parent.NoahDataTypes through separate FromCollection
+				// calls. parent.Parent must be non-null whenever parent is. With no parent, both
+				// lists stay null.
+				_canMake = parent != null ? DataTypes.FromCollection(parent.Parent.NoahDataTypes) : null;
+				_canShow = parent != null ? DataTypes.FromCollection(parent.Parent.NoahDataTypes) : null;
+				_classId = clone.ClassId;
+				_code = clone.Code;
+				_exeType = clone.ExeType;
+				_IMCServer = clone.IMCServer;
+				_logoDllPath = clone.LogoDllPath;
+				_moduleId = clone.ModuleId;
+				_name = clone.Name;
+				_path = clone.Path;
+				_progId = clone.ProgId;
+				_show = clone.Show;
+				_version = clone.Version;
+				_versionType = (NoahVersionType)clone.VersionType;
+			}
+			// Set even when clone is null.
+			_parent = parent;
+			// Logged after every field is set, so ToString describes the finished module.
+			if (log.IsDebugEnabled) {
+				log.Debug(new LogDetails {
+					TopMostMessage = new StackFrame().GetStackPath(),
+					Message = ToString()
+				});
+			}
+		}
+
+		/// <summary>
+		/// clone must be non-null, because its fields are read directly. _canMake, _canShow,
+		/// _protocols and _parent are not taken from it.
+		/// </summary>
+		internal Module(Module clone)
+			: base(clone, null) {
+				_category = clone._category == null ? null : clone._category.Clone();
+				                             _classId = clone._classId;
+				                                            _code = clone._code;
+				                                                        _exeType = clone._exeType;
+				                                                                       _IMCServer = clone._IMCServer;
+				                                                                                        _logoDllPath = clone._logoDllPath;
+				                                                                                                           _moduleId = clone._moduleId;
+				                                                                                                                       _name = clone._name;
+				                                                                                                                               _path = clone._path;
+				                                                                                                                                       _progId = clone._progId;
+				                                                                                                                                                 _show = clone._show;
+				                                                                                                                                                         _version = clone._version;
+				                                                                                                                                                                    _versionType = clone._versionType;
+        }
+
+		public DataTypes CanMake {
+			get => null;
+			set {
+			}
+		}
+
+		public DataTypes CanShow {
+			get => null;
+			set {
+			}
+		}
+
+		public ModuleCategory Category {
+			get => null;
+			set {
+			}
+		}
+
+		public string ClassId {
+			get => null;
+			set {
+			}
+		}
+
+		public string IMCServer {
+			get => null;
+			set {
+			}
+		}
+
+		public int ModuleId {
+			get => 0;
+			set {
+			}
+		}
+
+		public string Name {
+			get => null;
+			set {
+			}
+		}
+
+		public string Version {
+			get => null;
+			set {
+			}
+		}
+
+		internal NoahVersionType NoahVersionType {
+			get => default;
+			set {
+			}
+		}
+
+		public Modules Parent {
+			get => null;
+			internal set {
+			}
+		}
+
+		public string Path {
+			get => null;
+			set {
+			}
+		}
+
+		public string ProgId {
+			get => null;
+			set {
+			}
+		}
+
+		public Protocols Protocols {
+			get => null;
+			set {
+			}
+		}
+
+		internal bool Show {
+			get => true;
+			set {
+			}
+		}
+
+		internal short Code {
+			get => 0;
+			set {
+			}
+		}
+
+		internal string LogoDllPath {
+			get => null;
+			set {
+			}
+		}
+
+		public void LaunchIMCModule(object imcClient) {
+		}
+
+		public void CloseIMC() {
+		}
+
+		/// <summary>
+		/// One logger for the whole class, named after Module and created before first use.
+		/// </summary>
+		static Module() {
+			log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+		}
+	}
+}

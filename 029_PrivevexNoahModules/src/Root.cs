@@ -1,0 +1,173 @@
+using System;
+using Privevex.Noah.ClientIF;
+using log4net;
+using System.Reflection;
+using SettingsCollection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Lifetime;
+using System.Runtime.Remoting.Channels;
+using System.Security.Permissions;
+using IMCLauncher;
+using System.Runtime.CompilerServices;
+
+namespace Privevex.Noah.Modules
+{
+    internal partial class Root : IDisposable
+    {
+        private readonly string _ens = EngineTypeServer.ToString();
+        private readonly string _lns = LogTypeServer.ToString();
+        private IMSCallBack _callback = null;
+        private int _instanceId = 0;
+
+        internal INoahClient NoahClientInstance
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+        
+        internal int ModuleId
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return 0; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { }
+        }
+        internal bool Initialized
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return true; }
+            // The setter is private, so only Root itself can change the initialized state.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set { }
+        }
+        private bool? _editOldActions = null;
+
+        internal bool EditOldActions
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return true;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+        internal NoahProperties NoahProperties
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return null; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { }
+        }
+        internal RootEventHandler _moduleAPICallBack = null;
+        private NoahProperties _noahProperties;
+        internal int InstanceId { [MethodImpl(MethodImplOptions.NoInlining)] get { return 0; } }
+
+        /// <summary>
+        /// This lock is static, so every Root in the AppDomain shares it. Holding it blocks all
+        /// instances, not just this one.
+        /// </summary>
+        private static readonly object _syncRoot = new object();
+        internal object SyncRoot { [MethodImpl(MethodImplOptions.NoInlining)] get { return null; } }
+        /// <summary>
+        /// This is a second static lock, separate from _syncRoot. Code that takes both must take
+        /// them in the same order on every thread, or two threads can deadlock.
+        /// </summary>
+        private static readonly object _syncConnection = new object();
+
+        internal object SyncConnection { [MethodImpl(MethodImplOptions.NoInlining)] get { return null; } }
+        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CloseRemoting()
+        {
+        }
+
+        private bool _remotingInitialized = false;
+
+        /// <summary>
+        /// The signature matches System.Timers.Timer.Elapsed, which is raised on a thread-pool
+        /// thread, so this can run concurrently with calls on other threads.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void DisconnectEventHandler(object sender, System.Timers.ElapsedEventArgs e)
+        {
+        }
+
+        private NoahClientConnect _noahClientRemotingConnection = null;
+        private EventDelegator _eventDelegator = null;
+        internal static object NoahClientAccessLocker = new object();
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetUpRemoting()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void Initialize(RootEventHandler eventHandler, int moduleId, ICallbackHandler callback)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+        }
+
+        private INoahClient _noahClientInstance;
+        private int _moduleId;
+        private bool _initialized = false;
+
+        /// <summary>
+        /// Derives from MarshalByRefObject so the remote client calls back into this AppDomain
+        /// through a proxy instead of receiving a serialized copy.
+        /// </summary>
+        internal class EventDelegator : MarshalByRefObject
+        {
+            #region constants
+            /// <summary>
+            /// Engine type server
+            /// </summary>
+            private readonly string _ens = EngineTypeServer.ToString();
+            /// <summary>
+            /// Log type server
+            /// </summary>
+            private readonly string _lns = LogTypeServer.ToString();
+            #endregion
+
+            #region contructors
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public EventDelegator()
+            {
+            }
+
+            #endregion
+
+            /// <summary>
+            /// Returning null gives an infinite remoting lease. Lease expiry never reclaims the
+            /// object while the client holds the proxy; it lives until it is disconnected or the
+            /// AppDomain unloads.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public override object InitializeLifetimeService()
+            {
+                return null;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void NoahClientEventHandler(INCEventArgs args)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace Noah4DataObjects
+{
+	/// <summary>
+	/// An installed mobile app keyed by ModuleID, with active and pending requirements held as
+	/// strings.
+	/// </summary>
+	public class MobileApp
+	{
+		public int ModuleID { get; set; }
+
+		public string Version { get; set; }
+
+		public AppType MobileAppType { get; set; }
+
+		public string Name { get; set; }
+
+		public AcceptState AcceptState { get; set; }
+
+		public string ActiveRequirements { get; set; }
+
+		public string PendingRequirements { get; set; }
+	}
+}

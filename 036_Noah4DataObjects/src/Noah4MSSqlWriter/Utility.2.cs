@@ -1,0 +1,362 @@
+using System;
+using System.Windows.Forms;
+using Noah4SqlCEReader;
+using SettingsCollection;
+using System.Runtime.InteropServices;
+
+namespace Noah4MSSqlWriter
+{
+	class Utility
+	{
+		#region MSSqlToSQlCE
+		internal static object GetDataForSql(string s)
+		{
+			return null;
+		}
+
+		internal static object GetDataForSqlNotNull(string s)
+		{
+			return null;
+		}
+		/// <summary>
+		/// The byte-array overloads mirror the string pair: the plain form may yield a database
+		/// null, while NotNull is for columns that reject null.
+		/// </summary>
+		internal static object GetDataForSql(Byte[] o)
+		{
+			return null;
+		}
+
+		internal static object GetDataForSqlNotNull(Byte[] o)
+		{
+			return null;
+		}
+		/// <summary>
+		/// Pair this with IsValidSqlDateTime so a date is checked against the server range before
+		/// conversion.
+		/// </summary>
+		internal static object ToSqlDateTime(DateTime dt)
+		{
+			return null;
+		}
+
+		internal static bool IsValidSqlDateTime(DateTime dt)
+		{
+			return true;
+		}
+		internal static object GetDataForSql(DateTime o)
+		{
+			return null;
+		}
+
+		internal static object GetDataForSqlNotNull(DateTime o)
+		{
+			return null;
+		}
+		#endregion MSSqlToSQlCE
+
+		#region GuidToSqlCE
+		internal static object GetDataForSql(Guid guid)
+		{
+			return null;
+		}
+
+		internal static Guid GetDataAsGuid(object o)
+		{
+			return new Guid();
+		}
+		#endregion GuidToSqlCE
+
+		#region RetrieveTypeToSQlCE
+
+		internal static byte[] GetDataAsByteArray(Object o)
+		{
+			return null;
+		}
+
+		internal static string GetDataAsString(Object o)
+		{
+			return null;
+		}
+		internal static string GetDataAsString(Object o, string df)
+		{
+			return null;
+		}
+
+		internal static int GetDataAsInt(Object o, int defaultValue)
+		{
+			return 0;
+		}
+		internal static int GetDataAsInt(Object o)
+		{
+			return 0;
+		}
+
+		internal static short GetDataAsShort(Object o, short defaultValue)
+		{
+			return 0;
+		}
+
+		internal static short GetDataAsShort(Object o)
+		{
+			return 0;
+		}
+
+		internal static DateTime GetDataAsDateTime(Object o, DateTime defaultValue)
+		{
+			return new DateTime();
+		}
+		internal static DateTime GetDataAsDateTime(Object o)
+		{
+			return new DateTime();
+		}
+
+		/// <summary>
+		/// These read date values written by the Access-style source. They are kept apart from
+		/// GetDataAsDateTime because the two formats differ.
+		/// </summary>
+		internal static DateTime GetAccessDataAsDateTime(Object o, DateTime defaultValue)
+		{
+			return new DateTime();
+		}
+
+		internal static DateTime GetAccessDataAsDateTime(Object o)
+		{
+			return new DateTime();
+		}
+		internal static bool GetDataAsBoolean(Object o)
+		{
+			return true;
+		}
+
+		#endregion RetrieveTypeToSQlCE
+
+		#region GetIdentity
+		/// <summary>
+		/// Returns the default Int32 (0) for any input.
+		/// </summary>
+		internal static int GetIdentity(object o)
+		{
+			return new Int32();
+		}
+		#endregion GetIdentity
+
+		#region Compress and Decompress
+
+		private static Byte[] DecompressWithSharpZipLib(Byte[] s)
+		{
+			return null;
+		}
+		/// <summary>
+		/// The result of DecompressWithSharpZipLib is returned unchanged. A null from it passes
+		/// straight through to the caller.
+		/// </summary>
+		internal static Byte[] Decompress(Byte[] s)
+		{
+			Byte[] b_al;
+
+			Byte[] b = Noah4MSSqlWriter.Utility.DecompressWithSharpZipLib(s);
+			b_al = (Byte[])b;
+			
+			return b_al;
+		}
+
+		private static Byte[] CompressWithSharpZipLib(Byte[] s)
+		{
+			return null;
+		}
+        /// <summary>
+        /// Compress is the inverse of Decompress. Data written through one must be read back
+        /// through the other.
+        /// </summary>
+        internal static Byte[] Compress(Byte[] s)
+        {
+            Byte[] b_al;
+
+            Byte[] b = Noah4MSSqlWriter.Utility.CompressWithSharpZipLib(s);
+            b_al = (Byte[])b;
+
+            return b_al;
+        }
+        #endregion Compress and Decompress
+    }
+
+	#region MsSqlConnectionParam
+	/// <summary>
+	/// Every setting is held as a string and starts empty, never null. Callers must parse numeric
+	/// values such as timeouts and retry counts themselves.
+	/// </summary>
+	public class MsSqlConnectionParam
+	{
+		private string _DatabaseName = string.Empty;
+		private string _InstanceName = string.Empty;
+		private string _ServerName = string.Empty;
+		private string _CommandTimeoutStd = string.Empty;
+
+		private string _ConnectRetryCount = string.Empty;
+		private string _ConnectRetryInterval = string.Empty;
+		/// <summary>
+		/// The text form of the blob compression threshold, kept as a string until parsed.
+		/// </summary>
+		private string _CompressBlobAt = string.Empty;
+		private string _ConnectionString = string.Empty;
+		/// <summary>
+		/// A copy of the connection string with the password left out, for display or logging. It
+		/// must be kept in step with ConnectionString by whoever sets both.
+		/// </summary>
+		private string _ConnectionStringWithoutPassword = string.Empty;
+		private string _UserID = string.Empty;
+		private string _Password = string.Empty;
+
+		public string DatabaseName
+		{
+			get
+			{
+				return _DatabaseName;
+			}
+			set
+			{
+				_DatabaseName = value;
+			}
+		}
+
+		public string InstanceName
+		{
+			get
+			{
+				return _InstanceName;
+			}
+			set
+			{
+				_InstanceName = value;
+			}
+		}
+
+		public string ServerName
+		{
+			get
+			{
+				return _ServerName;
+			}
+			set
+			{
+				_ServerName = value;
+			}
+		}
+
+		public string CommandTimeoutStd
+		{
+			get
+			{
+				return _CommandTimeoutStd;
+			}
+			set
+			{
+				_CommandTimeoutStd = value;
+			}
+		}
+
+		public string ConnectRetryCount
+		{
+			get
+			{
+				return _ConnectRetryCount;
+			}
+
+			set
+			{
+				_ConnectRetryCount = value;
+			}
+		}
+
+		public string ConnectRetryInterval
+		{
+			get
+			{
+				return _ConnectRetryInterval;
+			}
+
+			set
+			{
+				_ConnectRetryInterval = value;
+			}
+		}
+
+		public string CompressBlobAt
+		{
+			get
+			{
+				return _CompressBlobAt;
+			}
+
+			set
+			{
+				_CompressBlobAt = value;
+			}
+		}
+
+		public string ConnectionString
+		{
+			get
+			{
+				return _ConnectionString;
+			}
+
+			set
+			{
+				_ConnectionString = value;
+			}
+		}
+
+		public string ConnectionStringWithoutPassword
+		{
+			get
+			{
+				return _ConnectionStringWithoutPassword;
+			}
+
+			set
+			{
+				_ConnectionStringWithoutPassword = value;
+			}
+		}
+
+		/// <summary>
+		/// The User property is backed by _UserID.
+		/// </summary>
+		public string User
+		{
+			get
+			{
+				return _UserID;
+			}
+			set
+			{
+				_UserID = value;
+			}
+		}
+
+		public string Password
+		{
+			get
+			{
+				return _Password;
+			}
+			set
+			{
+				_Password = value;
+			}
+		}
+	}
+	#endregion MsSqlConnectionParam
+
+	#region ResourceUtility
+	class ResourceUtility
+	{
+		internal static String GetFromResources(String resourceName)
+		{
+			return null;
+		}
+	}
+	#endregion ResourceUtility
+}

@@ -1,0 +1,37 @@
+namespace Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501 {
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.privevex.com/Measurement/RealEar/501")]
+    public class InputOutputMeasurement {
+        
+        private MeasurementConditions measurementConditionsField;
+        
+        private InputOutputMeasurementPoint[] pointsField;
+        
+        public MeasurementConditions MeasurementConditions {
+            get {
+                return this.measurementConditionsField;
+            }
+            set {
+                this.measurementConditionsField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlElementAttribute("Points")]
+        public InputOutputMeasurementPoint[] Points {
+            get {
+                return this.pointsField;
+            }
+            set {
+                this.pointsField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DrameFen
+{
+    class PP_RET_CODE
+    {
+
+        public PP_RET_CODE()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.IO.Compression;
+using ICSharpCode.SharpZipLib.Zip;
+using ICSharpCode.SharpZipLib.Checksums;
+using NOAHError.OLD_NOAHError;
+namespace NOAHDatabaseCore
+{
+    enum ZipCompressionAssembly
+    {
+        /// <summary>
+        /// None is the zero value, so an unassigned field of this type means None.
+        /// </summary>
+        None, Java, ICSharpLib
+    }
+
+}

@@ -1,0 +1,18 @@
+namespace Privevex.Noah.InternalComponents
+{
+    /// <summary>
+    /// Enumeration defining the search mode.
+    /// </summary>
+    public enum SearchMode
+    {
+        /// <summary>
+        /// Instant search.
+        /// </summary>
+        Instant,
+
+        /// <summary>
+        /// Delayed search.
+        /// </summary>
+        Delayed
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows.Input;
+
+namespace Privevex.Noah.InternalComponents {
+
+  /// <summary>
+  /// Meant for a using block, so Dispose runs even if the work throws.
+  /// </summary>
+  public class WaitCursor : IDisposable
+  {
+  private Cursor _previousCursor;
+  [MethodImpl (MethodImplOptions.NoInlining)]
+  public WaitCursor()
+  {
+  }
+
+  [MethodImpl (MethodImplOptions.NoInlining)]
+  public void Dispose()
+  {
+  }
+}
+}

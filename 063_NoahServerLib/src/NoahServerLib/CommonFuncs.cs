@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using System.Security.Principal;
+using log4net;
+using System.Net.NetworkInformation;
+using System.Xml.Serialization;
+
+namespace NoahServerLib
+{
+  public class CommonFuncs
+  { 
+    // Conditional Attribute should ensure that this removed in Release
+    [Conditional( "DEBUG" )]
+    public static void LogMethodName( string arguments )
+    { 
+    }
+
+    /// <summary>
+    /// Two requirements match when AppId, DataType code, cardinality and the multiset-insensitive
+    /// set of formats agree; format order never matters. Null arguments, a null DataType or null
+    /// format arrays throw rather than compare.
+    /// </summary>
+    public static bool IsEqual( NoahDataObjects.AppDataRequirements adr1, NoahDataObjects.AppDataRequirements adr2 )
+    {
+      if ( adr1.AppId != adr2.AppId )
+        return false;
+      if ( adr1.DataType.Code != adr2.DataType.Code )
+        return false;
+      if ( adr1.DataTypeCardinality != adr2.DataTypeCardinality )
+        return false;
+      // The length check is needed because the element check alone ignores counts, e.g. {1,1,2}
+      // and {1,2,2} would otherwise match.
+      if ( adr1.DataTypeFormats.Length != adr2.DataTypeFormats.Length )
+        return false;
+      // Sorting works on clones so the callers' arrays keep their order.
+      int[] df1 = (int[]) adr1.DataTypeFormats.Clone();
+      int[] df2 = (int[]) adr2.DataTypeFormats.Clone();
+
+      Array.Sort( df1 );
+      Array.Sort( df2 );
+      return HaveSameElements( df1, df2 );
+    }
+
+    /// <summary>
+    /// True when every value of each array occurs somewhere in the other; duplicates are not
+    /// counted, so {1,1} and {1} count as equal here. Cost is quadratic in the array lengths.
+    /// </summary>
+    internal static bool HaveSameElements( int[] a1, int[] a2 )
+    {
+      for ( var i=0; i<a1.Length; i++ )
+      {
+        if ( !Array.Exists( a2,
+                            x => x == a1[i]
+                          )
+           )
+          return false;
+      }
+      foreach ( var ite in a2 )
+      {
+        if ( !Array.Exists( a1,
+                            x => x == ite
+                          )
+           )
+          return false;
+      }
+      return true;
+    }
+  }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace NoahSystemCS_SharedLib {
+	/// <summary>
+	/// Carries user account data; Password belongs to the stored record, and the imported fields
+	/// keep values taken from another system.
+	/// </summary>
+	[Serializable]
+	public class Noah4User {
+		public int ID;
+		public string Initials;
+		public string Password;
+		public DateTime CreateDate;
+
+		public string Name;
+		public int Rights;
+		public string UserName;
+		public DateTime LastChangedPswd;
+		public bool UserActive;
+		public string BusinessSystemSigning;
+		public string BusinessSystemUserID;
+		public Guid UserGUID;
+		public byte[] Image;
+		public string PhoneNumber;
+		public string Notes;
+		public string ImportedInitials;
+		public string ImportedUserName;
+	}
+}

@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+#pragma warning disable 618
+
+namespace NoahSystemCS_SharedLib
+{
+    /// <summary>
+    /// Contains utility functions.
+    /// </summary>
+    public static class Util
+    {
+        /// <summary>
+        /// Filled by the static constructor in a fixed order: index 0 is Administrator, 1 is Level1
+        /// and 2 is Level2. Code that indexes this array relies on that order.
+        /// </summary>
+        public static Noah4UserRole[] DefaultUserRoles;
+        public static Int32 DefaultUserID = 8;
+
+        #region NoahSystemCS_SharedLib
+        #region Utility
+        #region ReturnUserRole
+        /// <summary>
+        /// Creates a user role with the specified values.
+        /// </summary>
+        /// <param name="ID"></param>
+        /// <param name="RoleName"></param>
+        /// <param name="Rights"></param>
+        /// <returns></returns>
+        private static Noah4UserRole ReturnUserRole(RoleID ID, string RoleName, UserRights Rights)
+        {
+            Noah4UserRole ur = new Noah4UserRole();
+            ur.Role = ID;
+            ur.Rights = Rights;
+            return ur;
+        }
+        #endregion
+        #region static constructor
+        /// <summary>
+        /// Runs once, before any member of Util is first used, so DefaultUserRoles is populated
+        /// before it can be read through this class.
+        /// </summary>
+        static Util()
+        {
+            // Create the three possible user roles
+            DefaultUserRoles = new Noah4UserRole[3];
+            DefaultUserRoles[0] = ReturnUserRole(RoleID.Administrator, "", UserRights.All);
+
+            // Rights are flags combined with bitwise OR, so each role holds exactly the bits
+            // listed.
+            UserRights r = UserRights.SetUserPassword
+                         | UserRights.ImpExpNativeNoahFormat
+                         | UserRights.ImpExpOtherFormat
+                         | UserRights.DeleteData
+                         | UserRights.PrintClientDemographicData
+                         | UserRights.ViewNoahRelatedActions
+                         | UserRights.PrintNoahRelatedActions;
+            DefaultUserRoles[1] = ReturnUserRole(RoleID.Level1, "", r);
+
+            // Level2 gets the Level1 set minus DeleteData. When a right is added to both roles,
+            // both lists need it.
+            r = UserRights.SetUserPassword
+              | UserRights.ImpExpNativeNoahFormat
+              | UserRights.ImpExpOtherFormat
+              | UserRights.PrintClientDemographicData
+              | UserRights.ViewNoahRelatedActions
+              | UserRights.PrintNoahRelatedActions;
+            DefaultUserRoles[2] = ReturnUserRole(RoleID.Level2, "", r);
+        }
+        #endregion
+
+        #region FromNoah4LoginSystemInf
+        /// <summary>
+        /// Takes a Noah4LoginSystemInf object and converts it into a LoginSystemInf object.
+        /// </summary>
+        /// <param name="n4lsi">Noah4LoginSystemInf object</param>
+        /// <returns>LoginSystemInf object</returns>
+        public static CoreUtil.LoginSystemInf FromNoah4LoginSystemInf(Noah4LoginSystemInf n4lsi)
+        {
+            CoreUtil.LoginSystemInf lsi = new CoreUtil.LoginSystemInf();
+            lsi.Version = n4lsi.Version;
+            // The Noah4 form carries no DataSystem, so it is cleared here. A round trip through
+            // ToNoah4LoginSystemInf therefore loses DataSystem.
+            lsi.DataSystem = null;
+            lsi.PracticeName = n4lsi.PracticeName;
+            lsi.PracticeAddress = n4lsi.PracticeAddress;
+            lsi.PracticeAddress2 = n4lsi.PracticeAddress2;
+            lsi.PracticeCity = n4lsi.PracticeCity;
+            lsi.PracticeState = n4lsi.PracticeState;
+            lsi.PracticeZip = n4lsi.PracticeZip;
+            return lsi;
+        }
+        #endregion
+        #region ToNoah4LoginSystemInf
+        /// <summary>
+        /// Takes a LoginSystemInf object and converts it into a Noah4LoginSystemInf object.
+        /// </summary>
+        /// <param name="lsi">LoginSystemInf object</param>
+        /// <returns>Noah4LoginSystemInf object</returns>
+        public static Noah4LoginSystemInf ToNoah4LoginSystemInf(CoreUtil.LoginSystemInf lsi)
+        {
+            Noah4LoginSystemInf n4lsi = new Noah4LoginSystemInf();
+            n4lsi.Version = lsi.Version;
+            n4lsi.PracticeName = lsi.PracticeName;
+            n4lsi.PracticeAddress = lsi.PracticeAddress;
+            n4lsi.PracticeAddress2 = lsi.PracticeAddress2;
+            n4lsi.PracticeCity = lsi.PracticeCity;
+            n4lsi.PracticeState = lsi.PracticeState;
+            n4lsi.PracticeZip = lsi.PracticeZip;
+            return n4lsi;
+        }
+        #endregion
+        #region CreatePatientFronNoah4Patientobject
+        /// <summary>
+        /// Takes a Noah4Patient object and converts it into a Patient object.
+        /// </summary>
+        /// <param name="patient">Noah4Patient object</param>
+        /// <returns>Patient object</returns>
+        public static NoahDataObjects.Patient CreatePatientFronNoah4Patientobject(Noah4Patient patient)
+        {
+            // Only the key, the names, DOB and Gender carry over. The Noah4 record's module, hash
+            // and user IDs are dropped.
+            NoahDataObjects.Patient p = new NoahDataObjects.Patient(patient.PrimaryKey, patient.GivenName, patient.MiddleName, patient.FamilyName);
+            p.DOB = patient.DOB;
+            p.Gender = patient.Gender;
+            return(p);
+        }
+        #endregion
+        #region CreateNoah4PatientObjectFromPatientObject
+        /// <summary>
+        /// Creates a Noah4Patient object from a Patient object.
+        /// </summary>
+        /// <param name="patient">Patient object</param>
+        /// <param name="UserID">The current userid</param>
+        /// <returns>Noah4Patient object</returns>
+        public static Noah4Patient CreateNoah4PatientObjectFromPatientObject(NoahDataObjects.Patient patient, int UserID)
+        {
+            Noah4Patient p = new Noah4Patient();
+            // A fresh GUID is made on every call, so converting the same patient twice gives two
+            // different hashes.
+            p.UniqueSystemHash = Guid.NewGuid().ToString();
+            p.ModuleID = NoahModuleID.SystemManagementClient;
+            p.PrimaryKey = patient.PrimaryKey;
+            // Creator and modifier are both set to UserID, so the result always looks newly
+            // created by that user.
+            p.CreatedByUserID = UserID;
+            p.ModifiedByUserID = UserID;
+            p.GivenName = patient.GivenName;
+            p.MiddleName = patient.MiddleName;
+            p.FamilyName = patient.FamilyName;
+            p.DOB = patient.DOB;
+            p.Gender = patient.Gender;
+            return(p);
+        }
+        #endregion
+        #endregion
+        #region Service Application Code
+
+        #region InitialsExist
+        /// <summary>
+        /// Checks to see if the initials exist in the user set.
+        /// </summary>
+        /// <param name="initials">The initials being passed.</param>
+        /// <param name="users">The users to look in.</param>
+        /// <returns>True is the initials exist.</returns>
+        private static bool InitialsExist(string initials, Noah4User[] users)
+        {
+            // A null user list counts as no match.
+            if (users != null)
+            {
+                for (int i = 0; i < users.Length; i++)
+                {
+                    // String equality is ordinal and case-sensitive, so "NS" does not match "ns".
+                    if (users[i].Initials == initials)
+                    {
+                        return(true);
+                    }
+                }
+            }
+            return(false);
+        }
+        #endregion
+        #region UsersExist
+        /// <summary>
+        /// Checks to see if the user login name exists in the user set.
+        /// </summary>
+        /// <param name="loginName">The user login name being passed.</param>
+        /// <param name="users">The users to look in.</param>
+        /// <returns>True is the user login exist.</returns>
+        private static bool UsersExist(string loginName, Noah4User[] users)
+        {
+            if (users != null)
+            {
+                for (int i = 0; i < users.Length; i++)
+                {
+                    // Ordinal, case-sensitive match, so "NoahRouter" would not block "noahrouter".
+                    if (users[i].LoginName == loginName)
+                    {
+                        return(true);
+                    }
+                }
+            }
+            return(false);
+        }
+        #endregion
+        #region CreateNoah4ServiceAppUser
+        /// <summary>
+        /// Creates a fake user that will be used by service application to add/update records.
+        /// </summary>
+        /// <param name="moduleID">The module id.</param>
+        /// <param name="users">All the users.</param>
+        /// <returns>A Noah4User object.</returns>
+        public static Noah4User CreateNoah4ServiceAppUser(Int32 moduleID, Noah4User[] users)
+        {
+            // The identity depends only on moduleID. The users array is read only to avoid
+            // duplicates and is never changed.
+            Noah4User u = new Noah4User();
+            // Any module not listed gets the setup-service identity.
+            switch(moduleID)
+            {
+                case NoahModuleID.NoahServices:
+                    u.Initials = "ns";
+                    u.LoginName = "noahservices";
+                    u.FirstName = "Noah";
+                    u.LastName = "Services";
+                    break;
+                case NoahModuleID.NIRS:
+                    u.Initials = "nr";
+                    u.LoginName = "noahimmserv";
+                    u.FirstName = "Noah";
+                    u.LastName = "Immunization Services";
+                    break;
+                case NoahModuleID.UpdateService:
+                    u.Initials = "us";
+                    u.LoginName = "noahupdateservice";
+                    u.FirstName = "Noah";
+                    u.LastName = "Update Service";
+                    break;
+                case NoahModuleID.NoahRouter:
+                    u.Initials = "nr";
+                    u.LoginName = "noahrouter";
+                    u.FirstName = "Noah";
+                    u.LastName = "Router";
+                    break;
+                case NoahModuleID.TerminologyWebService:
+                    u.Initials = "id";
+                    u.LoginName = "noahid";
+                    u.FirstName = "Noah";
+                    u.LastName = "Immunization Dictionary";
+                    break;
+                default:
+                    u.Initials = "ss";
+                    u.LoginName = "noahsetup";
+                    u.FirstName = "Noah";
+                    u.LastName = "Setup Service";
+                    break;
+            }
+
+            // Make sure the initials don't already exists.
+            bool Done = false;
+            while(Done == false)
+            {
+                // Initials and login name are made unique separately, so only one of them may
+                // change.
+                if (Util.InitialsExist(u.Initials, users) == false)
+                {
+                    Done = true;
+                }
+                else
+                {
+                    // Only the first character is bumped, once per collision. If "ns" and "os" are
+                    // taken, the result is "ps"; the second letter never changes.
+                    char[] ca = u.Initials.ToCharArray();
+                    ca[0]++;
+                    u.Initials = new String(ca);
+                }
+            }
+
+            // Make sure the user login doesn't exists.
+            Done = false;
+            while(Done == false)
+            {
+                if (Util.UsersExist(u.LoginName, users) == false)
+                {
+                    Done = true;
+                }
+                else
+                {
+                    // One "z" is appended per collision. If "noahrouter" is taken the result is
+                    // "noahrouterz", then "noahrouterzz".
+                    u.LoginName = u.LoginName + "z";
+                }
+            }
+            
+
+            return(u);
+        }
+        #endregion
+        #endregion
+        #endregion
+    }
+}

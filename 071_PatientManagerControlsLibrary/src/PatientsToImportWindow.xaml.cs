@@ -1,0 +1,32 @@
+using System.Windows;
+using PatientManagerServer;
+using System.Windows;
+using System.Windows.Controls;
+using BusinessAPI;
+using BusinessAPI.NoahSystem;
+using BusinessSystemExternalControlsLibrary;
+using PatientManagerServer.Import;
+using BusinessAPI.DataModel;
+using NoahSystemCS.DataDefinitions;
+using PatientManagerServer.Export;
+using BusinessAPI.Organizer;
+using NoahSystemCS_SharedLib;
+using BusinessAPI.DDS;
+
+namespace PatientManagerControlsLibrary
+{
+    /// <summary>
+    /// Interaction logic for PatientsToImportWindow.xaml
+    /// </summary>
+    public partial class PatientsToImportWindow : Window
+    {
+        /// <summary>
+        /// Dialog for importing patients. Its layout is an empty grid, so constructing it only
+        /// loads the XAML and adds no behaviour of its own.
+        /// </summary>
+        public PatientsToImportWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

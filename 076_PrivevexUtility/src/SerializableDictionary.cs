@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.Serialization;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace Privevex.Utility
+{
+    /// <summary>
+    /// An implementation of the generic Dictionary object that can be serialized (e.g serialized to and from XML).
+    /// </summary>
+    [Serializable]
+    public sealed class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable
+        where TValue : new()
+    {
+        #region Constructors
+        /// <summary>
+        /// Custom automatic XML serialization/serializable dictionary
+        /// </summary>
+        public SerializableDictionary() : base()
+        { }
+
+        /// <summary>
+        /// Private constructor used only by binary deserialization, which the Serializable
+        /// attribute allows.
+        /// </summary>
+        private SerializableDictionary(SerializationInfo info, StreamingContext context)
+        {
+        }
+        #endregion
+
+        #region Public Methods (IXmlSerializable Implementations)
+        /// <summary>
+        /// Gets the schema.
+        /// </summary>
+        /// <see cref="IXmlSerializable.GetSchema"/>
+        public XmlSchema GetSchema()
+        {
+            // Returning null from GetSchema is what IXmlSerializable expects when no schema is
+            // given.
+            return null;
+        }
+
+        /// <summary>
+        /// Reads the dictionary from XML.
+        /// </summary>
+        /// <see cref="IXmlSerializable.ReadXml(XmlReader)"/>
+        public void ReadXml(XmlReader reader)
+        {
+        }
+
+        /// <summary>
+        /// Writes the dictionary to XML.
+        /// </summary>
+        /// <see cref="IXmlSerializable.WriteXml(XmlWriter)"/>
+        public void WriteXml(XmlWriter writer)
+        {
+        }
+        #endregion
+    }
+}
