@@ -22,6 +22,24 @@ namespace TorreRex
         Exception = 1,
         MethodInfo = 2
     }
+    /// <summary>One log entry sent to the log server and handed on to its attached clients.</summary>
+    [Serializable]
+    public class TorreRexEntry
+    {
+        public TorreRexEntryType Type { get; set; }
+        public string Text { get; set; }
+        public DateTime Time { get; set; }
+        public ICallerInfo Caller { get; set; }
+    }
+
+    /// <summary>A client attached to the log server; it is told of each entry.</summary>
+    public interface ILogClient
+    {
+        void Notify(TorreRexEntry entry);
+    }
+
+    public delegate void LogNotifyHandler(TorreRexEntry entry);
+    public delegate void DisconnectHandler();
     public interface ITorreRexServer
     {
         void Log(TorreRexEntry entry);
