@@ -390,10 +390,7 @@ namespace Audiogram200
 			string strArr2="";
 			foreach(ushort u1 in arr1)
 			{
-				// Only the low byte of each cell in arr1 is used, while arr2 keeps its full value.
-				// For example, 0x0141 becomes "65" on one side and "321" on the other.
-				byte b = (byte)u1;
-				strArr1 += System.Convert.ToString(b);
+				strArr1 += System.Convert.ToString(u1);
 				strArr2 += System.Convert.ToString(arr2[i]);
 				i++;
 			}

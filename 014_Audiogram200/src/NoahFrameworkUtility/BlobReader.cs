@@ -20,12 +20,12 @@ namespace NoahFrameworkUtility
 		/// <returns> string </returns>
 		public string ReadStringBytes(int count)
 		{
-			// Reads exactly count bytes, or fewer at end of stream. Decodes with the machine's
-			// ANSI code page, so the text depends on the host's system locale.
+			// Reads exactly count bytes, or fewer at end of stream. Decodes with the Windows-1252
+			// code page, one byte per character, whatever the host's system locale.
 			byte[] b = base.ReadBytes(count);
 			// Keeps only the text before the first NUL, so the zero padding from the writer is
 			// dropped. With no NUL the whole decoded string is returned.
-			return System.Text.Encoding.Default.GetString(b).Split("\x0".ToCharArray())[0];
+			return System.Text.Encoding.GetEncoding(1252).GetString(b).Split("\x0".ToCharArray())[0];
 		}
 
 		/// <summary> Reads an unicode string by specifying number of bytes to read </summary>
@@ -58,11 +58,11 @@ namespace NoahFrameworkUtility
 			try
 			{
 				// The stored length is read only to move past it. The string is sized by count
-				// instead, and its NUL padding is not stripped.
+				// instead, and cut at its NUL padding.
 				ushort counter = base.ReadUInt16();
 				byte[] b = base.ReadBytes(count * 2);
 				UnicodeEncoding enUny = new UnicodeEncoding();
-				string str = enUny.GetString(b);
+				string str = enUny.GetString(b).Split("\x0".ToCharArray())[0];
 				return str;
 			}
 			catch(Exception exc)

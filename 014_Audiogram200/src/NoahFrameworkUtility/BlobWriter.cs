@@ -21,12 +21,11 @@ namespace NoahFrameworkUtility
 		/// <param name="count"> length of string </param>
 		public void WriteStringBytes(string s, int count)
 		{
-			// Uses the same ANSI code page as the reader, so both ends must share the system
-			// locale.
-			byte[] b = System.Text.Encoding.Default.GetBytes(s);
+			// Uses the same single-byte code page as the reader (Windows-1252), one byte per
+			// character.
+			byte[] b = System.Text.Encoding.GetEncoding(1252).GetBytes(s);
 			base.Write(b);
-			// Padding counts characters, not bytes, so a multibyte character shifts the total
-			// size. Text longer than count is written in full and never cut off.
+			// Text longer than count is written in full and never cut off.
 			for(int i=s.Length;i<count;i++)
 			{
 				base.Write((byte)0x0);
