@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Security.Permissions;
 using System.Xml;
 using System.Xml.Serialization;
@@ -10,6 +11,7 @@ namespace Privevex.Utility
 	/// 這定義了一個存儲在SettingsCollection中的資料項目
 	/// </summary>
 	[Serializable]
+	[XmlInclude(typeof(string[]))]
 	public sealed class DataItem : ISerializable
 	{
 		#region Member Variables
@@ -27,6 +29,10 @@ namespace Privevex.Utility
 		/// 而他不會被輸出到儲存的檔案中。
 		/// </summary>
 		private bool _removed;
+		/// <summary>
+		/// The section a caller named when it set the value (SetSetting); kept in the file only.
+		/// </summary>
+		private string _section;
         #endregion
 
         #region Constructors
@@ -45,6 +51,7 @@ namespace Privevex.Utility
 		/// </param>
 		public DataItem(object data)
 		{
+			_data = data;
 		}
 
 		/// <summary>
@@ -58,6 +65,8 @@ namespace Privevex.Utility
 		/// </param>
 		public DataItem(object data, bool hidden)
 		{
+			_data = data;
+			_hidden = hidden;
 		}
 
 		/// <summary>
@@ -73,6 +82,9 @@ namespace Privevex.Utility
 		[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
 		private DataItem(SerializationInfo info, StreamingContext context)
 		{
+			_data = info.GetValue("Data", typeof(object));
+			_hidden = info.GetBoolean("Hidden");
+			_section = info.GetString("Section");
 		}
         #endregion
 
@@ -82,8 +94,24 @@ namespace Privevex.Utility
         /// </summary>
         public object Data
 		{
-			get { return null; }
-			set { }
+			get { return _data; }
+			set { _data = value; }
+		}
+		/// <summary>
+		/// The value as text, for callers that parse the stored value themselves.
+		/// </summary>
+		public string Value
+		{
+			get { return Convert.ToString(_data, CultureInfo.InvariantCulture); }
+		}
+		/// <summary>
+		/// The section named when the value was set; null when none was given.
+		/// </summary>
+		[XmlAttribute("Section")]
+		public string Section
+		{
+			get { return _section; }
+			set { _section = value; }
 		}
 		/// <summary>
 		/// 設置為true代表這個鍵 Data在導出和讀取過程中就會是混淆的而且在
@@ -93,8 +121,8 @@ namespace Privevex.Utility
 		public bool Hidden
 		{
 			// Written as an XML attribute so the flag sits on the item element itself.
-			get { return true; }
-			set { }
+			get { return _hidden; }
+			set { _hidden = value; }
 		}
 		/// <summary>
 		/// 設置為true只有在內部用來判斷這個值最終是否需要被刪除 -
@@ -105,8 +133,8 @@ namespace Privevex.Utility
 		{
 			// XmlIgnore keeps this flag out of the settings file, so a removed item is only
 			// dropped at save time.
-			get { return true; }
-			set { }
+			get { return _removed; }
+			set { _removed = value; }
 		}
 		#endregion
 
@@ -118,6 +146,9 @@ namespace Privevex.Utility
 		[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
 		{
+			info.AddValue("Data", _data);
+			info.AddValue("Hidden", _hidden);
+			info.AddValue("Section", _section);
 		}
 		#endregion
 	}

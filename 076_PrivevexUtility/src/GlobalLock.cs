@@ -42,6 +42,10 @@ namespace Privevex.Utility
         /// Mutex的存取規則.
         /// </summary>
         private readonly MutexAccessRule _mutexAcccessRule;
+        /// <summary>
+        /// Milliseconds waited for the mutex when no timeout is given.
+        /// </summary>
+        private const int DefaultTimeout = 30000;
         #endregion
 
         #region Constructors
@@ -58,7 +62,7 @@ namespace Privevex.Utility
         /// <param name="mutexName">
         /// The unique name of the global mutex.
         /// </param>
-        public GlobalLock(string mutexName)
+        public GlobalLock(string mutexName) : this(mutexName, DefaultTimeout)
         {
         }
 
@@ -74,6 +78,14 @@ namespace Privevex.Utility
         /// </param>
         public GlobalLock(string mutexName, int timeout)
         {
+            _mutexName = mutexName;
+            _timeout = timeout;
+            // Everyone may wait on and release the mutex, so processes of other users share it.
+            _mutexAcccessRule = new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
+                                                    MutexRights.Synchronize | MutexRights.Modify, AccessControlType.Allow);
+            _mutexSecurity = new MutexSecurity();
+            _mutexSecurity.AddAccessRule(_mutexAcccessRule);
+            GetLock();
         }
         #endregion
 
@@ -83,6 +95,23 @@ namespace Privevex.Utility
         /// </summary>
         private void GetLock()
         {
+            _mLocked = new Mutex(true, _mutexName, out _createdNew, _mutexSecurity);
+            _initiallyOwned = _createdNew;
+            if (_initiallyOwned)
+                return;
+            try
+            {
+                if (!_mLocked.WaitOne(_timeout, false))
+                {
+                    _mLocked.Close();
+                    _mLocked = null;
+                    throw new GlobalLockTimeoutException("Timeout waiting for the global mutex '" + _mutexName + "'.");
+                }
+            }
+            catch (AbandonedMutexException)
+            {
+                // The former owner ended without releasing it; this thread owns the mutex now.
+            }
         }
 
         /// <summary>
@@ -90,6 +119,11 @@ namespace Privevex.Utility
         /// </summary>
         private void Dispose(bool disposing)
         {
+            if (_mLocked == null)
+                return;
+            _mLocked.ReleaseMutex();
+            _mLocked.Close();
+            _mLocked = null;
         }
         #endregion
 
@@ -99,6 +133,7 @@ namespace Privevex.Utility
         /// </summary>
         public void Dispose()
         {
+            Dispose(true);
         }
         #endregion
     }

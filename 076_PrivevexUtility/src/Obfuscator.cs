@@ -1,4 +1,7 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
+using System.Text;
 using System.Security.Permissions;
 using log4net;
 using log4net.Core;
@@ -36,17 +39,29 @@ namespace Privevex.Utility
         private Obfuscator() { }
 
         /// <summary>
+        /// Mixed into every byte; changing it makes hidden values saved earlier unreadable.
+        /// </summary>
+        private static readonly byte[] Key = Encoding.ASCII.GetBytes("Privevex.Utility.SettingsCollection");
+
+        /// <summary>
         /// Turns a value into bytes that cannot be read in the settings file; GetHiddenObject
         /// reverses it.
         /// </summary>
         public static byte[] GetHiddenData(object data)
         {
-            return null;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, data);
+                return WriteData(stream.ToArray());
+            }
         }
 
         public static object GetHiddenObject(byte[] data)
         {
-            return null;
+            using (MemoryStream stream = new MemoryStream(ReadData(data)))
+            {
+                return new BinaryFormatter().Deserialize(stream);
+            }
         }
 
         /// <summary>
@@ -55,12 +70,27 @@ namespace Privevex.Utility
         /// </summary>
         private static byte[] WriteData(byte[] input)
         {
-            return null;
+            // Each byte is mixed with the key and with the byte written before it.
+            byte[] output = new byte[input.Length];
+            byte previous = 0x5A;
+            for (int i = 0; i < input.Length; i++)
+            {
+                output[i] = (byte)(input[i] ^ Key[i % Key.Length] ^ previous);
+                previous = output[i];
+            }
+            return output;
         }
 
         private static byte[] ReadData(byte[] input)
         {
-            return null;
+            byte[] output = new byte[input.Length];
+            byte previous = 0x5A;
+            for (int i = 0; i < input.Length; i++)
+            {
+                output[i] = (byte)(input[i] ^ Key[i % Key.Length] ^ previous);
+                previous = input[i];
+            }
+            return output;
         }
     }
 }

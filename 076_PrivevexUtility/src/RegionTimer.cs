@@ -34,7 +34,7 @@ namespace Privevex.Utility
         /// <param name="name">
         /// The name of the region.
         /// </param>
-        public RegionTimer(string name)
+        public RegionTimer(string name) : this(name, 0)
         {
         }
 
@@ -49,6 +49,9 @@ namespace Privevex.Utility
         /// </param>
         public RegionTimer(string name, long warningLevel)
         {
+            _regionName = name;
+            _warningLevel = warningLevel;
+            stopwatch = System.Diagnostics.Stopwatch.StartNew();
         }
         #endregion
 
@@ -58,6 +61,7 @@ namespace Privevex.Utility
         /// </summary>
         public void Dispose()
         {
+            Dispose(true);
         }
 
         /// <summary>
@@ -68,6 +72,12 @@ namespace Privevex.Utility
         /// </param>
         private void Dispose(bool disposed)
         {
+            if (stopwatch == null)
+                return;
+            stopwatch.Stop();
+            if (stopwatch.ElapsedMilliseconds > _warningLevel)
+                log.WarnFormat("Region '{0}' took {1} ms (warning level {2} ms).", _regionName, stopwatch.ElapsedMilliseconds, _warningLevel);
+            stopwatch = null;
         }
         #endregion
     }

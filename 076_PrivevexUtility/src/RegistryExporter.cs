@@ -19,6 +19,11 @@ namespace Privevex.Utility
         /// relative to the root.
         /// </summary>
         private int _rootKeyLength;
+
+        /// <summary>
+        /// The registry key below HKEY_LOCAL_MACHINE whose keys and values are exported.
+        /// </summary>
+        private const string RootKeyName = @"SOFTWARE\PRIVEVEX";
         #endregion
 
         #region Constructors
@@ -36,7 +41,10 @@ namespace Privevex.Utility
         /// <param name="mutexName">
         /// The unique name of the global mutex.
         /// </param>
-        public RegistryExporter(string settingsFilePath, string mutexName) { }
+        public RegistryExporter(string settingsFilePath, string mutexName)
+        {
+            _storage = new SettingsCollection(settingsFilePath, mutexName);
+        }
         #endregion
 
         #region Private/Protected Methods
@@ -48,7 +56,20 @@ namespace Privevex.Utility
         /// <param name="key">
         /// The key to be exported.
         /// </param>
-        private void ExportSubKeys(RegistryKey key) { }
+        private void ExportSubKeys(RegistryKey key)
+        {
+            string keyPath = key.Name.Substring(_rootKeyLength);
+            foreach (string valueName in key.GetValueNames())
+                _storage[keyPath + "\\" + valueName] = key.GetValue(valueName);
+            foreach (string subKeyName in key.GetSubKeyNames())
+            {
+                using (RegistryKey subKey = key.OpenSubKey(subKeyName, false))
+                {
+                    if (subKey != null)
+                        ExportSubKeys(subKey);
+                }
+            }
+        }
         #endregion
 
         #region Public Methods
@@ -60,7 +81,20 @@ namespace Privevex.Utility
         /// <returns>
         /// The settings collection holding the data that was exported.
         /// </returns>
-        public SettingsCollection ExportSettings(bool Save) { return null; }
+        public SettingsCollection ExportSettings(bool Save)
+        {
+            using (RegistryKey root = Registry.LocalMachine.OpenSubKey(RootKeyName, false))
+            {
+                if (root != null)
+                {
+                    _rootKeyLength = root.Name.Length;
+                    ExportSubKeys(root);
+                }
+            }
+            if (Save)
+                _storage.Save(false);
+            return _storage;
+        }
         #endregion
     }
 }

@@ -26,7 +26,7 @@ namespace Privevex.Utility
         /// Private constructor used only by binary deserialization, which the Serializable
         /// attribute allows.
         /// </summary>
-        private SerializableDictionary(SerializationInfo info, StreamingContext context)
+        private SerializableDictionary(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
         #endregion
@@ -49,6 +49,25 @@ namespace Privevex.Utility
         /// <see cref="IXmlSerializable.ReadXml(XmlReader)"/>
         public void ReadXml(XmlReader reader)
         {
+            XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
+            XmlSerializer valueSerializer = new XmlSerializer(typeof(TValue));
+            bool wasEmpty = reader.IsEmptyElement;
+            reader.Read();
+            if (wasEmpty)
+                return;
+            while (reader.MoveToContent() != XmlNodeType.EndElement)
+            {
+                reader.ReadStartElement("item");
+                reader.ReadStartElement("key");
+                TKey key = (TKey)keySerializer.Deserialize(reader);
+                reader.ReadEndElement();
+                reader.ReadStartElement("value");
+                TValue value = (TValue)valueSerializer.Deserialize(reader);
+                reader.ReadEndElement();
+                this.Add(key, value);
+                reader.ReadEndElement();
+            }
+            reader.ReadEndElement();
         }
 
         /// <summary>
@@ -57,6 +76,19 @@ namespace Privevex.Utility
         /// <see cref="IXmlSerializable.WriteXml(XmlWriter)"/>
         public void WriteXml(XmlWriter writer)
         {
+            XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
+            XmlSerializer valueSerializer = new XmlSerializer(typeof(TValue));
+            foreach (KeyValuePair<TKey, TValue> pair in this)
+            {
+                writer.WriteStartElement("item");
+                writer.WriteStartElement("key");
+                keySerializer.Serialize(writer, pair.Key);
+                writer.WriteEndElement();
+                writer.WriteStartElement("value");
+                valueSerializer.Serialize(writer, pair.Value);
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+            }
         }
         #endregion
     }
