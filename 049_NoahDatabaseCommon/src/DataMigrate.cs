@@ -1,7 +1,5 @@
 using System;
 
-using NleObjectUtilities = NoahSystemCS_SharedLib.NleObjectUtilities;
-
 namespace NoahDatabaseCommon
 {
 	#region Action table

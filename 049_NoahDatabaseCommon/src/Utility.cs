@@ -1,5 +1,9 @@
+using ICSharpCode.SharpZipLib.Zip.Compression;
 using Microsoft.SqlServer.Server;
 using System;
+using System.Data.SqlTypes;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Xml.Schema;
 
@@ -37,201 +41,226 @@ namespace NoahDatabaseCommon
 
 		internal static long _GetFreeDiskSpace(string driveName)
 		{
-			return 0L;
+			long freeBytesAvailable, totalBytes, totalFreeBytes;
+			GetDiskFreeSpaceEx(driveName, out freeBytesAvailable, out totalBytes, out totalFreeBytes);
+			return freeBytesAvailable;
 		}
 
 		public static long GetFreeDiskSpace(string driveName)
 		{
-			return 0L;
+			// kernel32 exists on Windows only; elsewhere the drive holding the path answers.
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+			{
+				return _GetFreeDiskSpace(driveName);
+			}
+			return new DriveInfo(driveName).AvailableFreeSpace;
 		}
 
 		public static DateTime TruncToDateOnly(DateTime date)
 		{
-			DateTime result = default(DateTime);
-			return result;
+			return date.Date;
 		}
 
 		public static DateTime FromSqlDateTime(object o)
 		{
-			DateTime result = default(DateTime);
-			return result;
+			return GetDataAsDateTime(o);
 		}
 
 		public static object GetDataForSql(Guid guid)
 		{
-			object result = default(object);
-			return result;
+			return guid == Guid.Empty ? DBNull.Value : (object)guid;
 		}
 
 		public static object GetDataForSql(string s)
 		{
-			object result = default(object);
-			return result;
+			return s == null ? DBNull.Value : (object)s;
 		}
 
 		public static object GetDataForSqlNotNull(string s)
 		{
-			object result = default(object);
-			return result;
+			return s ?? string.Empty;
 		}
 
 		public static object GetDataForSql(byte[] o)
 		{
-			object result = default(object);
-			return result;
+			return o == null ? DBNull.Value : (object)o;
 		}
 
 		public static object GetDataForSqlNotNull(byte[] o)
 		{
-			object result = default(object);
-			return result;
+			return o ?? new byte[0];
 		}
 
 		public static object ToSqlDateTime(DateTime dt)
 		{
-			object result = default(object);
-			return result;
+			// Dates outside the range of the SQL datetime type are moved to its nearest end.
+			if (dt < SqlDateTime.MinValue.Value)
+			{
+				return SqlDateTime.MinValue.Value;
+			}
+			if (dt > SqlDateTime.MaxValue.Value)
+			{
+				return SqlDateTime.MaxValue.Value;
+			}
+			return dt;
 		}
 
 		public static bool IsValidSqlDateTime(DateTime dt)
 		{
-			return true;
+			return dt >= SqlDateTime.MinValue.Value && dt <= SqlDateTime.MaxValue.Value;
 		}
 
 		public static object GetDataForSql(DateTime o)
 		{
-			object result = default(object);
-			return result;
+			return IsValidSqlDateTime(o) ? (object)o : DBNull.Value;
 		}
 
 		public static object GetDataForSqlNotNull(DateTime o)
 		{
-			object result = default(object);
-			return result;
+			return ToSqlDateTime(o);
 		}
 
 		public static object GetDataForSqlNullableGUID(Guid? guid)
 		{
-			object result = default(object);
-			return result;
+			return guid.HasValue ? (object)guid.Value : DBNull.Value;
 		}
 
 		public static Guid GetDataAsGuid(object o)
 		{
-			Guid result = default(Guid);
-			return result;
+			return GetDataAsNullableGUID(o) ?? Guid.Empty;
 		}
 
 		public static Guid? GetDataAsNullableGUID(object o)
 		{
-			Guid? result = default(Guid?);
-			return result;
+			if (o == null || o is DBNull)
+			{
+				return null;
+			}
+			return o is Guid ? (Guid)o : new Guid(o.ToString());
 		}
 
 		public static byte[] GetDataAsByteArray(object o)
 		{
-			byte[] result = default(byte[]);
-			return result;
+			return o as byte[];
 		}
 
 		public static string GetDataAsString(object o)
 		{
-			string result = default(string);
-			return result;
+			return GetDataAsString(o, null);
 		}
 
 		public static string GetDataAsString(object o, string df)
 		{
-			string result = default(string);
-			return result;
+			return o == null || o is DBNull ? df : o.ToString();
 		}
 
 		public static int GetDataAsInt(object o, int defaultValue)
 		{
-			int result = default(int);
-			return result;
+			return o == null || o is DBNull ? defaultValue : Convert.ToInt32(o);
 		}
 
 		public static int GetDataAsInt(object o)
 		{
-			int result = default(int);
-			return result;
+			return GetDataAsInt(o, 0);
 		}
 
 		public static short GetDataAsShort(object o, short defaultValue)
 		{
-			short result = default(short);
-			return result;
+			return o == null || o is DBNull ? defaultValue : Convert.ToInt16(o);
 		}
 
 		public static short GetDataAsShort(object o)
 		{
-			short result = default(short);
-			return result;
+			return GetDataAsShort(o, 0);
 		}
 
 		public static DateTime GetDataAsDateTime(object o, DateTime defaultValue)
 		{
-			DateTime result = default(DateTime);
-			return result;
+			return o == null || o is DBNull ? defaultValue : Convert.ToDateTime(o);
 		}
 
 		public static DateTime GetDataAsDateTime(object o)
 		{
-			DateTime result = default(DateTime);
-			return result;
+			return GetDataAsDateTime(o, DateTime.MinValue);
 		}
 
 		public static DateTime GetAccessDataAsDateTime(object o, DateTime defaultValue)
 		{
-			DateTime result = default(DateTime);
-			return result;
+			// Access keeps a date as a number of days since 30 December 1899.
+			if (o is double)
+			{
+				return DateTime.FromOADate((double)o);
+			}
+			return GetDataAsDateTime(o, defaultValue);
 		}
 
 		public static DateTime GetAccessDataAsDateTime(object o)
 		{
-			DateTime result = default(DateTime);
-			return result;
+			return GetAccessDataAsDateTime(o, DateTime.MinValue);
 		}
 
 		public static bool GetDataAsBoolean(object o)
 		{
-			return true;
+			return o != null && !(o is DBNull) && Convert.ToBoolean(o);
 		}
 
 		public static int GetIdentity(object o)
 		{
-			return 0;
+			// SELECT @@IDENTITY gives a decimal, or DBNull when nothing was inserted.
+			return GetDataAsInt(o);
 		}
 
 		public static byte[] Decompress(byte[] s)
 		{
-			byte[] result = default(byte[]);
-			return result;
+			return DecompressWithSharpZipLib(s);
 		}
 
 		private static byte[] DecompressWithSharpZipLib(byte[] s)
 		{
-			byte[] result = default(byte[]);
-			return result;
+			Inflater inflater = new Inflater();
+			inflater.SetInput(s);
+			MemoryStream ms = new MemoryStream();
+			byte[] buffer = new byte[65536];
+			while (!inflater.IsFinished)
+			{
+				int count = inflater.Inflate(buffer);
+				// Input that ends before the stream does gives nothing more.
+				if (count == 0 && !inflater.IsFinished && inflater.IsNeedingInput)
+				{
+					throw new InvalidDataException("Compressed data ends early");
+				}
+				ms.Write(buffer, 0, count);
+			}
+			return ms.ToArray();
 		}
 
 		public static byte[] Compress(byte[] s)
 		{
-			byte[] result = default(byte[]);
-			return result;
+			return CompressWithSharpZipLib(s);
 		}
 
 		private static byte[] CompressWithSharpZipLib(byte[] s)
 		{
-			byte[] result = default(byte[]);
-			return result;
+			Deflater deflater = new Deflater();
+			deflater.SetInput(s);
+			deflater.Finish();
+			MemoryStream ms = new MemoryStream();
+			byte[] buffer = new byte[4096];
+			while (!deflater.IsFinished)
+			{
+				int count = deflater.Deflate(buffer);
+				ms.Write(buffer, 0, count);
+			}
+			return ms.ToArray();
 		}
 
 		public static string GetFromResources(string resourceName)
 		{
-			string result = default(string);
-			return result;
+			using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
+			using (StreamReader reader = new StreamReader(stream))
+			{
+				return reader.ReadToEnd();
+			}
 		}
 
 		/// <summary>
@@ -241,6 +270,8 @@ namespace NoahDatabaseCommon
 		/// </summary>
 		public static void EnsureSqlCeEngineVersion40(string connectionString, string logLineHeader, Action<string> logWriteAction, bool makePreupgradeFile = true)
 		{
+			// No SQL CE engine exists here: the SqlServerCe stand-in keeps its databases in its own
+			// format, which has no older engine versions to upgrade from.
 		}
 
 		private static SQLCEVersion DetermineVersion(string filename)

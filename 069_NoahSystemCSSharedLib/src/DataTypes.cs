@@ -49,6 +49,12 @@ namespace NoahSystemCS_SharedLib
                 public int ID;
                 public int PatientID;
                 public DateTime CreateDate;
+                /// <summary>
+                /// The session's actions, when a reader hands them over with the session.
+                /// </summary>
+                public List<Noah4Action> noah4Actions;
+
+                public int SessionID { get { return ID; } set { ID = value; } }
         }
 
 	[Serializable]
@@ -96,6 +102,12 @@ namespace NoahSystemCS_SharedLib
                 /// Nullable, so code reading it must handle an action that has no group.
                 /// </summary>
                 public Guid? ActionGroupGUID;
+
+                /// <summary>
+                /// Other names for ID and LastModifiedDate.
+                /// </summary>
+                public int ActionID { get { return ID; } set { ID = value; } }
+                public DateTime LastUpdate { get { return LastModifiedDate; } set { LastModifiedDate = value; } }
         }
 
         [Serializable]

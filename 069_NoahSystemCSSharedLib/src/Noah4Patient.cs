@@ -128,5 +128,11 @@ namespace NoahSystemCS_SharedLib {
 
 		[XmlElement(ElementName = "LMD")]
 		public DateTime LastModifiedDate;
+
+		/// <summary>
+		/// Another name for ID; XmlIgnore keeps it out of the wire format.
+		/// </summary>
+		[XmlIgnore]
+		public int PatientID { get { return ID; } set { ID = value; } }
 	}
 }

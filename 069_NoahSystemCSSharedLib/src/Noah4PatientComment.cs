@@ -10,5 +10,10 @@ namespace NoahSystemCS_SharedLib {
 		public int PatientID;
 		public int Format;
 		public byte[] Comment;
+		/// <summary>
+		/// 0 and DateTime.MinValue for a comment not yet stored.
+		/// </summary>
+		public int PatientCommentID;
+		public DateTime LastUpdate;
 	}
 }

@@ -26,5 +26,11 @@ namespace NoahSystemCS_SharedLib {
 		public string Notes;
 		public string ImportedInitials;
 		public string ImportedUserName;
+
+		/// <summary>
+		/// Other names for ID; LegacyId is null while no ID is set.
+		/// </summary>
+		public int UserId { get { return ID; } set { ID = value; } }
+		public int? LegacyId { get { return ID == 0 ? (int?)null : ID; } set { ID = value ?? 0; } }
 	}
 }

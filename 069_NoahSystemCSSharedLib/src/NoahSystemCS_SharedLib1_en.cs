@@ -24,7 +24,13 @@ namespace NoahSystemCS_SharedLib
         None = 0,
         ActiveDirectory = 1,
         OpenID = 2,
-        OpenIDConnect = 3
+        OpenIDConnect = 3,
+        /// <summary>
+        /// Internal is sign-in against Noah's own users, the same as None (no outside provider).
+        /// Hybrid mixes Active Directory sign-in with Noah's own users.
+        /// </summary>
+        Internal = None,
+        Hybrid = 4
     }
 
     /// <summary>

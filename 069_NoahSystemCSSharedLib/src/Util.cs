@@ -30,7 +30,8 @@ namespace NoahSystemCS_SharedLib
         private static Noah4UserRole ReturnUserRole(RoleID ID, string RoleName, UserRights Rights)
         {
             Noah4UserRole ur = new Noah4UserRole();
-            ur.Role = ID;
+            ur.RoleID = ID;
+            ur.Name = RoleName;
             ur.Rights = Rights;
             return ur;
         }
@@ -71,43 +72,48 @@ namespace NoahSystemCS_SharedLib
 
         #region FromNoah4LoginSystemInf
         /// <summary>
-        /// Takes a Noah4LoginSystemInf object and converts it into a LoginSystemInf object.
+        /// Takes a Noah4LoginSystemInf object and returns its login settings alone, the part that
+        /// CoreUtil's LoginSystemInf holds. CoreUtil sits above this library, so the settings stay
+        /// in a Noah4LoginSystemInf; users, roles, DefaultUserID and SaveData are left out.
         /// </summary>
         /// <param name="n4lsi">Noah4LoginSystemInf object</param>
-        /// <returns>LoginSystemInf object</returns>
-        public static CoreUtil.LoginSystemInf FromNoah4LoginSystemInf(Noah4LoginSystemInf n4lsi)
+        /// <returns>Noah4LoginSystemInf object with the login settings</returns>
+        public static Noah4LoginSystemInf FromNoah4LoginSystemInf(Noah4LoginSystemInf n4lsi)
         {
-            CoreUtil.LoginSystemInf lsi = new CoreUtil.LoginSystemInf();
-            lsi.Version = n4lsi.Version;
-            // The Noah4 form carries no DataSystem, so it is cleared here. A round trip through
-            // ToNoah4LoginSystemInf therefore loses DataSystem.
-            lsi.DataSystem = null;
-            lsi.PracticeName = n4lsi.PracticeName;
-            lsi.PracticeAddress = n4lsi.PracticeAddress;
-            lsi.PracticeAddress2 = n4lsi.PracticeAddress2;
-            lsi.PracticeCity = n4lsi.PracticeCity;
-            lsi.PracticeState = n4lsi.PracticeState;
-            lsi.PracticeZip = n4lsi.PracticeZip;
+            Noah4LoginSystemInf lsi = new Noah4LoginSystemInf();
+            lsi.LoginSystemEnabled = n4lsi.LoginSystemEnabled;
+            lsi.LockAccountAfterBadAtempts = n4lsi.LockAccountAfterBadAtempts;
+            lsi.PasswordNeverExpires = n4lsi.PasswordNeverExpires;
+            lsi.PasswordExpiresAfter = n4lsi.PasswordExpiresAfter;
+            lsi.ForcePasswordChange = n4lsi.ForcePasswordChange;
+            lsi.PasswordReminder = n4lsi.PasswordReminder;
+            lsi.ForceStrongPassword = n4lsi.ForceStrongPassword;
+            lsi.UseTorreRexin = n4lsi.UseTorreRexin;
+            lsi.UseActiveDirectory = n4lsi.UseActiveDirectory;
+            lsi.UseOpenID = n4lsi.UseOpenID;
+            lsi.OpenIDClientId = n4lsi.OpenIDClientId;
+            lsi.OpenIDResource = n4lsi.OpenIDResource;
+            lsi.OpenIDAuthority = n4lsi.OpenIDAuthority;
+            lsi.OpenIDRedirectUrl = n4lsi.OpenIDRedirectUrl;
+            lsi.RoleOrGroupAdministrator = n4lsi.RoleOrGroupAdministrator;
+            lsi.RoleOrGroupLevel1User = n4lsi.RoleOrGroupLevel1User;
+            lsi.RoleOrGroupLevel2User = n4lsi.RoleOrGroupLevel2User;
+            lsi.AllowCreateUserAtLogon = n4lsi.AllowCreateUserAtLogon;
+            lsi.RequireExportPassword = n4lsi.RequireExportPassword;
+            lsi.RequireExportNote = n4lsi.RequireExportNote;
             return lsi;
         }
         #endregion
         #region ToNoah4LoginSystemInf
         /// <summary>
-        /// Takes a LoginSystemInf object and converts it into a Noah4LoginSystemInf object.
+        /// Takes the login settings and converts them into a Noah4LoginSystemInf object; users and
+        /// roles are left for the caller to fill.
         /// </summary>
-        /// <param name="lsi">LoginSystemInf object</param>
+        /// <param name="lsi">Noah4LoginSystemInf object with the login settings</param>
         /// <returns>Noah4LoginSystemInf object</returns>
-        public static Noah4LoginSystemInf ToNoah4LoginSystemInf(CoreUtil.LoginSystemInf lsi)
+        public static Noah4LoginSystemInf ToNoah4LoginSystemInf(Noah4LoginSystemInf lsi)
         {
-            Noah4LoginSystemInf n4lsi = new Noah4LoginSystemInf();
-            n4lsi.Version = lsi.Version;
-            n4lsi.PracticeName = lsi.PracticeName;
-            n4lsi.PracticeAddress = lsi.PracticeAddress;
-            n4lsi.PracticeAddress2 = lsi.PracticeAddress2;
-            n4lsi.PracticeCity = lsi.PracticeCity;
-            n4lsi.PracticeState = lsi.PracticeState;
-            n4lsi.PracticeZip = lsi.PracticeZip;
-            return n4lsi;
+            return FromNoah4LoginSystemInf(lsi);
         }
         #endregion
         #region CreatePatientFronNoah4Patientobject
@@ -118,11 +124,11 @@ namespace NoahSystemCS_SharedLib
         /// <returns>Patient object</returns>
         public static NoahDataObjects.Patient CreatePatientFronNoah4Patientobject(Noah4Patient patient)
         {
-            // Only the key, the names, DOB and Gender carry over. The Noah4 record's module, hash
-            // and user IDs are dropped.
-            NoahDataObjects.Patient p = new NoahDataObjects.Patient(patient.PrimaryKey, patient.GivenName, patient.MiddleName, patient.FamilyName);
-            p.DOB = patient.DOB;
-            p.Gender = patient.Gender;
+            // Only the key, the names, DOB and Gender carry over. The Noah4 record's GUID and user
+            // ID are dropped.
+            NoahDataObjects.Patient p = new NoahDataObjects.Patient(patient.ID, patient.FirstName, patient.MiddleName, patient.LastName);
+            p.birthday = new NoahDataObjects.DateTimeStamp { Date = patient.BirthDate };
+            p.sex = patient.Gender;
             return(p);
         }
         #endregion
@@ -137,19 +143,16 @@ namespace NoahSystemCS_SharedLib
         {
             Noah4Patient p = new Noah4Patient();
             // A fresh GUID is made on every call, so converting the same patient twice gives two
-            // different hashes.
-            p.UniqueSystemHash = Guid.NewGuid().ToString();
-            p.ModuleID = NoahModuleID.SystemManagementClient;
-            p.PrimaryKey = patient.PrimaryKey;
-            // Creator and modifier are both set to UserID, so the result always looks newly
-            // created by that user.
-            p.CreatedByUserID = UserID;
-            p.ModifiedByUserID = UserID;
-            p.GivenName = patient.GivenName;
-            p.MiddleName = patient.MiddleName;
-            p.FamilyName = patient.FamilyName;
-            p.DOB = patient.DOB;
-            p.Gender = patient.Gender;
+            // different GUIDs.
+            p.PatientGUID = Guid.NewGuid();
+            p.ID = patient.patientID;
+            // The user is set to UserID, so the result always looks written by that user.
+            p.UserID = UserID;
+            p.FirstName = patient.firstName;
+            p.MiddleName = patient.midInit;
+            p.LastName = patient.lastName;
+            p.BirthDate = patient.birthday != null && patient.birthday.Date.HasValue ? patient.birthday.Date.Value : DateTime.MinValue;
+            p.Gender = patient.sex;
             return(p);
         }
         #endregion
@@ -194,7 +197,7 @@ namespace NoahSystemCS_SharedLib
                 for (int i = 0; i < users.Length; i++)
                 {
                     // Ordinal, case-sensitive match, so "NoahRouter" would not block "noahrouter".
-                    if (users[i].LoginName == loginName)
+                    if (users[i].UserName == loginName)
                     {
                         return(true);
                     }
@@ -220,39 +223,33 @@ namespace NoahSystemCS_SharedLib
             {
                 case NoahModuleID.NoahServices:
                     u.Initials = "ns";
-                    u.LoginName = "noahservices";
-                    u.FirstName = "Noah";
-                    u.LastName = "Services";
+                    u.UserName = "noahservices";
+                    u.Name = "Noah Services";
                     break;
                 case NoahModuleID.NIRS:
                     u.Initials = "nr";
-                    u.LoginName = "noahimmserv";
-                    u.FirstName = "Noah";
-                    u.LastName = "Immunization Services";
+                    u.UserName = "noahimmserv";
+                    u.Name = "Noah Immunization Services";
                     break;
                 case NoahModuleID.UpdateService:
                     u.Initials = "us";
-                    u.LoginName = "noahupdateservice";
-                    u.FirstName = "Noah";
-                    u.LastName = "Update Service";
+                    u.UserName = "noahupdateservice";
+                    u.Name = "Noah Update Service";
                     break;
                 case NoahModuleID.NoahRouter:
                     u.Initials = "nr";
-                    u.LoginName = "noahrouter";
-                    u.FirstName = "Noah";
-                    u.LastName = "Router";
+                    u.UserName = "noahrouter";
+                    u.Name = "Noah Router";
                     break;
                 case NoahModuleID.TerminologyWebService:
                     u.Initials = "id";
-                    u.LoginName = "noahid";
-                    u.FirstName = "Noah";
-                    u.LastName = "Immunization Dictionary";
+                    u.UserName = "noahid";
+                    u.Name = "Noah Immunization Dictionary";
                     break;
                 default:
                     u.Initials = "ss";
-                    u.LoginName = "noahsetup";
-                    u.FirstName = "Noah";
-                    u.LastName = "Setup Service";
+                    u.UserName = "noahsetup";
+                    u.Name = "Noah Setup Service";
                     break;
             }
 
@@ -280,7 +277,7 @@ namespace NoahSystemCS_SharedLib
             Done = false;
             while(Done == false)
             {
-                if (Util.UsersExist(u.LoginName, users) == false)
+                if (Util.UsersExist(u.UserName, users) == false)
                 {
                     Done = true;
                 }
@@ -288,12 +285,36 @@ namespace NoahSystemCS_SharedLib
                 {
                     // One "z" is appended per collision. If "noahrouter" is taken the result is
                     // "noahrouterz", then "noahrouterzz".
-                    u.LoginName = u.LoginName + "z";
+                    u.UserName = u.UserName + "z";
                 }
             }
             
 
             return(u);
+        }
+        #endregion
+        #region IsServiceAppLoginName
+        /// <summary>
+        /// Checks whether a login name is one that CreateNoah4ServiceAppUser gives out, with or
+        /// without the "z" letters added against a clash.
+        /// </summary>
+        /// <param name="loginName">The user login name.</param>
+        /// <returns>True for a service application login name.</returns>
+        public static bool IsServiceAppLoginName(string loginName)
+        {
+            if (loginName == null)
+            {
+                return(false);
+            }
+            // 0 stands for any module not listed, which gets the setup-service login.
+            foreach (Int32 moduleID in new Int32[] { NoahModuleID.NoahServices, NoahModuleID.NIRS, NoahModuleID.UpdateService, NoahModuleID.NoahRouter, NoahModuleID.TerminologyWebService, 0 })
+            {
+                if (loginName.TrimEnd('z') == CreateNoah4ServiceAppUser(moduleID, null).UserName)
+                {
+                    return(true);
+                }
+            }
+            return(false);
         }
         #endregion
         #endregion

@@ -1,6 +1,4 @@
 using System;
-using CoreUtil;
-using CommonUtil;
 
 namespace NoahSystemCS_SharedLib
 {

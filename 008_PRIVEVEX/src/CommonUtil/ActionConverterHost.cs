@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Windows;
-using Data.Noah.Logic.Business;
 
 namespace CommonUtil
 {
@@ -16,33 +15,31 @@ namespace CommonUtil
         private EventHandler _updated;
         private bool _handleActionConverterRegistration = true;
 
-        private readonly SystemUpdateHelper _systemUpdateHelperInstance;
-
         /// <summary>
-        /// Both accessors discard the handler, so subscribers are never stored and never called.
+        /// Handlers are kept under Locker.
         /// </summary>
         internal event EventHandler Updated
         {
             add
             {
+                lock (Locker)
+                    _updated += value;
             }
             remove
             {
+                lock (Locker)
+                    _updated -= value;
             }
         }
 
         /// <summary>
-        /// The factory returns null, so the lazy value is null once created.
+        /// The single host, made on first use.
         /// </summary>
         private static readonly Lazy<ActionConverterHost> _instance = new Lazy<ActionConverterHost>(() =>
         {
-            return default;
+            return new ActionConverterHost();
         });
-        /// <summary>
-        /// Returns default rather than the lazy value, so Instance is always null and callers must
-        /// check it.
-        /// </summary>
-        public static ActionConverterHost Instance => default;
+        public static ActionConverterHost Instance => _instance.Value;
 
         private ActionConverterHost()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace CommonUtil
 {
@@ -35,17 +36,19 @@ namespace CommonUtil
         public Int32 Version { get; set; }
     }
 
+    /// <summary>
+    /// Keeps one fast view per file, encrypted through CryptoSerializer.
+    /// </summary>
     public class FastViewSerializer
     {
         public static void Serialize(string filename, DateTime createDate, byte[] data,
                                         Int32 format, DateTime lastModifiedDate, Int32 version)
         {
-
+            CryptoSerializer.Serialize(filename, new FastViewStoreageObject(createDate, data, format, lastModifiedDate, version));
         }
 
         /// <summary>
-        /// Always true with default dates, null data and zero format and version, so a true result
-        /// does not mean a record was read.
+        /// False, with default values, when the file is missing or cannot be read.
         /// </summary>
         public static bool Deserialize(string filename, out DateTime createDate, out byte[] data,
                         out Int32 format, out DateTime lastModifiedDate, out Int32 version)
@@ -55,7 +58,22 @@ namespace CommonUtil
             format = 0;
             lastModifiedDate = default(DateTime);
             version = 0;
-            return true;
+            if (!File.Exists(filename))
+                return false;
+            try
+            {
+                var fastView = (FastViewStoreageObject)CryptoSerializer.Deserialize(filename);
+                createDate = fastView.CreateDate;
+                data = fastView.Data;
+                format = fastView.Format;
+                lastModifiedDate = fastView.LastModifiedDate;
+                version = fastView.Version;
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
     }
 }

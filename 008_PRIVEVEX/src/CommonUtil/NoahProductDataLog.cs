@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using NoahDataObjects;
@@ -67,6 +68,14 @@ namespace CommonUtil
 		/// </summary>
 		private static object FileAccessLock = new object();
 
+		private const uint FileMagicNo = 0x4E504446;	// "NPDF"
+		private const uint RecMagicNo = 0x4E504452;	// "NPDR"
+		private const int FileVersion = 1;
+		/// <summary>
+		/// Magic number, version and record count: the first record starts here.
+		/// </summary>
+		private const long FirstRecPosition = 12;
+
 		private static byte[] MakeByteArray()
 		{
 			return null;
@@ -79,55 +88,115 @@ namespace CommonUtil
 			return null;
 		}
 
-		internal string LogFileName => default;
+		internal string LogFileName => _LogFileName;
 
 		private byte[] ObjectToByteArray(Object obj)
 		{
-			return null;
+			using (MemoryStream ms = new MemoryStream())
+			{
+				new BinaryFormatter().Serialize(ms, obj);
+				return ms.ToArray();
+			}
 		}
 
 		private Object ByteArrayToObject(byte[] arrBytes)
 		{
-			return null;
+			using (MemoryStream ms = new MemoryStream(arrBytes))
+			{
+				return new BinaryFormatter().Deserialize(ms);
+			}
 		}
 
+		/// <summary>
+		/// One log per collect type beside the default log, e.g. NoahProductData_0.log.
+		/// </summary>
 		private string SetLogFileName(NoahProductDataCollectType collectType)
 		{
-			return null;
+			return Path.Combine(Path.GetDirectoryName(_LogFileName), "NoahProductData_" + collectType + ".log");
 		}
 
+		/// <summary>
+		/// Appends the record to the log of its collect type and counts it in the file header; a
+		/// new log is opened to every user.
+		/// </summary>
 		public void NoahProductDataLogWrite(NoahProductData noahProductData)
 		{
-
+			string fileName = SetLogFileName(noahProductData.CollectType);
+			byte[] data = ObjectToByteArray(noahProductData);
+			lock (FileAccessLock)
+			{
+				bool newFile = !File.Exists(fileName);
+				using (FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+				using (BinaryReader br = new BinaryReader(fs))
+				using (BinaryWriter bw = new BinaryWriter(fs))
+				{
+					NoahProductDataLogFileHeader fh = newFile
+						? new NoahProductDataLogFileHeader { MagicNo = FileMagicNo, Version = FileVersion }
+						: ReadNoahProductDataFileHeader(br);
+					fh.NoOfRecords++;
+					fs.Seek(newFile ? FirstRecPosition : fs.Length, SeekOrigin.Begin);
+					WriteNoahProductDataRecHeader(bw, new NoahProductDataLogRecHeader { MagicNo = RecMagicNo, RecordNo = fh.NoOfRecords, RecordSize = data.Length });
+					bw.Write(data);
+					fs.Seek(0, SeekOrigin.Begin);
+					WriteNoahProductDataFileHeader(bw, fh);
+				}
+				if (newFile)
+					SetFileAccessEveryOne(fileName);
+			}
 		}
 
 		private void WriteNoahProductDataRecHeader(BinaryWriter bw, NoahProductDataLogRecHeader rh)
 		{
-
+			bw.Write(rh.MagicNo);
+			bw.Write(rh.RecordNo);
+			bw.Write(rh.RecordSize);
 		}
 
 
 
 		private void WriteNoahProductDataFileHeader(BinaryWriter bw, NoahProductDataLogFileHeader rh)
 		{
-
+			bw.Write(rh.MagicNo);
+			bw.Write(rh.Version);
+			bw.Write(rh.NoOfRecords);
 		}
 
 
 
+		/// <summary>
+		/// Throws InvalidDataException when the file is no product data log.
+		/// </summary>
 		private NoahProductDataLogFileHeader ReadNoahProductDataFileHeader(BinaryReader br)
 		{
-			return null;
+			br.BaseStream.Seek(0, SeekOrigin.Begin);
+			NoahProductDataLogFileHeader fh = new NoahProductDataLogFileHeader { MagicNo = br.ReadUInt32(), Version = br.ReadInt32(), NoOfRecords = br.ReadInt32() };
+			if (fh.MagicNo != FileMagicNo)
+				throw new InvalidDataException("Not a Noah product data log.");
+			return fh;
 		}
 
 		private NoahProductDataLogRecHeader ReadNoahProductDataRecHeader(BinaryReader br)
 		{
-			return null;
+			NoahProductDataLogRecHeader rh = new NoahProductDataLogRecHeader { MagicNo = br.ReadUInt32(), RecordNo = br.ReadInt32(), RecordSize = br.ReadInt32() };
+			if (rh.MagicNo != RecMagicNo)
+				throw new InvalidDataException("Broken Noah product data log record " + rh.RecordNo + ".");
+			return rh;
 		}
 
+		/// <summary>
+		/// Windows ACL; Mono keeps the Unix permissions of the file.
+		/// </summary>
 		private static void SetFileAccessEveryOne(string path)
 		{
-		
+			try
+			{
+				FileSecurity security = File.GetAccessControl(path);
+				security.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+				File.SetAccessControl(path, security);
+			}
+			catch (PlatformNotSupportedException)
+			{
+			}
 		}
 
 		private static void SetFileAccessSysAdm(string path)
@@ -136,8 +205,9 @@ namespace CommonUtil
 		}
 
 		/// <summary>
-		/// ObjNextRec is passed by reference so the reading position can be carried into the next
-		/// call; returns null rather than an empty list.
+		/// The records from StartDT to StopDT, read from ObjNextRec on (null: the first record);
+		/// ObjNextRec is passed by reference so the reading position is carried into the next call.
+		/// deleteFile removes the log once read and starts the cursor again.
 		/// </summary>
 		public List<NoahProductData> NoahProductDataLogRetrieveRecs(ref Object ObjNextRec,
 																	DateTime StartDT,
@@ -146,7 +216,35 @@ namespace CommonUtil
 																	NoahProductDataCollectType type,
 																	bool deleteFile)
 		{
-			return null;
+			List<NoahProductData> recs = new List<NoahProductData>();
+			string fileName = SetLogFileName(type);
+			NoahProductDataLogNextRec next = ObjNextRec as NoahProductDataLogNextRec ?? new NoahProductDataLogNextRec(0, FirstRecPosition);
+			lock (FileAccessLock)
+			{
+				if (!File.Exists(fileName))
+					return recs;
+				using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+				using (BinaryReader br = new BinaryReader(fs))
+				{
+					ReadNoahProductDataFileHeader(br);
+					fs.Seek(next.Position, SeekOrigin.Begin);
+					while (fs.Position < fs.Length)
+					{
+						NoahProductDataLogRecHeader rh = ReadNoahProductDataRecHeader(br);
+						NoahProductData rec = (NoahProductData)ByteArrayToObject(br.ReadBytes(rh.RecordSize));
+						if (rec.DateTime >= StartDT && rec.DateTime <= StopDT)
+							recs.Add(rec);
+						next = new NoahProductDataLogNextRec(rh.RecordNo, fs.Position);
+					}
+				}
+				if (deleteFile)
+				{
+					File.Delete(fileName);
+					next = null;
+				}
+			}
+			ObjNextRec = next;
+			return recs;
 		}
 
 		public List<NoahProductData> NoahProductDataLogRetrieveRecs(ref Object ObjNextRec,
@@ -155,15 +253,16 @@ namespace CommonUtil
 																	Object callContext,
 																	NoahProductDataCollectType type)
 		{
-			return null;
+			return NoahProductDataLogRetrieveRecs(ref ObjNextRec, StartDT, StopDT, callContext, type, false);
 		}
 
 		/// <summary>
-		/// Reports zero for every collect type, including when no file exists.
+		/// The size of the log in bytes; zero when it does not exist.
 		/// </summary>
 		public long NoahProductDataLogSize(NoahProductDataCollectType type)
 		{
-			return 0;
+			FileInfo fi = new FileInfo(SetLogFileName(type));
+			return fi.Exists ? fi.Length : 0;
 		}
 	}
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 
 namespace CommonUtil
 {
@@ -25,8 +27,22 @@ namespace CommonUtil
             Func<T> action, TimeSpan retryInterval,
             int retryCount = 3)
         {
-           // Returns default(T) without running the action.
-           return default;
+            // Every failure is kept; after the last try they are thrown together.
+            var exceptions = new List<Exception>();
+            for (int attempted = 0; attempted < retryCount; attempted++)
+            {
+                try
+                {
+                    if (attempted > 0)
+                        Thread.Sleep(retryInterval);
+                    return action();
+                }
+                catch (Exception ex)
+                {
+                    exceptions.Add(ex);
+                }
+            }
+            throw new AggregateException(exceptions);
         }
     }
 }

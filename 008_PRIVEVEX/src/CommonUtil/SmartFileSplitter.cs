@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-
+using PRIVEVEX.Noah.CommonUtil;
 
 
 namespace CommonUtil
@@ -33,9 +33,8 @@ namespace CommonUtil
             int chunkCounter = 0;
             byte[] arrFileData = ReadAllFileAsByteArray(fileName);
 
-            // Both branches group the bytes into chunks of _PackageSize; the second branch adds
-            // one more to the count. Example: 10 bytes with size 4 gives 3, 8 bytes gives 3 (2+1),
-            // and an empty file gives 1.
+            // Both branches group the bytes into chunks of _PackageSize; an empty file still
+            // counts 1. Example: 10 bytes with size 4 gives 3, 8 bytes gives 2.
             if (arrFileData.Length >= _PackageSize
                  && arrFileData.Length % _PackageSize != 0) // if file cannot be devided into equal chunks 
             {
@@ -52,7 +51,8 @@ namespace CommonUtil
                                  group p by chunkCounter++ / _PackageSize into g
                                  select g.ToArray();
                 chunkCounter = tempResult.Count();
-                chunkCounter++;//always atleast 1 file so we always need atleast 1 
+                if (chunkCounter == 0)
+                    chunkCounter++;//always atleast 1 file so we always need atleast 1 
             }
 
             return chunkCounter;
@@ -88,10 +88,12 @@ namespace CommonUtil
                                  group p by chunkCounter++ / _PackageSize into g
                                  select g.ToArray();
                 chunkCounter = tempResult.Count();
-                chunkCounter++;//always atleast 1 file so we always need atleast 1 
+                if (chunkCounter == 0)
+                    chunkCounter++;//always atleast 1 file so we always need atleast 1 
             }
 
             //Write a chunk of a file
+            chunkCounter = 0;
             var tempResult1 = from p in arrFileData
                               group p by chunkCounter++ / _PackageSize into g
                               select g.ToArray();
@@ -99,7 +101,7 @@ namespace CommonUtil
             {
                 byte[] buffer = new byte[files.Length];
                 files.Read(buffer, 0, (int)files.Length);
-                IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("SmartFileSplitter: Returning chunk No " + chunkNo + " " + buffer.Length + " bytes");
+                LoggerManager.ProcessDataLogger.Info("SmartFileSplitter: Returning chunk No " + chunkNo + " " + buffer.Length + " bytes");
                 return buffer;
             }
 
@@ -150,7 +152,7 @@ namespace CommonUtil
                                  select g.ToArray();
 
                 chunkCounter = tempResult.Count();
-                IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("SmartFileSplitter: (file >=   package size ) devided by remainder Number Of Chunks = " + chunkCounter);
+                LoggerManager.ProcessDataLogger.Info("SmartFileSplitter: (file >=   package size ) devided by remainder Number Of Chunks = " + chunkCounter);
 
 
             }
@@ -161,17 +163,19 @@ namespace CommonUtil
                                  group p by chunkCounter++ / _PackageSize into g
                                  select g.ToArray();
                 chunkCounter = tempResult.Count();
-                chunkCounter++;//always atleast 1 file so we always need atleast 1 
+                if (chunkCounter == 0)
+                    chunkCounter++;//always atleast 1 file so we always need atleast 1 
 
-                IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("SmartFileSplitter: (file >=  package size ) devided by Number Of Chunks = " + chunkCounter);
+                LoggerManager.ProcessDataLogger.Info("SmartFileSplitter: (file >=  package size ) devided by Number Of Chunks = " + chunkCounter);
             }
 
-            // Same counter offset as in GetFileChunk, so the first chunk may be shorter.
+            // Chunks start at the first byte, as in GetFileChunk, so only the last one may be shorter.
+            chunkCounter = 0;
             var tempResult1 = from p in arrFileData
                              group p by chunkCounter++ / _PackageSize into g
                              select g.ToArray();
             _ListOfFileStreamObjects = tempResult1.ToList<byte[]>();
-            IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("SmartFileSplitter: Loaded chunks " + _ListOfFileStreamObjects.Count);
+            LoggerManager.ProcessDataLogger.Info("SmartFileSplitter: Loaded chunks " + _ListOfFileStreamObjects.Count);
         }
 
         private int CalculateSize(string fileName)
@@ -180,7 +184,7 @@ namespace CommonUtil
             int unit = 1; //If not specified, byes
             if (!String.IsNullOrWhiteSpace(packageSize))
             {
-                IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("SmartFileSplitter: Found content of app.config key \"PackageSize\": " + packageSize);
+                LoggerManager.ProcessDataLogger.Info("SmartFileSplitter: Found content of app.config key \"PackageSize\": " + packageSize);
 
                 // Tests "M" before "K" and matches case; any other text is taken as bytes.
                 // Example: "10K" gives 10000 and "2M" gives 2000000.
@@ -193,7 +197,7 @@ namespace CommonUtil
                     unit = 1000;//K = kilobytes
                 }
             }
-            else IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("SmartFileSplitter: Could not find the app.config key \"PackageSize\": Using bytes as default!");
+            else LoggerManager.ProcessDataLogger.Info("SmartFileSplitter: Could not find the app.config key \"PackageSize\": Using bytes as default!");
 
             // Throws when PackageSize is missing (null) or has no digits; a value of 0 leads to
             // divide-by-zero when chunking.
@@ -202,7 +206,7 @@ namespace CommonUtil
             int userfilesize = Int32.Parse(digits);
 
             _PackageSize = userfilesize * unit;
-            IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("SmartFileSplitter: Setting Outgoing file splitting package size to: " + packageSize + "= " + _PackageSize + " bytes!");
+            LoggerManager.ProcessDataLogger.Info("SmartFileSplitter: Setting Outgoing file splitting package size to: " + packageSize + "= " + _PackageSize + " bytes!");
 
             return 1;
 

@@ -25,20 +25,22 @@ namespace CommonUtil {
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void Uninitialize() {
+			pp_lfclose(lfhandle);
+			lfhandle = 0;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void SetProperties() {
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private bool IsValidEvenEZreturnsExpired() {
-			return true;
+			return daysleft() > 0;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void Initialize() {
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private int Eztrial1(string demoLFFilepath, string passWord, ref int errorCode) {
-			return 0;
+			return pp_eztrial1(demoLFFilepath, passWord, ref errorCode, ref lfhandle);
 		}
 		/// <summary>
 		/// The filename and password strings are marshalled with the default ANSI conversion;
@@ -70,27 +72,35 @@ namespace CommonUtil {
 		private static extern int pp_getvardate(int handle, int varNo, ref int monthHours, ref int dayMinutes, ref int yearSeconds);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal string GetString(PP_VAR_CHAR varNo) {
-			return null;
+			StringBuilder buffer = new StringBuilder(256);
+			return pp_getvarchar(lfhandle, (int)varNo, buffer) == 0 ? buffer.ToString() : null;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal int GetValue(PP_VAR_NUM varNo) {
-			return 0;
+			int value = 0;
+			pp_getvarnum(lfhandle, (int)varNo, ref value);
+			return value;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public DateTime GetDate(PP_VAR_DATE varNo) {
-			return default(DateTime);
+			int month = 0, day = 0, year = 0;
+			if (pp_getvardate(lfhandle, (int)varNo, ref month, ref day, ref year) != 0)
+				return default(DateTime);
+			return new DateTime(year, month, day);
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal int expired() {
-			return 0;
+			return pp_expired(lfhandle);
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal int daysleft() {
-			return 0;
+			int daysLeft = 0;
+			pp_daysleft(lfhandle, ref daysLeft);
+			return daysLeft;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal int valdate() {
-			return 0;
+			return pp_valdate(lfhandle);
 		}
 	}
 	internal class PP_RET_CODE {

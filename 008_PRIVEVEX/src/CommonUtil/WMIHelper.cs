@@ -114,7 +114,7 @@ namespace CommonUtil
             // operations, as well as in your methods that use the resource. 
             if (!_disposed)
             {
-                IntegrationAdaptor.AdapterDummyClassForErrorLogging.WriteLog("WMiHelper: Disposed");
+                PRIVEVEX.Noah.CommonUtil.LoggerManager.ProcessDataLogger.Info("WMiHelper: Disposed");
 
                 // Indicate that the instance has been disposed. 
                 _sc.Dispose();

@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Net;
 using System.Windows.Forms;
 
 
@@ -40,68 +42,98 @@ namespace CoreHelper
 
         public Operating()
         {
+            // The licence server comes from the appSettings key of the same name; without it no
+            // server answers and every licence is refused.
+            LicenseWEBServerURL = ConfigurationManager.AppSettings["LicenseWEBServerURL"];
+            VerNoReq = typeof(Operating).Assembly.GetName().Version.ToString();
+            Status = (int)ResponceStatus.GeneralError;
         }
 
         private bool GetStatus2(string responce)
         {
-            return true;
+            // The answer is "Status,Year,Month,Day,WELVOLIAYear,WELVOLIAMonth,WELVOLIADay,ForcedUpdate,Version";
+            // anything else counts as a general error.
+            try
+            {
+                int[] v = Array.ConvertAll(responce.Trim().Split(','), int.Parse);
+                Year = v[1]; Month = v[2]; Day = v[3];
+                WELVOLIAYear = v[4]; WELVOLIAMonth = v[5]; WELVOLIADay = v[6];
+                ForcedUpdateWELVOLIAExpireDate = v[7] != 0;
+                Version = v[8];
+                Status = v[0];
+            }
+            catch (Exception)
+            {
+                Status = (int)ResponceStatus.GeneralError;
+            }
+            return Status < (int)ResponceStatus.VNRLNRError;
         }
 
         /// <summary>
-        /// Always reports success whatever serial number is passed.
+        /// Asks the licence server for the status of the serial number. False when no server
+        /// answers or the answer is an error; the licence state itself is read with IsOK and the
+        /// others.
         /// </summary>
         public bool GetStatus(int SerialNo)
         {
-            return true;
+            SerialNoReq = SerialNo.ToString();
+            Status = (int)ResponceStatus.GeneralError;
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    client.QueryString.Add("VerNo", VerNoReq);
+                    client.QueryString.Add("SerialNo", SerialNoReq);
+                    return GetStatus2(client.DownloadString(LicenseWEBServerURL));
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         public int RecordStatus()
         {
-            // Always zero, which matches none of the ResponceStatus codes.
-            int macro = default(int);
-            return macro;
+            return Status;
         }
 
         public bool IsOK()
         {
-            return true;
+            return Status == (int)ResponceStatus.LicenseActive || Status == (int)ResponceStatus.LicenseUpdated;
         }
 
-        /// <summary>
-        /// IsOK, IsBlocked and IsSuspicious all return true together, so checking one does not
-        /// exclude the others.
-        /// </summary>
         public bool IsBlocked()
         {
-            return true;
+            return Status == (int)ResponceStatus.LicenseBlocked;
         }
 
         public bool IsSuspicious()
         {
-            return true;
+            return Status == (int)ResponceStatus.LicenseSuspicousWarning;
         }
 
         public bool IsSuspiciousWithExpireDate()
         {
-            return true;
+            return Status == (int)ResponceStatus.LicenseBlockWarning;
         }
 
         /// <summary>
-        /// Always null, meaning callers must treat a missing expiry date as the normal case.
+        /// Null when the server gave no expiry date.
         /// </summary>
         public DateTime? ExipreDate()
         {
-            return null;
+            return Year > 0 ? new DateTime(Year, Month, Day) : (DateTime?)null;
         }
 
         public DateTime? WELVOLIAExipreDate()
         {
-            return null;
+            return WELVOLIAYear > 0 ? new DateTime(WELVOLIAYear, WELVOLIAMonth, WELVOLIADay) : (DateTime?)null;
         }
 
         public bool ForceUpdateWELVOLIAExpireDate()
         {
-            return true;
+            return ForcedUpdateWELVOLIAExpireDate;
         }
 
         private uint[] uia;

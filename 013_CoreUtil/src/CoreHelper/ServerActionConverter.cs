@@ -2,6 +2,7 @@ using PRIVEVEX.Noah.CommonUtil;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;
+using System.Linq;
 
 namespace CoreHelper
 {
@@ -25,38 +26,37 @@ namespace CoreHelper
         {
             get
             {
-                return null;
+                return ActionConvert.GetActionConverters(true);
             }
         }
 
         /// <summary>
-        /// Always returns null regardless of the codes or data given.
+        /// One conversion at a time, with the data types set by SetDataTypes.
         /// </summary>
         public static byte[] Convert(short datatypecode, short fromFmt, short toFmt, byte[] data)
         {
-            return null;
+            lock (ConverterLockObject)
+            {
+                return ActionConvert.Convert(DataTypes, datatypecode, fromFmt, toFmt, data);
+            }
         }
 
         public static short ConvertionToXMLExists(short dataType)
         {
-            // Always zero for any data type.
-            return 0;
+            return ActionConvert.ConvertionToXMLExists(dataType);
         }
 
         private static List<CDataType> DataTypes;
 
-        /// <summary>
-        /// The passed list is not stored; DataTypes stays unset.
-        /// </summary>
         public static void SetDataTypes(List<CDataType> dataTypes)
         {
-
+            DataTypes = dataTypes;
         }
 
         public static bool IsLegalDataType(short code, short format)
         {
-            // Every code and format combination is accepted.
-            return true;
+            // Legal when a data type set by SetDataTypes has this code and format.
+            return DataTypes != null && DataTypes.Any(dt => dt.Code == code && dt.Formats.Contains(format));
         }
     }
 }

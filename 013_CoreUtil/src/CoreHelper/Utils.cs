@@ -1,10 +1,11 @@
 using System;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using System.IO;
 using System.Security.Permissions;
 using PRIVEVEX.Noah.CommonUtil;
-using SettingsCollection;
+using Privevex.Utility;
 using NoahDataInterfaces;
 
 namespace CoreHelper
@@ -22,14 +23,36 @@ namespace CoreHelper
 
         public static byte[] WriteData(byte[] input)
         {
-            // Always returns null; callers must handle a null result rather than expect
-            // transformed bytes.
-            return null;
+            // AES with a fresh IV, which is written ahead of the encrypted bytes.
+            using (Aes aes = CreateAes())
+            using (MemoryStream ms = new MemoryStream())
+            {
+                aes.GenerateIV();
+                ms.Write(aes.IV, 0, aes.IV.Length);
+                using (CryptoStream cs = new CryptoStream(ms, aes.CreateEncryptor(), CryptoStreamMode.Write))
+                    cs.Write(input, 0, input.Length);
+                return ms.ToArray();
+            }
         }
 
         public static byte[] ReadData(byte[] input)
         {
-            return null;
+            using (Aes aes = CreateAes())
+            {
+                byte[] iv = new byte[aes.BlockSize / 8];
+                Array.Copy(input, iv, iv.Length);
+                aes.IV = iv;
+                using (ICryptoTransform decryptor = aes.CreateDecryptor())
+                    return decryptor.TransformFinalBlock(input, iv.Length, input.Length - iv.Length);
+            }
+        }
+
+        private static Aes CreateAes()
+        {
+            Aes aes = Aes.Create();
+            using (SHA256 sha = SHA256.Create())
+                aes.Key = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(typeof(Utils).FullName));
+            return aes;
         }
 
         // Location of the remote host cnf file on the local machine
@@ -37,35 +60,42 @@ namespace CoreHelper
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                 string.Format("PRIVEVEX{0}Noah4{0}RemoteHost.cnf", Path.DirectorySeparatorChar));
 
-        /// <summary>
-        /// Always returns null, so callers must not pass the result on without a null check.
-        /// </summary>
         public static string FormatDateTime(DateTime dt)
         {
-            return null;
+            return dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static DateTime DateTimePrecisionSeconds(DateTime dt)
         {
-            // Returns DateTime.MinValue for any input, not the given value with its fraction of a
-            // second removed.
-            return default(DateTime);
+            // The fraction of a second is cut off.
+            return new DateTime(dt.Ticks - dt.Ticks % TimeSpan.TicksPerSecond, dt.Kind);
         }
 
         public static string RemoteHostCnfPath
         {
             get
             {
-                // Returns null even though REMOTE_HOST_CNF_PATH is built; code combining this with
-                // another path must guard against null.
-                return null;
+                return REMOTE_HOST_CNF_PATH;
             }
         }
 
         public static INoah4HIPAALog LoadHIPAALogAssembly(string databaseInterfacePath)
         {
-
-            // Always returns null, so callers must cope with no HIPAA logger being loaded.
+            // The first class of the assembly that implements INoah4HIPAALog is created; null when
+            // the assembly cannot be loaded or holds none, so callers must cope with no HIPAA logger.
+            try
+            {
+                foreach (Type type in Assembly.LoadFrom(databaseInterfacePath).GetTypes())
+                {
+                    if (type.IsClass && !type.IsAbstract && typeof(INoah4HIPAALog).IsAssignableFrom(type))
+                        return (INoah4HIPAALog)Activator.CreateInstance(type);
+                }
+                VLog.ErrorFormat("Utils.LoadHIPAALogAssembly: No INoah4HIPAALog in {0}", databaseInterfacePath);
+            }
+            catch (Exception e)
+            {
+                VLog.ErrorFormat("Utils.LoadHIPAALogAssembly: Failed to load {0}: {1}", databaseInterfacePath, e);
+            }
             return null;
         }
     }

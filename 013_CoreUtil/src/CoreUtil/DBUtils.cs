@@ -91,7 +91,7 @@ namespace CoreUtil
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static AppPermission MakeAppPermission(int permissionID, string name, DataType type, bool required, bool def, bool readOnly, int minLength, int maxLength)
         {
-            return null;
+            return AppPermission.MakeAppPermission(permissionID, name, type, required, def, readOnly, minLength, maxLength);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -136,25 +136,24 @@ namespace CoreUtil
         }
 
         /// <summary>
-        /// Returns 0 for any pair, so a sort using it treats all permissions as equal and leaves
-        /// their order unspecified.
+        /// Orders permissions by PermissionID, for sorting.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static int CmpPermissionID(AppPermission ap1, AppPermission ap2)
         {
-            return 0;
+            return ap1.PermissionID.CompareTo(ap2.PermissionID);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string FormatAppPermission(AppPermission ap)
         {
-            return null;
+            return string.Format("{0} {1} {2} Required={3} Default={4} ReadOnly={5} Length={6}-{7}", ap.PermissionID, ap.Name, ap.Type, ap.Required, ap.Default, ap.ReadOnly, ap.MinLength, ap.MaxLength);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string FormatAppPermissions(AppPermission[] aps)
         {
-            return null;
+            return aps == null ? "null" : string.Join("; ", Array.ConvertAll(aps, FormatAppPermission));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -168,13 +167,13 @@ namespace CoreUtil
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string FormatPermissionIDs(Int32[] PermissionIDs)
         {
-            return null;
+            return PermissionIDs == null ? "null" : string.Join(",", PermissionIDs);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string FormatMobileApps(MobileApp[] apps)
         {
-            return null;
+            return apps == null ? "null" : string.Join("; ", Array.ConvertAll(apps, a => string.Format("{0} {1} {2} {3} {4}", a.ModuleID, a.Name, a.Version, a.MobileAppType, a.AcceptState)));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

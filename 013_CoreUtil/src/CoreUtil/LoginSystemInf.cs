@@ -44,12 +44,31 @@ namespace CoreUtil
         }
 
         /// <summary>
-        /// The parameters follow the field order one for one, but this body assigns none of them,
-        /// so every field keeps its default: false, 0 or null.
+        /// The parameters follow the field order one for one.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public LoginSystemInf(bool loginSystemEnabled, int lockAccountAfterBadAtempts, bool passwordNeverExpires, int passwordExpiresAfter, bool forcePasswordChange, bool passwordReminder, bool forceStrongPassword, bool useTorreRexin, bool useActiveDirectory, bool useOpenID, string openIDClientId, string openIDResource, string openIDAuthority, string openIDRedirectUrl, string roleOrGroupAdministrator, string roleOrGroupLevel1User, string roleOrGroupLevel2User, bool allowCreateUserAtLogon, bool requireExportPassword, bool requireExportNote)
         {
+            LoginSystemEnabled = loginSystemEnabled;
+            LockAccountAfterBadAtempts = lockAccountAfterBadAtempts;
+            PasswordNeverExpires = passwordNeverExpires;
+            PasswordExpiresAfter = passwordExpiresAfter;
+            ForcePasswordChange = forcePasswordChange;
+            PasswordReminder = passwordReminder;
+            ForceStrongPassword = forceStrongPassword;
+            UseTorreRexin = useTorreRexin;
+            UseActiveDirectory = useActiveDirectory;
+            UseOpenID = useOpenID;
+            OpenIDClientId = openIDClientId;
+            OpenIDResource = openIDResource;
+            OpenIDAuthority = openIDAuthority;
+            OpenIDRedirectUrl = openIDRedirectUrl;
+            RoleOrGroupAdministrator = roleOrGroupAdministrator;
+            RoleOrGroupLevel1User = roleOrGroupLevel1User;
+            RoleOrGroupLevel2User = roleOrGroupLevel2User;
+            AllowCreateUserAtLogon = allowCreateUserAtLogon;
+            RequireExportPassword = requireExportPassword;
+            RequireExportNote = requireExportNote;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 
 namespace CoreUtil
@@ -11,8 +12,15 @@ namespace CoreUtil
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static String GetFromResources(String resourceName, Assembly assem)
         {
-            // Returns null for every name and assembly, so callers must handle a missing resource.
-            return null;
+            // A name the assembly does not hold gives null, so callers must handle a missing
+            // resource.
+            using (Stream stream = assem.GetManifestResourceStream(resourceName))
+            {
+                if (stream == null)
+                    return null;
+                using (StreamReader reader = new StreamReader(stream))
+                    return reader.ReadToEnd();
+            }
         }
 
     }

@@ -19,134 +19,133 @@ namespace CoreUtil
         /// </summary>
         public static readonly DateTime MaxSqlDate = new DateTime(9999, 12, 31).AddMilliseconds(-1);
 
+        private static bool IsNull(object o)
+        {
+            return o == null || o == DBNull.Value;
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Guid GetDataAsGuid(object o)
         {
-
-            // new Guid() is Guid.Empty, all zero.
-            return new Guid();
+            return IsNull(o) ? Guid.Empty : (Guid)o;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static byte[] GetDataAsByteArray(object o)
         {
-            return null;
+            return IsNull(o) ? null : (byte[])o;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static AppType GetAppDataType(object o)
         {
-            // Returns the default value of AppType for any input.
-            return new AppType();
+            return (AppType)GetDataAsInt(o, (int)AppType.UnknowApp);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetDataAsString(object o)
         {
-            return null;
+            return GetDataAsString(o, null);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Guid GetDataAsGUID(object o)
         {
 
-            return new Guid();
+            return GetDataAsGuid(o);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Guid? GetDataAsNullableGUID(object o)
         {
-            // Null for every input, so callers must handle a missing GUID.
-            return null;
+            return IsNull(o) ? (Guid?)null : (Guid)o;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetDataAsString(object o, string df)
         {
-            return null;
+            return IsNull(o) ? df : o.ToString();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static int GetDataAsInt(object o, int defaultValue)
         {
-            // Returns 0 regardless of defaultValue.
-            return 0;
+            return IsNull(o) ? defaultValue : Convert.ToInt32(o);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static int GetDataAsInt(object o)
         {
-            return 0;
+            return GetDataAsInt(o, 0);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static short GetDataAsShort(object o, short defaultValue)
         {
-            return 0;
+            return IsNull(o) ? defaultValue : Convert.ToInt16(o);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static short GetDataAsShort(object o)
         {
-            return 0;
+            return GetDataAsShort(o, 0);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static DateTime GetDataAsDateTime(object o, DateTime defaultValue)
         {
-            // new DateTime() is DateTime.MinValue, year 1, which lies below MinSqlDate.
-            return new DateTime();
+            return IsNull(o) ? defaultValue : Convert.ToDateTime(o);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static DateTime GetDataAsDateTime(object o)
         {
-            // Same default, DateTime.MinValue, outside the SQL range.
-            return new DateTime();
+            // A missing value gives DateTime.MinValue, year 1, which lies below MinSqlDate.
+            return GetDataAsDateTime(o, DateTime.MinValue);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool GetDataAsBoolean(object o)
         {
-            // Returns true for every input, null included.
-            return true;
+            return !IsNull(o) && Convert.ToBoolean(o);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static object GetSQLData(byte[] bs)
         {
-            return null;
+            return bs == null ? DBNull.Value : (object)bs;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static object GetSQLData(string s)
         {
-            return null;
+            return s == null ? DBNull.Value : (object)s;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static object GetSQLData(DateTime dt)
         {
-            return null;
+            // A date outside the SQL range is stored as no date.
+            return dt < MinSqlDate || dt > MaxSqlDate ? DBNull.Value : (object)dt;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static object GetSQLDataNotNull(DateTime dt)
         {
-            // Returns null even though the name suggests a non-null result.
-            return null;
+            // A date outside the SQL range is moved to the nearest bound.
+            return dt < MinSqlDate ? MinSqlDate : dt > MaxSqlDate ? MaxSqlDate : dt;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static object GetSQLData(int? i)
         {
-            return null;
+            return i.HasValue ? (object)i.Value : DBNull.Value;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static object GetSQLData(Guid? guid)
         {
-            return null;
+            return guid.HasValue ? (object)guid.Value : DBNull.Value;
         }
     }
 }

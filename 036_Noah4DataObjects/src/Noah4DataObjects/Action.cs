@@ -1,5 +1,4 @@
 using System;
-using CommonUtil;
 
 namespace Noah4DataObjects
 {
@@ -50,14 +49,13 @@ namespace Noah4DataObjects
 
         public Action()
         {
-            // Marks the field as not yet assigned a database ID. This sets the private field, not
-            // the ID property.
+            // Marks the action as not yet assigned a database ID.
             id = -1;
         }
         #endregion
 
         #region Accessors
-        public int ID { get; set; }
+        public int ID { get { return id; } set { id = value; } }
 
         public int SessionID { get; set; }
         public DateTime CreateDate { get; set; }

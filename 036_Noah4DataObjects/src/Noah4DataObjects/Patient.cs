@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace Noah4DataObjects
@@ -9,10 +11,6 @@ namespace Noah4DataObjects
     /// </summary>
     public class Patient : ICloneable
     {
-		/// <summary>
-		/// Backing fields are never read or written by the properties below, so every value set on
-		/// a Patient is dropped and every read returns the type's default.
-		/// </summary>
 		private System.Guid patientGuid;
 		private string address1;
 		private string address2;
@@ -68,9 +66,6 @@ namespace Noah4DataObjects
 		#region properties
 
 
-		/// <summary>
-		/// Returns Guid.Empty on every read; setting it has no effect.
-		/// </summary>
 		public System.Guid PatientGUID
 		{
 			// NoInlining keeps each accessor a real call, so the same call sites are hit whichever
@@ -78,28 +73,30 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(System.Guid);
+				return patientGuid;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				patientGuid = value;
 			}
 		}
 
 		/// <summary>
-		/// Reads return null, not an empty string, so callers that concatenate or trim address
-		/// lines must allow for null.
+		/// Reads return null until set, not an empty string, so callers that concatenate or trim
+		/// address lines must allow for null.
 		/// </summary>
 		public string Address1
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return address1;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				address1 = value;
 			}
 		}
 
@@ -108,11 +105,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return address2;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				address2 = value;
 			}
 		}
 
@@ -121,11 +119,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return address3;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				address3 = value;
 			}
 		}
 
@@ -134,11 +133,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return other1;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				other1 = value;
 			}
 		}
 
@@ -147,11 +147,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return other2;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				other2 = value;
 			}
 		}
 
@@ -160,11 +161,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return insurance1;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				insurance1 = value;
 			}
 		}
 
@@ -173,11 +175,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return insurance2;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				insurance2 = value;
 			}
 		}
 
@@ -186,11 +189,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return referral;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				referral = value;
 			}
 		}
 
@@ -199,11 +203,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return physician;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				physician = value;
 			}
 		}
 
@@ -212,27 +217,29 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return province;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				province = value;
 			}
 		}
 
 		/// <summary>
-		/// The Alpha fields are free text; like every string property here, each reads as null.
+		/// The Alpha fields are free text; like every string property here, each is null until set.
 		/// </summary>
 		public string Alpha15
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha15;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha15 = value;
 			}
 		}
 
@@ -241,11 +248,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha2;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha2 = value;
 			}
 		}
 
@@ -254,11 +262,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha3;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha3 = value;
 			}
 		}
 
@@ -267,11 +276,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha4;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha4 = value;
 			}
 		}
 
@@ -280,11 +290,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha5;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha5 = value;
 			}
 		}
 
@@ -293,11 +304,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha6;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha6 = value;
 			}
 		}
 
@@ -306,11 +318,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha7;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha7 = value;
 			}
 		}
 
@@ -319,11 +332,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha8;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha8 = value;
 			}
 		}
 
@@ -332,16 +346,17 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return alpha9;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				alpha9 = value;
 			}
 		}
 
 		/// <summary>
-		/// Returns DateTime.MinValue (0001-01-01) on every read, so a birth date of MinValue cannot
+		/// DateTime.MinValue (0001-01-01) until set, so a birth date of MinValue cannot
 		/// be told apart from one never set.
 		/// </summary>
 		public System.DateTime BirthDate
@@ -349,11 +364,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(System.DateTime);
+				return birthDate;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				birthDate = value;
 			}
 		}
 
@@ -362,11 +378,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return city;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				city = value;
 			}
 		}
 
@@ -375,11 +392,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return patientGroup;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				patientGroup = value;
 			}
 		}
 
@@ -388,11 +406,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return patientNo;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				patientNo = value;
 			}
 		}
 
@@ -401,27 +420,26 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return country;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				country = value;
 			}
 		}
 
-		/// <summary>
-		/// Reads give DateTime.MinValue whatever was assigned.
-		/// </summary>
 		public System.DateTime CreateDate
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(System.DateTime);
+				return createDate;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				createDate = value;
 			}
 		}
 
@@ -430,11 +448,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return eMail;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				eMail = value;
 			}
 		}
 
@@ -443,43 +462,46 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return firstName;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				firstName = value;
 			}
 		}
 
 		/// <summary>
-		/// Reads give 0 on every call, so an ID of 0 cannot be told apart from one never set.
+		/// 0 until set, so an ID of 0 cannot be told apart from one never set.
 		/// </summary>
 		public int ID
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(int);
+				return id;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				id = value;
 			}
 		}
 
 		/// <summary>
-		/// Held as an int, not a bool; reads always give 0.
+		/// Held as an int, not a bool.
 		/// </summary>
 		public int ActivePatient
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(int);
+				return activePatient;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				activePatient = value;
 			}
 		}
 
@@ -488,11 +510,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(int);
+				return languageCode;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				languageCode = value;
 			}
 		}
 
@@ -501,11 +524,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return lastName;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				lastName = value;
 			}
 		}
 
@@ -514,11 +538,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return middleName;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				middleName = value;
 			}
 		}
 
@@ -527,11 +552,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return phoneFax;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				phoneFax = value;
 			}
 		}
 
@@ -540,11 +566,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return homePhone;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				homePhone = value;
 			}
 		}
 
@@ -553,11 +580,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return workPhone;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				workPhone = value;
 			}
 		}
 
@@ -566,11 +594,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return mobilePhone;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				mobilePhone = value;
 			}
 		}
 
@@ -579,27 +608,29 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return salutation;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				salutation = value;
 			}
 		}
 
 		/// <summary>
-		/// Held as an int code; reads always give 0 whatever was assigned.
+		/// Held as an int code.
 		/// </summary>
 		public int Gender
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(int);
+				return gender;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				gender = value;
 			}
 		}
 
@@ -608,11 +639,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return ssNumber;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				ssNumber = value;
 			}
 		}
 
@@ -621,11 +653,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return state;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				state = value;
 			}
 		}
 
@@ -634,11 +667,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return title;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				title = value;
 			}
 		}
 
@@ -647,11 +681,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(int);
+				return userID;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				userID = value;
 			}
 		}
 
@@ -660,11 +695,12 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return zip;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				zip = value;
 			}
 		}
 
@@ -673,88 +709,97 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(string);
+				return backEndSystemPatientId;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				backEndSystemPatientId = value;
 			}
 		}
 
-		/// <summary>
-		/// Always DateTime.MinValue, so any comparison of modification times treats every patient
-		/// as equally old.
-		/// </summary>
 		public System.DateTime LastModifiedDate
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(System.DateTime);
+				return lastModifiedDate;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				lastModifiedDate = value;
 			}
 		}
 
-		/// <summary>
-		/// Unlike the other flags, this one reads as true on every call, so every Patient reports
-		/// itself as merged.
-		/// </summary>
 		public bool MergedPatient
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return mergedPatient;
 			}
-			// Setting false is discarded, so the getter's true cannot be overridden.
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				mergedPatient = value;
 			}
 		}
 		#endregion
 
 		#region helper methods
 		/// <summary>
-		/// Looks a value up by property name; the result is always null here, for known, unknown,
-		/// empty or null names alike.
+		/// Finds a property above by name, ignoring case; null for an unknown, empty or null name.
+		/// </summary>
+		private static PropertyInfo FindProperty(string name)
+		{
+			return string.IsNullOrEmpty(name) ? null : typeof(Patient).GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+		}
+
+		/// <summary>
+		/// Looks a value up by property name; null for an unknown, empty or null name.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public object GetProperty(string name)
 		{
-			return default(object);
+			PropertyInfo property = FindProperty(name);
+			return property == null ? null : property.GetValue(this, null);
 		}
 
 		/// <summary>
-		/// Answers true for any name, including null or empty, so it never filters a name before
-		/// GetProperty or PutProperty.
+		/// True when the name, ignoring case, is one of the properties above.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool HasProperty(string name)
 		{
-			return true;
+			return FindProperty(name) != null;
 		}
 
 		/// <summary>
-		/// Takes the value as a string whatever the property's type; the call has no effect, so
-		/// nothing set through it can be read back.
+		/// Takes the value as a string whatever the property's type and converts it with the
+		/// invariant culture; an unknown name is ignored.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void PutProperty(string name, string value)
 		{
+			PropertyInfo property = FindProperty(name);
+			if (property == null)
+				return;
+			if (property.PropertyType == typeof(string))
+				property.SetValue(this, value, null);
+			else if (property.PropertyType == typeof(System.Guid))
+				property.SetValue(this, new System.Guid(value), null);
+			else
+				property.SetValue(this, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture), null);
 		}
 
 		/// <summary>
-		/// Meets ICloneable, but the result is always null, so a caller that casts and uses the
-		/// copy must check for null first.
+		/// Meets ICloneable with a shallow copy.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public object Clone()
 		{
-			return default(object);
+			return MemberwiseClone();
 		}
 		#endregion
 	}

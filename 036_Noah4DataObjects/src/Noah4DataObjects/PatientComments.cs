@@ -22,43 +22,43 @@ namespace Noah4DataObjects
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(int);
+                return patientID;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                patientID = value;
             }
         }
 
-        /// <summary>
-        /// Reads give 0 on every call, so all comments look like the same format.
-        /// </summary>
         public int Format
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(int);
+                return format;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                format = value;
             }
         }
 
         /// <summary>
-        /// Reads give null, not an empty array; check for null before decoding.
+        /// Null until set, not an empty array; check for null before decoding.
         /// </summary>
         public byte[] Comments
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(byte[]);
+                return comments;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                comments = value;
             }
         }
         #endregion

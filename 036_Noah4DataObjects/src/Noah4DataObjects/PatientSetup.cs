@@ -17,19 +17,17 @@ namespace Noah4DataObjects
 		#region properties
 
 
-		/// <summary>
-		/// Reads always give 0, whatever was assigned.
-		/// </summary>
 		public int PatientID
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(int);
+				return patientID;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				patientID = value;
 			}
 		}
 
@@ -38,27 +36,29 @@ namespace Noah4DataObjects
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(int);
+				return moduleID;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				moduleID = value;
 			}
 		}
 
 		/// <summary>
-		/// Reads give null, not an empty array, so callers must check before taking Length.
+		/// Null until set, not an empty array, so callers must check before taking Length.
 		/// </summary>
 		public byte[] SetupData
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(byte[]);
+				return setupData;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				setupData = value;
 			}
 		}
 		#endregion

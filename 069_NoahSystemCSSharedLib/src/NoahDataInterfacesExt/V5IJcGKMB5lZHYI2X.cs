@@ -13,27 +13,31 @@ namespace NoahDataInterfacesExt {
 		string m_Value;
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public CfgProperty(string property, string value) {
+			m_Property = property;
+			m_Value = value;
 		}
 
 		public string Property {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_Property;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_Property = value;
 			}
 		}
 
 		public string Value {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_Value;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_Value = value;
 			}
 		}
 	}
@@ -53,49 +57,57 @@ namespace NoahDataInterfacesExt {
 		List<DateTime> m_LastMods;
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public CfgScopeValues(string scope, List<byte[]> values, List<int> ids, List<DateTime> lastMods) {
+			m_Scope = scope;
+			m_ScopeValues = values;
+			m_Ids = ids;
+			m_LastMods = lastMods;
 		}
 
 		public string Scope {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_Scope;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_Scope = value;
 			}
 		}
 
 		public List<byte[]> Values {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_ScopeValues;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_ScopeValues = value;
 			}
 		}
 
 		public List<int> Ids {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_Ids;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_Ids = value;
 			}
 		}
 
 		public List<DateTime> LastModificationDateTime {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_LastMods;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_LastMods = value;
 			}
 		}
 	}
@@ -116,49 +128,57 @@ namespace NoahDataInterfacesExt {
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SystemLevelFileValues(string fileName, int chuncks, int chuncksNo, byte[] chunck) {
+			m_FileName = fileName;
+			m_Chuncks = chuncks;
+			m_ChunckNo = chuncksNo;
+			m_Chunck = chunck;
 		}
 
 		public string FileName {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_FileName;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_FileName = value;
 			}
 		}
 
 		public int Chuncks {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return default;
+				return m_Chuncks;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_Chuncks = value;
 			}
 		}
 
 		public int ChunckNo {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return default;
+				return m_ChunckNo;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_ChunckNo = value;
 			}
 		}
 
 		public byte[] Chunck {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get {
-				return null;
+				return m_Chunck;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
+				m_Chunck = value;
 			}
 		}
 	}

@@ -9,9 +9,9 @@ using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 
 using PRIVEVEX.Noah.NoahDataInterface;
-using PRIVEVEX.Privevex.Utility;
 using PRIVEVEX.Noah.CommonUtil;
 using CommonUtil;
+using CommonProcessingPackage.ActionConverter;
 
 namespace PRIVEVEX.Noah.CommonUtil
 {
@@ -27,6 +27,10 @@ namespace PRIVEVEX.Noah.CommonUtil
         static List<PRIVEVEX.Noah.CommonUtil.CActionConverter> ActionConverters = null;
         static Dictionary<Int16, Int16> XMLConverterDic = null;
         static object ActionConvertersNETLock = new object();
+        /// <summary>
+        /// The Noah data format code of XML.
+        /// </summary>
+        const Int16 XMLDataFormat = 500;
 
         public static event EventHandler Updated = (a, e) => { };
 
@@ -94,8 +98,7 @@ namespace PRIVEVEX.Noah.CommonUtil
         #region NET CONVERTERS
         /// <summary>
         /// Order matters: the list is swapped under the lock first, then the log and XML lookup are
-        /// refreshed from it, then the fixed definitions are rechecked against the new set. The
-        /// later steps run outside the lock.
+        /// refreshed from it, outside the lock.
         /// </summary>
         public static void ReloadActionConverterInfNET(object sender, EventArgs e)
         {
@@ -105,24 +108,20 @@ namespace PRIVEVEX.Noah.CommonUtil
             }
 
             UpdateActionConverterInf(false);
-
-            //trigger redundancy check for fixed definitions.
-            FixedValueDefinition.FixedDefinitions.RedundancyCheck();
         }
 
         /// <summary>
-        /// Every host converter is mapped as a non-COM entry with an empty ProgID and validation
-        /// on.
+        /// Every host converter (data type, from, to, validate) is mapped as a non-COM entry with
+        /// an empty path and ProgID.
         /// </summary>
         internal static List<PRIVEVEX.Noah.CommonUtil.CActionConverter> LoadActionConverterInfNET(bool reduceLoging)
         {
             List<PRIVEVEX.Noah.CommonUtil.CActionConverter> result = new List<PRIVEVEX.Noah.CommonUtil.CActionConverter>();
 
             //namespace qualify!
-            foreach (var ac in ActionConverterHost.Instance.GetConverters())
+            foreach (var ac in ActionConverterHost.Instance.GetActionConverterInf())
             {
-                result.Add(new CActionConverter(false, ac.ConverterClassPath, "", (short)ac.DataType,
-                    (short)ac.FromDataFormat, (short)ac.ToDataFormat, true));
+                result.Add(new CActionConverter(false, "", "", ac.Item1, ac.Item2, ac.Item3, ac.Item4));
             }
             return result;
         }
@@ -211,30 +210,22 @@ namespace PRIVEVEX.Noah.CommonUtil
                 else
                     err = ex.Message;
 
-                throw new Exception("Failed to convert data: " + abstractGlobalSetting.version + ". " + err);
+                throw new Exception("Failed to convert data: " + Assembly.GetExecutingAssembly().GetName().Version + ". " + err);
             }
             return  result;
         }
 
         /// <summary>
-        /// A fresh host is created per call. The packaging matches the COM path, so both kinds of
-        /// converter receive the same input layout.
+        /// The host hands the data type and formats to its converters beside the data, so no
+        /// packaging is needed here.
         /// </summary>
         private static byte[] NETConvert(CActionConverter actionConverter, byte[] data)
         {
-            byte[] packagedData;
             byte[] result = null;
 
             try
             {
-                // create the object using the common method
-                var obj = new ActionConverterHost().GetConverterFromHost((ActionConverterHost.DataTypes)actionConverter.DataType,
-                    ((ActionConverterHost.DataFormats)actionConverter.FromDataFmt), ((ActionConverterHost.DataFormats)actionConverter.ToDataFmt), actionConverter.ClassIDorPath);
-
-                // Package type data for the converter DLL to read
-                packagedData = PackageData.Package(actionConverter.DataType, actionConverter.FromDataFmt, actionConverter.ToDataFmt, data);
-
-                result = obj.Convert(packagedData);
+                result = ActionConverterHost.Instance.ConvertData(actionConverter.DataType, actionConverter.FromDataFmt, actionConverter.ToDataFmt, data);
             }
             catch (Exception ex)
             {
@@ -248,7 +239,7 @@ namespace PRIVEVEX.Noah.CommonUtil
                 else
                     err = ex.Message;
 
-                throw new Exception("Failed to convert data: " + abstractGlobalSetting.version + ". " + err);
+                throw new Exception("Failed to convert data: " + Assembly.GetExecutingAssembly().GetName().Version + ". " + err);
             }
 
             return result;
@@ -259,7 +250,7 @@ namespace PRIVEVEX.Noah.CommonUtil
         /// when no entry matches, or when no candidate in the range accepts the data. Any exception
         /// is rethrown with only the type and source format in its message.
         /// </summary>
-        private static byte[] Convert2(Int16 dataTypeCode, Int16 fromFormat, Int16 toFormat, byte[] data)
+        private static byte[] Convert2(List<CDataType> dataTypes, Int16 dataTypeCode, Int16 fromFormat, Int16 toFormat, byte[] data)
         {
             byte[] result = null;
 
@@ -286,7 +277,7 @@ namespace PRIVEVEX.Noah.CommonUtil
 
                         // Finds the inclusive index range of ActionConvertersCOM to try for this
                         // type and direction.
-                        if (FindStartStopIndex(new List<CDataType>(), dataTypeCode, fromFormat, toFormat, out startIndex, out stopIndex, out dataType))
+                        if (FindStartStopIndex(dataTypes, dataTypeCode, fromFormat, toFormat, out startIndex, out stopIndex, out dataType))
                         {
                             
                             int i = startIndex;
@@ -347,9 +338,9 @@ namespace PRIVEVEX.Noah.CommonUtil
                             if (result == null)
                             {
                                 //some combinations were rejected, this can happen when they're not supported by convertion utilities!
-                                if (toFormat == (Int16)enECUDataFormat.data_format_XML)
+                                if (toFormat == XMLDataFormat)
                                 {
-                                    LoggerManager.ProcessDataLogger.Warn("Padding Data with character for empty packet indicator: " + abstractGlobalSetting.version);
+                                    LoggerManager.ProcessDataLogger.Warn("Padding Data with character for empty packet indicator: " + Assembly.GetExecutingAssembly().GetName().Version);
                                 }
                             }
                         }
@@ -443,23 +434,11 @@ namespace PRIVEVEX.Noah.CommonUtil
         }
 
         /// <summary>
-        /// Only the four listed components go through converters. Any other code gets back the same
-        /// array it passed in.
+        /// dataTypes must hold dataTypeCode with its formats.
         /// </summary>
         public static byte[] Convert(List<CDataType> dataTypes, Int16 dataTypeCode, Int16 fromFmt, Int16 toFmt, byte[] data)
         {
-            switch (dataTypeCode)
-            {
-                case (Int16)enECUDataComponent.data_component_Discrete:
-                case (Int16)enECUDataComponent.data_component_ASCII:
-                case (Int16)enECUDataComponent.data_component_real:
-                case (Int16)enECUDataComponent.data_component_blob:
-                    {
-                        return Convert2(dataTypeCode, fromFmt, toFmt, data);
-                    }
-            }
-
-            return data;
+            return Convert2(dataTypes, dataTypeCode, fromFmt, toFmt, data);
         }
 
         /// <summary>
@@ -536,7 +515,7 @@ namespace PRIVEVEX.Noah.CommonUtil
             //get a list of datatypes that can be encoded to xml!
             foreach (var actionConverter in PRIVEVEX.Noah.CommonUtil.ActionConvert.ActionConvertersCOM)
             {
-                if (actionConverter.ToDataFmt == (Int16)enECUDataFormat.data_format_XML)
+                if (actionConverter.ToDataFmt == XMLDataFormat)
                 {
                     try
                     {

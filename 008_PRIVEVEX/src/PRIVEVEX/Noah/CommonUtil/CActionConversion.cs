@@ -1,8 +1,4 @@
-using ICSharpCode.SharpZipLib.Zip;
 using System;
-
-using PRIVEVEX.Noah.NoahDataInterface;
-using System.XML.ValidationUtilities.Validation;
 
 namespace PRIVEVEX.Noah.CommonUtil
 {

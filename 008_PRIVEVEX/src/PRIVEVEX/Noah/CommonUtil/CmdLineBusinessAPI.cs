@@ -2,7 +2,6 @@ using System.Security.Principal;
 using System.Windows;
 using System.Windows.Forms;
 
-using NoahDataInterfaces;
 using System.Runtime.CompilerServices;
 
 namespace PRIVEVEX.Noah.CommonUtil

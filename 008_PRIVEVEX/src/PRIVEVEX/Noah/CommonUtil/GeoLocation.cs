@@ -4,7 +4,6 @@ using System.Net;
 using System.Threading.Tasks;
 using System.Xml;
 using PRIVEVEX.Noah.CommonUtil;
-using NoahDataInterfaces;
 using System.Globalization;
 using System.ServiceProcess;
 using System.Text.RegularExpressions;
@@ -195,7 +194,7 @@ namespace PRIVEVEX.Noah.CommonUtil
             if ((abb == "NA") || (abb == "North America"))
                 return Continent.NorthAmerica;
             if ((abb == "OC") || (abb == "Oceania"))
-                return Continent.Oceania;
+                return Continent.AustraliaOceania;
             // All three spellings are accepted so names from ContinentToFullName still resolve.
             if ((abb == "SA") || (abb == "South America") || (abb == "Sounth America"))
                 return Continent.SouthAmerica;

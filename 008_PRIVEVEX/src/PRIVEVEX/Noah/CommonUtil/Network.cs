@@ -7,12 +7,15 @@ using System.Net.Sockets;
 namespace PRIVEVEX.Noah.CommonUtil
 {
     /// <summary>
-    /// Keeps the last looked-up name and IP text in static fields shared by all callers.
+    /// Keeps the last looked-up name and IP text, with their addresses, in static fields shared by
+    /// all callers.
     /// </summary>
     public static class Network
     {
         static string EndPointDomainName;
         static string IPEndPointDomainName;
+        static IPAddress EndPointAddress = IPAddress.None;
+        static IPAddress IPEndPointAddress = IPAddress.None;
 
         public const int NO_ERROR = 0;
 
@@ -126,8 +129,9 @@ namespace PRIVEVEX.Noah.CommonUtil
                     {
                         EndPointDomainName = endpointDomainNameOrIP;
                         IPAddress[] res = Dns.GetHostAddresses(Network.EndPointDomainName);
-                        IPAddress.TryParse(res[0].ToString(), out ipAddress);
+                        IPAddress.TryParse(res[0].ToString(), out EndPointAddress);
                     }
+                    ipAddress = EndPointAddress;
                 }
                 else
                 {
@@ -135,20 +139,34 @@ namespace PRIVEVEX.Noah.CommonUtil
                     if (IPEndPointDomainName == null || IPEndPointDomainName != endpointDomainNameOrIP)
                     {
                         IPEndPointDomainName = endpointDomainNameOrIP;
-                        IPAddress.TryParse(IPEndPointDomainName, out ipAddress);
+                        IPAddress.TryParse(IPEndPointDomainName, out IPEndPointAddress);
                     }
+                    ipAddress = IPEndPointAddress;
                 }
                 var ipEndPoint = new IPEndPoint(ipAddress, 0);
-                if (ipEndPoint.AddressFamily == AddressFamily.InterNetwork)
+                try
                 {
-                    int ret = GetBestInterface((UInt32)ipEndPoint.Address.Address, out BestIfIndex);
-                }
-                else
-                {
-                    int ret = GetBestInterface((UInt32)IPAddress.HostToNetworkOrder(ipEndPoint.Address.Address), out BestIfIndex);
-                }
+                    if (ipEndPoint.AddressFamily == AddressFamily.InterNetwork)
+                    {
+                        int ret = GetBestInterface((UInt32)ipEndPoint.Address.Address, out BestIfIndex);
+                    }
+                    else
+                    {
+                        int ret = GetBestInterface((UInt32)IPAddress.HostToNetworkOrder(ipEndPoint.Address.Address), out BestIfIndex);
+                    }
 
-                addressToReturn = GetAddressfromAdapterIndex(BestIfIndex);
+                    addressToReturn = GetAddressfromAdapterIndex(BestIfIndex);
+                }
+                catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+                {
+                    // Without iphlpapi (Mono on Linux) the routing table picks the source address:
+                    // connecting a UDP socket sends nothing.
+                    using (var socket = new Socket(ipAddress.AddressFamily, SocketType.Dgram, ProtocolType.Udp))
+                    {
+                        socket.Connect(ipAddress, 9);
+                        addressToReturn = ((IPEndPoint)socket.LocalEndPoint).Address.ToString();
+                    }
+                }
 
                 // IPAddress.Parse throws on "", which sends the no-matching-adapter case to the
                 // catch as well.

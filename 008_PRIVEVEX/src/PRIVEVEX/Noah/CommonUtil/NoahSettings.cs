@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows;
-using PRIVEVEX.Privevex.Utility;
 using System.Collections.Generic;
 
 namespace PRIVEVEX.Noah.CommonUtil
@@ -79,15 +78,10 @@ namespace PRIVEVEX.Noah.CommonUtil
                     //settings are always new, therefore no need to test for previous usage!
                     Version legacyValidationUncheckedDTSettingVersion2 = new Version("13.0.0");
                     // Only builds at or above this version receive the legacy default.
-                    if (NoahBuildVersion.FullAssemblyVersion() >= legacyValidationUncheckedDTSettingVersion2)
+                    if (typeof(NoahSettings).Assembly.GetName().Version >= legacyValidationUncheckedDTSettingVersion2)
                     {
                         LegacyValidationUncheckedDT = NoahSettings.DefaultLegacyValidationUncheckedDTVersion2;
                     }
-
-                    //Allow for int and list underlying types!
-                    MCD3NET.Validation.FixedValueDefinitionHost.Instance.UpdateXHeaderSchema(false);
-                    MCD3NET.Validation.FixedValueDefinitionHost.Instance.UpdateXHeaderSchema(true);
-                    FixedValueDefinition.FixedDefinitions.Setting_AllowWrongTypes = true;
                 }
                 else
                 {

@@ -1,2 +1,2 @@
-namespace PRIVEVEX.Noah.CommonUtil { public enum Continent { Europe, Asia, NorthAmerica, Africa, Antarctica, SouthAmerica, AustraliaOceania
+namespace PRIVEVEX.Noah.CommonUtil { public enum Continent { Europe, Asia, NorthAmerica, Africa, Antarctica, SouthAmerica, AustraliaOceania, Unavalible
 } }

@@ -4,7 +4,6 @@ using PRIVEVEX.Noah.CommonUtil;
 
 using System.Windows;
 using System.Windows.Controls;
-using WPFLocalizeExtension.Extensions;
 
 using System.Resources;
 
@@ -24,7 +23,7 @@ namespace PRIVEVEX.Noah.CommonUtil
         private static LocTextExtension _locText = new LocTextExtension();
 
         /// <summary>
-        /// Not read in this class; lookups go through the ResourceManager of _locText.
+        /// Read by the ResourceManager of _locText, which does the lookups.
         /// </summary>
         private static string ResourceName = "Noah2020.CommonUtil.Resource";
         private static string ErrorMessagesRes = "Noah2020.CommonUtil.ErrorMessagesRes";

@@ -11,7 +11,6 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.Remoting;
-using NoahDataInterfaces;
 
 namespace PRIVEVEX.Noah.CommonUtil
 {

@@ -659,6 +659,19 @@ public struct TMeasCond {
 }
 
 /// <summary>
+///     date and time text (25 words) and time differential (7 words), each after its length
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Pack = 1)]
+public struct TNOAHDateAndTime {
+    public ushort LenDateAndTime;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst=25)]
+    public ushort[] DateAndTime;
+    public ushort LenTimeDifferential;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst=7)]
+    public ushort[] TimeDifferential;
+}
+
+/// <summary>
 ///     physical make, model and serial number of transducer used for measurement
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet=CharSet.Unicode)]

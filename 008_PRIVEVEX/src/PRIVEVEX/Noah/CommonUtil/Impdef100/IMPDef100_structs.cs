@@ -148,6 +148,18 @@ namespace PRIVEVEX.Noah.CommonUtil.Impdef100
         public TComplVal Compliance;
     }
     
+    /// <summary>
+    /// 128 points of 6 bytes, then the 4-byte unit: 772 bytes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct TReflexCrv
+    {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128, ArraySubType = UnmanagedType.Struct)]
+        public TReflexPoint[] ReflexPoint;
+
+        public TComplUnit ComplUnit;
+    }
+    
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct TReflexTest
     {

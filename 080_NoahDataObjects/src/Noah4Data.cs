@@ -1,4 +1,4 @@
-namespace Noah4DataObjects
+namespace NoahDataObjects
 {
     public enum AcceptState { Undefined, Waiting, Accepted, Rejected }
 

@@ -1,11 +1,12 @@
 using System;
 
-namespace Noah4DataObjects
+namespace NoahDataObjects
 {
     /// <summary>
     /// Alert record whose nullable fields distinguish a missing value from zero; null IDs mean no
     /// linked notification action, action, module or assignee.
     /// </summary>
+    [Serializable]
     public class DashboardAlert
     {
         #region Private

@@ -1,9 +1,12 @@
-namespace Noah4DataObjects
+using System;
+
+namespace NoahDataObjects
 {
     /// <summary>
     /// Holds manufacturer setup bytes under a key; the bytes are kept as the same array, not
     /// copied.
     /// </summary>
+    [Serializable]
     public class ManufacturerSetup
     {
         int m_manufacturerID;

@@ -1,11 +1,12 @@
 using System;
 
-namespace Noah4DataObjects
+namespace NoahDataObjects
 {
 	/// <summary>
 	/// An installed mobile app keyed by ModuleID, with active and pending requirements held as
 	/// strings.
 	/// </summary>
+	[Serializable]
 	public class MobileApp
 	{
 		public int ModuleID { get; set; }

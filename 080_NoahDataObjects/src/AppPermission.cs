@@ -1,11 +1,12 @@
 using System;
 
-namespace Noah4DataObjects
+namespace NoahDataObjects
 {
     /// <summary>
     /// Mutable permission record; the length limits only mean anything for text-typed permissions,
     /// and nothing here enforces that.
     /// </summary>
+    [Serializable]
     public class AppPermission
     {
         int m_copPermissionID;

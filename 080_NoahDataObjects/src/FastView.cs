@@ -1,11 +1,11 @@
 using System;
-using NoahSystemCS;
-using CommonUtil;
-namespace Noah4DataObjects
+
+namespace NoahDataObjects
 {
     /// <summary>
     /// Stored document preview; Data holds the raw bytes and Format says how to read them.
     /// </summary>
+    [Serializable]
     public class FastView
     {
         DateTime m_createDate;
@@ -49,7 +49,8 @@ namespace Noah4DataObjects
             Unknown = 0,
             Pdf = 1,
             Rtf = 2,
-            Jpg = 3
+            Jpg = 3,
+            FlowDocument = 4
         }
     }
 
@@ -57,6 +58,7 @@ namespace Noah4DataObjects
     /// Derives from FastView yet also holds a separate FastView, so the inherited fields and the
     /// nested one can disagree; callers must pick which one to read.
     /// </summary>
+    [Serializable]
     public class FastViewWrapper : FastView
     {
         int m_actionID;

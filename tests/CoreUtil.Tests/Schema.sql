@@ -1,0 +1,1 @@
+CREATE TABLE T (ID INT);
