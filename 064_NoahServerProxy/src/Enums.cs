@@ -6,6 +6,7 @@ using NoahServerLib;
 using NoahDataInterfaces;
 using System.Collections.Generic;
 using Action = NoahDataObjects.Action;
+using DataType = NoahGlobalObjects.DataType;
 
 namespace NoahServerProxy
 {
@@ -379,10 +380,8 @@ namespace NoahServerProxy
         Reconnecting        // reconnecting
     }
 
-	/// <summary>
-	/// Operation codes are sent by value from 0 upward, so the order of members must not change.
-	/// </summary>
-	public enum opType : int { opADD = 0, opUPDATE, opREMOVE, opRESTORE, opPURGE }
+	// opType (the operation codes of PutAction/PutUnBoundAction) is declared in NoahServerLib, beside the
+	// manager contract that takes it.
     public enum NoahGlobalFilesType { Undefined = 0, NoahClientUpdate }
 
     [ComVisible(false)]

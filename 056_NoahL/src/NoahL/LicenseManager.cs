@@ -4,6 +4,8 @@ using System.IO;
 using NoahLib;
 using NoahDataObjects;
 using System.Globalization;
+using System.Threading;
+using NOAHErrorLib;
 
 namespace NoahL
 {
@@ -11,7 +13,13 @@ namespace NoahL
 
     public class LicenseManager
     {
-        private LicenseFile licenseFile;
+        // The licence file the loader read last; a reload replaces it.
+        private LicenseFile licenseFile { get { return Loader.LicenseFile; } }
+        private static LicenseManager instance;
+        private static readonly object instanceLock = new object();
+        private FileSystemWatcher licenseFileWatcher;
+        private Timer reloadTimer;
+        private const int ReloadCheckInterval = 5000;
         private int runningLicenses = 0;
         private readonly object runningLicensesMonitor = new object();
         private readonly bool noahSystem;  
@@ -28,7 +36,7 @@ namespace NoahL
 
         public delegate void NlogHandle(int logCode, int errorCode, string detailMsg, params object[] WriteLines);
         public delegate string TorreRexMessageHandle(int msgCode);
-        public delegate void LicenseFileLoadedHandler();
+        public delegate void LicenseFileLoadedHandler(bool Succeeded, NOAHErrorType error);
 
         // The event.
         public event LicenseFileLoadedHandler LicenseFileLoaded;
@@ -36,6 +44,81 @@ namespace NoahL
         public LicenseManager(bool noahSystem)
         {
             this.noahSystem = noahSystem;
+        }
+
+        /// <summary>
+        /// The server's licence manager.
+        /// </summary>
+        public static LicenseManager Instance
+        {
+            get
+            {
+                lock (instanceLock)
+                {
+                    if (instance == null)
+                        instance = new LicenseManager(true);
+                    return instance;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The loaded licence, with the e-mail and host name it was issued for.
+        /// </summary>
+        public LicenseFile LicenseInfo
+        {
+            get { return licenseFile; }
+        }
+
+        /// <summary>
+        /// Loads and checks the licence file, then tells LicenseFileLoaded whether the licence holds;
+        /// afterwards a change of the file reloads and rechecks it.
+        /// </summary>
+        public void LoadLicenseFile()
+        {
+            bool succeeded = false;
+            NOAHErrorType error = NOAHErrorType.LicenseError;
+            try
+            {
+                LicenseFileInitializeThread();
+                LicenseLoadedTime = DateTime.Now;
+                WatchLicenseFile();
+                CheckLicense();
+                succeeded = true;
+                error = NOAHErrorType.NoError;
+            }
+            catch (Exception ex)
+            {
+                NConsole.WriteLine("License check failed: " + ex.Message);
+            }
+            LicenseFileLoaded?.Invoke(succeeded, error);
+        }
+
+        private void WatchLicenseFile()
+        {
+            string folder = Path.GetDirectoryName(licenseFile?.Path ?? "");
+            if (licenseFileWatcher != null || string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
+                return;
+            licenseFileWatcher = new FileSystemWatcher(folder, Path.GetFileName(licenseFile.Path));
+            licenseFileWatcher.Changed += LicenseFile_Changed;
+            licenseFileWatcher.Created += LicenseFile_Changed;
+            licenseFileWatcher.EnableRaisingEvents = true;
+            reloadTimer = new Timer(ReloadIfChanged, null, ReloadCheckInterval, ReloadCheckInterval);
+        }
+
+        private void ReloadIfChanged(object state)
+        {
+            if (!bReloadFlag)
+                return;
+            Check2ReLoad();
+            try
+            {
+                CheckLicense();
+            }
+            catch (Exception ex)
+            {
+                NConsole.WriteLine("License check failed: " + ex.Message);
+            }
         }
 
         public int LicenseStatus
@@ -111,7 +194,10 @@ namespace NoahL
                 if (bInReloadFlag == false)
                 {
                     NConsole.WriteDebug("ReLoad Start :: In-Time(" + DateTime.Now.ToString() + ")");
+                    bInReloadFlag = true;
                     Loader.LicenseFileInitialize(noahSystem);
+                    LicenseLoadedTime = DateTime.Now;
+                    bInReloadFlag = false;
 
                     NConsole.WriteDebug("ReLoad End :: Out-Time(" + DateTime.Now.ToString() + "), LicenseLoadedTime(" + LicenseLoadedTime.ToString() + "), Sub(" + (DateTime.Now - LicenseLoadedTime).ToString() + ")");
                 }
@@ -176,12 +262,11 @@ namespace NoahL
 
         /// <summary>
         /// Order matters: a missing file (status 5) is checked first, then a missing or blacklisted
-        /// secret, then dates. If LastDay is null, the status stays unchanged and the server count
-        /// is not checked.
+        /// secret, then dates. Without a LastDay, an expired licence is suspicious.
         /// </summary>
         public void CheckLicense()
         {
-            if (licenseFile.NumberLicense == 0)
+            if (licenseFile == null || licenseFile.NumberLicense == 0)
             {
                 this.licenseStatus = 5;
                 throw new FileNotFoundException("No License.lic (License File)");
@@ -192,28 +277,25 @@ namespace NoahL
                 throw new Exception("License exceeded.");
             }
 
-            if (licenseFile.LastDay != null)
+            // Only the first 8 characters of Expiration are read, as yyyyMMdd. Before that
+            // date the license is OK; up to and including LastDay (or with no LastDay) it is
+            // suspicious; after LastDay it is blacklisted.
+            if (DateTime.Now < DateTime.ParseExact(licenseFile.Expiration.Substring(0, 8), "yyyyMMdd", CultureInfo.InvariantCulture.DateTimeFormat)) //OK
             {
-                // Only the first 8 characters of Expiration are read, as yyyyMMdd. Before that
-                // date the license is OK; up to and including LastDay it is suspicious; after
-                // LastDay it is blacklisted.
-                if (DateTime.Now < DateTime.ParseExact(licenseFile.Expiration.Substring(0, 8), "yyyyMMdd", CultureInfo.InvariantCulture.DateTimeFormat)) //OK
-                {
-                    SetLicenOK();
-                    CheckServerStatus();
-                    return;
-                }
-                else if (DateTime.Now <= licenseFile.LastDay) // Suspicious
-                {
-                    SetLicenseSuspicious(licenseFile.LastDay);
-                    CheckServerStatus();
-                    return;
-                }
-                else // Blacklisted
-                {
-                    SetLicenseBlacklisted();
-                    throw new Exception("License exceeded.");
-                }
+                SetLicenOK();
+                CheckServerStatus();
+                return;
+            }
+            else if (licenseFile.LastDay == null || DateTime.Now <= licenseFile.LastDay) // Suspicious
+            {
+                SetLicenseSuspicious(licenseFile.LastDay);
+                CheckServerStatus();
+                return;
+            }
+            else // Blacklisted
+            {
+                SetLicenseBlacklisted();
+                throw new Exception("License exceeded.");
             }
         }
 

@@ -5,9 +5,10 @@ using System.Security;
 using System.Runtime.Remoting.Lifetime;
 using NoahDataInterfaces;
 using CoreUtil;
-using NoahErrorDefCLS;
+using NoahLib;
 using NoahServerLib;
 using NoahDataObjects;
+using TorreRex;
 
 
 namespace NoahServerCore

@@ -3,6 +3,7 @@ using System.Net.Sockets;
 using NoahDataInterfaces;
 using System.Runtime.InteropServices;
 using interop.NoahErrorDef;
+using NOAHErrorLib;
 
 namespace NoahServerLib
 {
@@ -14,6 +15,8 @@ namespace NoahServerLib
     private Exception   m_Exception;
     private string      m_Message;
     private string      m_Stack;
+    private bool          m_Succeeded;
+    private NOAHErrorType m_ErrorType;
 
     /// <summary>
     /// Private so a result cannot be built without an error source.
@@ -25,6 +28,9 @@ namespace NoahServerLib
     /// Constructor that takes a managed .NET exception as input
     public CResult( Exception e )
     { 
+      m_Exception = e;
+      m_Message   = e.Message;
+      m_Stack     = e.StackTrace;
     }
 
     /// <summary>
@@ -33,14 +39,42 @@ namespace NoahServerLib
     /// </summary>
     public CResult( SocketException e )
     {   
+      SetResultCode( e.ErrorCode, e );
     }
 
     public CResult( NoahException e )
     {
+      SetResultCode( e.ErrorCode, e );
     }
 
     public CResult( COMException e )
     {
+      SetResultCode( e.ErrorCode, e );
+    }
+
+    /// Outcome of an operation: whether it succeeded, its message and its error type
+    public CResult( bool succeeded, string message, NOAHErrorType errorType )
+    {
+      m_Succeeded = succeeded;
+      m_Message   = message;
+      m_ErrorType = errorType;
+    }
+
+    private void SetResultCode( int errorCode, Exception e )
+    {
+      m_ErrorCode = errorCode;
+      m_Message   = e.Message;
+      m_Stack     = e.StackTrace;
+    }
+
+    public bool Succeeded
+    {
+      get { return m_Succeeded; }
+    }
+
+    public NOAHErrorType ErrorType
+    {
+      get { return m_ErrorType; }
     }
 
     /// Exception property returns null if no managed exception is encapsulated

@@ -16,8 +16,8 @@ namespace NoahServerLib
     }
 
     /// <summary>
-    /// Two requirements match when AppId, DataType code, cardinality and the multiset-insensitive
-    /// set of formats agree; format order never matters. Null arguments, a null DataType or null
+    /// Two requirements match when AppId, DataType code, cardinality and the formats (as a
+    /// multiset) agree; format order never matters. Null arguments, a null DataType or null
     /// format arrays throw rather than compare.
     /// </summary>
     public static bool IsEqual( NoahDataObjects.AppDataRequirements adr1, NoahDataObjects.AppDataRequirements adr2 )
@@ -28,8 +28,8 @@ namespace NoahServerLib
         return false;
       if ( adr1.DataTypeCardinality != adr2.DataTypeCardinality )
         return false;
-      // The length check is needed because the element check alone ignores counts, e.g. {1,1,2}
-      // and {1,2,2} would otherwise match.
+      // The sorted arrays are compared element by element, so counts matter: {1,1,2} and
+      // {1,2,2} do not match.
       if ( adr1.DataTypeFormats.Length != adr2.DataTypeFormats.Length )
         return false;
       // Sorting works on clones so the callers' arrays keep their order.
@@ -38,7 +38,12 @@ namespace NoahServerLib
 
       Array.Sort( df1 );
       Array.Sort( df2 );
-      return HaveSameElements( df1, df2 );
+      for ( var i=0; i<df1.Length; i++ )
+      {
+        if ( df1[i] != df2[i] )
+          return false;
+      }
+      return true;
     }
 
     /// <summary>

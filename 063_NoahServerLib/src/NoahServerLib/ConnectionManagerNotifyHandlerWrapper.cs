@@ -47,7 +47,14 @@ namespace NoahServerLib
 		}
 		private void ThisAsyncCallback(IAsyncResult ar)
 		{
-			
+			// Ends the call so its resources are released; a subscriber's failure stays with it.
+			try
+			{
+				((ConnectionManagerNotifyHandler)((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate).EndInvoke(ar);
+			}
+			catch (Exception)
+			{
+			}
 		}
 	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Net;
+using System.Text;
 using System.Runtime.Remoting.Lifetime;
 using interop.NoahErrorDef;
 using System.Runtime.Remoting.Channels;
@@ -16,6 +18,21 @@ namespace NoahServerLib
         public int CountryLCID { get; set; }
         public int LanguageLCID { get; set; }
         public byte[] TheDocument { get; set; }
+        public string AcceptCode { get; set; }
+        public string Text { get; set; }
+
+        /// <summary>
+        /// The agreement published with the server: DataProcessingAgreement.txt in the configuration
+        /// folder; null when it cannot be had.
+        /// </summary>
+        public static DataProcessingAgreement GetDataProcessingAgreement()
+        {
+            string path = Path.Combine(Util.GetNoahDataPathConfigFiles(), "DataProcessingAgreement.txt");
+            if (!File.Exists(path))
+                return null;
+            byte[] document = File.ReadAllBytes(path);
+            return new DataProcessingAgreement { TheDocument = document, Text = Encoding.UTF8.GetString(document) };
+        }
     }
     [Serializable]
     public class GetNewStubParametersInfo
@@ -31,6 +48,7 @@ namespace NoahServerLib
         public string IPAddress { get; set; }
         public int ProcessID { get; set; }
         public int PatientId { get; set; }
+        public ConnectedClientType ClientType { get; set; }
     }
     [Serializable]
     public class NotifyEventArgsByteParam4

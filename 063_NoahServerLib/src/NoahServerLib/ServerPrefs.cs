@@ -18,10 +18,13 @@ namespace NoahServerLib
         public static string ServerServiceName { get; private set; } = "NoahDBService";
         public static string ServerRemotingConfigFilePath { get; private set; } = Path.Combine(Util.GetNoahDataPathConfigFiles(), "RemotingSettings.cfg");
         public static bool UseIPAddressInURL { get; private set; } = true;
+        public static uint RESTAPIHttpPort { get; private set; } = 8201;
+        // One server per machine: the service host holds this mutex while it runs.
+        public static string ServerServiceMutexName { get { return "Global\\" + ServerServiceName; } }
 
         static ServerPrefs()
         {
-            LoadRemotingSettings();
+            LoadRemotingSettings(ServerRemotingConfigFilePath);
         }
 
         private static string DefaultRemotingConfig()
@@ -43,13 +46,12 @@ namespace NoahServerLib
 ";
         }
 
-        private static void WriteRemotingConfigFile(string config)
+        private static void WriteRemotingConfigFile(string remotingCfg, string config)
         {
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.PreserveWhitespace = true;
             xmldoc.LoadXml(config);
 
-            string remotingCfg = Path.Combine(Util.GetNoahDataPathConfigFiles(), "RemotingSettings.cfg");
             using (StringWriter sw = new StringWriter())
             {
                 using (XmlTextWriter w = new XmlTextWriter(sw) { Formatting = Formatting.Indented })
@@ -61,17 +63,15 @@ namespace NoahServerLib
             AsyncLogger.Debug("Using Remoting Settings file: " + remotingCfg);
         }
 
-        private static void LoadRemotingSettings()
+        internal static void LoadRemotingSettings(string remotingCfg)
         {
             try
             {
-                string remotingCfg = Path.Combine(Util.GetNoahDataPathConfigFiles(), "RemotingSettings.cfg");
-
                 XmlDocument doc = new XmlDocument();
                 XmlNode root = null;
                 if (!File.Exists(remotingCfg))
                 {
-                    WriteRemotingConfigFile(DefaultRemotingConfig());
+                    WriteRemotingConfigFile(remotingCfg, DefaultRemotingConfig());
                 }
                 doc.Load(remotingCfg);
                 root = doc.DocumentElement;
@@ -91,6 +91,10 @@ namespace NoahServerLib
                     ServerRemotingConfigFilePath = noahDBServicePath;
 
                 UseIPAddressInURL = root.GetBoolValueForKey(key: "UseIPAddressInURL", defaultValue: true);
+
+                uint restPort;
+                if (uint.TryParse(root.GetValueForKey("RESTAPIHttpPort"), out restPort))
+                    RESTAPIHttpPort = restPort;
 
                 var dependsOnKeyValue = root.GetValueForKey("dependsOnKeyValue");
                 if (!string.IsNullOrWhiteSpace(dependsOnKeyValue))
@@ -131,9 +135,12 @@ namespace NoahServerLib
             Reason = reason;
             Success = success;
             Cookie = cookie;
-            Param1 = transactionid;
-            Param2 = transactionitemid;
-            Param3 = statusupdateid;
+            TransactionID = transactionid;
+            TransactionItemID = transactionitemid;
+            StatusUpdateID = statusupdateid;
+            Param1 = param1;
+            Param2 = param2;
+            Param3 = param3;
             Param4 = null;
         }
         public NotifyEventArgs(EventType eventtype, Int32 patientid, Int32 transactionid, Int32 itemid, Int32 updateid,
@@ -141,9 +148,12 @@ namespace NoahServerLib
         {
             EventType = eventtype;
             PatientID = patientid;
-            Param1 = transactionid;
-            Param2 = itemid;
-            Param3 = updateid;
+            TransactionID = transactionid;
+            TransactionItemID = itemid;
+            StatusUpdateID = updateid;
+            Param1 = param1;
+            Param2 = param2;
+            Param3 = param3;
         }
 
         public NotifyEventArgs(EventType eventType, Int32 param1, Int32 param2, Int32 param3)
@@ -158,6 +168,7 @@ namespace NoahServerLib
         {
             EventType = eventType;
             PatientID = patientid;
+            UserID = userid;
             Param1 = param1;
             Param2 = param2;
             Param3 = param3;
@@ -179,6 +190,24 @@ namespace NoahServerLib
         public Int32 Param2 { get; private set; }
         public Int32 Param3 { get; private set; }
         public object Param4 { get; set; }
+        public Int32 TransactionID { get; private set; }
+        public Int32 TransactionItemID { get; private set; }
+        public Int32 StatusUpdateID { get; private set; }
+
+        public enum NotifyState
+        {
+            BackupFailures = 1
+        }
+
+        // Set for notices with a state of their own (NoahBackupFaileurs); 0 for ordinary events.
+        public NotifyState State { get; protected set; }
+
+        // Routing of a notice raised by the backup: which client method, how urgent, whether it is
+        // still to be sent and which client (by name) it skips.
+        public string MethodToCall { get; set; }
+        public EventParams NotifyLevel { get; set; }
+        public bool ToBeSent { get; set; }
+        public string ClientToExclude { get; set; }
     }
     public class DBEventsWrapper : MarshalByRefObject
     {

@@ -26,6 +26,19 @@ namespace NoahServerLib
     }
 
     public string PatchVersion;
+
+    // The server sets the major and minor version; clients read them as VersionMS and VersionLS.
+    public int MajorVersion
+    {
+      get { return versionMS; }
+      set { versionMS = value; }
+    }
+
+    public int MinorVersion
+    {
+      get { return versionLS; }
+      set { versionLS = value; }
+    }
   }
 
   /// <summary>
@@ -103,6 +116,16 @@ namespace NoahServerLib
       get { return fastViewSize; }
       set { fastViewSize = value; }
     }
+
+    // The server's global files and settings as stored in the database.
+    public string defaultGlobalAttributorNames;
+    public string serverGlobalAttributorNames;
+    public string serverGlobalStageFile;
+    public string serverSettings;
+    public string serverSpecificSet;
+    public string globalCHRSettings;
+    public string globalMDBDicomHapiFile;
+    public string globalOAxDicomHapiFile;
   }
 
   /// <summary>
@@ -140,6 +163,14 @@ namespace NoahServerLib
       get { return databaseBlobs; }
       set { databaseBlobs = value; }
     }
+
+    // Password and security policy read from the server-specific settings.
+    public int  passwordExpirationDurationInDays;
+    public bool useMcAfeeCrypto;
+    public int  passwordHistoryMaintenanceCount;
+    public int  failedLoginLockCount;
+    public bool useOwnOAChecking;
+    public bool useDBResourceSecurity;
   }
 
   /// <summary>
@@ -198,5 +229,7 @@ namespace NoahServerLib
       get { return email; }
       set { email = value; }
     }
+
+    public string AcceptCode { get; set; }
   }
 }
