@@ -4,8 +4,7 @@ using System.Data.SqlServerCe;
 namespace Privevex.Noah.ActivityLog
 {
     /// <summary>
-    /// Pairs a compact database connection with its file and an in-use flag. The accessors are
-    /// inert: getters return null or true and setters discard the value.
+    /// Pairs a compact database connection with its file and an in-use flag.
     /// </summary>
     public class DbFileConnection
     {
@@ -15,19 +14,18 @@ namespace Privevex.Noah.ActivityLog
 
         public SqlCeConnection Connection
         {
-            get { return null; }
-            set { }
+            get { return _connection; }
+            set { _connection = value; }
         }
         public string FullFileName
         {
-            get { return null; }
-            set { }
+            get { return _fullFileName; }
+            set { _fullFileName = value; }
         }
         public bool InUse
         {
-            // Always true, so every entry reads as in use.
-            get { return true; }
-            set { }
+            get { return _inUse; }
+            set { _inUse = value; }
         }
         
         

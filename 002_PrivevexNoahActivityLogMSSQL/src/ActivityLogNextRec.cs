@@ -6,12 +6,14 @@ namespace Privevex.Noah.ActivityLogMSSQL
     public class ActivityLogNextRec
     {
         /// <summary>
-        /// Both fields stay 0 because the constructor ignores its arguments.
+        /// The last record read and the number of records in the range.
         /// </summary>
         public int RecNo;
         public int TotalRecords;
         public ActivityLogNextRec(int recNo, int totalRec)
         {
+            RecNo = recNo;
+            TotalRecords = totalRec;
         }
     }
 }

@@ -1,7 +1,3 @@
-using CFGDATALib;
-using Common;
-using Conditioning_Rule;
-using interop.NoahErrorDef;
 using ICSharpCode.SharpZipLib.Zip;
 using log4net;
 using System;
@@ -12,8 +8,6 @@ using System.Net.NetworkInformation;
 using System.ServiceProcess;
 using System.Windows.Forms;
 using System.Management;
-using DAO;
-using NoahComponents;
 using NoahCfgDatabaseInterface;
 using NoahDataInterfaces;
 using System.Security.Cryptography.X509Certificates;
@@ -82,18 +76,21 @@ namespace NoahCfgDatabaseInterface
             IntPtr hSCManager = IntPtr.Zero;
             IntPtr hService = IntPtr.Zero;
             IntPtr lpInfo = IntPtr.Zero;
+            // The service control manager is Windows only; elsewhere nothing is configured.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return;
             try
             {
                 hSCManager = OpenSCManager(null, null, SC_MANAGER_ALL_ACCESS);
 
                 // A zero handle means the service control manager could not be opened, and the
                 // method returns without changing anything.
-                if (hSCManager.ToInt32() <= 0)
+                if (hSCManager.ToInt64() <= 0)
                     return;
 
                 hService = OpenService(hSCManager, ServiceName, SERVICE_ALL_ACCESS);
                 // If the named service cannot be opened, nothing is configured.
-                if (hService.ToInt32() <= 0)
+                if (hService.ToInt64() <= 0)
                     return;
 
                 // Define Actions
@@ -132,7 +129,7 @@ namespace NoahCfgDatabaseInterface
                 // Null command and reboot message make the call leave those settings as they were.
                 objSfa.lpCommand = null;
                 objSfa.lpRebootMsg = null;
-                objSfa.lpsaActions = new IntPtr(lpInfo.ToInt32());
+                objSfa.lpsaActions = new IntPtr(lpInfo.ToInt64());
                 if (!ChangeServiceFailureActions(hService, SERVICE_CONFIG_FAILURE_ACTIONS, ref objSfa))
                 {
                     // Only access denied is raised to the log; any other failure of the call is

@@ -1421,7 +1421,9 @@ namespace NoahCfgDatabaseInterface
                         log.ErrorFormat("NoahCfgDatabaseAccesslayer.SetTotalTimeSecondary: Mismatch between Server setings and actual state.");
                         CoreUtil.ServerSettings.Instance.TotalTimeSetSecondary = false;
                     }
-                    else
+                    // Without the protection part (GetTotalTime gives null where the secret is
+                    // not at hand) the file stays unprotected and nothing is compacted.
+                    else if (Util.GetTotalTime() != null)
                     {
                         SqlCeEngine mEngine = new SqlCeEngine(UConnectionString);
                         if (log.IsDebugEnabled)
@@ -1511,7 +1513,9 @@ namespace NoahCfgDatabaseInterface
                     {
                         log.DebugFormat("NoahCfgDatabaseAccesslayer.CreateBackUp: {0}", destPath);
                     }
-                    string tempPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "PRIVEVEX\\Noah\\NoahBackupTemp2\\");
+                    // The temp copy is made beside the database, in a folder the server can
+                    // write to wherever it runs.
+                    string tempPath = Path.Combine(ServerSettings.Instance.GetNoahDatabaseFolder(), "NoahBackupTemp2");
                     if (!Directory.Exists(destPath))
                     {
                         Directory.CreateDirectory(destPath);

@@ -1,17 +1,18 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Security.AccessControl;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 
-using NoahLib.Exceptions;
+using CoreUtil;
 using NoahLib;
 using NoahServerPublic.Model;
 using log4net;
 using NoahDataObjects;
 using NoahDataObjects.HIPAA;
 using NoahDataInterfaces;
-using NoahDatabaseBackup;
 
 namespace NoahServerCore
 {
@@ -122,31 +123,106 @@ namespace NoahServerCore
 			}
 		}
 
+		/// <summary>
+		/// Loads the plug-ins: true once the database interface is loaded.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool Connect()
 		{
-			// Always reports success without opening anything.
-			return true;
-
+			try
+			{
+				accessMutex.WaitOne();
+				return _noahDatabase != null || ManagedLoadingMechanism();
+			}
+			catch (Exception ex)
+			{
+				LogHandler.LogError("NoahDataManager.Connect: loading the database interface failed", ex);
+				return false;
+			}
+			finally
+			{
+				accessMutex.ReleaseMutex();
+			}
 		}
 
+		/// <summary>
+		/// The activity-log plug-in (ServerSettings.HIPAALogInterface) and the database plug-in
+		/// (ServerSettings.ManagedDatabaseInterface; the registry where a setting is empty) are loaded
+		/// by path. The database assembly's first INoah4Database class is the database (also the
+		/// unbound-action database when it is one), its first INoahBackup class the backup. Without an
+		/// activity-log plug-in the database's own activity log is used.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool ManagedLoadingMechanism()
 		{
+			string hipaaLogPath = ServerSettings.Instance.HIPAALogInterface;
+			if (string.IsNullOrEmpty(hipaaLogPath))
+			{
+				hipaaLogPath = GetHIPAALogInterfacePathFromRegistry();
+			}
+			if (_hipaaAccessLog == null && !string.IsNullOrEmpty(hipaaLogPath))
+			{
+				_hipaaAccessLog = CoreHelper.Utils.LoadHIPAALogAssembly(hipaaLogPath);
+			}
+
+			string path = ServerSettings.Instance.ManagedDatabaseInterface;
+			if (string.IsNullOrEmpty(path))
+			{
+				path = GetPathFromRegistry();
+			}
+			if (string.IsNullOrEmpty(path) || !File.Exists(path))
+			{
+				LogHandler.LogError("NoahDataManager: no database interface found at '" + path + "'");
+				return false;
+			}
+
+			foreach (Type type in Assembly.LoadFrom(path).GetTypes())
+			{
+				if (!type.IsClass || type.IsAbstract)
+				{
+					continue;
+				}
+				if (_noahDatabase == null && typeof(INoah4Database).IsAssignableFrom(type))
+				{
+					_noahDatabase = (INoah4Database)Activator.CreateInstance(type);
+					noahSystemDatabase = type.Name == "NoahSystemDatabase";
+				}
+				else if (_backup == null && typeof(INoahBackup).IsAssignableFrom(type))
+				{
+					_backup = (INoahBackup)Activator.CreateInstance(type);
+				}
+			}
+			if (_noahDatabase == null)
+			{
+				LogHandler.LogError("NoahDataManager: " + path + " holds no INoah4Database");
+				return false;
+			}
+
+			_unboundactionDatabase = _noahDatabase as INoah4UnBoundActionDatabase;
+			_noahDatabase.SetServiceAppEventCallback(new ServiceAppEventCallback(ServiceAppEventCallback));
+			_noahDatabase.SetNotificationCallback(HandleDatabaseLayerNotification);
+			if (_hipaaAccessLog == null)
+			{
+				_hipaaAccessLog = _noahDatabase.GetHIPAALogInterface();
+			}
+			LogHandler.LogInfo("NoahDataManager: database interface " + path + " loaded");
 			return true;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string GetPathFromRegistry()
 		{
-			return null;
+			return RegistryWowAccess.GetRegistryValue(RegistryHive.LocalMachine, RegistryView.Registry32, RegistryKeyName, "ManagedDatabaseInterface", null) as string;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string GetHIPAALogInterfacePathFromRegistry()
 		{
-			return null;
+			return RegistryWowAccess.GetRegistryValue(RegistryHive.LocalMachine, RegistryView.Registry32, RegistryKeyName, "HIPAALogInterface", null) as string;
 		}
+
+		// Where older installations named the plug-ins.
+		private const string RegistryKeyName = @"SOFTWARE\PRIVEVEX\Noah4";
 
 
 		/// <summary>
@@ -336,19 +412,43 @@ namespace NoahServerCore
             get { return noahSystemDatabase; }
         }
 
+        // The database layer's service-app events go to the registered service apps.
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ServiceAppEventCallback(NoahDataObjects.ServiceAppEvent Event)
         {
+            ServerManager.Instance().SendServiceAppEvent(Event);
         }
 
+        // What the database layer reports after a write goes to this manager's listeners.
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleDatabaseLayerNotification(NoahDataObjects.DatabaseNotification notif)
         {
+            RaiseDataManagerEvent(new DatabaseNotificationEventArgs(notif));
+        }
+
+        // When the next automatic database backup is due; null when none is scheduled.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public DateTime? GetScheduledBackupTime()
+        {
+            return Core.NoahDatabaseBackupManager.validNoahDatabaseMgr?.ScheduledBackupTime;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public NoahDataManager()
         {
         }
+    }
+
+    /// <summary>
+    /// A notification of the database layer, as the data manager passes it on.
+    /// </summary>
+    public class DatabaseNotificationEventArgs : EventArgs
+    {
+        public DatabaseNotificationEventArgs(NoahDataObjects.DatabaseNotification notification)
+        {
+            Notification = notification;
+        }
+
+        public NoahDataObjects.DatabaseNotification Notification { get; private set; }
     }
 }

@@ -5,14 +5,10 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using log4net;
-using NoahLib.Exceptions;
 using NoahServerPublic.Model;
-using NoahCore.Conversion;
 using NoahDataObjects.HIPAA;
-using NoahAppConfig.Model;
 using NoahDataObjects;
 using NoahDataInterfaces;
-using NoahServerCore.Utils;
 using NoahCore;
 using CommonUtil;
 using Action = NoahDataObjects.Action;
@@ -85,11 +81,13 @@ namespace NoahServerCore
         [MethodImpl(MethodImplOptions.NoInlining)]
         void HandleException(Exception e)
         {
+            NoahLib.LogHandler.LogError("NoahDataManagerExt1: call failed", e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void NotifyAllClients(NoahServerLib.NotifyEventArgs args)
         {
+            NoahDataManagerIF.NotifyAll(args);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -300,7 +298,7 @@ namespace NoahServerCore
 
                 if(fastView != null)
                 {
-                    noahDataManager.NoahDatabase.PutFastView(action.Id.AsInteger, fastView);
+                    noahDataManager.NoahDatabase.PutFastView(action.actionId, fastView);
                 }
                 // One commit covers both the action and the fast view; if the fast view write
                 // throws, neither is committed here.
@@ -338,7 +336,7 @@ namespace NoahServerCore
                 if(!isValidUser)
                 {
                     User tempUser = noahDataManager.NoahDatabase.GetUser(username);
-                    context = new CallContext(callContextGuid, tempUser.Id.AsInteger, tempUser.Name, remoteHost, remoteAddress, aliasName);
+                    context = new CallContext(callContextGuid, tempUser.Id, tempUser.Name, remoteHost, remoteAddress, aliasName);
                 }
                 else
                 {
@@ -590,16 +588,16 @@ namespace NoahServerCore
             string actionIDFilter = "";
             if(actions.Length == 1)
             {
-                actionIDFilter = "(" + actions[0].Id.AsInteger + ")";
+                actionIDFilter = "(" + actions[0].actionId + ")";
             }
             else
             {
                 for(int i = 0; i < actions.Length - 1; ++i)
                 {
-                    actionIDFilter += "("+ actions[i].Id.AsInteger +"), "; 
+                    actionIDFilter += "("+ actions[i].actionId +"), "; 
                 }
 
-                actionIDFilter += "("+ actions[actions.Length-1].Id.AsInteger +")"; 
+                actionIDFilter += "("+ actions[actions.Length-1].actionId +")"; 
             }
 
             return actionIDFilter;
@@ -713,7 +711,7 @@ namespace NoahServerCore
 			try
 			{
 				// Writes through this object's own log interface, which is null after Dispose.
-				inoah4hipaalog.AddItem(hlr);
+				inoah4hipaalog.HIPAALogAddRec(hlr, null);
 			}
 			catch(Exception ex)
 			{
@@ -739,17 +737,23 @@ namespace NoahServerCore
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void CreateDashboardAlert(DashboardAlert dashboardAlert, CloudCallContextInfo cloudCallContextInfo)
 		{
+			noahDataManager.NoahDatabase.CreateDashboardAlert(dashboardAlert, GetCallContext(cloudCallContextInfo));
 		}
 
+		// The alert moves to the archived alerts.
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ArchiveDashboardAlert(Guid alertGUID, CloudCallContextInfo cloudCallContextInfo)
 		{
+			object callContext = GetCallContext(cloudCallContextInfo);
+			DashboardAlert alert = noahDataManager.NoahDatabase.RetrieveDashboardAlert(alertGUID, callContext);
+			noahDataManager.NoahDatabase.CreateArchivedDashboardAlert(alert, callContext);
+			noahDataManager.NoahDatabase.DeleteDashboardAlert(alertGUID, callContext);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Action GetAction(Guid actionGUID, CloudCallContextInfo cloudCallContextInfo)
 		{
-			return null;
+			return noahDataManager.NoahDatabase.GetAction(actionGUID, GetCallContext(cloudCallContextInfo));
 		}
     }
 }

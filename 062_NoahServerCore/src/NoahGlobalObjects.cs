@@ -1,13 +1,15 @@
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
-using Stage = StageInterop;
+using CoreUtil;
+using NoahCore;
 
 namespace NoahServerCore
 {
     /// <summary>
-    /// Holds the global lookup collections and a version number; the collections have private
-    /// setters only, so they stay null unless set inside this class.
+    /// Holds the global lookup collections and a version number, read by Initialize from the
+    /// storage file in the server's database folder; the collections have private setters only.
     /// </summary>
     public class NoahGlobalObjects : IDisposable
     {
@@ -101,17 +103,62 @@ namespace NoahServerCore
         [MethodImpl(MethodImplOptions.NoInlining)]
         void deinitialize()
         {
+            ManufacturerCollection = null;
+            ModuleCategoryCollection = null;
+            ActionCategoryCollection = null;
+            ProtocolCollection = null;
+            DataTypeCollection = null;
+            Version = 0;
         }
 
+        /// <summary>
+        /// Reads the storage file of the highest version among the known names in the database
+        /// folder; without one the collections are empty and the version 0.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Initialize()
         {
+            deinitialize();
+            string folder = ServerSettings.Instance.GetNoahDatabaseFolder();
+            StgFileName = null;
+            int version = -1;
+            foreach (string name in StgNames)
+            {
+                string file = Path.Combine(folder, name);
+                int fileVersion = File.Exists(file) ? GetStgVersionNo(file) : -1;
+                if (fileVersion > version)
+                {
+                    version = fileVersion;
+                    StgFileName = file;
+                }
+            }
+
+            GOCollection goc = StgFileName == null ? new GOCollection() : GOCollection.Load(StgFileName);
+            if (StgFileName == null)
+            {
+                NoahLib.LogHandler.LogWarning("NoahGlobalObjects: no storage file in " + folder);
+            }
+            ManufacturerCollection = new Manufacturers(goc);
+            ModuleCategoryCollection = new ModuleCategories(goc);
+            ActionCategoryCollection = new ActionCategories(goc);
+            ProtocolCollection = new Protocols(goc);
+            DataTypeCollection = new DataTypes(goc);
+            Version = goc.StgVersion.VersionNo;
         }
 
+        // The storage's version; -1 for a file that is no storage.
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal int GetStgVersionNo(string filename)
         {
-            return 0;
+            try
+            {
+                return GOCollection.Load(filename).StgVersion.VersionNo;
+            }
+            catch (InvalidOperationException ex)
+            {
+                NoahLib.LogHandler.LogError("NoahGlobalObjects: " + filename + " is no storage file", ex);
+                return -1;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -129,12 +176,12 @@ namespace NoahServerCore
             {
                 if (disposing)
                 {	//  Release managed ressources                  
+                    deinitialize();
                 }
 
                 // Release unmanaged ressources. 
 
             }
-            // Marked disposed on every call; no resources are released in either branch.
             _disposed = true;
         }
         #endregion " Constructors / Finalizers "

@@ -151,7 +151,7 @@ namespace NoahServerCore
             return connectedClients.Count(connectedClient => connectedClient.ClientType < ConnectedClientType.CommTest);
         }
 
-        private bool IsOasInstallation()
+        internal static bool IsOasInstallation()
         {
             if (Settings.Default.IsOasInstalled)
             {
@@ -170,7 +170,7 @@ namespace NoahServerCore
             return result == null || Convert.ToInt32(result) == 1;
         }
 
-        private object Get32BitHklmRegValue(string keyname, string valuename)
+        private static object Get32BitHklmRegValue(string keyname, string valuename)
         {
             return RegistryWowAccess.GetRegistryValue(RegistryHive.LocalMachine, RegistryView.Registry32, keyname, valuename, null);
         }

@@ -5,18 +5,18 @@ using System.Threading;
 using Microsoft.Win32;
 using System.Reflection;
 using System.Management;
-using NOAHSecurityCore;
 using NOAHErrorLib;
 using System.Linq;
-using Belikov.GenuineChannels.SharedMemory;
 using Belikov.GenuineChannels.Logbook;
 using System.Collections.Generic;
-using NoahDatabaseBackup;
+using NoahServerCore.Core;
 using NoahServerLib;
 using NoahServerPublic.Model;
 using System.Runtime.CompilerServices;
 using NoahServerCloudProvisioning;
 using NoahServerCore.Properties;
+using Settings = NoahServerCore.Properties.Settings;
+using NoahServerPublic;
 using NoahServerPublic.Utils;
 using Newtonsoft.Json;
 using NoahDataObjects;
@@ -24,8 +24,6 @@ using NoahServerCore.Mobile;
 using NoahLib;
 using NoahServerPublic.Managers;
 using NoahL;
-using NoahServerCore.ScheduledTasks;
-using NoahServerSharedLibrary.ServerService;
 using System.Diagnostics.Eventing.Reader;
 using OwinScopedSelfHost;
 using SignalREvents;
@@ -383,7 +381,7 @@ namespace NoahServerCore
             var client = new ProvisioningClient(Settings.Default.ProvisioningProxyBaseAddress, Settings.Default.ProvisioningSubscriptionKey,
                 Settings.Default.ConsumerSubscriptionKey);
             client.AppName = "Noah";
-            client.AppVersion = string.Format(ProtectedStrings.Get(211), FileVersion.Versions);
+            client.AppVersion = string.Format(ProtectedStrings.Get(211), NoahServerVersion.Versions);
             client.OSVersion = string.Format(ProtectedStrings.Get(101), getOSLegacy(), getOSArchitectureLegacy());
             return client;
         }
@@ -581,7 +579,8 @@ namespace NoahServerCore
 
         private void InstallXSDSchemaFilesFromResource()
         {
-            var version = Assembly.GetEntryAssembly().GetName().Version;
+            // A host that runs the server in a domain of its own has no entry assembly there.
+            var version = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version;
             var filesFolder = ConfigFile.Values.DataFolder;
 
             AssemblyCulture.Manager.InstallXSDSchemaFilesFromResource(ProtectedStrings.Get(206), filesFolder, version);
@@ -641,7 +640,8 @@ namespace NoahServerCore
             m_CommonTimer = new System.Timers.Timer();
             m_CommonTimer.AutoReset = false;
             m_CommonTimer.Enabled = false;
-            // One-shot after 10 s because AutoReset is false; the handler is empty.
+            // One-shot after 10 s because AutoReset is false; the handler checks the broadcast
+            // listener and starts the timer again.
             m_CommonTimer.Interval = 10000;
             m_CommonTimer.Elapsed += m_CommonTimer_Elapsed;
 
@@ -656,7 +656,7 @@ namespace NoahServerCore
 
             if (IsOasInstallation()) // if the setup (MSI) has detected OAS
             {
-                _serviceRestarter = new NoahServerServiceRestarter(NoahDataManager.GetBackupData());
+                _serviceRestarter = new NoahServerServiceRestarter(NoahDataManager.Backup);
                 _serviceRestarter.Run();
             }
 
@@ -665,6 +665,13 @@ namespace NoahServerCore
 
         private void m_CommonTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
+            CheckBroadcastListener();
+
+            var timer = m_CommonTimer;
+            if (timer != null)
+            {
+                timer.Enabled = true;
+            }
         }
 
         private void IPAddressChangedCallback(object sender, EventArgs e)
@@ -1260,13 +1267,15 @@ namespace NoahServerCore
         }
 
         /// <summary>
-        /// Always returns true; whether the server is locked shows only in whether message is
-        /// non-null.
+        /// True while the server is locked; message is the lock message then.
         /// </summary>
         public bool IsServerLocked(out string message)
         {
-            message = LockedMessage;
-            return true;
+            lock (LockServerLocked)
+            {
+                message = LockedMessage;
+                return ServerLocked;
+            }
         }
 
         public bool BroadcastNoahMobileEnable
@@ -1281,10 +1290,11 @@ namespace NoahServerCore
         {
             get
             {
-                return true;
+                return CoreUtil.ServerSettings.Instance.BroadCastEnabled;
             }
             set
             {
+                CoreUtil.ServerSettings.Instance.BroadCastEnabled = value;
             }
         }
 

@@ -5,7 +5,7 @@ namespace NoahServerService
 {
     /// <summary>
     /// Event log sources are created on first use, which requires administrative rights; the server
-    /// log uses source "NoahClient" and the client log "NoahServer".
+    /// log uses source "NoahServer" and the client log "NoahClient".
     /// </summary>
     class EventLogger
     {
@@ -15,22 +15,22 @@ namespace NoahServerService
         static EventLogger()
         {
             // Create and init the server log
-            if (!EventLog.SourceExists("NoahClient"))
-            {
-                EventLog.CreateEventSource("NoahClient", "ApplicationLog");
-            }
-
-            noahServerEventLog = new EventLog();
-            noahServerEventLog.Source = "NoahClient";
-
-            // Create and init the client log
             if (!EventLog.SourceExists("NoahServer"))
             {
                 EventLog.CreateEventSource("NoahServer", "ApplicationLog");
             }
 
+            noahServerEventLog = new EventLog();
+            noahServerEventLog.Source = "NoahServer";
+
+            // Create and init the client log
+            if (!EventLog.SourceExists("NoahClient"))
+            {
+                EventLog.CreateEventSource("NoahClient", "ApplicationLog");
+            }
+
             noahClientEventLog = new EventLog();
-            noahClientEventLog.Source = "NoahServer";
+            noahClientEventLog.Source = "NoahClient";
         }
 
         public static EventLog NoahServerEventLog

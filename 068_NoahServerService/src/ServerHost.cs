@@ -10,20 +10,16 @@ using NoahServerCore;
 using NoahServerLib;
 using System.Security.AccessControl;
 using System.Security.Cryptography.X509Certificates;
-using Owin;
-using Microsoft.Owin;
-using Microsoft.Owin.Hosting;
-using NoahServerRESTAPI.Kernel;
+using PRIVEVEX.Noah.CommonUtil;
 
 namespace NoahServerService
 {
     /// <summary>
-    /// Hosts the data server: takes the single-instance mutex, starts World and the REST listener,
-    /// and undoes both in Dispose.
+    /// Hosts the data server: takes the single-instance mutex, starts the server core
+    /// (ServerManager) and checks the REST port, and stops the core in Dispose.
     /// </summary>
     public class ServerHost : ServerHostBase
     {
-        private IServerConnector connector;
         /// <summary>
         /// Read by Service.OnStart when a start fails, to tell a second instance apart from any
         /// other start error.
@@ -63,20 +59,22 @@ namespace NoahServerService
             Trace.WriteLine("Service Thread Start");
 
 
-            World.Startup(new Executor());
+            // The core starts its managers only when the licence holds; a refused start is
+            // reported like a held port below, after the core and the mutex are let go.
+            CResult startupResult;
+            ServerManager.Instance().GetStartupResult(out startupResult);
+            if (!startupResult.Succeeded) {
+                string errorMsg = string.Format("Server core did not start ({0}): {1}", startupResult.ErrorType, startupResult.Message);
+                Trace.WriteLine(errorMsg);
+                log4net.LogManager.GetLogger(typeof(ServerHost)).Error(errorMsg);
+                EventLogger.NoahServerEventLog.WriteEntry(errorMsg, EventLogEntryType.Error);
+                Dispose();
 
-            uint portNumber = ServerPrefs.RESTAPIHttpPort;
-            // The REST listener only starts when the port is free; otherwise restAPIServer stays
-            // null and the check below rejects the start.
-            if (!Util.IsPortInUse(portNumber) )	
-				{
-                    restAPIServer = WebApp.Start<HttpService>($"http://+:{portNumber}");
-					if (null == restAPIServer) throw new Exception($"Init on {portNumber} failed");
-					log4net.l.log.Info($"PRIVEVEX RESTApi is listening on {portNumber}");
-				}
+                throw new ApplicationException(errorMsg);
+            }
 
-            // Same port as above, read again; a held port ends the start with FileLoadException
-            // after logging it to trace, log4net and the event log.
+            // A held REST port ends the start with FileLoadException after logging it to trace,
+            // log4net and the event log, and stopping the core.
             var httpApiPortNumber = NoahServerLib.ServerPrefs.RESTAPIHttpPort;
             if (null == restAPIServer && Util.IsPortInUse(httpApiPortNumber)) {
                 string errorMsg = string.Format("Port number {0} is already in use. Cannot start server.", httpApiPortNumber);
@@ -84,11 +82,10 @@ namespace NoahServerService
                 log4net.LogManager.GetLogger(typeof(ServerHost)).Info(errorMsg);
                 EventLog aLog = EventLogger.NoahServerEventLog;
                 aLog.WriteEntry(errorMsg);
+                Dispose();
 
                 throw new FileLoadException(errorMsg);
             }
-
-            Dispatcher.RegisterEventListener(new ProgressVaultMonitorEventListener());
 
             log4net.l.log.Info("noah server service started");
         }
@@ -101,14 +98,9 @@ namespace NoahServerService
         public override void Dispose() {
             Trace.WriteLine("ServerHost Dispose");
 
-            // World is shut down before the REST server goes, and the base Dispose releases the
+            // The core is stopped before the REST server goes, and the base Dispose releases the
             // mutex last, so a new instance cannot start while this one still holds the port.
-            World.Shutdown();
-
-            if (connector != null) {
-                connector.StopConnector();
-                connector.Dispose();
-            }
+            ServerManager.Cleanup();
 
             restAPIServer?.Dispose();
             restAPIServer = null;

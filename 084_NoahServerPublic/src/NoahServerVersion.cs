@@ -33,8 +33,11 @@ namespace NoahServerPublic.ServerUtils
 {
     public static class ServerSetting
     {
-        // The UDP port clients broadcast to when they look for a server.
-        public static int BroadcastPort { get; } = 8300;
+        // The UDP port clients broadcast to when they look for a server (server setting, 8300).
+        public static int BroadcastPort
+        {
+            get { return CoreUtil.ServerSettings.Instance.BroadcastPort; }
+        }
     }
 }
 

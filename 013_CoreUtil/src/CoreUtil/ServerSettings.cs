@@ -160,6 +160,8 @@ namespace CoreUtil
                 _AuthorizeServerBaseAddress = GetSetting("AuthorizeServerBaseAddress", "http://localhost/");
                 _ResourceServerBaseAddres = GetSetting("ResourceServerBaseAddres", "http://localhost/");
                 _TokenPath = GetSetting("TokenPath", "connect/token");
+                _BroadcastPort = GetSetting("BroadcastPort", 8300);
+                _MobileAppEditPatientsEnabled = GetSetting("MobileAppEditPatientsEnabled", false);
             }
             finally
             {
@@ -290,6 +292,19 @@ namespace CoreUtil
         {
             get { return _TokenPath; }
             set { _TokenPath = value; SetSetting("TokenPath", value); }
+        }
+
+        // The UDP port the server answers clients' discovery broadcasts on.
+        public int BroadcastPort
+        {
+            get { return _BroadcastPort; }
+            set { _BroadcastPort = value; SetSetting("BroadcastPort", value); }
+        }
+
+        public bool MobileAppEditPatientsEnabled
+        {
+            get { return _MobileAppEditPatientsEnabled; }
+            set { _MobileAppEditPatientsEnabled = value; SetSetting("MobileAppEditPatientsEnabled", value); }
         }
 
         public string ApplicationDataDirectory

@@ -12,11 +12,24 @@ namespace NoahServerLib
     }
 
     /// <summary>
-    /// Kinds of server events sent to the connected clients.
+    /// Kinds of server events sent to the connected clients; the data events carry the ids of what
+    /// changed (patient, session, action).
     /// </summary>
     public enum EventType
     {
-        DisableServerAccess
+        DisableServerAccess,
+        PatientAdded,
+        PatientUpdated,
+        PatientDeleted,
+        SessionAdded,
+        SessionDeleted,
+        ActionAdded,
+        ActionUpdated,
+        ActionDeleted,
+        UnBoundActionAdded,
+        UnBoundActionUpdated,
+        UnBoundActionDeleted,
+        ConfigurationChanged
     }
 
     /// <summary>

@@ -15,6 +15,8 @@ namespace NoahServerLib
         public static string SecurityKeyname = AESHelper.KEYNAME_START + "cS0vcnRvcy0+dD0tMCBIRC9LYW1zYQ==" + AESHelper.KEYNAME_END;
         public static string[] ServerSeviceDependsOn { get; private set; }
         public static int ServerTCPPort { get; private set; } = 8200;
+        // The address the server listens on (the channel's bindTo); null: every address.
+        public static string ServerBindAddress { get; private set; }
         public static string ServerServiceName { get; private set; } = "NoahDBService";
         public static string ServerRemotingConfigFilePath { get; private set; } = Path.Combine(Util.GetNoahDataPathConfigFiles(), "RemotingSettings.cfg");
         public static bool UseIPAddressInURL { get; private set; } = true;
@@ -80,6 +82,7 @@ namespace NoahServerLib
                 if (channel != null)
                 {
                     ServerTCPPort = channel.GetIntAttribute(attribute: "port", defaultValue: 8200);
+                    ServerBindAddress = channel.Attributes["bindTo"]?.Value;
                 }
 
                 string serviceName = root.GetValueForKey("serviceName");

@@ -230,10 +230,9 @@ namespace NoahServerService.TLS
         private bool TryInstallCert(string friendlyName, string filename, string passphraseFilename, StoreName storeName, out X509Certificate2 certificate)
         {
             // MachineKeySet together with PersistKeySet keeps the private key in the machine key
-            // store after this object is released, which the binding needs. The passphrase file
-            // content is used as it is read, without GenerateHelper.passphraseFromString.
+            // store after this object is released, which the binding needs.
             certificate = new X509Certificate2(File.ReadAllBytes(filename),
-                               FileUtils.ReadTextFile(passphraseFilename),
+                               GenerateHelper.passphraseFromString(FileUtils.ReadTextFile(passphraseFilename), TLSCertificate.entropy),
                                X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
             certificate.FriendlyName = friendlyName;
 
@@ -280,7 +279,7 @@ namespace NoahServerService.TLS
         /// </summary>
         private X509Certificate LoadCertificate(string subjectName, string filename, string passphraseFilename, bool exportable)
         {
-            X509Certificate2 ret = new X509Certificate2(filename, FileUtils.ReadTextFile(passphraseFilename), (exportable) ? X509KeyStorageFlags.Exportable : X509KeyStorageFlags.PersistKeySet);
+            X509Certificate2 ret = new X509Certificate2(filename, GenerateHelper.passphraseFromString(FileUtils.ReadTextFile(passphraseFilename), TLSCertificate.entropy), (exportable) ? X509KeyStorageFlags.Exportable : X509KeyStorageFlags.PersistKeySet);
 
             return ret;
         }

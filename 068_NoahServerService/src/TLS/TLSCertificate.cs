@@ -44,7 +44,7 @@ namespace NoahServerService.TLS
         /// it makes existing certificate files unreadable, and GetOrCreateRootCert then regenerates
         /// them.
         /// </summary>
-        private const string entropy = @"F3kHJ09xtotdLzPfddAD0JZsoOcwZadqxibvrPSZ9x7BZTjQ1ue1QZEZUy4LGW9ICqwo1uXhDny6mzOk";    // now just used as salt, the value can be changed
+        internal const string entropy = @"F3kHJ09xtotdLzPfddAD0JZsoOcwZadqxibvrPSZ9x7BZTjQ1ue1QZEZUy4LGW9ICqwo1uXhDny6mzOk";    // now just used as salt, the value can be changed
 
         public static string CurrentCertPrivateKeyXML = null;
         private static DateTime? srvCertNotAfterDateUTC = null;
@@ -54,10 +54,10 @@ namespace NoahServerService.TLS
         {
             privCAConfig = new PrivateCAConfig(Properties.Settings.Default.PrivCA_RootCert_SubjectName,
                                                Properties.Settings.Default.PrivCA_RootCert_FileName,
+                                               Properties.Settings.Default.PrivCA_RootCert_PassphraseFileName,
                                                Properties.Settings.Default.PrivCA_SrvCert_SubjectName,
                                                Properties.Settings.Default.PrivCA_SrvCert_FileName,
-                                               Properties.Settings.Default.PublicCA_SrvCert_FriendlyName,
-                                               Properties.Settings.Default.PublicCA_SrvCert_FileName);
+                                               Properties.Settings.Default.PrivCA_SrvCert_PassphraseFileName);
 
             rootCertLifetimeYears = 20;
             // Renewal happens once fewer than 20 days remain, so a server certificate is replaced
@@ -76,21 +76,20 @@ namespace NoahServerService.TLS
 
         internal static void BindCertificate(ushort restPortNumber, ushort signalRPortNumber)
         {
-            // "PublicCA" does nothing here. Neither the certificate binding nor the HTTP URL
-            // reservation is done for it.
             switch (Properties.Settings.Default.CA_Type)
             {
                 case "PrivCA":
-                    BindPrivCACert(privCAConfig.RootCert_SubjectName,
-                                   privCAConfig.RootCert_FileName,
-                                   privCAConfig.RootCert_PassphraseFileName,
-                                   privCAConfig.SrvCert_SubjectName,
-                                   privCAConfig.SrvCert_FileName,
-                                   privCAConfig.SrvCert_PassphraseFileName,
+                    BindPrivCACert(privCAConfig.RootSubjectName,
+                                   privCAConfig.RootFilename,
+                                   privCAConfig.RootPassphraseFilename,
+                                   privCAConfig.SrvCertSubjectName,
+                                   privCAConfig.SrvCertFilename,
+                                   privCAConfig.SrvCertPassphraseFilename,
                                    restPortNumber,
                                    signalRPortNumber);
                     break;
                 case "PublicCA":
+                    BindPublicCACert(Properties.Settings.Default.PublicCA_SrvCert_FriendlyName, restPortNumber, signalRPortNumber);
                     break;
                 default:
                     // HTTP

@@ -18,6 +18,7 @@ namespace NoahServerPublic.Managers
         void AddConnection(INoahClient client, ConnectedClientType clientType);
         void RemoveConnection(Guid connectionGUID);
         void AddBroadcast<T>(EventType eventType, Guid connectionGUID, CProcessingHandler<T> handler);
+        void AddBroadcast(Guid connectionGUID, NotifyEventArgs args);
         void RunBySSF1_ServerShuttingDown();
         string RunBySSF1_GetRemotingHostName();
         void RunBySSF1_ExecuteOnClientsLogOut();
@@ -97,7 +98,13 @@ namespace NoahServerPublic.Managers
         /// </summary>
         public void AddBroadcast<T>(EventType eventType, Guid connectionGUID, CProcessingHandler<T> handler)
         {
-            broadcasts.Add(new KeyValuePair<Guid, NotifyEventArgs>(connectionGUID, new NotifyEventArgs(eventType) { Param4 = handler.Data }));
+            AddBroadcast(connectionGUID, new NotifyEventArgs(eventType) { Param4 = handler.Data });
+        }
+
+        // Queues a notification for one connection as it is.
+        public void AddBroadcast(Guid connectionGUID, NotifyEventArgs args)
+        {
+            broadcasts.Add(new KeyValuePair<Guid, NotifyEventArgs>(connectionGUID, args));
         }
 
         private void SendBroadcasts()
