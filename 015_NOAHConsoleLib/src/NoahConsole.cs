@@ -11,7 +11,7 @@ namespace NOAHConsoleLib
     {
         static List<string> PluginNames { get; set; }
         /// <summary>
-        /// Added to PluginNames only when the practice server reports itself as Noah4.
+        /// Searched besides PluginNames only when the practice server reports itself as Noah4.
         /// </summary>
         static readonly List<string> PluginNamesNoah4;
 
@@ -104,6 +104,7 @@ namespace NOAHConsoleLib
             List<string> pluginNamesAndPath = new List<string>();
             try
             {
+                List<string> pluginNames = new List<string>(PluginNames);
                 // The Noah 4 plugins are only loaded if connected to Noah4
                 NoahClientConnect cc = new NoahClientConnect();
                 bool blnDBOK;
@@ -114,7 +115,7 @@ namespace NOAHConsoleLib
                 {
                     foreach (string pluginNameNoah4 in PluginNamesNoah4)
                     {
-                        PluginNames.Add(pluginNameNoah4);
+                        pluginNames.Add(pluginNameNoah4);
                     }
                 }
 
@@ -122,7 +123,7 @@ namespace NOAHConsoleLib
                 // missing from the folder is simply left out.
                 foreach (string filename in Directory.GetFiles(basePath, "*.dll", SearchOption.TopDirectoryOnly))
                 {
-                    if (PluginNames.Contains(Path.GetFileName(filename), StringComparer.InvariantCultureIgnoreCase))
+                    if (pluginNames.Contains(Path.GetFileName(filename), StringComparer.InvariantCultureIgnoreCase))
                     {
                         pluginNamesAndPath.Add(filename);
                     }

@@ -27,10 +27,10 @@ namespace NOAHConsoleLib
             if (o1 == null)
                 return 1;
             PluginControl two = (PluginControl)o1;
-            int result = -Group - two.Group;
+            int result = Group - two.Group;
             if (result != 0)
                 return result;
-            return -SubIndex - two.SubIndex;
+            return SubIndex - two.SubIndex;
         }
 
         public int Compare(object o1, object o2)
@@ -45,10 +45,10 @@ namespace NOAHConsoleLib
 
             PluginControl one = (PluginControl)o1;
             PluginControl two = (PluginControl)o2;
-            int result = -one.Group - two.Group;
+            int result = one.Group - two.Group;
             if (result != 0)
                 return result;
-            return -one.SubIndex - two.SubIndex;
+            return one.SubIndex - two.SubIndex;
         }
 
         public int CompareTo(object obj)
@@ -56,10 +56,10 @@ namespace NOAHConsoleLib
             if (obj == null)
                 return 1;
             var two = (PluginControl)obj;
-            int result = -Group - two.Group;
+            int result = Group - two.Group;
             if (result != 0)
                 return result;
-            return -SubIndex - two.SubIndex;
+            return SubIndex - two.SubIndex;
         }
     }
 }

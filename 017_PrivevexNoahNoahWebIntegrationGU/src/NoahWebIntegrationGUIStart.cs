@@ -17,7 +17,7 @@ using System.Net;
 using System.ServiceModel.Channels;
 using System.Timers;
 using NoahDataInterfaces;
-using static log4net.LogHolder;
+using static log4net.l;
 
 namespace Privevex.Noah.NoahWebIntegrationGUIStart
 {
@@ -212,7 +212,7 @@ namespace Privevex.Noah.NoahWebIntegrationGUIStart
                     if (_NoahClient == null)
                     {
                         _NoahClient = new NoahAPI.NoahAPI();
-                        _NoahClient.NoahExtensionConnect(null, null);
+                        _NoahClient.NoahExtensionConnect(null, null, null);
 
                         int _Timeout = 120000; // default 2 minutes
                         _Timer = new System.Timers.Timer(_Timeout);
@@ -498,7 +498,7 @@ namespace Privevex.Noah.NoahWebIntegrationGUIStart
             }
             catch (Exception excp)
             {
-                LogHolder.log.ErrorFormat("NoahWSIGUIStartManager.Start: Exception caught: {0}", excp);
+                log4net.l.log.ErrorFormat("NoahWSIGUIStartManager.Start: Exception caught: {0}", excp);
             }
         }
         //*********************************************************************************/
@@ -541,7 +541,6 @@ namespace Privevex.Noah.NoahWebIntegrationGUIStart
         //*********************************************************************************/
         public void StartWebSerice()
         {
-            Debugger.Launch();
             _Host = new NoahWSIGUIStartHost();
             _Host.Open();
         }

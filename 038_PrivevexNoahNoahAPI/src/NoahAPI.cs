@@ -1,5 +1,6 @@
 using Privevex.Noah.ClientIF;
 using NoahSystemCS_SharedLib;
+using System;
 
 namespace Privevex.Noah.NoahAPI
 {
@@ -12,40 +13,61 @@ namespace Privevex.Noah.NoahAPI
 
         public void NoahExtensionConnect(NoahEventDelegate EventDel, string ServerName, int? ServerTCPPort)
         {
+            NCEventDelegate ed = null;
+            if (EventDel != null)
+                ed = delegate(INCEventArgs ea) { EventDel(new EventArgs { NoahEvent = new NoahEvent(ea) }); };
+
+            NCConnect = new ClientIF.NoahClientConnect();
+            NoahClient = NCConnect.Connect(ed, ServerName, ServerTCPPort, NoahAppType.USER4, null, null, null, 0, out InstanceID);
         }
 
         public void Disconnect()
         {
+            if (NoahClient != null)
+                NCConnect.Disconnect(InstanceID);
+            NoahClient = null;
         }
 
 
         public bool StartsGUI()
         {
-            // Always reports true; no GUI check is made.
-            return true;
+            return NoahClient.StartNoahGUI(InstanceID);
         }
 
 
+        /// <summary>
+        /// Makes the patient with this back-end id the current one; returns its id, or -1.
+        /// </summary>
         public int SetPatientByInfo(string bespid)
         {
-            // Always returns 0, whatever bespid holds.
-            return 0;
+            int id = GetPatientIdFromBespid(bespid);
+            if (id == -1)
+                return -1;
+
+            int lockedByUserID;
+            return NoahClient.SetCurrentPatientID(InstanceID, id, out lockedByUserID) == SwitchPatientRes.Success ? id : -1;
         }
 
+        /// <summary>
+        /// The back-end ids of the patients with this name (empty when there is none).
+        /// </summary>
         public string[] GetPatientByFirstLastName(string firstname, string lastname)
         {
-            // Always returns null, so callers must check for null before indexing the result.
-            return null;
+            int[] ids = GetPatientIdsFromFirstLastName(firstname, lastname);
+            if (ids == null)
+                return new string[0];
+            return Array.ConvertAll(ids, id => GetNoah4Patient(id)?.BackEndSystemPatientId);
         }
 
         private int GetPatientIdFromBespid(string bespid)
         {
-            return 0;
+            object id = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientIdByBackEndSystemPatientId, Data = bespid });
+            return id is int && (int)id > 0 ? (int)id : -1;
         }
 
         private int[] GetPatientIdsFromFirstLastName(string firstName, string lastName)
         {
-            return null;
+            return DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientIdsByPatientFirstLastName, Data = new string[] { firstName, lastName } }) as int[];
         }
 
 
@@ -60,9 +82,9 @@ namespace Privevex.Noah.NoahAPI
 
             Noah4Patient currentPatient;
 
-            // NCConnect and its m_NC must be set before this call, or it throws
+            // The connection must be made before this call, or it throws
             // NullReferenceException. The id is passed to the server unchecked.
-            currentPatient = NCConnect.m_NC.GetNoah4Patient(id);
+            currentPatient = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = id }) as Noah4Patient;
 
             return currentPatient;
         }
@@ -71,7 +93,9 @@ namespace Privevex.Noah.NoahAPI
 
         private object DatabaseCommandHandler(object cmd)
         {
-            return null;
+            object retValue = cmd;
+            NoahClient.HandleNoahDataWrapper(InstanceID, ref retValue);
+            return retValue;
         }
 
     }

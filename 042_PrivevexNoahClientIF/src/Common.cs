@@ -40,15 +40,13 @@ namespace Privevex.Noah.ClientIF
             public static object GetObject()
             {
                 NCSharedData cc = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData(NCSharedDataKey) as NCSharedData;
-                System.Diagnostics.Debug.Assert(cc != null);
-                return cc.Data;
+                return cc == null ? null : cc.Data;
             }
 
             public static object GetResetObject()
             {
                 NCSharedData cc = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData(NCSharedDataKey) as NCSharedData;
-                System.Diagnostics.Debug.Assert(cc != null);
-                object o = cc.Data;
+                object o = cc == null ? null : cc.Data;
                 System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot(NCSharedDataKey);
                 return o;
             }
@@ -141,7 +139,7 @@ namespace Privevex.Noah.ClientIF
                 MutexSecurity mutexSecurity = new MutexSecurity();
                 mutexSecurity.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null), MutexRights.FullControl, AccessControlType.Allow));
                 mutexSecurity.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), MutexRights.Synchronize, AccessControlType.Allow));
-                mutexSecurity.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), MutexRights.Read, AccessControlType.Allow));
+                mutexSecurity.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), MutexRights.ReadPermissions, AccessControlType.Allow));
                 mutexSecurity.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null), MutexRights.FullControl, AccessControlType.Allow));
                 mutexSecurity.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null), MutexRights.FullControl, AccessControlType.Allow));
 
@@ -180,6 +178,10 @@ namespace Privevex.Noah.ClientIF
 
         public static string GetEveryoneSIDName()
         {
+            // advapi32 exists on Windows only; elsewhere the group keeps its plain name.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return "Everyone";
+
             int sidSize = 0;
             IntPtr Sid = new IntPtr();
             int nameSize = 0;

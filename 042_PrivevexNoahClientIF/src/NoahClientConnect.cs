@@ -42,6 +42,7 @@ namespace Privevex.Noah.ClientIF
         public NoahClientConnect()
         {
             AppDomain.CurrentDomain.ProcessExit += CurrentDomain_ProcessExit;
+            AppDomain.CurrentDomain.DomainUnload += CurrentDomain_ProcessExit;
         }
 
         static void CurrentDomain_ProcessExit(object sender, EventArgs e)
@@ -111,9 +112,10 @@ namespace Privevex.Noah.ClientIF
             using (Mutex CallMutex = new Mutex(false, Common.MakeWaitHandleName(CallMutexName)))
             using (SettingsXML ms = new SettingsXML(SettingsXML.SettingStructure.Machine))
             {
+                bool owned = false;
                 try
                 {
-                    if (CallMutex.WaitOne(new TimeSpan(0, 0, 0, 0, (int)MutexTimeoutMillis)) == false)
+                    if ((owned = CallMutex.WaitOne(new TimeSpan(0, 0, 0, 0, (int)MutexTimeoutMillis))) == false)
                         throw new NCLockObtain(MutexTimeoutMillis / 1000, "NoahClientConnect.GetServerCommInfoNoConnectCall");
 
                     ms.Load();
@@ -130,7 +132,7 @@ namespace Privevex.Noah.ClientIF
                 }
                 finally
                 {
-                    if (CallMutex.WaitOne((int)MutexTimeoutMillis))
+                    if (owned)
                         CallMutex.ReleaseMutex();
                 }
             }
@@ -144,9 +146,10 @@ namespace Privevex.Noah.ClientIF
 
             using (SettingsXML ms = new SettingsXML(SettingsXML.SettingStructure.Machine))
             {
+                bool owned = false;
                 try
                 {
-                    if (StartupMutex.WaitOne(new TimeSpan(0, 0, 0, 0, CallMutexWaitMillis)) == false)
+                    if ((owned = StartupMutex.WaitOne(new TimeSpan(0, 0, 0, 0, CallMutexWaitMillis))) == false)
                         throw new NCLockObtain(CallMutexWaitMillis / 1000, "Common.NoahCallContextClass.NoahClientConnect.GetNoahServerTypeNoConnectCall");
 
                     ms.Load();
@@ -166,7 +169,7 @@ namespace Privevex.Noah.ClientIF
                 }
                 finally
                 {
-                    if (StartupMutex.WaitOne((int)CallMutexWaitMillis))
+                    if (owned)
                         StartupMutex.ReleaseMutex();
 
                     connected = serverConnected;
@@ -276,7 +279,7 @@ namespace Privevex.Noah.ClientIF
 
                 try
                 {
-                    if (NativeWinSock.CheckPortAvailability(CheckServerAvailabilityNoConnectCall) == false)
+                    if (ControlNoahServerService(true) == false)
                     {
                         throw new System.Exception("NOAH Server could not be started");
                     }
@@ -298,7 +301,7 @@ namespace Privevex.Noah.ClientIF
 
                 try
                 {
-                    if (NativeWinSock.CheckPortAvailability(CheckServerAvailabilityNoConnectCall) == false)
+                    if (ControlNoahServerService(false) == false)
                     {
                         throw new System.Exception("NOAH Server could not be stopped");
                     }
@@ -331,6 +334,14 @@ namespace Privevex.Noah.ClientIF
                                     throw new System.ArgumentException("Value must be of type System.Boolean for the given key");
 
                                 ms.MachineSettingValues.HighFieldMRI = (bool)Value;
+                            }
+                            break;
+                        case "NoahServer\\UseCloudCallContext":
+                            {
+                                if (typeof(System.Boolean) != Value.GetType())
+                                    throw new System.ArgumentException("Value must be of type System.Boolean for the given key");
+
+                                noahDataInterface.NoahDataInterfaceClass.SetServerSetting("UseCloudCallContext", Value);
                             }
                             break;
                         default:
@@ -382,7 +393,7 @@ namespace Privevex.Noah.ClientIF
 
         public INoahClient Connect(NCEventDelegate ed, NoahAppType ConnectType, IMSCallBack msCallback, out int InstanceID)
         {
-            return (INoahClient)Connect(ed, null, null, ConnectType, null, null, null, 0, out InstanceID);
+            return (INoahClient)Connect(ed, null, null, ConnectType, (System.Object)msCallback, null, null, 0, out InstanceID);
         }
 
 
@@ -402,6 +413,8 @@ namespace Privevex.Noah.ClientIF
                 try
                 {
                     ChannelServices.RegisterChannel(Channel, false);
+                    if (RemotingConfiguration.IsWellKnownClientType(typeof(NOAHClientIF)) == null)
+                        RemotingConfiguration.RegisterWellKnownClientType(typeof(NOAHClientIF), Protocol + "://" + ServerName + "/" + URI);
                 }
                 catch (Exception e)
                 {
@@ -413,9 +426,9 @@ namespace Privevex.Noah.ClientIF
         {
             WellKnownClientTypeEntry RemoteType;
 
-            RemoteType = RemotingConfiguration.IsWellKnownClientType(typeof(INoahClient));
+            RemoteType = RemotingConfiguration.IsWellKnownClientType(typeof(NOAHClientIF));
 
-            System.Diagnostics.Debug.Assert(RemoteType != null && RemoteType.ObjectType == typeof(INoahClient) && RemoteType.ObjectUrl == (Protocol + "://" + ServerName + "/" + URI));
+            System.Diagnostics.Debug.Assert(RemoteType != null && RemoteType.ObjectType == typeof(NOAHClientIF) && RemoteType.ObjectUrl == (Protocol + "://" + ServerName + "/" + URI));
 
             object o = RemoteType.ObjectType.Assembly.CreateInstance(NSClassName);
 
@@ -459,10 +472,8 @@ namespace Privevex.Noah.ClientIF
                     {
                         Common.NoahCallContextClass.GetResetObject();
                         if (Channel == null)
-                        {
                             SetupChannel();
-                            m_NOAHClient = CreateINoahClient();
-                        }
+                        m_NOAHClient = CreateINoahClient();
                     }
                     if (m_NOAHClient != null)
                         m_NOAHClient.Connect();
@@ -475,9 +486,12 @@ namespace Privevex.Noah.ClientIF
                         m_EventHandlerWrap = new EventHandlerWrap(delegate(INCEventArgs ea) { }, EventFctResetLocker);
 
                     // Callback dependent initialization
-                    if (callback == null)
+                    if (callback is IBSCallBack == false)
                     {
-                        m_NOAHClient.ConnectNC(m_EventHandlerWrap.EventFct, ServerName, null, ServerTCPPort, ConnectType, Privevex.Noah.NoahSettings.Common.NetIndex(
+                        if (callback != null)
+                            m_CallBackWrap = new MSCallBackWrap((IMSCallBack)callback);
+
+                        m_NOAHClient.ConnectNC(m_EventHandlerWrap.EventFct, ServerName, (IMSCallBack)m_CallBackWrap, ServerTCPPort, ConnectType, Privevex.Noah.NoahSettings.Common.NetIndex(
                           "communication"), Common.GetNoahProperties().ClientVersion.ToPackedVersion(), ModuleName, BPIToken, IdPServerName, IdPPortNo, out m_InstanceID);
                     }
                     else
@@ -490,7 +504,11 @@ namespace Privevex.Noah.ClientIF
                     lock (NoaclientServerRemote.FileInformationOperations.FileChangeHandlerLocker)
                         NoaclientServerRemote.FileInformationOperations.FileChangeHandlerConstructorCalled();
 
-                    m_MainInstanceID = m_InstanceID;
+                    m_EventHandlerWrap.SetInstanceID(m_InstanceID);
+                    m_NOAHClient.GetServerProperties(m_InstanceID, out ServerVersion, out DatabaseBlobs, out ManagedDbAssemblyName, out ServerMachineName);
+
+                    lock (ConnectLocker)
+                        m_MainInstanceID = m_InstanceID;
                     InstanceID = m_InstanceID;
                 }
                 finally
@@ -519,9 +537,10 @@ namespace Privevex.Noah.ClientIF
             long MutexTimeoutMillis = 5000;
             using (Mutex CallMutex = new Mutex(false, Common.MakeWaitHandleName(CallMutexName)))
             {
+                bool bReceived = false;
                 try
                 {
-                    bool bReceived = CallMutex.WaitOne(new TimeSpan(0, 0, 0, 0, (int)MutexTimeoutMillis));
+                    bReceived = CallMutex.WaitOne(new TimeSpan(0, 0, 0, 0, (int)MutexTimeoutMillis));
                     if (bReceived == false)
                     {
                         var frames = Environment.StackTrace.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -546,7 +565,7 @@ namespace Privevex.Noah.ClientIF
                 }
                 finally
                 {
-                    if (CallMutex.WaitOne((int)0))
+                    if (bReceived)
                     {
                         Common.NoahCallContextClass.ResetObject();
                         Log.Logger.InfoFormat("  ==> Released NOAH CallMutex after disconnect call for INoahClient.InstanceID: {0}", InstanceID);
@@ -574,9 +593,10 @@ namespace Privevex.Noah.ClientIF
             long MutexTimeoutMillis = 5000;
             using (Mutex CallMutex = new Mutex(false, Common.MakeWaitHandleName(CallMutexName)))
             {
+                bool owned = false;
                 try
                 {
-                    if (CallMutex.WaitOne(new TimeSpan(0, 0, 0, 0, (int)MutexTimeoutMillis)) == false)
+                    if ((owned = CallMutex.WaitOne(new TimeSpan(0, 0, 0, 0, (int)MutexTimeoutMillis))) == false)
                         throw new NCLockObtain(MutexTimeoutMillis / 1000, "NoahClientConnect.DisconnectThread");
 
 
@@ -590,7 +610,7 @@ namespace Privevex.Noah.ClientIF
                 }
                 finally
                 {
-                    if (CallMutex.WaitOne((int)0))
+                    if (owned)
                     {
                         Common.NoahCallContextClass.ResetObject();
                         CallMutex.ReleaseMutex();

@@ -24,6 +24,15 @@ namespace Privevex.Noah.ClientIF
 
 		public AppDataRequirements(int moduleID, string version, int[] readDataTypeCodes, int[] writeDataTypeCodes, int[] messageDataTypeCodes, int[] messageManufacturers, int[] messageTypes, NCAppAccessLevel readPatientData, bool writePatientData, bool messagePatientData)
 		{
+			Version = version;
+			ReadDataTypeCodes = readDataTypeCodes;
+			WriteDataTypeCodes = writeDataTypeCodes;
+			MessageDataTypeCodes = messageDataTypeCodes;
+			MessageManufacturers = messageManufacturers;
+			MessageTypes = messageTypes;
+			ReadPatientData = readPatientData;
+			WritePatientData = writePatientData;
+			MessagePatientData = messagePatientData;
 		}
 		public String Version
 		{
@@ -187,15 +196,46 @@ namespace Privevex.Noah.ClientIF
 
 		public NCEventArgs(NCEventType et)
 		{
+			EventType = et;
 		}
 
 		public NCEventArgs(NCEventType et, int _ActionId, int _SessionId)
 		{
+			EventType = et;
+			ActionId = _ActionId;
+			SessionId = _SessionId;
 		}
 
 		public NCEventArgs(NCEventType et, int _ActionId, int _SessionId, int _PatientId)
+			: this(et, _ActionId, _SessionId)
 		{
+			PatientId = _PatientId;
 		}
+
+		public void SetInstanceID(int IID)
+		{
+			InstanceID = IID;
+		}
+		public int InstanceID { get; set; }
+		public NCEventType NoahEvent { get { return EventType; } }
+		public object NoahObject { get { return Param4; } }
+		public NCEventType EType { get { return EventType; } }
+		public int MessageID { get; set; }
+		public int CallerID { get; set; }
+		public int ToolID { get; set; }
+		public int SystemID { get; set; }
+		public int Receiver { get; set; }
+		public bool Cancel { get; set; }
+		public int ErrorNo { get; set; }
+		public int DBMode { get; set; }
+		public int BlockStart { get; set; }
+		public int BlockEnd { get; set; }
+		public string BlockKeys { get; set; }
+		public int WorkReq { get; set; }
+		public object CallerContext { get; set; }
+		public object Data { get; set; }
+		public int Status { get; set; }
+		public string ToolName { get; set; }
 
 		public NCEventType EventType
 		{
@@ -348,11 +388,25 @@ namespace Privevex.Noah.ClientIF
 
 		public NoahVersion(int fileMajorPart, int fileMinorPart, int fileBuildPart, int filePrivatePart, string patchVersion)
 		{
+			FileMajorPart = fileMajorPart;
+			FileMinorPart = fileMinorPart;
+			FileBuildPart = fileBuildPart;
+			FilePrivatePart = filePrivatePart;
+			PatchVersion = patchVersion;
 		}
 
 		public override string ToString()
 		{
-			return null;
+			string s = String.Format("{0}.{1}.{2}.{3}", FileMajorPart, FileMinorPart, FileBuildPart, FilePrivatePart);
+			return String.IsNullOrEmpty(PatchVersion) ? s : s + " " + PatchVersion;
+		}
+
+		/// <summary>
+		/// 16 bits a part, major part highest, so packed versions compare as numbers.
+		/// </summary>
+		public long ToPackedVersion()
+		{
+			return ((long)(FileMajorPart & 0xFFFF) << 48) | ((long)(FileMinorPart & 0xFFFF) << 32) | ((long)(FileBuildPart & 0xFFFF) << 16) | (long)(FilePrivatePart & 0xFFFF);
 		}
 		public int FileMajorPart
 		{
@@ -401,6 +455,13 @@ namespace Privevex.Noah.ClientIF
 		/// </summary>
 		public DatabaseBlobs(int publicDataSize, int privateDataSize, int clientSetupDataSize, int userSetupDataSize, int manufacturerBlobSize, int fastViewSize, int? patientSetupDataSize = null)
 		{
+			PublicDataSize = publicDataSize;
+			PrivateDataSize = privateDataSize;
+			ClientSetupSize = clientSetupDataSize;
+			UserSetupSize = userSetupDataSize;
+			ManufacturerSetupSize = manufacturerBlobSize;
+			FastViewSize = fastViewSize;
+			PatientSetupSize = patientSetupDataSize ?? 0;
 		}
 		public int PublicDataSize
 		{

@@ -4,6 +4,7 @@ using log = log4net;
 using System;
 using System.IO;
 using System.Reflection;
+using NoahDataInterfaces;
 
 namespace NoahConfig
 {

@@ -41,7 +41,10 @@ namespace NoahConfig
 			{
 				if (!ForcedCloseConsole)
 				{
-					InitConsoleHandles();
+					// The parent's console is attached on Windows only; elsewhere the output goes
+					// to the console the program already has.
+					if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+						InitConsoleHandles();
 					ForcedCloseConsole = true;
 				}
 				return true;
@@ -276,6 +279,7 @@ namespace NoahConfig
 						NoahServerConfig.HIPAALogInterface = de.Value;
 					}
 					break;
+				case "hipaaenable":	// the form the help shows
 				case "hipaaenabled":
 					if (MustRunAsAdmin(de.Key))
 						return;

@@ -37,6 +37,10 @@ namespace CommandLine.Utility
 				// Look for new parameters (-,/ or --) and a
 				// possible enclosed value (=,:)
 				Parts = Spliter.Split(Txt, 3);
+				// A token that does not start with -, -- or / is a value as a whole, even when it
+				// holds ':' or '=' (the space form "-dbif C:\x.dll").
+				if (Parts[0].Length > 0)
+					Parts = new string[] { Txt };
 
 				// One part is a bare value, two parts are an option with no value, and three parts
 				// are an option with its value.
