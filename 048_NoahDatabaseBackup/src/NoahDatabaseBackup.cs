@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Management;
+using System.Net.Mail;
 using System.Xml.Serialization;
 using NoahAppSettings = NoahServerLib.Properties.Settings;
 
@@ -342,54 +343,54 @@ namespace NoahDatabaseBackup
                 switch (info)
                 {
                     case SettingsMgr.NoahPropAutomatic:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropAutomatic)
+                        if (cfgProp.Property == SettingsMgr.NoahPropAutomatic)
                         {
-                            _NoahDatabaseBackupProperties.Automatic = (cfgProp.propertyValue == SettingsMgr.NoahSettingTrue) ? true : false;
+                            _NoahDatabaseBackupProperties.Automatic = (cfgProp.Value == SettingsMgr.NoahSettingTrue) ? true : false;
     
                             propFound = true;
                         }
                         break;
                     case SettingsMgr.NoahPropLastbackup:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropLastbackup)
+                        if (cfgProp.Property == SettingsMgr.NoahPropLastbackup)
                         {
                             // An empty last-backup value maps to 1900-01-01. Any other text that
                             // does not parse throws out of this method, because this case has no
                             // catch.
-                            if (cfgProp.propertyValue == "")
+                            if (cfgProp.Value == "")
                             {
                                 lastBackupTime = new DateTime(1900, 1, 1);
                             }
                             else
                             {
-                                lastBackupTime = DateTime.Parse(cfgProp.propertyValue);
+                                lastBackupTime = DateTime.Parse(cfgProp.Value);
                             }
                             propFound = true;
                         }
                         break;
                     case SettingsMgr.NoahPropLocation:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropLocation)
+                        if (cfgProp.Property == SettingsMgr.NoahPropLocation)
                         {
                             _NoahDatabaseBackupProperties.Location = 
-                            cfgProp.propertyValue;
+                            cfgProp.Value;
                             propFound = true;
                         }
                         break;
                     case SettingsMgr.NoahPropTimeSpan:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropTimeSpan)
+                        if (cfgProp.Property == SettingsMgr.NoahPropTimeSpan)
                         {
-                            _NoahDatabaseBackupProperties.TimeSpan = GetTimeSpanfromString(cfgProp.propertyValue);
+                            _NoahDatabaseBackupProperties.TimeSpan = GetTimeSpanfromString(cfgProp.Value);
                             propFound = true;
                         }
                         break;
                     case SettingsMgr.NoahPropPassWord:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropPassWord)
+                        if (cfgProp.Property == SettingsMgr.NoahPropPassWord)
                         {
                             // If the stored value cannot be decoded, the password becomes empty
                             // rather than failing the whole load. The user name below does the
                             // same.
                             try
                             {
-                                string password = CommonUtil.Util.Decode(cfgProp.propertyValue);
+                                string password = PRIVEVEX.Noah.CommonUtil.Util.Decode(cfgProp.Value);
                                 _NoahDatabaseBackupProperties.PassWord = password;
                             }
                             catch (Exception ex)
@@ -401,11 +402,11 @@ namespace NoahDatabaseBackup
                         }
                         break;
                     case SettingsMgr.NoahPropUserName:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropUserName)
+                        if (cfgProp.Property == SettingsMgr.NoahPropUserName)
                         {
                             try
                             {
-                                string userName = CommonUtil.Util.Decode(cfgProp.propertyValue);
+                                string userName = PRIVEVEX.Noah.CommonUtil.Util.Decode(cfgProp.Value);
                                 _NoahDatabaseBackupProperties.UserName = userName;
                             }
                             catch (Exception ex)
@@ -417,21 +418,21 @@ namespace NoahDatabaseBackup
                         }
                         break;
                     case SettingsMgr.NoahPropBackupFastViews:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropBackupFastViews)
+                        if (cfgProp.Property == SettingsMgr.NoahPropBackupFastViews)
                         {
-                            _NoahDatabaseBackupProperties.BackupFastViews = (cfgProp.propertyValue == SettingsMgr.NoahSettingTrue) ? true : false;
+                            _NoahDatabaseBackupProperties.BackupFastViews = (cfgProp.Value == SettingsMgr.NoahSettingTrue) ? true : false;
 
                             propFound = true;
                         }
                         break;
                     case SettingsMgr.NoahPropScheduleTime:
-                        if (cfgProp.propertyName == SettingsMgr.NoahPropScheduleTime)
+                        if (cfgProp.Property == SettingsMgr.NoahPropScheduleTime)
                         {
                             DateTime schedDateTime;
                             // The result of TryParse is not checked. Unparsable text leaves
                             // schedDateTime at DateTime.MinValue, and that value is stored in both
                             // places.
-                            DateTime.TryParse(cfgProp.propertyValue, out schedDateTime);
+                            DateTime.TryParse(cfgProp.Value, out schedDateTime);
                             _NoahDatabaseBackupProperties.ScheduleTime = schedDateTime;
                             _ScheduleTime = schedDateTime;
 
@@ -696,12 +697,12 @@ namespace NoahDatabaseBackup
 
                         // The newest messages come first, and each one adds its level name to the
                         // subject.
-                        foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderByDescending(o => o.timeReceived))
+                        foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderByDescending(o => o.ReportDateTime))
                         {
-                            subject += Util.GetNoahMessageLevelToString(messageText.noahLevel);
+                            subject += Util.GetNoahMessageLevelToString(messageText.Severity);
                             subject += ",";
-                            message += string.Format("{0} : {1} - {2}\r\n", Util.GetNoahMessageLevelToString(messageText.noahLevel),
-                                messageText.timeReceived, messageText.noahMessage);
+                            message += string.Format("{0} : {1} - {2}\r\n", Util.GetNoahMessageLevelToString(messageText.Severity),
+                                messageText.ReportDateTime, messageText.MessageID);
                         }
 
                         // Removes the trailing comma left by the loop. An empty subject is left as
@@ -828,11 +829,11 @@ namespace NoahDatabaseBackup
                     {
                         NDB_BACKUP.GetMessages(out resultMessageList);
 
-                        foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderBy(o => o.timeReceived))
+                        foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderBy(o => o.ReportDateTime))
                         {
-                            subject += Util.GetNoahMessageLevelToString(messageText.noahLevel);
+                            subject += Util.GetNoahMessageLevelToString(messageText.Severity);
                             subject += ",";
-                            message += string.Format("{0} - {1}\r\n", messageText.timeReceived, messageText.noahMessage);
+                            message += string.Format("{0} - {1}\r\n", messageText.ReportDateTime, messageText.MessageID);
                         }
                         if (subject.LastIndexOf(",") >= 0)
                         {
@@ -846,29 +847,28 @@ namespace NoahDatabaseBackup
                             {
                                 bool sendMessage = true;
                                 // A mail sent within the last 24 hours makes sendMessage false
-                                // whenever any stored message is at Major level or lower. Both
-                                // branches below still send a mail, and they differ only in the
-                                // event type.
-                                foreach (NoahSystemCS_SharedLib.Noah4Message messageText in NoahServerLib.Properties.Settings.Default.SystemMsgList.OrderByDescending(o => o.timeReceived))
+                                // whenever any stored message is at Severe level or lower. Then
+                                // the report goes to the event log only.
+                                foreach (NoahSystemCS_SharedLib.Noah4Message messageText in NoahServerLib.Properties.Settings.Default.SystemMsgList.OrderByDescending(o => o.ReportDateTime))
                                 {
                                     if (NoahServerLib.Properties.Settings.Default.LastMailDate.AddDays(1) > DateTime.Now)
                                     {
                                         // Lower levels are treated as more severe here, so "<=
-                                        // Major" also covers the levels ranked above Major.
-                                        if (messageText.noahLevel <= NoahSystemCS_SharedLib.Noah4Message.NoahMessageLevel.Major)
+                                        // Severe" also covers Critical.
+                                        if (messageText.Severity <= (int)NoahMessageSeverityEnum.Severe)
                                         {
                                             sendMessage = false;
                                         }
                                     }
                                 }
-                                foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderByDescending(o => o.timeReceived))
+                                foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderByDescending(o => o.ReportDateTime))
                                 {
-                                    if (messageText.noahLevel <= NoahSystemCS_SharedLib.Noah4Message.NoahMessageLevel.Major)
+                                    if (messageText.Severity <= (int)NoahMessageSeverityEnum.Severe)
                                     {
                                         uninformed = false;
                                     }
                                 }
-                                // Nothing is mailed unless the new messages include one at Major
+                                // Nothing is mailed unless the new messages include one at Severe
                                 // level or lower.
                                 if (uninformed == false)
                                 {
@@ -880,13 +880,7 @@ namespace NoahDatabaseBackup
                                             {
                                                 eventLog.Source = "Noah System Failures";
                                                 eventLog.WriteEntry(message, EventLogEntryType.SuccessAudit, 101, 1);
-                                                smtpMail.NoahServerName = NoahServerLib.Properties.Settings.Default.NOAH_SERVER_NAME;
-                                                smtpMail.NoahServerNumber = NoahServerLib.Properties.Settings.Default.NOAH_SERVER_NUMBER;
-                                                smtpMail.SendMail(subject, message);
                                             }
-                                            // LastMailDate is changed but not saved here, so it is
-                                            // kept only if some other code saves the settings.
-                                            NoahServerLib.Properties.Settings.Default.LastMailDate = DateTime.Now;
                                         }
                                         catch
                                         { }
@@ -933,7 +927,7 @@ namespace NoahDatabaseBackup
                                         filePtr.Close();
                                     }
                                 }
-                                // Here uninformed means that no new message was at Major level or
+                                // Here uninformed means that no new message was at Severe level or
                                 // lower. In that case a status warning is logged and, if
                                 // ReportFailure is set, mailed.
                                 if (uninformed)
@@ -970,11 +964,11 @@ namespace NoahDatabaseBackup
                             {
                                 NDB_BACKUP.GetMessages(out resultMessageList);
 
-                                foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderBy(o => o.timeReceived))
+                                foreach (NoahSystemCS_SharedLib.Noah4Message messageText in resultMessageList.OrderBy(o => o.ReportDateTime))
                                 {
-                                    subject += Util.GetNoahMessageLevelToString(messageText.noahLevel);
+                                    subject += Util.GetNoahMessageLevelToString(messageText.Severity);
                                     subject += ",";
-                                    message += string.Format("{0} - {1}\r\n", messageText.timeReceived, messageText.noahMessage);
+                                    message += string.Format("{0} - {1}\r\n", messageText.ReportDateTime, messageText.MessageID);
                                 }
                                 if (subject.LastIndexOf(",") >= 0)
                                 {
@@ -1039,8 +1033,38 @@ namespace NoahDatabaseBackup
             EmailSender = emailSender;
             EmailServerport = emailServerPort;
         }
+
+        public string NoahServerName { get; set; }
+        public string NoahServerNumber { get; set; }
+
+        /// <summary>
+        /// Mails the report to the account through the SMTP server of the settings; with no server
+        /// or account set, nothing is sent.
+        /// </summary>
+        public void SendMail(string subject, string message)
+        {
+            if (string.IsNullOrEmpty(EmailServer) || string.IsNullOrEmpty(EmailAccount))
+            {
+                return;
+            }
+            int port;
+            using (SmtpClient client = new SmtpClient(EmailServer, int.TryParse(EmailServerport, out port) ? port : 25))
+            using (MailMessage mail = new MailMessage(string.IsNullOrEmpty(EmailSender) ? EmailAccount : EmailSender, EmailAccount, subject,
+                message + "\r\n" + "Noah server: " + NoahServerName + " " + NoahServerNumber))
+            {
+                client.Send(mail);
+            }
+        }
+
+        /// <summary>
+        /// The backup's result for the administrator; message is a result code (see GetRightMessage)
+        /// or a text.
+        /// </summary>
         public void SendAdministratorMail(bool success, string message)
         {
+            string text = GetRightMessage(message);
+            SendMail(success ? "Noah Information@DB Backup OK" : "Noah Failure@DB Backup FAILED",
+                (text != "" ? text : message) + "\r\n" + GetEnvironmentInfo());
         }
 
         public static void SendAdministratorEmailSimple(string addr, string message)

@@ -317,6 +317,15 @@ namespace NoahSystemCS_SharedLib
             return(false);
         }
         #endregion
+        #region GetNoahMessageLevelToString
+        /// <summary>
+        /// The name of a message's severity (Noah4Message.Severity), as reports show it.
+        /// </summary>
+        public static string GetNoahMessageLevelToString(int severity)
+        {
+            return ((NoahMessageSeverityEnum)severity).ToString();
+        }
+        #endregion
         #endregion
         #endregion
     }

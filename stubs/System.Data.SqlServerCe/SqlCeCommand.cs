@@ -110,6 +110,9 @@ namespace System.Data.SqlServerCe
             // SQLite takes no column type change, and keeps any type in any column: nothing to do.
             if (AlterColumn.IsMatch(sql))
                 return "";
+            // SQL CE lists its tables in INFORMATION_SCHEMA.TABLES; SQLite in sqlite_master.
+            if (Regex.IsMatch(sql, @"^\s*SELECT\s+TABLE_NAME\s+FROM\s+INFORMATION_SCHEMA\.TABLES\b", Opt))
+                return "SELECT name AS TABLE_NAME FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite_%'";
             Match m = Top.Match(sql);
             if (m.Success)
                 sql = m.Groups[1].Value + sql.Substring(m.Length).TrimEnd().TrimEnd(';') + " LIMIT " + (m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value);

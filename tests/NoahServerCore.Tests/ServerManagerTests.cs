@@ -192,21 +192,26 @@ namespace NoahServerCore.Tests
         [Fact]
         public void AClientsActivityLogCallReachesTheLogPluginLoadedByPath()
         {
-            CoreUtil.ServerSettings.Instance.HIPAALogInterface = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Privevex.Noah.HIPAALog.dll");
+            // The SQL CE activity log (001), its files in the test's folder.
+            const BindingFlags statics = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+            typeof(Privevex.Noah.ActivityLog.ActivityLog).GetField("_hipaaLogFileName", statics).SetValue(null, Path.Combine(dir, "ActivityLog.sdf"));
+            typeof(Privevex.Noah.ActivityLog.ActivityLog).GetField("_defaulArchivedPath", statics).SetValue(null, Path.Combine(dir, "ActivityLogArchives"));
+            typeof(Privevex.Noah.ActivityLog.ActivityLog).GetField("LogTempPath", statics).SetValue(null, Path.Combine(dir, "Temp"));
+            typeof(Privevex.Noah.HIPAALog.HIPAALog).GetField("LogFileName", statics).SetValue(null, Path.Combine(dir, "HIPAALog.dat"));
+            CoreUtil.ServerSettings.Instance.HIPAALogInterface = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Privevex.Noah.ActivityLog.dll");
             using (var dataManager = new NoahDataManager())
             {
                 // No database plug-in is configured, so the data manager does not connect; the
                 // activity-log plug-in is loaded all the same.
                 Assert.False(dataManager.Connect());
-                Assert.Equal("Privevex.Noah.HIPAALog.HIPAALog", dataManager.HIPAALog.GetType().FullName);
-                dataManager.HIPAALog.GetType().GetField("LogFileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                    .SetValue(null, Path.Combine(dir, "HIPAALog.dat"));
+                Assert.Equal("Privevex.Noah.ActivityLog.ActivityLog", dataManager.HIPAALog.GetType().FullName);
 
                 var dataManagerIF = new NoahDataManagerIF(new TestClient(), dataManager);
                 dataManagerIF.HIPAALogAddRec(new HIPAALogRec { Date = DateTime.Now, UserID = "ab", Activity = "Login" }, null);
 
                 object next = null;
-                HIPAALogRec rec = dataManagerIF.HIPAALogRetrieveRecs(ref next, DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1), null).Single();
+                // The log records its own creation first.
+                HIPAALogRec rec = dataManagerIF.HIPAALogRetrieveRecs(ref next, DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1), null).Single(r => r.UserID == "ab");
                 Assert.Equal("Login", rec.Activity);
                 Assert.True(dataManagerIF.HIPAALogSize() > 0);
             }
