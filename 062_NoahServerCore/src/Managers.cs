@@ -149,6 +149,18 @@ namespace NoahServerCore
             return LockPatient(PatientID, UserID, out LockedByUserID);
         }
 
+        // Every patient the user holds is let go (a REST client's unlock-all).
+        public void UnlockAllPatients(int UserID)
+        {
+            lock (locks)
+            {
+                foreach (int patientID in locks.Where(l => l.Value == UserID).Select(l => l.Key).ToList())
+                {
+                    locks.Remove(patientID);
+                }
+            }
+        }
+
         public void DumpPatientLocks()
         {
             lock (locks)

@@ -382,6 +382,12 @@ namespace NoahServerCore
                 }
             }
 
+            // What the server is: its version, database plug-in, machine and stored blobs.
+            serverProperties.ServerVersion = GetServerVersion();
+            serverProperties.DBManagedAssemblyName = _noahDatabase.GetType().Assembly.GetName().Name;
+            serverProperties.ServerMachineName = Environment.MachineName;
+            serverProperties.DatabaseBlobs = GetDatabaseBlobs();
+
             return serverProperties;
         }
 

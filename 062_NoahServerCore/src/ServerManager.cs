@@ -1150,6 +1150,15 @@ namespace NoahServerCore
             }
         }
 
+        // What clients connect through (GetNewStub); the REST API connects its clients there too.
+        public ServerManagerConnector ServerManagerConnector
+        {
+            get
+            {
+                return serverManagerConnector;
+            }
+        }
+
         // Help-function for when the server is being closed
         private void ServerIsClosingBroadCast()
         {

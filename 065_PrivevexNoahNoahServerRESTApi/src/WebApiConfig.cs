@@ -1,7 +1,6 @@
 using System.Net.Http.Headers;
 using System.ServiceModel.Channels;
 using System.Web.Http;
-using Swashbuckle.Application;
 
 namespace Privevex.Noah.NoahServerRESTApi
 {
@@ -24,6 +23,9 @@ namespace Privevex.Noah.NoahServerRESTApi
                 routeTemplate: "api/{controller}/{id}",
                 defaults: new { id = RouteParameter.Optional }
             );
+
+            // arguments that break the model's rules are answered 400
+            config.Filters.Add(new Filters.ValidateModelStateFilter());
 
             // register mapping configuration
             AutoMapperConfig.RegisterMappings();

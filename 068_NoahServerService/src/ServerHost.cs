@@ -11,12 +11,13 @@ using NoahServerLib;
 using System.Security.AccessControl;
 using System.Security.Cryptography.X509Certificates;
 using PRIVEVEX.Noah.CommonUtil;
+using Microsoft.Owin.Hosting;
 
 namespace NoahServerService
 {
     /// <summary>
     /// Hosts the data server: takes the single-instance mutex, starts the server core
-    /// (ServerManager) and checks the REST port, and stops the core in Dispose.
+    /// (ServerManager) and the REST listener, and stops both in Dispose.
     /// </summary>
     public class ServerHost : ServerHostBase
     {
@@ -73,8 +74,19 @@ namespace NoahServerService
                 throw new ApplicationException(errorMsg);
             }
 
-            // A held REST port ends the start with FileLoadException after logging it to trace,
-            // log4net and the event log, and stopping the core.
+            uint portNumber = ServerPrefs.RESTAPIHttpPort;
+            // The REST listener only starts when the port is free; otherwise restAPIServer stays
+            // null and the check below rejects the start. It listens on the server's bind address
+            // (RemotingSettings.cfg, bindTo), else on every address.
+            if (!Util.IsPortInUse(portNumber) )	
+				{
+                    restAPIServer = WebApp.Start<Startup>($"http://{ServerPrefs.ServerBindAddress ?? "+"}:{portNumber}");
+					if (null == restAPIServer) throw new Exception($"Init on {portNumber} failed");
+					log4net.l.log.Info($"PRIVEVEX RESTApi is listening on {portNumber}");
+				}
+
+            // Same port as above, read again; a held port ends the start with FileLoadException
+            // after logging it to trace, log4net and the event log, and stopping the core.
             var httpApiPortNumber = NoahServerLib.ServerPrefs.RESTAPIHttpPort;
             if (null == restAPIServer && Util.IsPortInUse(httpApiPortNumber)) {
                 string errorMsg = string.Format("Port number {0} is already in use. Cannot start server.", httpApiPortNumber);

@@ -5,14 +5,16 @@ using System.Web.Http;
 namespace NoahServerService
 {
     /// <summary>
-    /// OWIN startup class with no middleware; the REST host is started through HttpService in
-    /// ServerHost instead.
+    /// OWIN startup of the REST listener ServerHost starts: the REST API's routes and mappings on
+    /// Web API.
     /// </summary>
     public class Startup
     {
         public void Configuration(IAppBuilder appBuilder)
         {
-
+            HttpConfiguration config = new HttpConfiguration();
+            Privevex.Noah.NoahServerRESTApi.WebApiConfig.Register(config);
+            appBuilder.UseWebApi(config);
         }
     }
 }

@@ -29,7 +29,8 @@ namespace NoahServerLib
         UnBoundActionAdded,
         UnBoundActionUpdated,
         UnBoundActionDeleted,
-        ConfigurationChanged
+        ConfigurationChanged,
+        UserUpdated
     }
 
     /// <summary>

@@ -7,22 +7,22 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Description;
 using System.Web.Http.Validation.Providers;
 // THIRD PARTY
+using AutoMapper;
 using Swashbuckle.Swagger.Annotations;
 // PROJECT
 using Privevex.Noah;
 using Privevex.Noah.NoahServerRESTApi.Model;
 using Privevex.Noah.NoahServerRESTModel;
-using Privevex.Noah.NoahServerRESTModel.Converters;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using Privevex.Noah.NoahServerRESTModel.Requests;
 using Privevex.Noah.NoahServerRESTModel.Responses;
-using Privevex.Noah.NoahServerRESTModel.Utility;
-using Privevex.Source.Common.CS.Log;
+using Privevex.Noah.NoahServerRESTApi.Helpers;
 #endregion
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
@@ -55,58 +55,22 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage PutAction([FromUri] int actionId, [FromBody] PutActionRequest putActionRequest, Guid connectionGuid)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()));
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString());
 			// Check parameters
 			if (putActionRequest == null)
 			{
 				throw new ArgumentException("putActionRequest is null");
 			}
-			if (putActionRequest.ActionTitle == null)
+			if (putActionRequest.Action == null)
 			{
-				throw new ArgumentException("putActionRequest.ActionTitle is null");
+				throw new ArgumentException("putActionRequest.Action is null");
 			}
-			// Save to common cache
-			string autoCompleteWords = actionId.ToString() + "|" + putActionRequest.ActionTitle;
-			GlobalAutoCompleteUpdater.StoreActionToCache(putActionRequest.SourceId, actionId, autoCompleteWords);
-			// Call native function
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance,
-				connectionGuid, out logonId);
-			String cookieXML = CreateLegacyCookieXmlString(connectionGuid);
-			{ //scope
-			  //prepare request
-				ActionPutRq actionRq = new ActionPutRq();
-				actionRq.ActionId = actionId;
-				actionRq.Descriptor = new ActionDescriptor();
-				ActionDescriptorConverter.ConvertFromModel(putActionRequest, actionRq.Descriptor);
-				if (putActionRequest.DiscloserId.HasValue)
-				{
-					actionRq.Descriptor.DiscloserId = putActionRequest.DiscloserId.Value;
-				}
-				if (putActionRequest.ReceiverId.HasValue)
-				{
-					actionRq.Descriptor.ReceiverId = putActionRequest.ReceiverId.Value;
-
-				}
-				// Additional DocClasses
-				if (putActionRequest.DocClasses != null)
-				{
-					foreach (var docClass in putActionRequest.DocClasses)
-					{
-						actionRq.Descriptor.DocClasses.Add((uint)docClass.DataTypeCode);
-					}
-				}
-				// Create response
-				var request = new ActionPutExRq();
-				request.LogonId = logonId;
-				request.CookieXML = cookieXML;
-				request.ActionId = actionId;
-				request.Descriptor = actionRq.Descriptor;
-				var response = FaceNoahLayerMediator.Instance.ActionPutEx(request);
-				// Write result:
-				string result = CreateWriteNoahResult(0, null);
-				return Request.CreateResponse(System.Net.HttpStatusCode.OK, result);
-			} //end scope
+			// The action is the server's action object, serialized; it comes back as stored.
+			NoahDataObjects.Action action = (NoahDataObjects.Action)ObjectSerializer.StringToObject(putActionRequest.Action);
+			action.actionId = actionId;
+			Connection.NoahDataManager.PutAction(putActionRequest.OperationType, ref action, FromBase64(putActionRequest.PublicData), FromBase64(putActionRequest.PrivateData),
+				Mapper.Map<NoahDataObjects.FastView>(putActionRequest.FastView), CallContext);
+			return Request.CreateResponse(System.Net.HttpStatusCode.OK, ObjectSerializer.ObjectToString(action));
 		}
 
 		/// <summary>
@@ -120,7 +84,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage ArchiveAction([FromUri] int actionId)
 		{
-			return null;
+			Connection.NoahDataManager.ArchiveAction(actionId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -143,11 +108,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetAction([FromUri] int actionId)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()));
-			// Convert
-			ActionDescriptorModel action = GetActionModel(actionId, false);
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString());
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, action);
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.Action>(Connection.NoahDataManager.GetAction(actionId, CallContext)));
 		}
 
 		/// <summary>
@@ -162,26 +125,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetActionsCountByModuleId([FromUri]int moduleId)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("moduleId=" + moduleId.ToString()));
-			// Check parameter
-			WCheckNoahModuleIdValidRq rqCheckModuleValid = new WCheckNoahModuleIdValidRq();
-			rqCheckModuleValid.ModuleId = moduleId;
-			WCheckNoahModuleIdValidRs rsCheckModuleValid = FaceNoahLayerMediator.Instance.CheckNoahModuleIdValid(rqCheckModuleValid);
-			if (rsCheckModuleValid.retVal == 0)
-			{
-				throw new ArgumentException("moduleId is not valid: " + moduleId.ToString());
-			}
-			// Log on
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance, Guid.NewGuid(), out logonId/*default logon*/);
-			// Call function
-			int retVal = 0;
-			var request = new ActionCountGetExRq();
-			request.ModuleId = moduleId;
-			var response = FaceNoahLayerMediator.Instance.ActionCountGetEx(request);
-			retVal = response.Count;
+			HTTPHeaders.LogRESTCall.Debug("moduleId=" + moduleId.ToString());
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, retVal);
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetActionCollectionCount(moduleId, CallContext));
 		}
 		
 		/// <summary>
@@ -196,11 +142,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetActionsByModuleId([FromUri]int moduleId)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("moduleId=" + moduleId.ToString()));
-			// Call function
-			List<ActionDescriptorModel> actions = GetActionModels(moduleId);
+			HTTPHeaders.LogRESTCall.Debug("moduleId=" + moduleId.ToString());
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, actions.ToArray());
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.Action[]>(Connection.NoahDataManager.GetActionCollection(moduleId, CallContext)));
 		}
 	
 		/// <summary>
@@ -214,11 +158,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetArchivedActions([FromUri] int actionId)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()));
-			// Call function
-			List<ActionDescriptorModel> actions = GetActionModels(actionId, true);
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString());
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, actions.ToArray());
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.Action[]>(Connection.NoahDataManager.GetArchivedActions(actionId, CallContext)));
 		}
 
 		/// <summary>
@@ -234,24 +176,12 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetArchivedActionsCount([FromUri] int actionId, bool selectUnBoundActionArchive)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()));
-			// choose parameter to count
-			uint selection;
-			if (selectUnBoundActionArchive == true)
-			{
-				selection = (uint)CountArchivesSelectType.SELECT_UNBOUND_ACTION;
-			}
-			else//default parameter
-			{
-				selection = (uint)CountArchivesSelectType.SELECT_DEFAULT;
-			};
-			// Call function
-			var request = new ActionArchivesCountGetExRq();
-			request.ActionId = actionId;
-			request.Select = selection;
-			var response = FaceNoahLayerMediator.Instance.ActionArchivesCountGetEx(request);
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString());
+			// count the archived unbound actions, or the archived actions
+			int count = selectUnBoundActionArchive ? Connection.NoahDataManager.GetArchivedUnBoundActionsCount(actionId, CallContext)
+				: Connection.NoahDataManager.GetArchivedActionsCount(actionId, CallContext);
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, response.Count);
+			return Request.CreateResponse(HttpStatusCode.OK, count);
 		}
 
 		/// <summary>
@@ -263,7 +193,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage DelArchivedUnboundActions([FromUri] int actionId, int cookie)
 		{
-			return null;
+			Connection.NoahDataManager.DeleteArchivedUnBoundActions(actionId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 		
 		/// <summary>
@@ -279,7 +210,15 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage PutUnboundAction(int actionId, int cookie, [FromBody] PutUnboundAction putUnboundActionRequest)
 		{
-			return null;
+			if (putUnboundActionRequest == null || putUnboundActionRequest.UnboundAction == null)
+			{
+				throw new ArgumentException("putUnboundActionRequest.UnboundAction is null");
+			}
+			// The unbound action is the server's object, serialized; it comes back as stored.
+			NoahDataObjects.UnBoundAction action = (NoahDataObjects.UnBoundAction)ObjectSerializer.StringToObject(putUnboundActionRequest.UnboundAction);
+			action.ID = actionId;
+			Connection.NoahDataManager.PutUnBoundAction(putUnboundActionRequest.OperationType, ref action, FromBase64(putUnboundActionRequest.PublicData), FromBase64(putUnboundActionRequest.PrivateData), CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, ObjectSerializer.ObjectToString(action));
 		}
 
 		/// <summary>
@@ -296,25 +235,14 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetUnboundActionIds(DateTime startDate, DateTime endDate)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("startDate=" + startDate.ToString()+",endDate="+endDate.ToString()));
+			HTTPHeaders.LogRESTCall.Debug("startDate=" + startDate.ToString()+",endDate="+endDate.ToString());
 			// Check parameter
 			if (endDate < startDate)
 			{
 				throw new ArgumentException("Wrond parameter: endDate:"+endDate.ToString()+" < startDate:"+startDate.ToString());
 			}
-			// Log on
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance, Guid.NewGuid(), out logonId/*default logon*/);
-			// Create request
-			var queryRq = new UnboundActionDateRangeGetExRq();
-			queryRq.LogonId = logonId;
-			queryRq.StartDate = Privevex.Noah.NoahServerRESTApi.Model.DateTimeHelper.GetTimetFromDate(startDate);
-			queryRq.EndDate = Privevex.Noah.NoahServerRESTApi.Model.DateTimeHelper.GetTimetFromDate(endDate);
-			queryRq.Count = Int32.MaxValue;// get All
-			// Call function
-			var response = FaceNoahLayerMediator.Instance.UnboundActionDateRangeGetEx(queryRq);
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, response.ActionIds.ToArray());
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetUnBoundActionIDs(startDate, endDate, CallContext));
 		}
 
 		/// <summary>
@@ -326,7 +254,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage GetUnboundAction(int actionId)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<UnBoundAction>(Connection.NoahDataManager.GetUnBoundAction(actionId, CallContext)));
 		}
 
 		/// <summary>
@@ -341,7 +269,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetUnboundActions([FromUri]int[] actionIds)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionIds"));
+			HTTPHeaders.LogRESTCall.Debug("actionIds");
 			// Check parameters
 			if (actionIds == null)
 			{
@@ -351,17 +279,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 			{
 				throw new ArgumentException("actionIds.Length=0");
 			}
-			// Log on
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance, Guid.NewGuid(), out logonId/*default logon*/);
 			// Create response
-			List<UnBoundAction> actions = new List<UnBoundAction>();
-			for (int i = 0; i < actionIds.Length; i++)
-			{
-				UnBoundAction action = GetUnBoundActionModel(actionIds[i], false/*not archived*/, logonId);
-				actions.Add(action);
-			};
-			return Request.CreateResponse(HttpStatusCode.OK, actions.ToArray());
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<UnBoundAction[]>(Connection.NoahDataManager.GetUnBoundActions(actionIds, CallContext)));
 		}
 
 		/// <summary>
@@ -377,7 +296,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage DelUnboundAction([FromUri]int actionId, int cookie, int dataTypeCode)
 		{
-			return null;
+			Connection.NoahDataManager.DeleteUnBoundAction(actionId, dataTypeCode, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -391,7 +311,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage ArchiveUnboundAction([FromUri] int actionId)
 		{
-			return null;
+			Connection.NoahDataManager.ArchiveUnBoundAction(actionId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -406,30 +327,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetArchivedUnboundActions(int actionId)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()));
-			// Log on
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance, Guid.NewGuid(), out logonId/*default logon*/);
-			// Call function
-			List<UnBoundAction> actions = new List<UnBoundAction>();
-			{
-				//prepare request
-				WUnboundActionArchivesGetExRq rq = new WUnboundActionArchivesGetExRq();
-				rq.clientId = actionId;//action id
-				rq.LogonId = logonId;
-				//Try Get archived actions by client id
-				var result = FaceNoahLayerMediator.Instance.UnboundActionArchivesGetEx(rq);
-				if (result != null)
-				{
-					foreach (var archiveId in result.ActionIds)
-					{
-						UnBoundAction action = GetUnBoundActionModel(archiveId, true, logonId);
-						actions.Add(action);
-					};
-				}
-			}
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString());
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, actions.ToArray());
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<UnBoundAction[]>(Connection.NoahDataManager.GetArchivedUnBoundActions(actionId, CallContext)));
 		}
 
 		/// <summary>
@@ -444,7 +344,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetActionData([FromUri] int actionId)
 		{
 			// Get bound action data
-			return GetActionDataByID(actionId, false);
+			byte[] publicData, privateData;
+			Connection.NoahDataManager.GetActionData(actionId, out publicData, out privateData, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, new GetActionDataResult { PublicData = publicData, PrivateData = privateData });
 		}
 
 		/// <summary>
@@ -459,7 +361,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetUnboundActionData([FromUri]int actionId)
 		{
 			// Get unbound action data
-			return GetUnboundActionDataByID(actionId, false);
+			byte[] publicData, privateData;
+			Connection.NoahDataManager.GetUnBoundActionData(actionId, out publicData, out privateData, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, new GetUnBoundActionDataResult { PublicData = publicData, PrivateData = privateData });
 		}
 		
 		/// <summary>
@@ -475,7 +379,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage PutUnboundActionReferences([FromUri]int actionId, int cookie, [FromBody] int[] actionReferences)
 		{
-			return null;
+			Connection.NoahDataManager.PutUnBoundActionReferences(actionId, actionReferences, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 		
 		/// <summary>
@@ -489,7 +394,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(List<int>))]
 		public HttpResponseMessage GetUnboundActionReferences([FromUri]int actionId)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetUnBoundActionReferences(actionId, CallContext));
 		}
 
 		/// <summary>
@@ -503,7 +408,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage DelUnboundActionReferences([FromUri]int actionId, int cookie)
 		{
-			return null;
+			Connection.NoahDataManager.DeleteUnBoundActionReferences(actionId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -519,7 +425,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage PutActionReferences([FromUri]int actionId, int cookie, [FromBody] int[] actionReferences)
 		{
-			return null;
+			Connection.NoahDataManager.PutActionReferences(actionId, actionReferences, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -533,7 +440,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage GetActionReferences([FromUri]int actionId)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetActionReferences(actionId, CallContext));
 		}
 
 		/// <summary>
@@ -564,25 +471,11 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage DelAction([FromUri] int actionId, int cookie, int dataTypeCode/*One of DataType*/, Guid connectionGuid)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()+ ", cookie=" + cookie.ToString() 
-				+ ", dataTypeCode=" + dataTypeCode.ToString()));
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString()+ ", cookie=" + cookie.ToString()
+				+ ", dataTypeCode=" + dataTypeCode.ToString());
 			// Call native function
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance,
-				connectionGuid, out logonId);
-			String cookieXML = CreateLegacyCookieXmlString(connectionGuid);
-			{ //scope
-			  //prepare request
-				var request = new ActionDeleteExRq();
-				request.LogonId = logonId;
-				request.CookieXML = cookieXML;
-				request.ActionId = actionId;
-				request.DataType = dataTypeCode;
-				var response = FaceNoahLayerMediator.Instance.ActionDeleteEx(request);
-				// Write result:
-				String result = CreateWriteNoahResult(0, null);
-				return Request.CreateResponse(System.Net.HttpStatusCode.OK, result);
-			} //end scope
+			Connection.NoahDataManager.DeleteAction(actionId, dataTypeCode, CallContext);
+			return Request.CreateResponse(System.Net.HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -597,25 +490,11 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage DelActionReferences([FromUri] int actionId, int cookie,  Guid connectionGuid)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()
-				+ ", cookie=" + cookie.ToString() ));
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString()
+				+ ", cookie=" + cookie.ToString() );
 			// Call native function
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance,
-				connectionGuid, out logonId);
-			String cookieXML = CreateLegacyCookieXmlString(connectionGuid);
-			{ //scope
-			  //prepare request
-				var request = new ActionXRefsPutExRq();
-				request.LogonId = logonId;
-				request.CookieXML = cookieXML;
-				request.ActionId = actionId;
-				request.XRefs = new uint[0]; // default is "Empty"
-				var response = FaceNoahLayerMediator.Instance.ActionXRefsPutEx(request);
-				// Write result:
-				String result = CreateWriteNoahResult(0, null);
-				return Request.CreateResponse(System.Net.HttpStatusCode.OK, result);
-			} //end scope
+			Connection.NoahDataManager.DeleteActionReferences(actionId, CallContext);
+			return Request.CreateResponse(System.Net.HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -629,7 +508,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage DelArchivedActions([FromUri] int actionId, int cookie)
 		{
-			return null;
+			Connection.NoahDataManager.DeleteArchivedActions(actionId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -644,27 +524,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage GetFastView([FromUri] int actionId)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("actionId=" + actionId.ToString()));
-			// Log on
-			uint logonId = 0;
-			BaseController.ClientLogon(FaceNoahLayerMediator.Instance, Guid.NewGuid(), out logonId/*default logon*/);
-			// Call function
-			FastView fastView = new FastView();
-			{
-				//Prepare input
-				WUserActionFastViewGetExRq rq = new WUserActionFastViewGetExRq();
-				rq.ActionId = actionId;
-				rq.LogonId = logonId;
-				var response = FaceNoahLayerMediator.Instance.UserActionFastViewGetEx(rq);
-				// Fill Data in win structure
-				fastView.Doctors = response.Doctors;
-				fastView.Hospitals = response.Hospitals;
-				fastView.Insurances = response.Insurances;
-				fastView.AlternateReceivers = response.AlternateReceivers;
-				fastView.Dates = response.Dates;
-			}
+			HTTPHeaders.LogRESTCall.Debug("actionId=" + actionId.ToString());
 			// Create response
-			return Request.CreateResponse(HttpStatusCode.OK, fastView);
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.FastView>(Connection.NoahDataManager.GetFastView(actionId, CallContext)));
 		}
 
 		/// <summary>
@@ -677,7 +539,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage DelFastView([FromUri] int actionId)
 		{
-			return null;
+			Connection.NoahDataManager.DeleteFastView(actionId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -691,10 +554,10 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage ValidateXMLAudiogramFormat([FromBody] string data)
 		{
-			// Use other function
-			short dataTypeCode = 621;
-			short dataFmtStd = (short)DefaultBinaryDataFormats.FORMAT_NODE_STD1;
-			return this.ValidateXMLFormat(dataTypeCode, dataFmtStd, data);
+			// The audiogram data type (621) in its XML format
+			string result = null;
+			bool isSuccess = Connection.NoahDataManager.ValidateXMLAudiogramFormat(Encoding.UTF8.GetBytes(data ?? ""), ref result);
+			return Request.CreateResponse(HttpStatusCode.OK, new ValidateXMLFormatResponse { Success = isSuccess, ValidationMessage = result });
 		}
 
 		/// <summary>
@@ -710,14 +573,11 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage ValidateXMLFormat(short dataTypeCode,short dataFmtStd, [FromBody] string data)
 		{
-			// Convert data to xml elements an call ActionXMLFormatValidateEx
-			ActionXMLFormatValidateEx(data, dataTypeCode, dataFmtStd, new bool[] {});
+			// Validate the data as the data type's XML
+			string result = null;
+			bool isSuccess = Connection.NoahDataManager.ValidateXMLFormat(Encoding.UTF8.GetBytes(data ?? ""), dataTypeCode, dataFmtStd, ref result);
 			// Create response
-			bool isSuccess = true;
-			int errorCode = 0;
-			NoahError[] errorsArray = null;
-			var response = new ValidateXMLFormatResponse(isSuccess, errorCode, errorsArray);
-			return Request.CreateResponse(HttpStatusCode.OK, response);
+			return Request.CreateResponse(HttpStatusCode.OK, new ValidateXMLFormatResponse { Success = isSuccess, ValidationMessage = result });
 		}
 	}
 }

@@ -3,12 +3,9 @@
 using Privevex.Noah;
 using Privevex.Noah.NoahServerRESTApi.Model;
 using Privevex.Noah.NoahServerRESTModel;
-using Privevex.Noah.NoahServerRESTModel.Converters;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using Privevex.Noah.NoahServerRESTModel.Requests;
 using Privevex.Noah.NoahServerRESTModel.Responses;
-using Privevex.Noah.NoahServerRESTModel.Utility;
-using Privevex.Source.Common.CS.Log;
 using Swashbuckle.Swagger.Annotations;
 using System;
 using System.Collections.Generic;
@@ -54,7 +51,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(string))]
 		public HttpResponseMessage GetCallContext()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Convert.ToString(CallContext));
 		}
 
 		/// <summary>
@@ -70,7 +67,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage PutCallContext(string callContext)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("callContext=" + callContext));
+			log4net.l.log.Debug("callContext=" + callContext);
 			// Create response
 			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
@@ -95,12 +92,11 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage PutStaticCallContext([FromBody] string StaticCallContext)
 		{
 			// Log
-			ObjLog.LogDebug(new ObjLogParamData("StaticCallContext=" + StaticCallContext));
+			log4net.l.log.Debug("StaticCallContext=" + StaticCallContext);
 			// Call function
-			PutStaticCallContextRq request = new PutStaticCallContextRq();
-			request.Data = StaticCallContext;
-			FaceNoahLayerMediator.Instance.PutStaticCallContext(request);
-			return Request.CreateResponse(HttpStatusCode.OK);
+			ClientData.StaticCallContext = StaticCallContext;
+			Connection.NoahDataManager.PutStaticCallContext(StaticCallContext, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -139,6 +135,12 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public override void OnException(HttpActionExecutedContext actionExecutedContext)
 		{
 			base.OnException(actionExecutedContext);
+			// A request without a valid token is answered 401, bad arguments 400, anything else 500.
+			Exception exception = actionExecutedContext.Exception;
+			HttpStatusCode status = exception is UnauthorizedAccessException ? HttpStatusCode.Unauthorized
+				: exception is ArgumentException ? HttpStatusCode.BadRequest : HttpStatusCode.InternalServerError;
+			actionExecutedContext.Response = actionExecutedContext.Request.CreateResponse(status,
+				new ExceptionResponce { ExceptionType = exception.GetType(), Message = exception.Message });
 		}
 	}
 }

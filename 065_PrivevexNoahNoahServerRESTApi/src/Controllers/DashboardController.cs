@@ -7,14 +7,13 @@ using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Description;
+using AutoMapper;
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers 
 {
 	/// <summary>
-	/// Every action in this controller only declares its route and documented response types; the
-	/// bodies return null, so the API documentation describes a contract the handlers here do not
-	/// fill. Errors are routed through the exception filter and documented as an internal server
-	/// error carrying an exception response.
+	/// The dashboard alerts, kept by the server's database. Errors are routed through the exception
+	/// filter and documented as an internal server error carrying an exception response.
 	/// </summary>
 	[NoahMobileExceptionFilter]
     [SwaggerResponse(HttpStatusCode.InternalServerError, Type = typeof(ExceptionResponce))]
@@ -30,9 +29,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage CreateDashboardAlert([FromBody]DashboardAlert dashboardAlert)
         {
-            // Returns null rather than a response message, so no status code or body is built
-            // here.
-            return null;
+            Connection.NoahDataManager.CreateDashboardAlert(Mapper.Map<NoahDataObjects.DashboardAlert>(dashboardAlert), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -44,7 +42,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage UpdateDashboardAlert([FromBody]DashboardAlert dashboardAlert)
         {
-            return null;
+            Connection.NoahDataManager.UpdateDashboardAlert(Mapper.Map<NoahDataObjects.DashboardAlert>(dashboardAlert), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -56,7 +55,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage ArchiveDashboardAlert([FromUri]Guid alertguid)
         {
-            return null;
+            Connection.NoahDataManager.ArchiveDashboardAlert(alertguid, CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -72,7 +72,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // Search uses POST with a body so the options object can be bound whole; a bad request
             // is documented with a list of model validation errors.
-            return null;
+            NoahDataObjects.DashboardAlert[] alerts = Connection.NoahDataManager.GetDashboardAlerts(Mapper.Map<NoahDataObjects.DashboardAlertSearchOptions>(searchOptions), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<DashboardAlert[]>(alerts));
         }
 
         /// <summary>
@@ -87,7 +88,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // The route segment is spelled groupguid while the parameter is groupGUID; Web API
             // matches route values to parameters without regard to case, so both bind.
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetActionIDsFromDashboardGroup(groupGUID, CallContext));
         }
     }
 }

@@ -9,8 +9,8 @@ using Privevex.Noah.NoahServerRESTApi.Model;
 using Privevex.Noah.NoahServerRESTModel;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using Privevex.Noah.NoahServerRESTModel.Requests;
-using Privevex.Source.Common.CS.Log;
 using Swashbuckle.Swagger.Annotations;
+using System.IO;
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
 {
@@ -34,7 +34,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(Guid))]
 		public HttpResponseMessage GetFileOpen([FromUri]String path, String mode, String access)
 		{
-			return null;
+			Guid fileHandle = Connection.ServerDataManager.FileOpen(path, (FileMode)Enum.Parse(typeof(FileMode), mode, true), (FileAccess)Enum.Parse(typeof(FileAccess), access, true));
+			return Request.CreateResponse(HttpStatusCode.OK, fileHandle);
 		}
 		
 		/// <summary>
@@ -47,7 +48,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(Boolean))]
 		public HttpResponseMessage PutFileClose([FromUri]System.Guid fileHandle)
 		{
-			return null;
+			Connection.ServerDataManager.FileClose(fileHandle);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 		
 
@@ -62,7 +64,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [HttpPut]
 		public HttpResponseMessage PutFileWrite(Guid fileHandle, [FromBody]byte[] data)
 		{
-			return null;
+			Connection.ServerDataManager.FileWrite(fileHandle, data);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 		
 
@@ -79,7 +82,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetFileRead(Guid fileHandle,int count)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.ServerDataManager.FileRead(fileHandle, count));
 		}
 				
 		/// <summary>
@@ -92,7 +95,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(Boolean))]
 		public HttpResponseMessage PutFileDelete(string path)
 		{
-			return null;
+			Connection.ServerDataManager.FileDelete(path);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}		
 
 		/// <summary>
@@ -106,7 +110,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpPut]
 		public HttpResponseMessage PutFileCopy(String sourcePath, String destinationPath)
 		{
-			return null;
+			Connection.ServerDataManager.FileCopy(sourcePath, destinationPath);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 		
 		/// <summary>
@@ -120,7 +125,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpPut]
 		public HttpResponseMessage PutFileMove(String sourcePath, String destinationPath)
 		{
-			return null;
+			Connection.ServerDataManager.FileMove(sourcePath, destinationPath);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 	}
 }

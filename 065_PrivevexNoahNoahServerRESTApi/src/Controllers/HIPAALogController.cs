@@ -2,12 +2,9 @@
 
 using Privevex.Noah;
 using Privevex.Noah.NoahServerRESTModel;
-using Privevex.Noah.NoahServerRESTModel.Converters;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using Privevex.Noah.NoahServerRESTModel.Requests;
 using Privevex.Noah.NoahServerRESTModel.Responses;
-using Privevex.Noah.NoahServerRESTModel.Utility;
-using Privevex.Source.Common.CS.Log;
 using Swashbuckle.Swagger.Annotations;
 using System;
 using System.Net;
@@ -15,6 +12,8 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Web.Http;
 using System.Web.Http.Description;
+using AutoMapper;
+using Privevex.Noah.NoahServerRESTApi.Helpers;
 
 #endregion
 
@@ -40,7 +39,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(bool))]
 		public HttpResponseMessage PostRecord(HIPAALogRecord record)
 		{
-			return null;
+			Connection.NoahDataManager.HIPAALogAddRec(Mapper.Map<NoahDataObjects.HIPAALogRec>(record), CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -55,7 +55,10 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(GetHIPAALogsResponse))]
 		public HttpResponseMessage GetRecords([FromBody]GetHIPAALogs request)
 		{
-			return null;
+			// The position to go on from travels as the server's object, serialized.
+			object nextRecord = request.ObjectNextRecord == null ? null : ObjectSerializer.StringToObject(request.ObjectNextRecord);
+			var records = Connection.NoahDataManager.HIPAALogRetrieveRecs(ref nextRecord, request.StartDateTime, request.EndDateTime, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, new GetHIPAALogsResponse { ObjectNextRecord = nextRecord == null ? null : ObjectSerializer.ObjectToString(nextRecord), Logs = Mapper.Map<HIPAALogRecord[]>(records) });
 		}
 
 		/// <summary>
@@ -68,7 +71,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(int))]
 		public HttpResponseMessage DeleteRecords(DateTime priorToDate)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.HIPAALogDeleteRecords(priorToDate, CallContext));
 		}
 
 		/// <summary>
@@ -82,7 +85,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(int))]
 		public HttpResponseMessage GetArchivedCount(DateTime priorToDate)
 		{
-			return null;
+			// The records before the date are archived; the answer is how many.
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.HIPAALogArchiveRecords(priorToDate, CallContext));
 		}
 
 		/// <summary>
@@ -96,7 +100,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(GetHIPAALogsResponse))]
 		public HttpResponseMessage GetArchivedRecords([FromBody]GetArchivedHIPAALogs request)
 		{
-			return null;
+			object nextRecord = request.ObjectNextRecord == null ? null : ObjectSerializer.StringToObject(request.ObjectNextRecord);
+			var records = Connection.NoahDataManager.HIPAALogRetrieveArchivedRecords(ref nextRecord, request.StartDateTime, request.EndDateTime, request.ArchiveFile, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, new GetHIPAALogsResponse { ObjectNextRecord = nextRecord == null ? null : ObjectSerializer.ObjectToString(nextRecord), Logs = Mapper.Map<HIPAALogRecord[]>(records) });
 		}
 
 		/// <summary>
@@ -108,7 +114,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetArchivedFiles()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.HIPAALogGetArchivedFiles(CallContext));
 		}
 
 		/// <summary>
@@ -120,7 +126,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [HttpPost]
 		public HttpResponseMessage Backup([FromBody]string path)
 		{
-			return null;
+			object result = Connection.NoahDataManager.HIPAALogBackupActivityLog(path, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, result == null ? null : result.ToString());
 		}
 		
 		
@@ -133,7 +140,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpPost]
 		public HttpResponseMessage RestoreFromBackup([FromBody]string path)
 		{
-			return null;
+			object result = Connection.NoahDataManager.HIPAALogRestoreActivityLog(path, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, result == null ? null : result.ToString());
 		}
 		
 		
@@ -147,7 +155,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public HttpResponseMessage GetCapabilities()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, (short)Connection.NoahDataManager.HIPAALogGetCapabilties(CallContext));
 		}
 	}
 }

@@ -32,7 +32,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpPost]
 		public HttpResponseMessage PostRecord(HIPAALogRecord record)
 		{
-			return null;
+			Connection.NoahDataManager.HIPAALogAddRec(AutoMapper.Mapper.Map<NoahDataObjects.HIPAALogRec>(record), CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 	}
 }

@@ -7,12 +7,12 @@ using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Description;
+using AutoMapper;
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
 {
     /// <summary>
-    /// Like the dashboard controller, these actions only shape the documented API; each returns
-    /// null and does no work.
+    /// The manufacturers of the global objects and their setups, kept by the server's database.
     /// </summary>
     [NoahMobileExceptionFilter]
     [SwaggerResponse(HttpStatusCode.InternalServerError, Type = typeof(ExceptionResponce))]
@@ -28,7 +28,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(List<Manufacturer>))]
         public HttpResponseMessage GetManufacturers()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<Manufacturer>>(Connection.GlobalObjectsManager.Manufacturers));
         }
 
         /// <summary>
@@ -43,7 +43,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // connectionGuid carries no binding attribute and is a simple type, so Web API reads
             // it from the query string, while the setups array comes from the body.
-            return null;
+            Connection.NoahDataManager.PutManufacturerSetup(Mapper.Map<NoahDataObjects.ManufacturerSetup[]>(setups), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // The keys array is bound from the query string, given as repeated keys values; when
             // none are sent the array may be empty or null.
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<ManufacturerSetup>>(Connection.NoahDataManager.GetManufacturerSetup(manufacturerId, keys, CallContext)));
         }
 
         /// <summary>
@@ -72,7 +73,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // Keys are documented as a plain string array, unlike the setup lookup, which is
             // documented as a list of setup objects.
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetManufacturerSetupKeys(manufacturerId, CallContext));
         }
     }
 }

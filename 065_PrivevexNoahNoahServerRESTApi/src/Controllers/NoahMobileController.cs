@@ -9,13 +9,15 @@ using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Description;
+using AutoMapper;
+using Privevex.Noah.NoahServerRESTModel.Domain;
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
 {
     /// <summary>
-    /// All endpoints under api/noah-mobile only declare routes and response types for the
-    /// documentation; every handler returns null. The exception filter and the internal server
-    /// error response apply to each action.
+    /// The server's Noah Mobile administration: agreement, apps and their permissions, remote host
+    /// names and the mobile services. The exception filter and the internal server error response
+    /// apply to each action.
     /// </summary>
     [RoutePrefix("api/noah-mobile")]
     [SwaggerResponse(HttpStatusCode.InternalServerError, Type = typeof(ExceptionResponce))]
@@ -31,7 +33,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage AcceptAgreement([FromBody]AcceptDataProcessingAgreement agreement)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.ServerDataManager.AcceptAgreement(Mapper.Map<NoahServerLib.AcceptDataProcessingAgreement>(agreement)));
         }
 
         /// <summary>
@@ -45,7 +47,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // Fetching the agreement uses POST so an agreement object can be sent in the body as
             // the lookup key, while PUT on the same route accepts it.
-            return null;
+            NoahServerLib.DataProcessingAgreement published = Connection.ServerDataManager.GetAgreement(Mapper.Map<NoahServerLib.DataProcessingAgreement>(agreement));
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<DataProcessingAgreement>(published));
         }
 
         /// <summary>
@@ -58,7 +61,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // Takes no arguments, so whatever is revoked is decided by the call's context rather
             // than by request data.
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.ServerDataManager.RevokeAgreement());
         }
 
         /// <summary>
@@ -69,7 +72,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [HttpGet]
         public HttpResponseMessage GetApps()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<MobileApp>>(Connection.NoahDataManager.GetMobileApps(CallContext)));
         }
 
         /// <summary>
@@ -80,7 +83,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutAppPermissions([FromBody]PutAppPermissionsRequest permissionsRequest)
         {
-            return null;
+            Connection.NoahDataManager.PutAppPermissions(Mapper.Map<NoahDataObjects.AppPermission[]>(permissionsRequest.AppPermissions), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -91,7 +95,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(List<AppPermission>))]
         public HttpResponseMessage GetAppPermissions()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<AppPermission>>(Connection.NoahDataManager.GetAppPermissions(CallContext)));
         }
 
         /// <summary>
@@ -104,7 +108,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // A DELETE with a body; some HTTP clients and proxies drop bodies on DELETE, so
             // callers should check theirs send one.
-            return null;
+            Connection.NoahDataManager.DelAppPermissions(Mapper.Map<NoahDataObjects.AppPermission[]>(permissionsRequest.AppPermissions), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -117,7 +122,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // The module id comes from the route and the permission ids from the body as a bare
             // integer array.
-            return null;
+            Connection.NoahDataManager.PutMobileAppPermissions(moduleId, permissionIds, CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -128,7 +134,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(GetMobileAppPermissionsResult))]
         public HttpResponseMessage GetMobileAppPermissions([FromUri]int moduleId)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, new GetMobileAppPermissionsResult { AppPermissions = Connection.NoahDataManager.GetMobileAppPermissions(moduleId, CallContext) });
         }
 
         /// <summary>
@@ -139,7 +145,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage DeleteMobileAppPermissions([FromUri]int moduleId, [FromBody] DeleteMobileAppPermissionsRequest request)
         {
-            return null;
+            Connection.NoahDataManager.DelMobileAppPermissions(moduleId, request.AppPermissions, CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -150,7 +157,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutServiceAppDataRequirements([FromUri]int moduleId, [FromBody]AppDataRequirements requirements)
         {
-            return null;
+            Connection.NoahDataManager.PutServiceAppDataRequirements(moduleId, CallContext, Mapper.Map<NoahDataObjects.AppDataRequirements>(requirements));
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -162,7 +170,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         public HttpResponseMessage IsHostNameAvailable([FromUri]string hostname)
         {
             // Though posted, the host name is read from the query string, not the body.
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.ServerDataManager.IsHostNameAvailable(hostname));
         }
 
         /// <summary>
@@ -173,7 +181,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage AddNameToRemoteHost([FromBody]AddNameToRemoteHostRequest request)
         {
-            return null;
+            Connection.ServerDataManager.AddNameToRemoteHost(request.HostName);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -184,7 +193,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Route("remote-hostnames")]
         public HttpResponseMessage DeleteNameForRemoteHost([FromBody]DeleteNameForRemoteHostRequest request)
         {
-            return null;
+            Connection.ServerDataManager.DeleteNameForRemoteHost(request.HostName);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -195,7 +205,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [HttpGet]
         public HttpResponseMessage GetNamesForRemoteHost()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, new List<string>(Connection.ServerDataManager.GetNamesForRemoteHost()));
         }
 
         /// <summary>
@@ -208,7 +218,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // A GET that claims names; the ownership key travels in the URL path, so it can show
             // up in server and proxy logs.
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, new List<string>(Connection.ServerDataManager.ClaimRemoteHostNames(ownershipKey)));
         }
 
         /// <summary>
@@ -221,7 +231,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // The array has no binding attribute; being a complex type, Web API reads it from the
             // body by default.
-            return null;
+            Connection.NoahDataManager.PutAppAcceptStates(Mapper.Map<NoahDataObjects.AppAcceptState[]>(appsAcceptStates), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -234,7 +245,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         {
             // Both flags are simple types, so they are read from the query string and each must be
             // given, since neither has a default.
-            return null;
+            Connection.NoahServerSideManager.RestartMobileServices(internetService, localService);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -246,9 +258,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         public HttpResponseMessage PutServicesStates(bool? runInternetService = null, bool? runLocalService = null)
         {
             // Both flags are optional and default to null, so a caller can send only one; a null
-            // value can mean leaving that service as it is, unlike false, though the handler does
-            // nothing with either.
-            return null;
+            // value leaves that service as it is, unlike false.
+            Connection.NoahServerSideManager.SetMobileServicesRunningState(runInternetService, runLocalService);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -259,7 +271,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [HttpGet]
         public HttpResponseMessage GetServicesStates()
         {
-            return null;
+            bool internetServiceRunning, localServiceRunning;
+            Connection.NoahServerSideManager.GetMobileServicesRunningState(out internetServiceRunning, out localServiceRunning);
+            return Request.CreateResponse(HttpStatusCode.OK, new GetMobileServiceStatesResponse { InternetServiceRunning = internetServiceRunning, LocalServiceRunning = localServiceRunning });
         }
     }
 }

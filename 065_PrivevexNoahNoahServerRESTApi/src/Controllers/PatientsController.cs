@@ -1,10 +1,8 @@
-using Chroma;
 using Privevex.Noah.NoahServerRESTApi.Exceptions;
 using Privevex.Noah.NoahServerRESTApi.Model;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using Privevex.Noah.NoahServerRESTModel.Requests;
 using Privevex.Noah.NoahServerRESTModel.Responses;
-using Noah;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -12,6 +10,8 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Web.Http;
 using System.Web.Http.Description;
+using AutoMapper;
+using Privevex.Noah.NoahServerRESTApi.Helpers;
 
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
@@ -37,7 +37,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage GetPatient([FromUri] int patientId)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.Patient>(Connection.NoahDataManager.GetPatient(patientId, CallContext)));
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage GetPatientByGuid([FromUri] Guid patientGuid)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.Patient>(Connection.NoahDataManager.GetPatient(patientGuid, CallContext)));
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage GetPatientsByIdentification(string identification, int manufacturerId)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetPatientFromIdentification(identification, manufacturerId, CallContext));
         }
 
         /// <summary>
@@ -81,7 +81,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage PutSelectPatient([FromUri] int patientId, Guid connectionGuid)
         {
-            return null;
+            Client.PatientID = patientId;
+            Connection.NotificationManager.PatientSelected(patientId);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -95,7 +97,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage PostPatient([FromBody] Privevex.Noah.NoahServerRESTModel.Patient patient)
         {
-            return null;
+            NoahDataObjects.Patient stored = Connection.NoahDataManager.PutPatient(Mapper.Map<NoahDataObjects.Patient>(patient), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.Patient>(stored));
         }
 
         /// <summary>
@@ -108,7 +111,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutPatientIdentification([FromUri]int patientId, [FromBody]Privevex.Noah.NoahServerRESTModel.Requests.UpdatePatientIdentification patientIdentification)
         {
-            return null;
+            Connection.NoahDataManager.PutPatientIdentification(patientId, patientIdentification.ManufacturerId, patientIdentification.Identification, CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -121,7 +125,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage DeletePatientIdentification([FromUri]int patientId, [FromBody]Privevex.Noah.NoahServerRESTModel.Requests.DeletePatientIdentification patientIdentification)
         {
-            return null;
+            Connection.NoahDataManager.DeletePatientIdentification(patientId, patientIdentification.ManufacturerId, patientIdentification.Identification, CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -134,7 +139,11 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage PostSession([FromUri] int patientId, [FromBody] string session, Guid connectionGuid)
         {
-            return null;
+            // The session is the server's session object, serialized; it comes back as stored.
+            NoahDataObjects.Session newSession = (NoahDataObjects.Session)ObjectSerializer.StringToObject(session);
+            newSession.PatientId = patientId;
+            Connection.NoahDataManager.PutSession(ref newSession, CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, ObjectSerializer.ObjectToString(newSession));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -144,7 +153,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage GetPatientSessions([FromUri] int patientId)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<Privevex.Noah.NoahServerRESTModel.Session>>(Connection.NoahDataManager.GetSessions(patientId, CallContext)));
         }
 
         /// <summary>
@@ -158,7 +167,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage GetPatientSetup([FromUri] int patientId, int moduleId)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, ToBase64(Connection.NoahDataManager.GetPatientSetup(patientId, moduleId, CallContext)));
         }
 
         /// <summary>
@@ -171,7 +180,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(Privevex.Noah.NoahServerRESTModel.PatientSetup[]))]
         public HttpResponseMessage GetPatientSetupsByModuleId([FromUri] int moduleId)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.PatientSetup[]>(Connection.NoahDataManager.GetPatientSetupForCompanyModules(moduleId, CallContext)));
         }
 
         /// <summary>
@@ -185,7 +194,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage PutPatientSetup([FromUri] int patientId, int moduleId, [FromBody] UpdatePatientSetup setupRequest)
         {
-            return null;
+            Connection.NoahDataManager.PutPatientSetup(patientId, moduleId, FromBase64(setupRequest.PatientSetup), CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -199,7 +209,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage DeletePatientSetup([FromUri] int patientId, int moduleId)
         {
-            return null;
+            Connection.NoahDataManager.DeletePatientSetup(patientId, moduleId, CallContext);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -209,7 +220,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [Swashbuckle.Swagger.Annotations.SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<Privevex.Noah.NoahServerRESTModel.Infrastructure.ModelValidationError>))]
         public HttpResponseMessage GetPatientSetups([FromUri] int patientId, int moduleId)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.PatientSetup[]>(Connection.NoahDataManager.GetPatientsSetup(patientId, moduleId, CallContext)));
         }
 
         /// <summary>
@@ -222,7 +233,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(PutLockPatientResponse))]
         public HttpResponseMessage PutLock([FromUri] int patientId, int userId, Guid connectionGuid)
         {
-            return null;
+            int lockedBy;
+            bool locked = Connection.LockPatientManager.LockPatient(patientId, userId, out lockedBy);
+            return Request.CreateResponse(HttpStatusCode.OK, new PutLockPatientResponse { Locked = locked, LockedByUserId = lockedBy });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -231,7 +244,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutUnlock([FromUri] int patientId, Guid connectionGuid)
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.LockPatientManager.UnlockPatient(patientId));
         }
 
         /// <summary>
@@ -244,7 +257,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(PutLockPatientResponse))]
         public HttpResponseMessage PutUnlockLock([FromUri] int patientId, Guid oldConnectionGuid, int userId, Guid connectionGuid)
         {
-            return null;
+            int lockedBy;
+            bool locked = Connection.LockPatientManager.UnlockLockPatient(patientId, oldConnectionGuid, userId, out lockedBy);
+            return Request.CreateResponse(HttpStatusCode.OK, new PutLockPatientResponse { Locked = locked, LockedByUserId = lockedBy });
         }
 
         /// <summary>
@@ -257,7 +272,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage UnlockAll()
         {
-            return null;
+            // The patients the client's user holds are let go.
+            NoahServerCore.ServerManager.Instance().LockPatientManager.UnlockAllPatients(Client.UserID);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -269,7 +286,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PostPatientUpdatedEvent([FromUri] int patientId, int cookie)
         {
-            return null;
+            ((NoahServerCore.NoahDataManagerIF)Connection.NoahDataManager).NotifyAllClients(new NoahServerLib.NotifyEventArgs(NoahServerLib.EventType.PatientUpdated) { PatientID = patientId, UserID = Client.UserID });
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
     }
 }

@@ -1,17 +1,9 @@
 using AutoMapper;
-using Chroma;
 using Privevex.Noah.NoahServerRESTApi.Exceptions;
 using Privevex.Noah.NoahServerRESTApi.Model;
-using Privevex.Noah.NoahServerRESTApi.AssignDataModel;
 using Privevex.Noah.NoahServerRESTModel;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using Privevex.Noah.NoahServerRESTModel.Responses;
-using Privevex.NoahSystem.CoreDataAccess.Interfaces;
-using Noah;
-using Noah.GlobalObjectCore;
-using Noah.GlobalObjectInterface;
-using Noah.GlobalObjectSchema;
-using Noah.NoahES.NoahObjectsInterface;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -21,6 +13,10 @@ using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.Web.Http;
 using System.Web.Http.Description;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+using Privevex.Noah.NoahServerRESTApi.Helpers;
 
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
@@ -51,7 +47,17 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage GetRootCertificatePublicKey()
         {
-            return null;
+            // The server's root certificate, as the service installs it (friendly name RootCA).
+            using (var store = new X509Store(StoreName.AuthRoot, StoreLocation.LocalMachine))
+            {
+                store.Open(OpenFlags.ReadOnly);
+                X509Certificate2 root = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(c => c.FriendlyName == "RootCA");
+                if (root == null)
+                {
+                    return Request.CreateResponse(HttpStatusCode.NotFound);
+                }
+                return Request.CreateResponse(HttpStatusCode.OK, Convert.ToBase64String(root.Export(X509ContentType.Cert)));
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -60,7 +66,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage GetInitializedState()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, NoahServerCore.ServerManager.InitializedState.ToString());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -69,7 +75,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage GetStartupResult()
         {
-            return null;
+            NoahServerLib.CResult result;
+            NoahServerCore.ServerManager.Instance().GetStartupResult(out result);
+            return Request.CreateResponse(HttpStatusCode.OK, result.ErrorType.ToString());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -78,7 +86,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(LicenseInfo))]
         public HttpResponseMessage GetLicenseInfo()
         {
-            return null;
+            NoahDataObjects.LicenseInfo licenseInfo;
+            Connection.LicensenManager.GetLicenseInfo(out licenseInfo);
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<LicenseInfo>(licenseInfo));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -87,7 +97,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PostObtainLicense()
         {
-            return null;
+            Connection.LicensenManager.ObtainLicense();
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -100,7 +111,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PostLocked(bool locked, [FromBody]string lockReason)
         {
-            return null;
+            bool result = locked ? Connection.NoahServerSideManager.LockServer(lockReason) : Connection.NoahServerSideManager.UnlockServer();
+            return Request.CreateResponse(HttpStatusCode.OK, result);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -109,7 +121,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(GetServerLockResponse))]
         public HttpResponseMessage GetIsServerLocked()
         {
-            return null;
+            string message;
+            bool locked = Connection.NoahServerSideManager.IsServerLocked(out message);
+            return Request.CreateResponse(HttpStatusCode.OK, new GetServerLockResponse { Locked = locked, Message = message });
         }
 
         /// <summary>
@@ -119,7 +133,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetVersion(string clientVersion)
         {
-            return null;
+            // A client that gives no version is taken to be of the server's own version.
+            return string.IsNullOrEmpty(clientVersion) ? NoahServerPublic.NoahServerVersion.Versions : clientVersion;
         }
 
         /// <summary>
@@ -132,7 +147,40 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutConnect(string clientIP, string computerName, int userId, string userName, bool enableUserLimit, int remoteProcessId, Guid connectionGuid, string clientVersion)
         {
-            return null;
+            // A client connecting again under the same guid starts over.
+            NoahServerCS.NoahServerCS.ConnectionManager.RemoveConnection(connectionGuid);
+
+            ClientData clientData = new ClientData();
+            clientData.ConnectionGUID = connectionGuid;
+            clientData.IPAddress = string.IsNullOrEmpty(clientIP) ? GetClientIP() : clientIP;
+            clientData.ComputerName = computerName;
+            clientData.UserID = userId;
+            clientData.UserName = userName;
+            clientData.EnableUserLimit = enableUserLimit;
+            clientData.RemoteProcessID = remoteProcessId;
+            clientData.ClientVersion = GetVersion(clientVersion);
+
+            // the connection's event queue and the thread that hands its events on
+            clientData.EventQueue = new Queue<NoahServerLib.NotifyEventArgs>();
+            clientData.ExitEventThread = new AutoResetEvent(false);
+            clientData.PostEvent = new AutoResetEvent(false);
+            clientData.DisconnectEvent = new AutoResetEvent(false);
+            clientData.NotifyEvent = (noahClient, args) => Notify(args, noahClient);
+            clientData.EventThread = new Thread(() => EventThread(clientData)) { IsBackground = true, Name = "REST client events " + connectionGuid };
+            clientData.EventThread.Start();
+
+            NoahServerCS.NoahServerCS.ConnectionManager.AddConnection(clientData);
+            clientData.Status = ClientStatusType.Connected;
+
+            // a connection not used for three ping times is let go
+            var timer = new ConnectionTimer(clientData, 3 * clientData.Stub.ServerDataManager.GetClientRemotingCnf().PingTime);
+            timer.Elapsed += timer.connectionTimer_Elapsed;
+            clientData.ConnectionTimer = timer;
+            timer.Start();
+
+            HttpResponseMessage response = Request.CreateResponse(HttpStatusCode.OK, true);
+            response.Headers.Add("TokenKey", HTTPHeaders.TokenCreate(connectionGuid));
+            return response;
         }
 
         /// <summary>
@@ -145,7 +193,11 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutDisconnect()
         {
-            return null;
+            ClientData clientData = Client;
+            clientData.Status = ClientStatusType.Disconnected;
+            NoahServerCS.NoahServerCS.ConnectionManager.RemoveConnection(clientData.ConnectionGUID);
+            HTTPHeaders.TokenInfRemove(Request);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -155,11 +207,50 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EventThread(ClientData clientData)
         {
+            // Waits for queued events (PostEvent) until the client goes (ExitEventThread), and hands each
+            // event to the client through the server's event hub, in order.
+            Queue<NoahServerLib.NotifyEventArgs> queue = clientData.EventQueue;
+            WaitHandle[] waitHandles = new WaitHandle[] { clientData.ExitEventThread, clientData.PostEvent };
+            while (WaitHandle.WaitAny(waitHandles) != 0)
+            {
+                while (true)
+                {
+                    NoahServerLib.NotifyEventArgs args;
+                    lock (queue)
+                    {
+                        if (queue.Count == 0)
+                        {
+                            break;
+                        }
+                        args = queue.Dequeue();
+                    }
+                    try
+                    {
+                        OwinScopedSelfHost.NoahSignalREventsManager.Instance.SendThroughSignalR(new NoahServerPublic.Managers.CProcessingHandler<NoahServerLib.NotifyEventArgs>(args), "BroadcastEventHub", clientData.ConnectionGUID);
+                    }
+                    catch (Exception e)
+                    {
+                        log4net.l.log.Error("Event for REST client " + clientData.ConnectionGUID + " not sent", e);
+                    }
+                }
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Notify(NoahServerLib.NotifyEventArgs args, NoahServerLib.INoahClient noahClient)
         {
+            // The event is queued for the client's event thread.
+            ClientData clientData = (ClientData)noahClient;
+            Queue<NoahServerLib.NotifyEventArgs> queue = clientData.EventQueue;
+            if (clientData.Disposing || queue == null)
+            {
+                return;
+            }
+            lock (queue)
+            {
+                queue.Enqueue(args);
+            }
+            clientData.PostEvent.Set();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -168,7 +259,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(Privevex.Noah.NoahServerRESTModel.ServerVersion))]
         public HttpResponseMessage GetServerVersion()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.ServerVersion>(Connection.ServerDataManager.GetServerVersion()));
         }
         /// <summary>
         /// PutPing takes the same connectionGuid that was passed to PutConnect.
@@ -179,7 +270,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutPing(Guid connectionGuid)
         {
-            return null;
+            ClientData clientData = Client;
+            clientData.LastPing = DateTime.Now;
+            return Request.CreateResponse(HttpStatusCode.OK, clientData.ConnectionGUID == connectionGuid);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -188,7 +281,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(Privevex.Noah.NoahServerRESTModel.ServerProperties))]
         public HttpResponseMessage GetServerProperties()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.ServerProperties>(Connection.ServerDataManager.GetServerProperties()));
         }
 
         /// <summary>
@@ -201,7 +294,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage HandleNoahEngineDataObject([FromBody] string noahEngineDataObject)
         {
-            return null;
+            object dataObject = ObjectSerializer.StringToObject(noahEngineDataObject);
+            Connection.NoahEngineDataManager.HandleNoahEngineDataObject(ref dataObject);
+            return Request.CreateResponse(HttpStatusCode.OK, ObjectSerializer.ObjectToString(dataObject));
         }
 
         /// <summary>
@@ -214,7 +309,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage HandleNoahDataObjectWrapper([FromBody] string noahDataObjectWrapper, Guid? connectionGuid)
         {
-            return null;
+            object wrapper = ObjectSerializer.StringToObject(noahDataObjectWrapper);
+            Connection.NoahServerSideManager.HandleNoahDataObjectWrapper(ref wrapper);
+            return Request.CreateResponse(HttpStatusCode.OK, ObjectSerializer.ObjectToString(wrapper));
         }
 
         /// <summary>
@@ -227,7 +324,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage HandleNoahDataObjectWrapperInDb(string noahDataObjectWrapper, Guid? connectionGuid)
         {
-            return null;
+            object wrapper = ObjectSerializer.StringToObject(noahDataObjectWrapper);
+            Connection.NoahDataManager.HandleNoahDataObjectWrapper(ref wrapper);
+            return Request.CreateResponse(HttpStatusCode.OK, ObjectSerializer.ObjectToString(wrapper));
         }
 
 
@@ -237,7 +336,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(List<ActionCategory>))]
         public HttpResponseMessage GetActionCategories()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<ActionCategory>>(Connection.GlobalObjectsManager.ActionCategories));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -246,7 +345,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(List<ModuleCategory>))]
         public HttpResponseMessage GetModuleCategories()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<ModuleCategory>>(Connection.GlobalObjectsManager.ModuleCategories));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -255,7 +354,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(List<Protocol>))]
         public HttpResponseMessage GetProtocols()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<Protocol>>(Connection.GlobalObjectsManager.Protocols));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -264,7 +363,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(List<DataType>))]
         public HttpResponseMessage GetDataTypes()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<DataType>>(Connection.GlobalObjectsManager.DataTypes));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -273,7 +372,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(int))]
         public HttpResponseMessage GetGlobobVersion()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.GlobalObjectsManager.GlobobVersion);
         }
 
         /// <summary>
@@ -286,7 +385,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(DateTime))]
         public HttpResponseMessage GetServerTime()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.ServerDataManager.ServerTime);
         }
 
         /// <summary>
@@ -299,7 +398,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(int))]
         public HttpResponseMessage GetConnectedClientsCount()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.GetNumberOfConnectedNoahClients());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -308,7 +407,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(ConnectedClientInfo[]))]
         public HttpResponseMessage GetConnectedClientsInfo()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<ConnectedClientInfo[]>(Connection.NoahServerSideManager.GetConnectedClientInfos()));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -317,7 +416,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PostGlobalObjectsStorage([FromBody] string file)
         {
-            return null;
+            Connection.GlobalObjectsManager.PutNewStorage(file);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         /// <summary>
@@ -330,7 +430,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage SendEventAllClients([FromUri] EventType eventType, string param4)
         {
-            return null;
+            Connection.NotificationManager.ServerEventTrigger((NoahServerLib.EventType)eventType, param4);
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
         /// <summary>
         /// zipFile is bound from the query string, not the body, even though this is a PUT.
@@ -341,7 +442,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage PutSchemaValidationFiles(string zipFile)
         {
-            return null;
+            Connection.NoahDataManager.PutValidationFiles(FromBase64(zipFile));
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -350,7 +452,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage GetDatabaseInterfacePath()
         {
-            return null;
+            return Request.CreateResponse(HttpStatusCode.OK, CoreUtil.ServerSettings.Instance.ManagedDatabaseInterface);
         }
 
         /// <summary>
@@ -363,7 +465,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(string))]
         public HttpResponseMessage DataAccessNoLogin([FromBody] string obj)
         {
-            return null;
+            object dataObject = Connection.NoahDataManager.DataAcessNoLogin(ObjectSerializer.StringToObject(obj));
+            return Request.CreateResponse(HttpStatusCode.OK, ObjectSerializer.ObjectToString(dataObject));
         }
 
         /// <summary>
@@ -376,7 +479,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         [ResponseType(typeof(bool))]
         public HttpResponseMessage RESTCommEnabled()
         {
-            return null;
+            // Answering at all tells the client that REST communication with the server works.
+            return Request.CreateResponse(HttpStatusCode.OK, true);
         }
     }
 }

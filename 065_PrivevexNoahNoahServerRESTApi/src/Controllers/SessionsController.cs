@@ -9,6 +9,7 @@ using System.Web.Http.Description;
 using Swashbuckle.Swagger.Annotations;
 using Privevex.Noah.NoahServerRESTModel.Responses;
 using System;
+using AutoMapper;
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
 {
@@ -33,7 +34,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetSession([FromUri] int sessionId)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Session>(Connection.NoahDataManager.GetSession(sessionId, CallContext)));
 		}
 
 		/// <summary>
@@ -51,7 +52,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 			// cookie and connectionGuid are simple types with no binding attribute, so Web API
 			// reads them from the query string. A DELETE has to carry them as query parameters,
 			// next to the sessionId in the path.
-			return null;
+			Connection.NoahDataManager.DeleteSession(sessionId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 
@@ -68,7 +70,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// The route "{sessionId}/actions" is a separate template from "{sessionId}", so the
 			// two GET routes here do not compete.
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<List<NoahServerRESTModel.Action>>(Connection.NoahDataManager.GetActions(sessionId, CallContext)));
 		}
 
 	}

@@ -8,6 +8,7 @@ using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using Privevex.Noah.NoahServerRESTModel.Requests;
 using Swashbuckle.Swagger.Annotations;
 using Action = System.Action;
+using AutoMapper;
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
 {
@@ -33,7 +34,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// Web API binds at most one [FromBody] parameter per action, so the new value travels
 			// as a bare JSON string body. The key comes from the path.
-			return null;
+			Connection.NotificationManager.SetGlobalClientSettings(key, value);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -46,7 +48,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(string))]
 		public HttpResponseMessage GetGlobalClientSettings([FromUri] string key)
 		{
-			return null;
+			object value = Connection.NotificationManager.GetGlobalClientSettings(key);
+			return Request.CreateResponse(HttpStatusCode.OK, value == null ? null : value.ToString());
 		}
 
 		/// <summary>
@@ -59,7 +62,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpDelete]
 		public HttpResponseMessage DelGlobalClientSettings([FromUri] string key)
 		{
-			return null;
+			Connection.NotificationManager.RemoveGlobalClientSettings(key);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -72,7 +76,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetClientRemotingCnf()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<ClientRemotingConfig>(Connection.ServerDataManager.GetClientRemotingCnf()));
 		}
 
 		/// <summary>
@@ -86,7 +90,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<ModelValidationError>))]
 		public HttpResponseMessage PutEnableMobileAppEditPatients([FromBody] UpdateEnableMobileAppEditPatients updateRequest)
 		{
-			return null;
+			Connection.NotificationManager.MobileAppEditPatientsEnable(updateRequest.Enable);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -98,7 +103,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[Route("enable-mobile-app-edit-patients")]
 		public HttpResponseMessage GetEnableMobileAppEditPatients()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NotificationManager.MobileAppEditPatientsEnabled);
 		}
 
 		/// <summary>
@@ -110,7 +115,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[Route("enable-hipaalog")]
 		public HttpResponseMessage GetEnableHIPAALog()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NotificationManager.HIPAALogEnabled);
 		}
 
 		/// <summary>
@@ -127,7 +132,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// connectionGuid has no attribute and is a simple type, so it binds from the query
 			// string. Only updateRequest is read from the body.
-			return null;
+			Connection.NotificationManager.HIPAALogEnable(updateRequest.Enable);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -139,7 +145,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetHIPAALogArchivedPath()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.HIPAALogGetArchivedPath(CallContext));
 		}
 
 		/// <summary>
@@ -154,7 +160,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// The path is sent as a JSON string in the body rather than in the URL. This keeps
 			// slashes and backslashes in a file path from interfering with routing.
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.HIPAALogSaveArchivedPath(path, CallContext));
 		}
 
 		/// <summary>
@@ -167,7 +173,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpPut]
 		public HttpResponseMessage PutMobileCnf([FromBody] MobileCnf config)
 		{
-			return null;
+			Connection.ServerDataManager.PutMobileCnf(Mapper.Map<NoahDataObjects.MobileCnf>(config));
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -179,7 +186,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetMobileCnf()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<MobileCnf>(Connection.ServerDataManager.GetMobileCnf()));
 		}
 
 		/// <summary>
@@ -193,7 +200,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage PutEmail([FromBody] string email)
 		{
 			// The e-mail address arrives as a single JSON string body, not as a form field.
-			return null;
+			Connection.ServerDataManager.ChangeEmail(email);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -206,7 +214,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetPreference([FromUri] int preferenceId)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, ToBase64(Connection.NoahDataManager.GetPreference(preferenceId, CallContext)));
 		}
 
 		/// <summary>
@@ -225,7 +233,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 			// preferenceId comes from the path. cookie and allowUpdate come from the query string,
 			// and preferenceValue is the only body value. A client that sends all of them in the
 			// body will fail binding for the query parameters.
-			return null;
+			Connection.NoahDataManager.SetPreference(preferenceId, FromBase64(preferenceValue), allowUpdate, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -236,7 +245,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[Route("broadcast-enabled")]
 		public HttpResponseMessage GetBroadcastEnabled()
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahServerSideManager.BroadcastEnable);
 		}
 
 		/// <summary>
@@ -250,7 +259,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// enabled has no binding attribute and is a simple type, so it is read from the query
 			// string even though this is a PUT.
-			return null;
+			Connection.NoahServerSideManager.BroadcastEnable = enabled;
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 	}
 }

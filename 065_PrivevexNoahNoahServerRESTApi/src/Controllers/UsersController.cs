@@ -9,6 +9,8 @@ using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Description;
+using AutoMapper;
+using Privevex.Noah.NoahServerRESTApi.Helpers;
 
 namespace Privevex.Noah.NoahServerRESTApi.Controllers
 {
@@ -32,7 +34,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[ResponseType(typeof(User))]
 		public HttpResponseMessage GetUser([FromUri] int userId)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<User>(Connection.NoahDataManager.GetUser(userId, CallContext)));
 		}
 
 		/// <summary>
@@ -45,7 +47,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetUserByLoginName([FromUri] string loginName)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<User>(Connection.NoahDataManager.GetUser(loginName, CallContext)));
 		}
 
 		/// <summary>
@@ -60,7 +62,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// connectionGuid binds from the query string because it is a simple type without an
 			// attribute.
-			return null;
+			Client.UserID = userId;
+			Connection.NotificationManager.UserSelected(userId);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -75,7 +79,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[HttpGet]
 		public HttpResponseMessage GetUserSetup([FromUri] int userId, int moduleId)
 		{
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, ToBase64(Connection.NoahDataManager.GetUserSetup(userId, moduleId, CallContext)));
 		}
 
 		/// <summary>
@@ -94,7 +98,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 			// moduleId and connectionGuid bind from the query string and userSetup from the body.
 			// GET, PUT and DELETE on "{userId}/setup" all need moduleId to pick the per-module
 			// setting.
-			return null;
+			Connection.NoahDataManager.PutUserSetup(userId, moduleId, FromBase64(userSetup.UserSetup), CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -110,7 +115,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		[SwaggerResponse(HttpStatusCode.BadRequest, Type = typeof(ResourceErrorResponse<ModelValidationError>))]
 		public HttpResponseMessage DeleteUserSetup([FromUri] int userId, int cookie, int moduleId)
 		{
-			return null;
+			Connection.NoahDataManager.DeleteUserSetup(userId, moduleId, CallContext);
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -125,7 +131,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		public HttpResponseMessage PostUserUpdatedEvent([FromUri] int userId, Int32 cookie)
 		{
 			// cookie binds from the query string. This POST carries no body.
-			return null;
+			((NoahServerCore.NoahDataManagerIF)Connection.NoahDataManager).NotifyAllClients(new NoahServerLib.NotifyEventArgs(NoahServerLib.EventType.UserUpdated) { UserID = userId });
+			return Request.CreateResponse(HttpStatusCode.OK, true);
 		}
 
 		/// <summary>
@@ -141,7 +148,15 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// userName binds from the query string while the password is the single JSON string
 			// body. The password is therefore not part of the URL.
-			return null;
+			// The password is the server's password object, serialized.
+			int userID;
+			bool validated = Connection.NoahDataManager.ValidateLogin(userName, ObjectSerializer.StringToObject(PasswordObjAsString), out userID, CallContext);
+			if (validated)
+			{
+				Client.UserID = userID;
+				Client.UserName = userName;
+			}
+			return Request.CreateResponse(HttpStatusCode.OK, new ValidateUserResponse { Validated = validated, UserID = userID });
 		}
 
 		/// <summary>
@@ -155,7 +170,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
 		{
 			// The action takes no parameters, so any token to refresh has to come from the request
 			// itself, for example its headers.
-			return null;
+			return Request.CreateResponse(HttpStatusCode.OK, HTTPHeaders.TokenRefresh(Request));
 		}
 	}
 }

@@ -12,8 +12,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetClientIP(HttpRequestMessage request)
         {
-            // Every request yields null here, so callers must handle a missing address.
-            return null;
+            // The self-host hands the caller's address in the OWIN context; without one there is none.
+            object context;
+            return request.Properties.TryGetValue("MS_OwinContext", out context) ? ((Microsoft.Owin.OwinContext)context).Request.RemoteIpAddress : null;
         }
 
     }

@@ -5,7 +5,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web;
 
-using Privevex.Noah.NoahServerLib;
+using NoahServerLib;
 using Privevex.Noah.NoahServerRESTApi.Model;
 using Privevex.Noah.Util;
 using log4net;
@@ -254,6 +254,17 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
       {
         TokenInf[guid] = ExpireTime;
       }
+    }
+
+    /// <summary>
+    /// Issues the token of a connection (api/server/connect sends it back in the TokenKey header).
+    /// </summary>
+    /// <param name="guid">Connection guid</param>
+    /// <returns>The token the client sends in the TokenKey header</returns>
+    public static string TokenCreate(Guid guid)
+    {
+      TokenInfAdd(guid, DateTime.Now.AddSeconds(TokenTTLSecs));
+      return Privevex.Noah.Util.HelperMethods.Security.Encrypt(ICM.GUIDToString(guid), HTTPHeaders.bb);
     }
 
     /// <summary>

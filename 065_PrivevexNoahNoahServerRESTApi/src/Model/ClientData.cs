@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Web;
 
-using Privevex.Noah.NoahServerLib;
+using NoahServerLib;
 using System.Collections;
 using System.Diagnostics;
 using Privevex.Noah.Util;

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Timers;
 
@@ -34,6 +35,12 @@ namespace Privevex.Noah.NoahServerRESTApi.Model
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void connectionTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
+      // a connection not used for a whole interval is let go, and its token with it
+      if ((DateTime.Now - clientData.LastConnectionTimer).TotalMilliseconds >= interval)
+      {
+        NoahServerCS.NoahServerCS.ConnectionManager.RemoveConnection(clientData.ConnectionGUID);
+        Helpers.HTTPHeaders.TokenInfRemove(clientData.ConnectionGUID);
+      }
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using NoahServerLib;
 
 namespace Privevex.Noah.NoahServerRESTModel.Requests
 {

@@ -1,13 +1,13 @@
-using Privevex.Noah.NoahServerLib;
+using NoahServerLib;
 
 namespace Privevex.Noah.NoahServerRESTModel.Responses
 {
     /// <summary>
-    /// Both settings are get-only and private, fixed at false for every instance.
+    /// The two client-wide switches of the server, as they are set now.
     /// </summary>
     public class CurrentSettingsResult
     {
-        bool IsMobileAppEditPatientsEnabled { get; } = false;
-        bool IsHIPAALogEnabled { get; } = false;
+        public bool IsMobileAppEditPatientsEnabled { get; set; } = false;
+        public bool IsHIPAALogEnabled { get; set; } = false;
     }
 }
