@@ -3,7 +3,9 @@ using System;
 using System.Net.NetworkInformation;
 using System.Net;
 using Privevex.Noah.BusinessAPI;
+using Privevex.Noah.NoahSettings;
 using System.Net.Sockets;
+using Log = log4net.l;
 
 namespace NoahNetworkVerification
 {
@@ -419,21 +421,37 @@ namespace NoahNetworkVerification
         }
 
 
+        /// <summary>
+        /// Whether the server of the machine settings is connectable on the port of the configured
+        /// communication type (CommPort over TCP, CommConnectPort for web connect); false for the cloud.
+        /// </summary>
         public bool isNoahConfiguredPortsOpen()
         {
-            return false;
+            using (SettingsXML ms = new SettingsXML(SettingsXML.SettingStructure.Machine))
+            {
+                ms.Load();
+                MachineSetting m = ms.MachineSettingValues;
+                switch (m.CommType)
+                {
+                    case MachineSetting.SERVERCOMMTYPE.DIRECTTCP:
+                        return IsNoahServerAvailble(m.CommServer, m.CommPort);
+                    case MachineSetting.SERVERCOMMTYPE.WEBCONNECT:
+                        return IsNoahServerAvailble(m.CommServer, m.CommConnectPort);
+                    default:
+                        return false;
+                }
+            }
         }
         
         /// <summary>
-        /// Both parameters are ignored for the port: the connect always goes to 8200, and only the
-        /// host name is resolved.
+        /// A TCP connect to the first resolved address of the host on portNumber.
         /// </summary>
         public bool IsNoahServerAvailble(string NoahServerHost, int portNumber)  //Is socket connectable
         {
             bool isInformationSocketPortOpen = false;
 
 
-            int informationSocketPort = 8200;
+            int informationSocketPort = portNumber;
 
             // Takes the first resolved address; if it is IPv6, the IPv4-only socket below cannot
             // connect. Resolution failure throws out of this method, because it sits before the

@@ -1,5 +1,6 @@
 using log4net;
 using System;
+using Log = log4net.l;
 
 namespace NoahNetworkVerification
 {

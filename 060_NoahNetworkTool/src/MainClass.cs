@@ -15,6 +15,30 @@ namespace NoahNetworkTool
 	{
 		private static void Usage()
 		{
+			Console.WriteLine("NoahNetworkTool [/v] [/s <server>] [/portregkey <port>] [/rsN] [/ping]");
+			Console.WriteLine("NoahNetworkTool /i | /u");
+			Console.WriteLine("  /s <server>        NOAH server (default: the machine settings' server)");
+			Console.WriteLine("  /portregkey <port> server TCP port (default: the machine settings' port)");
+			Console.WriteLine("  /rsN               reason N of the call (0 Check, 1 ThresholdTimeExceeded, 2 ServerConnectionLost, 3 ReestablishServerConnection)");
+			Console.WriteLine("  /ping              only open the server's TCP port (and ping the server when it does not open)");
+			Console.WriteLine("  (without /ping)    then connect through the NOAH client service and time it");
+			Console.WriteLine("  /v                 no console output (put it first)");
+			Console.WriteLine("  /i, /u             register or unregister this tool as a NOAH application");
+			Console.WriteLine("Exit codes:");
+			foreach (ExitCode ec in Enum.GetValues(typeof(ExitCode)))
+				Console.WriteLine("  {0} {1}", (int)ec, ec);
+		}
+
+		/// <summary>
+		/// Ok when argv holds a value after the switch at i; else reports Message.
+		/// </summary>
+		private static ExitCode CheckArg(int i, string[] argv, string Message, bool Quiet)
+		{
+			if (i + 1 < argv.Length)
+				return ExitCode.Ok;
+			if (!Quiet) Console.WriteLine("Error: " + Message);
+			log.Error(Message);
+			return ExitCode.BadArguments;
 		}
 		/// <summary>
 		/// Command line entry point
@@ -32,7 +56,7 @@ namespace NoahNetworkTool
  			// Stays Ok until option parsing fails, so parsing stops at the first bad switch and no
  			// test runs.
  			ExitCode ec = ExitCode.Ok;
-            Text.SetLanguage(System.Globalization.CultureInfo.CurrentCulture.LCID);
+            Text.SetLanguage(System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "de" ? 1 : 0);
 
             LoadConfigFile();
 			log.Info("NoahNetworkTool process started");
@@ -45,7 +69,7 @@ namespace NoahNetworkTool
 				bool createdNew = false;
 				// The false passed here means the mutex is not taken; createdNew alone decides
 				// whether another instance is running.
-				MS = Common.MutexSessionIndepend(false, "NoahNetworkTool", ref createdNew);
+				MS = MutexSessionIndepend(false, "NoahNetworkTool", out createdNew);
 				if (!createdNew)
                 {
 					log.Info("NoahNetworkTool process NOT STARTED because an instance is already running !");
@@ -191,8 +215,18 @@ namespace NoahNetworkTool
 			return (int)ec;
 		}
 
+		/// <summary>
+		/// The log4net configuration: NoahNetworkTool.exe.config in the common application data's
+		/// PRIVEVEX\Noah\ConfigFiles, else beside the exe; without either nothing is logged.
+		/// </summary>
 		private static void LoadConfigFile()
 		{
+			string configFile = Assembly.GetExecutingAssembly().Location + ".config";
+			FileInfo fi = new FileInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "PRIVEVEX", "Noah", "ConfigFiles", Path.GetFileName(configFile)));
+			if (!fi.Exists)
+				fi = new FileInfo(configFile);
+			if (fi.Exists)
+				log4net.Config.XmlConfigurator.ConfigureAndWatch(LogManager.GetRepository(), fi);
 		}
 	}
 }

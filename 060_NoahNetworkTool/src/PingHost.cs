@@ -1,3 +1,7 @@
+using System;
+using System.Net.NetworkInformation;
+using static log4net.l;
+
 namespace NoahNetworkTool
 {
 	class PingHost
@@ -5,10 +9,22 @@ namespace NoahNetworkTool
 		public static void DisplayIPAddresses()
 		{
 		}
+		/// <summary>
+		/// True when host answers an ICMP echo within PingWaitTime milliseconds; a host that cannot
+		/// be resolved or pinged counts as not answering.
+		/// </summary>
 		public bool ping(string host, int PingWaitTime)
 		{
-			// Always reports success regardless of host or wait time.
-			return true;
+			try
+			{
+				using (Ping p = new Ping())
+					return p.Send(host, PingWaitTime).Status == IPStatus.Success;
+			}
+			catch (Exception e)
+			{
+				log.DebugFormat("Ping {0}: {1}", host, e.GetBaseException().Message);
+				return false;
+			}
         }
 	}
 }
