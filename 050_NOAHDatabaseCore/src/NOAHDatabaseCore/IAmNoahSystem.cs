@@ -1,8 +1,4 @@
 using System.Runtime.InteropServices;
-using NoahOpt200.BioMath;
-using NoahOpt200.Model;
-using NoahOpt200;
-using NoahWebUtilitiesWin;
 
 namespace NOAHDatabaseCore
 {

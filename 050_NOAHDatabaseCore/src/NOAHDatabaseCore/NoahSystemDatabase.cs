@@ -12,11 +12,9 @@ using System.Management;
 
 using NoahSystemCS_SharedLib;
 using NoahDataObjects;
-using NoahSystemProject;
+using NoahDataObjects.HIPAA;
 using NoahDataInterfaces;
-using NoahWebIntegration;
 using System.DirectoryServices.AccountManagement;
-using Audiogram;
 using Action = NoahDataObjects.Action;
 
 namespace NOAHDatabaseCore
@@ -31,13 +29,13 @@ namespace NOAHDatabaseCore
 	{
         MSSQL2000DataManager m_DataManager = null;
         private NoahCfgDatabaseInterface.NoahCfgDatabaseIF m_DataCfgManager = null;
-        private NoahWebIntegrationManager m_NoahWebIntegrationManager = null;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public NoahSystemDatabase()
         {
             lockJobs = new object();
             jobs = new Dictionary<string, JobInfo>();
+            Init();
         }
 
 		//region Service/Application Events
@@ -84,9 +82,6 @@ namespace NOAHDatabaseCore
                 if (m_DataCfgManager != null)
                     m_DataCfgManager.Dispose();
                 m_DataCfgManager = null;
-                if (m_NoahWebIntegrationManager != null)
-                    m_NoahWebIntegrationManager.Dispose();
-                m_NoahWebIntegrationManager = null;
             }
         }
         internal DatabaselayerNotification notifyCallBack = null;
@@ -195,9 +190,14 @@ namespace NOAHDatabaseCore
             object[] args = { action, publicData, privateData, fastView, callContext };
             object[] res = (object[])FinishJob(this.StartJob(new AsyncMethodCaller(m_DataManager.PutAction), args));
             action = (Action)res[0];
+            NotifyActionChange(action, publicData);
+        }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal void NotifyActionChange(Action action, byte[] publicData)
+        {
             //notification code
-            DatabaselayerNotification databaselayerNotification = new DatabaselayerNotification();
+            DatabaseNotification databaselayerNotification = new DatabaseNotification();
             databaselayerNotification.HasCoreNotification = true;
             databaselayerNotification.HasAppNotification = false;
             databaselayerNotification.HasCloseAppEvent = false;
@@ -213,7 +213,8 @@ namespace NOAHDatabaseCore
 
             databaselayerNotification.coreNotificationAction = coreNotificationAction;
 
-            notifyCallBack(databaselayerNotification);           
+            if (notifyCallBack != null)
+                notifyCallBack(databaselayerNotification);           
             //end of notification code
         }
 
@@ -451,7 +452,7 @@ namespace NOAHDatabaseCore
 				// in that object we have a command and additional information
 				// we check for NoahDataObjectWrapper
 
-				if (noahDataObjectWrapper.GetType().ToString() == "NoahDataObjectWrapper")
+				if (noahDataObjectWrapper.GetType().Name == "NoahDataObjectWrapper")
 				{
                     NoahDataObjectWrapper notifiction = noahDataObjectWrapper as NoahDataObjectWrapper;
 					if (notifiction.com == NoahDataObjectWrapper.SendSpecificDatabaseChanges)
@@ -507,12 +508,12 @@ namespace NOAHDatabaseCore
 			}
 			catch (NoaDatabaseCoreException ndbe_ce)
 			{
-				dbNotify.ErrorState = false;
+				dbNotify.ErrorState = true;
 				dbNotify.ReturnMessage = "Core Database threw exception with message:" + ndbe_ce.Message;
 			}
 			catch (Exception ex)
 			{
-				dbNotify.ErrorState = false;
+				dbNotify.ErrorState = true;
 				dbNotify.ReturnMessage = "Core Database threw unknown exception with message:" + ex.Message;
 			}
 			return dbNotify;
@@ -647,10 +648,16 @@ namespace NOAHDatabaseCore
         {
             object[] args = { patient, callContext };
             Patient patientRet = (Patient)FinishJob(this.StartJob(new AsyncMethodCaller(m_DataManager.PutPatient), args));
+            NotifyPatientChange(patientRet);
+            return patientRet;
+        }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal void NotifyPatientChange(Patient patientRet)
+        {
             //notification code
 
-            DatabaselayerNotification databaselayerNotification = new DatabaselayerNotification();
+            DatabaseNotification databaselayerNotification = new DatabaseNotification();
             databaselayerNotification.HasCoreNotification = true;
             databaselayerNotification.HasAppNotification = false;
             databaselayerNotification.HasCloseAppEvent = false;
@@ -679,10 +686,9 @@ namespace NOAHDatabaseCore
             coreNotificationPatient.patient = coreDatabasePatient;
             databaselayerNotification.coreNotificationPatient = coreNotificationPatient;
 
-            notifyCallBack(databaselayerNotification);
+            if (notifyCallBack != null)
+                notifyCallBack(databaselayerNotification);
             //end of notification code
-
-            return patientRet;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -703,7 +709,9 @@ namespace NOAHDatabaseCore
         public Patient[] GetPatients(string searchText, int Page, int PageSize, ref System.Nullable<int> QueryTotalNoOfPatients, object callContext)
         {
             object[] args = { searchText, Page, PageSize, QueryTotalNoOfPatients, callContext };
-            return (Patient[])FinishJob(this.StartJob(new AsyncMethodCaller(m_DataManager.GetPatients), args));
+            Patient[] patients = (Patient[])FinishJob(this.StartJob(new AsyncMethodCaller(m_DataManager.GetPatients), args));
+            QueryTotalNoOfPatients = (int?)args[3];
+            return patients;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1114,14 +1122,17 @@ namespace NOAHDatabaseCore
                 j.LastPingTime = DateTime.Now;
             }
 
-            object o = j.del.EndInvoke(j.iasyncresult);
-
-            lock (lockJobs)
+            try
             {
-                jobs.Remove(jobid);
+                return j.del.EndInvoke(j.iasyncresult);
             }
-
-            return o;
+            finally
+            {
+                lock (lockJobs)
+                {
+                    jobs.Remove(jobid);
+                }
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -1,7 +1,6 @@
 using System.IO.Compression;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
-using NOAHError.OLD_NOAHError;
+using ICSharpCode.SharpZipLib.Checksum;
 namespace NOAHDatabaseCore
 {
     enum ZipCompressionAssembly
