@@ -103,6 +103,13 @@ namespace Privevex.Noah.InternalComponents
             this.InitializeComponent();
             // Stores a reference to this same instance for internal access.
             this._this = this;
+            this.Loaded += (sender, e) =>
+            {
+                this.imgIcon.Source = GetSystemImage(this.MessageBoxImage);
+                this._ok.Content = this.MessageBoxButton == MessageBoxButton.YesNo || this.MessageBoxButton == MessageBoxButton.YesNoCancel ? "Yes" : "OK";
+                this._cancel.Content = this.MessageBoxButton == MessageBoxButton.OKCancel ? "Cancel" : "No";
+                this._cancel.Visibility = this.MessageBoxButton == MessageBoxButton.OK ? Visibility.Collapsed : Visibility.Visible;
+            };
         }
 
         /// <summary>
@@ -246,9 +253,9 @@ namespace Privevex.Noah.InternalComponents
         /// <param name="caption">string instance</param>
         /// <param name="button">MessageBoxButton instance</param>
         /// <param name="icon">MessageBoxImage instance </param>
-        public static void Show(string message, string caption, MessageBoxButton button, MessageBoxImage icon)
+        public static MessageBoxResult Show(string message, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
-            CustomMessageBoxHelper.Show(message, caption, button, icon);
+            return CustomMessageBoxHelper.Show(message, caption, button, icon);
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ namespace Privevex.Noah.InternalComponents
         //============================================================================================
 
         public LocImageExtension(string key)
+            : base(key)
         {
         }
 

@@ -17,6 +17,7 @@ namespace Privevex.Noah.InternalComponents
         
         // ReSharper disable once UnusedMember.Global
         public LocThicknessExtension(string key)
+            : base(key)
         {
         }
 

@@ -16,22 +16,27 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     add
     {
+      _propertyChanged += value;
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     remove
     {
+      _propertyChanged -= value;
     }
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   protected virtual void OnPropertyChanged(string propertyName)
   {
+    _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   public PatientMemberText(PatientMemberName id)
   {
+    _Id = id;
+    _Translated = PrintConfiguration.GetStringFromName(id);
   }
 
   /// <summary>
@@ -40,6 +45,8 @@ namespace Privevex.Noah.InternalComponents {
   [MethodImpl (MethodImplOptions.NoInlining)]
   public PatientMemberText(PrintConfigurationComboBoxSelection combocSelection)
   {
+    _Id = combocSelection.PatientMember;
+    _Translated = combocSelection.ComboboxText;
   }
 
   public PatientMemberName Id
@@ -47,12 +54,14 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(default(PatientMemberName));
+      return(_Id);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      _Id = value;
+      OnPropertyChanged("Id");
     }
   }
 
@@ -61,12 +70,14 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(_Translated);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      _Translated = value;
+      OnPropertyChanged("Translated");
     }
   }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -42,11 +44,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     add
     {
+      _propertyChanged += value;
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     remove
     {
+      _propertyChanged -= value;
     }
   }
 
@@ -57,6 +61,28 @@ namespace Privevex.Noah.InternalComponents {
   [MethodImpl (MethodImplOptions.NoInlining)]
   protected virtual void OnPropertyChanged(string propertyName)
   {
+    _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+  }
+
+  /// <summary>
+  /// A setting the user changed: its property and IsDirty are announced.
+  /// </summary>
+  private void Changed(string propertyName)
+  {
+    _IsDirty = true;
+    OnPropertyChanged(propertyName);
+    OnPropertyChanged("IsDirty");
+  }
+
+  /// <summary>
+  /// Loads the configuration (see PrintConfiguration) and the current user's signature.
+  /// </summary>
+  public PrintConfig(IManufacturerDataAccess manufacturerDataAccess, int languageID, int regionID, ComponentName componentName, bool loadDefaultCnf, bool forceLoadXMLDefault, bool loadDefaultUserLogo)
+    : base(manufacturerDataAccess, languageID, regionID, componentName, loadDefaultCnf, forceLoadXMLDefault, loadDefaultUserLogo)
+  {
+    _possibleComboSelections = ((PatientMemberName[])Enum.GetValues(typeof(PatientMemberName))).Where(PrintConfigurationXML.PatientMemberUsedInXML).Select(n => new PatientMemberText(n)).ToList();
+    _possiblePatientNameFormatStrings = PatientNameFormat.Formats.Select(f => f.ToString(languageID)).ToArray();
+    _Signature = new UserSignature(manufacturerDataAccess).GetData();
   }
 
   /// <summary>
@@ -66,13 +92,39 @@ namespace Privevex.Noah.InternalComponents {
   [MethodImpl (MethodImplOptions.NoInlining)]
   private PatientMemberText FindTranslated(PatientMemberName value)
   {
-    return((PatientMemberText)null);
+    return(_possibleComboSelections.FirstOrDefault(t => t.Id == value));
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   private PatientMemberName FindID(PatientMemberText value)
   {
-    return(default(PatientMemberName));
+    return(value == null ? PatientMemberName.None : value.Id);
+  }
+
+  [MethodImpl (MethodImplOptions.NoInlining)]
+  private PatientMemberText GetDisplayMember(int index)
+  {
+    return(FindTranslated(CnfData.SelectedPatientMember[index]));
+  }
+
+  /// <summary>
+  /// A new field in combobox N (index N - 1) gets that field's caption as its label.
+  /// </summary>
+  [MethodImpl (MethodImplOptions.NoInlining)]
+  private void SetDisplayMember(int index, PatientMemberText value)
+  {
+    PatientMemberName id = FindID(value);
+    CnfData.SelectedPatientMember[index] = id;
+    CnfData.ComboBoxSelections[index] = new PrintConfigurationComboBoxSelection(id, GetStringFromName(id), GetLabelTextFromName(id));
+    Changed("CmdDisplayMember" + (index + 1));
+    OnPropertyChanged("Label" + (index + 1));
+  }
+
+  [MethodImpl (MethodImplOptions.NoInlining)]
+  private void SetLabel(int index, string value)
+  {
+    CnfData.ComboBoxSelections[index].LabelText = value;
+    Changed("Label" + (index + 1));
   }
 
   public int MaxLabelLength
@@ -80,12 +132,15 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(0);
+      return(_MaxLabelLength);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      _MaxLabelLength = value;
+      TrimCnfData();
+      OnPropertyChanged("MaxLabelLength");
     }
   }
 
@@ -94,12 +149,15 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(0);
+      return(_MaxLabelHeadLine);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      _MaxLabelHeadLine = value;
+      TrimCnfData();
+      OnPropertyChanged("MaxLabelHeadLine");
     }
   }
 
@@ -108,40 +166,32 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(true);
+      return(_IsDirty);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      _IsDirty = value;
+      OnPropertyChanged("IsDirty");
     }
   }
 
-  public bool ResetButtonPressed
-{
-    [MethodImpl (MethodImplOptions.NoInlining)]
-    get
-    {
-      return(true);
-    }
-
-    [MethodImpl (MethodImplOptions.NoInlining)]
-    set
-    {
-    }
-  }
+  public bool ResetButtonPressed { get; set; }
 
   public BitmapImage UserLogo
 {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((BitmapImage)null);
+      return(CnfData.UserLogo);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.UserLogo = value;
+      Changed("UserLogo");
     }
   }
 
@@ -150,12 +200,14 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((BitmapImage)null);
+      return(_Signature);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      _Signature = value;
+      OnPropertyChanged("Signature");
     }
   }
 
@@ -164,12 +216,14 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.HeadLine1);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.HeadLine1 = value;
+      Changed("HeadLine1");
     }
   }
 
@@ -178,12 +232,14 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.HeadLine2);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.HeadLine2 = value;
+      Changed("HeadLine2");
     }
   }
 
@@ -192,12 +248,14 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.PatientNameLabel);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.PatientNameLabel = value;
+      Changed("PatientNameLabel");
     }
   }
 
@@ -206,12 +264,14 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.PatientNameLabel2);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.PatientNameLabel2 = value;
+      Changed("PatientNameLabel2");
     }
   }
 
@@ -223,7 +283,7 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(new PatientNameFormatter { LanguageID = LanguageID }.FormatPatientName(CnfData.PatientNameFormat));
     }
   }
 
@@ -235,7 +295,7 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(new PatientNameFormatter { LanguageID = LanguageID }.FormatPatientName(CnfData.PatientNameFormat2));
     }
   }
 
@@ -248,12 +308,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(0));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(0, value);
     }
   }
 
@@ -262,12 +323,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[0].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(0, value);
     }
   }
 
@@ -276,12 +338,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(1));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(1, value);
     }
   }
 
@@ -290,12 +353,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[1].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(1, value);
     }
   }
 
@@ -304,12 +368,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(2));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(2, value);
     }
   }
 
@@ -318,12 +383,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[2].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(2, value);
     }
   }
 
@@ -332,12 +398,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(3));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(3, value);
     }
   }
 
@@ -346,12 +413,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[3].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(3, value);
     }
   }
 
@@ -360,12 +428,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(4));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(4, value);
     }
   }
 
@@ -374,12 +443,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[4].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(4, value);
     }
   }
 
@@ -388,12 +458,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(5));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(5, value);
     }
   }
 
@@ -402,12 +473,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[5].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(5, value);
     }
   }
 
@@ -416,12 +488,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(6));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(6, value);
     }
   }
 
@@ -430,12 +503,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[6].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(6, value);
     }
   }
 
@@ -444,12 +518,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(7));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(7, value);
     }
   }
 
@@ -458,18 +533,36 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[7].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(7, value);
     }
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   private void TrimCnfData()
   {
+    if (_MaxLabelHeadLine > 0)
+    {
+      CnfData.HeadLine1 = Trim(CnfData.HeadLine1, _MaxLabelHeadLine);
+      CnfData.HeadLine2 = Trim(CnfData.HeadLine2, _MaxLabelHeadLine);
+    }
+    if (_MaxLabelLength > 0)
+    {
+      CnfData.PatientNameLabel = Trim(CnfData.PatientNameLabel, _MaxLabelLength);
+      CnfData.PatientNameLabel2 = Trim(CnfData.PatientNameLabel2, _MaxLabelLength);
+      foreach (PrintConfigurationComboBoxSelection selection in CnfData.ComboBoxSelections)
+        selection.LabelText = Trim(selection.LabelText, _MaxLabelLength);
+    }
+  }
+
+  private static string Trim(string text, int maxLength)
+  {
+    return(text != null && text.Length > maxLength ? text.Substring(0, maxLength) : text);
   }
 
   public PatientMemberText CmdDisplayMember9
@@ -477,12 +570,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientMemberText)null);
+      return(GetDisplayMember(8));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetDisplayMember(8, value);
     }
   }
 
@@ -491,12 +585,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.ComboBoxSelections[8].LabelText);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetLabel(8, value);
     }
   }
 
@@ -509,7 +604,7 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((List<PatientMemberText>)null);
+      return(_possibleComboSelections);
     }
   }
 
@@ -521,7 +616,7 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string[])null);
+      return(_possiblePatientNameFormatStrings);
     }
   }
 
@@ -533,7 +628,7 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientNameFormat)null);
+      return(CnfData.PatientNameFormat);
     }
   }
 
@@ -542,12 +637,16 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.PatientNameFormat.ToString(LanguageID));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.PatientNameFormat = FindFormat(value) ?? CnfData.PatientNameFormat;
+      Changed("PatientNameFormatString");
+      OnPropertyChanged("PatientNameFormat");
+      OnPropertyChanged("PatientNameContent");
     }
   }
 
@@ -559,7 +658,7 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((PatientNameFormat)null);
+      return(CnfData.PatientNameFormat2);
     }
   }
 
@@ -568,12 +667,16 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return(CnfData.PatientNameFormat2.ToString(LanguageID));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.PatientNameFormat2 = FindFormat(value) ?? CnfData.PatientNameFormat2;
+      Changed("PatientNameFormatString2");
+      OnPropertyChanged("PatientNameFormat2");
+      OnPropertyChanged("PatientNameContent2");
     }
   }
 
@@ -582,13 +685,23 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(true);
+      return(CnfData.IncludeFooterOnAdditionalPages);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      CnfData.IncludeFooterOnAdditionalPages = value;
+      Changed("IncludeFooterOnAdditionalPages");
     }
+  }
+
+  /// <summary>
+  /// The offered format shown as the text; null for another text.
+  /// </summary>
+  private PatientNameFormat FindFormat(string formatString)
+  {
+    return(PatientNameFormat.Formats.FirstOrDefault(f => f.ToString(LanguageID) == formatString));
   }
 
   /// <summary>
@@ -606,7 +719,7 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     internal string FormatPatientName(PatientNameFormat format)
     {
-      return((string)null);
+      return(format.ToString(LanguageID));
     }
   }
 }

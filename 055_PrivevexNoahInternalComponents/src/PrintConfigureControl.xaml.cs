@@ -3,6 +3,7 @@ namespace Privevex.Noah.InternalComponents
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
+    using System.IO;
     using System.Windows;
     using System.Windows.Documents;
     using System.Windows.Input;
@@ -35,12 +36,11 @@ namespace Privevex.Noah.InternalComponents
         #region Public methods
 
         /// <summary>
-        /// Returns the identifier unchanged, so any caller that shows the result will display the
-        /// raw resource id rather than localized text.
+        /// The text of the resource id in this assembly's texts; the id itself where there is none.
         /// </summary>
         public string GetText(string ResID)
         {
-            return ResID;
+            return PrintConfiguration.GetString(ResID);
         }
 
         /// <summary>
@@ -51,6 +51,7 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         protected virtual void OnPropertyChanged(string propertyName)
         {
+            this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         #endregion
@@ -60,62 +61,110 @@ namespace Privevex.Noah.InternalComponents
         /// <summary>
         /// Gets or sets the config.
         /// </summary>
-        public PrintConfig Config { get; set; }
+        public PrintConfig Config
+        {
+            get { return (PrintConfig)this.GetValue(ConfigProperty); }
+            set { this.SetValue(ConfigProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the language id.
         /// </summary>
-        public int LanguageID { get; set; }
+        public int LanguageID
+        {
+            get { return (int)this.GetValue(LanguageIDProperty); }
+            set { this.SetValue(LanguageIDProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the close command.
         /// </summary>
-        public ICommand CloseCommand { get; set; }
+        public ICommand CloseCommand
+        {
+            get { return (ICommand)this.GetValue(CloseCommandProperty); }
+            set { this.SetValue(CloseCommandProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the region id.
         /// </summary>
-        public int RegionID { get; set; }
+        public int RegionID
+        {
+            get { return (int)this.GetValue(RegionIDProperty); }
+            set { this.SetValue(RegionIDProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the manufacturer data access.
         /// </summary>
-        public IManufacturerDataAccess ManufacturerDataAccess { get; set; }
+        public IManufacturerDataAccess ManufacturerDataAccess
+        {
+            get { return (IManufacturerDataAccess)this.GetValue(ManufacturerDataAccessProperty); }
+            set { this.SetValue(ManufacturerDataAccessProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the component name.
         /// </summary>
-        public ComponentName ComponentName { get; set; }
+        public ComponentName ComponentName
+        {
+            get { return (ComponentName)this.GetValue(ComponentNameProperty); }
+            set { this.SetValue(ComponentNameProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the msg box caption.
         /// </summary>
-        public string MsgBoxCaption { get; set; }
+        public string MsgBoxCaption
+        {
+            get { return (string)this.GetValue(MsgBoxCaptionProperty); }
+            set { this.SetValue(MsgBoxCaptionProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the save as default visibility.
         /// </summary>
-        public Visibility SaveAsDefaultVisibility { get; set; }
+        public Visibility SaveAsDefaultVisibility
+        {
+            get { return (Visibility)this.GetValue(SaveAsDefaultVisibilityProperty); }
+            set { this.SetValue(SaveAsDefaultVisibilityProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the select page setup visibility.
         /// </summary>
-        public Visibility SelectPageSetupVisibility { get; set; }
+        public Visibility SelectPageSetupVisibility
+        {
+            get { return (Visibility)this.GetValue(SelectPageSetupVisibilityProperty); }
+            set { this.SetValue(SelectPageSetupVisibilityProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the patient data visibility.
         /// </summary>
-        public Visibility PatientDataVisibility { get; set; }
+        public Visibility PatientDataVisibility
+        {
+            get { return (Visibility)this.GetValue(PatientDataVisibilityProperty); }
+            set { this.SetValue(PatientDataVisibilityProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets the save callback.
         /// </summary>
-        public Action SaveCallback { get; set; }
+        public Action SaveCallback
+        {
+            get { return (Action)this.GetValue(SaveCallbackProperty); }
+            set { this.SetValue(SaveCallbackProperty, value); }
+        }
 
         /// <summary>
         /// Gets or sets a value indicating whether is dirty.
         /// </summary>
-        public bool IsDirty { get; set; }
+        public bool IsDirty
+        {
+            get { return (bool)this.GetValue(IsDirtyProperty); }
+            set { this.SetValue(IsDirtyProperty, value); }
+        }
 
         #endregion
 
@@ -233,6 +282,10 @@ namespace Privevex.Noah.InternalComponents
         /// </summary>
         public void CloseControl()
         {
+            if (this.CloseCommand != null && this.CloseCommand.CanExecute(null))
+            {
+                this.CloseCommand.Execute(null);
+            }
         }
 
         #region Constructor
@@ -263,6 +316,38 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void PrintConfigureControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (this.ManufacturerDataAccess == null)
+            {
+                return;
+            }
+
+            this.Username.Content = this.ManufacturerDataAccess.GetCurrentUserInitials();
+            this.dateOfReport.Content = DateTime.Today.ToShortDateString();
+            if (this.Config == null)
+            {
+                this.LoadConfig(false, false);
+            }
+        }
+
+        /// <summary>
+        /// Loads the stored configuration, or the default one, and follows its changes.
+        /// </summary>
+        private void LoadConfig(bool loadDefaultCnf, bool forceLoadXMLDefault)
+        {
+            try
+            {
+                if (this.Config != null)
+                {
+                    this.Config.PropertyChanged -= this.ConfigOnPropertyChanged;
+                }
+
+                this.Config = new PrintConfig(this.ManufacturerDataAccess, this.LanguageID, this.RegionID, this.ComponentName, loadDefaultCnf, forceLoadXMLDefault, true);
+                this.Config.PropertyChanged += this.ConfigOnPropertyChanged;
+            }
+            catch (Exception ex)
+            {
+                this.OnErrorHandler(new ErrorEventArgs(ex));
+            }
         }
 
         /// <summary>
@@ -276,6 +361,17 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void ConfigOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
+            this.IsDirty = this.Config.IsDirty;
+            this.OnPropertyChanged(propertyChangedEventArgs.PropertyName);
+        }
+
+        /// <summary>
+        /// The picture file the user picks, null when the dialog is cancelled.
+        /// </summary>
+        private BitmapImage PickImage()
+        {
+            OpenFileDialog dialog = new OpenFileDialog { Filter = "Images|*.bmp;*.gif;*.jpg;*.jpeg;*.png;*.tif;*.tiff" };
+            return dialog.ShowDialog(Window.GetWindow(this)) == true ? ManufacturerData.ImageFromBuffer(File.ReadAllBytes(dialog.FileName)) : null;
         }
 
         /// <summary>
@@ -299,6 +395,11 @@ namespace Privevex.Noah.InternalComponents
         /// </summary>
         private void OpenHeaderImageDialog()
         {
+            BitmapImage image = this.Config == null ? null : this.PickImage();
+            if (image != null)
+            {
+                this.Config.UserLogo = image;
+            }
         }
 
         /// <summary>
@@ -307,6 +408,15 @@ namespace Privevex.Noah.InternalComponents
         /// </summary>
         private void SaveUserSignature(BitmapImage image)
         {
+            try
+            {
+                new UserSignature(this.ManufacturerDataAccess).PutData(image);
+                this.Config.Signature = image;
+            }
+            catch (Exception ex)
+            {
+                this.OnErrorHandler(new ErrorEventArgs(ex));
+            }
         }
 
         /// <summary>
@@ -314,6 +424,11 @@ namespace Privevex.Noah.InternalComponents
         /// </summary>
         private void OpenSignatureDialog()
         {
+            BitmapImage image = this.Config == null ? null : this.PickImage();
+            if (image != null)
+            {
+                this.SaveUserSignature(image);
+            }
         }
 
         /// <summary>
@@ -337,6 +452,7 @@ namespace Privevex.Noah.InternalComponents
         /// </summary>
         public void Save()
         {
+            this.MySave();
         }
 
         /// <summary>
@@ -344,6 +460,26 @@ namespace Privevex.Noah.InternalComponents
         /// </summary>
         private void MySave()
         {
+            if (this.Config == null)
+            {
+                return;
+            }
+
+            try
+            {
+                this.Config.PutCnf(false);
+                if (this.cbSaveAsDefault.IsChecked == true)
+                {
+                    this.Config.PutCnf(true);
+                }
+
+                this.Config.IsDirty = false;
+                this.SaveCallback?.Invoke();
+            }
+            catch (Exception ex)
+            {
+                this.OnErrorHandler(new ErrorEventArgs(ex));
+            }
         }
 
         /// <summary>
@@ -357,6 +493,8 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void OnOK(object sender, RoutedEventArgs e)
         {
+            this.Save();
+            this.CloseControl();
         }
 
         /// <summary>
@@ -370,6 +508,19 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void OnResetToDefault(object sender, RoutedEventArgs e)
         {
+            // With "save as default" ticked the built-in default replaces the company default,
+            // else the company default replaces the user's configuration.
+            if (this.ManufacturerDataAccess == null)
+            {
+                return;
+            }
+
+            this.LoadConfig(true, this.cbSaveAsDefault.IsChecked == true);
+            if (this.Config != null)
+            {
+                this.Config.ResetButtonPressed = true;
+                this.Config.IsDirty = true;
+            }
         }
 
         /// <summary>
@@ -380,6 +531,7 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void OnErrorHandler(EventArgs eventargs)
         {
+            this.Error?.Invoke(this, eventargs, this.LanguageID);
         }
 
         /// <summary>
@@ -393,6 +545,11 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void LabelTextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
+            // Typing makes the control dirty before the binding writes the text on leaving.
+            if (((UIElement)sender).IsKeyboardFocused)
+            {
+                this.IsDirty = true;
+            }
         }
 
         /// <summary>
@@ -436,9 +593,7 @@ namespace Privevex.Noah.InternalComponents
         /// </returns>
         private string GetInternalString(string resourceId)
         {
-            // Echoes the resource id back unchanged, the same as GetText; a null id comes back as
-            // null.
-            return resourceId;
+            return this.GetText(resourceId);
         }
 
         /// <summary>
@@ -449,9 +604,7 @@ namespace Privevex.Noah.InternalComponents
         /// </returns>
         private bool ConfirmRemoveImage()
         {
-            // Always answers yes, so any remove path that asks for confirmation goes ahead without
-            // prompting the user.
-            return true;
+            return CustomMessageBox.ShowDialog(Window.GetWindow(this), this.GetInternalString("ConfirmRemoveImage"), this.MsgBoxCaption, MessageBoxButton.YesNo, MessageBoxImage.Question, this.LanguageID) == MessageBoxResult.Yes;
         }
 
         /// <summary>
@@ -465,6 +618,20 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void RemoveSignatureClick(object sender, RoutedEventArgs e)
         {
+            if (this.Config == null || !this.ConfirmRemoveImage())
+            {
+                return;
+            }
+
+            try
+            {
+                new UserSignature(this.ManufacturerDataAccess).DeleteData();
+                this.Config.Signature = null;
+            }
+            catch (Exception ex)
+            {
+                this.OnErrorHandler(new ErrorEventArgs(ex));
+            }
         }
 
         /// <summary>
@@ -478,6 +645,7 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void ChangeSignatureClick(object sender, RoutedEventArgs e)
         {
+            this.OpenSignatureDialog();
         }
 
         /// <summary>
@@ -491,6 +659,10 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void RemoveHeaderImageClick(object sender, RoutedEventArgs e)
         {
+            if (this.Config != null && this.ConfirmRemoveImage())
+            {
+                this.Config.UserLogo = null;
+            }
         }
 
         /// <summary>
@@ -504,6 +676,7 @@ namespace Privevex.Noah.InternalComponents
         /// </param>
         private void ChangeHeaderImageClick(object sender, RoutedEventArgs e)
         {
+            this.OpenHeaderImageDialog();
         }
 
         /// <summary>
@@ -535,17 +708,15 @@ namespace Privevex.Noah.InternalComponents
         /// </summary>
         public string SelectedPageSetup
         {
-            // Returns the backing field as is, which stays null here because the setter never
-            // writes it.
             get
             {
                 return this._selectedPageSetup;
             }
 
-            // The setter stores nothing and raises no PropertyChanged, so a selection made in the
-            // ComboBox is not kept: the getter keeps returning the old backing value.
             set
             {
+                this._selectedPageSetup = value;
+                this.OnPropertyChanged("SelectedPageSetup");
             }
         }
 

@@ -67,12 +67,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(0);
+      return((int)GetValue(LanguageIDProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetValue(LanguageIDProperty, value);
     }
   }
 
@@ -81,12 +82,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(true);
+      return((bool)GetValue(IsSearchProcessingProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetValue(IsSearchProcessingProperty, value);
     }
   }
 
@@ -95,12 +97,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(true);
+      return((bool)GetValue(IsDelayedSearchPerformedProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetValue(IsDelayedSearchPerformedProperty, value);
     }
   }
 
@@ -109,12 +112,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((string)null);
+      return((string)GetValue(LabelTextProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetValue(LabelTextProperty, value);
     }
   }
 
@@ -123,12 +127,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return((Brush)null);
+      return((Brush)GetValue(LabelTextColorProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetValue(LabelTextColorProperty, value);
     }
   }
 
@@ -137,12 +142,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(default(SearchMode));
+      return((SearchMode)GetValue(SearchModeProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetValue(SearchModeProperty, value);
     }
   }
 
@@ -151,12 +157,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(true);
+      return((bool)GetValue(HasTextProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     private set
     {
+      SetValue(HasTextPropertyKey, value);
     }
   }
 
@@ -165,12 +172,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(true);
+      return((bool)GetValue(IsMouseLeftButtonDownProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     private set
     {
+      SetValue(IsMouseLeftButtonDownPropertyKey, value);
     }
   }
 
@@ -179,12 +187,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     get
     {
-      return(default(Duration));
+      return((Duration)GetValue(SearchEventTimeDelayProperty));
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     set
     {
+      SetValue(SearchEventTimeDelayProperty, value);
     }
   }
 
@@ -193,11 +202,13 @@ namespace Privevex.Noah.InternalComponents {
     [MethodImpl (MethodImplOptions.NoInlining)]
     add
     {
+      AddHandler(SearchEvent, value);
     }
 
     [MethodImpl (MethodImplOptions.NoInlining)]
     remove
     {
+      RemoveHandler(SearchEvent, value);
     }
   }
 
@@ -212,11 +223,18 @@ namespace Privevex.Noah.InternalComponents {
   [MethodImpl (MethodImplOptions.NoInlining)]
   public SearchTextBox()
   {
+    _searchEventDelayTimer = new DispatcherTimer { Interval = SearchEventTimeDelay.TimeSpan };
+    _searchEventDelayTimer.Tick += OnSeachEventDelayTimerTick;
   }
 
+  /// <summary>
+  /// The delay after the last key in instant mode has passed: search once.
+  /// </summary>
   [MethodImpl (MethodImplOptions.NoInlining)]
   private void OnSeachEventDelayTimerTick(object o, EventArgs e)
   {
+    _searchEventDelayTimer.Stop();
+    RaiseSearchEvent();
   }
 
   /// <summary>
@@ -225,11 +243,28 @@ namespace Privevex.Noah.InternalComponents {
   [MethodImpl (MethodImplOptions.NoInlining)]
   private static void OnSearchEventTimeDelayChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
   {
+    SearchTextBox searchTextBox = o as SearchTextBox;
+    if (searchTextBox != null && searchTextBox._searchEventDelayTimer != null)
+    {
+      searchTextBox._searchEventDelayTimer.Interval = ((Duration)e.NewValue).TimeSpan;
+      searchTextBox._searchEventDelayTimer.Stop();
+    }
   }
 
+  /// <summary>
+  /// In instant mode every change (re)starts the delay; delayed mode waits for Enter or the icon.
+  /// </summary>
   [MethodImpl (MethodImplOptions.NoInlining)]
   protected override void OnTextChanged(TextChangedEventArgs e)
   {
+    base.OnTextChanged(e);
+    HasText = Text.Length != 0;
+    IsDelayedSearchPerformed = false;
+    if (SearchMode == SearchMode.Instant)
+    {
+      _searchEventDelayTimer.Stop();
+      _searchEventDelayTimer.Start();
+    }
   }
 
   /// <summary>
@@ -239,31 +274,63 @@ namespace Privevex.Noah.InternalComponents {
   [MethodImpl (MethodImplOptions.NoInlining)]
   public override void OnApplyTemplate()
   {
+    base.OnApplyTemplate();
+    UIElement iconBorder = GetTemplateChild("PART_SearchIconBorder") as UIElement;
+    if (iconBorder != null)
+    {
+      iconBorder.MouseLeftButtonDown += IconBorder_MouseLeftButtonDown;
+      iconBorder.MouseLeftButtonUp += IconBorder_MouseLeftButtonUp;
+      iconBorder.MouseLeave += IconBorder_MouseLeave;
+    }
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   private void IconBorder_MouseLeftButtonDown(object obj, MouseButtonEventArgs e)
   {
+    IsMouseLeftButtonDown = true;
   }
 
+  /// <summary>
+  /// A click on the icon clears the text in instant mode and searches in delayed mode.
+  /// </summary>
   [MethodImpl (MethodImplOptions.NoInlining)]
   private void IconBorder_MouseLeftButtonUp(object obj, MouseButtonEventArgs e)
   {
+    if (!IsMouseLeftButtonDown)
+      return;
+    if (HasText && SearchMode == SearchMode.Instant)
+      Text = string.Empty;
+    else if (HasText && SearchMode == SearchMode.Delayed)
+      RaiseSearchEvent();
+    IsMouseLeftButtonDown = false;
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   private void IconBorder_MouseLeave(object obj, MouseEventArgs e)
   {
+    IsMouseLeftButtonDown = false;
   }
 
+  /// <summary>
+  /// Escape clears the text in instant mode; Enter searches in delayed mode.
+  /// </summary>
   [MethodImpl (MethodImplOptions.NoInlining)]
   protected override void OnKeyDown(KeyEventArgs e)
   {
+    if (e.Key == Key.Escape && SearchMode == SearchMode.Instant)
+      Text = string.Empty;
+    else if (e.Key == Key.Enter && SearchMode == SearchMode.Delayed)
+      RaiseSearchEvent();
+    else
+      base.OnKeyDown(e);
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   private void RaiseSearchEvent()
   {
+    if (SearchMode == SearchMode.Delayed)
+      IsDelayedSearchPerformed = true;
+    RaiseEvent(new RoutedEventArgs(SearchEvent));
   }
 }
 }

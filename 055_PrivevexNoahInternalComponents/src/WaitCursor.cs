@@ -13,11 +13,14 @@ namespace Privevex.Noah.InternalComponents {
   [MethodImpl (MethodImplOptions.NoInlining)]
   public WaitCursor()
   {
+    _previousCursor = Mouse.OverrideCursor;
+    Mouse.OverrideCursor = Cursors.Wait;
   }
 
   [MethodImpl (MethodImplOptions.NoInlining)]
   public void Dispose()
   {
+    Mouse.OverrideCursor = _previousCursor;
   }
 }
 }
