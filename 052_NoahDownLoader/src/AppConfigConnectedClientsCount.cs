@@ -14,25 +14,25 @@ public class AppConfigConnectedClientsCount : ConfigurationSection
     public string Name
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get;
+        get { return (string)this["name"]; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        set;
+        set { this["name"] = value; }
     }
     [ConfigurationProperty("count")]
     public string Count
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get;
+        get { return (string)this["count"]; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        set;
+        set { this["count"] = value; }
     }
     [ConfigurationProperty("remotecount")]
     public string RemoteCount
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get;
+        get { return (string)this["remotecount"]; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        set;
+        set { this["remotecount"] = value; }
     }
     /// <summary>
     /// Runs once, before the first use of any member of this type.

@@ -14,9 +14,9 @@ public class AppConfigDataSectionDateTime : ConfigurationSection
     public string Name
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get;
+        get { return (string)this["name"]; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        set;
+        set { this["name"] = value; }
     }
     /// <summary>
     /// The attribute in the configuration file is named "LastCheck", not after the property.
@@ -25,9 +25,9 @@ public class AppConfigDataSectionDateTime : ConfigurationSection
     public DateTime DateTimeCheck
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get;
+        get { return (DateTime)this["LastCheck"]; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        set;
+        set { this["LastCheck"] = value; }
     }
     /// <summary>
     /// Runs once, before the first use of any member of this type.

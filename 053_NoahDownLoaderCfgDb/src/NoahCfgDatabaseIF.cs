@@ -181,6 +181,14 @@ namespace NoahDownLoaderCfgDb
 			return data;
 		}
 
+		/// <summary>
+		/// The modules installed in Noah.
+		/// </summary>
+		public List<IModule> GetModules()
+		{
+			return NoahClient.GetModules(InstanceID);
+		}
+
 		public string GetRemotePCIdentifierGuid()
 		{
 			return NoahClientGPDP2Handler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPcIdentifier }) as string;

@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Net;
+using System.Net.Mail;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using CommonUtil;
@@ -37,10 +39,12 @@ namespace NoahDownLoader
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                handleDownload += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                handleDownload -= value;
             }
         }
         /// <summary>
@@ -96,77 +100,177 @@ namespace NoahDownLoader
         [MethodImpl(MethodImplOptions.NoInlining)]
         public NoahBITSDownloader(string url, string filename, string buildnumber, string downloaddir, string emailAccount, string emailServer, string emailSender, string emailServerPort, string emailServerPwd, string emailServerUser)
         {
+            Url = url;
+            Filename = filename;
+            Buildnumber = buildnumber;
+            DownloadDir = downloaddir;
+            EmailAccount = emailAccount;
+            EmailServer = emailServer;
+            EmailSender = emailSender;
+            EmailServerport = emailServerPort;
+            EmailServerPwd = emailServerPwd;
+            EmailServerUser = emailServerUser;
         }
+        /// <summary>
+        /// Starts the transfer of Url to FileToDownload in DownloadDir and returns; HandleDownloadEvent
+        /// tells how it goes.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Download()
         {
+            log.InfoFormat("Download of build {0}: {1} to {2}", Buildnumber, Url, Path.Combine(DownloadDir, Filename));
+            ConnectToBITS();
+            CreateJob();
+            AddJobFiles();
+            StartJob();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void mgr_OnError(object sender, JobErrorEventArgs e)
         {
+            log.ErrorFormat("Download of {0} failed: {1}", Url, e.Error);
+            e.Job.Cancel();
+            OnTransfereError(this, TransferreArg.TransEventTypes.ErrorInDownload, e.Error);
+            SendmailMessageToAdmin(e.Error);
+            mgr.Dispose();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void mgr_OnFileTransferred(object sender, FileTransferredEventArgs e)
         {
+            log.InfoFormat("{0}: {1} bytes transferred", e.File.RemoteName, e.File.BytesTransferred);
+            OnTransfere(this, TransferreArg.TransEventTypes.FileTransFerredOk);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void mgr_OnModfication(object sender, JobModificationEventArgs e)
         {
+            OnTransfere(this, e.Job.State == JobState.Connecting ? TransferreArg.TransEventTypes.Connecting : TransferreArg.TransEventTypes.DownloadModified);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void mgr_OnTransferred(object sender, JobTransferredEventArgs e)
         {
+            WasJobSuccesfull();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SendmailMessageToAdmin()
         {
+            SendmailMessageToAdmin(null);
         }
+        /// <summary>
+        /// Tells the administrator (EmailAccount) how the download went, through the SMTP server of the
+        /// settings; with no server or account set, nothing is sent. A null errorMessage means success.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SendmailMessageToAdmin(string errorMessage)
         {
+            if (string.IsNullOrEmpty(EmailServer) || string.IsNullOrEmpty(EmailAccount))
+            {
+                return;
+            }
+            try
+            {
+                int port;
+                using (SmtpClient client = new SmtpClient(EmailServer, int.TryParse(EmailServerport, out port) ? port : 25))
+                using (MailMessage mail = new MailMessage(string.IsNullOrEmpty(EmailSender) ? EmailAccount : EmailSender, EmailAccount))
+                {
+                    if (!string.IsNullOrEmpty(EmailServerUser))
+                    {
+                        client.Credentials = new NetworkCredential(EmailServerUser, EmailServerPwd);
+                    }
+                    mail.Subject = errorMessage == null ? "Noah download of build " + Buildnumber + " OK" : "Noah download of build " + Buildnumber + " FAILED";
+                    mail.Body = Url + " -> " + Path.Combine(DownloadDir, Filename) + (errorMessage == null ? "" : "\r\n" + errorMessage);
+                    client.Send(mail);
+                }
+            }
+            catch (Exception ex)
+            {
+                log.ErrorFormat("Mail to {0} not sent: {1}", EmailAccount, ex.Message);
+            }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnTransfere(object sender, TransferreArg.TransEventTypes traceEventType)
         {
+            OnTransfereError(sender, traceEventType, "");
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnTransfereError(object sender, TransferreArg.TransEventTypes traceEventType, string error)
         {
+            handleDownload?.Invoke(sender, new TransferreArg(traceEventType, error, mgr.Jobs[jobNumber]));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConnectToBITS()
         {
+            mgr = new Manager();
+            mgr.OnJobError += mgr_OnError;
+            mgr.OnFileTransferred += mgr_OnFileTransferred;
+            mgr.OnJobModification += mgr_OnModfication;
+            mgr.OnJobTransferred += mgr_OnTransferred;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateJob()
         {
+            mgr.CreateJob("Noah build " + Buildnumber, JobType.Download);
+            jobNumber = mgr.Jobs.Count - 1;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddJobFiles()
         {
+            Directory.CreateDirectory(DownloadDir);
+            mgr.Jobs[jobNumber].AddFile(Url, Path.Combine(DownloadDir, Filename));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartJob()
         {
+            mgr.Jobs[jobNumber].Resume();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void WasJobSuccesfull()
         {
+            if (mgr.Jobs[jobNumber].State == JobState.Transferred)
+            {
+                CompleateJob();
+            }
+            else
+            {
+                OnTransfereError(this, TransferreArg.TransEventTypes.ErrorInDownload, mgr.Jobs[jobNumber].State.ToString());
+            }
         }
+        /// <summary>
+        /// Moves the transferred file into place, tells the listeners and the administrator, and lets
+        /// go of the manager.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CompleateJob()
         {
+            try
+            {
+                mgr.Jobs[jobNumber].Complete();
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                log.ErrorFormat("Download of {0} not completed: {1}", Url, ex.Message);
+                OnTransfereError(this, TransferreArg.TransEventTypes.ErrorInDownload, ex.Message);
+                SendmailMessageToAdmin(ex.Message);
+                mgr.Dispose();
+                return;
+            }
+            log.InfoFormat("Download of build {0} finished: {1}", Buildnumber, Path.Combine(DownloadDir, Filename));
+            OnTransfere(this, TransferreArg.TransEventTypes.DownLoadFinsihedOk);
+            SendmailMessageToAdmin();
+            mgr.Dispose();
         }
+        /// <summary>
+        /// Name of the file in DownloadDir that the download writes.
+        /// </summary>
         public string FileToDownload
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Filename;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                Filename = value;
             }
         }
     }

@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Runtime.CompilerServices;
+using System.Text;
 using NoahL;
 namespace NoahDownLoader
 {
@@ -13,8 +16,9 @@ namespace NoahDownLoader
         {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public NoahDownLoadHttpServer(int thePort, string theFolder)
+        public NoahDownLoadHttpServer(int thePort, string theFolder) : base(thePort)
         {
+            Folder = theFolder;
         }
         /// <summary>
         /// The request and response are passed by reference, so changes made here reach the
@@ -23,6 +27,23 @@ namespace NoahDownLoader
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void OnResponse(ref NoahHttpRequestStruct rq, ref NoahHttpResponseStruct rp)
         {
+            // GET (or HEAD) of a file in Folder sends the file; anything else is not found.
+            string folder = Folder == null ? null : Path.GetFullPath(Folder);
+            string file = folder == null ? null : Path.GetFullPath(Path.Combine(folder, Uri.UnescapeDataString(rq.URL).TrimStart('/')));
+            if ((rq.Method == "GET" || rq.Method == "HEAD") && file != null && file.StartsWith(folder + Path.DirectorySeparatorChar) && File.Exists(file))
+            {
+                rp.fs = File.OpenRead(file);
+                rp.BodySize = (int)rp.fs.Length;
+                rp.status = (int)RespState.OK;
+                rp.Headers["Content-Type"] = "application/octet-stream";
+            }
+            else
+            {
+                rp.BodyData = Encoding.ASCII.GetBytes("<html><body><h1>404 File not found</h1></body></html>");
+                rp.BodySize = rp.BodyData.Length;
+                rp.status = (int)RespState.NOT_FOUND;
+                rp.Headers["Content-Type"] = "text/html";
+            }
         }
         /// <summary>
         /// Runs once, before first use of this type.

@@ -27,8 +27,8 @@ namespace NoahDownLoader
             serviceProcessInstaller.Username = null;
             serviceProcessInstaller.Password = null;
 
-            serviceInstaller.DisplayName = NoahDownLoadService.ServiceName;
-            serviceInstaller.ServiceName = NoahDownLoadService.ServiceName;
+            serviceInstaller.DisplayName = NoahDownLoadService.NoahServiceName;
+            serviceInstaller.ServiceName = NoahDownLoadService.NoahServiceName;
             serviceInstaller.StartType = ServiceStartMode.Automatic;
             serviceInstaller.AfterInstall += serviceInstaller1_AfterInstall;
             serviceInstaller.ServicesDependedOn = new string[] { "RemoteRegistry" };
@@ -37,9 +37,9 @@ namespace NoahDownLoader
                (new Installer[] { serviceProcessInstaller, serviceInstaller });
             this.AfterInstall += NoahDownLoadServiceInstaller_AfterInstall;
 
-            if (LogProvider.log.IsDebugEnabled)
+            if (log4net.l.log.IsDebugEnabled)
             {
-                LogProvider.log.DebugFormat("InitializeComponent: ");
+                log4net.l.log.DebugFormat("InitializeComponent: ");
             }
 
 
@@ -63,22 +63,22 @@ namespace NoahDownLoader
 
                 if (SC_MANAGER_ALL_ACCESS < 1)
                 {
-                    LogProvider.log.ErrorFormat("SC_MANAGER_ALL_ACCESS = {0} ", SC_MANAGER_ALL_ACCESS.ToString());
+                    log4net.l.log.ErrorFormat("SC_MANAGER_ALL_ACCESS = {0} ", SC_MANAGER_ALL_ACCESS.ToString());
                     throw new Exception("Unable to open SC Manager");
                 }
 
                 lockedDB = modAPI.LockServiceDatabase(SC_MANAGER_ALL_ACCESS);
                 if (lockedDB < 1)
                 {
-                    LogProvider.log.ErrorFormat("lockedDB = {0} ", lockedDB.ToString());
+                    log4net.l.log.ErrorFormat("lockedDB = {0} ", lockedDB.ToString());
                     throw new Exception("Unable to lock Service Database");
                 }
 
-                openedService = modAPI.OpenServiceA(SC_MANAGER_ALL_ACCESS, NoahDownLoadService.ServiceName, modAPI.ACCESS_TYPE.SERVICE_ALL_ACCESS);
+                openedService = modAPI.OpenServiceA(SC_MANAGER_ALL_ACCESS, NoahDownLoadService.NoahServiceName, modAPI.ACCESS_TYPE.SERVICE_ALL_ACCESS);
 
                 if (openedService < 1)
                 {
-                    LogProvider.log.ErrorFormat("openedService = {0} ", openedService.ToString());
+                    log4net.l.log.ErrorFormat("openedService = {0} ", openedService.ToString());
                     throw new Exception("Unable to open service");
                 }
 
@@ -87,7 +87,7 @@ namespace NoahDownLoader
 
                 if (didNotFail != true)
                 {
-                    LogProvider.log.ErrorFormat("didNotFail = {0} ", didNotFail.ToString());
+                    log4net.l.log.ErrorFormat("didNotFail = {0} ", didNotFail.ToString());
                     throw new Exception("Unable to change service config...");
                 }
 
@@ -98,7 +98,7 @@ namespace NoahDownLoader
 
                 if (retVal != true)
                 {
-                    LogProvider.log.ErrorFormat("didNotFail = {0} ", retVal.ToString());
+                    log4net.l.log.ErrorFormat("didNotFail = {0} ", retVal.ToString());
                     throw new Exception("Unable to change service config2...");
                 }
 
@@ -132,13 +132,13 @@ namespace NoahDownLoader
                 // Check again
                 if (retVal != true)
                 {
-                    LogProvider.log.ErrorFormat("didNotFail = {0} ", retVal.ToString());
+                    log4net.l.log.ErrorFormat("didNotFail = {0} ", retVal.ToString());
                     throw new Exception("Unable to change service config2...");
                 }
             }
             catch (Exception ex)
             {
-                LogProvider.log.ErrorFormat("ex= {0} ", (object)ex);
+                log4net.l.log.ErrorFormat("ex= {0} ", (object)ex);
                 throw new Exception(ex.Message);
             }
             finally

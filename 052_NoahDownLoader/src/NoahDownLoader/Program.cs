@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Configuration.Install;
 using System.Reflection;
 using System.Management;
 using System.ServiceProcess;
@@ -29,18 +30,18 @@ namespace NoahDownLoader
 
             if (arg["Install"] != null)
             {
-                if (LogProvider.log.IsDebugEnabled)
+                if (log4net.l.log.IsDebugEnabled)
                 {
-                    LogProvider.log.DebugFormat("Install");
+                    log4net.l.log.DebugFormat("Install");
                 }
                 SelfInstaller.InstallMe();
             }
 
             if (arg["Uninstall"] != null)
             {
-                if (LogProvider.log.IsDebugEnabled)
+                if (log4net.l.log.IsDebugEnabled)
                 {
-                    LogProvider.log.DebugFormat("Uninstall");
+                    log4net.l.log.DebugFormat("Uninstall");
                 }
                 SelfInstaller.UninstallMe();
             }
@@ -155,6 +156,15 @@ namespace NoahDownLoader
 
             public static bool InstallMe()
             {
+                try
+                {
+                    ManagedInstallerClass.InstallHelper(new string[] { _exePath });
+                }
+                catch (Exception ex)
+                {
+                    log4net.l.log.ErrorFormat("Install: {0}", ex.Message);
+                    return false;
+                }
                 return true;
             }
             #endregion
@@ -163,6 +173,15 @@ namespace NoahDownLoader
 
             public static bool UninstallMe()
             {
+                try
+                {
+                    ManagedInstallerClass.InstallHelper(new string[] { "/u", _exePath });
+                }
+                catch (Exception ex)
+                {
+                    log4net.l.log.ErrorFormat("Uninstall: {0}", ex.Message);
+                    return false;
+                }
                 return true;
             }
 

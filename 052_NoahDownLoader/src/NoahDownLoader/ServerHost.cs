@@ -1,6 +1,9 @@
 using System;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
 using System.ServiceModel;
 using System.Threading;
+using RemotingTwoWay.App.Globals;
 
 namespace NoahDownLoader
 {
@@ -36,6 +39,7 @@ namespace NoahDownLoader
 
             //Thread the noah downloadd in a seperate thread allowing the clients to conenct direclty.
             noahDownloadServerThread = new Thread(noahDownloadServer.Start);
+            noahDownloadServer.RunService = true;
             // Start runs on its own thread so the constructor returns and the service reports
             // started while the download loop keeps running.
             noahDownloadServerThread.Start();
@@ -51,13 +55,30 @@ namespace NoahDownLoader
 
         #endregion
 
+        /// <summary>
+        /// timeOut as a time span ("hh:mm:ss"); defaultTimeSpan when it is missing or not one.
+        /// </summary>
         public static TimeSpan GetTimeSpan(string timeOut, TimeSpan defaultTimeSpan)
         {
-            return default(TimeSpan);
+            TimeSpan timeSpan;
+            return TimeSpan.TryParse(timeOut, out timeSpan) ? timeSpan : defaultTimeSpan;
         }
 
+        /// <summary>
+        /// Stops the download server's thread, its http server and its remoting channel.
+        /// </summary>
         public void StopService()
         {
+            noahDownloadServer.RunService = false;
+            noahDownloadServer.StopLocalHttpServer();
+            RemotingServices.Disconnect(noahDownloadServer);
+            IChannel channel = ChannelServices.GetChannel(Constants.RemotingChannelName);
+            if (channel != null)
+            {
+                ChannelServices.UnregisterChannel(channel);
+            }
+            noahDownloadServerThread.Join();
+            Dispose();
         }
     }
 

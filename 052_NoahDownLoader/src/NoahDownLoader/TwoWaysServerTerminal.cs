@@ -7,8 +7,13 @@ namespace NoahDownLoader
 {
     public class TwoWaysServerTerminal
     {
+        /// <summary>
+        /// Registers a TCP channel at port and publishes remoteObject there as remoteObjectUri.
+        /// </summary>
         public static void StartListening(int port, string tcpChannelName, System.MarshalByRefObject remoteObject, string remoteObjectUri)
         {
+            ChannelServices.RegisterChannel(CreateTcpChannel(port, tcpChannelName), false);
+            RemotingServices.Marshal(remoteObject, remoteObjectUri);
         }
 
         private static TcpChannel CreateTcpChannel(int port, string tcpChannelName)

@@ -88,6 +88,8 @@ namespace Remoteable
 
     }
 
+    public delegate void NDEventDelegate(INDEventArgs e);
+
     /// <summary>
     ///  All event infornation from sahred services are piped through thea interface INDEventArgs 
     ///  The IPHelper classes forwards the concrete object to the delagates 

@@ -23,42 +23,43 @@ namespace NoahDownLoader.ServiceReference2 {
         }
         
         public NoahVersionData GetLastUpdatedVersion() {
-            return null;
+            return base.Channel.GetLastUpdatedVersion();
         }
         
         public bool GetNewVersion(string environmentInformation) {
-            return true;
+            return base.Channel.GetNewVersion(environmentInformation);
         }
         
         public NoahModule[] GetNoahVersionDataForPushedModules(ExecutionEnvironment executionEnvironment) {
-            return null;
+            return base.Channel.GetNoahVersionDataForPushedModules(executionEnvironment);
         }
         
         public NoahVersionData GetNumberOfModuleVersion(ExecutionEnvironment executionEnvironment, NoahModule noahModule) {
-            return null;
+            return base.Channel.GetNumberOfModuleVersion(executionEnvironment, noahModule);
         }
         
         public int GetNumberOfVersions(ExecutionEnvironment environmentInformation) {
-            return 0;
+            return base.Channel.GetNumberOfVersions(environmentInformation);
         }
         
         public NoahVersionData GetVersionInfo(ExecutionEnvironment environmentInformation) {
-            return null;
+            return base.Channel.GetVersionInfo(environmentInformation);
         }
         
         public NoahVersionData GetVersionInfoForBuild(ExecutionEnvironment environmentInformation) {
-            return null;
+            return base.Channel.GetVersionInfoForBuild(environmentInformation);
         }
         
         public NoahVersionData GetVersionInfoForModuleDownload(ExecutionEnvironment executionEnvironment) {
-            return null;
+            return base.Channel.GetVersionInfoForModuleDownload(executionEnvironment);
         }
         
         public void InsertNewVersion(NoahConfigVersionData versionData) {
+            base.Channel.InsertNewVersion(versionData);
         }
         
         public bool IsUpAndRunning() {
-            return true;
+            return base.Channel.IsUpAndRunning();
         }
     }
 }
