@@ -18,13 +18,13 @@ namespace Privevex.Noah.ClientCore
 
         ClientRoot m_Root;
 
-        private static volatile NoahClientSingleton instance;
+        private static volatile NoahClient instance;
 
         private NoahClientSingleton()
         {
         }
 
-        public static NoahClientSingleton Instance
+        public static NoahClient Instance
         {
             get
             {

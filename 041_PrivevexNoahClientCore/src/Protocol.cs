@@ -23,21 +23,29 @@ namespace Privevex.Noah.ClientCore
         }
         public Protocol( short ProtocolCode, List<IDataDescr> Types ) 
         {
+            m_Code = ProtocolCode;
+            m_DataTypes = Types;
         }
 #endregion
 #region IFactory Members
         public void Initialize(object o)
         {
+            // A protocol of the server's global objects: its code and the codes of its data types.
+            NoahDataInterfaces.IProtocol p = (NoahDataInterfaces.IProtocol)o;
+            m_Code = p.Code;
+            m_DataTypes = new List<IDataDescr>();
+            foreach (short code in p.DataTypes ?? new short[0])
+                m_DataTypes.Add(new DataDescr { Code = code, Formats = new short[0] });
         }
 #endregion
 #region IProtocol Members
         public List<IDataDescr> DataTypes(int InstanceID)
         {
-            return default(List<IDataDescr>);
+            return m_DataTypes;
         }
         public short Code(int InstanceID)
         {
-            return default(short);
+            return m_Code;
         }
 #endregion
     }

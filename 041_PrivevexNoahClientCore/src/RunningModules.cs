@@ -28,177 +28,298 @@ namespace Privevex.Noah.ClientCore
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int NoOfModuleCategory(int Category)
         {
-            return 0;
+            return m_RunningModules.Count(rm => rm.m_State != State.Idle && rm.m_ModuleCategory == Category);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LogRunningModule(string Txt, RunningModule rm)
         {
+            Debug.WriteLine(string.Format("[RMS]{0}: handle={1} ID={2} module={3} ({4}) category={5} state={6}", Txt, rm.m_TableHandle, rm.m_InstanceID, rm.m_ModuleId, rm.m_ModuleName, rm.m_ModuleCategory, rm.m_State));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private NCRCode AddToTable(State St, int InstanceID, int ModuleID, bool IsPrintHandler, bool IsIMCServer, bool SwitchPatientWithoutDisconnect, out int TableHandle)
         {
-            TableHandle = 0;
-            return default(NCRCode);
+            Module m;
+            TableHandle = m_TableHandleNull;
+            NCRCode rc = LegalToStartModule(InstanceID, ModuleID, IsPrintHandler, IsIMCServer, out m);
+            if (rc != NCRCode.NCR_OK)
+                return rc;
+            TableHandle = ++m_TableHandles;
+            RunningModule rm = new RunningModule(TableHandle, InstanceID, St, m.ExeType, ModuleID, m.Name, m.Category, IsPrintHandler, IsIMCServer, SwitchPatientWithoutDisconnect);
+            rm.m_ManufacturerID = m.ManufacturerID;
+            m_RunningModules.Add(rm);
+            LogRunningModule("Added", rm);
+            return NCRCode.NCR_OK;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckTableHandle(int InstanceID, string FctName, int TableHandle)
         {
+            if (!m_RunningModules.Exists(rm => rm.m_TableHandle == TableHandle && rm.m_InstanceID == InstanceID))
+                throw new ArgumentException(string.Format("{0}: module handle {1} is not one of InstanceID {2}", FctName, TableHandle, InstanceID));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Initialize(int InstanceID)
         {
+            lock (m_RunningModules)
+            {
+                m_RunningModules.Clear();
+                m_IMCServerRequests.Clear();
+            }
             return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Uninitialize()
         {
+            Initialize(ClientIF.Common.InstanceIDNotSet);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public NCRCode IMCRequest(int InstanceID, int IMCServerID, int IMCClientID, object IMCClient)
         {
-            return default(NCRCode);
+            // The IMC server module gets the client's object when it connects.
+            if (Global.g_Root == null || Global.g_Root.Registry.FindModule(IMCServerID) == null)
+                return NCRCode.NCR_MODULE_UNKNOWN;
+            lock (m_RunningModules)
+                m_IMCServerRequests.Add(new IMCServerRequest(IMCServerID, IMCClientID, IMCClient));
+            return NCRCode.NCR_OK;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RevokeIMCRequest(int InstanceID, int ModuleID)
         {
+            lock (m_RunningModules)
+                m_IMCServerRequests.RemoveAll(r => r.m_IMCClientID == ModuleID);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public NCRCode Connect(int ModuleID, int InstanceID, bool PrintHandler, bool SwitchPatientWithoutDisconnect, out object IMCModuleRef, out int TableHandle)
         {
-            IMCModuleRef = null;
-            TableHandle = 0;
-            return default(NCRCode);
+            lock (m_RunningModules)
+            {
+                // A module started as the server of a queued IMC request gets the client's object.
+                IMCServerRequest request = m_IMCServerRequests.Find(r => r.m_IMCServerID == ModuleID);
+                IMCModuleRef = null;
+                NCRCode rc = AddToTable(State.Connected, InstanceID, ModuleID, PrintHandler, request != null, SwitchPatientWithoutDisconnect, out TableHandle);
+                if (rc == NCRCode.NCR_OK && request != null)
+                {
+                    IMCModuleRef = request.m_IMCClient;
+                    m_IMCServerRequests.Remove(request);
+                }
+                return rc;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Disconnect(int InstanceID, int TableHandle, out int ModuleID)
         {
-            ModuleID = 0;
+            lock (m_RunningModules)
+            {
+                CheckTableHandle(InstanceID, "Disconnect", TableHandle);
+                RunningModule rm = m_RunningModules.Find(r => r.m_TableHandle == TableHandle);
+                ModuleID = rm.m_ModuleId;
+                m_RunningModules.Remove(rm);
+                LogRunningModule("Removed", rm);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ExpectToDisconnect(int InstanceID, int TableHandle, out int InstanceIDOfModule)
         {
-            InstanceIDOfModule = 0;
-            return true;
+            lock (m_RunningModules)
+            {
+                RunningModule rm = m_RunningModules.Find(r => r.m_TableHandle == TableHandle);
+                InstanceIDOfModule = rm == null ? ClientIF.Common.InstanceIDNotSet : rm.m_InstanceID;
+                if (rm == null)
+                    return false;
+                rm.m_State = State.ExpectedToDisconnec;
+                return true;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DisconnectForce(int InstanceID, out int ModuleID, out int TableHandle)
         {
-            ModuleID = 0;
-            TableHandle = 0;
+            lock (m_RunningModules)
+            {
+                RunningModule rm = m_RunningModules.Find(r => r.m_InstanceID == InstanceID);
+                ModuleID = rm == null ? 0 : rm.m_ModuleId;
+                TableHandle = rm == null ? m_TableHandleNull : rm.m_TableHandle;
+                if (rm != null)
+                {
+                    m_RunningModules.Remove(rm);
+                    LogRunningModule("Removed (forced)", rm);
+                }
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<IRunningModuleDescr> GetRunningModules()
         {
-            return null;
+            lock (m_RunningModules)
+                return m_RunningModules.Where(rm => rm.m_State != State.Idle).Select(rm => (IRunningModuleDescr)new RunningModuleDescr
+                {
+                    InstanceID = rm.m_InstanceID,
+                    ModuleID = rm.m_ModuleId,
+                    ManufacturerID = rm.m_ManufacturerID,
+                    ModuleName = rm.m_ModuleName,
+                    ModuleCategory = rm.m_ModuleCategory,
+                    IsPrintHandler = rm.m_IsPrintHandler,
+                    ExeType = rm.m_NoahVersionType,
+                    KeepAlive = false,
+                }).ToList();
         }
 
+        /// <summary>
+        /// The instances of the other running modules.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int[] GetInstanceIDArray(int InstanceID)
         {
-            return null;
+            lock (m_RunningModules)
+                return m_RunningModules.Where(rm => rm.m_InstanceID != InstanceID).Select(rm => rm.m_InstanceID).Distinct().ToArray();
         }
 
+        /// <summary>
+        /// Whether the module of the instance must disconnect on a patient switch; it is then
+        /// expected to.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DisconnectPatientSwitch(int InstanceID)
         {
-            return true;
+            lock (m_RunningModules)
+            {
+                bool must = false;
+                foreach (RunningModule rm in m_RunningModules.Where(r => r.m_InstanceID == InstanceID && r.m_State == State.Connected && !r.m_SwitchPatientWithoutDisconnect))
+                {
+                    rm.m_State = State.ExpectedToDisconnec;
+                    must = true;
+                }
+                return must;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetModuleID(int InstanceID, out int ModuleID)
         {
-            ModuleID = 0;
-            return true;
+            RunningModule rm = Row(r => r.m_InstanceID == InstanceID);
+            ModuleID = rm == null ? 0 : rm.m_ModuleId;
+            return rm != null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetInstanceID(int TableHandle)
         {
-            return 0;
+            RunningModule rm = Row(r => r.m_TableHandle == TableHandle);
+            return rm == null ? ClientIF.Common.InstanceIDNotSet : rm.m_InstanceID;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetModuleName(int InstanceID)
         {
-            return null;
+            RunningModule rm = Row(r => r.m_InstanceID == InstanceID);
+            return rm == null ? null : rm.m_ModuleName;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetModuleID(int InstanceID)
         {
-            return 0;
+            int ModuleID;
+            GetModuleID(InstanceID, out ModuleID);
+            return ModuleID;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetModuleCategory(int TableHandle)
         {
-            return 0;
+            RunningModule rm = Row(r => r.m_TableHandle == TableHandle);
+            return rm == null ? 0 : rm.m_ModuleCategory;
         }
 
+        private RunningModule Row(Predicate<RunningModule> Match)
+        {
+            lock (m_RunningModules)
+                return m_RunningModules.Find(Match);
+        }
+
+        /// <summary>
+        /// A registered module may start unless it runs already (a print handler or IMC server
+        /// beside it excepted) or its category has as many modules running as it allows.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private NCRCode LegalToStartModule(int InstanceID, int ModuleID, bool IsPrintHandler, bool IsIMCServer, out Module m)
         {
-            m = null;
-            return default(NCRCode);
+            m = Global.g_Root == null ? null : Global.g_Root.Registry.FindModule(ModuleID);
+            if (m == null)
+                return NCRCode.NCR_MODULE_UNKNOWN;
+            lock (m_RunningModules)
+            {
+                if (!IsPrintHandler && !IsIMCServer && m_RunningModules.Exists(rm => rm.m_ModuleId == ModuleID && rm.m_State == State.Connected && !rm.m_IsPrintHandler && !rm.m_IsIMCServer))
+                    return NCRCode.NCR_MODULE_ALREADY_RUNNING;
+                int cardinality = Global.g_Root.ModuleCategoryCardinality(m.Category);
+                if (cardinality > 0 && NoOfModuleCategory(m.Category) >= cardinality)
+                    return NCRCode.NCR_TOO_MANY_MODULES;
+            }
+            return NCRCode.NCR_OK;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int NoOfRunningModules()
         {
-            return 0;
+            lock (m_RunningModules)
+                return m_RunningModules.Count(rm => rm.m_State != State.Idle);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public NCRCode LegalToStartModule(int InstanceID, int ModuleID, bool IsPrinthandler, out Module m)
         {
-            m = null;
-            return default(NCRCode);
+            return LegalToStartModule(InstanceID, ModuleID, IsPrinthandler, false, out m);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<int> GetInstanceIDsOfCategory(int ModuleCategory)
         {
-            return null;
+            lock (m_RunningModules)
+                return m_RunningModules.Where(rm => rm.m_ModuleCategory == ModuleCategory).Select(rm => rm.m_InstanceID).ToList();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<int> GetInstanceIDs()
         {
-            return null;
+            lock (m_RunningModules)
+                return m_RunningModules.Select(rm => rm.m_InstanceID).ToList();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<int> ManufacturerIDToInstanceIDs(int ManufacturerID)
         {
-            return null;
+            lock (m_RunningModules)
+                return m_RunningModules.Where(rm => rm.m_ManufacturerID == ManufacturerID).Select(rm => rm.m_InstanceID).ToList();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int ModuleIDToInstanceID(int moduleID)
         {
-            return 0;
+            RunningModule rm = Row(r => r.m_ModuleId == moduleID);
+            return rm == null ? ClientIF.Common.InstanceIDNotSet : rm.m_InstanceID;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DumpTable()
         {
+            lock (m_RunningModules)
+                foreach (RunningModule rm in m_RunningModules)
+                    LogRunningModule("Table", rm);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public RunningModules()
         {
+            m_RunningModules = new List<RunningModule>();
+            m_IMCServerRequests = new List<IMCServerRequest>();
         }
 
         /// <summary>
@@ -338,6 +459,15 @@ namespace Privevex.Noah.ClientCore
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleBackupFailures(NoahBackupFaileurs Fail)
         {
+            // The NOAH Console is asked to open its backup page.
+            try
+            {
+                new NoahClientConnect().NoahConsoleActionRequestNoConnectCall(NoahConsoleAction.DatabaseBackup, NoahConsoleActionIcon.Error, "The NOAH database backup failed", -1);
+            }
+            catch (Exception e)
+            {
+                log4net.l.log.ErrorFormat("Backup failure not passed to the NOAH Console: {0}", e.Message);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -393,6 +523,7 @@ namespace Privevex.Noah.ClientCore
     public class Session : BaseObject, ISession, IBaseObject, IChainOfResponsibility
     {
         internal NoahObjectsCollectionWithChain<Action, Session> Actions;
+        internal NoahDataObjects.Session SessionInfo;
         List<IAction> IActions;
 
         private DateTime m_CreateDate;
@@ -425,6 +556,8 @@ namespace Privevex.Noah.ClientCore
         {
             Actions = new NoahObjectsCollectionWithChain<Action, Session>(this);
             IActions = new List<IAction>();
+            SessionInfo = session;
+            SID = session.Id;
 
             // The create date comes from the server clock, not the local one, so dates agree
             // across clients.

@@ -21,7 +21,7 @@ namespace NoahServerCore
     /// on the TCP port (and bind address) of ServerPrefs. A client connects with GetNewStub and gets
     /// its managers.
     /// </summary>
-    public class ServerManagerConnector : MarshalByRefObject, IDisposable
+    public class ServerManagerConnector : MarshalByRefObject, IDisposable, IServerManagerConnector
     {
         public const string ObjectUri = "ServerManagerConnector";
 
@@ -87,6 +87,12 @@ namespace NoahServerCore
             return new NoahServerStub(noahClient, server);
         }
 
+        // The same for a client that knows the server by its contract (NoahServerLib) only.
+        INoahServerStub IServerManagerConnector.GetNewStub(INoahClient noahClient, ConnectedClientType clientType)
+        {
+            return GetNewStub(noahClient, clientType);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
@@ -128,7 +134,7 @@ namespace NoahServerCore
     /// <summary>
     /// One client's managers; releasing it disconnects the client.
     /// </summary>
-    public class NoahServerStub : MarshalByRefObject, IDisposable
+    public class NoahServerStub : MarshalByRefObject, INoahServerStub
     {
         private readonly NoahDataManagerIF noahDataManager;
         private readonly NoahEngineDataManagerIF noahEngineDataManager;
