@@ -6,7 +6,7 @@ using Microsoft.AspNet.SignalR.Client;
 using NoahDataInterfaces;
 using NoahDataObjects;
 using NoahGlobalObjects;
-using NoahErrorDef;
+using interop.NoahErrorDef;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,9 +20,9 @@ using NoahServerProxy;
 using AutoMapper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Util;
 using RESTModel = Privevex.Noah.NoahServerRESTModel;
 using Action = NoahDataObjects.Action;
+using DataType = NoahGlobalObjects.DataType;
 
 namespace Privevex.Noah.NoahServerRESTClient
 {
@@ -64,7 +64,7 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         // HttpClient is intended to be instantiated once per application, rather than per-use
         static HttpClient defaultHttpClient = null;
-        static RESTClient client;
+        RESTClient client;
 
         private Guid connectionGuid;
 
@@ -99,13 +99,20 @@ namespace Privevex.Noah.NoahServerRESTClient
             System.Net.ServicePointManager.SecurityProtocol |= System.Net.SecurityProtocolType.Tls12;
 
             connectionGuid = connectionGUID;
-            // The static client is shared by every instance; only the first Connect sets up the
-            // fields, timers and notify thread, so later Connect calls on another instance only
-            // record the connection GUID and leave that instance's timers, queue and event sink
-            // unset.
+            AutoMapperConfig.RegisterMappings();
+            // Only the first Connect of an instance sets up its client, timers and notify thread.
             if (client == null)
             {
                 client = new RESTClient(ServerName, servertcpport, ex => this.handleException(ex));
+                try
+                {
+                    client.Connect(connectionGUID, enableUserLimit, clientVersion);
+                }
+                catch (Exception)
+                {
+                    client = null;
+                    throw;
+                }
                 this.PingTime = 1000 * 30;
                 this.serverUrl = client.BaseAddress;
                 this.serverPort = servertcpport;
@@ -142,7 +149,12 @@ namespace Privevex.Noah.NoahServerRESTClient
                 tokenRefreshTimer.Enabled = true;
 
 
-                signalREventHandler = SignalRServerEventHandler.Instance;
+                // server events come through the server's SignalR hub, where a port is given for it
+                if (connectParams.SignalRTCPPort != 0)
+                {
+                    signalREventHandler = new SignalRServerEventHandler(eventSink, ServerName, connectParams.SignalRTCPPort, connectionGUID, this);
+                    signalREventHandler.SendConnectionGuid();
+                }
             }
         }
 
@@ -156,7 +168,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// Drops the event once the exit event is signaled, so nothing is queued after shutdown
         /// starts. Enqueue and Set happen under the lock so the worker cannot miss a queued item.
         /// </summary>
-        private void PostNotify(NotifyEventArgs args)
+        internal void PostNotify(NotifyEventArgs args)
         {
             // WaitOne(0) checks the state without blocking; because exitEventThread is an
             // AutoResetEvent, a successful check also resets it.
@@ -210,7 +222,7 @@ namespace Privevex.Noah.NoahServerRESTClient
                         }
                         try
                         {
-                            m_eventSink.HandleEvent(NoahNotifyArgs);
+                            m_eventSink.Notify(NoahNotifyArgs);
                         }
                         catch (Exception e)
                         {
@@ -237,9 +249,10 @@ namespace Privevex.Noah.NoahServerRESTClient
         }
 
         /// <summary>
-        /// Checks whether the SignalR link is up and moves the connection state between Connected,
-        /// WCFDisconnected and NetPerfNotice, raising ConnectionStateEvent on each change. Without
-        /// an event sink it turns the ping timer off and does nothing else.
+        /// Checks whether the server still answers for this connection and moves the connection
+        /// state between Connected, WCFDisconnected and NetPerfNotice; the client hears of the checks
+        /// through the NetPerf callback. Without an event sink it turns the ping timer off and does
+        /// nothing else.
         /// </summary>
         private void pingTestConnection()
         {
@@ -279,15 +292,13 @@ namespace Privevex.Noah.NoahServerRESTClient
                 // if previously disconnected..we're reconnected
                 lock (ConnectionStateLock)
                 {
-                    // Connected is reported only on recovery from WCFDisconnected, so repeated
-                    // successful pings raise no event.
+                    // Connected is set again only on recovery from WCFDisconnected.
                     if (m_connectionState == ConnectionStateType.WCFDisconnected)
                     {
                         if (Program.Logging)
                             Program.LogWriteLine("Client reestablished a connection !");
 
                         m_connectionState = ConnectionStateType.Connected;
-                        m_eventSink.ConnectionStateEvent(new ConnectionStateEventArgs(ConnectionStateType.Connected, null));
                     }
                 }
                 // check for response delay test
@@ -295,9 +306,8 @@ namespace Privevex.Noah.NoahServerRESTClient
                 {
                     NetPerfCallback((int)duration.TotalMilliseconds, available);
                 }
-                // A threshold of 0 turns the slowness check off. The notice fires exactly when the
-                // count reaches 6, so six slow pings (180 s at a 30 s interval) raise it once, and
-                // more slow pings do not raise it again.
+                // A threshold of 0 turns the slowness check off. The state turns NetPerfNotice
+                // exactly when the count reaches 6 (six slow pings).
                 if (NetPerfThreshold != 0 && duration.TotalMilliseconds > NetPerfThreshold)
                 {
                     ThresholdErrors++;
@@ -306,7 +316,6 @@ namespace Privevex.Noah.NoahServerRESTClient
                         lock (ConnectionStateLock)
                         {
                             m_connectionState = ConnectionStateType.NetPerfNotice;
-                            m_eventSink.ConnectionStateEvent(new ConnectionStateEventArgs(ConnectionStateType.NetPerfNotice, null));
                         }
                     }
                 }
@@ -319,7 +328,6 @@ namespace Privevex.Noah.NoahServerRESTClient
                         {
                             this.ThresholdErrors = 0;
                             this.m_connectionState = ConnectionStateType.Connected;
-                            this.m_eventSink.ConnectionStateEvent(new ConnectionStateEventArgs(ConnectionStateType.Connected, null));
                         }
                     }
                 }
@@ -331,11 +339,8 @@ namespace Privevex.Noah.NoahServerRESTClient
                 {
                     if (Program.Logging)
                         Program.LogWriteLine("Client lost the connection !");
-                    // Each failed ping raises WCFDisconnected again, even when already
-                    // disconnected.
+                    // Each failed ping sets WCFDisconnected again, even when already disconnected.
                     m_connectionState = ConnectionStateType.WCFDisconnected;
-                    // Tell a application server that the connection has been lost 
-                    m_eventSink.ConnectionStateEvent(new ConnectionStateEventArgs(ConnectionStateType.WCFDisconnected, null));
                 }
             }
         }
@@ -387,10 +392,17 @@ namespace Privevex.Noah.NoahServerRESTClient
 
             // reset the ping timer.
             pingTimer.Enabled = false;
+            tokenRefreshTimer.Enabled = false;
 
             // OK, we're going to allow the possibility of Disconnect being called from the main ui thread, so....
             ThreadPool.QueueUserWorkItem(delegate
             {
+                if (signalREventHandler != null)
+                {
+                    signalREventHandler.Dispose();
+                }
+                // let the server release the connection
+                client.Disconnect();
 
                 // dispose of the http client if any
                 if (defaultHttpClient != null)
@@ -425,7 +437,7 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         public INoahServerSideManager GetNoahServerSideManager()
         {
-            return null;
+            return new RESTServerSideManager(this);
         }
 
         public string ServerLocation
@@ -464,7 +476,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal void handleException(Exception exception)
         {
             RESTModel.Infrastructure.ExceptionResponce exResp;
-            exResp = exception as RESTModel.Infrastructure.ExceptionResponce;
+            exResp = (exception as NoahHttpException)?.Response;
             if (exResp != null)
             {
                 HandleNoahException(exResp);
@@ -509,9 +521,6 @@ namespace Privevex.Noah.NoahServerRESTClient
                 m_NotifyEventThread.Join();
                 m_NotifyEventThread = null;
             }
-
-            // close off in progress file transfers, if any
-            FilestoClose.ClearFiles();
         }
 
         public DateTime serverTime
@@ -1613,8 +1622,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         #endregion
 
         /// <summary>
-        /// Unlike the ping path, this writes the state without ConnectionStateLock and reports
-        /// WCFDisconnected on every failed check.
+        /// Unlike the ping path, this writes the state without ConnectionStateLock.
         /// </summary>
         private void CheckConnectionState()
         {
@@ -1626,8 +1634,6 @@ namespace Privevex.Noah.NoahServerRESTClient
             if (!client.SignalRClientConnected())
             {
                 m_connectionState = ConnectionStateType.WCFDisconnected;
-                // Tell a application server that the connection has been lost 
-                m_eventSink.ConnectionStateEvent(new ConnectionStateEventArgs(ConnectionStateType.WCFDisconnected, null));
             }
         }
 

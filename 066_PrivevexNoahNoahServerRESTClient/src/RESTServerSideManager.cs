@@ -54,8 +54,9 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// function for more information.</param>
         public bool IsServerLocked(out string message)
         {
-            message = string.Empty;
-            return true;
+            var state = shim.Client.GetAsync<NoahServerRESTModel.Responses.GetServerLockResponse>(Resources.IsServerLocked);
+            message = state.Message;
+            return state.Locked;
         }
 
         /// <summary>

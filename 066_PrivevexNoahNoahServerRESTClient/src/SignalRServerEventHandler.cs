@@ -11,6 +11,7 @@ using log4net.Layout;
 using log4net.Repository.Hierarchy;
 using log4net.Core;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using System.IO;
 using Privevex.Noah.NoahServerRESTClient.Helpers;
 using Privevex.Noah.NoahServerRESTModel;
@@ -125,7 +126,7 @@ namespace Privevex.Noah.NoahServerRESTClient
                 hubConnection.ConnectionSlow += () => WriteMessage("Connection slow");
 
                 eventHubProxy = hubConnection.CreateHubProxy("BroadcastEventHub");
-                sendEventHandler = eventHubProxy.On<string>("send", (string jsonMessage) => ProcessMessage(jsonMessage));
+                sendEventHandler = eventHubProxy.On<string>("SendEvent", (string jsonMessage) => ProcessMessage(jsonMessage));
 
                 if (hubConnection != null)
                     hubConnection.Start(httpClient).Wait();
@@ -179,7 +180,7 @@ namespace Privevex.Noah.NoahServerRESTClient
             {
                 string message = connectionGuid.ToString();
                 if (eventHubProxy != null)
-                    eventHubProxy.Invoke<string>(ServerEvent.connectionGuid.ToString(), message).Wait();
+                    eventHubProxy.Invoke<string>("connectionGuid", message).Wait();
             }
         }
 
@@ -192,120 +193,12 @@ namespace Privevex.Noah.NoahServerRESTClient
             if (disposed)
                 return;
 
-            // Interpret the JSON into an object
-            Dictionary<string, object> obj = 
-            JsonConvert.DeserializeObject<Dictionary<string, object>>(jsonMessage);
-            if (obj.ContainsKey("eventName"))
+            // The server sends each event of this connection as its NotifyEventArgs; the shim's
+            // event queue hands it on to the client.
+            NotifyEventArgs args = JsonConvert.DeserializeObject<NotifyEventArgs>(jsonMessage, new JsonSerializerSettings { ContractResolver = new SetterResolver() });
+            if (args != null)
             {
-                string eventName = Convert.ToString(obj["eventName"]);
-                object eventParam2 = obj.ContainsKey("eventParam2") ? Convert.ToString(obj["eventParam2"]) : null;
-
-                if (Enum.TryParse(eventName, true, out ServerEvent serverEventName))
-                {
-                    switch (serverEventName)
-                    {
-                        case ServerEvent.serviceCanStop:
-                            // Ask the client whether it is ok to stop the service (for graceful termination)
-                            Console.WriteLine("Server is asking whether we can shut down the service?");
-                            serverEventHandler.ServiceCanStop();
-                            break;
-                        case ServerEvent.analysisProgress:
-                            Console.WriteLine("Analysis progress");
-                            break;
-                        case ServerEvent.maxAnalysisProgress:
-                            Console.WriteLine("Max analysis progress");
-                            break;
-                        case ServerEvent.serviceIsStopping:
-                            Console.WriteLine("Server is stopping");
-                            break;
-                        case ServerEvent.switchingToTCP:
-                            Console.WriteLine("Server is switching to TCP");
-                            break;
-                        case ServerEvent.stopServiceRequested:
-                            Console.WriteLine("Server is requesting that we stop services");
-                            break;
-                        case ServerEvent.stationCountersOrStatisticsChanged:
-                            Console.WriteLine("Timespan counters or history statistics has changed");
-                            // Tell the client's sender that something here has changed
-                            serverEventHandler.OnEvent(serverEventName, RepeatingTracker.StationCounterChanged);
-                            break;
-                        case ServerEvent.noahButtonClicked:
-                            Console.WriteLine("A Noah button was clicked on this or an alternate window");
-                            for (int i = 0; i < (int) NoahButton.NoahButtonEnd; i++)
-                            {
-                                if (Enum.TryParse(eventParam2.ToString(), true, out NoahButton buttonName))
-                                {
-                                    if (NoahWindow.IsInNoahMode(buttonName, 0))
-                                    {
-                                        NoahModel noahModel = new NoahModel(buttonName.ToString(), true, true);
-                                        if(obj.ContainsKey("eventParam3")) noahModel.NoahMode = Convert.ToString(obj["eventParam3"]);
-                                        if (NoahWindow.IsModeSendToServer(buttonName))
-                                        {
-                                            serverEventHandler.ConfigData(ModelType.NoahModel, noahModel);
-                                            Console.WriteLine("Sending " + ModelType.NoahModel + " " + noahModel.NoahMode + " " + noahModel.ButtonName + " to the server");
-                                        }
-                                        else
-                                        {
-                                            serverEventHandler.OnEvent(serverEventName, buttonName);
-                                        }
-                                    }
-                                }
-                            }
-                            break;
-                        case ServerEvent.configSettingsChanged:
-                            Console.WriteLine("Config changed");
-                            serverEventHandler.OnEvent(serverEventName, eventParam2);
-                            break;
-                        case ServerEvent.controlInfoChanged:
-                            Console.WriteLine("Control Info changed");
-                            ControlInfo controlInfo = new ControlInfo();
-                            if(eventParam2 != null)
-                            {
-                                Match m = (Match) ByteArrayToObject(Convert.FromBase64String((string) eventParam2));
-                                MatchValueData matchValueData = (MatchValueData)ByteArrayToObject(m.MatchValueDataByte);
-                                controlInfo.SetMatchValueData(ref matchValueData);
-                                serverEventHandler.ControlInfoMatchChanged(ref controlInfo);
-                            }
-                            break;
-                        case ServerEvent.mtreeChanged:
-                            Console.WriteLine("Received message about MTree but doing nothing about it"); 
-                            break;
-                        case ServerEvent.mtreeDeleteChanged:
-                            string msgDeleteChanged = "";
-                            if(eventParam2 != null)
-                            {
-                                msgDeleteChanged = Convert.ToString(eventParam2);
-                            }
-                            Console.WriteLine("Received message about MTree Delete");
-                            serverEventHandler.ConfigData(ModelType.MTreeDeleteChanged, msgDeleteChanged);
-                            break;
-                        case ServerEvent.mtreeLocked:
-                            string messageLocked = "";
-                            if(eventParam2 != null)
-                            {
-                                messageLocked = Convert.ToString(eventParam2);
-                            }
-                            serverEventHandler.ShowWarning(messageLocked, MessageType.ServerLocked);
-                            break;
-                        case ServerEvent.mtreeUnlocked:
-                            Console.WriteLine("Server's mtree is unlocked!!!!");
-                            serverEventHandler.ShowWarning("Server's mtree is unlocked!!!!", MessageType.ServerUnlocked);
-                            break;
-
-                        case ServerEvent.connectSucceed:
-                            Console.WriteLine("Connect Succeed");
-                            serverEventHandler.OnEvent(ServerEvent.connectSucceed, eventParam2);
-                            break;
-
-                        default:
-                            Console.WriteLine("Unrecognized event:" + eventName);
-                            break;
-                    }
-                }
-                else
-                {
-                    Console.WriteLine("Server sent event for unhandled eventName:{0}, ignoring", eventName);
-                }
+                shim.PostNotify(args);
             }
             else
             {
@@ -355,5 +248,18 @@ namespace Privevex.Noah.NoahServerRESTClient
             Console.WriteLine(message);
         }
         #endregion
+
+        /// <summary>
+        /// Sets the members an event's JSON names also where their setters are not public.
+        /// </summary>
+        class SetterResolver : DefaultContractResolver
+        {
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty property = base.CreateProperty(member, memberSerialization);
+                property.Writable |= (member as PropertyInfo)?.GetSetMethod(true) != null;
+                return property;
+            }
+        }
     }
 }
