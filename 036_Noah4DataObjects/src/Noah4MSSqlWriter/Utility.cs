@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Noah4SqlCEReader;
-using SettingsCollection;
+using Privevex.Utility;
 using System.Runtime.InteropServices;
 
 namespace Noah4MSSqlWriter
@@ -11,12 +11,14 @@ namespace Noah4MSSqlWriter
 		#region MSSqlToSQlCE
 		internal static object GetDataForSql(string s)
 		{
-			return null;
+			if (string.IsNullOrEmpty(s))
+				return DBNull.Value;
+			return s;
 		}
 
 		internal static object GetDataForSqlNotNull(string s)
 		{
-			return null;
+			return s ?? "";
 		}
 		/// <summary>
 		/// The byte-array overloads mirror the string pair: the plain form may yield a database
@@ -24,12 +26,14 @@ namespace Noah4MSSqlWriter
 		/// </summary>
 		internal static object GetDataForSql(Byte[] o)
 		{
-			return null;
+			if (o == null || o.Length == 0)
+				return DBNull.Value;
+			return o;
 		}
 
 		internal static object GetDataForSqlNotNull(Byte[] o)
 		{
-			return null;
+			return o ?? new byte[0];
 		}
 		/// <summary>
 		/// Pair this with IsValidSqlDateTime so a date is checked against the server range before
@@ -37,33 +41,41 @@ namespace Noah4MSSqlWriter
 		/// </summary>
 		internal static object ToSqlDateTime(DateTime dt)
 		{
-			return null;
+			if (!IsValidSqlDateTime(dt))
+				return DBNull.Value;
+			return dt;
 		}
 
 		internal static bool IsValidSqlDateTime(DateTime dt)
 		{
-			return true;
+			return dt >= new DateTime(1753, 1, 1) && dt <= new DateTime(9999, 12, 12);
 		}
 		internal static object GetDataForSql(DateTime o)
 		{
-			return null;
+			return ToSqlDateTime(o);
 		}
 
 		internal static object GetDataForSqlNotNull(DateTime o)
 		{
-			return null;
+			if (!IsValidSqlDateTime(o))
+				return new DateTime(1753, 1, 1);
+			return o;
 		}
 		#endregion MSSqlToSQlCE
 
 		#region GuidToSqlCE
 		internal static object GetDataForSql(Guid guid)
 		{
-			return null;
+			if (guid == Guid.Empty)
+				return DBNull.Value;
+			return guid;
 		}
 
 		internal static Guid GetDataAsGuid(object o)
 		{
-			return new Guid();
+			if (o == null || o is DBNull)
+				return Guid.Empty;
+			return o is Guid ? (Guid)o : new Guid(o.ToString());
 		}
 		#endregion GuidToSqlCE
 
@@ -71,44 +83,52 @@ namespace Noah4MSSqlWriter
 
 		internal static byte[] GetDataAsByteArray(Object o)
 		{
-			return null;
+			return o as byte[];
 		}
 
 		internal static string GetDataAsString(Object o)
 		{
-			return null;
+			return GetDataAsString(o, null);
 		}
 		internal static string GetDataAsString(Object o, string df)
 		{
-			return null;
+			if (o == null || o is DBNull)
+				return df;
+			return Convert.ToString(o, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		internal static int GetDataAsInt(Object o, int defaultValue)
 		{
-			return 0;
+			if (o == null || o is DBNull)
+				return defaultValue;
+			return Convert.ToInt32(o, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		internal static int GetDataAsInt(Object o)
 		{
-			return 0;
+			return GetDataAsInt(o, 0);
 		}
 
 		internal static short GetDataAsShort(Object o, short defaultValue)
 		{
-			return 0;
+			if (o == null || o is DBNull)
+				return defaultValue;
+			return Convert.ToInt16(o, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		internal static short GetDataAsShort(Object o)
 		{
-			return 0;
+			return GetDataAsShort(o, 0);
 		}
 
 		internal static DateTime GetDataAsDateTime(Object o, DateTime defaultValue)
 		{
-			return new DateTime();
+			if (o == null || o is DBNull)
+				return defaultValue;
+			return Convert.ToDateTime(o, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		internal static DateTime GetDataAsDateTime(Object o)
 		{
-			return new DateTime();
+			return GetDataAsDateTime(o, DateTime.MinValue);
 		}
 
 		/// <summary>
@@ -117,16 +137,22 @@ namespace Noah4MSSqlWriter
 		/// </summary>
 		internal static DateTime GetAccessDataAsDateTime(Object o, DateTime defaultValue)
 		{
-			return new DateTime();
+			// Access keeps a date as days since 1899-12-30 (an OLE date); that day itself means no date.
+			if (o == null || o is DBNull)
+				return defaultValue;
+			DateTime dt = o is double ? DateTime.FromOADate((double)o) : Convert.ToDateTime(o, System.Globalization.CultureInfo.InvariantCulture);
+			return dt.Date == new DateTime(1899, 12, 30) ? defaultValue : dt;
 		}
 
 		internal static DateTime GetAccessDataAsDateTime(Object o)
 		{
-			return new DateTime();
+			return GetAccessDataAsDateTime(o, DateTime.MinValue);
 		}
 		internal static bool GetDataAsBoolean(Object o)
 		{
-			return true;
+			if (o == null || o is DBNull)
+				return false;
+			return Convert.ToBoolean(o, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		#endregion RetrieveTypeToSQlCE
@@ -137,7 +163,8 @@ namespace Noah4MSSqlWriter
 		/// </summary>
 		internal static int GetIdentity(object o)
 		{
-			return new Int32();
+			// The value SELECT @@IDENTITY gave (a decimal), 0 for none.
+			return GetDataAsInt(o, new Int32());
 		}
 		#endregion GetIdentity
 
@@ -145,7 +172,20 @@ namespace Noah4MSSqlWriter
 
 		private static Byte[] DecompressWithSharpZipLib(Byte[] s)
 		{
-			return null;
+			using (System.IO.MemoryStream outMemoryStream = new System.IO.MemoryStream())
+			{
+				ICSharpCode.SharpZipLib.Zip.Compression.Inflater decInf = new ICSharpCode.SharpZipLib.Zip.Compression.Inflater();
+				decInf.SetInput(s);
+				byte[] outBuf = new byte[1024];
+				while (!decInf.IsFinished)
+				{
+					int actual = decInf.Inflate(outBuf);
+					outMemoryStream.Write(outBuf, 0, actual);
+					if (actual == 0)
+						break;
+				}
+				return outMemoryStream.ToArray();
+			}
 		}
 		/// <summary>
 		/// The result of DecompressWithSharpZipLib is returned unchanged. A null from it passes
@@ -163,7 +203,21 @@ namespace Noah4MSSqlWriter
 
 		private static Byte[] CompressWithSharpZipLib(Byte[] s)
 		{
-			return null;
+			using (System.IO.MemoryStream outMemoryStream = new System.IO.MemoryStream())
+			{
+				ICSharpCode.SharpZipLib.Zip.Compression.Deflater def = new ICSharpCode.SharpZipLib.Zip.Compression.Deflater(ICSharpCode.SharpZipLib.Zip.Compression.Deflater.DEFAULT_COMPRESSION);
+				def.SetInput(s);
+				def.Finish();
+				byte[] outBuf = new byte[1024];
+				while (!def.IsFinished)
+				{
+					int actual = def.Deflate(outBuf);
+					outMemoryStream.Write(outBuf, 0, actual);
+					if (actual == 0)
+						break;
+				}
+				return outMemoryStream.ToArray();
+			}
 		}
         /// <summary>
         /// Compress is the inverse of Decompress. Data written through one must be read back

@@ -39,7 +39,18 @@ namespace Noah4_Nha_importer
         #region Detect Compression Method
         public static void DetectCompressionMethod()
         {
-
+            if (m_ZipType != ZipCompressionAssembly.NotInitialized)
+                return;
+            // None first, so a missing SharpZipLib is probed once and data then passes unchanged.
+            m_ZipType = ZipCompressionAssembly.None;
+            try
+            {
+                System.Reflection.Assembly.Load("ICSharpCode.SharpZipLib");
+                m_ZipType = ZipCompressionAssembly.ICSharpLib;
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+            }
         }
         #endregion Detect Compression Method
 
@@ -61,13 +72,19 @@ namespace Noah4_Nha_importer
         #region Compress
         public static byte[] Compress(byte[] s)
         {
-            return null;
+            DetectCompressionMethod();
+            if (m_ZipType == ZipCompressionAssembly.ICSharpLib)
+                return CompressWithSharpZipLib(s);
+            return s;
         }
         #endregion Compress
 
         #region DeCompress
         public static byte[] Decompress(byte[] s)
         {
+            DetectCompressionMethod();
+            if (m_ZipType == ZipCompressionAssembly.ICSharpLib)
+                return DecompressWithSharpZipLib(s);
             return null;
         }
         #endregion DeCompress
@@ -82,7 +99,21 @@ namespace Noah4_Nha_importer
         //
         private static byte[] DecompressWithSharpZipLib(byte[] s)
         {
-            return null;
+            using (System.IO.MemoryStream outMemoryStream = new System.IO.MemoryStream())
+            {
+                Inflater decInf = new Inflater();
+                decInf.SetInput(s);
+                byte[] outBuf = new byte[1024];
+                while (!decInf.IsFinished)
+                {
+                    int actual = decInf.Inflate(outBuf);
+                    outMemoryStream.Write(outBuf, 0, actual);
+                    // Truncated input never finishes; stop when nothing more comes out.
+                    if (actual == 0)
+                        break;
+                }
+                return outMemoryStream.ToArray();
+            }
         }
         #endregion Decompress With SharpZipLib
 
@@ -92,7 +123,21 @@ namespace Noah4_Nha_importer
         //
         private static byte[] CompressWithSharpZipLib(byte[] s)
         {
-            return null;
+            using (System.IO.MemoryStream outMemoryStream = new System.IO.MemoryStream())
+            {
+                Deflater def = new Deflater(Deflater.DEFAULT_COMPRESSION);
+                def.SetInput(s);
+                def.Finish();
+                byte[] outBuf = new byte[1024];
+                while (!def.IsFinished)
+                {
+                    int actual = def.Deflate(outBuf);
+                    outMemoryStream.Write(outBuf, 0, actual);
+                    if (actual == 0)
+                        break;
+                }
+                return outMemoryStream.ToArray();
+            }
         }
         #endregion Compress With SharpZipLib
         #endregion SharpLib Compress/Decompress Methods

@@ -54,6 +54,47 @@ namespace Noah4_Nha_importer
     /// </summary>
     public class NhaNoah4Patient:Noah4Patient
     {
+        /// <summary>
+        /// The string fields of the base class, each named as its field there.
+        /// </summary>
+        protected enum Properties
+        {
+            PatientNo, FirstName, LastName, MiddleName, Salutation, Title, Address1, Address2, Address3, Province, Zip, City,
+            Country, HomePhone, WorkPhone, SSNumber, EMail, Insurance1, Insurance2, Referral, Physician, MobilePhone, Other1, Other2
+        }
+
+        /// <summary>
+        /// The base class's string fields by Properties index, so what the properties below store
+        /// is what a Noah4Patient reader sees.
+        /// </summary>
+        protected readonly StringFields mStringProperties;
+
+        public NhaNoah4Patient()
+        {
+            mStringProperties = new StringFields(this);
+        }
+
+        protected class StringFields
+        {
+            private readonly Noah4Patient m_Patient;
+
+            internal StringFields(Noah4Patient patient)
+            {
+                m_Patient = patient;
+            }
+
+            public string this[int index]
+            {
+                get { return (string)Field(index).GetValue(m_Patient); }
+                set { Field(index).SetValue(m_Patient, value); }
+            }
+
+            private static System.Reflection.FieldInfo Field(int index)
+            {
+                return typeof(Noah4Patient).GetField(((Properties)index).ToString());
+            }
+        }
+
         public string PatientNo
         {
             // The getter strips the value again because the base class can fill the array without
@@ -352,6 +393,11 @@ namespace Noah4_Nha_importer
         void Initialize();
         void Uninitialize();
         void DeleteAndCompact();
+        /// <summary>
+        /// Adds the patient (with its ID when that is not 0) or updates it; sets the patient's ID.
+        /// </summary>
+        void PutPatient(Noah4Patient patient);
+        List<Noah4Patient> GetPatients();
         int PutUser(string Initials);
         bool HasUser(string Initials);
         int GetUserFromUserInitials(string Initials);

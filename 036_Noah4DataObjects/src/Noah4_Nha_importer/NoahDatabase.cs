@@ -82,6 +82,17 @@ namespace Noah4_Nha_importer
 
         public NoahDatabase()
         {
+            SqlConnectionStringBuilder cs = new SqlConnectionStringBuilder(Properties.Settings.Default.NOAHDatabaseCoreConnectionString);
+            m_szServerName = cs.DataSource;
+            m_szDatabasePath = cs.InitialCatalog;
+            m_szNOAH_User = cs.UserID;
+            m_szPassword = cs.Password;
+            m_szWorkstationID = Environment.MachineName;
+            m_szStationID = Environment.MachineName;
+            m_CommandTimeoutStd = 30;
+            m_CommandTimeout = m_CommandTimeoutStd;
+            m_ConnectRetryCount = 3;
+            m_ConnectRetryInterval = 1000;
         }
 
         /// <summary>
@@ -89,15 +100,23 @@ namespace Noah4_Nha_importer
         /// </summary>
         public void Uninitialize()
         {
+            CloseConnection();
+            m_bServerUpAndRunning = false;
         }
 
         public void Initialize()
         {
+            if (m_bServerUpAndRunning)
+                return;
+            OpenConnection();
+            if (!DatabaseUpdaterCheck())
+                throw new InvalidOperationException("The database " + m_szDatabasePath + " on " + m_szServerName + " has no Noah tables");
+            m_bServerUpAndRunning = true;
         }
 
         private bool DatabaseUpdaterCheck()
         {
-            return true;
+            return GetDataAsInt(Scalar("SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = @Name", "@Name", "Patients")) > 0;
         }
 
         /// <summary>
@@ -106,6 +125,17 @@ namespace Noah4_Nha_importer
         /// </summary>
         private void UpdateDataSet(SqlDataAdapter da, DataSet ds, string TableName, bool bDoBuildCommands)
         {
+            if (bDoBuildCommands)
+                BuildCommands(da);
+            da.RowUpdated += OnRowUpdated;
+            try
+            {
+                da.Update(ds, TableName);
+            }
+            finally
+            {
+                da.RowUpdated -= OnRowUpdated;
+            }
         }
 
         /// <summary>
@@ -116,21 +146,31 @@ namespace Noah4_Nha_importer
         /// </summary>
         protected static void OnRowUpdated(object sender, SqlRowUpdatedEventArgs args)
         {
+            if (args.StatementType != StatementType.Insert || args.Status != UpdateStatus.Continue)
+                return;
+            using (SqlCommand cmd = new SqlCommand("SELECT @@IDENTITY", args.Command.Connection, args.Command.Transaction))
+                args.Row[cszActionIDColName] = Convert.ToInt32(cmd.ExecuteScalar());
         }
 
 
         private string GetLoginAccount(bool UseSqlAuthentication)
         {
-            return null;
+            if (UseSqlAuthentication)
+                return "User ID=" + m_szNOAH_User + ";Password=" + m_szPassword;
+            return "Integrated Security=True";
         }
 
         private string GetDataSource(string servername)
         {
-            return null;
+            return string.IsNullOrEmpty(servername) ? "(local)" : servername;
         }
 
         private bool GetProvider(ref string provider)
         {
+            if (string.IsNullOrEmpty(m_szDatabasePath))
+                return false;
+            provider = "Data Source=" + GetDataSource(m_szServerName) + ";Initial Catalog=" + m_szDatabasePath + ";"
+                + GetLoginAccount(!string.IsNullOrEmpty(m_szNOAH_User)) + ";Workstation ID=" + m_szWorkstationID;
             return true;
         }
         
@@ -138,18 +178,63 @@ namespace Noah4_Nha_importer
 
         private void BuildCommands(SqlDataAdapter da)
         {
+            string cols = "", vals = "", sets = "";
+            SqlCommand insert = new SqlCommand { Connection = m_Connection, CommandTimeout = m_CommandTimeout };
+            SqlCommand update = new SqlCommand { Connection = m_Connection, CommandTimeout = m_CommandTimeout };
+            foreach (string c in ActionColumns)
+            {
+                cols += (cols.Length > 0 ? ", " : "") + "[" + c + "]";
+                vals += (vals.Length > 0 ? ", " : "") + "@" + c;
+                sets += (sets.Length > 0 ? ", " : "") + "[" + c + "] = @" + c;
+                insert.Parameters.Add(new SqlParameter { ParameterName = "@" + c, SourceColumn = c });
+                update.Parameters.Add(new SqlParameter { ParameterName = "@" + c, SourceColumn = c });
+            }
+            update.Parameters.Add(new SqlParameter { ParameterName = "@ID", SourceColumn = cszActionIDColName, SourceVersion = DataRowVersion.Original });
+            insert.CommandText = PutInDatabaseAndOwner("INSERT INTO [Actions] (" + cols + ") VALUES (" + vals + ")");
+            update.CommandText = PutInDatabaseAndOwner("UPDATE [Actions] SET " + sets + " WHERE [" + cszActionIDColName + "] = @ID");
+            da.InsertCommand = insert;
+            da.UpdateCommand = update;
         }
 
         private void TestDatabaseUpAndRunning(SqlConnection conn)
         {
+            if (conn == null || conn.State != ConnectionState.Open)
+                throw new InvalidOperationException("The database is not open");
+            using (SqlCommand cmd = new SqlCommand("SELECT 1", conn))
+                cmd.ExecuteScalar();
         }
 
         private void OpenConnection()
         {
+            string provider = null;
+            if (!GetProvider(ref provider))
+                throw new InvalidOperationException("No database is named in the NOAHDatabaseCoreConnectionString setting");
+            m_Connection = new SqlConnection(provider);
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    m_Connection.Open();
+                    break;
+                }
+                catch (SqlException)
+                {
+                    if (i >= m_ConnectRetryCount)
+                        throw;
+                    System.Threading.Thread.Sleep(m_ConnectRetryInterval);
+                }
+            }
+            TestDatabaseUpAndRunning(m_Connection);
         }
 
         private void CloseConnection()
         {
+            if (m_Connection != null)
+            {
+                m_Connection.Close();
+                m_Connection.Dispose();
+                m_Connection = null;
+            }
         }
 
         /// <summary>
@@ -160,8 +245,7 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private string PutInDatabaseAndOwner(string instr)
         {
-            // As shown, returns null for any input, so callers get no prefixed name.
-            return null;
+            return System.Text.RegularExpressions.Regex.Replace(instr, @"(?<![\].])\[(" + string.Join("|", Tables) + @")\]", "[" + m_szDatabasePath + "].[dbo].[$1]");
         }
 
 
@@ -170,6 +254,13 @@ namespace Noah4_Nha_importer
         /// </summary>
         public void DeleteAndCompact()
         {
+            foreach (string table in Tables)
+            {
+                Execute("DELETE FROM [" + table + "]");
+                if (table == "Patients" || table == "Session" || table == "Actions" || table == "Users")
+                    Execute("DBCC CHECKIDENT ('" + m_szDatabasePath + ".dbo." + table + "', RESEED, 0)");
+            }
+            Execute("DBCC SHRINKDATABASE ([" + m_szDatabasePath + "])");
         }
 
         /// <summary>
@@ -179,8 +270,9 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public int PutUser(String Initials)
         {
-            // As shown, always returns user ID 0 whatever the initials are.
-            return 0;
+            return GetDataAsInt(Scalar("INSERT INTO [Users] ([Initials], [Name], [UserName], [Password], [Rights], [CreateDate], [UserActive], [UserGUID]) "
+                + "VALUES (@Initials, @Initials, @Initials, '', 2, @CreateDate, 0, @UserGUID); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@Initials", Initials, "@CreateDate", DateTime.Now, "@UserGUID", Guid.NewGuid()));
         }
 
         /// <summary>
@@ -193,8 +285,7 @@ namespace Noah4_Nha_importer
         /// </returns>
         public bool HasUser(string Initials)
         {
-            // As shown, reports true for any initials, including null or empty ones.
-            return true;
+            return GetUserFromUserInitials(Initials) > 0;
         }
 
 
@@ -205,7 +296,7 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public int GetUserFromUserInitials(string Initials)
         {
-            return 0;
+            return GetDataAsInt(Scalar("SELECT [" + cszUserIDColName + "] FROM [Users] WHERE [Initials] = @Initials", "@Initials", Initials), 0);
         }
 
  
@@ -217,7 +308,24 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public Noah4User GetUser(int userid)
         {
-            return null;
+            DataTable t = Fill("SELECT * FROM [Users] WHERE [" + cszUserIDColName + "] = @ID", "@ID", userid);
+            if (t.Rows.Count == 0)
+                return null;
+            DataRow dr = t.Rows[0];
+            return new Noah4User
+            {
+                ID = GetDataAsInt(dr[cszUserIDColName]),
+                Initials = GetDataAsString(dr["Initials"]),
+                Password = GetDataAsString(dr["Password"], ""),
+                CreateDate = GetDataAsDateTime(dr["CreateDate"]),
+                Name = GetDataAsString(dr["Name"]),
+                Rights = GetDataAsInt(dr["Rights"]),
+                UserName = GetDataAsString(dr["UserName"]),
+                LastChangedPswd = GetDataAsDateTime(dr["LastChangedPswd"]),
+                UserActive = GetDataAsBoolean(dr["UserActive"]),
+                BusinessSystemUserID = GetDataAsString(dr["BackEndSystemUserId"]),
+                UserGUID = GetDataAsGuid(dr["UserGUID"])
+            };
         }
 
 
@@ -227,7 +335,10 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public List<Noah4Patient> GetPatients()
         {
-            return null;
+            List<Noah4Patient> patients = new List<Noah4Patient>();
+            foreach (DataRow dr in Fill("SELECT * FROM [Patients] ORDER BY [" + cszClientIDColName + "]").Rows)
+                patients.Add(CreatePatientFromDataRow(dr));
+            return patients;
         }
 
         /// <summary>
@@ -237,7 +348,8 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public Noah4Patient GetPatient(int PatientID)
         {
-            return null;
+            DataTable t = Fill("SELECT * FROM [Patients] WHERE [" + cszClientIDColName + "] = @ID", "@ID", PatientID);
+            return t.Rows.Count == 0 ? null : CreatePatientFromDataRow(t.Rows[0]);
         }
 
         /// <summary>
@@ -247,7 +359,10 @@ namespace Noah4_Nha_importer
         /// <returns>List of ReferencedActionIDs</returns>
         public List<int> GetActionReferences(int actionid)
         {
-            return null;
+            List<int> refs = new List<int>();
+            foreach (DataRow dr in Fill("SELECT [Reference] FROM [ActionReferences] WHERE [ActionID] = @ID", "@ID", actionid).Rows)
+                refs.Add(GetDataAsInt(dr[0]));
+            return refs;
         }
 
         /// <summary>
@@ -257,7 +372,10 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public List<Noah4Action> GetActionsForSession(int sessionid)
         {
-            return null;
+            List<Noah4Action> actions = new List<Noah4Action>();
+            foreach (DataRow dr in Fill("SELECT * FROM [Actions] WHERE [SessionID] = @ID ORDER BY [" + cszActionIDColName + "]", "@ID", sessionid).Rows)
+                actions.Add(CreateActionFromDataRow(dr));
+            return actions;
         }
 
         /// <summary>
@@ -266,13 +384,33 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public List<Noah4Session> GetSessionsForPatient(int patientid)
         {
-            return null;
+            List<Noah4Session> sessions = new List<Noah4Session>();
+            foreach (DataRow dr in Fill("SELECT * FROM [Session] WHERE [PatientID] = @ID ORDER BY [" + cszSessionIDColName + "]", "@ID", patientid).Rows)
+                sessions.Add(new Noah4Session { ID = GetDataAsInt(dr[cszSessionIDColName]), PatientID = GetDataAsInt(dr["PatientID"]), CreateDate = GetDataAsDateTime(dr["CreateDate"]) });
+            return sessions;
         }
 
 
         private Noah4Patient CreatePatientFromDataRow(DataRow dr)
         {
-            return null;
+            Noah4Patient p = new Noah4Patient();
+            p.ID = GetDataAsInt(dr[cszClientIDColName]);
+            foreach (string c in PatientColumns)
+            {
+                System.Reflection.FieldInfo f = typeof(Noah4Patient).GetField(c);
+                object o = dr[c];
+                if (f.FieldType == typeof(string))
+                    f.SetValue(p, GetDataAsString(o));
+                else if (f.FieldType == typeof(DateTime))
+                    f.SetValue(p, GetDataAsDateTime(o));
+                else if (f.FieldType == typeof(Guid))
+                    f.SetValue(p, GetDataAsGuid(o));
+                else if (f.FieldType == typeof(short))
+                    f.SetValue(p, GetDataAsShort(o));
+                else
+                    f.SetValue(p, GetDataAsInt(o));
+            }
+            return p;
         }
 
         /// <summary>
@@ -281,6 +419,24 @@ namespace Noah4_Nha_importer
         /// <param name="patient"></param>
         public void PutPatient(Noah4Patient patient)
         {
+            bool exists = patient.ID != 0 && GetDataAsInt(Scalar("SELECT COUNT(*) FROM [Patients] WHERE [" + cszClientIDColName + "] = @ID", "@ID", patient.ID)) > 0;
+            List<object> args = new List<object> { "@ID", patient.ID };
+            string cols = "", vals = "", sets = "";
+            foreach (string c in PatientColumns)
+            {
+                object v = typeof(Noah4Patient).GetField(c).GetValue(patient);
+                args.Add("@" + c);
+                args.Add(v is string ? GetSQLData((string)v) : v is DateTime ? GetSQLData((DateTime)v) : v ?? DBNull.Value);
+                cols += ", [" + c + "]";
+                vals += ", @" + c;
+                sets += (sets.Length > 0 ? ", " : "") + "[" + c + "] = @" + c;
+            }
+            if (exists)
+                Execute("UPDATE [Patients] SET " + sets + " WHERE [" + cszClientIDColName + "] = @ID", args.ToArray());
+            else if (patient.ID != 0)
+                Execute("SET IDENTITY_INSERT [Patients] ON; INSERT INTO [Patients] ([" + cszClientIDColName + "]" + cols + ") VALUES (@ID" + vals + "); SET IDENTITY_INSERT [Patients] OFF", args.ToArray());
+            else
+                patient.ID = GetDataAsInt(Scalar("INSERT INTO [Patients] (" + cols.Substring(2) + ") VALUES (" + vals.Substring(2) + "); SELECT CAST(SCOPE_IDENTITY() AS int)", args.ToArray()));
         }
 
         /// <summary>
@@ -289,6 +445,13 @@ namespace Noah4_Nha_importer
         /// <param name="PatientID"></param>
         public void DeletePatient(int PatientID)
         {
+            const string actions = "SELECT [ID] FROM [Actions] WHERE [SessionID] IN (SELECT [ID] FROM [Session] WHERE [PatientID] = @ID)";
+            Execute("DELETE FROM [ActionReferences] WHERE [ActionID] IN (" + actions + ") OR [Reference] IN (" + actions + ")", "@ID", PatientID);
+            Execute("DELETE FROM [Actions] WHERE [SessionID] IN (SELECT [ID] FROM [Session] WHERE [PatientID] = @ID)", "@ID", PatientID);
+            Execute("DELETE FROM [Session] WHERE [PatientID] = @ID", "@ID", PatientID);
+            foreach (string table in new[] { "PatientSetup", "PatientComments", "PatientData", "PatientIdentification" })
+                Execute("DELETE FROM [" + table + "] WHERE [PatientID] = @ID", "@ID", PatientID);
+            Execute("DELETE FROM [Patients] WHERE [" + cszClientIDColName + "] = @ID", "@ID", PatientID);
         }
 
  
@@ -298,6 +461,14 @@ namespace Noah4_Nha_importer
         /// <param name="createdate"></param>
         public void GetOrPutSession(ref int sessionid, int patientid, DateTime createdate)
         {
+            if (sessionid > 0 && GetDataAsInt(Scalar("SELECT COUNT(*) FROM [Session] WHERE [ID] = @ID", "@ID", sessionid)) > 0)
+                return;
+            sessionid = GetDataAsInt(Scalar("SELECT [ID] FROM [Session] WHERE [PatientID] = @PatientID AND [CreateDate] = @CreateDate",
+                "@PatientID", patientid, "@CreateDate", ToSqlDateTime(createdate)), 0);
+            if (sessionid > 0)
+                return;
+            sessionid = GetDataAsInt(Scalar("INSERT INTO [Session] ([PatientID], [CreateDate]) VALUES (@PatientID, @CreateDate); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@PatientID", patientid, "@CreateDate", ToSqlDateTime(createdate)));
         }
 
         /// <summary>
@@ -308,6 +479,8 @@ namespace Noah4_Nha_importer
         /// <param name="RefActionID"></param>
         public void PutActionReference(int l_UniqueID, int l_RefUniqueID)
         {
+            Execute("INSERT INTO [ActionReferences] ([ActionID], [Reference]) VALUES (@ActionID, @Reference)",
+                "@ActionID", l_UniqueID, "@Reference", l_RefUniqueID);
         }
 
         /// <summary>
@@ -322,7 +495,8 @@ namespace Noah4_Nha_importer
         {
             // A return of 0 means no mergeable action was found for that session, user, type and
             // date.
-            return 0;
+            return GetDataAsInt(Scalar("SELECT TOP 1 [ID] FROM [Actions] WHERE [SessionID] = @SessionID AND [UserID] = @UserID AND [DataTypeCode] = @DataTypeCode AND [CreateDate] = @CreateDate",
+                "@SessionID", sessionid, "@UserID", userid, "@DataTypeCode", datatypecode, "@CreateDate", ToSqlDateTime(createdate)), 0);
         }
 
         /// <summary>
@@ -333,7 +507,15 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public System.Data.DataSet GetActionFromID(int id)
         {
-            return null;
+            DataSet ds = new DataSet();
+            using (SqlCommand cmd = new SqlCommand(PutInDatabaseAndOwner("SELECT * FROM [Actions] WHERE [" + cszActionIDColName + "] = @ID"), m_Connection))
+            using (SqlDataAdapter da = new SqlDataAdapter(cmd))
+            {
+                cmd.CommandTimeout = m_CommandTimeout;
+                cmd.Parameters.AddWithValue("@ID", id);
+                da.Fill(ds, "Actions");
+            }
+            return ds;
         }
 
         /// <summary>
@@ -344,8 +526,11 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public void GetActionFromID(int id, out Noah4Action action)
         {
-            // The out parameter is always assigned, here to null.
+            // The out parameter is always assigned, null for an unknown ID.
             action = null;
+            DataSet ds = GetActionFromID(id);
+            if (ds.Tables["Actions"].Rows.Count > 0)
+                action = CreateActionFromDataRow(ds.Tables["Actions"].Rows[0]);
         }
 
         /// <summary>
@@ -355,6 +540,8 @@ namespace Noah4_Nha_importer
         /// <param name="action"></param>
         public void PutAction(System.Data.DataSet ds)
         {
+            using (SqlDataAdapter da = new SqlDataAdapter())
+                UpdateDataSet(da, ds, "Actions", true);
         }
 
         /// <summary>
@@ -362,6 +549,14 @@ namespace Noah4_Nha_importer
         /// </summary>
         public void GetActionAllFields(int lActionID, System.Data.DataSet ds)
         {
+            using (SqlCommand cmd = new SqlCommand(PutInDatabaseAndOwner("SELECT a.*, s.[PatientID], u.[Initials] FROM [Actions] a "
+                + "INNER JOIN [Session] s ON s.[ID] = a.[SessionID] LEFT OUTER JOIN [Users] u ON u.[ID] = a.[UserID] WHERE a.[ID] = @ID"), m_Connection))
+            using (SqlDataAdapter da = new SqlDataAdapter(cmd))
+            {
+                cmd.CommandTimeout = m_CommandTimeout;
+                cmd.Parameters.AddWithValue("@ID", lActionID);
+                da.Fill(ds, "Actions");
+            }
         }
         /// <summary>
         /// Puts Data into an Action.
@@ -370,6 +565,33 @@ namespace Noah4_Nha_importer
         /// <param name="action"></param>
         public void PutAction(ref Noah4Action action)
         {
+            DataSet ds = GetActionFromID(action.ID);
+            DataTable t = ds.Tables["Actions"];
+            DataRow row = t.Rows.Count > 0 ? t.Rows[0] : t.NewRow();
+            row["SessionID"] = action.SessionID;
+            row["CreateDate"] = ToSqlDateTime(action.CreateDate);
+            row["LastModifiedDate"] = ToSqlDateTime(action.LastModifiedDate);
+            row["UserID"] = action.UserID;
+            row["ModuleID"] = action.ModuleID;
+            row["DevTypeCode"] = (int)action.DevTypeCode;
+            row["DataTypeCode"] = (int)action.DataTypeCode;
+            row["DataFmtCodeStd"] = (int)action.DataFmtCodeStd;
+            row["DataFmtCodePriv"] = (int)action.DataFmtCodePriv;
+            row["Description"] = GetSQLData(action.Description);
+            row["Removed"] = action.Removed;
+            row["Hidden"] = action.Hidden;
+            row["ActionGroup"] = ToSqlDateTime(action.ActionGroup);
+            row["IsArchived"] = action.IsArchived;
+            if (row.RowState == DataRowState.Detached)
+                row["ActionGUID"] = Guid.NewGuid();
+            byte[] data = action.PublicData;
+            PutPublicActionData(ref data, ref row);
+            data = action.PrivateData;
+            PutPrivateActionData(ref data, ref row);
+            if (row.RowState == DataRowState.Detached)
+                t.Rows.Add(row);
+            PutAction(ds);
+            action.ID = GetDataAsInt(row[cszActionIDColName]);
         }
 
         /// <summary>
@@ -381,9 +603,10 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         public static object ToSqlDateTime(DateTime dt)
         {
-            // The return type is object, so both a DateTime and a DBNull-style value can be
-            // returned.
-            return null;
+            // A date SQL Server's datetime cannot hold is written as NULL.
+            if (dt < MinSqlDate || dt > MaxSqlDate)
+                return DBNull.Value;
+            return dt;
         }
 
         /// <summary>
@@ -392,7 +615,7 @@ namespace Noah4_Nha_importer
         /// </summary>
         private bool IsValidSqlDateTime(DateTime dt)
         {
-            return true;
+            return dt >= MinSqlDate && dt <= MaxSqlDate;
         }
 
         /// <summary>
@@ -402,6 +625,9 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void GetPublicActionData(ref object PublicData, DataRow row)
         {
+            byte[] data = null;
+            GetPublicActionData(ref data, ref row);
+            PublicData = data;
         }
 
         /// <summary>
@@ -411,6 +637,7 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void GetPublicActionData(ref object PublicData, ref DataRow row)
         {
+            GetPublicActionData(ref PublicData, row);
         }
 
         /// <summary>
@@ -420,6 +647,9 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void GetPublicActionData(ref byte[] PublicData, ref DataRow row)
         {
+            PublicData = GetDataAsByteArray(row["PublicData"]);
+            if (PublicData != null && GetDataAsBoolean(row["CompressedPublicBlob"]))
+                PublicData = Compression.Decompress(PublicData);
         }
 
         /// <summary>
@@ -429,6 +659,9 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void GetPrivateActionData(ref object PrivateData, DataRow row)
         {
+            byte[] data = null;
+            GetPrivateActionData(ref data, row);
+            PrivateData = data;
         }
 
         /// <summary>
@@ -438,6 +671,9 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void GetPrivateActionData(ref byte[] PrivateData, DataRow row)
         {
+            PrivateData = GetDataAsByteArray(row["PrivateData"]);
+            if (PrivateData != null && GetDataAsBoolean(row["CompressedPrivateBlob"]))
+                PrivateData = Compression.Decompress(PrivateData);
         }
 
         /// <summary>
@@ -447,6 +683,8 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void PutPublicActionData(ref object PublicData, ref DataRow row)
         {
+            byte[] data = PublicData as byte[];
+            PutPublicActionData(ref data, ref row);
         }
 
         /// <summary>
@@ -456,6 +694,8 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void PutPrivateActionData(ref object PrivateData, ref DataRow row)
         {
+            byte[] data = PrivateData as byte[];
+            PutPrivateActionData(ref data, ref row);
         }
 
         /// <summary>
@@ -465,6 +705,10 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void PutPublicActionData(ref byte[] PublicData, ref DataRow row)
         {
+            // A blob longer than m_CompressBlobAt (when that is set, not -1) is stored compressed.
+            bool compress = PublicData != null && m_CompressBlobAt >= 0 && PublicData.Length > m_CompressBlobAt;
+            row["PublicData"] = PublicData == null ? (object)DBNull.Value : compress ? Compression.Compress(PublicData) : PublicData;
+            row["CompressedPublicBlob"] = compress;
         }
 
         /// <summary>
@@ -474,6 +718,9 @@ namespace Noah4_Nha_importer
         /// <param name="row"></param>
         public static void PutPrivateActionData(ref byte[] PrivateData, ref DataRow row)
         {
+            bool compress = PrivateData != null && m_CompressBlobAt >= 0 && PrivateData.Length > m_CompressBlobAt;
+            row["PrivateData"] = PrivateData == null ? (object)DBNull.Value : compress ? Compression.Compress(PrivateData) : PrivateData;
+            row["CompressedPrivateBlob"] = compress;
         }
 
         /// <summary>
@@ -483,8 +730,9 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static Guid GetDataAsGuid(object o)
         {
-            // new Guid() is Guid.Empty, so as shown every input converts to the empty GUID.
-            return new Guid();
+            if (o == null || o is DBNull)
+                return Guid.Empty;
+            return o is Guid ? (Guid)o : o is byte[] ? new Guid((byte[])o) : new Guid(o.ToString());
         }
 
         /// <summary>
@@ -494,7 +742,7 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static byte[] GetDataAsByteArray(object o)
         {
-            return null;
+            return o as byte[];
         }
 
 
@@ -505,7 +753,7 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static string GetDataAsString(object o)
         {
-            return null;
+            return GetDataAsString(o, null);
         }
 
         /// <summary>
@@ -516,7 +764,9 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static string GetDataAsString(object o, string df)
         {
-            return null;
+            if (o == null || o is DBNull)
+                return df;
+            return Convert.ToString(o, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -527,8 +777,9 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static int GetDataAsInt(object o, int defaultValue)
         {
-            // As shown, returns 0 rather than defaultValue.
-            return 0;
+            if (o == null || o is DBNull)
+                return defaultValue;
+            return Convert.ToInt32(o, System.Globalization.CultureInfo.InvariantCulture);
         }
 
 
@@ -539,7 +790,7 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static int GetDataAsInt(object o)
         {
-            return 0;
+            return GetDataAsInt(o, 0);
         }
 
         /// <summary>
@@ -550,7 +801,9 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static short GetDataAsShort(object o, short defaultValue)
         {
-            return 0;
+            if (o == null || o is DBNull)
+                return defaultValue;
+            return Convert.ToInt16(o, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -560,7 +813,7 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static short GetDataAsShort(object o)
         {
-            return 0;
+            return GetDataAsShort(o, 0);
         }
 
         /// <summary>
@@ -571,7 +824,9 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static DateTime GetDataAsDateTime(object o, DateTime defaultValue)
         {
-            return new DateTime();
+            if (o == null || o is DBNull)
+                return defaultValue;
+            return Convert.ToDateTime(o, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -581,12 +836,14 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static DateTime GetDataAsDateTime(object o)
         {
-            return new DateTime();
+            return GetDataAsDateTime(o, DateTime.MinValue);
         }
 
         private static bool GetDataAsBoolean(object o)
         {
-            return true;
+            if (o == null || o is DBNull)
+                return false;
+            return Convert.ToBoolean(o, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -597,8 +854,10 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static object GetSQLData(string s)
         {
-            // Returns object, so a string can map to DBNull or a typed SQL value.
-            return null;
+            // Returns object, so a missing string maps to DBNull.
+            if (s == null)
+                return DBNull.Value;
+            return s;
         }
 
         /// <summary>
@@ -609,8 +868,99 @@ namespace Noah4_Nha_importer
         /// <returns></returns>
         private static object GetSQLData(DateTime dt)
         {
-            return null;
+            return ToSqlDateTime(dt);
         }
 
+        #region Commands
+        /// <summary>
+        /// The Noah tables the importer works on (PutInDatabaseAndOwner prefixes these).
+        /// </summary>
+        private static readonly string[] Tables =
+        {
+            "ActionReferences", "Actions", "Session", "PatientSetup", "PatientComments", "PatientData", "PatientIdentification", "Patients", "Users"
+        };
+
+        /// <summary>
+        /// The Patients columns, each the Noah4Patient field of the same name.
+        /// </summary>
+        private static readonly string[] PatientColumns =
+        {
+            "PatientGUID", "PatientNo", "FirstName", "LastName", "MiddleName", "Salutation", "Title", "Address1", "Address2", "Address3",
+            "Province", "Zip", "City", "Country", "HomePhone", "WorkPhone", cszAlpha8ColName, "SSNumber", "EMail", cszAlpha1ColName,
+            cszAlpha3ColName, cszAlpha5ColName, cszAlpha6ColName, "Other1", "Other2", "BirthDate", "Gender", "CreateDate", "UserID",
+            "ActivePatient", "BackEndSystemPatientId", "LastModifiedDate"
+        };
+
+        /// <summary>
+        /// The Actions columns the adapter writes (all but the ID).
+        /// </summary>
+        private static readonly string[] ActionColumns =
+        {
+            "SessionID", "CreateDate", "LastModifiedDate", "UserID", "ModuleID", "DevTypeCode", "DataTypeCode", "DataFmtCodeStd",
+            "DataFmtCodePriv", "Description", "PublicData", "PrivateData", "Removed", "Hidden", "ActionGroup", "IsArchived",
+            "CompressedPublicBlob", "CompressedPrivateBlob", "ActionGUID", "UserGUID", "ActionGroupGUID"
+        };
+
+        private static Noah4Action CreateActionFromDataRow(DataRow dr)
+        {
+            byte[] publicData = null, privateData = null;
+            GetPublicActionData(ref publicData, ref dr);
+            GetPrivateActionData(ref privateData, dr);
+            return new Noah4Action
+            {
+                ID = GetDataAsInt(dr[cszActionIDColName]),
+                SessionID = GetDataAsInt(dr["SessionID"]),
+                CreateDate = GetDataAsDateTime(dr["CreateDate"]),
+                LastModifiedDate = GetDataAsDateTime(dr["LastModifiedDate"]),
+                UserID = GetDataAsInt(dr["UserID"]),
+                ModuleID = GetDataAsInt(dr["ModuleID"]),
+                DevTypeCode = GetDataAsShort(dr["DevTypeCode"]),
+                DataTypeCode = GetDataAsShort(dr["DataTypeCode"]),
+                DataFmtCodeStd = GetDataAsShort(dr["DataFmtCodeStd"]),
+                DataFmtCodePriv = GetDataAsShort(dr["DataFmtCodePriv"]),
+                Description = GetDataAsString(dr["Description"], ""),
+                Removed = GetDataAsBoolean(dr["Removed"]),
+                Hidden = GetDataAsBoolean(dr["Hidden"]),
+                ActionGroup = GetDataAsDateTime(dr["ActionGroup"]),
+                IsArchived = GetDataAsBoolean(dr["IsArchived"]),
+                PublicData = publicData,
+                PrivateData = privateData
+            };
+        }
+
+        /// <summary>
+        /// A command with parameters given as name, value pairs; the tables named with the
+        /// database and owner.
+        /// </summary>
+        private SqlCommand Command(string sql, object[] args)
+        {
+            SqlCommand cmd = new SqlCommand(PutInDatabaseAndOwner(sql), m_Connection);
+            cmd.CommandTimeout = m_CommandTimeout;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+                cmd.Parameters.AddWithValue((string)args[i], args[i + 1] ?? DBNull.Value);
+            return cmd;
+        }
+
+        private int Execute(string sql, params object[] args)
+        {
+            using (SqlCommand cmd = Command(sql, args))
+                return cmd.ExecuteNonQuery();
+        }
+
+        private object Scalar(string sql, params object[] args)
+        {
+            using (SqlCommand cmd = Command(sql, args))
+                return cmd.ExecuteScalar();
+        }
+
+        private DataTable Fill(string sql, params object[] args)
+        {
+            DataTable t = new DataTable();
+            using (SqlCommand cmd = Command(sql, args))
+            using (SqlDataAdapter da = new SqlDataAdapter(cmd))
+                da.Fill(t);
+            return t;
+        }
+        #endregion
     } // NoahDatabase
 } // Noah4_Nha_importer

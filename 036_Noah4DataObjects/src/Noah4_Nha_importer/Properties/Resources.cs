@@ -19,7 +19,9 @@ namespace Noah4_Nha_importer.Properties
         {
             get
             {
-                return null;
+                if (object.ReferenceEquals(resourceMan, null))
+                    resourceMan = new global::System.Resources.ResourceManager("Noah4_Nha_importer.Properties.Resources", typeof(Resources).Assembly);
+                return resourceMan;
             }
         }
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -28,13 +30,13 @@ namespace Noah4_Nha_importer.Properties
             // A null culture makes resource lookups use the current UI culture of the thread.
             get
             {
-                return null;
+                return resourceCulture;
             }
             // Setting the culture changes lookups for the whole application, because the field
             // behind it is static.
             set
             {
-
+                resourceCulture = value;
             }
         }
     }

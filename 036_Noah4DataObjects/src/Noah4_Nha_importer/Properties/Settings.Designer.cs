@@ -13,7 +13,7 @@ namespace Noah4_Nha_importer.Properties
         {
             get
             {
-                return null;
+                return defaultInstance;
             }
         }
 
@@ -25,7 +25,7 @@ namespace Noah4_Nha_importer.Properties
         {
             get
             {
-                return null;
+                return ((string)(this["NOAHDatabaseCoreConnectionString"]));
             }
         }
 
@@ -37,7 +37,7 @@ namespace Noah4_Nha_importer.Properties
         {
             get
             {
-                return null;
+                return ((string)(this["NOAHSystemConnectionString"]));
             }
         }
 
@@ -49,7 +49,7 @@ namespace Noah4_Nha_importer.Properties
         {
             get
             {
-                return null;
+                return ((string)(this["NOAHDatabaseCoreSqlCompactConnectionString"]));
             }
         }
     }
