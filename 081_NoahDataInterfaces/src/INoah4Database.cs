@@ -175,6 +175,18 @@ namespace NoahDataInterfaces
     }
 
     /// <summary>
+    /// The users of the Noah database as the system commands (NoahSystemCS) list and write them:
+    /// Noah4User.Rights holds the user's RoleID, Password the stored server hash (069 PasswordHash).
+    /// The database plug-in implements it beside INoah4Database.
+    /// </summary>
+    public interface INoah4UserDatabase
+    {
+        Noah4User[] GetUsers();
+        /// <summary>Adds the user (ID 0) or writes all its fields; the login name is unique.</summary>
+        void PutUser(Noah4User user);
+    }
+
+    /// <summary>
     /// The server's configuration database; engine commands (Noah4EngineCommand) pass through
     /// HandleNoahEngineDataObject and come back with their result.
     /// </summary>

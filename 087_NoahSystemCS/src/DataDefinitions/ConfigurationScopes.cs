@@ -1,0 +1,19 @@
+namespace NoahSystemCS.DataDefinitions
+{
+    /// <summary>
+    /// The scopes of the configuration database (040) the system commands keep their settings in;
+    /// each holds properties (Noah4ConfigurationDataByPropertyValue), values as XML where they are
+    /// objects.
+    /// </summary>
+    public static class ConfigurationScopes
+    {
+        /// <summary>Property "Roles": the user levels (Noah4UserRole[]).</summary>
+        public const string UserRoles = "NoahUserRoles";
+        /// <summary>Property "LoginSystemInf": the login settings (Noah4LoginSystemInf without users and roles).</summary>
+        public const string LoginSystemInf = "LoginSystemInf";
+        /// <summary>Followed by the LoginProvider; one property a user ID, its keys (string[]).</summary>
+        public const string SingleSignOnID = "SingleSignOnID_";
+        /// <summary>Property "Guid": the identifier of the PC the database service runs on.</summary>
+        public const string PcIdentifier = "PcIdentifier";
+    }
+}

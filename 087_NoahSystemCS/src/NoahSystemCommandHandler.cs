@@ -1,0 +1,426 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using log4net;
+using NoahDataInterfaces;
+using NoahDataObjects;
+using NoahSystemCS.DataDefinitions;
+using NoahSystemCS_SharedLib;
+using Action = NoahDataObjects.Action;
+
+namespace NoahSystemCS
+{
+    /// <summary>
+    /// Answers the Noah4SystemCommands that applications send through
+    /// INoahClient.HandleNoahDataWrapper and the server core hands on: over the database plug-in's
+    /// facade (INoah4Database; its users through INoah4UserDatabase) and the configuration database
+    /// (INoah4CfgDatabase). The answer replaces the command object, except for GetActionsForPatient,
+    /// whose callers read the command back with its Data filled. A command not answered here is
+    /// replaced by DatabaseNotification.DataObjectUnknown, as a database layer answers an object it
+    /// does not handle. A deleted patient and a configuration write are announced through notify
+    /// unless SkipSendEvent is set; SendNotificationToAll hands its notification on in any case.
+    /// Data and answer of each command:
+    /// users: ValidateUser Noah4ValidateUser, Noah4ValidateUserReply; GetUsers none, Noah4User[];
+    /// GetUser user ID, Noah4User (null: none); PutUser Noah4User (ID 0 adds, a null Password keeps
+    /// the stored one), the user's ID; GetUserIdFromUserInitials initials, user ID (0: none);
+    /// GetRoles / GetDefaultRoles none, Noah4UserRole[]; GetRole RoleID, Noah4UserRole;
+    /// GetRoleFromUserID user ID, Noah4UserRole; PutRole Noah4UserRole[]; GetLoginSystemInf none,
+    /// Noah4LoginSystemInf; SetLoginSystemInf Noah4LoginSystemInf; GetSingleSignOnID
+    /// Noah4ManageSingleSignOnID, string[]; ManageSingleSignOnID Noah4ManageSingleSignOnID (the keys
+    /// replace the stored ones, DeleteID removes them).
+    /// patients: GetPatient patient ID or GUID, Noah4Patient; PutPatient Noah4Patient, Noah4Patient
+    /// as stored; DeletePatient patient ID; GetPatients Noah4GetPatients, Noah4Patient[];
+    /// GetPatientsCount Noah4GetPatients, int; GetPatientIdsByPatientFirstLastName { first, last },
+    /// int[]; GetPatientNumbering none, bool (automatic numbering).
+    /// sessions and actions: GetNoah4SessionsForPatient patient ID, Noah4Session[];
+    /// GetPutNoah4Session Noah4Session, Noah4Session as stored; GetNoah4ActionsForSession session ID,
+    /// Noah4Action[] with data; GetNoah4ActionsInclusiveFastViewsForSession the same with fast views;
+    /// GetNoah4Action action ID, Noah4Action; PutNoah4Action / PutNoah4ActionNHAXImport Noah4Action,
+    /// Noah4Action as stored; GetActionRefsForAction action ID, int[]; PutActionRefsForAction
+    /// Noah4ActionRefs; GetActionsForPatient Noah4PatientActions (DataTypes "(1,129)" or null for all),
+    /// the command with the actions; GetActionIDsWithFastView int[], the IDs that have a fast view;
+    /// PurgeActions int[] (the removed actions lose their archived versions, references and fast view).
+    /// configuration: GetConfigurationData, PutConfigurationDataByPropertyValue,
+    /// DeleteConfigurationDatabyScope, GetAllConfigurationDataByScope as the engine command of the
+    /// same name (Noah4ConfigurationDataByPropertyValue, Noah4ConfigurationDataByPropertyValue[]);
+    /// GetPcIdentifier none, string. SendNotificationToAll Noah4Notification.
+    /// </summary>
+    public class NoahSystemCommandHandler
+    {
+        private static readonly ILog log = LogManager.GetLogger(typeof(NoahSystemCommandHandler));
+
+        private readonly INoah4Database db;
+        private readonly INoah4CfgDatabase cfg;
+        private readonly object callContext;
+        private readonly System.Action<Noah4Notification> notify;
+
+        private NoahSystemCommandHandler(INoah4Database db, INoah4CfgDatabase cfg, object callContext, System.Action<Noah4Notification> notify)
+        {
+            this.db = db;
+            this.cfg = cfg;
+            this.callContext = callContext;
+            this.notify = notify;
+        }
+
+        /// <summary>
+        /// Answers the Noah4SystemCommand in command; the answer replaces it. Faults of the databases
+        /// reach the caller as their exceptions.
+        /// </summary>
+        public static void Handle(INoah4Database db, INoah4CfgDatabase cfg, object callContext, ref object command, System.Action<Noah4Notification> notify)
+        {
+            command = new NoahSystemCommandHandler(db, cfg, callContext, notify).Answer((Noah4SystemCommand)command);
+        }
+
+        private object Answer(Noah4SystemCommand cmd)
+        {
+            object data = cmd.Data;
+            switch (cmd.Command)
+            {
+                case Noah4SystemCommandEnum.ValidateUser:
+                    return ValidateUser((Noah4ValidateUser)data);
+                case Noah4SystemCommandEnum.GetUsers:
+                    return Users.GetUsers();
+                case Noah4SystemCommandEnum.GetUser:
+                    return FindUser((int)data);
+                case Noah4SystemCommandEnum.PutUser:
+                    return PutUser((Noah4User)data);
+                case Noah4SystemCommandEnum.GetUserIdFromUserInitials:
+                    {
+                        Noah4User user = Users.GetUsers().FirstOrDefault(u => u.Initials == (string)data);
+                        return user == null ? 0 : user.ID;
+                    }
+                case Noah4SystemCommandEnum.GetRoles:
+                    return GetRoles();
+                case Noah4SystemCommandEnum.GetDefaultRoles:
+                    return Util.DefaultUserRoles;
+                case Noah4SystemCommandEnum.GetRole:
+                    return GetRole((RoleID)data);
+                case Noah4SystemCommandEnum.GetRoleFromUserID:
+                    {
+                        Noah4User user = FindUser((int)data);
+                        return user == null ? null : GetRole((RoleID)user.Rights);
+                    }
+                case Noah4SystemCommandEnum.PutRole:
+                    PutSetting(ConfigurationScopes.UserRoles, "Roles", (Noah4UserRole[])data);
+                    return null;
+                case Noah4SystemCommandEnum.GetLoginSystemInf:
+                    return GetSetting<Noah4LoginSystemInf>(ConfigurationScopes.LoginSystemInf, "LoginSystemInf") ?? new Noah4LoginSystemInf();
+                case Noah4SystemCommandEnum.SetLoginSystemInf:
+                    PutSetting(ConfigurationScopes.LoginSystemInf, "LoginSystemInf", Util.FromNoah4LoginSystemInf((Noah4LoginSystemInf)data));
+                    return null;
+                case Noah4SystemCommandEnum.GetSingleSignOnID:
+                    {
+                        Noah4ManageSingleSignOnID sso = (Noah4ManageSingleSignOnID)data;
+                        return GetSetting<string[]>(ConfigurationScopes.SingleSignOnID + sso.LoginProvider, sso.UserID.ToString()) ?? new string[0];
+                    }
+                case Noah4SystemCommandEnum.ManageSingleSignOnID:
+                    {
+                        Noah4ManageSingleSignOnID sso = (Noah4ManageSingleSignOnID)data;
+                        PutSetting(ConfigurationScopes.SingleSignOnID + sso.LoginProvider, sso.UserID.ToString(), sso.DeleteID ? new string[0] : sso.ProviderKeys ?? new string[0]);
+                        return null;
+                    }
+
+                case Noah4SystemCommandEnum.GetPatient:
+                    return ToNoah4Patient(data is Guid ? db.GetPatient((Guid)data, callContext) : db.GetPatient((int)data, callContext));
+                case Noah4SystemCommandEnum.PutPatient:
+                    return ToNoah4Patient(db.PutPatient(ToPatient((Noah4Patient)data), callContext));
+                case Noah4SystemCommandEnum.DeletePatient:
+                    db.DeletePatient((int)data, callContext);
+                    Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.PatientDeleted, PatientID = (int)data });
+                    return null;
+                case Noah4SystemCommandEnum.GetPatients:
+                    return GetPatients((Noah4GetPatients)data);
+                case Noah4SystemCommandEnum.GetPatientsCount:
+                    {
+                        int? total = null;
+                        db.GetPatients(SearchText(data as Noah4GetPatients), 1, 1, ref total, callContext);
+                        return total ?? 0;
+                    }
+                case Noah4SystemCommandEnum.GetPatientIdsByPatientFirstLastName:
+                    {
+                        string[] name = (string[])data;
+                        int? total = null;
+                        return db.GetPatients(name[0] + " " + name[1], 1, int.MaxValue, ref total, callContext)
+                            .Where(p => string.Equals(p.firstName, name[0], StringComparison.OrdinalIgnoreCase) && string.Equals(p.lastName, name[1], StringComparison.OrdinalIgnoreCase))
+                            .Select(p => p.patientID).ToArray();
+                    }
+                case Noah4SystemCommandEnum.GetPatientNumbering:
+                    return db.AutomaticPatientNumbering;
+
+                case Noah4SystemCommandEnum.GetNoah4SessionsForPatient:
+                    return db.GetSessions((int)data, callContext).Select(s => new Noah4Session { ID = s.Id, PatientID = s.PatientId }).ToArray();
+                case Noah4SystemCommandEnum.GetPutNoah4Session:
+                    {
+                        Noah4Session n = (Noah4Session)data;
+                        Session session = new Session { Id = n.ID, PatientId = n.PatientID };
+                        db.PutSession(ref session, callContext);
+                        n.ID = session.Id;
+                        return n;
+                    }
+                case Noah4SystemCommandEnum.GetNoah4ActionsForSession:
+                    return db.GetActions((int)data, callContext).Select(a => WithData(ToNoah4Action(a), false)).ToArray();
+                case Noah4SystemCommandEnum.GetNoah4ActionsInclusiveFastViewsForSession:
+                    return db.GetActions((int)data, callContext).Select(a => WithData(ToNoah4Action(a), true)).ToArray();
+                case Noah4SystemCommandEnum.GetNoah4Action:
+                    return ToNoah4Action(db.GetAction((int)data, callContext));
+                case Noah4SystemCommandEnum.PutNoah4Action:
+                case Noah4SystemCommandEnum.PutNoah4ActionNHAXImport:
+                    return PutAction((Noah4Action)data);
+                case Noah4SystemCommandEnum.GetActionRefsForAction:
+                    return db.GetActionReferences((int)data, callContext);
+                case Noah4SystemCommandEnum.PutActionRefsForAction:
+                    {
+                        // Without DeleteExisting the references are added to those stored.
+                        Noah4ActionRefs refs = (Noah4ActionRefs)data;
+                        int[] references = refs.ActionRefs ?? new int[0];
+                        if (!refs.DeleteExisting)
+                            references = (db.GetActionReferences(refs.ActionID, callContext) ?? new int[0]).Union(references).ToArray();
+                        db.PutActionReferences(refs.ActionID, references, callContext);
+                        return null;
+                    }
+                case Noah4SystemCommandEnum.GetActionsForPatient:
+                    {
+                        Noah4PatientActions pa = (Noah4PatientActions)data;
+                        int[] types = pa.DataTypes == null ? null : pa.DataTypes.Split(new[] { '(', ',', ')', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+                        pa.Actions = types != null && types.Length == 0 ? new Noah4Action[0]
+                            : db.GetActions(pa.PatientID, new ActionFilter { DataTypes = types }, callContext).Select(a => WithData(ToNoah4Action(a), false)).ToArray();
+                        cmd.Data = pa;
+                        return cmd;
+                    }
+                case Noah4SystemCommandEnum.GetActionIDsWithFastView:
+                    return ((int[])data).Where(id => { FastView fastView; db.GetFastView(id, out fastView, callContext); return fastView != null; }).ToArray();
+                case Noah4SystemCommandEnum.PurgeActions:
+                    foreach (int id in (int[])data)
+                    {
+                        db.DeleteArchivedActions(id, callContext);
+                        db.DeleteActionReferences(id, callContext);
+                        db.DeleteFastView(id, callContext);
+                    }
+                    return null;
+
+                case Noah4SystemCommandEnum.GetConfigurationData:
+                    return Engine(Noah4EngineCommandEnum.GetConfigurationData, data);
+                case Noah4SystemCommandEnum.GetAllConfigurationDataByScope:
+                    return Engine(Noah4EngineCommandEnum.GetAllConfigurationDataByScope, data);
+                case Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue:
+                    Engine(Noah4EngineCommandEnum.PutConfigurationDataByPropertyValue, data);
+                    Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.NoahCfgValuesAdded });
+                    return null;
+                case Noah4SystemCommandEnum.DeleteConfigurationDatabyScope:
+                    Engine(Noah4EngineCommandEnum.DeleteConfigurationDatabyScope, data);
+                    Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.NoahCfgValuesAdded });
+                    return null;
+                case Noah4SystemCommandEnum.GetPcIdentifier:
+                    {
+                        // Made the first time it is asked for, then kept.
+                        string id = GetSetting<string>(ConfigurationScopes.PcIdentifier, "Guid");
+                        if (id == null)
+                        {
+                            id = Guid.NewGuid().ToString();
+                            PutSetting(ConfigurationScopes.PcIdentifier, "Guid", id);
+                        }
+                        return id;
+                    }
+
+                case Noah4SystemCommandEnum.SendNotificationToAll:
+                    if (notify != null)
+                        notify((Noah4Notification)data);
+                    return null;
+
+                default:
+                    log.WarnFormat("NoahSystemCommandHandler: {0} is not answered here", cmd.Command);
+                    return DatabaseNotification.DataObjectUnknown;
+            }
+        }
+
+        private void Notify(Noah4SystemCommand cmd, Noah4Notification notification)
+        {
+            if (notify != null && !cmd.SkipSendEvent)
+                notify(notification);
+        }
+
+        #region Users and login
+        private INoah4UserDatabase Users
+        {
+            get
+            {
+                INoah4UserDatabase users = db as INoah4UserDatabase;
+                if (users == null)
+                    throw new NotSupportedException("The database plug-in keeps no user list (INoah4UserDatabase)");
+                return users;
+            }
+        }
+
+        private Noah4User FindUser(int userID)
+        {
+            return Users.GetUsers().FirstOrDefault(u => u.ID == userID);
+        }
+
+        /// <summary>
+        /// An active user of the name; with ValidatePassword his password must match the client
+        /// hash sent (a user without a password signs in with an empty one).
+        /// </summary>
+        private Noah4ValidateUserReply ValidateUser(Noah4ValidateUser login)
+        {
+            Noah4User user = Users.GetUsers().FirstOrDefault(u => string.Equals(u.UserName, login.UserName, StringComparison.OrdinalIgnoreCase));
+            bool valid = user != null && user.UserActive && (!login.ValidatePassword
+                || (string.IsNullOrEmpty(user.Password) ? login.PasswordClientHash == PasswordHash.CreateClientHash("")
+                    : login.PasswordClientHash != null && PasswordHash.ValidatePassword(login.PasswordClientHash, user.Password)));
+            return new Noah4ValidateUserReply { Result = valid ? ValidateUserResult.Success : ValidateUserResult.Failure, User = valid ? user : null };
+        }
+
+        /// <summary>
+        /// A null password keeps the stored one; a new one dates the change. Returns the user's ID.
+        /// </summary>
+        private int PutUser(Noah4User user)
+        {
+            Noah4User stored = user.ID == 0 ? null : FindUser(user.ID);
+            if (user.Password == null)
+                user.Password = stored == null ? null : stored.Password;
+            else if (stored == null || stored.Password != user.Password)
+                user.LastChangedPswd = DateTime.Now;
+            Users.PutUser(user);
+            return user.ID != 0 ? user.ID : Users.GetUsers().First(u => u.UserName == user.UserName).ID;
+        }
+
+        /// <summary>
+        /// The user levels as stored, else the defaults.
+        /// </summary>
+        private Noah4UserRole[] GetRoles()
+        {
+            return GetSetting<Noah4UserRole[]>(ConfigurationScopes.UserRoles, "Roles") ?? Util.DefaultUserRoles;
+        }
+
+        private Noah4UserRole GetRole(RoleID roleID)
+        {
+            return GetRoles().FirstOrDefault(r => r.RoleID == roleID);
+        }
+        #endregion
+
+        #region Patients, sessions and actions
+        /// <summary>
+        /// The conversion of 069's Util, with the stored GUID, title and state kept; null for none.
+        /// </summary>
+        private static Noah4Patient ToNoah4Patient(Patient patient)
+        {
+            if (patient == null)
+                return null;
+            Noah4Patient p = Util.CreateNoah4PatientObjectFromPatientObject(patient, patient.userID);
+            p.PatientGUID = patient.patientGuid;
+            p.Title = patient.title;
+            p.ActivePatient = patient.Active;
+            return p;
+        }
+
+        private static Patient ToPatient(Noah4Patient n)
+        {
+            Patient p = Util.CreatePatientFronNoah4Patientobject(n);
+            p.patientGuid = n.PatientGUID;
+            p.title = n.Title;
+            p.Active = n.ActivePatient;
+            p.userID = n.UserID;
+            return p;
+        }
+
+        private static string SearchText(Noah4GetPatients query)
+        {
+            return query == null || query.Search == null ? null : query.Search.SearchString;
+        }
+
+        /// <summary>
+        /// A page of the patients the search finds; with InIDs, of those patients (that match the
+        /// search, when there is one), pages counted from 0 and page size 0 for all.
+        /// </summary>
+        private Noah4Patient[] GetPatients(Noah4GetPatients query)
+        {
+            string search = SearchText(query);
+            int? total = null;
+            IEnumerable<Patient> patients;
+            if (query.InIDs != null && query.InIDs.Length > 0)
+            {
+                patients = search == null ? query.InIDs.Select(id => db.GetPatient(id, callContext))
+                    : db.GetPatients(search, 1, int.MaxValue, ref total, callContext).Where(p => query.InIDs.Contains(p.patientID));
+                if (query.PageSize > 0)
+                    patients = patients.Skip(query.Page * query.PageSize).Take(query.PageSize);
+            }
+            else
+            {
+                patients = db.GetPatients(search, query.Page, query.PageSize, ref total, callContext);
+            }
+            return patients.Select(ToNoah4Patient).ToArray();
+        }
+
+        private static Noah4Action ToNoah4Action(Action action)
+        {
+            return new Noah4Action
+            {
+                ID = action.actionId, SessionID = action.sessionId, UserID = action.userId, ModuleID = action.moduleId, DataTypeCode = (short)action.opcode,
+                Description = action.name, CreateDate = action.actionDate, LastModifiedDate = action.actionTime, Removed = action.deleted, IsArchived = action.archived,
+                PublicBlob = action.publicData, PrivateBlob = action.privateData
+            };
+        }
+
+        private Noah4Action WithData(Noah4Action action, bool withFastView)
+        {
+            db.GetActionData(action.ID, out action.PublicBlob, out action.PrivateBlob, callContext);
+            if (withFastView)
+                db.GetFastView(action.ID, out action.FastView, callContext);
+            return action;
+        }
+
+        /// <summary>
+        /// The action comes back with the ID and dates it was stored with.
+        /// </summary>
+        private Noah4Action PutAction(Noah4Action n)
+        {
+            Action action = new Action
+            {
+                actionId = n.ID, sessionId = n.SessionID, userId = n.UserID, moduleId = n.ModuleID, opcode = n.DataTypeCode, name = n.Description,
+                actionDate = n.CreateDate, actionTime = n.LastModifiedDate, deleted = n.Removed, archived = n.IsArchived
+            };
+            db.PutAction(ref action, n.PublicBlob, n.PrivateBlob, n.FastView, callContext);
+            n.ID = action.actionId;
+            n.CreateDate = action.actionDate;
+            n.LastModifiedDate = action.actionTime;
+            return n;
+        }
+        #endregion
+
+        #region Configuration
+        /// <summary>
+        /// An engine command of the configuration database; the member of the same name, never the
+        /// same value.
+        /// </summary>
+        private object Engine(Noah4EngineCommandEnum command, object data)
+        {
+            object o = new Noah4EngineCommand { Command = command, Data = data };
+            cfg.HandleNoahEngineDataObject(ref o);
+            return o;
+        }
+
+        /// <summary>
+        /// The property of the scope as XML of T; null when it is not stored.
+        /// </summary>
+        private T GetSetting<T>(string scope, string property) where T : class
+        {
+            Noah4ConfigurationDataByPropertyValue[] values = Engine(Noah4EngineCommandEnum.GetAllConfigurationDataByScope, new Noah4ConfigurationDataByPropertyValue { Scope = scope }) as Noah4ConfigurationDataByPropertyValue[];
+            Noah4ConfigurationDataByPropertyValue value = values == null ? null : values.FirstOrDefault(v => v.Property == property);
+            if (value == null || value.Value == null)
+                return null;
+            using (StringReader reader = new StringReader(value.Value))
+                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
+        }
+
+        private void PutSetting<T>(string scope, string property, T setting)
+        {
+            using (StringWriter writer = new StringWriter())
+            {
+                new XmlSerializer(typeof(T)).Serialize(writer, setting);
+                Engine(Noah4EngineCommandEnum.PutConfigurationDataByPropertyValue, new Noah4ConfigurationDataByPropertyValue { Scope = scope, Property = property, Value = writer.ToString() });
+            }
+        }
+        #endregion
+    }
+}

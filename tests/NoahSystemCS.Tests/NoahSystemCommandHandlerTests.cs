@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using CoreUtil;
+using NoahCfgDatabaseInterface;
+using NoahDataInterfaces;
+using NoahDataObjects;
+using NoahSystemCS_SharedLib;
+using Xunit;
+using Action = NoahDataObjects.Action;
+
+namespace NoahSystemCS.Tests
+{
+    /// <summary>
+    /// The server's settings (and with them the configuration database) in a temp folder.
+    /// </summary>
+    public class CfgDatabaseFolder : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "NoahSystemCS.Tests." + Guid.NewGuid().ToString("N"));
+
+        public CfgDatabaseFolder()
+        {
+            typeof(ServerSettings).GetField("SettingsPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Folder);
+            typeof(ServerSettings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    /// <summary>
+    /// A database plug-in (with or without its user list) whose calls the test answers by method
+    /// name; ref and out arguments are set in the argument array (Mono's proxies pass no nullable
+    /// one back, so the search count of GetPatients stays unset).
+    /// </summary>
+    public class FakeDatabase : RealProxy, IRemotingTypeInfo
+    {
+        public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
+        private readonly bool withUsers;
+
+        public FakeDatabase(bool withUsers = true) : base(typeof(INoah4Database))
+        {
+            this.withUsers = withUsers;
+        }
+
+        public INoah4Database Database
+        {
+            get { return (INoah4Database)GetTransparentProxy(); }
+        }
+
+        public string TypeName { get; set; }
+
+        public bool CanCastTo(Type fromType, object o)
+        {
+            return fromType == typeof(INoah4Database) || (withUsers && fromType == typeof(INoah4UserDatabase));
+        }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            object[] args = call.Args;
+            Type type = ((MethodInfo)call.MethodBase).ReturnType;
+            Func<object[], object> answer;
+            object result = Answers.TryGetValue(call.MethodName, out answer) ? answer(args) : null;
+            result = type == typeof(void) ? null : result ?? (type.IsValueType ? Activator.CreateInstance(type) : null);
+            return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+        }
+    }
+
+    public class NoahSystemCommandHandlerTests : IClassFixture<CfgDatabaseFolder>
+    {
+        private readonly INoah4CfgDatabase cfg = new NoahCfgDatabaseIF();
+        private readonly FakeDatabase fake = new FakeDatabase();
+        private readonly List<Noah4Notification> notified = new List<Noah4Notification>();
+
+        public NoahSystemCommandHandlerTests(CfgDatabaseFolder folder)
+        {
+        }
+
+        /// <summary>
+        /// One command as an application sends it; the server's answer in its place.
+        /// </summary>
+        private object Run(Noah4SystemCommandEnum command, object data, bool skipSendEvent = false)
+        {
+            object o = new Noah4SystemCommand { Command = command, Data = data, SkipSendEvent = skipSendEvent };
+            NoahSystemCommandHandler.Handle(fake.Database, cfg, null, ref o, notified.Add);
+            return o;
+        }
+
+        private Noah4ValidateUserReply Login(string userName, string password)
+        {
+            return (Noah4ValidateUserReply)Run(Noah4SystemCommandEnum.ValidateUser,
+                new Noah4ValidateUser { UserName = userName, ValidatePassword = true, PasswordClientHash = PasswordHash.CreateClientHash(password) });
+        }
+
+        [Fact]
+        public void UsersAreWrittenAndALoginNeedsTheRightPasswordOfAnActiveUser()
+        {
+            var users = new List<Noah4User>();
+            fake.Answers["GetUsers"] = a => users.ToArray();
+            fake.Answers["PutUser"] = a =>
+            {
+                var u = (Noah4User)a[0];
+                users.RemoveAll(x => x.ID == u.ID);
+                u.ID = u.ID == 0 ? users.Count + 1 : u.ID;
+                users.Add(u);
+                return null;
+            };
+
+            // A new password arrives as the server hash of its client hash (UserManager's User.ToNoah4User).
+            int id = (int)Run(Noah4SystemCommandEnum.PutUser, new Noah4User { UserName = "ann", Initials = "AL", Rights = (int)RoleID.Level1, UserActive = true,
+                Password = PasswordHash.CreateServerHash(PasswordHash.CreateClientHash("Secret12")) });
+
+            Assert.Equal(1, id);
+            Assert.Equal(id, Run(Noah4SystemCommandEnum.GetUserIdFromUserInitials, "AL"));
+            Assert.Equal(0, Run(Noah4SystemCommandEnum.GetUserIdFromUserInitials, "XX"));
+            Noah4ValidateUserReply reply = Login("ANN", "Secret12");
+            Assert.Equal(ValidateUserResult.Success, reply.Result);
+            Assert.Equal(id, reply.User.ID);
+            reply = Login("ann", "Secret13");
+            Assert.Equal(ValidateUserResult.Failure, reply.Result);
+            Assert.Null(reply.User);
+
+            // Written again without a password, the stored one stays; an inactive user is refused.
+            Run(Noah4SystemCommandEnum.PutUser, new Noah4User { ID = id, UserName = "ann", UserActive = false });
+            Assert.True(PasswordHash.ValidatePassword(PasswordHash.CreateClientHash("Secret12"), ((Noah4User)Run(Noah4SystemCommandEnum.GetUser, id)).Password));
+            Assert.Equal(ValidateUserResult.Failure, Login("ann", "Secret12").Result);
+            Assert.Null(Run(Noah4SystemCommandEnum.GetUser, 99));
+        }
+
+        [Fact]
+        public void RolesLoginSettingsSignOnIDsAndThePcIdentifierAreKeptInTheConfigurationDatabase()
+        {
+            fake.Answers["GetUsers"] = a => new[] { new Noah4User { ID = 3, UserName = "bob", Rights = (int)RoleID.Level2 } };
+
+            Assert.Equal(Util.DefaultUserRoles, Run(Noah4SystemCommandEnum.GetRoles, null));
+            Noah4UserRole[] roles = Util.DefaultUserRoles.Select(r => new Noah4UserRole { RoleID = r.RoleID, Name = r.RoleID + " level", Rights = r.Rights }).ToArray();
+            roles[2].Rights |= UserRights.DeleteData;
+            Run(Noah4SystemCommandEnum.PutRole, roles);
+            Noah4UserRole role = (Noah4UserRole)Run(Noah4SystemCommandEnum.GetRoleFromUserID, 3);
+            Assert.Equal("Level2 level", role.Name);
+            Assert.True(role.Rights.HasFlag(UserRights.DeleteData));
+            Assert.Equal("Administrator level", ((Noah4UserRole)Run(Noah4SystemCommandEnum.GetRole, RoleID.Administrator)).Name);
+            Assert.Same(Util.DefaultUserRoles, Run(Noah4SystemCommandEnum.GetDefaultRoles, null));
+
+            Run(Noah4SystemCommandEnum.SetLoginSystemInf, new Noah4LoginSystemInf { LoginSystemEnabled = true, PasswordExpiresAfter = 30, OpenIDAuthority = "authority", NoahUsers = new Noah4User[1] });
+            Noah4LoginSystemInf inf = (Noah4LoginSystemInf)Run(Noah4SystemCommandEnum.GetLoginSystemInf, null);
+            Assert.Equal(new object[] { true, 30, "authority", null }, new object[] { inf.LoginSystemEnabled, inf.PasswordExpiresAfter, inf.OpenIDAuthority, inf.NoahUsers });
+
+            Run(Noah4SystemCommandEnum.ManageSingleSignOnID, new Noah4ManageSingleSignOnID { UserID = 3, LoginProvider = LoginProvider.OpenID, ProviderKeys = new[] { "bob@id" } });
+            Assert.Equal(new[] { "bob@id" }, Run(Noah4SystemCommandEnum.GetSingleSignOnID, new Noah4ManageSingleSignOnID { UserID = 3, LoginProvider = LoginProvider.OpenID }));
+            Assert.Empty((string[])Run(Noah4SystemCommandEnum.GetSingleSignOnID, new Noah4ManageSingleSignOnID { UserID = 3, LoginProvider = LoginProvider.ActiveDirectory }));
+            Run(Noah4SystemCommandEnum.ManageSingleSignOnID, new Noah4ManageSingleSignOnID { UserID = 3, LoginProvider = LoginProvider.OpenID, ProviderKeys = new[] { "bob@id" }, DeleteID = true });
+            Assert.Empty((string[])Run(Noah4SystemCommandEnum.GetSingleSignOnID, new Noah4ManageSingleSignOnID { UserID = 3, LoginProvider = LoginProvider.OpenID }));
+
+            string pc = (string)Run(Noah4SystemCommandEnum.GetPcIdentifier, null);
+            Assert.True(Guid.TryParse(pc, out Guid unused));
+            Assert.Equal(pc, Run(Noah4SystemCommandEnum.GetPcIdentifier, null));
+        }
+
+        [Fact]
+        public void PatientsAreWrittenReadSearchedAndDeleted()
+        {
+            var patients = new Dictionary<int, Patient>();
+            fake.Answers["PutPatient"] = a =>
+            {
+                var p = (Patient)a[0];
+                p.patientID = p.patientID == 0 ? patients.Count + 1 : p.patientID;
+                return patients[p.patientID] = p;
+            };
+            fake.Answers["GetPatient"] = a => a[0] is Guid ? patients.Values.FirstOrDefault(p => p.patientGuid == (Guid)a[0]) : patients.ContainsKey((int)a[0]) ? patients[(int)a[0]] : null;
+            fake.Answers["GetPatients"] = a =>
+            {
+                // The plug-in's search: every word starts a name; pages from 1.
+                Patient[] hits = patients.Values.Where(p => ((string)a[0] ?? "").Split(' ').All(w => p.firstName.StartsWith(w, StringComparison.OrdinalIgnoreCase) || p.lastName.StartsWith(w, StringComparison.OrdinalIgnoreCase))).ToArray();
+                return hits.Skip(Math.Max((int)a[1] - 1, 0) * (int)a[2]).Take((int)a[2]).ToArray();
+            };
+            fake.Answers["DeletePatient"] = a => patients.Remove((int)a[0]);
+
+            Guid guid = Guid.NewGuid();
+            Noah4Patient ann = (Noah4Patient)Run(Noah4SystemCommandEnum.PutPatient, new Noah4Patient { FirstName = "Ann", LastName = "Lee", BirthDate = new DateTime(1950, 1, 2), Gender = 2, Title = "Dr", PatientGUID = guid, UserID = 4 });
+            Run(Noah4SystemCommandEnum.PutPatient, new Noah4Patient { FirstName = "Anna", LastName = "Lee" });
+
+            Noah4Patient read = (Noah4Patient)Run(Noah4SystemCommandEnum.GetPatient, guid);
+            Assert.Equal(new object[] { 1, guid, "Ann", "Lee", new DateTime(1950, 1, 2), (short)2, "Dr", 4 },
+                new object[] { ann.ID, read.PatientGUID, read.FirstName, read.LastName, read.BirthDate, read.Gender, read.Title, read.UserID });
+            Assert.Equal(new[] { 1 }, Run(Noah4SystemCommandEnum.GetPatientIdsByPatientFirstLastName, new[] { "ann", "LEE" }));
+            Assert.Equal("Anna", ((Noah4Patient[])Run(Noah4SystemCommandEnum.GetPatients, new Noah4GetPatients { Page = 2, PageSize = 1 })).Single().FirstName);
+            Assert.Equal(2, ((Noah4Patient[])Run(Noah4SystemCommandEnum.GetPatients, new Noah4GetPatients { InIDs = new[] { 1, 2 }, Page = 1, PageSize = 1 })).Single().ID);
+            Assert.Equal(1, ((Noah4Patient[])Run(Noah4SystemCommandEnum.GetPatients, new Noah4GetPatients { InIDs = new[] { 1 }, Search = new SearchColumn { SearchString = "lee" } })).Single().ID);
+
+            Run(Noah4SystemCommandEnum.DeletePatient, 2, skipSendEvent: true);
+            Run(Noah4SystemCommandEnum.DeletePatient, 1);
+            Assert.Null(Run(Noah4SystemCommandEnum.GetPatient, 1));
+            Assert.Equal(1, notified.Single(n => n.NotificationType == Noah4NotificationTypeEnum.PatientDeleted).PatientID);
+        }
+
+        [Fact]
+        public void SessionsAndActionsAreWrittenAndComeWithTheirDataFastViewsAndReferences()
+        {
+            var actions = new List<Action>();
+            var refs = new Dictionary<int, int[]>();
+            fake.Answers["PutSession"] = a => ((Session)a[0]).Id = 7;
+            fake.Answers["GetSessions"] = a => new[] { new Session { Id = 7, PatientId = (int)a[0] } };
+            fake.Answers["PutAction"] = a =>
+            {
+                var action = (Action)a[0];
+                action.actionId = actions.Count + 1;
+                action.actionDate = DateTime.Today;
+                action.publicData = (byte[])a[1];
+                actions.Add(action);
+                return null;
+            };
+            fake.Answers["GetActions"] = a => actions.Where(x => a.Length == 2 ? x.sessionId == (int)a[0] : ((ActionFilter)a[1]).DataTypes == null || ((ActionFilter)a[1]).DataTypes.Contains(x.opcode)).ToArray();
+            fake.Answers["GetActionData"] = a => a[1] = actions.Single(x => x.actionId == (int)a[0]).publicData;
+            fake.Answers["GetFastView"] = a => a[1] = (int)a[0] == 1 ? new FastView() : null;
+            fake.Answers["GetActionReferences"] = a => refs.ContainsKey((int)a[0]) ? refs[(int)a[0]] : new int[0];
+            fake.Answers["PutActionReferences"] = a => refs[(int)a[0]] = (int[])a[1];
+
+            Assert.Equal(7, ((Noah4Session)Run(Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = 5 })).ID);
+            Noah4Session session = ((Noah4Session[])Run(Noah4SystemCommandEnum.GetNoah4SessionsForPatient, 5)).Single();
+            Assert.Equal(new[] { 7, 5 }, new[] { session.ID, session.PatientID });
+            Noah4Action put = (Noah4Action)Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 1, DataFmtStd = 100, PublicBlob = new byte[] { 1 } });
+            Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 129, PublicBlob = new byte[] { 2 } });
+            Assert.Equal(new object[] { 1, DateTime.Today, (short)100 }, new object[] { put.ID, put.CreateDate, put.DataFmtStd });
+
+            Noah4Action[] read = (Noah4Action[])Run(Noah4SystemCommandEnum.GetNoah4ActionsInclusiveFastViewsForSession, 7);
+            Assert.Equal(new byte[] { 2 }, read[1].PublicBlob);
+            Assert.Equal(new[] { true, false }, read.Select(x => x.FastView != null));
+            Assert.Null(((Noah4Action[])Run(Noah4SystemCommandEnum.GetNoah4ActionsForSession, 7))[0].FastView);
+            Assert.Equal(new[] { 1 }, Run(Noah4SystemCommandEnum.GetActionIDsWithFastView, new[] { 1, 2 }));
+
+            // Callers read this one back as the command with its Data filled.
+            Noah4SystemCommand answer = (Noah4SystemCommand)Run(Noah4SystemCommandEnum.GetActionsForPatient, new Noah4PatientActions { PatientID = 5, DataTypes = "(129)" });
+            Assert.Equal(2, ((Noah4PatientActions)answer.Data).Actions.Single().ID);
+            Assert.Empty(((Noah4PatientActions)((Noah4SystemCommand)Run(Noah4SystemCommandEnum.GetActionsForPatient, new Noah4PatientActions { PatientID = 5, DataTypes = "()" })).Data).Actions);
+
+            Run(Noah4SystemCommandEnum.PutActionRefsForAction, new Noah4ActionRefs { ActionID = 2, ActionRefs = new[] { 1 } });
+            Run(Noah4SystemCommandEnum.PutActionRefsForAction, new Noah4ActionRefs { ActionID = 2, ActionRefs = new int[0] });
+            Assert.Equal(new[] { 1 }, Run(Noah4SystemCommandEnum.GetActionRefsForAction, 2));
+            Run(Noah4SystemCommandEnum.PutActionRefsForAction, new Noah4ActionRefs { ActionID = 2, ActionRefs = new int[0], DeleteExisting = true });
+            Assert.Empty((int[])Run(Noah4SystemCommandEnum.GetActionRefsForAction, 2));
+        }
+
+        [Fact]
+        public void ConfigurationCommandsAreTheEngineCommandsOfTheSameNameAndAreAnnounced()
+        {
+            var address = new Noah4ConfigurationDataByPropertyValue { Scope = "AdminEmail", Property = "Address", Value = "admin" };
+            Run(Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue, address);
+
+            Assert.Equal("admin", ((Noah4ConfigurationDataByPropertyValue[])Run(Noah4SystemCommandEnum.GetConfigurationData, new Noah4ConfigurationDataByPropertyValue { Scope = "AdminEmail" })).Single().Value);
+            Assert.Equal("Address", ((Noah4ConfigurationDataByPropertyValue[])Run(Noah4SystemCommandEnum.GetAllConfigurationDataByScope, new Noah4ConfigurationDataByPropertyValue { Scope = "AdminEmail" })).Single().Property);
+            Run(Noah4SystemCommandEnum.DeleteConfigurationDatabyScope, new Noah4ConfigurationDataByPropertyValue { Scope = "AdminEmail" }, skipSendEvent: true);
+            Assert.Null(Run(Noah4SystemCommandEnum.GetAllConfigurationDataByScope, new Noah4ConfigurationDataByPropertyValue { Scope = "AdminEmail" }));
+
+            var import = new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.UpdatePatientList };
+            Run(Noah4SystemCommandEnum.SendNotificationToAll, import, skipSendEvent: true);
+            Assert.Equal(new[] { Noah4NotificationTypeEnum.NoahCfgValuesAdded, Noah4NotificationTypeEnum.UpdatePatientList }, notified.Select(n => n.NotificationType).ToArray());
+            Assert.Same(import, notified[1]);
+        }
+
+        [Fact]
+        public void ACommandNotAnsweredHereComesBackAsAnUnknownDataObject()
+        {
+            DatabaseNotification answer = (DatabaseNotification)Run(Noah4SystemCommandEnum.GetNoahESUsers, new Guid[0]);
+            Assert.True(answer.ErrorState);
+            Assert.Equal("DataObjectUnknown", answer.ReturnMessage);
+
+            // A plug-in without a user list cannot answer the user commands.
+            object o = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetUsers };
+            Assert.Throws<NotSupportedException>(() => NoahSystemCommandHandler.Handle(new FakeDatabase(false).Database, cfg, null, ref o, null));
+        }
+    }
+}
