@@ -480,10 +480,14 @@ namespace NoahServerCore
             return Server.IsServerLocked(out message);
         }
 
-        // The database layer answers the wrapped request; the answer replaces the request.
+        // A system command is answered by the system-command handler, any other wrapped request by the
+        // database layer; the answer replaces the request.
         public void HandleNoahDataObjectWrapper(ref object noahDataObjectWrapper)
         {
-            noahDataObjectWrapper = Server.NoahDataManager.NoahDatabase.HandleNoahDataObjectWrapper(ref noahDataObjectWrapper);
+            if (noahDataObjectWrapper is NoahSystemCS_SharedLib.Noah4SystemCommand)
+                NoahSystemCS.NoahSystemCommandHandler.Handle(Server.NoahDataManager.NoahDatabase, NoahEngineDataManager.Instance.NoahCfgDatabase, null, ref noahDataObjectWrapper, NoahDataManagerIF.NotifySystemNotification);
+            else
+                noahDataObjectWrapper = Server.NoahDataManager.NoahDatabase.HandleNoahDataObjectWrapper(ref noahDataObjectWrapper);
         }
 
         public List<ConnectedClientInfo> GetConnectedClientInfos()

@@ -642,8 +642,21 @@ namespace NoahServerCore
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void                 HandleNoahDataObjectWrapper( ref object noahDataObjectWrapper )
         {
-            // The database layer's answer replaces the request.
-            noahDataObjectWrapper = Database.HandleNoahDataObjectWrapper(ref noahDataObjectWrapper);
+            // A system command is answered by the system-command handler, any other request by the
+            // database layer; the answer replaces the request.
+            if (noahDataObjectWrapper is NoahSystemCS_SharedLib.Noah4SystemCommand)
+                NoahSystemCS.NoahSystemCommandHandler.Handle(Database, NoahEngineDataManager.Instance.NoahCfgDatabase, noahClient.CallContext, ref noahDataObjectWrapper, NotifySystemNotification);
+            else
+                noahDataObjectWrapper = Database.HandleNoahDataObjectWrapper(ref noahDataObjectWrapper);
+        }
+
+        // A system command's notification, for every client; the notification itself in Param4.
+        internal static void NotifySystemNotification(NoahSystemCS_SharedLib.Noah4Notification n)
+        {
+            EventType type = n.NotificationType == NoahSystemCS_SharedLib.Noah4NotificationTypeEnum.PatientAdded ? EventType.PatientAdded
+                : n.NotificationType == NoahSystemCS_SharedLib.Noah4NotificationTypeEnum.PatientUpdated ? EventType.PatientUpdated
+                : n.NotificationType == NoahSystemCS_SharedLib.Noah4NotificationTypeEnum.PatientDeleted ? EventType.PatientDeleted : EventType.ConfigurationChanged;
+            NotifyAll(new NotifyEventArgs(type) { PatientID = n.PatientID, UserID = n.UserID, SessionID = n.SessionID, ActionID = n.ActionID, Param4 = n });
         }
 
 

@@ -102,8 +102,7 @@ namespace NoahClientService.Tests
         }
 
         /// <summary>
-        /// A database plug-in: version 4.16, a patient for any id, and an answer naming each data
-        /// command it is sent.
+        /// A database plug-in: version 4.16 and a patient for any id.
         /// </summary>
         private class FakeDatabase : RealProxy
         {
@@ -120,8 +119,6 @@ namespace NoahClientService.Tests
                     result = new DatabaseBlobs();
                 else if (call.MethodName == "GetPatient" && call.Args[0] is int)
                     result = new Patient((int)call.Args[0], "Anna", null, "Berg");
-                else if (call.MethodName == "HandleNoahDataObjectWrapper")
-                    result = new DatabaseNotification { ReturnMessage = "Answer to " + ((Noah4SystemCommand)call.Args[0]).Command };
                 return new ReturnMessage(result, call.Args, call.ArgCount, call.LogicalCallContext, call);
             }
         }
@@ -212,9 +209,9 @@ namespace NoahClientService.Tests
             using (var api = new BusinessAPI())
             {
                 api.Initialize(null, NoahAppType.USER5);
-                object data = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientsCount };
+                object data = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = 42 };
                 api.HandleNoahDataWrapper(ref data);
-                Assert.Equal("Answer to GetPatientsCount", ((DatabaseNotification)data).ReturnMessage);
+                Assert.Equal("Berg", ((Noah4Patient)data).LastName);
             }
         }
 
