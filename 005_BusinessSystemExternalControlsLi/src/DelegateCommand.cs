@@ -29,6 +29,15 @@ namespace BusinessSystemExternalControlsLibrary
 
 		#region Constructors
 
+		#region public DelegateCommand(Action<T> executeMethod)
+		/// <summary>
+		/// Create a DelegateCommand<T> that can always execute; it does not listen for CommandManager.RequerySuggestion events.
+		/// </summary>
+		/// <param name="executeMethod"></param>
+		public DelegateCommand(System.Action<T> executeMethod)
+			: this(executeMethod, null, false) { ;}
+		#endregion
+
 		#region public DelegateCommand(Action<T> executeMethod, bool registerForCommandManager)
 		/// <summary>
 		/// Create a DelegateCommand<T>, optionally registering it to listen for CommandManager.RequerySuggestion events.

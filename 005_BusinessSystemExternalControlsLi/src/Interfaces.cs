@@ -73,7 +73,25 @@ namespace BusinessSystemExternalControlsLibrary
         /// </summary>
         MixedView = 0,
         ListView,
-        DetailView
+        DetailView,
+        /// <summary>
+        /// A patient of the list was opened (double click).
+        /// </summary>
+        PatientAdapterForm,
+
+        Mixed = MixedView,
+        List = ListView,
+        Detail = DetailView
+    }
+
+    /// <summary>
+    /// The state of the module bar's paging buttons: Opened marks a running module hidden on that side.
+    /// </summary>
+    public enum ButtonStateEnum
+    {
+        Enabled,
+        Disabled,
+        Opened
     }
 
     /// <summary>

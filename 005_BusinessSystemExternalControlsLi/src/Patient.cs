@@ -101,5 +101,8 @@ namespace BusinessSystemExternalControlsLibrary
 
         [XmlElement(ElementName = "O2")]
         public string Other2 { get; set; }
+
+        [XmlElement(ElementName = "LM")]
+        public DateTime LastModifiedDate { get; set; }
     }
 }

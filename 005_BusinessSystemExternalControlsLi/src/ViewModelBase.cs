@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq.Expressions;
 
 namespace BusinessSystemExternalControlsLibrary
 {
@@ -16,6 +19,24 @@ namespace BusinessSystemExternalControlsLibrary
 			{
 				PropertyChanged( this, new PropertyChangedEventArgs( propertyName ) );
 			}
+		}
+
+		protected void RaisePropertyChanged( string propertyName )
+		{
+			OnPropertyChanged( propertyName );
+		}
+
+		/// <summary>
+		/// Stores value in field and raises PropertyChanged for the property named by the expression, when the value changes.
+		/// </summary>
+		protected void SetPropertyValue<T>( ref T field, T value, Expression<Func<T>> property )
+		{
+			if( EqualityComparer<T>.Default.Equals( field, value ) )
+			{
+				return;
+			}
+			field = value;
+			OnPropertyChanged( ( (MemberExpression)property.Body ).Member.Name );
 		}
 	}
 }

@@ -12,6 +12,7 @@ using Privevex.Noah.BusinessAPI;
 using System.Drawing.IconLib;
 using System.IO;
 using log4net;
+using StaticLog = log4net.l;
 
 #endregion
 
@@ -335,7 +336,7 @@ namespace BusinessSystemExternalControlsLibrary.Converters
       string iconCode = category.IconPath;
       if (pos > 0)
         iconCode = category.IconPath.Substring(0, pos);
-      short ear = category.Ear;
+      short ear = (short)category.Ear;
       // The case labels are compared case-sensitively, so their spelling must stay exactly as in
       // the category data.
       switch (iconCode)

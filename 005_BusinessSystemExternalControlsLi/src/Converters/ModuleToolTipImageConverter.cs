@@ -10,6 +10,7 @@ using Privevex.Noah.BusinessAPI;
 using System.Drawing.IconLib;
 using System.IO;
 using log4net;
+using StaticLog = log4net.l;
 #endregion
 
 namespace BusinessSystemExternalControlsLibrary.Converters

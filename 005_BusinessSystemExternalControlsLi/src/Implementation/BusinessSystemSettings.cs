@@ -112,6 +112,10 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
 
         private string _userName = "";
 
+        // The file sits under CommonApplicationData, so all Windows users on the machine share
+        // it. Per-user data is kept apart only by the UserName attribute on Modules nodes.
+        private static string _settingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"PRIVEVEX\Noah");
+
         #endregion
 
         #region Constructor
@@ -122,9 +126,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
         /// </summary>
         public BusinessSystemSettings()
         {
-            // The file sits under CommonApplicationData, so all Windows users on the machine share
-            // it. Per-user data is kept apart only by the UserName attribute on Modules nodes.
-            _filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"PRIVEVEX\Noah");
+            _filePath = _settingsFolder;
             _fullFileName = Path.Combine(_filePath, FILE_NAME);
         }
 
@@ -135,7 +137,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
         /// </summary>
         public BusinessSystemSettings(string userName)
         {
-            _filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"PRIVEVEX\Noah");
+            _filePath = _settingsFolder;
             _fullFileName = Path.Combine(_filePath, FILE_NAME);
             _userName = userName;
         }
@@ -606,7 +608,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
         /// <param name="isLoginSystemEnabled"></param>
         /// <param name="useActiveDirectory"></param>
         /// <param name="useTorreRexin"></param>
-        public void UpdateServerProfile(string oldProfileName, string newProfileName, string newServerName, bool? lastUsedProfile, bool? isLoginSystemEnabled, bool? useTorreRexin, bool? useActiveDirectory, bool? useOpenID)
+        public void UpdateServerProfile(string oldProfileName, string newProfileName, string newServerName, bool? lastUsedProfile = null, bool? isLoginSystemEnabled = null, bool? useTorreRexin = null, bool? useActiveDirectory = null, bool? useOpenID = null)
         {
             try
             {

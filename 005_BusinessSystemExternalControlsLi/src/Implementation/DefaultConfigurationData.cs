@@ -1403,7 +1403,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
         /// Get a resource (reads from the embedded resource file).
         /// </summary>
         /// <param name="fieldID">Resource ID to search for</param>
-        /// <returns>Resource or an empty string if not found</returns>
+        /// <returns>Resource, the key when there is no such resource, or an empty string when the lookup fails</returns>
         public static string GetResourceByName(string fieldID)
         {           
             // This starts empty so that any failure before or during the lookup returns an empty
@@ -1437,7 +1437,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
             {
                 // Any exception is logged and swallowed, so the caller only ever sees a string and
                 // cannot tell a failure from an entry that resolved to empty.
-                log.Log.Error("BusinessSystemExternalControlsLibrary.Implementation.DefaultConfigurationData.GetResourceByName() " + localEx);
+                log4net.l.log.Error("BusinessSystemExternalControlsLibrary.Implementation.DefaultConfigurationData.GetResourceByName() " + localEx);
             }
             return resourceID;
         }
@@ -1455,7 +1455,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
             }
             catch (Exception localEx)
             {
-                log.Log.Error("BusinessSystemExternalControlsLibrary.Implementation.DefaultConfigurationData.GetEmbeddedResourceByName() " + localEx);
+                log4net.l.log.Error("BusinessSystemExternalControlsLibrary.Implementation.DefaultConfigurationData.GetEmbeddedResourceByName() " + localEx);
             }
             // Only reached after an exception, since the try block always returns.
             return string.Empty;
@@ -1477,7 +1477,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
             }
             catch (Exception localEx)
             {
-                log.Log.Error("BusinessSystemExternalControlsLibrary.Implementation.DefaultConfigurationData.GetEmbeddedResourceByName() " + localEx);
+                log4net.l.log.Error("BusinessSystemExternalControlsLibrary.Implementation.DefaultConfigurationData.GetEmbeddedResourceByName() " + localEx);
             }
             // Same fallback as the culture overload: an empty string, returned only after a logged
             // exception.
@@ -1553,7 +1553,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
                 {
                     // Only the resource ID is logged, not the text, so this entry does not show
                     // the malformed value itself.
-                    log.Log.ErrorFormat("Text.GetError: Format error in error text when loading {0}. Format error in text loaded", ResID);
+                    log4net.l.log.ErrorFormat("Text.GetError: Format error in error text when loading {0}. Format error in text loaded", ResID);
                     return false;
                 }
 
@@ -1599,7 +1599,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
                 // Failed code parsing and a null text both land here. They are logged and reported
                 // as false, so the caller substitutes the fixed fallback error instead of seeing
                 // an exception.
-                log.Log.Error("Text.GetError: Exception caught: " + e);
+                log4net.l.log.Error("Text.GetError: Exception caught: " + e);
                 return false;
             }
         }
@@ -1624,7 +1624,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
             msg     = "Fatal eror occured when trying to load the error text message from the resource file. Please contact your system administrator";
             // Logged at error level each time the fallback is used, so every failed error text
             // leaves one entry showing the values handed back.
-            log.Log.ErrorFormat("Text.Fatal: ErrorID {0}, Titel {1}, Msg {2}", errorID, titel, msg);
+            log4net.l.log.ErrorFormat("Text.Fatal: ErrorID {0}, Titel {1}, Msg {2}", errorID, titel, msg);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using BusinessSystemExternalControlsLibrary.BusinessLayer;
 using BusinessSystemExternalControlsLibrary.Implementation;
 using BusinessSystemExternalControlsLibrary.Controls.SubControls;
 using Privevex.Noah.BusinessAPI;
@@ -641,7 +640,7 @@ namespace BusinessSystemExternalControlsLibrary.ViewModel
                     // attached. Removing a handler that was never added is harmless for a normal
                     // .NET event.
                     this.SessionBrowserControlViewModel = new SessionBrowserControlViewModel();
-                    this.SessionBrowserControlViewModel.Init(this.DashboardService.BusinessAPI, serverListFeatureEnabled: false, showSortControl: false, showPinnedResultsControl: true, showCancelButton: false);
+                    this.SessionBrowserControlViewModel.Init(this.DashboardService.BusinessAPI, canDeleteData: false, canPrintNoahRelatedActions: false, canViewNoahRelatedActions: true);
                     this.SessionBrowserControlViewModel.CreateFastViewWindowDelegate = CreateFastViewWindow;
                     this.SessionBrowserControlViewModel.GetIdsOfActionsWithFastViewDelegate = GetIdsOfActionsWithFastView;
                     this.SessionBrowserControlViewModel.ShowFastViews = true;

@@ -251,11 +251,11 @@ namespace BusinessSystemExternalControlsLibrary.ViewModel
                     modulesSettings[i] = _modules[i].Position;
                 }
 
-                // The user order is saved only when the configuration was user-defined when the
-                // dialog opened; otherwise the default order is overwritten.
-                ModuleOrderType type = IsUserDefined
-                                           ? ModuleOrderType.userModulePosition
-                                           : ModuleOrderType.defaultModulePosition;
+                // The user order is saved only when the user-defined order is chosen (the window's
+                // IsUserDefined option); otherwise the default order is overwritten.
+                Model.ModuleOrderType type = IsUserDefined
+                                           ? Model.ModuleOrderType.userModulePosition
+                                           : Model.ModuleOrderType.defaultModulePosition;
 
                 _settings.UpdateModulesPosition(moduleIds, modulesSettings, type);
 

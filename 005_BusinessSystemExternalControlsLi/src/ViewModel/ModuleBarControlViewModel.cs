@@ -15,6 +15,7 @@ using BusinessSystemExternalControlsLibrary.ViewModel;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.Exceptions;
 using log4net;
+using static log4net.l;
 
 namespace BusinessSystemExternalControlsLibrary.ViewModel
 {
