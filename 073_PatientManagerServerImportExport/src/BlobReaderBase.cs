@@ -62,9 +62,9 @@ namespace PatientManagerServer.ImportExport {
         return data;
       } catch (ZipException ex) {
         log4net.l.log.Error("ReadBlob: " + ex);
-        // Both branches match library message text to map a wrong password to a resource-keyed
-        // error; any other error is rethrown as it is.
-        if (ex.Message == "Invalid password") { throw new ArgumentException("ErrorMessagesRes:tbInvalidPasswordForDecryption"); }
+        // Both branches match library message text to map a wrong password (ZipCrypto or AES) to
+        // a resource-keyed error; any other error is rethrown as it is.
+        if (ex.Message == "Invalid password" || ex.Message == "Invalid password for AES") { throw new ArgumentException("ErrorMessagesRes:tbInvalidPasswordForDecryption"); }
         throw;
       } catch (Exception ex) {
         log4net.l.log.Error("ReadBlob: " + ex);

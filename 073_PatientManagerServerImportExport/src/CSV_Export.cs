@@ -194,7 +194,7 @@ namespace PatientManagerServer.ImportExport
             
             var command = new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.ReadUser,
+                Command = Noah4SystemCommandEnum.GetUser,
                 Data = userid
             };
             
@@ -246,7 +246,7 @@ namespace PatientManagerServer.ImportExport
             StringBuilder sb = new StringBuilder();
             var command = new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.ReadPatient,
+                Command = Noah4SystemCommandEnum.GetPatient,
                 Data = patientid
             };
 

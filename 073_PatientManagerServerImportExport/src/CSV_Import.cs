@@ -102,8 +102,8 @@ namespace PatientManagerServer.ImportExport
         {            
             var command = new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.OnPatientImportEvent,
-                Data = new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.FinishEvent}
+                Command = Noah4SystemCommandEnum.SendNotificationToAll,
+                Data = new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.UpdatePatientList}
             };
 
             DatabaseCommandHandler(command);
@@ -202,7 +202,7 @@ namespace PatientManagerServer.ImportExport
         {
             var cmd = new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.GetUserIdFromInitials,
+                Command = Noah4SystemCommandEnum.GetUserIdFromUserInitials,
                 Data = initials
             };
             return Convert.ToInt32(DatabaseCommandHandler(cmd));
@@ -285,7 +285,7 @@ namespace PatientManagerServer.ImportExport
 
                 var cmd = new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.WritePatient,
+                    Command = Noah4SystemCommandEnum.PutPatient,
                     SkipSendEvent = true,
                     Data = p
                 };
@@ -307,7 +307,7 @@ namespace PatientManagerServer.ImportExport
                         p.PatientNo = newPatientNo;
                         cmd = new Noah4SystemCommand
                         {
-                            Command = Noah4SystemCommandEnum.WritePatient,
+                            Command = Noah4SystemCommandEnum.PutPatient,
                             SkipSendEvent = true,
                             Data = p
                         };

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using NoahSystemCS_SharedLib;
 using NoahDataObjects;
-using Privevex.Noah.PatientServer;
 using Privevex.Noah.BusinessAPI;
 
 
@@ -84,6 +83,7 @@ namespace PatientManagerServer.ImportExport
             catch (Exception e)
             {
                 log4net.l.log.ErrorFormat("Error importing Nha file {0}", e);
+                Dispose();
                 throw new ArgumentException("ErrorMessagesRes:tbInvalidImportFile");
             }
         }
@@ -111,7 +111,7 @@ namespace PatientManagerServer.ImportExport
         private Noah4User GetUserFromUserInitials(string s)
         {
             var cmd = new Noah4SystemCommand();
-            cmd.Command = Noah4SystemCommandEnum.DBCommandGetUserList;
+            cmd.Command = Noah4SystemCommandEnum.GetUsers;
 
             var allusers = DatabaseCommandHandler(cmd) as Noah4User[];
 
@@ -589,8 +589,8 @@ namespace PatientManagerServer.ImportExport
                     if(ldistinctTargetActionID.Count > 0)
                     {
                         //send a remove first, due to a TCP delete does not complain if there is not references.
-                        DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.DBCommandRemoveActionRef, Data = new Noah4ActionRefs() { ActionID = ActionId, ActionRefs = new int[0] } });
-                        DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.DBCommandRemoveActionRef, Data = new Noah4ActionRefs() { ActionID = ActionId, ActionRefs = ldistinctTargetActionID.ToArray() } });
+                        DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.PutActionRefsForAction, Data = new Noah4ActionRefs() { ActionID = ActionId, ActionRefs = new int[0], DeleteExisting = true } });
+                        DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.PutActionRefsForAction, Data = new Noah4ActionRefs() { ActionID = ActionId, ActionRefs = ldistinctTargetActionID.ToArray() } });
                     }
                 }
                 catch
@@ -751,7 +751,7 @@ namespace PatientManagerServer.ImportExport
             //For users that have imported the same huge nha file over and over again.
             Noah4Action actionWeAllreadyHave = GetActionIfWeAllreadyHaveIt(action);
             if(actionWeAllreadyHave == null)  // if weve allreadt have this action, dont reimport
-                actionWeAllreadyHave = DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.DBCommandAddAction3, Data = action }) as Noah4Action;
+                actionWeAllreadyHave = DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.PutNoah4ActionNHAXImport, Data = action }) as Noah4Action;
 
             // actionId stays 0 when the add returns nothing. Such actions are still mapped and
             // later dropped by the tid > 0 filter.
@@ -855,7 +855,7 @@ namespace PatientManagerServer.ImportExport
         /// </summary>
         void importActions(XmlNode objNode, int SessionID, DateTime defaultcreatedate)
         {
-            SnapshootOfActionsForSession = DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.DBCommandGetActions, Data = SessionID }) as Noah4Action[];
+            SnapshootOfActionsForSession = DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetNoah4ActionsForSession, Data = SessionID }) as Noah4Action[];
 
             try
             {
@@ -902,7 +902,7 @@ namespace PatientManagerServer.ImportExport
 
             var s = DatabaseCommandHandler(new Noah4SystemCommand()
             {
-                Command = Noah4SystemCommandEnum.DBCommandAddSession,
+                Command = Noah4SystemCommandEnum.GetPutNoah4Session,
                 Data = new Noah4Session()
                 {
                     CreateDate = createdate,
@@ -1002,7 +1002,7 @@ namespace PatientManagerServer.ImportExport
             {
                 p = DatabaseCommandHandler(new Noah4SystemCommand()
                 {
-                    Command = Noah4SystemCommandEnum.DBCommandGetPatient2PatientID,
+                    Command = Noah4SystemCommandEnum.GetPatient,
                     Data = m_ForcedPatientID
                 }) as Noah4Patient ?? new Noah4Patient();
             }
@@ -1022,7 +1022,7 @@ namespace PatientManagerServer.ImportExport
                     {
                         DatabaseCommandHandler(new Noah4SystemCommand()
                         {
-                            Command = Noah4SystemCommandEnum.DBCommandRemovePatient,
+                            Command = Noah4SystemCommandEnum.DeletePatient,
                             SkipSendEvent = true,
                             Data = m_ForcedPatientID
                         });
@@ -1065,7 +1065,7 @@ namespace PatientManagerServer.ImportExport
                 // the cast throw; a null reply makes np.ID throw.
                 np = (Noah4Patient)DatabaseCommandHandler(new Noah4SystemCommand()
                 {
-                    Command = Noah4SystemCommandEnum.DBCommandAddPatient,
+                    Command = Noah4SystemCommandEnum.PutPatient,
                     SkipSendEvent = true,
                     Data = p
                 });
@@ -1085,7 +1085,7 @@ namespace PatientManagerServer.ImportExport
                         p.PatientNo = id;
                         np = (Noah4Patient)DatabaseCommandHandler(new Noah4SystemCommand()
                         {
-                            Command = Noah4SystemCommandEnum.DBCommandAddPatient,
+                            Command = Noah4SystemCommandEnum.PutPatient,
                             SkipSendEvent = true,
                             Data = p
                         });
@@ -1512,7 +1512,7 @@ namespace PatientManagerServer.ImportExport
         public void NHA_ImportUserSection()
         {
             var cmd = new Noah4SystemCommand();
-            cmd.Command = Noah4SystemCommandEnum.DBCommandGetUserList;
+            cmd.Command = Noah4SystemCommandEnum.GetUsers;
             var Users = DatabaseCommandHandler(cmd) as Noah4User[];
 
             var buf = ReadBlob(rootsection.UserOffset);
@@ -1555,7 +1555,7 @@ namespace PatientManagerServer.ImportExport
 
                         // Reuses the command object from the user list request with its command
                         // and data replaced.
-                        cmd.Command = Noah4SystemCommandEnum.DBCommandAddUser;
+                        cmd.Command = Noah4SystemCommandEnum.PutUser;
                         cmd.Data = newuser;
 
                         DatabaseCommandHandler(cmd);
@@ -1575,10 +1575,10 @@ namespace PatientManagerServer.ImportExport
             //so it will refresh everything!
             DatabaseCommandHandler(new Noah4SystemCommand()
             {
-                Command = Noah4SystemCommandEnum.DBCommandSendEvent,
+                Command = Noah4SystemCommandEnum.SendNotificationToAll,
                 Data = new Noah4Notification()
                 {
-                    NotificationType = Noah4NotificationTypeEnum.Allpatientsareremoved,
+                    NotificationType = Noah4NotificationTypeEnum.UpdatePatientList,
                 }
             });
 
@@ -1588,10 +1588,10 @@ namespace PatientManagerServer.ImportExport
                 {
                     DatabaseCommandHandler(new Noah4SystemCommand()
                     {
-                        Command = Noah4SystemCommandEnum.DBCommandSendEvent,
+                        Command = Noah4SystemCommandEnum.SendNotificationToAll,
                         Data = new Noah4Notification()
                         {
-                            NotificationType = Noah4NotificationTypeEnum.PatientChanged,
+                            NotificationType = Noah4NotificationTypeEnum.PatientUpdated,
                             PatientID = id
                         }
                     });

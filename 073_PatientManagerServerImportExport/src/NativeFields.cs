@@ -152,9 +152,8 @@ namespace PatientManagerServer.ImportExport {
 
     #region private methods
     private void LoadMapFile() {
-      // CodeBase is a file URI; dropping the first six characters strips the "file:/" scheme so
-      // the directory can be combined with the map file name.
-      StreamReader reader = new StreamReader(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Remove(0, 6), "ClientFieldMapper.xml"));
+      // CodeBase is a file URI; its local path names the folder the map file lies in.
+      StreamReader reader = new StreamReader(Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "ClientFieldMapper.xml"));
       XmlSerializer mapSerializer = new XmlSerializer(typeof(ClientFieldMapping));
       ClientFieldMapping fieldMapper = (ClientFieldMapping)mapSerializer.Deserialize(reader);
       ClientFieldMappingConverters[] converters = fieldMapper.Items;

@@ -52,4 +52,24 @@ namespace PatientManagerServer.ImportExport
         [MarshalAs(UnmanagedType.I4)]
         public int MicsOffset;
     }
+
+    /// <summary>
+    /// The root section of an NHAX file: the magic number, then the offsets of the patient
+    /// directory, the users and the misc section (four 8-byte values in declared order).
+    /// </summary>
+    [Serializable]
+    [StructLayout(LayoutKind.Sequential, Size = 32)]
+    public struct RootxSection
+    {
+        internal const long NHAXMagicNumber = 48057234596338056L;
+
+        [MarshalAs(UnmanagedType.I8)]
+        public long MagicNumber;
+        [MarshalAs(UnmanagedType.I8)]
+        public long PatientDirectoryOffset;
+        [MarshalAs(UnmanagedType.I8)]
+        public long UserOffset;
+        [MarshalAs(UnmanagedType.I8)]
+        public long MicsOffset;
+    }
 }

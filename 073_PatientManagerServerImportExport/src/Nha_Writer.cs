@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Privevex.Noah.BusinessAPI;
-using PatientManagerServer.ImportExport.PatientSection;
 
 namespace PatientManagerServer.ImportExport
 {

@@ -297,7 +297,7 @@ namespace PatientManagerServer.ImportExport
 				// <!ATTLIST CLIENT Alpha15 CDATA #IMPLIED >
 				PutField(output, CountryCode, p, "Alpha15");
 
-                var sessions = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetAllSessionsWithAllActionHeaders, Data = patientid }) as Noah4Session[];
+                var sessions = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetNoah4SessionsForPatient, Data = patientid }) as Noah4Session[];
 
                 // A null reply leaves out the SESSIONS element completely. An empty array still
                 // writes an empty SESSIONS element.
@@ -315,7 +315,7 @@ namespace PatientManagerServer.ImportExport
 					    // The full query, which brings back fast-view data, is used only when fast
 					    // views were requested. Otherwise only action headers and their blobs are
 					    // fetched.
-					    var actions = DatabaseCommandHandler(new Noah4SystemCommand { Command = _includeFastViews ? Noah4SystemCommandEnum.GetAllActionsWithAllData : Noah4SystemCommandEnum.GetAllActionHeadersWithAllData, Data = session.ID}) as Noah4Action[];
+					    var actions = DatabaseCommandHandler(new Noah4SystemCommand { Command = _includeFastViews ? Noah4SystemCommandEnum.GetNoah4ActionsInclusiveFastViewsForSession : Noah4SystemCommandEnum.GetNoah4ActionsForSession, Data = session.ID}) as Noah4Action[];
 
 						if (actions != null)
 						{
@@ -380,7 +380,7 @@ namespace PatientManagerServer.ImportExport
 
 							    // Fetched before UNIQUEID is written, but its values are written
 							    // only after it, so that UNIQUEIDREF always follows UNIQUEID.
-							    var uniid = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetActionReferenceTypedID, Data = action.ID}) as int[];
+							    var uniid = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetActionRefsForAction, Data = action.ID}) as int[];
 
 								// <!ELEMENT ACTION (UNIQUEID,UNIQUEIDREF*) >
 								output.WriteElementString("UNIQUEID", action.ID.ToString());

@@ -4,10 +4,10 @@ using System.IO;
 using System.Xml;
 using Privevex.Noah.BusinessAPI;
 using NoahSystemCS_SharedLib;
+using NoahDataObjects;
 
 namespace PatientManagerServer.ImportExport
 {
-    using Import;
     /// <summary>
     /// Writes one archive file made of password-protected blobs: a root section at position 0, then
     /// one blob per patient, then users, then the patient directory. Call ExportPatient for each
@@ -91,7 +91,7 @@ namespace PatientManagerServer.ImportExport
         /// </summary>
         string GetUserInitials(int userid)
         {
-            Noah4User user = (this.DatabaseCommandHandler(new Noah4SystemCommand{ Command = Noah4SystemCommandEnum.GET_USER_DATA, Data = userid }) as Noah4User);
+            Noah4User user = (this.DatabaseCommandHandler(new Noah4SystemCommand{ Command = Noah4SystemCommandEnum.GetUser, Data = userid }) as Noah4User);
             if(user != null && user.Initials != null)
                 return user.Initials;
             else
@@ -146,7 +146,7 @@ namespace PatientManagerServer.ImportExport
         /// </summary>
         void ExportPatient(int patientid, Stream stream, long offset)
         {
-            PatientExportData patientdata = (this.DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.EXPORT_PATIENT, Data = patientid }) as PatientExportData);
+            PatientExportData patientdata = (this.DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientExportData, Data = patientid }) as PatientExportData);
             // Throws if the server returns nothing, because patientdata is used without a null
             // check.
             Noah4Patient _patient = patientdata.Noah4Patient;
@@ -327,7 +327,7 @@ namespace PatientManagerServer.ImportExport
                 output.WriteStartElement("Users");
                 foreach (int userid in UsedUsers)
                 {
-                    Noah4User user = (this.DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GET_USER_DATA, Data = userid }) as Noah4User);
+                    Noah4User user = (this.DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetUser, Data = userid }) as Noah4User);
                     if (user != null)
                     {
                         output.WriteStartElement("User");

@@ -1,5 +1,4 @@
 using NoahSystemCS_SharedLib;
-using LINKMobileMessageType.Message;
 
 namespace PatientManagerServer.ImportExport {
   /// <summary>

@@ -96,7 +96,7 @@ namespace PatientManagerServer.ImportExport
             {
                 return cachedusers[userid];
             }
-            var q = new Noah4SystemCommand() {Command = Noah4SystemCommandEnum.GET_USER, Data = userid};
+            var q = new Noah4SystemCommand() {Command = Noah4SystemCommandEnum.GetUser, Data = userid};
             var u = DatabaseCommandHandler(q) as Noah4User;
             if (u != null && u.Initials != null)
             {
@@ -118,7 +118,7 @@ namespace PatientManagerServer.ImportExport
             // document even when the lookup below throws.
             var element = doc.DocumentElement.AppendChild(xmlBase.CreateElement(doc, 0, "Patient"));
 
-            var cmd = new Noah4SystemCommand() {Command = Noah4SystemCommandEnum.LOAD_PATIENT, Data = patientid};
+            var cmd = new Noah4SystemCommand() {Command = Noah4SystemCommandEnum.GetPatient, Data = patientid};
             var p = DatabaseCommandHandler(cmd) as Noah4Patient;
             if (p == null)
             {
@@ -193,7 +193,7 @@ namespace PatientManagerServer.ImportExport
             qactions.PatientID = p.ID;
             qactions.DataTypes = _Datatypes;
 
-            var queryactions = new Noah4SystemCommand() {Command = Noah4SystemCommandEnum.GET_PATIENT_ACTIONS, Data = qactions};
+            var queryactions = new Noah4SystemCommand() {Command = Noah4SystemCommandEnum.GetActionsForPatient, Data = qactions};
             var cmdactions = DatabaseCommandHandler(queryactions) as Noah4SystemCommand;
 
             if (cmdactions == null) return false;
@@ -230,7 +230,7 @@ namespace PatientManagerServer.ImportExport
                     }
                     catch (Exception e)
                     {
-                        LogFacade.log.Error("PatientmanagerServer.ImportExport.AddactionsToXml: " + e.ToString());
+                        log4net.l.log.Error("PatientmanagerServer.ImportExport.AddactionsToXml: " + e.ToString());
                         return false;
                     }
                 }
@@ -445,8 +445,8 @@ namespace PatientManagerServer.ImportExport
                 }
                 catch (Exception ex)
                 {
-                    LogFacade.log.Error("Noah PatientData export error. : " + ex.ToString());
-                    LogFacade.log.Error(action.XmlString);
+                    log4net.l.log.Error("Noah PatientData export error. : " + ex.ToString());
+                    log4net.l.log.Error(action.XmlString);
                     result = false;
                 }
             }
@@ -505,7 +505,7 @@ namespace PatientManagerServer.ImportExport
             }
             catch (Exception ex)
             {
-                LogFacade.log.Error($"CreateElement {name}, {namespaceidx}", ex);
+                log4net.l.log.Error($"CreateElement {name}, {namespaceidx}", ex);
                 throw;
             }
         }
@@ -700,7 +700,7 @@ namespace PatientManagerServer.ImportExport
             }
             catch (Exception ex)
             {
-                LogFacade.log.Error($"CreateElement {name}, {namespaceidx}", ex);
+                log4net.l.log.Error($"CreateElement {name}, {namespaceidx}", ex);
                 throw;
             }
         }

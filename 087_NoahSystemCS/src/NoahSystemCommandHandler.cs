@@ -42,6 +42,8 @@ namespace NoahSystemCS
     /// Noah4ActionRefs; GetActionsForPatient Noah4PatientActions (DataTypes "(1,129)" or null for all),
     /// the command with the actions; GetActionIDsWithFastView int[], the IDs that have a fast view;
     /// PurgeActions int[] (the removed actions lose their archived versions, references and fast view).
+    /// export: GetPatientExportData patient ID, PatientExportData (patient, sessions with actions and
+    /// their references, module setups; null: none); PutPatientModuleSetupData Noah4PatientModuleSetupData.
     /// configuration: GetConfigurationData, PutConfigurationDataByPropertyValue,
     /// DeleteConfigurationDatabyScope, GetAllConfigurationDataByScope as the engine command of the
     /// same name (Noah4ConfigurationDataByPropertyValue, Noah4ConfigurationDataByPropertyValue[]);
@@ -148,6 +150,14 @@ namespace NoahSystemCS
                     }
                 case Noah4SystemCommandEnum.GetPatientNumbering:
                     return db.AutomaticPatientNumbering;
+                case Noah4SystemCommandEnum.GetPatientExportData:
+                    return GetPatientExportData((int)data);
+                case Noah4SystemCommandEnum.PutPatientModuleSetupData:
+                    {
+                        Noah4PatientModuleSetupData setup = (Noah4PatientModuleSetupData)data;
+                        db.PutPatientSetup(setup.PatientID, setup.ModuleID, setup.SetupData, callContext);
+                        return null;
+                    }
 
                 case Noah4SystemCommandEnum.GetNoah4SessionsForPatient:
                     return db.GetSessions((int)data, callContext).Select(s => new Noah4Session { ID = s.Id, PatientID = s.PatientId }).ToArray();
@@ -350,6 +360,28 @@ namespace NoahSystemCS
                 patients = db.GetPatients(search, query.Page, query.PageSize, ref total, callContext);
             }
             return patients.Select(ToNoah4Patient).ToArray();
+        }
+
+        /// <summary>
+        /// The patient with his sessions, their actions (data, fast view, references) and his
+        /// module setups, for an export; null for no patient.
+        /// </summary>
+        private PatientExportData GetPatientExportData(int patientID)
+        {
+            Noah4Patient patient = ToNoah4Patient(db.GetPatient(patientID, callContext));
+            if (patient == null)
+                return null;
+            return new PatientExportData
+            {
+                Noah4Patient = patient,
+                Noah4Session = db.GetSessions(patientID, callContext).Select(s => new Noah4SessionEx
+                {
+                    ID = s.Id, PatientID = s.PatientId,
+                    Noah4Actions = db.GetActions(s.Id, callContext).Select(a => new Noah4ActionEx { Noah4Action = WithData(ToNoah4Action(a), true), Actionrefs = db.GetActionReferences(a.actionId, callContext) }).ToArray()
+                }).ToArray(),
+                Noah4PatientModuleSetupDatas = (db.GetPatientsSetup(patientID, 0, callContext) ?? new PatientSetup[0])
+                    .Select(p => new Noah4PatientModuleSetupData { PatientID = p.PatientId, ModuleID = p.ModuleId, SetupData = p.Setup }).ToArray()
+            };
         }
 
         private static Noah4Action ToNoah4Action(Action action)

@@ -1,12 +1,12 @@
 #region Using Directives
 
 using BusinessSystemExternalControlsLibrary;
-using CommonControlsLibrary.Model;
 using Privevex.Noah.BusinessAPI;
 using log4net;
 using NoahSystemCS_SharedLib;
 using System;
 using System.Collections.Generic;
+using Patient = BusinessSystemExternalControlsLibrary.Patient;
 
 #endregion
 
@@ -80,7 +80,7 @@ namespace PatientManagerServer
             get
             {
                 // The unboxing cast throws if the server returns null or a non-bool value.
-                return (bool) DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetAutomaticPatientNumbering });
+                return (bool) DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientNumbering });
             }
         }
 
@@ -190,25 +190,22 @@ namespace PatientManagerServer
         {
             // Stays null for a null or empty string, and also when no entry has one or two parts,
             // so callers may pass null sort columns to the server.
-            SortColumn[] sortColumns = null;
+            List<SortColumn> sortColumns = null;
 
             if (!string.IsNullOrEmpty(sortInf))
             {
                 string[] columns = sortInf.Split(',');
                 foreach (string column in columns)
                 {
-                    // Each column entry has trailing spaces and commas trimmed, then splits into
+                    // Each column entry has surrounding spaces and commas trimmed, then splits into
                     // name and optional direction; an entry such as "FirstName ASC" gives two
                     // parts, "FirstName" gives one, and anything with more than two parts is
                     // skipped.
-                    string[] _columns = column.TrimEnd(" ,".ToCharArray()).Split(' ');
+                    string[] _columns = column.Trim(" ,".ToCharArray()).Split(' ');
                     if (_columns.Length == 2)
                     {
-                        // The array is replaced, not extended, on every entry, so for
-                        // "PatientNumber DESC, FirstName ASC" only the FirstName column survives;
-                        // later entries win over earlier ones.
-                        sortColumns = new[]
-                            {
+                        // Entries keep their order: the first one sorts first.
+                        (sortColumns = sortColumns ?? new List<SortColumn>()).Add(
                                 new SortColumn
                                     {
                                         // Any direction other than "DESC", in any letter case,
@@ -216,16 +213,15 @@ namespace PatientManagerServer
                                         // "UP" give false.
                                         Column = _columns[0],
                                         SortDesc = _columns[1].ToUpper().CompareTo("DESC") == 0 ? true : false
-                                    }
-                            };
+                                    });
                     }
                     else if (_columns.Length == 1)
                     {
-                        sortColumns = new[] { new SortColumn { Column = _columns[0] } };
+                        (sortColumns = sortColumns ?? new List<SortColumn>()).Add(new SortColumn { Column = _columns[0] });
                     }
                 }
             }
-            return sortColumns;
+            return sortColumns == null ? null : sortColumns.ToArray();
         }
         #endregion
 
@@ -247,7 +243,7 @@ namespace PatientManagerServer
             // The total count is read once before paging and is used only for progress reports, so
             // patients added or removed during the read can make current exceed or fall short of
             // total.
-            var response = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.NumberOfPatients, Data = new Noah4GetPatients() });
+            var response = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientsCount, Data = new Noah4GetPatients() });
             int count = (int) response;
 
             while (true)
@@ -383,7 +379,7 @@ namespace PatientManagerServer
             {
                 var response = DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.NumberOfPatients,
+                    Command = Noah4SystemCommandEnum.GetPatientsCount,
                     Data = new Noah4GetPatients
                     {
                         Search = new SearchColumn
@@ -433,14 +429,11 @@ namespace PatientManagerServer
                     if (sortByRecentActionActivity)
                     {
                         // The recent-action branch sends the full inIDs array on every call and
-                        // relies on the server paging by Page and PageSize; with a page size of
-                        // 100 and 250 IDs it makes one call with Page 0, PageSize 100, then stops
-                        // because numInIDs starts at Math.Min(100, 250) = 100.
+                        // relies on the server paging by Page (from 0) and PageSize; with a page
+                        // size of 100 and 250 IDs it makes three calls, Page 0, 1 and 2.
                         int p0 = 0;
-                        int step = PatientListPageSize;
-                        // With PatientListPageSize at 0, numInIDs is 0 and the loop makes no
-                        // calls, so the result list stays empty.
-                        int numInIDs = Math.Min(PatientListPageSize, inIDs.Length);
+                        int step = PatientListPageSize > 0 ? PatientListPageSize : inIDs.Length;
+                        int numInIDs = inIDs.Length;
                         while (numInIDs > 0)
                         {
                             Noah4Patient[] result = DatabaseCommandHandler(new Noah4SystemCommand
@@ -468,10 +461,6 @@ namespace PatientManagerServer
                             //next chunk
                             ++p0;
                             numInIDs -= step;
-                            // Step shrinks to what is left of numInIDs, so the last request asks
-                            // for only the remaining count; the loop ends once numInIDs reaches
-                            // zero or below.
-                            step = Math.Min(numInIDs, PatientListPageSize);
                         }
                     }
                     else
@@ -480,15 +469,12 @@ namespace PatientManagerServer
                         // queries each one with the search and sort applied; 250 IDs with a page
                         // size of 100 give chunks of 100, 100 and 50.
                         int offset = 0;
-                        int chunkPage = PatientListPageSize;
+                        int chunkPage = PatientListPageSize > 0 ? PatientListPageSize : inIDs.Length;
                         List<int> inList = new List<int>(inIDs);
                         int numIDs = inList.Count;
 
                         while (numIDs > 0)
                         {
-                            // With PatientListPageSize at 0 the chunk length is 0, so offset and
-                            // numIDs never change and the loop does not end; the page size must be
-                            // positive here.
                             int[] chunkInIDs = new int[numIDs > chunkPage ? chunkPage : numIDs];
                             inList.CopyTo(offset, chunkInIDs, 0, chunkInIDs.Length);
                             offset += chunkInIDs.Length;
@@ -585,7 +571,7 @@ namespace PatientManagerServer
             DateTime dt = DateTime.Now;
             try
             {
-                Noah4Patient response = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientWithID, Data = patientID }) as Noah4Patient;
+                Noah4Patient response = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = patientID }) as Noah4Patient;
                 if (response != null)
                     patient = CreateFromNoah4Patient(response);
             }
@@ -620,7 +606,7 @@ namespace PatientManagerServer
                 // skips the ID and date update.
                 Noah4Patient response = (Noah4Patient) DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.WritePatient,
+                    Command = Noah4SystemCommandEnum.PutPatient,
                     Data = CreateFromPatient(patient)
                 });
                 if (response != null)
@@ -636,7 +622,7 @@ namespace PatientManagerServer
 
                         response = (Noah4Patient) DatabaseCommandHandler(new Noah4SystemCommand
                         {
-                            Command = Noah4SystemCommandEnum.WritePatient,
+                            Command = Noah4SystemCommandEnum.PutPatient,
                             Data = CreateFromPatient(patient)
                         });
                         // The date is taken from the second write so it matches the stored row; a
@@ -689,7 +675,7 @@ namespace PatientManagerServer
             {
                 DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.DeletePatientWithID,
+                    Command = Noah4SystemCommandEnum.DeletePatient,
                     Data = patient.ID
                 });
 
@@ -868,7 +854,7 @@ namespace PatientManagerServer
                 Noah4PatientActions patientActions = new Noah4PatientActions { PatientID = patientID, DataTypes = null };
                 // The response is expected to be a command object whose Data holds the actions;
                 // any other type gives an empty list.
-                Noah4SystemCommand response = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientRecentActions, Data = patientActions }) as Noah4SystemCommand;
+                Noah4SystemCommand response = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetActionsForPatient, Data = patientActions }) as Noah4SystemCommand;
                 if (response != null)
                 {
                     Noah4PatientActions result = response.Data as Noah4PatientActions;
