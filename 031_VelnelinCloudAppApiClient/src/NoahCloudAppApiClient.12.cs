@@ -7,7 +7,6 @@ namespace Velnelin.Cloud.App.ApiClient
     #pragma warning disable 1573 // Disable "CS1573: Parameter '...' has no matching param tag in the XML comment for ..." (when missing summary comments)
     #pragma warning disable 1591 // Disable "CS1591: Missing XML comment for publicly visible type or member ..." (when missing summary comments)
 
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class NoahCloudAppApiClient : global::Velnelin.Cloud.Common.Public.ApiClientBase, INoahCloudAppApiClient
     {
         /// <summary>List keepalive entity ids</summary>

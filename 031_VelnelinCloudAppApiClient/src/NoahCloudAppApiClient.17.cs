@@ -1,6 +1,5 @@
 namespace Velnelin.Cloud.App.ApiClient
 {
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class NoahCloudAppApiClient : Velnelin.Cloud.Common.Public.ApiClientBase, INoahCloudAppApiClient
     {
         /// <summary>
@@ -10,7 +9,7 @@ namespace Velnelin.Cloud.App.ApiClient
         /// <param name="take"> (optional) </param>
         /// <returns>One page of Patients.</returns>
         /// <exception cref="Noah.Cloud.Common.Public.Model.ApiException">A server side error occurred.</exception>
-        public async System.Threading.Tasks.Task<Velnelin.Cloud.App.Public.Model.PagedCollectionOfPatient> GetPatientsWithResultAsync(string tenantid, object body, int? skip, int? take, System.Guid? x_Correlation_ID, System.Guid? x_Idempotent_ID, string x_Api_Version, System.Threading.CancellationToken cancellationToken)
+        public async System.Threading.Tasks.Task<PagedCollectionOfPatient> GetPatientsWithResultAsync(string tenantid, object body, int? skip, int? take, System.Guid? x_Correlation_ID, System.Guid? x_Idempotent_ID, string x_Api_Version, System.Threading.CancellationToken cancellationToken)
         {
             if (tenantid == null)
                 throw new System.ArgumentNullException("tenantid");
@@ -67,7 +66,7 @@ namespace Velnelin.Cloud.App.ApiClient
                         {
                             case "200":
                                 {
-                                    var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.App.Public.Model.PagedCollectionOfPatient>(response_, headers_).ConfigureAwait(false);
+                                    var objectResponse_ = await ReadObjectResponseAsync<PagedCollectionOfPatient>(response_, headers_).ConfigureAwait(false);
                                     return objectResponse_.Object;
                                 }
                             case "400":

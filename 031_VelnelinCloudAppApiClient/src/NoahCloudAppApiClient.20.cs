@@ -5,7 +5,6 @@ namespace Velnelin.Cloud.App.ApiClient
     using Velnelin.Cloud.App.Public.Model;
     using System = global::System;
 
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class NoahCloudAppApiClient : ApiClientBase, INoahCloudAppApiClient
     {
         public async System.Threading.Tasks.Task TenantssomethodAsync(int tenantssomethodid, string tenantid, string x_Correlation_ID, string x_Idempotent_ID, string x_Api_Version, System.Threading.CancellationToken cancellationToken)

@@ -2,7 +2,6 @@ namespace Velnelin.Cloud.App.ApiClient
 {
     #pragma warning disable
 
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class NoahCloudAppApiClient : Velnelin.Cloud.Common.Public.ApiClientBase, INoahCloudAppApiClient
     {
 
@@ -143,7 +142,7 @@ namespace Velnelin.Cloud.App.ApiClient
         /// <exception cref="Noah.Cloud.Common.Public.Model.ApiException">A server side error occurred.</exception>
         public async System.Threading.Tasks.Task<Velnelin.Cloud.App.Public.Model.AppPermission> UpdateAppPermissionLegacyAsync(int legacyId, string tenantid, Velnelin.Cloud.App.Public.Model.UpdateAppPermissionLegacyRequest body, string x_Correlation_ID, string x_Idempotent_ID, string if_Match, string x_Api_Version)
         {
-            return await UpdateAppPermissionLegacyAsync(legacyId, tenantid, body, x_Correlation_ID, x_Idempotent_ID, if_Match, x_Api_Version, System.Threading.CancellationToken.None);
+            return await AppPermissionsPutUpdateLegacyAsync(legacyId, body, tenantid, x_Correlation_ID, x_Idempotent_ID, if_Match, x_Api_Version, System.Threading.CancellationToken.None);
         }
 
     }

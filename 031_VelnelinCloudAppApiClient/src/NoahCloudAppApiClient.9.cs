@@ -4,7 +4,6 @@ namespace Velnelin.Cloud.App.ApiClient
 {
 	using System = global::System;
 
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class NoahCloudAppApiClient : Velnelin.Cloud.Common.Public.ApiClientBase, INoahCloudAppApiClient
     {
         /// <param name="patientId">

@@ -22,7 +22,6 @@ namespace Velnelin.Cloud.App.ApiClient
 {
     #pragma warning disable 1591
 
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class NoahCloudAppApiClient : Velnelin.Cloud.Common.Public.ApiClientBase, INoahCloudAppApiClient
     {
         protected override string globalAccessToken { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
@@ -48,7 +47,7 @@ namespace Velnelin.Cloud.App.ApiClient
         private System.Lazy<Newtonsoft.Json.JsonSerializerSettings> _settings;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public NoahCloudAppApiClient(string baseUrl, string accessToken, DateTime accessTokenExpiry) : base(accessToken, accessTokenExpiry)
+        public NoahCloudAppApiClient(string baseUrl, string accessToken, DateTime accessTokenExpiry) : base(accessToken, accessTokenExpiry, Guid.Empty)
         {
 
             globalAccessTokenExpiry = DateTime.MinValue;
@@ -61,7 +60,7 @@ namespace Velnelin.Cloud.App.ApiClient
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public NoahCloudAppApiClient(string baseUrl, bool useAuthentication, string tokenEndpointUrl, string clientId, string clientSecret, string clientScope) : base(useAuthentication, tokenEndpointUrl, clientId, clientSecret, clientScope)
+        public NoahCloudAppApiClient(string baseUrl, bool useAuthentication, string tokenEndpointUrl, string clientId, string clientSecret, string clientScope) : base(useAuthentication, tokenEndpointUrl, clientId, clientSecret, clientScope, Guid.Empty)
         {
 
             globalAccessTokenExpiry = DateTime.MinValue;
@@ -85,7 +84,7 @@ namespace Velnelin.Cloud.App.ApiClient
 
                 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public NoahCloudAppApiClient(string baseUrl, string tokenEndpointUrl, string clientId, string clientScope, string accessToken, DateTime expires, string refreshToken) : base(tokenEndpointUrl, accessToken, expires, refreshToken, clientId, clientScope)
+        public NoahCloudAppApiClient(string baseUrl, string tokenEndpointUrl, string clientId, string clientScope, string accessToken, DateTime expires, string refreshToken) : base(tokenEndpointUrl, accessToken, expires, refreshToken, clientId, clientScope, Guid.Empty)
         {
 
             globalAccessTokenExpiry = DateTime.MinValue;

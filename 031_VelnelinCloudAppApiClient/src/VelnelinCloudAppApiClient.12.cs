@@ -1,4 +1,3 @@
-using System = global::System;
 using System.Linq;
 using System.Net.Http;
 using System.Text;

@@ -11,7 +11,6 @@ using System.Runtime.CompilerServices;
 
 namespace Velnelin.Cloud.App.ApiClient
 {
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class VelnelinCloudAppApiClient : ApiClientBase, IVelnelinCloudAppApiClient
     {
         /// <param name="tenantid">the tenant id of the request.</param>

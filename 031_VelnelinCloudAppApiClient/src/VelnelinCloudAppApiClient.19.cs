@@ -5,7 +5,6 @@ namespace Velnelin.Cloud.App.ApiClient
     /// <summary>
     /// Read or modify accounts.
     /// </summary>
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class VelnelinCloudAppApiClient : Velnelin.Cloud.Common.Public.ApiClientBase, IVelnelinCloudAppApiClient
     {
         /// <summary>

@@ -12,7 +12,6 @@ namespace Velnelin.Cloud.App.ApiClient
 	#pragma warning disable 3016 // Disable "CS3016: Arrays as attribute arguments is not CLS-compliant"
 	#pragma warning disable 1591 // Disable missing comments
 	
-	[System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
 	public partial class VelnelinCloudAppApiClient : Velnelin.Cloud.Common.Public.ApiClientBase, IVelnelinCloudAppApiClient
 	{
 	

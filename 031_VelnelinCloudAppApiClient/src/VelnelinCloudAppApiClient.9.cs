@@ -12,7 +12,6 @@ using Velnelin.Cloud.App.Public.Model;
 
 namespace Velnelin.Cloud.App.ApiClient
 {
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.6.2.0 (NJsonSchema v10.1.24.0 (Newtonsoft.Json v12.0.0.0))")]
     public partial class VelnelinCloudAppApiClient : ApiClientBase, IVelnelinCloudAppApiClient
     {
         public virtual async System.Threading.Tasks.Task<Velnelin.Cloud.App.Public.Model.PatientMetadata> GetPatientAsync(int patientId, string context, string name, string tenantid, string if_None_Match = null, string x_Api_Version = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))

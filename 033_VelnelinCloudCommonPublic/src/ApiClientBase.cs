@@ -413,8 +413,10 @@ namespace Velnelin.Cloud.Common.Public
 
         private void SetTenantId( HttpRequestMessage request )
         {
-            // Relative request URIs are rejected; absolute URIs pass through unchanged.
-            if( !request.RequestUri.IsAbsoluteUri )
+            // Relative request URIs are rejected; absolute URIs pass through unchanged. The URL-builder
+            // hook runs before the request has its URI, so a request without one passes here and is
+            // checked by the hook that follows once the URI is set.
+            if( request.RequestUri != null && !request.RequestUri.IsAbsoluteUri )
             {
                 throw new NotSupportedException("Unable to get absolute URI for tenant override...");
             }

@@ -3,7 +3,7 @@ namespace Velnelin.Now.Rtm.Client
     /// <summary>
     /// Represents the message that comes off of the real time message que.
     /// </summary>
-    public class NoahNowEventMessage
+    public class VelnelinNowEventMessage
     {
         public string TenantId { get; set; }
         public string NotificationEventId { get; set; }
