@@ -84,30 +84,101 @@ namespace Privevex.Noah.Modules
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Action()
-        {}
+        {
+            ActionLock = new object();
+            _propertyCached = new Dictionary<string, bool>();
+            _referencedActions = new int[0];
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Action(Actions parent)
-        {}
+            : this()
+        {
+            _parent = parent;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Action(IAction action, Actions parent)
-        {}
+            : this()
+        {
+            _noahActionReference = action;
+            _parent = parent;
+            RetriveProperties();
+        }
 
         /// <summary>
         /// Builds an action from another one, and only code in this assembly can call it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Action(Action clone)
-        {}
+            : this()
+        {
+            _noahActionReference = clone._noahActionReference;
+            Id = clone.Id;
+            _isArchived = clone._isArchived;
+            _actionGroup = clone._actionGroup;
+            _actionGroupGUID = clone._actionGroupGUID;
+            _createDate = clone._createDate;
+            _lastModifiedDate = clone._lastModifiedDate;
+            _description = clone._description;
+            _deviceType = clone._deviceType;
+            _hidden = clone._hidden;
+            _moduleId = clone._moduleId;
+            _module = clone._module;
+            _dataType = clone._dataType == null ? null : clone._dataType.Copy();
+            _privateData = clone.GetPrivateData();
+            _publicData = clone.GetPublicData();
+            _fastView = clone._fastView;
+            _referencedActions = clone._referencedActions == null ? null : (int[])clone._referencedActions.Clone();
+            _userInitials = clone._userInitials;
+            _ActionGUID = clone._ActionGUID;
+            _userGUID = clone._userGUID;
+            _ETag = clone._ETag;
+            _propertyCached["PrivateData"] = true;
+            _propertyCached["PublicData"] = true;
+        }
 
         #endregion
 
         #region Private Helper Methods
 
+        /// <summary>
+        /// Takes over what the client's action tells; its data is read when first asked for.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RetriveProperties()
-        {}
+        {
+            Id = _noahActionReference.ActionID;
+            _description = _noahActionReference.Description;
+            _dataType = new DataType(_noahActionReference.DataTypeCode, _noahActionReference.DataFmtStd, 0, null);
+            _hidden = _noahActionReference.Hidden;
+            _moduleId = _noahActionReference.ModuleID;
+            _referencedActions = _noahActionReference.ReferencedActions ?? new int[0];
+            _createDate = _noahActionReference.CreateDate;
+            _lastModifiedDate = _noahActionReference.CreateDate;
+            InvalidateAllCashedProperties();
+        }
+
+        /// <summary>
+        /// True when the property holds the client's value; false the first time, when the caller
+        /// is to read it.
+        /// </summary>
+        private bool IsCached(string propertyName)
+        {
+            bool cached;
+            if (_noahActionReference == null || _propertyCached.TryGetValue(propertyName, out cached) && cached)
+                return true;
+            _propertyCached[propertyName] = true;
+            return false;
+        }
+
+        /// <summary>
+        /// Logs the action as stored.
+        /// </summary>
+        internal void Trace()
+        {
+            log.DebugFormat("Action {0} \"{1}\" (data type {2}) stored in session {3}", Id, _description, _dataType == null ? 0 : _dataType.DataTypeCode, _parent != null && _parent.Parent != null ? _parent.Parent.Id : 0);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool HasDifferentContent<T>(T[] array1, T[] array2)
@@ -166,17 +237,19 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return base.Id;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
-            {}
+            {
+                base.Id = value;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Action Copy()
         {
-            return null;
+            return new Action(this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -200,11 +273,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(DateTime);
+                return _actionGroup;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
-            {}
+            {
+                _actionGroup = value;
+            }
         }
 
         public Guid? ActionGroupGUID
@@ -212,11 +287,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _actionGroupGUID;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
-            {}
+            {
+                _actionGroupGUID = value;
+            }
         }
 
         public DateTime CreateDate
@@ -224,11 +301,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(DateTime);
+                return _createDate;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
-            {}
+            {
+                _createDate = value;
+            }
         }
 
         public DataType DataType
@@ -236,11 +315,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _dataType;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
-            {}
+            {
+                _dataType = value;
+            }
         }
 
         public string Description
@@ -248,11 +329,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _description;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
-            {}
+            {
+                _description = value;
+            }
         }
 
         public short DeviceType
@@ -260,11 +343,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return _deviceType;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
-            {}
+            {
+                _deviceType = value;
+            }
         }
 
         public bool Hidden
@@ -272,11 +357,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return _hidden;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
-            {}
+            {
+                _hidden = value;
+            }
         }
 
         public DateTime LastModifiedDate
@@ -284,11 +371,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(DateTime);
+                return _lastModifiedDate;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
-            {}
+            {
+                _lastModifiedDate = value;
+            }
         }
 
         public Module Module
@@ -296,11 +385,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _module ?? (_module = _moduleId == 0 ? null : Global.GlobalObjects.Modules.Get(_moduleId, false));
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
-            {}
+            {
+                _module = value;
+            }
         }
 
         public int ModuleId
@@ -308,11 +399,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return _moduleId;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
-            {}
+            {
+                _moduleId = value;
+            }
         }
 
         public Actions Parent
@@ -320,27 +413,36 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _parent;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
-            {}
+            {
+                _parent = value;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetPrivateData()
         {
-            return null;
+            if (!IsCached("PrivateData"))
+                _privateData = _noahActionReference.PrivateData;
+            return _privateData;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPrivateData(byte[] data)
-        {}
+        {
+            _propertyCached["PrivateData"] = true;
+            _privateData = data;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetPublicData()
         {
-            return null;
+            if (!IsCached("PublicData"))
+                _publicData = _noahActionReference.PublicData;
+            return _publicData;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -391,28 +493,35 @@ namespace Privevex.Noah.Modules
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPublicData(byte[] data)
-        {}
+        {
+            _propertyCached["PublicData"] = true;
+            _publicData = data;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FastView GetFastView()
         {
-            return null;
+            return _fastView;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetFastView(FastView fastView)
-        {}
+        {
+            _fastView = fastView;
+        }
 
         public int[] ReferencedActions
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _referencedActions;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
-            {}
+            {
+                _referencedActions = value;
+            }
         }
 
         public string UserInitials
@@ -420,11 +529,13 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _userInitials;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
-            {}
+            {
+                _userInitials = value;
+            }
         }
 
         /// <summary>
@@ -436,7 +547,7 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-                return new Guid();
+                return _ActionGUID;
             }
         }
 
@@ -445,7 +556,7 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-                return new Guid();
+                return _userGUID;
             }
         }
 
@@ -454,7 +565,7 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
 			{
-                return default(DateTime);
+                return _ETag;
             }
         }
 
@@ -467,7 +578,7 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _noahActionReference;
             }
         }
 
@@ -478,11 +589,15 @@ namespace Privevex.Noah.Modules
         #region Retrival Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void InvalidateCashedProperty(string propertyName)
-        {}
+        {
+            _propertyCached[propertyName] = false;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void InvalidateAllCashedProperties()
-        {}
+        {
+            _propertyCached.Clear();
+        }
 
         #endregion
 
@@ -508,7 +623,10 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int CompareTo(Action other)
         {
-            return 0;
+            if (other == null)
+                return 1;
+            int result = _createDate.CompareTo(other._createDate);
+            return result != 0 ? result : Id.CompareTo(other.Id);
         }
 
         #endregion

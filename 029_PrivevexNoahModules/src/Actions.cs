@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Diagnostics;
 
-using Privevex.Noah.Common.DAO;
-using Privevex.Noah.NoahError;
 using Privevex.Noah.ClientIF;
 
 namespace Privevex.Noah.Modules
@@ -44,8 +42,13 @@ namespace Privevex.Noah.Modules
 
         #region Private Methods
 
+		/// <summary>
+		/// An action needs a data type and a description; its module is the one connected.
+		/// </summary>
 		private static void CheckMandatoryProperties(Action item)
         {
+            NoahException.TryThrowNoahException(object.ReferenceEquals(item.DataType, null), NoahErrorDefInt.ncErrNoDataType);
+            NoahException.TryThrowNoahException(string.IsNullOrEmpty(item.Description), NoahErrorDefInt.ncErrInvalidParameter);
         }
         #endregion
 
@@ -56,11 +59,13 @@ namespace Privevex.Noah.Modules
             CheckMandatoryProperties(item);
 			// The connection takes parallel arrays of sessions and actions. With one of each,
 			// element 0 of the result belongs to this item.
-			return Session.Parent.Connection.AddAction(this, new Session[] { Parent }, new Action[] { item })[0];
+			return NCClientManager.ConnectedModule.AddAction(this, new Session[] { Parent }, new Action[] { item })[0];
         }
 
         internal void InternalAdd(Action item)
         {
+            item.Parent = this;
+            base.Add(item);
         }
 
         /// <exception cref="ArgumentNullException">items is empty.</exception>
@@ -82,7 +87,7 @@ namespace Privevex.Noah.Modules
 				}
 				CheckMandatoryProperties(items[i]);
 			}
-			Session.Parent.Connection.AddAction(this, new Session[] { Parent }, items);
+			NCClientManager.ConnectedModule.AddAction(this, new Session[] { Parent }, items);
 			// Items are traced only after AddAction returns. If the call throws, none are traced.
 			for (int i = 0; i < count; i++)
 			{
@@ -107,7 +112,7 @@ namespace Privevex.Noah.Modules
             }
             // Unlike Add, this passes Parent as a single session and returns the connection's
             // result unchanged.
-            var result = Session.Parent.Connection.AddActionEx(this, (Session)this.Parent, items);
+            var result = NCClientManager.ConnectedModule.AddActionEx(this, (Session)this.Parent, items);
             return result;
         }
 
@@ -139,19 +144,19 @@ namespace Privevex.Noah.Modules
             {
                 descriptions[i] = actions[i].Description;
                 deviceTypes[i] = actions[i].DeviceType;
-                dataFmtStds[i] = actions[i].DataFormat.DataFormatStandard;
-                dataFmtExts[i] = actions[i].DataFormat.DataFormatExtended;
-                moduleIds[i] = actions[i].Module.ModuleID;
-                dataTypeCodes[i] = actions[i].DataType.Code;
-                publicDatas[i] = actions[i].PublicData;
-                privateDatas[i] = actions[i].PrivateData;
+                dataFmtStds[i] = actions[i].DataType.DataFormatStd;
+                dataFmtExts[i] = actions[i].DataType.DataFormatExt;
+                moduleIds[i] = actions[i].Module.ModuleId;
+                dataTypeCodes[i] = actions[i].DataType.DataTypeCode;
+                publicDatas[i] = actions[i].GetPublicData();
+                privateDatas[i] = actions[i].GetPrivateData();
                 // A null FastView is stored as FastView.Empty, so this array never holds null.
-                fastViews[i] = actions[i].FastView == null ? FastView.Empty : actions[i].FastView;
+                fastViews[i] = actions[i].GetFastView() == null ? FastView.Empty : actions[i].GetFastView();
                 // Referenced ids always start as an empty array, not null.
                 refActionsids[i] = new int[] { };
                 hiddens[i] = actions[i].Hidden;
-                dateTime[i] = actions[i].Date;
-                actionsIds[i] = actions[i].ActionID;
+                dateTime[i] = actions[i].CreateDate;
+                actionsIds[i] = actions[i].Id;
                 actionGroupGUIDs[i] = actions[i].ActionGroupGUID;
             }
         }
@@ -179,7 +184,7 @@ namespace Privevex.Noah.Modules
         {
             // The index is into the unfiltered list. An index out of range throws there, before
             // the connection is called.
-            Remove(items[index].ActionID);
+            Remove(items[index].Id);
         }
 
         /// <summary>
@@ -189,15 +194,14 @@ namespace Privevex.Noah.Modules
         public void Remove(int actionId)
         {
             // With no parent, session id 0 is sent.
-            int sessionId = Parent != null ? Parent.SessionID : 0;
-            Session.Parent.Connection.DeleteActionCA(this, new int[] { sessionId }, new int[] { actionId });
+            int sessionId = Parent != null ? Parent.Id : 0;
+            NCClientManager.ConnectedModule.DeleteActionCA(this, new int[] { sessionId }, new int[] { actionId });
         }
 
         internal bool InternalRemove(Action item)
         {
-            // Deletes by DataID, not ActionID, and always reports success.
-            Session.Parent.Connection.NoahSession.DeleteAction(item.DataID);
-            return true;
+            // The action is gone from NOAH; it leaves this collection.
+            return base.Remove(item);
         }
         #endregion
     }

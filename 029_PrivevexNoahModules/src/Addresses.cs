@@ -6,8 +6,10 @@ namespace Privevex.Noah.Modules
 {
     internal class Addresses : IAddresses, IEnumerable<Address>, IEnumerable
     {
-        public Address this[int index] { get; }
-        public int Count { get; }
+        private readonly List<Address> _items = new List<Address>();
+
+        public Address this[int index] { get { return _items[index]; } }
+        public int Count { get { return _items.Count; } }
 
         public IEnumerator<Address> GetEnumerator()
         {

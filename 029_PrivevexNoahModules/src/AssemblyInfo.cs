@@ -3,4 +3,5 @@ using System.Runtime.CompilerServices;
 
 [assembly: AssemblyVersion("2.0.0.0")]
 
+[assembly: InternalsVisibleTo("Privevex.Noah.Modules.Tests")]
 [assembly: InternalsVisibleTo(@"Tests, PublicKey=0024000004800000140200000d06000024000052534131000800000100010015b8fa5310b761ba6ae1c642f216b261c61efaf42fdb0c3103fe591ed97b0fba182fdfdec2e34712fdf8f612359c49b471fad9985269ebc9fb15383df963b7bfab5e990fe69865f75e5c636471987e169341927ee7c35010fbd9a66b447a2f311d6088fef240a3b0b79aa8fb1e6a76f07436450e64d8cb0d6037a4bdf108f8")]

@@ -34,21 +34,21 @@ namespace Privevex.Noah.Modules
         }
 
         /// <summary>
-        /// Always answers true, so the host may switch patient at any time.
+        /// The module's answer; a module without a callback lets the host switch patient.
         /// </summary>
         public bool CanSwitchPatient()
         {
-            bool result = true;
+            bool result = _callback == null || _callback.CanSwitchPatient();
 
             return result;
         }
 
         /// <summary>
-        /// Always answers true, so a disconnect request is never refused here.
+        /// The module's answer; a module without a callback accepts to disconnect.
         /// </summary>
         public bool AcceptToDisconnect()
         {
-            bool result = true;
+            bool result = _callback == null || _callback.AcceptToDisconnect();
 
             return result;
         }

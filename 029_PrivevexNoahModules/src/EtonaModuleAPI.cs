@@ -1,9 +1,6 @@
 using Privevex.Noah.ClientIF;
 using CommonUtil;
 using Privevex.Noah.Common;
-using Privevex.Noah.Core;
-using Privevex.Noah.DataInterfaces;
-using Privevex.Noah.Common.Configuration;
 
 namespace Privevex.Noah.Modules{
     /// <summary>

@@ -20,6 +20,11 @@ namespace Privevex.Noah.Modules
         private FastViewDataFormat _Format;
         private byte[] _Data;
 
+        /// <summary>
+        /// The FastView of an action that has none.
+        /// </summary>
+        internal static readonly FastView Empty = new FastView();
+
         /// <summary>Initializes a new instance of the <see cref="FastView"/> class.</summary>
         public FastView()
         {

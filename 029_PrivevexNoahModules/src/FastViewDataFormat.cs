@@ -8,6 +8,9 @@ namespace Privevex.Noah.Modules
         Unknown,
         Pdf,
         Rtf,
-        Jpg
+        Jpg,
+        D116,
+        D116S,
+        D116U
     }
 }

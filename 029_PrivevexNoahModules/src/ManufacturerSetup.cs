@@ -1,9 +1,14 @@
+using System;
+using Privevex.Noah.ClientIF;
+
 namespace Privevex.Noah.Modules
 {
 	/// <summary>
-	/// Values are set only by the constructor; Data keeps the array passed in.
+	/// Values are set only by the constructor; Data keeps the array passed in. It is handed to the
+	/// client as it is.
 	/// </summary>
-	public class ManufacturerSetup
+	[Serializable]
+	public class ManufacturerSetup : IManufacturerSetup
 	{
 		public ManufacturerSetup(int manufacturerID, string key, byte[] data)
 		{

@@ -1,7 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using Privevex.DataAccess;
 using Privevex.Debug;
 using Privevex.Noah.ClientIF;
 using IMCLauncher;
@@ -37,15 +37,13 @@ namespace Privevex.Noah.Modules {
 		private string _logoDllPath;
 		private NoahVersionType _versionType;
 
-		internal Module()
-			: base(null, null) {
+		internal Module() {
 		}
 
 		/// <summary>
 		/// Copies only the plain fields. _canMake, _canShow, _protocols and _parent stay null.
 		/// </summary>
-		internal Module(IModule clone)
-			: base(null, null) {
+		internal Module(IModule clone) {
 				// A null category on the source stays null instead of throwing. Otherwise it is
 				// wrapped in a new ModuleCategory with no parent.
 				_category = clone.Category == null ? null : new ModuleCategory(clone.Category, null);
@@ -58,6 +56,7 @@ namespace Privevex.Noah.Modules {
 				                                                                       _IMCServer = clone.IMCServer;
 				                                                                                        _logoDllPath = clone.LogoDllPath;
 				                                                                                                           _moduleId = clone.ModuleId;
+				Id = clone.ModuleId;
 				                                                                                                                       _name = clone.Name;
 				                                                                                                                               _path = clone.Path;
 				                                                                                                                                       _progId = clone.ProgId;
@@ -69,8 +68,7 @@ namespace Privevex.Noah.Modules {
 				                                                                                                                                                                    _versionType = (NoahVersionType)clone.VersionType;
         }
 
-		internal Module(IModule clone, Modules parent)
-			: base(null, null) {
+		internal Module(IModule clone, Modules parent) {
 			// Checking IsDebugEnabled first avoids building the stack path and message when debug
 			// logging is off.
 			if (log.IsDebugEnabled) {
@@ -94,6 +92,7 @@ namespace Privevex.Noah.Modules {
 				_IMCServer = clone.IMCServer;
 				_logoDllPath = clone.LogoDllPath;
 				_moduleId = clone.ModuleId;
+				Id = clone.ModuleId;
 				_name = clone.Name;
 				_path = clone.Path;
 				_progId = clone.ProgId;
@@ -116,8 +115,7 @@ namespace Privevex.Noah.Modules {
 		/// clone must be non-null, because its fields are read directly. _canMake, _canShow,
 		/// _protocols and _parent are not taken from it.
 		/// </summary>
-		internal Module(Module clone)
-			: base(clone, null) {
+		internal Module(Module clone) {
 				_category = clone._category == null ? null : clone._category.Clone();
 				                             _classId = clone._classId;
 				                                            _code = clone._code;
@@ -125,6 +123,7 @@ namespace Privevex.Noah.Modules {
 				                                                                       _IMCServer = clone._IMCServer;
 				                                                                                        _logoDllPath = clone._logoDllPath;
 				                                                                                                           _moduleId = clone._moduleId;
+				Id = clone._moduleId;
 				                                                                                                                       _name = clone._name;
 				                                                                                                                               _path = clone._path;
 				                                                                                                                                       _progId = clone._progId;
@@ -134,98 +133,115 @@ namespace Privevex.Noah.Modules {
         }
 
 		public DataTypes CanMake {
-			get => null;
+			get => _canMake;
 			set {
+				_canMake = value;
 			}
 		}
 
 		public DataTypes CanShow {
-			get => null;
+			get => _canShow;
 			set {
+				_canShow = value;
 			}
 		}
 
 		public ModuleCategory Category {
-			get => null;
+			get => _category;
 			set {
+				_category = value;
 			}
 		}
 
 		public string ClassId {
-			get => null;
+			get => _classId;
 			set {
+				_classId = value;
 			}
 		}
 
 		public string IMCServer {
-			get => null;
+			get => _IMCServer;
 			set {
+				_IMCServer = value;
 			}
 		}
 
 		public int ModuleId {
-			get => 0;
+			get => _moduleId;
 			set {
+				_moduleId = value;
+				Id = value;
 			}
 		}
 
 		public string Name {
-			get => null;
+			get => _name;
 			set {
+				_name = value;
 			}
 		}
 
 		public string Version {
-			get => null;
+			get => _version;
 			set {
+				_version = value;
 			}
 		}
 
 		internal NoahVersionType NoahVersionType {
-			get => default;
+			get => _versionType;
 			set {
+				_versionType = value;
 			}
 		}
 
 		public Modules Parent {
-			get => null;
+			get => _parent;
 			internal set {
+				_parent = value;
 			}
 		}
 
 		public string Path {
-			get => null;
+			get => _path;
 			set {
+				_path = value;
 			}
 		}
 
 		public string ProgId {
-			get => null;
+			get => _progId;
 			set {
+				_progId = value;
 			}
 		}
 
 		public Protocols Protocols {
-			get => null;
+			get => _protocols;
 			set {
+				_protocols = value;
 			}
 		}
 
 		internal bool Show {
-			get => true;
+			get => _show;
 			set {
+				_show = value;
 			}
 		}
 
 		internal short Code {
-			get => 0;
+			get => _code;
 			set {
+				_code = value;
 			}
 		}
 
 		internal string LogoDllPath {
-			get => null;
+			get => _logoDllPath;
 			set {
+				_logoDllPath = value;
 			}
 		}
 
@@ -233,6 +249,13 @@ namespace Privevex.Noah.Modules {
 		}
 
 		public void CloseIMC() {
+		}
+
+		/// <summary>
+		/// The module this process is connected as (null while none is).
+		/// </summary>
+		internal static ConnectedModule GetInstance() {
+			return NCClientManager.ConnectedModule;
 		}
 
 		/// <summary>

@@ -2,9 +2,10 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
+using System.Linq;
 using IMCLauncher;
 using Privevex.Noah.ClientIF;
-using Privevex.Noah.DataInterfaces;
 
 namespace Privevex.Noah.Modules
 {
@@ -31,6 +32,7 @@ namespace Privevex.Noah.Modules
 		private int _moduleHandle = -1;
 		private EventPublisher _theEventPublisher;
 		private EventDispatcher _theEventDispatcher;
+		private bool _switchPatientWithoutDisconnect;
 
 		// Logging
 		private static readonly log4net.ILog log;
@@ -75,7 +77,70 @@ namespace Privevex.Noah.Modules
         /// Constructor
         /// </summary>
         public ModuleAPI()
+            : this(Environment.GetCommandLineArgs())
         {
+        }
+
+        /// <summary>
+        /// Reads how NOAH launched the module from its command line (the -NoahModuleAPI arguments).
+        /// </summary>
+        internal ModuleAPI(string[] commandLine)
+        {
+            _theEventPublisher = new EventPublisher();
+            _theEventDispatcher = new EventDispatcher(_theEventPublisher);
+            PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI launch = ParseCommandLine(commandLine);
+            if (launch != null)
+            {
+                _launchedWithActionId = launch.ActionID;
+                _launchedWithArchivedActionId = launch.ArchivedActionID;
+                _launchedWithUnboundActionId = launch.UnboundActionID;
+                _launchedWithModuleId = launch.ModuleID;
+                _launchedWithPrint = launch.Print;
+                _launchedWithActionGroup = launch.ActionGroup;
+                _launchInfo = new LaunchInfo { ModuleId = _launchedWithModuleId, ActionGroup = _launchedWithActionGroup };
+                if (_launchedWithPrint != null)
+                    _launchInfo.Print = _launchedWithPrint.Value;
+            }
+        }
+
+        /// <summary>
+        /// The arguments after -NoahModuleAPI: Module=, Action=, UnboundAction=, AchivedAction=,
+        /// ActionGroup= (ticks), Print=; the others are the caller's own. Null without -NoahModuleAPI.
+        /// </summary>
+        internal static PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI ParseCommandLine(string[] commandLine)
+        {
+            int start = commandLine == null ? -1 : Array.IndexOf(commandLine, PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI.NoahKey);
+            if (start < 0)
+                return null;
+
+            var launch = new PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI();
+            var custom = new List<string>();
+            foreach (string arg in commandLine.Skip(start + 1))
+            {
+                string value;
+                if (TryGetValue(arg, PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI.ModuleKey, out value))
+                    launch.ModuleID = int.Parse(value, CultureInfo.InvariantCulture);
+                else if (TryGetValue(arg, PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI.ActionKey, out value))
+                    launch.ActionID = int.Parse(value, CultureInfo.InvariantCulture);
+                else if (TryGetValue(arg, PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI.UnboundActionKey, out value))
+                    launch.UnboundActionID = int.Parse(value, CultureInfo.InvariantCulture);
+                else if (TryGetValue(arg, PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI.ArchivedActionKey, out value))
+                    launch.ArchivedActionID = int.Parse(value, CultureInfo.InvariantCulture);
+                else if (TryGetValue(arg, PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI.ActionGroupKey, out value))
+                    launch.ActionGroup = new DateTime(long.Parse(value, CultureInfo.InvariantCulture));
+                else if (TryGetValue(arg, PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI.PrintKey, out value))
+                    launch.Print = bool.Parse(value);
+                else
+                    custom.Add(arg);
+            }
+            launch.CustomCmdLineArg = custom.Count == 0 ? null : string.Join(" ", custom);
+            return launch;
+        }
+
+        private static bool TryGetValue(string arg, string key, out string value)
+        {
+            value = arg.StartsWith(key, StringComparison.OrdinalIgnoreCase) ? arg.Substring(key.Length) : null;
+            return value != null;
         }
 		
 		/// <summary>
@@ -83,6 +148,8 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private void Initialize(int moduleId, ICallbackHandler callback)
 		{
+			IsDisposed();
+			Global.Root.Initialize(HandleRequest, moduleId, callback);
 		}
 		
 		/// <summary>
@@ -90,7 +157,19 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private ConnectRes ConvertFromNCRCodeToConnectRes(NCRCode code)
 		{
-			return default(ConnectRes);
+			switch (code)
+			{
+				case NCRCode.NCR_OK:
+					return ConnectRes.Ok;
+				case NCRCode.NCR_MODULE_UNKNOWN:
+					return ConnectRes.ModuleNotRegistered;
+				case NCRCode.NCR_TOO_MANY_MODULES:
+					return ConnectRes.TooManyRunningModulesOfSameCategory;
+				case NCRCode.NCR_MODULE_ALREADY_RUNNING:
+					return ConnectRes.ModuleAlreadyRunning;
+				default:
+					throw new NoahException(NoahErrorDefInt.ncErrConnectFailed, code.ToString());
+			}
 		}
 		
 		/// <summary>
@@ -125,7 +204,7 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		public static NoahProperties GetNoahProperties()
 		{
-			return null;
+			return NoahClientConnect.GetNoahProperties();
 		}
 
 		/// <summary>
@@ -135,7 +214,8 @@ namespace Privevex.Noah.Modules
 		/// <returns>An action object.</returns>
 		private Action GetActionFromCurrentPatient(int actionId)
 		{
-			return null;
+			Patient patient = CurrentPatient;
+			return patient == null || patient.Sessions == null ? null : patient.Sessions.SelectMany(s => s.Actions).FirstOrDefault(a => a.Id == actionId);
 		}
 
 		/// <summary>
@@ -146,7 +226,7 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		private Action GetLaunchAction(int? actionId)
 		{
-			return null;
+			return actionId == null ? null : GetActionFromCurrentPatient(actionId.Value);
 		}
 
 		/// <summary>
@@ -156,7 +236,7 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		private UnboundAction GetLaunchUnboundAction(int? actionId)
 		{
-			return null;
+			return actionId == null ? null : Module.GetInstance().UnboundActions[actionId.Value];
 		}
 
 		/// <summary>
@@ -178,6 +258,7 @@ namespace Privevex.Noah.Modules
 		/// <param name = "callback">Callback object</param>
 		public void Connect(int moduleId, ICallbackHandler callback)
 		{
+			Connect(moduleId, callback, false);
 		}
 		
 		/// <summary>
@@ -188,6 +269,9 @@ namespace Privevex.Noah.Modules
 		/// <param name="ConnectAsPrintHandler">Connect as print handler (which will receive the print events)</param>
 		public void Connect(int moduleId,ICallbackHandler callback, bool ConnectAsPrintHandler)
 		{
+			ConnectRes res = Connect(moduleId, callback, ConnectAsPrintHandler, false);
+			if (res != ConnectRes.Ok)
+				throw new NoahException(NoahErrorDefInt.ncErrConnectFailed, res.ToString());
 		}
 
 		/// <summary>
@@ -200,7 +284,17 @@ namespace Privevex.Noah.Modules
 		/// <returns>Invalid = 0, Ok = 1, NotAvailableUserSelfTest = 2, NotAvailableUserAdminTest = 3 Failed = 4, PrivilegeError = 5, ActionsTypeUnknown = 6, DifferentRecordingError = 7 Timeout = 8</returns>
 		public ConnectRes Connect(int moduleId, ICallbackHandler callback, bool connectAsPrintHandler, bool switchPatientWithoutDisconnect)
 		{
-			return default(ConnectRes);
+			object imc;
+			ConnectRes res = ConnectToNoah(moduleId, callback, connectAsPrintHandler, switchPatientWithoutDisconnect, out imc);
+			_switchPatientWithoutDisconnect = switchPatientWithoutDisconnect;
+			if (res == ConnectRes.Ok)
+			{
+				SetConnectedModule(moduleId);
+				NCClientManager.ConnectedModule.UserCollection.Updated += () => _currentUser = null;
+				if (_launchInfo != null)
+					_launchInfo.IMCClient = imc;
+			}
+			return res;
 		}
 
 		/// <summary>
@@ -209,16 +303,36 @@ namespace Privevex.Noah.Modules
 		/// <returns>Info about how this Module was launched. Can be done before the connection.</returns>
 		public LaunchInfo GetLaunchInfo()
 		{
-			return null;
+			// The launch's actions are known once connected.
+			if (_launchInfo != null && _connectHasBeenCalled && NCClientManager.ConnectedModule != null)
+			{
+				_launchInfo.Action = GetLaunchAction(_launchedWithActionId ?? _launchedWithArchivedActionId);
+				_launchInfo.UnboundAction = GetLaunchUnboundAction(_launchedWithUnboundActionId);
+			}
+			return _launchInfo;
 		}
-
-		private UnboundActionManager _unboundActionManager;
 
 		/// <summary>
 		/// Disconnect.
 		/// </summary>
 		public void Disconnect()
 		{
+			if (!_connectHasBeenCalled)
+				return;
+			_connectHasBeenCalled = false;
+			_connectedModule = null;
+			_currentPatient = null;
+			_currentUser = null;
+			_moduleHandle = -1;
+			try
+			{
+				NCClientManager.Disconnect();
+			}
+			finally
+			{
+				Global.GlobalObjects.FlushCollections();
+				Global.Root.Dispose();
+			}
 		}
 
 		/// <summary>
@@ -349,7 +463,8 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				IsModuleConnected();
+				return Global.GlobalObjects.ActionCategories;
 			}
 		}
 
@@ -360,7 +475,8 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				Patient patient = CurrentPatient;
+				return patient == null || patient.Sessions == null ? null : patient.Sessions.SelectMany(s => s.Actions).ToList().AsReadOnly();
 			}
 		}
 
@@ -374,9 +490,18 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				IsModuleConnected();
+				// Read from the client when first asked; its events about the patient, sessions and
+				// actions have it read again.
+				Patient patient = _currentPatient;
+				if (patient == null)
+				{
+					IPatient noahPatient = Global.Root.NoahClientInstance.GetCurrentPatient(Global.Root.InstanceId);
+					_currentPatient = patient = noahPatient == null ? null : new Patient(noahPatient);
+				}
+				return patient;
 			}
-			private set { }
+			private set { _currentPatient = value; }
 		}
 
 		/// <summary>
@@ -386,7 +511,13 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				Patient patient = CurrentPatient;
+				if (patient == null || patient.Sessions == null)
+					return null;
+				// Without a current session, the session NOAH makes when the first action is stored.
+				ISession session = Global.Root.NoahClientInstance.GetCurrentSession(Global.Root.InstanceId);
+				patient.CurrentSession = session == null ? new Session(patient.Sessions) : new Session(session, patient.Sessions);
+				return patient.CurrentSession;
 			}
 		}
 
@@ -397,9 +528,16 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				IsModuleConnected();
+				User user = _currentUser;
+				if (user == null)
+				{
+					IUser noahUser = Global.Root.NoahClientInstance.GetCurrentUser(Global.Root.InstanceId);
+					_currentUser = user = noahUser == null ? null : new User(noahUser);
+				}
+				return user;
 			}
-			private set { }
+			private set { _currentUser = value; }
 		}
 
 		/// <summary>
@@ -464,7 +602,8 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				IsModuleConnected();
+				return Global.GlobalObjects.Manufacturers;
 			}
 		}
 
@@ -498,6 +637,7 @@ namespace Privevex.Noah.Modules
 		/// <param name="moduleID"></param>
 		private void SetConnectedModule(int moduleID)
 		{
+			_connectedModule = GetModule(moduleID);
 		}
 		
 		/// <summary>
@@ -506,7 +646,7 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		private int GetConnectedModuleId()
 		{
-			return 0;
+			return _connectedModuleId;
 		}
 		
 		/// <summary>
@@ -516,7 +656,7 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		private Module GetModule(int moduleId)
 		{
-			return null;
+			return Global.GlobalObjects.Modules.Get(moduleId, false);
 		}
 		
 		/// <summary>
@@ -526,7 +666,8 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				IsModuleConnected();
+				return Global.GlobalObjects.ModuleCategories;
 			}
 		}
 		
@@ -537,7 +678,8 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				IsModuleConnected();
+				return Global.GlobalObjects.Modules;
 			}
 		}
 		
@@ -548,7 +690,8 @@ namespace Privevex.Noah.Modules
 		{
 			get
 			{
-				return null;
+				IsModuleConnected();
+				return Global.GlobalObjects.ActionConverters;
 			}
 		}
 		
@@ -579,7 +722,8 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		public bool StartNoahGUI()
 		{
-			return true;
+			IsModuleConnected();
+			return Global.Root.NoahClientInstance.StartNoahGUI(Global.Root.InstanceId);
 		}
 
 		/// <summary>
@@ -587,7 +731,21 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private SwitchPatientRes ToModuleSwitchAPIPatientRes(Privevex.Noah.ClientIF.SwitchPatientRes res)
 		{
-			return default(SwitchPatientRes);
+			switch (res)
+			{
+				case Privevex.Noah.ClientIF.SwitchPatientRes.Success:
+					return SwitchPatientRes.Ok;
+				case Privevex.Noah.ClientIF.SwitchPatientRes.FailureUserLockedPatient:
+					return SwitchPatientRes.LockedByAnotherUser;
+				case Privevex.Noah.ClientIF.SwitchPatientRes.FailureModuleLockedPatient:
+					return SwitchPatientRes.ModuleRefuseSwitch;
+				case Privevex.Noah.ClientIF.SwitchPatientRes.FailureConfidentalPatient:
+					return SwitchPatientRes.ModulesNotAllowedToSwitchPatient;
+				case Privevex.Noah.ClientIF.SwitchPatientRes.AlreadyLockedByCurrentUserSameModule:
+					return SwitchPatientRes.AlreadyLockedByCurrentUserSameModule;
+				default:
+					return SwitchPatientRes.NoPatientReturned;
+			}
 		}
 
 		/// <summary>
@@ -606,7 +764,7 @@ namespace Privevex.Noah.Modules
 
 			// This overload reports true for OK only. AlreadyLockedByCurrentUserSameModule still
 			// sets the current patient in the overload it calls, yet gives false here.
-			return SwitchPatientRes.OK == SetPatientByInfo(patientInfo, out patientId, out lockedbyuserid);
+			return SwitchPatientRes.Ok == SetPatientByInfo(patientInfo, out patientId, out lockedbyuserid);
 		}
 
 		/// <summary>
@@ -635,7 +793,7 @@ namespace Privevex.Noah.Modules
 		    // Only OK and AlreadyLockedByCurrentUserSameModule make the switched-to patient
 		    // current. Any other result, such as a lock by another user, replaces it with
 		    // Patient(-1) instead of keeping the previous patient.
-		    CurrentPatient = res == SwitchPatientRes.OK || res == SwitchPatientRes.AlreadyLockedByCurrentUserSameModule
+		    CurrentPatient = res == SwitchPatientRes.Ok || res == SwitchPatientRes.AlreadyLockedByCurrentUserSameModule
 		        ? new Patient(patientId)
 		        : new Patient(-1);
 
@@ -694,7 +852,7 @@ namespace Privevex.Noah.Modules
 			var ret = new NoahDataObjects.PatientSetup[NCPatientSetup.Length];
 			for (var i = 0; i < NCPatientSetup.Length; i++)
 			{
-				ret[i] = new NoahDataObjects.PatientSetup(NCPatientSetup[i]);
+				ret[i] = new NoahDataObjects.PatientSetup { ID = NCPatientSetup[i].ID, CreateDate = NCPatientSetup[i].CreateDate, PatientId = NCPatientSetup[i].PatientId, ModuleId = NCPatientSetup[i].ModuleId, Setup = NCPatientSetup[i].Setup };
 			}
 
 			return ret;
@@ -775,7 +933,8 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		public string[] GetManufacturerSetupKeys(int ManufacturerID)
 		{
-			return null;
+			IsModuleConnected();
+			return Global.Root.NoahClientInstance.GetManufacturerSetupKeys(Global.Root.InstanceId, ManufacturerID);
 		}
 
 		/// <summary>
@@ -783,7 +942,7 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private ManufacturerSetup[] ConvertToModuleManufacturerSetup(IManufacturerSetup[] SetupNC)
 		{
-			return null;
+			return SetupNC == null ? null : Array.ConvertAll(SetupNC, s => new ManufacturerSetup(s.ManufacturerID, s.Key, s.Data));
 		}
 
 		/// <summary>
@@ -795,7 +954,8 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		public ManufacturerSetup[] GetManufacturerSetup(int ManufacturerID, string[] Keys)
 		{
-			return null;
+			IsModuleConnected();
+			return ConvertToModuleManufacturerSetup(Global.Root.NoahClientInstance.GetManufacturerSetup(Global.Root.InstanceId, ManufacturerID, Keys));
 		}
 
 		/// <summary>
@@ -803,7 +963,7 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private IManufacturerSetup[] ConvertToNoahClientManufacturerSetup(ManufacturerSetup[] Setup)
 		{
-			return null;
+			return Setup == null ? null : Array.ConvertAll(Setup, s => (IManufacturerSetup)s);
 		}
 
 		/// <summary>
@@ -812,6 +972,8 @@ namespace Privevex.Noah.Modules
 		/// <param name="SetupData"></param>
 		public void PutManufacturerSetup(ManufacturerSetup[] SetupData)
 		{
+			IsModuleConnected();
+			Global.Root.NoahClientInstance.PutManufacturerSetup(Global.Root.InstanceId, ConvertToNoahClientManufacturerSetup(SetupData));
 		}
 
 		/// <summary>
@@ -821,6 +983,8 @@ namespace Privevex.Noah.Modules
 		/// <param name="Key"></param>
 		public void DeleteManufacturerSetup(int ManufacturerID, string Key)
 		{
+			IsModuleConnected();
+			Global.Root.NoahClientInstance.DeleteManufacturerSetup(Global.Root.InstanceId, ManufacturerID, Key);
 		}
 		/// <summary>
 		/// Puts the validation files, necessary for changing the UserAccessRights key-volume
@@ -828,6 +992,8 @@ namespace Privevex.Noah.Modules
 		/// <param name="path"></param>
 		public void PutValidationFiles(string path)
 		{
+			IsModuleConnected();
+			Global.Root.NoahClientInstance.PutValidationFiles(Global.Root.InstanceId, path);
 		}
 
 		/// <summary>
@@ -836,7 +1002,8 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		public int[] GetRunningMdules()
 		{
-			return null;
+			IsModuleConnected();
+			return Global.Root.NoahClientInstance.GetRunningModules(Global.Root.InstanceId).Select(m => m.ModuleID).ToArray();
 		}
 
 		/// <summary>
@@ -845,7 +1012,8 @@ namespace Privevex.Noah.Modules
 		/// <returns></returns>
 		public IEnumerable<string> GetNamesForRemoteHost()
 		{
-			return null;
+			IsModuleConnected();
+			return Global.Root.NoahClientInstance.GetNamesForRemoteHost(Global.Root.InstanceId);
 		}
 
 		/// <summary>
@@ -853,6 +1021,7 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		public void Dispose()
 		{
+			Dispose(true);
 		}
 		
 		/// <summary>
@@ -861,10 +1030,46 @@ namespace Privevex.Noah.Modules
 		/// <param name="disposing">If true, the function was called from Dispose.</param>
 		private void Dispose(bool disposing)
 		{
+			if (_disposed)
+				return;
+			if (disposing)
+			{
+				// A module that switches patient without disconnecting keeps its connection.
+				if (!_switchPatientWithoutDisconnect)
+					Disconnect();
+				_theEventDispatcher.Dispose();
+			}
+			_disposed = true;
 		}
 
+		/// <summary>
+		/// The client's event: what it changes is read again, and the module's subscribers get it.
+		/// </summary>
 		internal bool HandleRequest(INCEventArgs args)
 		{
+			switch (args.EventType)
+			{
+				case NCEventType.PatientChanged:
+				case NCEventType.PatientUpdated:
+				case NCEventType.PatientDeleted:
+				case NCEventType.SessionAdded:
+				case NCEventType.SessionDeleted:
+				case NCEventType.ActionAdded:
+				case NCEventType.ActionUpdated:
+				case NCEventType.ActionDeleted:
+					_currentPatient = null;
+					break;
+				case NCEventType.UserChanged:
+				case NCEventType.UserUpdated:
+					_currentUser = null;
+					break;
+				case NCEventType.ModuleAdded:
+				case NCEventType.ModuleRemoved:
+				case NCEventType.ModuleUpdated:
+					Global.GlobalObjects.FlushCollections();
+					break;
+			}
+			_theEventDispatcher.AddEvent(args);
 			return true;
 		}
 
@@ -873,6 +1078,8 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private void IsDisposed()
 		{
+			if (_disposed)
+				throw new ObjectDisposedException(GetType().Name);
 		}
 		
 		/// <summary>
@@ -880,6 +1087,9 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private void IsModuleConnected()
 		{
+			IsDisposed();
+			if (!_connectHasBeenCalled || NCClientManager.ConnectedModule == null)
+				throw new NoahException(NoahErrorDefInt.ncErrNotConnected);
 		}
 	}
 }

@@ -110,7 +110,7 @@ namespace Privevex.Noah.Modules
 		protected internal T Get(int id, bool searchInFilteredItemsOnly)
 		{
 			// Returns the first item with a matching ID, or default when none matches.
-			return searchInFilteredItemsOnly ? filteredItems.Find(delegate(T noahObject) { return noahObject.ID == id; }) : items.Find(delegate(T noahObject) { return noahObject.ID == id; });
+			return searchInFilteredItemsOnly ? filteredItems.Find(delegate(T noahObject) { return noahObject.Id == id; }) : items.Find(delegate(T noahObject) { return noahObject.Id == id; });
 		}
 		#endregion
 

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using Privevex.Noah.Linq;
 
 namespace Privevex.Noah.Modules
 {

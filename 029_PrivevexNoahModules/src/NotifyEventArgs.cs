@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Privevex.Noah.ClientIF;
 
 namespace Privevex.Noah.Modules
 {
@@ -16,6 +18,43 @@ namespace Privevex.Noah.Modules
         private int _sessionId;
         private int _moduleId;
         private int _manufacturerId;
+        private string _description;
+
+        private static readonly Dictionary<NCEventType, NotificationType> Notifications = new Dictionary<NCEventType, NotificationType>
+        {
+            { NCEventType.ActionAdded, NotificationType.ActionAdded },
+            { NCEventType.ActionUpdated, NotificationType.ActionUpdated },
+            { NCEventType.ActionDeleted, NotificationType.ActionRemoved },
+            { NCEventType.SessionAdded, NotificationType.SessionAdded },
+            { NCEventType.SessionDeleted, NotificationType.SessionRemoved },
+            { NCEventType.PatientChanged, NotificationType.PatientChanged },
+            { NCEventType.PatientUpdated, NotificationType.PatientUpdated },
+            { NCEventType.UserChanged, NotificationType.UserChanged },
+            { NCEventType.UserUpdated, NotificationType.UserUpdated },
+            { NCEventType.LanguageChanged, NotificationType.LanguageChanged },
+            { NCEventType.ModuleDisconnected, NotificationType.ModuleDisconnect },
+            { NCEventType.MustDisconnect, NotificationType.MustDisconnect },
+            { NCEventType.ServerConnectionLost, NotificationType.ServerConnectionLost },
+            { NCEventType.ServerConnectionReestablished, NotificationType.ServerReconnected },
+            { NCEventType.nceAddUnboundAction, NotificationType.UnboundActionAdded },
+            { NCEventType.nceChangedUnboundAction, NotificationType.UnboundActionUpdated },
+            { NCEventType.nceDeletedUnboundAction, NotificationType.UnboundActionRemoved },
+        };
+
+        /// <summary>
+        /// The NOAH client's event as a module notification; an event with no notification of its
+        /// own gives None.
+        /// </summary>
+        internal NotifyEventArgs(INCEventArgs args)
+        {
+            NotificationType notification;
+            _notification = Notifications.TryGetValue(args.EventType, out notification) ? notification : NotificationType.None;
+            _actionId = args.ActionId;
+            _sessionId = args.SessionId;
+            _moduleId = args.ModuleId;
+            _manufacturerId = args.ManufacturerID;
+            _description = args.Description;
+        }
 
         /// <summary>
         /// Gets the <see cref="NotificationType">notification</see> sent to this module.
@@ -60,6 +99,15 @@ namespace Privevex.Noah.Modules
         {
             get { return _manufacturerId; }
             internal set { _manufacturerId = value; }
+        }
+
+        /// <summary>
+        /// The text the NOAH client sent with the event.
+        /// </summary>
+        public string Description
+        {
+            get { return _description; }
+            internal set { _description = value; }
         }
     }
 }

@@ -58,19 +58,17 @@ namespace Privevex.Noah.Modules
         private string _workPhone;
 
         /// <summary>
-        /// This constructor leaves the Noah reference and Sessions null. SetSetupData with
-        /// internalUpdate false and both AddNonCurrentAction methods dereference them.
+        /// This constructor leaves the Noah reference and Sessions null.
         /// </summary>
         internal Patient ()
         {
             _propertyCached = new Dictionary<string, bool> ();
-            // ENS and LNS are read once from the ActionManager settings, and every disk cache key
-            // this patient builds uses them.
+            // ENS and LNS are read once from the ActionManager settings.
             _ens = ActionManager.GetInstance ().NoahKeySettings.ENS;
             _lns = ActionManager.GetInstance ().NoahKeySettings.LNS;
         }
 
-        internal Patient ( IPatient patient ) : base ( patient )
+        internal Patient ( IPatient patient )
         {
             if ( patient == null )
                 throw new Exception ( "Constructor is couldn't given Noah Patient Reference" );
@@ -79,18 +77,49 @@ namespace Privevex.Noah.Modules
             _propertyCached = new Dictionary<string, bool> ();
             _ens = ActionManager.GetInstance ().NoahKeySettings.ENS;
             _lns = ActionManager.GetInstance ().NoahKeySettings.LNS;
-            _sessions = new Sessions ();
+            Read ( patient );
+        }
+
+        /// <summary>
+        /// The patient with this id as the client reads it; for -1, or an id the client does not
+        /// know, only the id.
+        /// </summary>
+        internal Patient ( int patientId ) : this ()
+        {
+            Id = patientId;
+            _noahPatientReference = patientId < 0 ? null : Global.Root.NoahClientInstance.GetPatient ( Global.Root.InstanceId, patientId );
+            if ( _noahPatientReference != null )
+                Read ( _noahPatientReference );
+        }
+
+        /// <summary>
+        /// Takes over the client's patient: id, number, names, its sessions with their actions, and
+        /// the connected module's setup for it.
+        /// </summary>
+        private void Read ( IPatient patient )
+        {
+            int instanceId = Global.Root.InstanceId;
+            Id = patient.PatientID;
+            _number = patient.PatientNo;
+            _firstName = patient.FirstName;
+            _lastName = patient.LastName;
+            _sessions = new Sessions ( this );
+            foreach ( ISession session in patient.Sessions ( instanceId ) ?? new List<ISession> () )
+                _sessions.Add ( new Session ( session, _sessions ) );
+            Privevex.Noah.ClientIF.PatientSetup[] setup = Global.Root.NoahClientInstance.GetPatientSetup ( instanceId, Id, Global.Root.ModuleId );
+            _setup = setup == null || setup.Length == 0 ? null : setup[setup.Length - 1].Setup;
         }
 
         /// <summary>
         /// The copy shares _propertyCached and _setup with the source, so ClearCache on either one
         /// clears both.
         /// </summary>
-        internal Patient ( Patient clone ) : base ( clone._noahPatientReference )
+        internal Patient ( Patient clone )
         {
             if ( clone == null )
                 throw new Exception ( "Constructor is couldn't given Noah Patient Reference" );
 
+            Id = clone.Id;
             _ens = clone._ens;
             _lns = clone._lns;
             _noahPatientReference = clone._noahPatientReference;
@@ -320,8 +349,8 @@ namespace Privevex.Noah.Modules
         }
 
         /// <summary>
-        /// internalUpdate true only replaces the array held in memory. False also writes the disk
-        /// cache and updates field 9 of the Noah patient.
+        /// internalUpdate true only replaces the array held in memory. False also stores it with
+        /// the client as the connected module's setup for this patient.
         /// </summary>
         internal void SetSetupData ( byte[] data, bool internalUpdate )
         {
@@ -330,15 +359,8 @@ namespace Privevex.Noah.Modules
             _setup = data;
             if ( !internalUpdate )
             {
-                // With ENS "A", LNS "B" and number "42", the key is "A=42;B=" followed by the
-                // patient's Guid and ";". Field 9 gets the key that WriteDiskCache returns, not
-                // this string.
-                string diskKey = string.Format ( "{0}={1};{2}={3};", _ens, _number, _lns, _guid );
-                diskKey = ActionManager.GetInstance ().PatientIO.WriteDiskCache ( diskKey, data, _setup );
-
-                List<Variant> values = new List<Variant> { new Variant ( diskKey ) };
-                Dictionary<int, Variant> parameters = new Dictionary<int, Variant> { { 9, new Variant ( values ) } };
-                _noahPatientReference.Update ( parameters, 0, false, false );
+                Global.Root.NoahClientInstance.PutPatientSetup ( Global.Root.InstanceId,
+                    new Privevex.Noah.ClientIF.PatientSetup { PatientId = Id, ModuleId = Global.Root.ModuleId, Setup = data } );
             }
         }
 
@@ -358,222 +380,6 @@ namespace Privevex.Noah.Modules
         {
             get { return _workPhone; }
             internal set { _workPhone = value; }
-        }
-
-        /// <summary>
-        /// Files an action into a past visit. It finds the visit by time of day, reuses or creates
-        /// the session, then reuses or creates the action inside that session.
-        /// </summary>
-        public void AddNonCurrentAction ( DateTime createDate, Action item )
-        {
-            int addedSessionId = NoahObjectNotFoundException.NOT_EXISTS;
-            int addedActionId = NoahObjectNotFoundException.NOT_EXISTS;
-
-            var session = item.CurrentSession;
-
-            var patientSession = _noahPatientReference.Sessions;
-
-            var sd = createDate.Date;
-            var sh = createDate.Hour;
-            var sn = createDate.Minute;
-            var ss = createDate.Second;
-
-
-            var onyl_date = _noahPatientReference.Sessions.OnlyDate;
-            // The date string is added to OnlyDate before the search; entry i and entry i+1 then
-            // bound the sessions handed to FilterByDate.
-            onyl_date.AddInDateTimeSequenceOrder ( createDate.ToString ( DateHelper.DATE_FORMAT ) );
-
-            IEnumerable<ISession> filtered = null;
-
-            for ( int i = 0; i < onyl_date.Count; i++ )
-            {
-                var h = onyl_date.Item ( (short)i ).Hour;
-                var n = onyl_date.Item ( (short)i ).Minute;
-                var s = onyl_date.Item ( (short)i ).Second;
-
-                // Only hour, minute and second are compared, so the first OnlyDate entry with the
-                // same time of day wins, whatever its calendar date.
-                if ( h == sh && n == sn && s == ss )
-                {
-                    filtered = patientSession.FilterByDate ( onyl_date.Item ( (short)i ), onyl_date.Item ( (short)(i + 1) ) );
-                    break;
-                }
-            }
-
-            // If no entry matches the time of day, nothing is filed and the method returns without
-            // any signal.
-            if ( filtered == null )
-                return;
-
-            // SingleOrDefault throws InvalidOperationException when two sessions in the window
-            // both hold this session's Id in field 3. If none does, a new session is added below.
-            var existsSession = filtered.SingleOrDefault ( noahObject => noahObject.Fields[3].ToInt32 () == session.Id );
-
-            if ( existsSession != null )
-                addedSessionId = existsSession.Fields[0].ToInt32 ();
-            else
-            {
-                IDictionary<int, Variant> sessionDict = session.CopySession ();
-                // Field 0 of the copied source session is dropped. Keys 8, 2 and 7 are then added
-                // with Dictionary.Add, which throws ArgumentException if CopySession already
-                // returned any of them.
-                sessionDict.Remove ( 0 );
-                sessionDict.Add ( 8, new Variant ( _noahPatientReference.Fields[0] ) );
-                sessionDict.Add ( 2, new Variant ( createDate.ToString ( DateHelper.DATETIME_FORMAT_NO_SECOND ) ) );
-
-                byte[] data = session.GetSetupData ();
-                // With ENS "A", LNS "B" and number "42", this gives "ENS=A;LNS=B;42;Start="
-                // followed by DateHelper's text for createDate. Field 7 gets the key that
-                // WriteDiskCache returns, not this string.
-                var diskKey = string.Format ( "ENS={0};LNS={1};{2};Start={3}", _ens, _lns, _number, DateHelper.ToString ( createDate ) );
-                diskKey = ActionManager.GetInstance ().PatientIO.WriteDiskCache ( diskKey, data, data );
-                sessionDict.Add ( 7, new Variant ( diskKey ) );
-
-                ISession addedSessionObject = patientSession.Add ( sessionDict );
-
-                addedSessionId = addedSessionObject.Fields[0].ToInt32 ();
-            }
-
-            // addedSessionId is field 0 of either the reused session or the new one, so the action
-            // is filed under whichever was chosen.
-            var actions = _noahPatientReference.Sessions.SessionItemById[addedSessionId].Actions;
-
-            var existsAction = actions.SingleOrDefault ( noahObject => noahObject.Fields[3].ToInt32 () == item.Id );
-
-            if ( existsAction != null )
-                addedActionId = existsAction.Fields[0].ToInt32 ();
-            else
-            {
-                // Keys 0, 1, 3, 2 and 7 are added with Add, so the dictionary from CopySession
-                // must hold none of them, or ArgumentException is thrown.
-                IDictionary<int, Variant> actionDict = item.CopySession ();
-                actionDict.Add ( 0, new Variant ( _noahPatientReference.Fields[0] ) );
-                actionDict.Add ( 1, new Variant ( addedSessionId ) );
-                actionDict.Add ( 3, new Variant ( item.Id ) );
-                actionDict.Add ( 2, new Variant ( createDate.ToString ( DateHelper.DATETIME_FORMAT_NO_SECOND ) ) );
-
-                // This is the patient setup key with "Start=" and createDate appended, e.g.
-                // "A=42;B=<guid>;Start=...".
-                string diskKey = string.Format ( "{0}={1};{2}={3};Start={4}",
-                    _ens,
-                    _number,
-                    _lns,
-                    _guid,
-                    DateHelper.ToString ( createDate ) );
-
-                // Reads the wrapper's Sessions, not the Noah reference's, and casts the result.
-                // The chosen session must be there as a Session, or the cast throws
-                // InvalidCastException.
-                var sessionItem = (Session)Sessions.SessionItemById[addedSessionId];
-                diskKey = item.SaveSetupData ( diskKey, sessionItem.Guid, createDate, session.FileName, session.FilePath );
-                actionDict.Add ( 7, new Variant ( diskKey ) );
-
-                IAction addedActionObject = actions.Add ( actionDict );
-
-                addedActionId = addedActionObject.Fields[0].ToInt32 ();
-            }
-        }
-
-        /// <summary>
-        /// Files the action the same way as AddNonCurrentAction, but reports failure with
-        /// SetPosInNonSequentialOrder. That happens when no time of day matches, or when adding the
-        /// session or the action returns null.
-        /// </summary>
-        public int AddNonCurrentActionEx ( DateTime createDate, Action item )
-        {
-            int addedSessionId = NoahObjectNotFoundException.NOT_EXISTS;
-            int addedActionId = NoahObjectNotFoundException.NOT_EXISTS;
-
-            var session = item.CurrentSession;
-
-            var patientSession = _noahPatientReference.Sessions;
-
-            var sd = createDate.Date;
-            var sh = createDate.Hour;
-            var sn = createDate.Minute;
-            var ss = createDate.Second;
-
-
-            var onyl_date = _noahPatientReference.Sessions.OnlyDate;
-            onyl_date.AddInDateTimeSequenceOrder ( createDate.ToString ( DateHelper.DATE_FORMAT ) );
-
-            IEnumerable<ISession> filtered = null;
-
-            for ( int i = 0; i < onyl_date.Count; i++ )
-            {
-                var h = onyl_date.Item ( (short)i ).Hour;
-                var n = onyl_date.Item ( (short)i ).Minute;
-                var s = onyl_date.Item ( (short)i ).Second;
-
-                if ( h == sh && n == sn && s == ss )
-                {
-                    filtered = patientSession.FilterByDate ( onyl_date.Item ( (short)i ), onyl_date.Item ( (short)(i + 1) ) );
-                    break;
-                }
-            }
-
-            if ( filtered == null )
-                return (int)ErrorCode.SetPosInNonSequentialOrder;
-
-            var existsSession = filtered.SingleOrDefault ( noahObject => noahObject.Fields[3].ToInt32 () == session.Id );
-
-            if ( existsSession != null )
-                addedSessionId = existsSession.Fields[0].ToInt32 ();
-            else
-            {
-                IDictionary<int, Variant> sessionDict = session.CopySession ();
-                sessionDict.Remove ( 0 );
-                sessionDict.Add ( 8, new Variant ( _noahPatientReference.Fields[0] ) );
-                sessionDict.Add ( 2, new Variant ( createDate.ToString ( DateHelper.DATETIME_FORMAT_NO_SECOND ) ) );
-
-                byte[] data = session.GetSetupData ();
-                var diskKey = string.Format ( "ENS={0};LNS={1};{2};Start={3}", _ens, _lns, _number, DateHelper.ToString ( createDate ) );
-                diskKey = ActionManager.GetInstance ().PatientIO.WriteDiskCache ( diskKey, data, data );
-                sessionDict.Add ( 7, new Variant ( diskKey ) );
-
-                ISession addedSessionObject = patientSession.Add ( sessionDict );
-                if ( addedSessionObject == null )
-                    return (int)ErrorCode.SetPosInNonSequentialOrder;
-
-                addedSessionId = addedSessionObject.Fields[0].ToInt32 ();
-            }
-
-            var actions = _noahPatientReference.Sessions.SessionItemById[addedSessionId].Actions;
-
-            var existsAction = actions.SingleOrDefault ( noahObject => noahObject.Fields[3].ToInt32 () == item.Id );
-
-            if ( existsAction != null )
-                addedActionId = existsAction.Fields[0].ToInt32 ();
-            else
-            {
-                IDictionary<int, Variant> actionDict = item.CopySession ();
-                actionDict.Add ( 0, new Variant ( _noahPatientReference.Fields[0] ) );
-                actionDict.Add ( 1, new Variant ( addedSessionId ) );
-                actionDict.Add ( 3, new Variant ( item.Id ) );
-                actionDict.Add ( 2, new Variant ( createDate.ToString ( DateHelper.DATETIME_FORMAT_NO_SECOND ) ) );
-
-                string diskKey = string.Format ( "{0}={1};{2}={3};Start={4}",
-                    _ens,
-                    _number,
-                    _lns,
-                    _guid,
-                    DateHelper.ToString ( createDate ) );
-
-                var sessionItem = (Session)Sessions.SessionItemById[addedSessionId];
-                diskKey = item.SaveSetupData ( diskKey, sessionItem.Guid, createDate, session.FileName, session.FilePath );
-                actionDict.Add ( 7, new Variant ( diskKey ) );
-
-                IAction addedActionObject = actions.Add ( actionDict );
-                if ( addedActionObject == null )
-                    return (int)ErrorCode.SetPosInNonSequentialOrder;
-
-                addedActionId = addedActionObject.Fields[0].ToInt32 ();
-            }
-
-            // On success the code comes from message 0 of the item's error handler, not from the
-            // adds above.
-            return (int)NoahError.MessageToErrorCode ( item.GetErrorHandler ().GetMsg ( 0 ) );
         }
 
         public Session CurrentSession

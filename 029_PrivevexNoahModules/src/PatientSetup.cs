@@ -10,6 +10,15 @@ namespace Privevex.Noah.Modules
 		private int _moduleId;
 		private byte[] _setup;
 
+		internal PatientSetup(ClientIF.PatientSetup setup)
+		{
+			_id = setup.ID;
+			_createDate = setup.CreateDate;
+			_patientId = setup.PatientId;
+			_moduleId = setup.ModuleId;
+			_setup = setup.Setup;
+		}
+
 		public int ID { get { return _id; } internal set { _id = value; } }
 		public DateTime CreateDate { get { return _createDate; } internal set { _createDate = value; } }
 		public int PatientId { get { return _patientId; } internal set { _patientId = value; } }

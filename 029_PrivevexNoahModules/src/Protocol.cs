@@ -24,7 +24,7 @@ namespace Privevex.Noah.Modules
         /// Deep copy. Each data type is copied through its own Copy, so changes to the copy never
         /// reach the source protocol's data types. Parent is not carried over.
         /// </summary>
-        internal Protocol(Protocol clone) : base(clone)
+        internal Protocol(Protocol clone)
         {
             _number = clone.Number;
             _dataTypes = new DataTypes(this);
@@ -34,15 +34,18 @@ namespace Privevex.Noah.Modules
             }
         }
 
-        internal Protocol(IProtocol clone) : base(clone)
+        internal Protocol(IProtocol clone)
         {
-            // The number is narrowed to Int16. Values outside that range do not keep their value.
-            _number = (Int16)clone.Number;
+            int instanceId = Global.Root.InstanceId;
+            _number = clone.Code(instanceId);
             _dataTypes = new DataTypes(this);
-            foreach (var dataType in clone.DataTypes)
+            // One data type for each format the client lists for a data type code.
+            foreach (var dataType in clone.DataTypes(instanceId))
             {
-                // Each item must convert to DataType. The items are added as they are, not copied.
-                DataTypes.Add((DataType)dataType);
+                foreach (short format in dataType.Formats ?? new short[0])
+                {
+                    DataTypes.Add(new DataType(dataType.Code, format, 0, null));
+                }
             }
         }
 

@@ -15,14 +15,8 @@ namespace Privevex.Noah.Modules
         /// </summary>
         internal Protocols()
         {
-            // Adding, removing and index assignment are all disabled, so the contents are fixed by
-            // internal code.
-            Logger.Trace();
-            // Disable adding because we're wrapping the non-public collection.
-            AllowAdd = false;
-            // We get clones of the protocols from the subsystem/back engine, so our cleanup isn't really needed...
-            AllowRemove = false;
-            AllowSetIndex = false;
+            // Adding, removing and index assignment are internal to the collection, so its contents
+            // are fixed by internal code.
         }
 
         /// <summary>

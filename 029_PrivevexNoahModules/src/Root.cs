@@ -2,7 +2,7 @@ using System;
 using Privevex.Noah.ClientIF;
 using log4net;
 using System.Reflection;
-using SettingsCollection;
+using Privevex.Utility;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using System.Runtime.Remoting.Channels;
@@ -24,28 +24,29 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _noahClientInstance;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _noahClientInstance = value;
             }
         }
         
         internal int ModuleId
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return 0; }
+            get { return _moduleId; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _moduleId = value; }
         }
         internal bool Initialized
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return true; }
+            get { return _initialized; }
             // The setter is private, so only Root itself can change the initialized state.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private set { }
+            private set { _initialized = value; }
         }
         private bool? _editOldActions = null;
 
@@ -64,33 +65,46 @@ namespace Privevex.Noah.Modules
         internal NoahProperties NoahProperties
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return _noahProperties; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _noahProperties = value; }
         }
         internal RootEventHandler _moduleAPICallBack = null;
         private NoahProperties _noahProperties;
-        internal int InstanceId { [MethodImpl(MethodImplOptions.NoInlining)] get { return 0; } }
+        internal int InstanceId { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instanceId; } }
 
         /// <summary>
         /// This lock is static, so every Root in the AppDomain shares it. Holding it blocks all
         /// instances, not just this one.
         /// </summary>
         private static readonly object _syncRoot = new object();
-        internal object SyncRoot { [MethodImpl(MethodImplOptions.NoInlining)] get { return null; } }
+        internal object SyncRoot { [MethodImpl(MethodImplOptions.NoInlining)] get { return _syncRoot; } }
         /// <summary>
         /// This is a second static lock, separate from _syncRoot. Code that takes both must take
         /// them in the same order on every thread, or two threads can deadlock.
         /// </summary>
         private static readonly object _syncConnection = new object();
 
-        internal object SyncConnection { [MethodImpl(MethodImplOptions.NoInlining)] get { return null; } }
+        internal object SyncConnection { [MethodImpl(MethodImplOptions.NoInlining)] get { return _syncConnection; } }
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseRemoting()
         {
+            if (!_remotingInitialized)
+                return;
+            _remotingInitialized = false;
+            try
+            {
+                _noahClientRemotingConnection.Disconnect(_instanceId);
+            }
+            finally
+            {
+                _noahClientInstance = null;
+                _noahClientRemotingConnection = null;
+                _instanceId = 0;
+            }
         }
 
         private bool _remotingInitialized = false;
@@ -111,16 +125,39 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetUpRemoting()
         {
+            if (_remotingInitialized)
+                return;
+            // The module connects as an application of the NOAH client; its events come through the
+            // delegator, the client's questions (switch patient, disconnect) through the callback.
+            _eventDelegator = new EventDelegator();
+            _noahClientRemotingConnection = new NoahClientConnect();
+            _noahClientInstance = _noahClientRemotingConnection.Connect(_eventDelegator.NoahClientEventHandler, NoahAppType.CLIENT, _callback, out _instanceId);
+            _noahProperties = NoahClientConnect.GetNoahProperties();
+            _remotingInitialized = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Initialize(RootEventHandler eventHandler, int moduleId, ICallbackHandler callback)
         {
+            lock (_syncConnection)
+            {
+                _moduleAPICallBack = eventHandler;
+                ModuleId = moduleId;
+                _callback = callback == null ? null : new CallbackHandler(callback);
+                SetUpRemoting();
+                Initialized = true;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            lock (_syncConnection)
+            {
+                Initialized = false;
+                _moduleAPICallBack = null;
+                CloseRemoting();
+            }
         }
 
         private INoahClient _noahClientInstance;
@@ -167,6 +204,9 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void NoahClientEventHandler(INCEventArgs args)
             {
+                RootEventHandler handler = Global.Root._moduleAPICallBack;
+                if (handler != null)
+                    handler(args);
             }
         }
     }

@@ -52,21 +52,38 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Session()
         {
+            _propertyCached = new Dictionary<string, bool>();
+            _actions = new Actions(this);
         }
 
         /// <summary>
-        /// Constructs a new session
+        /// Constructs a new session; NOAH makes it (and gives it its id) when its first action is
+        /// stored.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Session(Sessions parent)
+            : this()
         {
+            _parent = parent;
+            _createDate = DateTime.Now;
         }
         /// <summary>
         /// Constructs a new session wrapper, used when doing calls
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Session(ISession session, Sessions parent)
+            : this()
         {
+            int instanceId = Global.Root.InstanceId;
+            _noahSessionReference = session;
+            _parent = parent;
+            _createDate = session.CreateDate(instanceId);
+            foreach (IAction action in session.ActionsIF(instanceId) ?? new List<IAction>())
+            {
+                _actions.InternalAdd(new Action(action, _actions));
+                // The client's session tells its id through its actions.
+                Id = action.SessionID;
+            }
         }
 
         /// <summary>
@@ -74,7 +91,16 @@ namespace Privevex.Noah.Modules
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Session(Session clone)
+            : this()
         {
+            Id = clone.Id;
+            _noahSessionReference = clone._noahSessionReference;
+            _parent = clone._parent;
+            _createDate = clone._createDate;
+            foreach (Action action in clone._actions)
+            {
+                _actions.InternalAdd(new Action(action));
+            }
         }
 
         #endregion
@@ -88,11 +114,11 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return base.Id;
             }
             // Public callers can read Id, but only code in this assembly can set it.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal set { }
+            internal set { base.Id = value; }
         }
 
         /// <summary>
@@ -103,11 +129,11 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _actions;
             }
             // Same rule as Id: Actions and CreateDate are read-only outside this assembly.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal set { }
+            internal set { _actions = value; }
         }
 
         /// <summary>
@@ -118,10 +144,10 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(DateTime);
+                return _createDate;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal set { }
+            internal set { _createDate = value; }
         }
 
         /// <summary>
@@ -132,7 +158,7 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _parent;
             }
         }
 
@@ -167,7 +193,10 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int CompareTo(Session other)
         {
-            return 0;
+            if (other == null)
+                return 1;
+            int result = _createDate.CompareTo(other._createDate);
+            return result != 0 ? result : Id.CompareTo(other.Id);
         }
 
         #endregion

@@ -41,6 +41,7 @@ namespace Privevex.Noah.Modules
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Sessions(Patient parent)
+            : base(parent)
         {
         }
 

@@ -13,5 +13,6 @@ namespace Privevex.Noah.Modules
         PatientSwitchInProgress,
         ModulesNotAllowedToSwitchPatient,
         NoPatientReturned,
+        AlreadyLockedByCurrentUserSameModule,
     }
 }

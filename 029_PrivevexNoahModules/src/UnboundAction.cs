@@ -36,6 +36,10 @@ namespace Privevex.Noah.Modules
         private Guid _userGUID;
 
         internal readonly IUnBoundAction _noahUnboundActionReference;
+        /// <summary>
+        /// The position the client gives this action in its list of unbound actions.
+        /// </summary>
+        internal int index;
         private readonly Dictionary<string, bool> _propertyCached = new Dictionary<string, bool>();
 
         #region constructors
@@ -210,6 +214,7 @@ namespace Privevex.Noah.Modules
             // The archived flag is read from the host object only once, here. IsArchived later
             // returns this snapshot, not the live host value.
             _isArchived = unboundAction.IsArchived;
+            index = unboundAction.Index;
         }
 
         /// <summary>  

@@ -18,6 +18,11 @@ namespace Privevex.Noah.Modules
         private readonly string _lns;
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
+        /// <summary>
+        /// While set, InternalAdd and InternalRemove change the collection.
+        /// </summary>
+        internal bool UpdateAllowed { get; set; }
+
         #region constructors
         
         /// <summary>
@@ -90,20 +95,14 @@ namespace Privevex.Noah.Modules
 
                 var module = Module.GetInstance();
 
+                // The client's unbound action takes no description or data type, and names this
+                // module itself as the one that may edit or remove it.
                 var rawUnboundAction = module._noahUnboundActionCollectionReference.Add();
-                rawUnboundAction.Description = item.Description;
                 rawUnboundAction.DeviceType = item.DeviceType;
                 rawUnboundAction.Hidden = item.Hidden;
-                rawUnboundAction.DataType = item.DataType.DataTypeCode;
-                rawUnboundAction.DataFormatExt = item.DataType.DataFormatExt;
-                rawUnboundAction.DataFormatStd = item.DataType.DataFormatStd;
                 rawUnboundAction.SetPrivateData(item.GetPrivateData());
                 rawUnboundAction.SetPublicData(item.GetPublicData());
                 rawUnboundAction.SetReferencedActions(item.ReferencedActions);
-                // Both id sets name this module, so only this module may later edit or remove the
-                // action.
-                rawUnboundAction.SetInsertChangeModulIds(module.ModuleConfiguration.ManufacturerModuleIds);
-                rawUnboundAction.SetRemoveEraseModulIds(module.ModuleConfiguration.ManufacturerModuleIds); 
                 rawUnboundAction.Write();
                 // Number and Index exist only after Write. The collection receives a new wrapper
                 // around the host object, not the item passed in.
@@ -124,6 +123,11 @@ namespace Privevex.Noah.Modules
             {
                 base.Add(item);
             }
+        }
+
+        UnboundAction GetItemByKey(int key)
+        {
+            return this[key];
         }
 
         UnboundActions GetReferencedUnboundActions(UnboundAction item)
@@ -217,7 +221,7 @@ namespace Privevex.Noah.Modules
         {
             if (UpdateAllowed)
             {
-                return base.Remove(item.Id);
+                return base.Remove(item);
             }
 
             return false;

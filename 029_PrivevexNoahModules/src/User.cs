@@ -28,6 +28,9 @@ namespace Privevex.Noah.Modules
         internal User(IUser user)
         {
             _noahUserReference = user;
+            _initials = user.Initials;
+            _name = user.Name;
+            _setup = user.GetSetupData();
         }
 
         public string Initials

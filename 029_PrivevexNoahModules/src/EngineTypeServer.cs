@@ -1,0 +1,13 @@
+namespace Privevex.Noah.Modules
+{
+    /// <summary>
+    /// A hidden string (the _ens fields); its text is not part of this source and none is given.
+    /// </summary>
+    internal static class EngineTypeServer
+    {
+        internal static new string ToString()
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,193 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Runtime.Serialization.Formatters;
+using Privevex.Noah.ClientIF;
+
+namespace Privevex.Noah.Modules.Tests
+{
+    [Serializable]
+    public class OpenAction : IAction
+    {
+        public int ActionID { get; set; }
+        public int SessionID { get; set; }
+        public int PatientID { get { return 5; } }
+        public int UserID { get { return 3; } }
+        public int ModuleID { get { return 7; } }
+        public short DataTypeCode { get { return 1; } }
+        public short DataFmtStd { get { return 2; } }
+        public string Description { get; set; }
+        public DateTime CreateDate { get { return new DateTime(2024, 5, 6, 10, 0, 0); } }
+        public bool Hidden { get { return false; } }
+        public byte[] PublicData { get { return new byte[] { 9, 8 }; } }
+        public byte[] PrivateData { get { return null; } }
+        public int[] ReferencedActions { get { return new int[0]; } }
+    }
+
+    [Serializable]
+    public class OpenSession : ISession
+    {
+        public List<IAction> Actions = new List<IAction> { new OpenAction { ActionID = 300, SessionID = 31, Description = "Audiogram" } };
+        public DateTime CreateDate(int InstanceID) { return new DateTime(2024, 5, 6, 10, 0, 0); }
+        public int ActionCount(int InstanceID) { return Actions.Count; }
+        public List<IAction> ActionsIF(int InstanceID) { return Actions; }
+        public IAction GetAction(int InstanceID, int actionID) { return Actions.Find(a => a.ActionID == actionID); }
+    }
+
+    [Serializable]
+    public class OpenPatient : IPatient
+    {
+        public int PatientID { get; set; }
+        public string PatientNo { get { return "P" + PatientID; } }
+        public string FirstName { get { return "Anna"; } }
+        public string LastName { get { return "Berg"; } }
+        public List<ISession> Sessions(int InstanceID) { return new List<ISession> { new OpenSession() }; }
+    }
+
+    [Serializable]
+    public class LoggedOnUser : IUser
+    {
+        public int UserID { get { return 3; } }
+        public string Name { get { return "Ann Lee"; } }
+        public string Initials { get { return "AL"; } }
+        public byte[] GetSetupData() { return new byte[] { 4 }; }
+        public void SetSetupData(byte[] Data) { }
+        public void DeleteSetupData() { }
+    }
+
+    /// <summary>
+    /// The NOAH client service's side in a second AppDomain, answering the INoahClient calls over IPC
+    /// as the client core does: patient 5 is open with session 31 (action 300), user 3 is logged on,
+    /// module 99 is not registered. Calls are recorded in order.
+    /// </summary>
+    public class ClientServiceSide : MarshalByRefObject
+    {
+        public static string Calls = "";
+        public static bool NoCurrentSession;
+        public static ClientIF.SwitchPatientRes SwitchResult = ClientIF.SwitchPatientRes.Success;
+        private static NCEventDelegate s_events;
+
+        class Answers : RealProxy
+        {
+            public Answers() : base(typeof(INoahClient)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage m = (IMethodCallMessage)msg;
+                object[] outs = (object[])m.Args.Clone();
+                object ret = null;
+                string call = m.MethodName;
+                switch (m.MethodName)
+                {
+                    case "ConnectNC":
+                        outs[11] = 4;
+                        s_events = (NCEventDelegate)m.Args[0];
+                        break;
+                    case "GetServerProperties":
+                        outs[1] = new NoahVersion(4, 2, 0, 1, null);
+                        break;
+                    case "ModuleConnect":
+                        call += "(" + m.Args[0] + "," + m.Args[1] + ")";
+                        outs[5] = 21;
+                        ret = (int)m.Args[1] == 99 ? NCRCode.NCR_MODULE_UNKNOWN : NCRCode.NCR_OK;
+                        break;
+                    case "ModuleDisconnect":
+                        call += "(" + m.Args[1] + ")";
+                        break;
+                    case "GetCurrentPatient":
+                        ret = new OpenPatient { PatientID = 5 };
+                        break;
+                    case "GetPatient":
+                        ret = new OpenPatient { PatientID = (int)m.Args[1] };
+                        break;
+                    case "GetCurrentSession":
+                        ret = NoCurrentSession ? null : new OpenSession();
+                        break;
+                    case "GetCurrentUser":
+                        ret = new LoggedOnUser();
+                        break;
+                    case "SetPatientByInfo":
+                        outs[4] = NCRCode.NCR_OK;
+                        outs[5] = 12;
+                        outs[6] = SwitchResult == ClientIF.SwitchPatientRes.FailureUserLockedPatient ? 8 : 0;
+                        ret = SwitchResult;
+                        break;
+                    case "AddAction":
+                        int sessionId = (int)m.Args[1] == 0 ? 77 : (int)m.Args[1];
+                        call += "(" + m.Args[1] + "," + m.Args[2] + "," + m.Args[3] + "," + m.Args[4] + "," + ((byte[])m.Args[5]).Length + ")";
+                        outs[9] = sessionId;
+                        ret = 501;
+                        break;
+                }
+                Calls += call + ";";
+                if (ret == null && ((System.Reflection.MethodInfo)m.MethodBase).ReturnType.IsValueType && ((System.Reflection.MethodInfo)m.MethodBase).ReturnType != typeof(void))
+                    ret = Activator.CreateInstance(((System.Reflection.MethodInfo)m.MethodBase).ReturnType);
+                return new ReturnMessage(ret, outs, outs.Length, m.LogicalCallContext, m);
+            }
+        }
+
+        IpcChannel _channel;
+
+        public void Start()
+        {
+            IDictionary props = new Hashtable();
+            props["portName"] = NoahClientConnect.ServerName;
+            _channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
+            ChannelServices.RegisterChannel(_channel, false);
+            NOAHClientIF.Server = (INoahClient)new Answers().GetTransparentProxy();
+            RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
+        }
+
+        public void Stop()
+        {
+            ChannelServices.UnregisterChannel(_channel);
+        }
+
+        public void Reset(bool noCurrentSession, ClientIF.SwitchPatientRes switchResult)
+        {
+            Calls = "";
+            NoCurrentSession = noCurrentSession;
+            SwitchResult = switchResult;
+        }
+
+        public string Report()
+        {
+            return Calls;
+        }
+
+        /// <summary>
+        /// An event of the client to the connected application, as the client core sends it.
+        /// </summary>
+        public void Fire(NCEventType type, int actionId, int sessionId, int patientId)
+        {
+            s_events(new NCEventArgs(type, actionId, sessionId, patientId));
+        }
+    }
+
+    /// <summary>
+    /// The client service's side for the tests of one class.
+    /// </summary>
+    public sealed class ClientService : IDisposable
+    {
+        private readonly AppDomain _domain;
+        public readonly ClientServiceSide Side;
+
+        public ClientService()
+        {
+            _domain = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
+            Side = (ClientServiceSide)_domain.CreateInstanceAndUnwrap(typeof(ClientServiceSide).Assembly.FullName, typeof(ClientServiceSide).FullName);
+            Side.Start();
+        }
+
+        public void Dispose()
+        {
+            Side.Stop();
+            AppDomain.Unload(_domain);
+        }
+    }
+}
