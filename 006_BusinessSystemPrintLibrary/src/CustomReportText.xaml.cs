@@ -48,12 +48,25 @@ namespace BusinessSystemPrintLibrary
         }
 
         /// <summary>
-        /// This overload sets neither the language, the region nor the save-as-default visibility.
+        /// Configures the report print settings (component Report) of the logged-in user in the
+        /// business system's language and region.
         /// </summary>
         public CustomReportText(ref BusinessAPI businessServer)
         {
             InitializeComponent();
             _businessServer = businessServer;
+            Global.BusinessApi = businessServer;
+            ManufacturerDataAccess = new PrintManufacturerDataAccess(businessServer);
+            LanguageID = businessServer.LanguageID;
+            RegionID = businessServer.RegionID;
+            ComponentName = ComponentName.Report;
+            SetSaveAsDefaultVisibility();
+            // The control loads the configuration when it is loaded, from these.
+            PrintCnfCtrl.ManufacturerDataAccess = ManufacturerDataAccess;
+            PrintCnfCtrl.LanguageID = LanguageID;
+            PrintCnfCtrl.RegionID = RegionID;
+            PrintCnfCtrl.ComponentName = ComponentName;
+            PrintCnfCtrl.SaveAsDefaultVisibility = SaveAsDefaultVisibility;
         }
 
         #endregion Constructors
@@ -68,7 +81,7 @@ namespace BusinessSystemPrintLibrary
         {
             try
             {
-                PrintCnfCtrl.SaveConfiguration();
+                PrintCnfCtrl.Save();
             }
             catch (Exception)
             {

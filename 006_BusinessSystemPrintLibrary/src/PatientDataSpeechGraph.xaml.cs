@@ -23,8 +23,7 @@ namespace BusinessSystemPrintLibrary
         public void Print(int regionCode, BusinessSystemExternalControlsLibrary.Patient patient, string userName, Privevex.Noah.BusinessAPI.Action action, ref System.Windows.Controls.PrintDialog printDlg, string comment, ref PrintCfgManager printCfgManager)
         {
             string patientPropValue = string.Empty;
-            // This is checked on the action, not the patient, so a configured test-date field is
-            // left blank when the action has no TestDate property.
+            // The test date is the action's TestDate property; it stays blank without one.
             bool? testDateProperty = action.PropertyExists("TestDate");
 
             // InitializeComponent runs here rather than in a constructor, so named controls exist
@@ -38,27 +37,15 @@ namespace BusinessSystemPrintLibrary
                 // has that name the value is read but not shown.
                 Label fieldControl = this.FindName(pfct._fieldControlName) as Label;
                 patientPropValue = PrintCfgManager.GetPatientPropertyValueFromPatientObjectMemberName(pfct._patientMemberName, patient);
-                if (pfct._patientMemberName == PatientMemberName.TestDate)
-                {
-                    if (testDateProperty == false)
-                    {
-                        continue;
-                    }
-                }
-                if (pfct._patientMemberName == PatientMemberName.Name)
-                {
-                    if (patient.PropertyExists("Name") == false)
-                    {
-                        continue;
-                    }
-                    // The caption is always translated with language ID 1033, whatever the region
-                    // code passed in.
-                    patientPropValue = Translator.Translate(1033,PatientMemberName.Name.ToString(), 0) + ":    " + patientPropValue;
-                }
                 if (fieldControl != null)
                 {
                     fieldControl.Content = (patientPropValue == null) ? string.Empty : patientPropValue;
                 }
+            }
+            PrintCfgManager.FillHeader(this, userConfiguration, patient);
+            if (testDateProperty == true)
+            {
+                lblTestDate.Content = (string)action.SessionProperties.GetProperty("TestDate");
             }
             if (!string.IsNullOrEmpty(comment))
             {
@@ -69,16 +56,17 @@ namespace BusinessSystemPrintLibrary
             }
             lblUserName.Content = userName;
             lblDate.Content = action.CreationDate.ToString();
-            signature.Source = Global.ConvertByteArrayintoImage(Global.GetUserSignature(action.CreatorID));
+            signature.Source = Global.GetUserSignature(action.CreatorID);
             // Without graph bounds the method returns here, leaving the legend empty while the
             // patient and user sections are already filled.
-            if (!action.PropertyExists("Speech_PrintLevelGraphBounds"))
+            if (action.PropertyExists("Speech_PrintLevelGraphBounds") != true)
             {
+                PrintCfgManager.PrintPage(OuterGrid, printDlg, Title);
                 return;
             }
             string levelGraphData = action.SessionProperties.GetProperty("Speech_PrintLevelGraphBounds");
             audiLegendControl.SetLevelBounds(levelGraphData);
-            audiLegendControl.MakePrintTheme(System.Printing.ColorMode.Color);
+            audiLegendControl.MakePrintTheme(System.Printing.OutputColor.Color);
             // The masking bounds are read without checking that the property exists.
             levelGraphData = action.SessionProperties.GetProperty("Speech_PrintMaskingLevelGraphBounds");
             audiLegendControl.SetSpeechMaskingBounds(levelGraphData);
@@ -103,7 +91,8 @@ namespace BusinessSystemPrintLibrary
                 audiLegendControl.SetLegandTestCategory(sentenceReLanguage, "SRE", 0, false);
             }
             // The print theme is applied again after the test categories have been added.
-            audiLegendControl.MakePrintTheme(System.Printing.ColorMode.Color);
+            audiLegendControl.MakePrintTheme(System.Printing.OutputColor.Color);
+            PrintCfgManager.PrintPage(OuterGrid, printDlg, Title);
         }
     }
 }

@@ -23,8 +23,7 @@ namespace BusinessSystemPrintLibrary
         public void Print(int regionCode, BusinessSystemExternalControlsLibrary.Patient patient, string userName, Privevex.Noah.BusinessAPI.Action action, ref System.Windows.Controls.PrintDialog printDlg, string comment, ref PrintCfgManager printCfgManager)
         {
             string patientPropValue = string.Empty;
-            // This is checked on the action, not the patient, so a configured test-date field is
-            // left blank when the action has no TestDate property.
+            // The test date is the action's TestDate property; it stays blank without one.
             bool? testDateProperty = action.PropertyExists("TestDate");
 
             InitializeComponent();
@@ -33,25 +32,15 @@ namespace BusinessSystemPrintLibrary
             {
                 Label fieldControl = this.FindName(pfct._fieldControlName) as Label;
                 patientPropValue = PrintCfgManager.GetPatientPropertyValueFromPatientObjectMemberName(pfct._patientMemberName, patient);
-                if (pfct._patientMemberName == PatientMemberName.TestDate)
-                {
-                    if (testDateProperty == false)
-                    {
-                        continue;
-                    }
-                }
-                if (pfct._patientMemberName == PatientMemberName.Name)
-                {
-                    if (patient.PropertyExists("Name") == false)
-                    {
-                        continue;
-                    }
-                    patientPropValue = Translator.Translate(1033, PatientMemberName.Name.ToString(), 0) + ":    " + patientPropValue;
-                }
                 if (fieldControl != null)
                 {
                     fieldControl.Content = (patientPropValue == null) ? string.Empty : patientPropValue;
                 }
+            }
+            PrintCfgManager.FillHeader(this, userConfiguration, patient);
+            if (testDateProperty == true)
+            {
+                lblTestDate.Content = (string)action.SessionProperties.GetProperty("TestDate");
             }
             if (!string.IsNullOrEmpty(comment))
             {
@@ -60,18 +49,19 @@ namespace BusinessSystemPrintLibrary
             }
             lblUserName.Content = userName;
             lblDate.Content = action.CreationDate.ToString();
-            signature.Source = Global.ConvertByteArrayintoImage(Global.GetUserSignature(action.CreatorID));
-            if (!action.PropertyExists("Speech_PrintWRVsLevelData"))
+            signature.Source = Global.GetUserSignature(action.CreatorID);
+            if (action.PropertyExists("Speech_PrintWRVsLevelData") != true)
             {
+                PrintCfgManager.PrintPage(OuterGrid, printDlg, Title);
                 return;
             }
             // Only levelData gets a value here; wordRecValue is assigned in the branch below. The
             // same level data feeds both tables.
             string wordRecValue, levelData = action.SessionProperties.GetProperty("Speech_PrintWRVsLevelData");
             wordRec.SetWordRecognitionDataSource(levelData);
-            wordRec.MakePrintTheme(System.Printing.ColorMode.Color);
+            wordRec.MakePrintTheme(System.Printing.OutputColor.Color);
             speechAudioTable.SetAudioLevels(levelData);
-            speechAudioTable.MakePrintTheme(System.Printing.ColorMode.Color);
+            speechAudioTable.MakePrintTheme(System.Printing.OutputColor.Color);
             // When the no-remarks flag reads false, the test-in-use name is skipped and no
             // category is set.
             if (action.SessionProperties.GetProperty("Speech_PrintWRVsLevelNORemarks") == false)
@@ -80,13 +70,14 @@ namespace BusinessSystemPrintLibrary
             }
             else
             {
-                wordRecValue = action.SessionProperties.GetProperty("Speech_PrintWRVsLevelTestInUse");
+                wordRecValue = action.SessionProperties.GetProperty("Speech_PrintWRVsLevelTestInUse", "");
             }
             // Whitespace-only names count as empty and set no category.
             if (wordRecValue.Trim().Length > 0)
             {
                 wordRec.SetWordRecognitionCategory(wordRecValue);
             }
+            PrintCfgManager.PrintPage(OuterGrid, printDlg, Title);
         }
     }
 }

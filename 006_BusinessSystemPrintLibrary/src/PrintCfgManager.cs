@@ -1,5 +1,9 @@
+using System;
+using System.Windows;
 using System.Windows.Controls;
+using Audiogram200;
 using Privevex.Noah;
+using Privevex.Noah.ExternalComponents;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.InternalComponents;
 using UserManager;
@@ -22,6 +26,7 @@ namespace BusinessSystemPrintLibrary
         public PrintCfgManager(BusinessAPI businessApi)
         {
             _businessApi = businessApi;
+            Global.BusinessApi = businessApi;
             _userSignature = new UserSignature(this._businessApi, ComponentName.Report);
         }
         #endregion Constructors
@@ -29,16 +34,11 @@ namespace BusinessSystemPrintLibrary
         #region Helpers
 
         /// <summary>
-        /// Only the exact blank date-mask pattern "  /  /    " becomes an empty string; other
-        /// values, including null, are returned unchanged.
+        /// A date never set (DateTime.MinValue) becomes an empty string, any other the short date.
         /// </summary>
-        static string TestForEmptyDate(string date)
+        static string TestForEmptyDate(DateTime date)
         {
-            if (date == "  /  /    ")
-            {
-                date = string.Empty;
-            }
-            return date;
+            return date == DateTime.MinValue ? string.Empty : date.ToShortDateString();
         }
 
         /// <summary>
@@ -50,64 +50,139 @@ namespace BusinessSystemPrintLibrary
             switch (pn)
             {
                 case PatientMemberName.SSNumber:
-                    return patient.SocSecNumber;
-                case PatientMemberName.Lastname:
+                    return patient.SSNumber;
+                case PatientMemberName.LastName:
                     return patient.LastName;
-                case PatientMemberName.Firstname:
+                case PatientMemberName.FirstName:
                     return patient.FirstName;
-                case PatientMemberName.Middlename:
+                case PatientMemberName.MiddleName:
                     return patient.MiddleName;
                 case PatientMemberName.Title:
-                    // Title and Salutation are dereferenced, so a patient without these objects
-                    // throws NullReferenceException here.
-                    return patient.Title.Name;
+                    return patient.Title;
                 case PatientMemberName.Salutation:
-                    return patient.Salutation.Name;
+                    return patient.Salutation;
                 case PatientMemberName.BirthDate:
                     return TestForEmptyDate(patient.BirthDate);
                 case PatientMemberName.Gender:
-                    return Global.GenderToString((Gender)patient.Gender);
-                case PatientMemberName.Address:
-                    // The three address lines are joined with single spaces, so empty parts leave
-                    // extra spaces; for example "A", "", "B" gives "A  B".
-                    return patient.Address1 + " " + patient.Address2 + " " + patient.Address3;
+                    return Global.GenderToString((GenderEnum)patient.Gender);
+                case PatientMemberName.Address1:
+                    return patient.Address1;
+                case PatientMemberName.Address2:
+                    return patient.Address2;
+                case PatientMemberName.Address3:
+                    return patient.Address3;
                 case PatientMemberName.City:
                     return patient.City;
                 case PatientMemberName.Province:
-                    return patient.State;
-                case PatientMemberName.Zip:
-                    return patient.Zip;
+                    return patient.Province;
+                case PatientMemberName.PostalCode:
+                    return patient.ZipCode;
                 case PatientMemberName.Country:
-                    return Global.GetCountryName(patient.CountryID);
-                case PatientMemberName.PhoneHome:
-                    return patient.PhoneHome;
-                case PatientMemberName.PhoneMobile:
-                    return patient.PhoneMobile;
-                case PatientMemberName.PhoneWork:
-                    return patient.PhoneWork;
-                case PatientMemberName.EmailAddress:
-                    return patient.EMailAddress;
+                    return patient.Country;
+                case PatientMemberName.HomeTelephone:
+                    return patient.HomeTelephone;
+                case PatientMemberName.MobileTelephone:
+                    return patient.MobileTelephone;
+                case PatientMemberName.WorkTelephone:
+                    return patient.WorkTelephone;
+                case PatientMemberName.Email:
+                    return patient.EMail;
                 case PatientMemberName.Referral:
-                    return Global.GetReferalName(patient.ReferralID);
-                case PatientMemberName.PrimaryProvider:
-                    return Global.GetProviderName(patient.PrimaryProviderID);
-                case PatientMemberName.BillTo1:
-                    return Global.GetOtherName(patient.BillTo1ID);
-                case PatientMemberName.BillTo2:
-                    return Global.GetOtherName(patient.BillTo2ID);
+                    return patient.Referral;
+                case PatientMemberName.Physician:
+                    return patient.Physician;
+                case PatientMemberName.Insurance1:
+                    return patient.Insurance1;
+                case PatientMemberName.Insurance2:
+                    return patient.Insurance2;
                 case PatientMemberName.Other1:
-                    return Global.GetOtherName(patient.Other1ID);
+                    return patient.Other1;
                 case PatientMemberName.Other2:
-                    return Global.GetOtherName(patient.Other2ID);
-                case PatientMemberName.PatientNumber:
+                    return patient.Other2;
+                case PatientMemberName.Id:
                     return patient.ID.ToString();
-                case PatientMemberName.Name:
-                    return patient.Name.ToString();
-                case PatientMemberName.TestDate:
-                    return TestForEmptyDate(patient.TestDate);
+                case PatientMemberName.PatientNo:
+                    return patient.PatientNo;
+                case PatientMemberName.CreateDate:
+                    return TestForEmptyDate(patient.CreateDate);
+                case PatientMemberName.CreatedBy:
+                    return patient.CreatedBy;
                 default:
                     return "";
             }
+        }
+
+        /// <summary>
+        /// The session of an audiogram action of format 200; null for other formats.
+        /// </summary>
+        public static TAudioSession200 GetAudiogramSession(Privevex.Noah.BusinessAPI.Action action)
+        {
+            return action.DataType.Format == 200 && action.PublicData != null ? ParseAudiogramActionData200.ParseData(action.PublicData) : null;
+        }
+
+        /// <summary>
+        /// What the audiogram report pages share with the speech reports: print settings, patient
+        /// fields, test date (the action's date), comment, user, date and signature.
+        /// </summary>
+        internal void FillPage(Window page, BusinessSystemExternalControlsLibrary.Patient patient, string userName, Privevex.Noah.BusinessAPI.Action action, string comment)
+        {
+            PrintUserConfiguration userConfiguration = _userSignature.GetUserConfiguration();
+            foreach (PatientPrintTag pfct in userConfiguration._patientFieldsToPrint)
+            {
+                SetContent(page, pfct._fieldControlName, GetPatientPropertyValueFromPatientObjectMemberName(pfct._patientMemberName, patient));
+            }
+            FillHeader(page, userConfiguration, patient);
+            SetContent(page, "lblTestDate", TestForEmptyDate(action.CreationDate));
+            if (!string.IsNullOrEmpty(comment))
+            {
+                ((RichTextBox)page.FindName("lblReportComments")).AppendText(comment.Replace("\r", string.Empty).Replace("\n", string.Empty));
+            }
+            SetContent(page, "lblUserName", userName);
+            SetContent(page, "lblDate", action.CreationDate.ToString());
+            ((Image)page.FindName("signature")).Source = Global.GetUserSignature(action.CreatorID);
+        }
+
+        /// <summary>
+        /// The parts of a report page that come from the print settings: headlines, logo, the
+        /// patient's name with its caption, and the captions of the patient fields (label lblN
+        /// beside field ConN).
+        /// </summary>
+        internal static void FillHeader(FrameworkElement page, PrintUserConfiguration cfg, BusinessSystemExternalControlsLibrary.Patient patient)
+        {
+            SetContent(page, "lblHeadline1", cfg._headLine1);
+            SetContent(page, "lblHeadline2", cfg._headLine2);
+            SetContent(page, "lblPatientName", cfg._patientNameLabel);
+            SetContent(page, "ConPatientName", cfg.GetPatientName(patient));
+            foreach (PatientPrintTag pfct in cfg._patientFieldsToPrint)
+            {
+                SetContent(page, pfct._labelControlName, pfct._labelText);
+            }
+            Image logo = page.FindName("logoImg") as Image;
+            if (logo != null)
+            {
+                logo.Source = cfg._userLogo as System.Windows.Media.ImageSource;
+            }
+        }
+
+        static void SetContent(FrameworkElement page, string name, string text)
+        {
+            Label label = page.FindName(name) as Label;
+            if (label != null)
+            {
+                label.Content = text ?? string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Lays the page out on the printable area of the chosen printer and prints it.
+        /// </summary>
+        internal static void PrintPage(FrameworkElement page, PrintDialog printDlg, string description)
+        {
+            Size size = new Size(printDlg.PrintableAreaWidth, printDlg.PrintableAreaHeight);
+            page.Measure(size);
+            page.Arrange(new Rect(size));
+            page.UpdateLayout();
+            printDlg.PrintVisual(page, description);
         }
         #endregion Helpers
     }

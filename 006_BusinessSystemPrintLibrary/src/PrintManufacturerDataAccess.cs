@@ -3,6 +3,7 @@ using System.Windows;
 using Privevex.Noah;
 using Privevex.Noah.InternalComponents;
 using Privevex.Noah.BusinessAPI;
+using ManufacturerData = Privevex.Noah.BusinessAPI.ManufacturerData;
 
 namespace BusinessSystemPrintLibrary
 {
@@ -14,11 +15,22 @@ namespace BusinessSystemPrintLibrary
     public class PrintManufacturerDataAccess : IManufacturerDataAccess
     {
         private BusinessAPI _businessApi;
+        private string _userInitials;
 
         #region Constructors
         public PrintManufacturerDataAccess(BusinessAPI businessApi)
         {
             _businessApi = businessApi;
+        }
+
+        /// <summary>
+        /// Reads and writes the data of another user, the one with these initials (the signature of
+        /// an action's creator).
+        /// </summary>
+        public PrintManufacturerDataAccess(BusinessAPI businessApi, string userInitials)
+            : this(businessApi)
+        {
+            _userInitials = userInitials;
         }
         #endregion Constructors
 
@@ -30,7 +42,7 @@ namespace BusinessSystemPrintLibrary
             // The result is converted to a boolean, so any non-zero value counts as success.
             if (Convert.ToBoolean(factoryData.SaveManufacturerData(1, 1, Key, Configuration)) == false)
             {
-                Global.ShowMessageBox("Insert failed for customizeddata in manufacturer!", Translator.Translate(1033,"Error", 0), MessageBoxButton.OK, MessageBoxImage.Error);
+                CustomMessageBox.Show("Insert failed for customizeddata in manufacturer!", PrintConfiguration.GetString("Error"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
         }
@@ -60,18 +72,24 @@ namespace BusinessSystemPrintLibrary
             // Only -1 is treated as a delete failure; any other return value passes silently.
             if (factoryData.DeleteManufacturerData(1, 1, Key) == -1)
             {
-                Global.ShowMessageBox("Delete failed for customizeddata in manufacturer!", Translator.Translate(1033,"Error", 0), MessageBoxButton.OK, MessageBoxImage.Error);
+                CustomMessageBox.Show("Delete failed for customizeddata in manufacturer!", PrintConfiguration.GetString("Error"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
         #endregion IManufacturerDataAccess Members
 
         #region IManufacturerDataAccess Members
         /// <summary>
-        /// This always returns an empty string, never actual initials.
+        /// The initials given to the constructor, else those of the logged-in user (empty without
+        /// one): print settings and signatures are kept per user.
         /// </summary>
         string IManufacturerDataAccess.GetCurrentUserInitials()
         {
-            return string.Empty;
+            if (_userInitials != null)
+            {
+                return _userInitials;
+            }
+            NoahClientUser user = _businessApi.CurrentUser;
+            return user == null ? string.Empty : user.Initials;
         }
         #endregion
     }

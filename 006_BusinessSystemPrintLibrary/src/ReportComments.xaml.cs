@@ -97,16 +97,18 @@ namespace BusinessSystemPrintLibrary
             if (sender.Equals(cmbAvailableComments))
             {
                 // Selecting the blank entry clears both the name and the text. Selecting a stored
-                // entry fills in only its name, not its text.
+                // entry fills in its name and its stored text.
                 if (this.cmbAvailableComments.SelectedIndex == 0)
                 {
                     this.tbSaveComment.Text = string.Empty;
                     TextRange text = new TextRange(this.tbText.Document.ContentStart, this.tbText.Document.ContentEnd);
                     text.Text = string.Empty;
                 }
-                else
+                else if (this.cmbAvailableComments.SelectedItem != null)
                 {
                     this.tbSaveComment.Text = ((Comment)this.cmbAvailableComments.SelectedItem).CommentName;
+                    Comment stored = this.ReadComment(((Comment)this.cmbAvailableComments.SelectedItem).CommentText);
+                    new TextRange(this.tbText.Document.ContentStart, this.tbText.Document.ContentEnd).Text = stored == null ? string.Empty : stored.CommentText;
                 }
 
                 // Focus moves to the print link so that a focused delete button, now hidden, does
@@ -180,41 +182,48 @@ namespace BusinessSystemPrintLibrary
         }
 
         /// <summary>
-        /// Rebuilds the list from manufacturer 1's data keys. keys[0] is only read to get a first
-        /// comment object; entries start at key 1, with the key stored in CommentText so it can be
-        /// looked up later.
+        /// Rebuilds the list from manufacturer 1's data keys: one entry per stored comment, with
+        /// its key stored in CommentText so it can be looked up later.
         /// </summary>
         private void LoadAllComments(int selectedIndex)
         {
             this._comments = new List<Comment>();
 
             byte[] bytes = _businessServer.GetManufacturerFactory(1).GetDataKeys();
-            // Throws on an empty key array, because keys[0] is read unconditionally.
             string[] keys = (string[])this.ByteArrayToObject(bytes);
-            byte[] data = _businessServer.GetManufacturerFactory(1).GetData(keys[0]);
-            Comment comment = (Comment)this.ByteArrayToObject(data);
-            for (int i = 1; i < keys.Length; i++)
+            for (int i = 0; i < keys.Length; i++)
             {
+                Comment comment = this.ReadComment(keys[i]);
+                if (comment == null)
+                {
+                    continue;
+                }
                 comment.id = i;
                 comment.CommentText = keys[i];
                 this._comments.Add(comment);
-                // This is always true inside the loop. The next key's data is fetched ahead of
-                // time, and a missing record stops the load early.
-                if (i <= keys.Length - 1)
-                {
-                    data = _businessServer.GetManufacturerFactory(1).GetData(keys[i]);
-                    if (data == null)
-                    {
-                        break;
-                    }
-                    comment = (Comment)this.ByteArrayToObject(data);
-                }
             }
 
             // The loaded list has no blank entry at index 0, so the indices selected here do not
             // match those used after InsertDefaultComment.
             this.cmbAvailableComments.ItemsSource = this._comments;
             this.cmbAvailableComments.SelectedIndex = selectedIndex;
+        }
+
+        /// <summary>
+        /// The comment stored under the key; null for a key without data or with data of another
+        /// kind (manufacturer 1 also keeps the print settings and signatures).
+        /// </summary>
+        private Comment ReadComment(string key)
+        {
+            byte[] data = _businessServer.GetManufacturerFactory(1).GetData(key);
+            try
+            {
+                return data == null ? null : this.ByteArrayToObject(data) as Comment;
+            }
+            catch (SerializationException)
+            {
+                return null;
+            }
         }
 
         private void SaveComment()

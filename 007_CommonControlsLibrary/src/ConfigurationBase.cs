@@ -5,7 +5,6 @@ namespace CommonControlsLibrary
 	using System.ServiceModel;
 	using System.Windows;
 	using System.Windows.Controls;
-	using CommonControlsLibrary.Properties;
 	using BusinessSystemExternalControlsLibrary;
 	using System.Reflection;
 	using System.ComponentModel;

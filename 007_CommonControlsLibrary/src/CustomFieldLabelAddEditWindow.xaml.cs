@@ -1,12 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using CommonControlsLibrary.Properties;
 using CommonControlsLibrary.ViewModel;
 using log4net;
 using BusinessSystemExternalControlsLibrary;
 using System.Windows.Interop;
-using Privevex.Noah.NoahSystemWCFCS_SharedLib;
-using PluginDataInterfaces;
 
 namespace CommonControlsLibrary
 {
@@ -21,7 +18,7 @@ namespace CommonControlsLibrary
         /// </summary>
         public CustomFieldLabelAddEditWindow()
         {
-            // Only loads the markup; the markup defines no controls, so the window opens empty.
+            // Only loads the markup: the label editor bound to the caller's view model.
             InitializeComponent();
 
         }

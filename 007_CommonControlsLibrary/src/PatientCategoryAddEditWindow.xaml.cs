@@ -1,14 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using CommonControlsLibrary.Properties;
 using CommonControlsLibrary.ViewModel;
 using log4net;
 using BusinessSystemExternalControlsLibrary;
 using System.Windows.Interop;
-using Privevex.Noah.NoahSystemWCFCS_SharedLib;
-using PluginDataInterfaces;
 using CommonControlsLibrary.Implementation;
-using CommonControlsLibrary.WinFormInterop;
 
 namespace CommonControlsLibrary
 {

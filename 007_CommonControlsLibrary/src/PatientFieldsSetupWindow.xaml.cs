@@ -1,12 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using CommonControlsLibrary.Properties;
 using CommonControlsLibrary.ViewModel;
 using log4net;
 using BusinessSystemExternalControlsLibrary;
 using System.Windows.Interop;
-using Privevex.Noah.NoahSystemWCFCS_SharedLib;
-using PluginDataInterfaces;
 
 namespace CommonControlsLibrary
 {
@@ -21,9 +18,31 @@ namespace CommonControlsLibrary
 		/// </summary>
         public PatientFieldsSetupWindow()
 		{
-			// Only loads the markup; the window shows no fields by itself.
 			InitializeComponent();
 
+		}
+
+		// The required check boxes of the field lists hand their field to the view model's actions.
+		private void OnRequiredLoaded(object sender, RoutedEventArgs e)
+		{
+			RunCheckBoxAction(sender, vm => vm.CheckBoxLoadedAction);
+		}
+
+		private void OnRequiredChecked(object sender, RoutedEventArgs e)
+		{
+			RunCheckBoxAction(sender, vm => vm.CheckBoxCheckedAction);
+		}
+
+		private void OnRequiredUnchecked(object sender, RoutedEventArgs e)
+		{
+			RunCheckBoxAction(sender, vm => vm.CheckBoxUncheckedAction);
+		}
+
+		private void RunCheckBoxAction(object sender, System.Func<PatientFieldsSetupControlViewModel, System.Action<object>> action)
+		{
+			var vm = DataContext as PatientFieldsSetupControlViewModel;
+			if (vm != null && action(vm) != null)
+				action(vm)(((FrameworkElement)sender).DataContext);
 		}
 
 	}

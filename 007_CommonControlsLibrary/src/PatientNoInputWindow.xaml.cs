@@ -1,12 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using CommonControlsLibrary.Properties;
 using CommonControlsLibrary.ViewModel;
 using log4net;
 using BusinessSystemExternalControlsLibrary;
 using System.Windows.Interop;
-using Privevex.Noah.NoahSystemWCFCS_SharedLib;
-using PluginDataInterfaces;
 
 namespace CommonControlsLibrary
 {

@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using CommonControlsLibrary.Properties;
 using CommonControlsLibrary.ViewModel;
 using log4net;
 using BusinessSystemExternalControlsLibrary;
 using System.Windows.Interop;
-using Privevex.Noah.NoahSystemWCFCS_SharedLib;
-using PluginDataInterfaces;
 
 namespace CommonControlsLibrary
 {

@@ -4,12 +4,8 @@ namespace CommonControlsLibrary
 	using System.ServiceModel;
 	using System.Windows;
 	using System.Windows.Controls;
-	using CommonControlsLibrary.Properties;
 	using BusinessSystemExternalControlsLibrary;
 	using log4net;
-	using PluginFramework;
-	using PluginDataInterfaces;
-	using Privevex.Noah.NoahSystemWCFCS_SharedLib;
 
 	/// <summary>
 	/// <para>ServerProperty: Static class that provides access of parameter that can be passed from another class like

@@ -11,6 +11,7 @@ using log4net;
 using log4net.Config;
 using NOAHConsoleLib.Common;
 using Privevex.Noah.BusinessAPI;
+using Privevex.Noah.ClientIF;
 using BusinessSystemExternalControlsLibrary.Controls;
 using NoahMessagePlugin.ViewModel;
 using UserManager;
@@ -219,7 +220,7 @@ namespace NoahMessagePlugin
 
         public PluginType Plugin
         {
-            get { return PluginType.GPDPNoahMessagesPlugin; }
+            get { return PluginType.NoahMessage; }
         }
 
         public object SendMessage(PluginMsg Msg)
@@ -324,6 +325,12 @@ namespace NoahMessagePlugin
         {
             if (viewModel != null)
                 viewModel.EnableDropDown = false;
+        }
+
+        private void Filter_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (viewModel != null && viewModel.MessageGroupSelectionChangedAction != null)
+                viewModel.MessageGroupSelectionChangedAction(null);
         }
 
         #endregion

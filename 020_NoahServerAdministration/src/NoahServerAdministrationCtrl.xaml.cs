@@ -97,7 +97,7 @@ namespace NoahServerAdministration
             try
             {
                 _businessAPI = new BusinessAPI.BusinessAPI();
-                _businessAPI.Initialize(null, BusinessAPI.NoahAppType.NoahConsoleOptional);
+                _businessAPI.Initialize(null, NoahAppType.NoahConsoleOptional);
                 UserRole role;
                 UserManager.UserManager um = new UserManager.UserManager(_businessAPI, null);
                 um.SetCurrentUserUM(out role);
@@ -304,7 +304,7 @@ namespace NoahServerAdministration
                     // Loaded.
                     um.SetCurrentUserUM(out role);
 
-                    if (role.RoleID == RoleID.Admin)
+                    if (role.RoleID == RoleID.Administrator)
                     {
                         pnvm.changepatientNumbering(true);
                         // The setting is written either way. The audit entry is added only when
@@ -336,7 +336,7 @@ namespace NoahServerAdministration
                     UserRole role;
                     UserManager.UserManager um = new UserManager.UserManager(_businessAPI, null);
                     um.SetCurrentUserUM(out role);
-                    if (role.RoleID == RoleID.Admin)
+                    if (role.RoleID == RoleID.Administrator)
                     {
                         pnvm.changepatientNumbering(false);
                         if (_businessAPI.HIPAALogEnabled)
@@ -380,7 +380,7 @@ namespace NoahServerAdministration
             string ret = string.Empty;
             var res = DatabaseCommandHandler(new Noah4SystemCommand
                                                  {
-                                                     Command = Noah4SystemCommandEnum.GetPatientByID,
+                                                     Command = Noah4SystemCommandEnum.GetPatient,
                                                      Data = id
                                                  }) as Noah4Patient;
             if(res != null)
@@ -439,6 +439,7 @@ namespace NoahServerAdministration
         /// </summary>
         void GetConnectedClients()
         {
+            ClearItems();
             var lst = _businessAPI.GetListOfConnectedPcClients();
             var pcInfoList = new List<ConnectedClientPc>(lst.Count);
             string patientName = string.Empty;

@@ -10,13 +10,13 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
-using ActLog;
 using log4net;
 using System.ComponentModel;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.ClientIF;
 using Privevex.Noah.HIPAALog.Properties;
 using Microsoft.Win32;
+using Action = System.Action;
 
 namespace Privevex.Noah.HIPAALog
 {
@@ -209,19 +209,14 @@ namespace Privevex.Noah.HIPAALog
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            if (_loadedInWindow)
+            // The page found that the user may not view the activity log.
+            if (_loadedInWindow || LogCtrl.checkUserRole == 0)
                 return;
             _loadedInWindow = true;
-
-            string setting = null;
 
             if (false == _initialized)
             {
                 _initialized = true;
-
-                // check if LoadUserAndPasswordOnTorreRexOn is on
-                Xmlconfig xmlconfig = new Xmlconfig(LocalFile.Name);
-                setting = xmlconfig.GetStr("Program", "LoadUserAndPasswordOnTorreRexOn");
 
                 _log.Info(this._instanceId + " : Activity Log.UserControl_Loaded");
 
@@ -269,16 +264,8 @@ namespace Privevex.Noah.HIPAALog
 
                 this.SetDatePickerDates();
             }
-            if (setting == "Y")
-            {
-                this.SortColumns(ColumnHeaderDateTime);
-            }
-            else
-            { 
-                // Defer the UI update when the window is opened via ShowDialog()
-                Dispatcher.InvokeAsync(() => { this.SortColumns(ColumnHeaderDateTime); });
-
-            }
+            // Defer the UI update when the window is opened via ShowDialog()
+            Dispatcher.InvokeAsync(() => { this.SortColumns(ColumnHeaderDateTime); });
 
 #if HIDE_RECORD_LIMIT
             this.StackPanelPaging.Visibility = Visibility.Collapsed;
@@ -385,7 +372,16 @@ namespace Privevex.Noah.HIPAALog
 
         private void NoahClientConnect()
         {
-            _noahClient = Noah.ClientIF.NoahClientUtils.GetNoahClient();
+            try
+            {
+                _noahClient = Noah.ClientIF.NoahClientUtils.GetNoahClient();
+            }
+            catch (Exception ex)
+            {
+                // Without the NOAH client the view stays empty; the log reader gives up.
+                _log.Error("ActivityLogViewControl.NoahClientConnect", ex);
+                return;
+            }
 
             if (0 > _noahClient?.State.LoginReturnMessage[0])
             {
@@ -433,18 +429,17 @@ namespace Privevex.Noah.HIPAALog
             }
 
             int numberOfLines = 0;
-            this._noahClient.EnableCurrentThreadTimeout = false;
 
             try
             {
                 _fillLogRunning = true;
+                this._noahClient.EnableCurrentThreadTimeout = false;
 
                 _log.Debug("Filtering again.. this is expensive.");
 
                 DateTime start = DateTime.UtcNow;
 
                 string line;
-                string[] lineVars;
                 DateTime lastDate;
 
                 int recordIndex = 1;
@@ -454,8 +449,6 @@ namespace Privevex.Noah.HIPAALog
                     filterNumber = _records.Count;
 
                 var eof = false;
-
-                string notes2;
 
                 var screenRecordsToReadFrom = 0;
                 this.Dispatcher.Invoke(new Action(() => { screenRecordsToReadFrom = _records.Count; }));
@@ -486,40 +479,11 @@ namespace Privevex.Noah.HIPAALog
                         continue;
 
                     numberOfLines++;
-                    lineVars = line.Split(new[] {"|"}, StringSplitOptions.None);
-
-                    if (lineVars.Length > 1)
-                    {
-                        DateTime testDate = new DateTime(0);
-                        DateTime.TryParse(lineVars[1], out testDate);
-
-                        if (testDate == new DateTime(0))
-                            continue;
-                    }
-                    else
+                    LogRecData rec = LogRecData.Parse(line, recordIndex);
+                    if (rec == null)
                         continue;
 
-                    lastDate = DateTime.Parse(lineVars[1]);
-
-                    var lineVarsNotes2 = line.Split(new[] {"|"}, 3, StringSplitOptions.None);
-                    notes2 = "";
-                    if (lineVarsNotes2.Length >= 3)
-                        notes2 = lineVarsNotes2[2];
-
-                    LogRecData rec = new LogRecData();
-
-                    rec.DateTime = lastDate;
-                    rec.User = lineVars[2];
-                    rec.ComputerName = lineVars[3];
-                    rec.PatientNo = lineVars[4];
-                    rec.PatientFirstName = lineVars[5];
-                    rec.PatientMiddleName = lineVars[6];
-                    rec.PatientLastName = lineVars[7];
-                    rec.Activity = lineVars[8];
-                    rec.NoahVersion = lineVars[9];
-                    rec.Notes = lineVars[10];
-                    rec.Notes2 = notes2;
-                    rec.ID = recordIndex;
+                    lastDate = rec.DateTime;
                     recordIndex++;
 
                     // fetch only the records that havent already been read to prevent duplicates
@@ -547,6 +511,11 @@ namespace Privevex.Noah.HIPAALog
             catch (ThreadAbortException ex)
             {
                 _log.Debug("ThreadAbortException caught" + ex.Message);
+            }
+            catch (Exception ex)
+            {
+                // A failing read ends it here; the worker thread must not take the console down.
+                _log.Error("ActivityLogViewControl.FillLog", ex);
             }
 
             this.Dispatcher.Invoke(new Action(() =>
@@ -582,7 +551,7 @@ namespace Privevex.Noah.HIPAALog
             try
             {
                 _businessApi = new BusinessAPI.BusinessAPI();
-                    
+                _businessApi.Initialize(null, NoahAppType.NoahConsoleOptional);
             }
             catch (Exception e)
             {
@@ -978,31 +947,7 @@ namespace Privevex.Noah.HIPAALog
             _filterSortedRecords = new ObservableCollection<LogRecData>(_records);
 
             if (!logFilter.IsEmptyFilter())
-                _filterSortedRecords = new ObservableCollection<LogRecData>(_records.Where(x =>
-                      (logFilter.User == "" ||
-                       (x.User != null && x.User.ToUpper().Contains(logFilter.User.ToUpper())))
-                      && (logFilter.ComputerName == "" ||
-                          (x.ComputerName != null && x.ComputerName.ToUpper().Contains(logFilter.ComputerName.ToUpper())))
-                      && (logFilter.PatientNo == "" ||
-                          (x.PatientNo != null && x.PatientNo.ToUpper().Contains(logFilter.PatientNo.ToUpper())))
-                      && (logFilter.PatientFirstName == "" ||
-                          (x.PatientFirstName != null &&
-                           x.PatientFirstName.ToUpper().Contains(logFilter.PatientFirstName.ToUpper())))
-                      && (logFilter.PatientMiddleName == "" ||
-                          (x.PatientMiddleName != null &&
-                           x.PatientMiddleName.ToUpper().Contains(logFilter.PatientMiddleName.ToUpper())))
-                      && (logFilter.PatientLastName == "" ||
-                          (x.PatientLastName != null &&
-                           x.PatientLastName.ToUpper().Contains(logFilter.PatientLastName.ToUpper())))
-                      && (logFilter.Activity == "" ||
-                          (x.Activity != null && x.Activity.ToUpper().Contains(logFilter.Activity.ToUpper())))
-                      && (logFilter.NoahVersion == "" ||
-                          (x.NoahVersion != null && x.NoahVersion.ToUpper().Contains(logFilter.NoahVersion.ToUpper())))
-                      && (logFilter.Note == "" ||
-                          (x.Notes != null && x.Notes.ToUpper().Contains(logFilter.Note.ToUpper())))
-                      && (logFilter.FromDate == null || logFilter.FromDate.Value.Date <= x.DateTime.Date)
-                      && (logFilter.ToDate == null || logFilter.ToDate.Value.Date >= x.DateTime.Date)
-                    ));
+                _filterSortedRecords = new ObservableCollection<LogRecData>(_records.Where(logFilter.Matches));
 
 #if HIDE_RECORD_LIMIT
             lstLog.ItemsSource = _filterSortedRecords;
@@ -1111,24 +1056,22 @@ namespace Privevex.Noah.HIPAALog
 
         private void BtnViewArchive_OnClick(object sender, RoutedEventArgs e)
         {
-            this.SelectedArchive = this.cmbNoahVersion.Text;
-            int numberOfRecords = InitArchiveList();
+            this.InitArchiveList();
 
-            string appPath = LocalFile.Name;
-            string path = "";
-            path = LocalFile.GetLogUtilizationLocation();
+            // the archive is chosen in the picker; its name gives the dates it holds
+            ArchivedFilesWindow picker = new ArchivedFilesWindow(this.ArchivedFilesList, _log) { Owner = Window.GetWindow(this) };
+            if (picker.ShowDialog() != true)
+                return;
+            this.SelectedArchive = picker.SelectedFile;
+            this.SelectedArchiveNumber = picker.SelectedFileNumber;
+            ArchivedFile archive = this.ArchivedFilesList[this.SelectedArchiveNumber - 1];
+            this._archiveFromDate = archive.FromDate;
+            this._archiveToDate = archive.ToDate;
 
-            Xmlconfig xmlconfig = new Xmlconfig(appPath);
-
-            if (xmlconfig.GetStr("ConnectionString", "usewcf") == "true")
-            {
-                path = LocalFile.GetLogUtilizationLocation();
-            }
-            else
-            {
-                // get the contents of the log file
-                _records = this._noahClient.ReadFileFromServer(path, this.SelectedArchiveNumber);
-            }
+            // get the contents of the log file
+            string[] lines = this._noahClient.ReadFileFromServer(this.SelectedArchive, this.SelectedArchiveNumber) ?? new string[0];
+            _records = lines.Select((line, i) => LogRecData.Parse(line, i + 1)).Where(r => r != null).ToList();
+            int numberOfRecords = archive.NumberOfRecords = _records.Count;
 
             this.lstLog.ItemsSource = _records;
             this.btnCloseArchive.Visibility = Visibility.Visible;
@@ -1154,62 +1097,17 @@ namespace Privevex.Noah.HIPAALog
                 Properties.Resources.Export);
         }
 
+        /// <summary>
+        /// The archive files the server lists, in its order; returns the records they are known to
+        /// hold.
+        /// </summary>
         private int InitArchiveList()
         {
-            string[] values = this.cmbNoahVersion.Text.Split('{', '}');
-            if (values.Length < 3)
-                return 0;
+            this._archivedFilesList = new List<ArchivedFile>();
 
-            DateTime firstDate;
-            DateTime lastDate;
-            if (!DateTime.TryParse(values[1], out firstDate) ||
-                !DateTime.TryParse(values[2], out lastDate))
-            {
-                return 0;
-            }
-            this._archiveFromDate = firstDate;
-            this._archiveToDate = lastDate;
-
-            _records.Clear();
-
-            string[] fileList = this._noahClient.GetLogUtilizationFileList();
-
-            // Noah.dat is the filename built into the client.
-            var suggestedFile = "\\Noah.dat";
+            string[] fileList = this._noahClient.GetLogUtilizationFileList() ?? new string[0];
             foreach (string f in fileList)
-            {
-                if (f.EndsWith(suggestedFile))
-                {
-                    _archivedFiles = new string[f.Length];
-                    this._archivedFilesList.Add(new ArchivedFile(f));
-                    var r1 = f.Substring((f.Length - suggestedFile.Length) - 29,
-                        "yyyy-MM-dd".Length);
-
-                    var r2 = r1.Split('-');
-                    DateTime monthStart = new DateTime(Int32.Parse(r2[0]), Int32.Parse(r2[1]), Int32.Parse(r2[2]), 0,
-                        0, 0, 0, DateTimeKind.Local);
-                    var day = (((BitConverter.ToInt32(Convert.FromBase64String(CommonUtil.CommonUtil.Base64Decode(fileList[this._archivedFilesList.Count - 1].Substring((fileList[this._archivedFilesList.Count - 1]).Length - 8 - 32, 8))), 0)) / (8 * 60 * 60)) / 24);
-
-                    monthStart = monthStart.AddDays(day - 1);
-
-                    var r4 = r1.Split('-');
-                    DateTime monthEnd = new DateTime(Int32.Parse(r4[0]), Int32.Parse(r4[1]), Int32.Parse(r4[2]), 0, 0, 0, 0, DateTimeKind.Local);
-
-                    day = (((BitConverter.ToInt32(
-                        Convert.FromBase64String(CommonUtil.CommonUtil.Base64Decode(fileList[
-                            this._archivedFilesList.Count - 1].Substring(fileList[this._archivedFilesList.Count - 1].Length - 8 - 32 - 8 - 32, 8))), 0)) / (8 * 60 * 60)) / 24);
-                    monthEnd = monthEnd.AddDays(day);
-
-                    this._archivedFilesList[this._archivedFilesList.Count - 1].DateTime = monthStart;
-                    this._archivedFilesList[this._archivedFilesList.Count - 1].MonthAndYear =
-                        Activity.Lib.ConvertArchiveDateRangeToMonthYearString(monthStart, monthEnd);
-                }
-            }
-
-            if (this._archivedFilesList.Count > 0)
-                this._archivedFilesList.Remove(this._archivedFilesList.Last());
-            this._archivedFilesList =
-                this._archivedFilesList.Where(x => x.DateTime.Month == firstDate.Month && x.DateTime.Year == firstDate.Year).ToList();
+                this._archivedFilesList.Add(new ArchivedFile(f));
 
             int numberOfRecords = this._archivedFilesList.Sum(n => n.NumberOfRecords);
             this.ArchivedFilesList = this._archivedFilesList;

@@ -31,6 +31,19 @@ namespace Privevex.Noah.HIPAALog
 
         public string NoahVersion { get; set; }
 
+        public string User { get; set; }
+
+        public string Note { get; set; }
+
+        /// <summary>
+        /// True when neither date bound is set.
+        /// </summary>
+        public bool AllDates { get; set; }
+
+        public DateTime? From { get; set; }
+
+        public DateTime? To { get; set; }
+
         #endregion
     }
 }

@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using ActivityLogLib;
+using NoahDataInterfaces;
+using NoahSystemCS_SharedLib;
 using Privevex.Noah.ClientIF;
-using Privevex.Noah.CommonUtil;
-using Privevex.Noah.Language;
-using Privevex.Noah.RootSettings;
-using Privevex.Noah.User;
+using Privevex.Noah.NoahSettings;
+using UserManager;
 using log4net;
 using ListView = System.Windows.Controls.ListView;
 using MessageBox = System.Windows.MessageBox;
@@ -24,9 +27,6 @@ using DataGrid = System.Windows.Controls.DataGrid;
 using DataGridColumnHeader = System.Windows.Controls.Primitives.DataGridColumnHeader;
 using GroupBox = System.Windows.Controls.GroupBox;
 using Label = System.Windows.Controls.Label;
-using Noah.Data;
-using Noah.Source.Shared;
-using NOAHClientIF;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using Grid = System.Windows.Controls.Grid;
 using ListBox = System.Windows.Controls.ListBox;
@@ -107,7 +107,8 @@ namespace Privevex.Noah.HIPAALog
         /// </summary>
         private static bool _isLoaded = false;
         /// <summary>
-        /// The value -1 marks that no role has been determined yet; CheckUserRole itself returns 1.
+        /// The value -1 marks that no role has been determined yet; CheckUserRole gives 1 (may view
+        /// the log) or 0, which the log view reads before it reads the log.
         /// </summary>
         public static int checkUserRole = -1;
 
@@ -132,54 +133,150 @@ namespace Privevex.Noah.HIPAALog
             
         }
 
+        /// <summary>
+        /// Each time the console shows the page: set up, and Unloaded lets the connection go.
+        /// </summary>
         private void LogCtrl_Loaded(object sender, RoutedEventArgs e)
         {
+            InitOnLoaded();
         }
 
+        /// <summary>
+        /// Runs before the log view loads (Loaded goes from the page down to its children): a user
+        /// without the right to view the activity log gets an empty page and the view reads nothing.
+        /// </summary>
         private void InitOnLoaded()
         {
             SetTextOnControls();
+            FillComboBox();
+            InitializeBusinessApi();
+            checkUserRole = CheckUserRole();
+            if (checkUserRole != 1)
+            {
+                ActivityLogViewControlMain.Visibility = Visibility.Collapsed;
+                Enable_DisableControls(false);
+                ShowErrorMsg("NoRightToViewLog");
+                return;
+            }
+            ShowOrHideArchiveFeature();
         }
 
         private void SetTextOnControls()
         {
+            TabItemLog.Header = GetText("TabLog");
+            GrpArchivingDisabled.Header = GetText("ArchivingDisabled");
+            LabelArchivingDisabled.Content = GetText("ArchivingDisabledText");
+            GrpArchivedRecords.Header = GetText("ArchiveRecords");
+            LabelArchiveAllCombo.Content = GetText("ArchiveAll");
+            LabelArchivePath.Content = GetText("ArchivePath");
+            TextBlockSavePath.Text = GetText("SavePath");
+            TextBlockResetPath.Text = GetText("ResetPath");
+            TextBlockArchiveNow.Text = GetText("ArchiveNow");
+            GrpDeleteRecords.Header = GetText("DeleteRecords");
+            LabelDeleteAllCombo.Content = GetText("DeleteAll");
+            LabelDeleteAllPriorTo.Content = GetText("DeleteAllPriorTo");
+            TextBlockDeleteArchive.Text = GetText("DeleteNow");
 
+            _yearAgo = GetText("YearAgo");
+            _yearsAgo = GetText("YearsAgo");
+            _messageBoxTextDelete = GetText("MessageBoxTextDelete");
+            _captionDeleteRecords = GetText("CaptionDeleteRecords");
+            _recordsDeleted = GetText("RecordsDeleted");
+            _noRecordsDeleted = GetText("NoRecordsDeleted");
+            _messageBoxTextArchiveCreated = GetText("MessageBoxTextArchiveCreated");
+            _messageBoxTextNoArchiveCreated = GetText("MessageBoxTextNoArchiveCreated");
+            _areYouSureArchive = GetText("AreYouSureArchive");
+            _captionArchiveActivityLog = GetText("CaptionArchiveActivityLog");
+            _errorSavingThePath = GetText("ErrorSavingThePath");
+            _pathDoesNotExist = GetText("PathDoesNotExist");
         }
 
+        /// <summary>
+        /// Both combos offer "older than 1 to 5 years"; the item's Tag holds the years.
+        /// </summary>
         private void FillComboBox()
         {
-          
+            foreach (ComboBox combo in new[] { ComboBoxArchive, ComboBoxDelete })
+            {
+                combo.Items.Clear();
+                for (int years = 1; years <= 5; years++)
+                {
+                    combo.Items.Add(new ComboBoxItem { Content = string.Format(years == 1 ? _yearAgo : _yearsAgo, years), Tag = years });
+                }
+                combo.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// The day the combo's choice reaches back to: records dated before it are archived or
+        /// deleted.
+        /// </summary>
+        private static DateTime PriorToDate(ComboBox combo)
+        {
+            return DateTime.Today.AddYears(-(int)((ComboBoxItem)combo.SelectedItem).Tag);
         }
 
         private void Enable_DisableControls(bool flag)
         {
-            
+            GrpArchivedRecords.IsEnabled = flag;
+            GrpDeleteRecords.IsEnabled = flag;
         }
 
         private void LogCtrl_Unloaded(object sender, RoutedEventArgs e)
         {
-           
+            if (_businessApi != null)
+            {
+                _businessApi.CloseConnection();
+                _businessApi = null;
+            }
         }
 
         /// <summary>
-        /// The setting is read from Local on every access rather than cached, so a changed value is
-        /// picked up on the next read.
+        /// The server this NOAH client works with, from the machine settings; read on every access
+        /// rather than cached, so a changed value is picked up on the next read.
         /// </summary>
-        private string NoahClientsServerName => Local.GetValue("NoahClient.ThisClients.MainServerName");
-      
+        private string NoahClientsServerName
+        {
+            get
+            {
+                using (SettingsXML ms = new SettingsXML(SettingsXML.SettingStructure.Machine))
+                {
+                    ms.Load();
+                    return ms.MachineSettingValues.CommServer;
+                }
+            }
+        }
+
 
         /// <summary>
-        /// IsLocalHost returns true for any name, so this property is always false.
+        /// The archive lies on the server's disk, so it is managed only on the server's machine.
         /// </summary>
         private bool IsNoahClientConnectedRemoteServer => !IsLocalHost(NoahClientsServerName);
 
 
         /// <summary>
-        /// Returns true for every input, including null or empty names.
+        /// True for an empty name, "." and "localhost", this machine's name and its addresses.
         /// </summary>
         private static bool IsLocalHost(string ServerName)
         {
-            return true ;
+            IPAddress address;
+            if (string.IsNullOrEmpty(ServerName) || ServerName == "." || string.Equals(ServerName, "localhost", StringComparison.OrdinalIgnoreCase)
+                || string.Equals(ServerName, Environment.MachineName, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+            if (!IPAddress.TryParse(ServerName, out address))
+            {
+                return false;
+            }
+            try
+            {
+                return IPAddress.IsLoopback(address) || Dns.GetHostAddresses(Dns.GetHostName()).Contains(address);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
      
@@ -195,17 +292,64 @@ namespace Privevex.Noah.HIPAALog
         }
 
         /// <summary>
-        /// Always returns 1, whatever the user.
+        /// 1 when the user logged in at this client holds the right to view the activity log, else 0.
         /// </summary>
         private int CheckUserRole()
         {
-            return 1;
+            try
+            {
+                UserRole role;
+                if (_businessApi != null && new UserManager.UserManager(_businessApi, _log).SetCurrentUserUM(out role) && role.HasRight(UserRights.ViewActivityLogFile))
+                {
+                    return 1;
+                }
+            }
+            catch (Exception ex)
+            {
+                _log.Error("LogCtrl.CheckUserRole", ex);
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// The activity log's archive calls, which the NOAH client does not pass on: the page runs on
+        /// the NOAH server's machine and calls the server's data manager over Remoting (server and
+        /// port of the machine settings), one connection a call. A failure is shown and gives
+        /// default(T).
+        /// </summary>
+        private static T CallServer<T>(Func<NoahServerProxy.NoahServerProxy, T> call)
+        {
+            try
+            {
+                using (SettingsXML ms = new SettingsXML(SettingsXML.SettingStructure.Machine))
+                using (NoahServerProxy.NoahServerProxy server = new NoahServerProxy.NoahServerProxy())
+                {
+                    ms.Load();
+                    server.Connect(ms.MachineSettingValues.CommServer, ms.MachineSettingValues.CommPort, null, false, null, 0, Guid.NewGuid(), typeof(LogCtrl).Assembly.GetName().Version.ToString());
+                    return call(server);
+                }
+            }
+            catch (Exception ex)
+            {
+                _log.Error("LogCtrl.CallServer", ex);
+                MessageBox.Show(ex.Message, "Noah", MessageBoxButton.OK, MessageBoxImage.Error);
+                return default(T);
+            }
         }
 
         #region HIPAA Logging..
         public static void InitializeBusinessApi()
         {
-         
+            try
+            {
+                _businessApi = new BusinessAPI.BusinessAPI();
+                _businessApi.Initialize(null, NoahAppType.NoahConsoleOptional);
+            }
+            catch (Exception ex)
+            {
+                _log.Error("LogCtrl.InitializeBusinessApi", ex);
+                _businessApi = null;
+            }
         }
 
 
@@ -245,21 +389,21 @@ namespace Privevex.Noah.HIPAALog
         /// </summary>
         private string GetText(string ResID)
         {
-            return string.Empty;
+            return Properties.Resources.ResourceManager.GetString(ResID) ?? ResID;
         }
 
         private void ShowMsg(string ResID, MessageBoxButton MsgBut = MessageBoxButton.OK, MessageBoxImage MsgImage = MessageBoxImage.Information)
         {
-        
+            MessageBox.Show(GetText(ResID), Caption, MsgBut, MsgImage);
         }
 
         public void ShowErrorMsg(string ResID)
         {
-
+            ShowMsg(ResID, MessageBoxButton.OK, MessageBoxImage.Error);
         }
         public void ShowErrorMsg(string ResID, params object[] VarMsg)
         {
-
+            MessageBox.Show(string.Format(GetText(ResID), VarMsg), Caption, MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
 
@@ -311,10 +455,7 @@ namespace Privevex.Noah.HIPAALog
             get { return _NOAHConsoleObject; }
             set{_NOAHConsoleObject = value; }
         }
-        /// <summary>
-        /// The value looked up in Local is itself used as the resource ID handed to GetText.
-        /// </summary>
-        public string GroupCaption => GetText(Local.GetValue("HIPAALog.Tab.Log"));
+        public string GroupCaption => GetText("HIPAALog.Tab.Log");
 
         public void AddTrayMenu(System.Windows.Forms.MenuItem itm)
         {
@@ -345,8 +486,8 @@ namespace Privevex.Noah.HIPAALog
 
         public PluginType Plugin
         {
-            // Identifies this plugin to the host as a NOAH client plugin.
-            get { return PluginType.NOAHClient; }
+            // Identifies this plugin to the host as the activity log plugin.
+            get { return PluginType.HIPAALog; }
         }
 
         /// <summary>
@@ -389,9 +530,18 @@ namespace Privevex.Noah.HIPAALog
         {
         }
 
+        /// <summary>
+        /// Moves the records dated before the chosen day into an archive file on the server.
+        /// </summary>
         private void ButtonArchiveNow_OnClick(object sender, RoutedEventArgs e)
         {
-         
+            DateTime priorTo = PriorToDate(ComboBoxArchive);
+            if (MessageBox.Show(string.Format(_areYouSureArchive, priorTo.ToShortDateString()), _captionArchiveActivityLog, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+            int count = CallServer(server => server.HIPAALogArchiveRecords(priorTo));
+            MessageBox.Show(count > 0 ? string.Format(_messageBoxTextArchiveCreated, count) : _messageBoxTextNoArchiveCreated, _captionArchiveActivityLog, MessageBoxButton.OK, MessageBoxImage.Information);
         }
 
         private string _areYouSureArchive;
@@ -400,62 +550,142 @@ namespace Privevex.Noah.HIPAALog
         private string _pathDoesNotExist;
         private void ButtonArchivePath_OnClick(object sender, RoutedEventArgs e)
         {
-          
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog { SelectedPath = TextBoxArchivePath.Text })
+            {
+                if (dialog.ShowDialog() == DialogResult.OK)
+                {
+                    TextBoxArchivePath.Text = GetUncPath(dialog.SelectedPath);
+                }
+            }
         }
 
+        [DllImport("mpr.dll", CharSet = CharSet.Unicode)]
+        private static extern int WNetGetConnection(string localName, StringBuilder remoteName, ref int length);
+
+        /// <summary>
+        /// The server service does not see the user's mapped drives: a path on a network drive
+        /// becomes its UNC path. Any other path, or one that cannot be resolved, stays as it is.
+        /// </summary>
         private string GetUncPath(string dbToRestore)
         {
-            return null;
+            try
+            {
+                string root = Path.GetPathRoot(dbToRestore);
+                if (root == null || root.Length < 2 || root[1] != ':' || new DriveInfo(root).DriveType != DriveType.Network)
+                {
+                    return dbToRestore;
+                }
+                StringBuilder remote = new StringBuilder(512);
+                int length = remote.Capacity;
+                if (WNetGetConnection(root.Substring(0, 2), remote, ref length) == 0)
+                {
+                    return Path.Combine(remote.ToString(), dbToRestore.Substring(root.Length));
+                }
+            }
+            catch (Exception ex)
+            {
+                _log.Warn("LogCtrl.GetUncPath: " + dbToRestore, ex);
+            }
+            return dbToRestore;
         }
 
+        /// <summary>
+        /// Deletes the records dated before the chosen day from the log, without archiving them.
+        /// </summary>
         private void ButtonDeleteArchive_OnClick(object sender, RoutedEventArgs e)
         {
-         
+            DateTime priorTo = PriorToDate(ComboBoxDelete);
+            if (MessageBox.Show(string.Format(_messageBoxTextDelete, priorTo.ToShortDateString()), _captionDeleteRecords, MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+            int count = CallServer(server => server.HIPAALogDeleteRecords(priorTo));
+            MessageBox.Show(count > 0 ? string.Format(_recordsDeleted, count) : _noRecordsDeleted, _captionDeleteRecords, MessageBoxButton.OK, MessageBoxImage.Information);
         }
 
   
 
         private void ButtonSavePath_OnClick(object sender, RoutedEventArgs e)
         {
-          
+            string path = TextBoxArchivePath.Text;
+            if (!path.StartsWith(@"\\") && !Directory.Exists(path))
+            {
+                MessageBox.Show(string.Format(_pathDoesNotExist, path), _captionArchiveActivityLog, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
+            if (!CallServer(server => server.HIPAALogSaveArchivedPath(path)))
+            {
+                MessageBox.Show(string.Format(_errorSavingThePath, path), _captionArchiveActivityLog, MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+            HasUnsavedChanges = false;
+            ButtonSavePath.IsEnabled = false;
         }
 
         private void TextBoxArchivePath_TextChanged(object sender, TextChangedEventArgs e)
         {
-        
+            HasUnsavedChanges = true;
+            ButtonSavePath.IsEnabled = true;
         }
 
         private void ButtonResetPath_OnClick(object sender, RoutedEventArgs e)
         {
-        
+            ResetPathToDefault();
         }
 
+        /// <summary>
+        /// The activity log plug-in's own folder (ActivityLogArchives in the common application
+        /// data of the server's machine, which this page runs on); Save stores it.
+        /// </summary>
         private void ResetPathToDefault()
         {
-
+            TextBoxArchivePath.Text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ActivityLogArchives");
         }
 
         #region Support Archiving
         /// <summary>
-        /// Always true, so the cached _archivingSupported field is not read by this getter.
+        /// Whether the server's activity log plug-in can archive; asked once and kept in
+        /// _archivingSupported.
         /// </summary>
         private bool ArchivingSupported
         {
             get
             {
-                return true;
+                if (_archivingSupported == null)
+                {
+                    _archivingSupported = (CallServer(server => server.HIPAALogGetCapabilties()) & HIPAALogCapabilities.Archive) != 0;
+                }
+                return _archivingSupported.Value;
             }
         }
 
+        /// <summary>
+        /// Archiving and deleting are offered only on the server's machine and when the log plug-in
+        /// archives; otherwise a note says why, and the log view offers no archives.
+        /// </summary>
         private void ShowOrHideArchiveFeature()
         {
-        
+            bool archiving = !IsNoahClientConnectedRemoteServer && ArchivingSupported;
+            GrpArchivingDisabled.Visibility = archiving ? Visibility.Collapsed : Visibility.Visible;
+            GrpArchivedRecords.Visibility = archiving ? Visibility.Visible : Visibility.Collapsed;
+            GrpDeleteRecords.Visibility = archiving ? Visibility.Visible : Visibility.Collapsed;
+            if (!archiving)
+            {
+                ActivityLogViewControlMain.HideArchiveFuncionality();
+                return;
+            }
+            TextBoxArchivePath.Text = CallServer(server => server.HIPAALogGetArchivedPath());
+            HasUnsavedChanges = false;
+            ButtonSavePath.IsEnabled = false;
         }
         #endregion Support Archiving
 
         private void ComboBoxDelete_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-     
+            if (ComboBoxDelete.SelectedItem != null)
+            {
+                LabelDeleteAllPriorToDate.Content = PriorToDate(ComboBoxDelete).ToShortDateString();
+            }
         }
 
         private void ComboBoxArchive_OnSelectionChanged(object sender, SelectionChangedEventArgs e)

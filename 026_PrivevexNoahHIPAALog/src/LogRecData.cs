@@ -23,6 +23,41 @@ namespace Privevex.Noah.HIPAALog
         private string _patientMiddleName;//Patient middle name
         private string _patientLastName;//Patient last name
         private string _patientNo;//PatientNo
+        private string _user;//User
+        private string _activity;//Activity
+        private string _notes2;//Notes2
+        private int _id;//ID
+
+        public string User
+        {
+            get { return _user; }
+            set { _user = value; }
+        }
+
+        public string Activity
+        {
+            get { return _activity; }
+            set { _activity = value; }
+        }
+
+        /// <summary>
+        /// The rest of the line after the date, '|'-separated; shown field by field as the tool tip
+        /// of the record.
+        /// </summary>
+        public string Notes2
+        {
+            get { return _notes2; }
+            set { _notes2 = value; }
+        }
+
+        /// <summary>
+        /// The record's position in the list as read (1 for the first).
+        /// </summary>
+        public int ID
+        {
+            get { return _id; }
+            set { _id = value; }
+        }
 
         public string ActivityInf
         {
@@ -102,6 +137,48 @@ namespace Privevex.Noah.HIPAALog
         {
             get { return _patientNo; }
             set { _patientNo = value; }
+        }
+
+        /// <summary>
+        /// One line of the activity log as the NOAH client hands it on
+        /// ("ID|Date|User|Computer|PatNo|First|Middle|Last|Activity|Ver|Notes"), numbered id; null
+        /// for a line without a readable date or with fewer fields.
+        /// </summary>
+        public static LogRecData Parse(string line, int id)
+        {
+            string[] lineVars = line.Split(new[] {"|"}, StringSplitOptions.None);
+
+            if (lineVars.Length > 10)
+            {
+                DateTime testDate = new DateTime(0);
+                DateTime.TryParse(lineVars[1], out testDate);
+
+                if (testDate == new DateTime(0))
+                    return null;
+            }
+            else
+                return null;
+
+            var lineVarsNotes2 = line.Split(new[] {"|"}, 3, StringSplitOptions.None);
+            string notes2 = "";
+            if (lineVarsNotes2.Length >= 3)
+                notes2 = lineVarsNotes2[2];
+
+            LogRecData rec = new LogRecData();
+
+            rec.DateTime = DateTime.Parse(lineVars[1]);
+            rec.User = lineVars[2];
+            rec.ComputerName = lineVars[3];
+            rec.PatientNo = lineVars[4];
+            rec.PatientFirstName = lineVars[5];
+            rec.PatientMiddleName = lineVars[6];
+            rec.PatientLastName = lineVars[7];
+            rec.Activity = lineVars[8];
+            rec.NoahVersion = lineVars[9];
+            rec.Notes = lineVars[10];
+            rec.Notes2 = notes2;
+            rec.ID = id;
+            return rec;
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Reflection;
 using System.Xml;
+using velnelin.thickclient.integrationserver;
 
 namespace DrameFen
 {
@@ -16,7 +17,7 @@ namespace DrameFen
     /// opened and can read a hex-encoded XML backup file. It can also store the grid object back to
     /// the database or save it as XML or CSV.
     /// </summary>
-    public class ConfigurationForm : Form
+    public class ConfigurationForm : Form, IDesignForm
     {
         private TabControl _TabCtrl = null;
         private TabPage _TabPag = null;
@@ -27,7 +28,7 @@ namespace DrameFen
         /// <summary>
         /// One Preferences instance per form, used for the initial read and for the save on close.
         /// </summary>
-        private Preferences _preferences = new velnelin.thickclient.integrationserver.PreferencesManager().Preferences;
+        private Preferences _preferences = new Preferences();
 
         private System.ComponentModel.IContainer components = null;
         private PropertyGrid propGridConfig;
@@ -67,14 +68,27 @@ namespace DrameFen
         }
 
         /// <summary>
-        /// The backup file name is fixed per type, e.g. NDR gives "DrameFen.NDR.xml" under
+        /// The main window's Open: the backup file's configuration replaces the one in the grid.
+        /// </summary>
+        internal void OpenBackup()
+        {
+            object configuration = GetConfigurationFromFile();
+            if (configuration != null)
+            {
+                propGridConfig.SelectedObject = configuration;
+                IsDirty = true;
+            }
+        }
+
+        /// <summary>
+        /// The backup file name is fixed per type, e.g. CustomMetaData gives "DrameFen.CustomMetaData.xml" under
         /// ToolDirectory\BackupConfigXML. After one file is chosen, _fileName is kept and later
         /// calls reuse it without asking. Returns null when the dialog is cancelled or the file
         /// does not exist.
         /// </summary>
         private object GetConfigurationFromFile(ConfigurationType configurationType)
         {
-            string path = System.IO.Path.Combine(velnelin.thickclient.integrationserver.Globals.ToolDirectory, "BackupConfigXML");
+            string path = System.IO.Path.Combine(Globals.ToolDirectory, "BackupConfigXML");
             string file = "DrameFen." + configurationType.ToString()  + ".xml";
 
             if (String.IsNullOrEmpty(_fileName) == true)
@@ -120,29 +134,6 @@ namespace DrameFen
             {
                 switch (configurationType)
                 {
-                    case ConfigurationType.NDR:
-                        NDRCollection ndrCollObj = (NDRCollection)GetSerializerDeserialized(new XmlSerializer(typeof(NDRCollection)), reader);
-                        ndrCollObj.Self = self;
-                         return ndrCollObj;
-
-                    case ConfigurationType.ADT:
-                        ADTCollection adtCollObj = (ADTCollection)GetSerializerDeserialized(new XmlSerializer(typeof(ADTCollection)), reader);
-                        adtCollObj.Self = self;
-                        return (object)adtCollObj;
-
-                    case ConfigurationType.RDE:
-                        RDECollection rdeObj = (RDECollection)GetSerializerDeserialized(new XmlSerializer(typeof(RDECollection)), reader);
-                        rdeObj.Self = self;
-                        return rdeObj;
-                    
-                    case ConfigurationType.SchedulerTriggers:
-                        WSServerToolCollection coll =
-                            (WSServerToolCollection)GetSerializerDeserialized(new XmlSerializer(typeof(WSServerToolCollection)), reader);
-                        coll.Self = self;
-                        coll.MyPropertyValueChanged += new
-                            WSServerToolCollection.PropertyValueChangedEventHandler(WSServerToolCollectionEditor_MyPropertyValueChanged);
-                        return coll;
-
                     case ConfigurationType.CustomMetaData:
 
                         CustomMetaData _obj = (CustomMetaData)GetSerializerDeserialized(new XmlSerializer(typeof(CustomMetaData)), reader);
@@ -162,7 +153,7 @@ namespace DrameFen
 
         /// <summary>
         /// Creates an instance of the first type in this assembly whose simple name equals the enum
-        /// name, e.g. ConfigurationType.NDR gives a type named "NDR". The match is case-sensitive
+        /// name, e.g. ConfigurationType.CustomMetaData gives a type named "CustomMetaData". The match is case-sensitive
         /// and ignores the namespace. Returns null when no type matches.
         /// </summary>
         private object GetConfigTypeObject()
@@ -234,48 +225,18 @@ namespace DrameFen
 
             switch (_ConfigType)
 	        {
-                case ConfigurationType.NDR:
-                    NDRCollection ndrCollObj = (NDRCollection)GetSerializerDeserialized(new XmlSerializer(typeof(NDRCollection)), reader);
-                    ndrCollObj.Self = Assembly.GetEntryAssembly().GetName().ToString();
-                    return ndrCollObj;
-
-                case ConfigurationType.ADT:
-                    ADTCollection adtCollObj = (ADTCollection)GetSerializerDeserialized(new XmlSerializer(typeof(ADTCollection)), reader);
-                    adtCollObj.Self = velnelin.thickclient.integrationserver.Globals.Version;
-                    return (object)adtCollObj;
-                    
-                case ConfigurationType.RDE:
-                    RDECollection rdeObj = (RDECollection)GetSerializerDeserialized(new XmlSerializer(typeof(RDECollection)), reader);
-                    rdeObj.Self = velnelin.thickclient.integrationserver.Globals.Version;
-                    return rdeObj;
-
-                case ConfigurationType.SchedulerTriggers:
-                    WSServerToolCollection coll = (WSServerToolCollection)GetSerializerDeserialized(new XmlSerializer(typeof(WSServerToolCollection)), reader);
-                    coll.Self = velnelin.thickclient.integrationserver.Globals.Version;
-                    coll.MyPropertyValueChanged += new
-                            WSServerToolCollection.PropertyValueChangedEventHandler(WSServerToolCollectionEditor_MyPropertyValueChanged);
-                    return coll;
-
                 case ConfigurationType.CustomMetaData:
                     CustomMetaData _obj = (CustomMetaData)GetSerializerDeserialized(new XmlSerializer(typeof(CustomMetaData)), reader);
                     return _obj;
 
                 case ConfigurationType.CustomMetaDataControl:
                     CustomMetaDataControl _o = (CustomMetaDataControl)GetSerializerDeserialized(new XmlSerializer(typeof(CustomMetaDataControl)), reader);
-                    _o.Self = velnelin.thickclient.integrationserver.Globals.Version;
+                    _o.Self = Globals.Version;
                     return _o;
 	        }
             return null;
         }
 
-        /// <summary>
-        /// Any edit inside a scheduler trigger collection flags ServicePropertyChanged on the
-        /// shared preferences.
-        /// </summary>
-        private void WSServerToolCollectionEditor_MyPropertyValueChanged(object sender, PropertyValueChangedEventArgs e) 
-        { 
-            _preferences.ServicePropertyChanged = true;
-        }
         #region IDesignForm implementation
         /// <summary>
         /// Each set adds another GotFocus handler to the new page. The value must not be null.
@@ -446,52 +407,7 @@ namespace DrameFen
         /// </summary>
         private XmlSerializer GetSerializer(ref object obj)
         {
-            if (_ConfigType == ConfigurationType.NDR)
-            {
-                
-                NDRCollection ndrCollObj;
- 
-                if (obj == null)
-                {                
-                   ndrCollObj = new NDRCollection();
-                   obj = ndrCollObj;
-                }
-                return new XmlSerializer(typeof(NDRCollection));
-            }
-            else if (_ConfigType == ConfigurationType.ADT)
-            {
-                ADTCollection adtCollObj;
-                if (obj == null)
-                {
-                    adtCollObj = new ADTCollection();
-                    
-                    obj = adtCollObj;
-                }
-                return new XmlSerializer(typeof(ADTCollection));
-            }
-            else if (_ConfigType == ConfigurationType.RDE)
-            {
-                RDECollection rde;
-                if (obj == null)
-                {
-                    rde = new RDECollection();
-                    obj = rde;
-                }
-                return new XmlSerializer(typeof(RDECollection));
-            }
-            else if (_ConfigType == ConfigurationType.SchedulerTriggers)
-            {
-              
-                WSServerToolCollection coll;
-                if (obj == null)
-                {
-                    coll = new WSServerToolCollection();
-                    obj = coll;
-                }
-
-                return new XmlSerializer(typeof(WSServerToolCollection));
-            }
-            else if (_ConfigType == ConfigurationType.CustomMetaData)
+            if (_ConfigType == ConfigurationType.CustomMetaData)
             {
                 CustomMetaData obj1;
                 if (obj == null)
@@ -528,7 +444,7 @@ namespace DrameFen
         /// </summary>
         private void bntDelete_Click(object sender, EventArgs e)
         {
-            string path = System.IO.Path.Combine(velnelin.thickclient.integrationserver.Globals.ToolDirectory, "BackupConfigXML");
+            string path = System.IO.Path.Combine(Globals.ToolDirectory, "BackupConfigXML");
             string file = "DrameFen." + _ConfigType.ToString() + ".xml";
             SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();
             saveFileDialog.Filter = "xml files (*.xml)|" + file;
@@ -556,7 +472,7 @@ namespace DrameFen
             {
                 serializer.Serialize(ms, obj);
                 ms.Seek(0, SeekOrigin.Begin);
-                Preferences _preferences = new velnelin.thickclient.integrationserver.PreferencesManager().Preferences;
+                Preferences _preferences = new Preferences();
                 _preferences.SaveConfigurationToDataBase(_ConfigType, ms.ToArray());
             }
         }
@@ -602,58 +518,7 @@ namespace DrameFen
                 else
                 {
                     // The type must match exactly; a subclass of a listed type matches no branch.
-                    if (propGridConfig.SelectedObject.GetType() == typeof(NDRCollection))
-                    {
-                        NDRCollection coll = (NDRCollection)propGridConfig.SelectedObject;
-
-                        writer.WriteLine("NetAddress,Port,Retry");                        
-                        foreach (NDR ndr in coll)
-                        {
-                            writer.WriteLine(ndr.NetAddress + "," + ndr.Port + "," + ndr.Retry);
-                        }
-                    }
-                    else if (propGridConfig.SelectedObject.GetType() == typeof(RDECollection))
-                    {
-                        RDECollection coll = (RDECollection)propGridConfig.SelectedObject;
-
-                        // The column order here must stay the same as the value order written for
-                        // each row below.
-                        writer.WriteLine("Activated,DebugMode,WorkOrderModifier,BillAdjuster,IsCheckForLoadedWO2,IsCheckTemplateCodes,CheckTemplateOrderStatus,IntegratePhysicianDataOnInbound,IntegratePhysicianDataOnOutbound,NotesOnOutbound,IsCheckForLoadedWOOnAfterOutbound,OutboundMessageType");
-                        foreach (RDE rde in coll)
-                        {
-                            // A null NotesOnOutbound is written as "None". Enum.GetName returns
-                            // null for a value with no name, which concatenates as an empty
-                            // column.
-                            writer.WriteLine(rde.Activated 
-                                + "," 
-                                + rde.DebugMode
-                                + "," 
-                                + rde.WorkOrderModifier
-                                + "," 
-                                + rde.BillAdjuster 
-                                + "," 
-                                + rde.IsCheckForLoadedWO2
-                                + "," 
-                                + rde.IsCheckTemplateCodes 
-                                + "," 
-                                + rde.CheckTemplateOrderStatus 
-                                + "," 
-                                + rde.IntegratePhysicianDataOnInbound 
-                                + "," 
-                                + rde.IntegratePhysicianDataOnOutbound 
-                                + "," 
-                                + (rde.NotesOnOutbound != null ? Enum.GetName(typeof(NOAHBSIntegServerDBCore.NoteLevel), rde.NotesOnOutbound) : "None")
-                                + "," 
-                                + rde.IsCheckForLoadedWOOnAfterOutbound
-                                + "," 
-                                + Enum.GetName(typeof(NOAHBSIntegServerDBCore.MessageType), rde.OutboundMessageType));
-                        }
-                    }
-                    else if (propGridConfig.SelectedObject.GetType() == typeof(SchedulerTriggers))
-                    {
-                        throw (new Exception("Not implemented."));
-                    }
-                    else if (propGridConfig.SelectedObject.GetType() == typeof(CustomMetaData))
+                    if (propGridConfig.SelectedObject.GetType() == typeof(CustomMetaData))
                     {
                         throw (new Exception("Not implemented."));
                     }

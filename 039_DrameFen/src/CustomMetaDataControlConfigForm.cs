@@ -10,7 +10,6 @@ using velnelin.thickclient.integrationserver;
 using System.IO;
 using System.Reflection;
 using System.Xml;
-using CommonUtilities;
 namespace DrameFen
 {
     /// <summary>
@@ -18,7 +17,7 @@ namespace DrameFen
     /// name, control name, version and the raw assembly bytes as base64 go into the CustomMetaData
     /// record.
     /// </summary>
-    public class CustomMetaDataControlConfigForm : Form
+    public class CustomMetaDataControlConfigForm : Form, IDesignForm
     {
         private TabControl _TabCtrl = null;
         private TabPage _TabPag = null;
@@ -220,7 +219,7 @@ namespace DrameFen
                 tw.Flush();
 
                 ms.Seek(0, SeekOrigin.Begin);
-                Preferences _preferences = new PreferencesManager().Preferences;
+                Preferences _preferences = new Preferences();
 
                 _preferences.SaveConfigurationToDataBase(ConfigurationType.CustomMetaData, ms.ToArray());
             }
@@ -234,7 +233,7 @@ namespace DrameFen
          /// </summary>
          private void InitializeCustomMetaDataFromDatabase()
          {
-             Preferences _preferences = new PreferencesManager().Preferences;
+             Preferences _preferences = new Preferences();
              object objPreference = _preferences.GetConfigurationFromDataBase(ConfigurationType.CustomMetaData);
 
              if (objPreference != null)

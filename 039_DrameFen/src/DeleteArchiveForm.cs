@@ -8,7 +8,6 @@ using System.IO;
 using NOAHBSIntegServerDBCore;
 using System.ComponentModel.Design;
 using velnelin.thickclient.integrationserver;
-using CommonUtilities;
 
 namespace DrameFen
 {
@@ -16,7 +15,7 @@ namespace DrameFen
     /// Archives inbox rows up to the picked date to a file, deleting each archived row, and
     /// restores rows from such a file.
     /// </summary>
-    public class DeleteArchiveForm : Form
+    public class DeleteArchiveForm : Form, IDesignForm
     {
         private TabControl tabCtrl = null;
         private TabPage tabPag = null;
@@ -237,17 +236,7 @@ namespace DrameFen
 
                 foreach (Inbox inbox in list)
                 {
-                    Preferences preferences = new PreferencesManager().Preferences;
-                    var _parameters = new DBCommandParameters();
-
-                    _parameters.Add(new DBCommandParameter("p_BusinessSystemUserID", inbox.BusinessSystemUserID, ParameterDirection.Input, DBType.VarChar));
-                    _parameters.Add(new DBCommandParameter("p_TransmissionID", inbox.TransmissionID, ParameterDirection.Input, DBType.Int));
-                    _parameters.Add(new DBCommandParameter("p_DATA", inbox.Data, ParameterDirection.Input, DBType.VarChar));
-                    _parameters.Add(new DBCommandParameter("p_IMPORT_TYPE", inbox.Import_Type, ParameterDirection.Input, DBType.VarChar));
-
-                    // The procedure name is the provider's object prefix followed by
-                    // Globals.SPInsertInbox.
-                    int inboxID = DataAccess.ExecuteScalar(LibrarySettings.GetConnectionString(preferences.DatabaseProvider), LibrarySettings.GetDatabaseObjectsNamePrefix(preferences.DatabaseProvider) + Globals.SPInsertInbox, _parameters);
+                    new NoahBSIntegServerDblayer().PutINBOXData(inbox.BusinessSystemUserID, inbox.TransmissionID, inbox.Import_Type, inbox.Data);
                 }
             }
                                    

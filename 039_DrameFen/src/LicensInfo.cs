@@ -9,7 +9,7 @@ namespace DrameFen
     /// Read-only text view of MainForm.licenseInfo, refreshed whenever the licence reports a
     /// change.
     /// </summary>
-    public class LicensInfo : Form
+    public class LicensInfo : Form, IDesignForm
     {
         private TabControl _TabCtrl = null;
         private TabPage _TabPag = null;

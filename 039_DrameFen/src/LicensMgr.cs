@@ -226,8 +226,9 @@ namespace DrameFen
 
             if (MainForm.licenseInfo.DemoVersion == true)
             {
-                // GetFiles throws DirectoryNotFoundException when this folder is missing.
-                String currentLicenseFileFilepath = "C:\\SELVEVIK\\IntegrationServer\\Licence";
+                // The licence folder is the one the licence bundle is unpacked into. GetFiles throws
+                // DirectoryNotFoundException when this folder is missing.
+                String currentLicenseFileFilepath = System.IO.Path.GetDirectoryName(Globals.LicenseLocation);
                 System.IO.DirectoryInfo dirInfo = new DirectoryInfo(currentLicenseFileFilepath);
 
                 if (dirInfo.GetFiles() != null)

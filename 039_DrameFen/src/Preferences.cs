@@ -1,7 +1,9 @@
+using System;
 using System.Text;
 using System.IO;
 using System.Data;
 using System.Data.SqlTypes;
+using NOAHBSIntegServerDBCore;
 
 namespace DrameFen
 {
@@ -65,13 +67,41 @@ namespace DrameFen
             }
         }
 
+        /// <summary>
+        /// Reads the preference row i of the integration server's database into ID and PrefenceValue.
+        /// </summary>
         public void GetPreferencesData(int i)
         {
+            _ID = i;
+            _Data = NoahBSIntegServerDblayer.GetPreference(i);
         }
 
         public void PutPreference(int id, byte[] prefenceValue)
         {
-            return;
+            new NoahBSIntegServerDblayer().PutPreference(id, prefenceValue);
+        }
+
+        /// <summary>
+        /// The stored configuration of that type. When none is stored, the web integration's settings
+        /// start from their defaults; the custom metadata is null.
+        /// </summary>
+        public object GetConfigurationFromDataBase(ConfigurationType configurationType)
+        {
+            GetPreferencesData((int)configurationType);
+            if (_Data != null)
+            {
+                return NoahBSIntegServerDblayer.Deserialize(configurationType, _Data);
+            }
+            Type settings = NoahBSIntegServerDblayer.ConfigurationClass(configurationType);
+            return settings.IsSubclassOf(typeof(PreferenceSettings)) ? Activator.CreateInstance(settings) : null;
+        }
+
+        /// <summary>
+        /// Stores the configuration: the serialized bytes as given, or the object serialized.
+        /// </summary>
+        public void SaveConfigurationToDataBase(ConfigurationType configurationType, object configuration)
+        {
+            PutPreference((int)configurationType, configuration as byte[] ?? NoahBSIntegServerDblayer.Serialize(configurationType, configuration));
         }
     }
 }

@@ -25,5 +25,9 @@ namespace Privevex.Noah.InternalComponents
         /// NoahInternalComponent/QuestionnaireModule
         /// </summary>
         QuestionnaireModule,
+        /// <summary>
+        /// NoahInternalComponent/Report: the business system's reports (006)
+        /// </summary>
+        Report,
     }
 }

@@ -44,14 +44,24 @@ namespace PRIVEVEX.Noah.TorreRexUtil
 
         private void button2_Click(object sender, RoutedEventArgs e)
         {
+            new logViewerGUI().Show();
         }
 
         private void button3_Click(object sender, RoutedEventArgs e)
         {
+            new setDebugLevel().ShowDialog();
         }
 
         private void button4_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                new zipper().zipAndSave();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         /// <summary>
@@ -72,7 +82,7 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         }
 
         /// <summary>
-        /// Returned as 0, with Group also 0 and an empty SubItems list.
+        /// Returned as 0, with an empty SubItems list.
         /// </summary>
         public int SubIndex
         {
@@ -123,9 +133,12 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         {
         }
 
+        /// <summary>
+        /// The console lists the plug-ins in the order of NoahConsole.PluginOrder.
+        /// </summary>
         public int Group
         {
-            get { return 0; }
+            get { return (int)NoahConsole.PluginOrder.TorreRexUtil; }
         }
         /// <summary>
         /// A new empty list is built on each get, so items added by a caller are never kept.
@@ -157,13 +170,13 @@ namespace PRIVEVEX.Noah.TorreRexUtil
 
 
         /// <summary>
-        /// Page tells the host to show this control as a tab page.
+        /// LogUtility: the page a Log Viewer request of the console opens.
         /// </summary>
         public PluginType Plugin
         {
             get
             {
-                return PluginType.Page;
+                return PluginType.LogUtility;
             }
         }
         /// <summary>

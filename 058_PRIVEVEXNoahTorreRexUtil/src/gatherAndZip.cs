@@ -23,30 +23,23 @@ namespace PRIVEVEX.Noah.TorreRexUtil
 
             // The zip sits inside the folder it packs; the old one is removed first, and ZipFolder
             // skips it by name so the archive does not pack itself.
+            Directory.CreateDirectory(tempFolder);
             string zipPath = Path.Combine(tempFolder, "Noah.zip");
             if (File.Exists(zipPath))
             {
                 File.Delete(zipPath);
             }
 
-            // Refilled on each call, so keys from an earlier run do not carry over.
-            privevexKeys = new ArrayList();
-            GetSubKeys(Registry.LocalMachine.OpenSubKey(@"Software\PRIVEVEX", false));
-            // Both the native and the WOW64 view are read, so keys from 32- and 64-bit installs
-            // are all collected.
-            GetSubKeys(Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\PRIVEVEX", false));
+            GatherLogFolders();
 
-            // Each entry is a full registry key name that is used here as a directory path.
+            // Each entry is a folder that a PRIVEVEX key names.
             foreach (string privevexKey in privevexKeys)
             {
                 //Check if any files for key are there! There can be also a PRIVEVEX key which is not noah.
                 if (Directory.GetFiles(privevexKey, "*.log*", SearchOption.AllDirectories).Length > 0)
                 {
-                    var pathSeparator = new [] { '\\' };
-
-                    // The ninth segment, index 8, names the target folder; a path with fewer than
-                    // nine segments throws IndexOutOfRangeException.
-                    string destinationDirectory = Path.Combine(tempFolder, privevexKey.Split(pathSeparator)[8]);
+                    // The folder's own name names the target folder.
+                    string destinationDirectory = Path.Combine(tempFolder, new DirectoryInfo(privevexKey).Name);
 
                     //Check if logs folder exists.
                     if (!Directory.Exists(destinationDirectory))
@@ -80,6 +73,19 @@ namespace PRIVEVEX.Noah.TorreRexUtil
 
         }
 
+
+        /// <summary>
+        /// Fills privevexKeys with the log folders that the values of the PRIVEVEX keys name.
+        /// </summary>
+        public void GatherLogFolders()
+        {
+            // Refilled on each call, so keys from an earlier run do not carry over.
+            privevexKeys = new ArrayList();
+            GetSubKeys(Registry.LocalMachine.OpenSubKey(@"Software\PRIVEVEX", false));
+            // Both the native and the WOW64 view are read, so keys from 32- and 64-bit installs
+            // are all collected.
+            GetSubKeys(Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\PRIVEVEX", false));
+        }
 
         /// <summary>
         /// This method creates the target path and copies every logfile to this point.
@@ -222,7 +228,7 @@ namespace PRIVEVEX.Noah.TorreRexUtil
             return eventLabel;
         }
         
-        //Array to add privevex subkeys for the zip folder names
+        //Array of the log folders the privevex keys name (GatherLogFolders)
         public ArrayList privevexKeys;
 
         //Temp folder for creating the zip file
@@ -232,7 +238,7 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         /// Method loops through the registry hive for subfolders
         /// </summary>  
         /// <param name="SubKey"></param>
-        /// <returns>All Noah Subkeys</returns>
+        /// <returns>The existing folders the values of the Noah keys name</returns>
         private void GetSubKeys(RegistryKey SubKey)
         {
 
@@ -242,21 +248,20 @@ namespace PRIVEVEX.Noah.TorreRexUtil
 
                 String[] subKeyNames = SubKey.GetSubKeyNames();
 
-                //base case
-                if (subKeyNames.Length == 0)
+                foreach (string valueName in SubKey.GetValueNames())
                 {
-
-                    privevexKeys.Add(SubKey.Name);
+                    string folder = SubKey.GetValue(valueName) as string;
+                    if (!String.IsNullOrEmpty(folder) && Directory.Exists(folder) && !privevexKeys.Contains(folder))
+                    {
+                        privevexKeys.Add(folder);
+                    }
                 }
 
                 //loop through all the keys
                 foreach (string keyName in subKeyNames)
                 {
 
-                    // Child keys are reopened from HKLM by their full name; SubKey.Name starts
-                    // with HKEY_LOCAL_MACHINE, so this relies on how OpenSubKey handles that
-                    // prefix.
-                    RegistryKey subKey = Registry.LocalMachine.OpenSubKey(SubKey.Name + @"\" + keyName);
+                    RegistryKey subKey = SubKey.OpenSubKey(keyName);
 
                     GetSubKeys(subKey);
 

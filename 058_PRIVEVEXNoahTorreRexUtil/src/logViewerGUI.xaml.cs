@@ -2,11 +2,12 @@ using System.Windows.Controls;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Threading;
-using NOAHClientIF;
 using log4net;
 using NOAHConsoleLib.Common;
 using System.Windows;
 using System.IO;
+using System.Collections.Generic;
+using System.Windows.Documents;
 
 namespace PRIVEVEX.Noah.TorreRexUtil
 {
@@ -43,37 +44,59 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         private void selectLogs_Click(object sender, RoutedEventArgs e)
         {
             //Get log dirs
-            string[] logPaths = new gatherAndZip().privevexKeys.ToArray(typeof(string)) as string[];
+            gatherAndZip gather = new gatherAndZip();
+            gather.GatherLogFolders();
+            string[] logPaths = gather.privevexKeys.ToArray(typeof(string)) as string[];
+
+            List<string> filePaths = new List<string>();
+            List<string> fileNames = new List<string>();
+            MainTabControl.Items.Clear();
 
             for(int logPath = 0; logPath<logPaths.Length; logPath++)
             {
-                // Folders with no files at all are skipped.
-                if (new DirectoryInfo(logPaths[logPath]).GetFiles().Length == 0)
+                // Folders with no log files are skipped.
+                if (new DirectoryInfo(logPaths[logPath]).GetFiles("*.log*").Length == 0)
                 {
                     continue;
                 }
 
                 //Get Files
-                var fileContentPaths = new DirectoryInfo(logPaths[logPath]).GetFiles();
-                
-                // Fill array to access globally
-                this.contentFilePaths = new string[fileContentPaths.Length];
-
-                this.contentFileNames = new string[fileContentPaths.Length];
+                var fileContentPaths = new DirectoryInfo(logPaths[logPath]).GetFiles("*.log*");
 
                 //Access FileContent and display content
                 for (int fileContentArray = 0; fileContentArray < fileContentPaths.Length; fileContentArray++)
                 {
 
-                    this.contentFilePaths[fileContentArray] = fileContentPaths[fileContentArray].FullName;
+                    filePaths.Add(fileContentPaths[fileContentArray].FullName);
 
-                    this.contentFileNames[fileContentArray] = fileContentPaths[fileContentArray].Name;
+                    fileNames.Add(fileContentPaths[fileContentArray].Name);
 
-                    this.searchField.Text=logPaths[logPath];
+                    AddTab(fileContentPaths[fileContentArray]);
+
+                    this.path.Content=logPaths[logPath];
 
                 }
 
             }
+
+            // Fill array to access globally
+            this.contentFilePaths = filePaths.ToArray();
+
+            this.contentFileNames = fileNames.ToArray();
+        }
+
+        /// <summary>
+        /// One tab a file; the document's Tag is the file name the search names. The file is read
+        /// while the logger may still write to it.
+        /// </summary>
+        private void AddTab(FileInfo file)
+        {
+            tabWindow tab = new tabWindow();
+            using (StreamReader reader = new StreamReader(new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                tab.tabRichTextBox.Document = new FlowDocument(new Paragraph(new Run(reader.ReadToEnd()))) { Tag = file.Name };
+            }
+            MainTabControl.Items.Add(new TabItem { Header = file.Name, Content = tab });
         }
 
         
@@ -97,9 +120,8 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         {
            search searchString = new search();
 
-           // The cast throws if the selected content is not a RichTextBox, and SelectedContent is
-           // null when no tab is open.
-           RichTextBox searchRichText = (RichTextBox)MainTabControl.SelectedContent;
+           // SelectedContent is null when no tab is open, and then this throws.
+           RichTextBox searchRichText = ((tabWindow)MainTabControl.SelectedContent).tabRichTextBox;
 
            //searches for the entered query
            searchString.DoSearch(searchRichText, searchField.Text, true);

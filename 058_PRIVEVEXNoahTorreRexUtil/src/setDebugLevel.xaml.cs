@@ -99,17 +99,18 @@ namespace PRIVEVEX.Noah.TorreRexUtil
 
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
-
-
+            vm.Save();
+            this.Close();
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo();
 
+            // Opens Explorer at the folder of the row's log file (relative to its config file).
+            DebugLevelObject row = (DebugLevelObject)((FrameworkElement)sender).DataContext;
             startInfo.FileName = "explorer.exe";
-            // Always opens Explorer at C:\ whichever row's button was clicked.
-            startInfo.Arguments = @"/root,C:\";
+            startInfo.Arguments = "/root," + Path.GetDirectoryName(Path.Combine(Path.GetDirectoryName(row.ConfigFileName), row.LogFileName));
 
             Process.Start(startInfo);
         }

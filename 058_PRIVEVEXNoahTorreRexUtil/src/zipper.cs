@@ -69,9 +69,17 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         {
         }
 
+        /// <summary>
+        /// Gathers and zips the logs, then copies the zip where the user chooses.
+        /// </summary>
         public void zipAndSave()
         {
-
+            string zipPath = new gatherAndZip().GatherAndZip();
+            var dialog = new Microsoft.Win32.SaveFileDialog { FileName = Path.GetFileName(zipPath), Filter = "Zip (*.zip)|*.zip" };
+            if (dialog.ShowDialog() == true)
+            {
+                File.Copy(zipPath, dialog.FileName, true);
+            }
         }
     }
 }

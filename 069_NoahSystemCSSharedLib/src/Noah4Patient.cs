@@ -130,6 +130,12 @@ namespace NoahSystemCS_SharedLib {
 		public DateTime LastModifiedDate;
 
 		/// <summary>
+		/// Marks a patient of an import that waits to be resolved by the user.
+		/// </summary>
+		[XmlElement(ElementName = "HL")]
+		public bool IsHighLight;
+
+		/// <summary>
 		/// Another name for ID; XmlIgnore keeps it out of the wire format.
 		/// </summary>
 		[XmlIgnore]

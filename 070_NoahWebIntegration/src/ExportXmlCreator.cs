@@ -129,10 +129,10 @@ namespace NoahWebIntegration
                 Noah4Patient patient = exp.LoadPatient(patientid);
                 if (patient != null)
                 {
-                    PatientFirstname = patient.PATIENT_DATA.firstname;
-                    PatientLastName = patient.PATIENT_DATA.lastname;
-                    PatientMiddlename = patient.PATIENT_DATA.middlename;
-                    PatientNo = patient.PATIENT_DATA.PKEY;
+                    PatientFirstname = patient.FirstName;
+                    PatientLastName = patient.LastName;
+                    PatientMiddlename = patient.MiddleName;
+                    PatientNo = patient.PatientNo;
                 }
             }
 
@@ -297,8 +297,8 @@ namespace NoahWebIntegration
                     MemoryStream ms = new MemoryStream();
                     NoahXmlWriter output = new NoahXmlWriter(ms);
                     ms.SetLength(0);
-                    output.WriteStartDocument(false, 16);
-                    patient.WriteXml(output);
+                    output.WriteStartDocument();
+                    output.WriteObject(patient);
                     output.Close();
 
                     byte[] undata = ms.ToArray();

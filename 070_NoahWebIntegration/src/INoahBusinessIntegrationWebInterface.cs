@@ -10,6 +10,7 @@ using log4net;
 using log4net.Config;
 
 using NOAHBSIntegServerDBCore;
+using NoahSystemCS_SharedLib;
 
 
 namespace NoahWebIntegration
@@ -266,5 +267,22 @@ namespace NoahWebIntegration
         int PutCategory(NoahSystemCS_SharedLib.Noah4Category noah4Category);
         void PutCategoryReference(NoahSystemCS_SharedLib.Noah4CategoryReference noah4CategoryReference);
         string GetPatientNoFromBespid(string bespId);
+        Noah4Patient GetNoah4Patient(int PatientID);
+        Noah4Session[] GetNoah4SessionsForPatient(int PatientID);
+        Noah4Action[] GetNoah4ActionsForSession(int SessionID);
+        Noah4Action GetNoah4ActionFromID(int actionid);
+        Noah4PatientModuleSetupData[] GetPatientModuleSetupData(int PatientID);
+        Noah4PatientIdentification[] GetPatientIdentifications(int PatientID);
+        Noah4PatientComment[] GetPatientComments(int PatientID);
+        int PutNoah4Patient(Noah4Patient patient);
+        Noah4Session GetPutNoah4Session(Noah4Session session);
+        Noah4Action PutNoah4Action(Noah4Action action);
+        /// <summary>
+        /// The signature of an export names these: whether the database is being merged (0 = no), the
+        /// remote ID of the patient read last, and how often the database was initialised again.
+        /// </summary>
+        int isDBMergeingMode();
+        string LatestPatientRemoteID();
+        int InitializationCounter();
     }
 }

@@ -268,7 +268,7 @@ namespace NoahWebIntegration
 
                     // Policy15 makes the exported metadata use WS-Policy 1.5 instead of the
                     // default 1.2.
-                    smb.MetadataExporter.PolicyVersion = PolicyVersion.Policy15;
+                    UsePolicy15(smb);
 
                     serviceHost.Description.Behaviors.Add(smb);
 
@@ -393,7 +393,7 @@ namespace NoahWebIntegration
 
             smb.HttpGetEnabled = true;
 
-            smb.MetadataExporter.PolicyVersion = PolicyVersion.Policy15;
+            UsePolicy15(smb);
 
             patientRecordTransferHost.Description.Behaviors.Add(smb);
 
@@ -416,6 +416,27 @@ namespace NoahWebIntegration
             patientRecordTransferHost.Open();
 
 
+        }
+
+        /// <summary>
+        /// Mono's WCF has no PolicyVersion setting (the call cannot be compiled there); its metadata keeps
+        /// the default policy version.
+        /// </summary>
+        private static void UsePolicy15(ServiceMetadataBehavior smb)
+        {
+            try
+            {
+                SetPolicy15(smb);
+            }
+            catch (MissingMethodException)
+            {
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void SetPolicy15(ServiceMetadataBehavior smb)
+        {
+            smb.MetadataExporter.PolicyVersion = PolicyVersion.Policy15;
         }
 
         /// <summary> Creates the service endpoint for the configured binding type.</summary>
@@ -491,44 +512,19 @@ namespace NoahWebIntegration
                     endpoint = bHttpsEndpoint;
                     return bHttpsEndpoint;
 
+                // The context bindings are built apart: Mono's WCF has neither, so there they give no
+                // endpoint.
                 case BindingTypes.BasicHttpContextBinding:
-                    // From here on only MaxStringContentLength is taken from the reader quota
-                    // settings; the other quotas keep the WCF defaults.
-                    ServiceEndpoint bHttpsContextEndpoint = new ServiceEndpoint(
-                        new ContractDescription(configEndPoints.Contract.ToString()),
-                        new BasicHttpContextBinding
-                        {
-                            AllowCookies = cfgbinding.UseCookies,
-
-                            BypassProxyOnLocal = cfgbinding.BypassProxyOnLocal,
-
-                            CloseTimeout = cfgbinding.CloseTimeout,
-
-                            MaxBufferPoolSize = cfgbinding.MaxBufferPoolSize,
-
-                            MaxReceivedMessageSize = cfgbinding.MaxReceivedMessageSize,
-
-                            MaxBufferSize = cfgbinding.MaxBufferSize,
-
-                            SendTimeout = cfgbinding.SendTimeout,
-
-                            ReceiveTimeout = cfgbinding.ReceiveTimeout,
-
-                            OpenTimeout = cfgbinding.OpenTimeout,
-
-                            ReaderQuotas = new XmlDictionaryReaderQuotas
-                            {
-                                MaxStringContentLength = cfgbinding.MaxStringContentLenght
-                            },
-
-                            HostNameComparisonMode = cfgbinding.HostNameComparisonMode,
-
-                            MessageEncoding = cfgbinding.MessageEncoding
-
-                        }, endpointAddress);
-
-                    endpoint = bHttpsContextEndpoint;
-                    return bHttpsContextEndpoint;
+                case BindingTypes.WSHttpContextBinding:
+                    try
+                    {
+                        endpoint = GetContextEndpointObj(configEndPoints, binding, cfgbinding, endpointAddress);
+                    }
+                    catch (TypeLoadException)
+                    {
+                        endpoint = null;
+                    }
+                    break;
 
                 case BindingTypes.WSHttpBinding:
                     ServiceEndpoint wsHttpEndpoint = new ServiceEndpoint(
@@ -600,42 +596,6 @@ namespace NoahWebIntegration
 
                     endpoint = wsDualHttpEndpoint;
                     return wsDualHttpEndpoint;
-
-                case BindingTypes.WSHttpContextBinding:
-
-                    ServiceEndpoint wsHttpContextEndpoint = new ServiceEndpoint(
-                        new ContractDescription(configEndPoints.Contract.ToString()),
-                        new WSHttpContextBinding
-                        {
-                            AllowCookies = cfgbinding.UseCookies,
-
-                            BypassProxyOnLocal = cfgbinding.BypassProxyOnLocal,
-
-                            CloseTimeout = cfgbinding.CloseTimeout,
-
-                            MaxBufferPoolSize = cfgbinding.MaxBufferPoolSize,
-
-                            MaxReceivedMessageSize = cfgbinding.MaxReceivedMessageSize,
-
-                            SendTimeout = cfgbinding.SendTimeout,
-
-                            ReceiveTimeout = cfgbinding.ReceiveTimeout,
-
-                            OpenTimeout = cfgbinding.OpenTimeout,
-
-                            ReaderQuotas = new XmlDictionaryReaderQuotas
-                            {
-                                MaxStringContentLength = cfgbinding.MaxStringContentLenght
-                            },
-
-                            HostNameComparisonMode = cfgbinding.HostNameComparisonMode,
-
-                            MessageEncoding = cfgbinding.MessageEncoding
-
-                        }, endpointAddress);
-
-                    endpoint = wsHttpContextEndpoint;
-                    return wsHttpContextEndpoint;
 
                 // NetTcpBinding has no AllowCookies, BypassProxyOnLocal or MessageEncoding, so
                 // those settings are not applied for TCP endpoints.
@@ -718,6 +678,92 @@ namespace NoahWebIntegration
             {
                 // Logs False when no endpoint was created and an empty value otherwise.
                 log.DebugFormat("Created binding[{0}] Created[{1}]", binding, endpoint == null ? "False" : "");
+            }
+            return endpoint;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static ServiceEndpoint GetContextEndpointObj(ConfigurationSettingsEndPoint configEndPoints, BindingTypes binding, ConfigurationSettingsBinding cfgbinding, EndpointAddress endpointAddress)
+        {
+            ServiceEndpoint endpoint = null;
+
+            switch (binding)
+            {
+                case BindingTypes.BasicHttpContextBinding:
+                    // From here on only MaxStringContentLength is taken from the reader quota
+                    // settings; the other quotas keep the WCF defaults.
+                    ServiceEndpoint bHttpsContextEndpoint = new ServiceEndpoint(
+                        new ContractDescription(configEndPoints.Contract.ToString()),
+                        new BasicHttpContextBinding
+                        {
+                            AllowCookies = cfgbinding.UseCookies,
+
+                            BypassProxyOnLocal = cfgbinding.BypassProxyOnLocal,
+
+                            CloseTimeout = cfgbinding.CloseTimeout,
+
+                            MaxBufferPoolSize = cfgbinding.MaxBufferPoolSize,
+
+                            MaxReceivedMessageSize = cfgbinding.MaxReceivedMessageSize,
+
+                            MaxBufferSize = cfgbinding.MaxBufferSize,
+
+                            SendTimeout = cfgbinding.SendTimeout,
+
+                            ReceiveTimeout = cfgbinding.ReceiveTimeout,
+
+                            OpenTimeout = cfgbinding.OpenTimeout,
+
+                            ReaderQuotas = new XmlDictionaryReaderQuotas
+                            {
+                                MaxStringContentLength = cfgbinding.MaxStringContentLenght
+                            },
+
+                            HostNameComparisonMode = cfgbinding.HostNameComparisonMode,
+
+                            MessageEncoding = cfgbinding.MessageEncoding
+
+                        }, endpointAddress);
+
+                    endpoint = bHttpsContextEndpoint;
+                    return bHttpsContextEndpoint;
+
+                case BindingTypes.WSHttpContextBinding:
+
+                    ServiceEndpoint wsHttpContextEndpoint = new ServiceEndpoint(
+                        new ContractDescription(configEndPoints.Contract.ToString()),
+                        new WSHttpContextBinding
+                        {
+                            AllowCookies = cfgbinding.UseCookies,
+
+                            BypassProxyOnLocal = cfgbinding.BypassProxyOnLocal,
+
+                            CloseTimeout = cfgbinding.CloseTimeout,
+
+                            MaxBufferPoolSize = cfgbinding.MaxBufferPoolSize,
+
+                            MaxReceivedMessageSize = cfgbinding.MaxReceivedMessageSize,
+
+                            SendTimeout = cfgbinding.SendTimeout,
+
+                            ReceiveTimeout = cfgbinding.ReceiveTimeout,
+
+                            OpenTimeout = cfgbinding.OpenTimeout,
+
+                            ReaderQuotas = new XmlDictionaryReaderQuotas
+                            {
+                                MaxStringContentLength = cfgbinding.MaxStringContentLenght
+                            },
+
+                            HostNameComparisonMode = cfgbinding.HostNameComparisonMode,
+
+                            MessageEncoding = cfgbinding.MessageEncoding
+
+                        }, endpointAddress);
+
+                    endpoint = wsHttpContextEndpoint;
+                    return wsHttpContextEndpoint;
+
             }
             return endpoint;
         }

@@ -21,6 +21,16 @@ namespace NoahWebIntegration
         private System.Timers.Timer m_Timer;
         private System.Timers.Timer m_CleanUpTimer;
 
+        /// <summary>
+        /// Runs the inbox clean-up once a day.
+        /// </summary>
+        private void InitCleanTimer()
+        {
+            m_CleanUpTimer = new System.Timers.Timer(TimeSpan.FromDays(1).TotalMilliseconds);
+            m_CleanUpTimer.Elapsed += DoCleanUp;
+            m_CleanUpTimer.Start();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DoPingEvent(object sender, ElapsedEventArgs e)
         {

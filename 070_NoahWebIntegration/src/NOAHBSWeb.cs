@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.ServiceModel;
+using static NoahWebIntegration.NOAHBSIntegHost;
 namespace NoahWebIntegration
 {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
@@ -9,27 +10,28 @@ namespace NoahWebIntegration
         /// <summary>
         /// All requests share this one data layer through the singleton instance.
         /// </summary>
-        private NOAHBSIntegServerDBCore.NoahBSIntegServerDblayer noahBSIntegServerDblayer;
+        private NOAHBSIntegServerDBCore.NoahBSIntegServerDblayer noahBSIntegServerDblayer = new NOAHBSIntegServerDBCore.NoahBSIntegServerDblayer();
         private delBesQuery besQueryHandler;
         private delHaltTransmitter haltTransmitterHandler;
         private delCancelJob cancelJobHandler;
         private delResendJob resendJobHandler;
         private delStatusJob statusJobHandler;
-        private NewPatientDataReceived patientDataImportedHandler;
+        private PatientDataReceived patientDataImportedHandler;
 
         /// <summary>
-        /// These event accessors are empty, so subscribers are never stored in the matching handler
-        /// fields and no event is ever raised through them.
+        /// The host subscribes once; every call of the business system is handed on through these.
         /// </summary>
         public event delBesQuery doBesQuery
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                besQueryHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                besQueryHandler -= value;
             }
         }
 
@@ -38,10 +40,12 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                haltTransmitterHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                haltTransmitterHandler -= value;
             }
         }
 
@@ -50,10 +54,12 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                cancelJobHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                cancelJobHandler -= value;
             }
         }
 
@@ -62,10 +68,12 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                resendJobHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                resendJobHandler -= value;
             }
         }
 
@@ -74,66 +82,79 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                statusJobHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                statusJobHandler -= value;
             }
         }
 
-        public event NewPatientDataReceived PatientDataImported
+        public event PatientDataReceived PatientDataImported
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                patientDataImportedHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                patientDataImportedHandler -= value;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PatientUpdate(string oldBackEndSystemPatientId, string backEndSystemPatientId)
         {
+            OnPatientImport(this, new PatientDataReceivedArg { WebInputEnum = WebInputEnum.PatientUpdate, OldBesPid = oldBackEndSystemPatientId, BesPid = backEndSystemPatientId });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ImportConfigurationSettings(NOAHBSIntegServerDBCore.ConfigurationType cfgType, string data)
         {
+            OnPatientImport(this, new PatientDataReceivedArg { WebInputEnum = WebInputEnum.ConfigurationImport, TypeOfConfiguration = cfgType, Data = data });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ImportPatients(string NoahLocation, string BusinessSystemUser, string data)
         {
-            // Returns at once, so imported patient data is neither stored nor handed to
-            // PatientDataImported subscribers.
-            return;
+            // The data is kept in the inbox first (under the PATIENT inbox type), so nothing is lost
+            // when the import fails; the subscriber marks the row done.
+            int inboxId = noahBSIntegServerDblayer.PutINBOXData("PATIENT", 1, "PATIENTDATA", data);
+            OnPatientImport(this, new PatientDataReceivedArg { WebInputEnum = WebInputEnum.PatientImport, NoahLocation = NoahLocation, BusinessSystemUser = BusinessSystemUser, Data = data, InboxId = inboxId });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnPatientImport(object obj, PatientDataReceivedArg patientDataReceivedArg)
         {
-            return;
+            if (patientDataImportedHandler != null)
+            {
+                patientDataImportedHandler(obj, patientDataReceivedArg);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string DoQuery(string businesssystemuser, string data)
         {
-            // The query result is null, so clients must handle a missing response string.
-            return null;
+            // The query result is null when nobody answers queries.
+            return besQueryHandler == null ? null : besQueryHandler(businesssystemuser, data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void HaltTransmitter(bool bHalt)
         {
+            if (haltTransmitterHandler != null)
+            {
+                haltTransmitterHandler(bHalt);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CancelJob(string jobid)
         {
-            // Reports success for any job id, including ones that do not exist.
-            return true;
+            return cancelJobHandler != null && cancelJobHandler(jobid);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -147,14 +168,14 @@ namespace NoahWebIntegration
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Resend(string jobid)
         {
-            return true;
+            return resendJobHandler != null && resendJobHandler(jobid);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JobStatus[] Status(string jobid)
         {
-            // Returns null, not an empty array, so callers must check for null before enumerating.
-            return null;
+            // Null, not an empty array, when nobody keeps jobs.
+            return statusJobHandler == null ? null : statusJobHandler(jobid);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -6,48 +6,59 @@ namespace NoahWebIntegration
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public partial class NoahPatientRecordTransfer : INoahBusinessPatientRecordTransferInteface
     {
-        private NewPatientRecordReceived patientRecordReceivedHandler;
-        private NewPatientRecordTransfer patientRecordTransferHandler;
+        private NOAHBSIntegHost.PatientRecordReceived patientRecordReceivedHandler;
+        private NOAHBSIntegHost.PatientRecordTransfer patientRecordTransferHandler;
 
-        /// <summary>
-        /// The accessors are empty, so subscribing to either event leaves the handler fields null.
-        /// </summary>
-        public event NewPatientRecordReceived delPatientRecordRecived
+        public event NOAHBSIntegHost.PatientRecordReceived delPatientRecordRecived
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                patientRecordReceivedHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                patientRecordReceivedHandler -= value;
             }
         }
 
-        public event NewPatientRecordTransfer delPatientRecordTransfer
+        public event NOAHBSIntegHost.PatientRecordTransfer delPatientRecordTransfer
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                patientRecordTransferHandler += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                patientRecordTransferHandler -= value;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] PatientRecordTransfer(string BusinessSystemPatientId)
         {
-            // Returns null for every patient id, so callers must handle a missing record.
-            return null;
+            // Null when nobody answers or the patient is unknown.
+            return patientRecordTransferHandler == null ? null : patientRecordTransferHandler(this, new PatientRecordTransferArg
+            {
+                PatientRecordInputEnum = PatientRecordTransferInputEnum.PatientRecordTransfer,
+                BusinessSystemPatientId = BusinessSystemPatientId
+            });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int PatientRecordReceive(string NoahLocation, string BusinessSystemUserId, byte[] patientData)
         {
-            // Returns 0 without reading patientData, so received records are dropped.
-            return 0;
+            // -1 when nobody takes the record.
+            return patientRecordReceivedHandler == null ? -1 : patientRecordReceivedHandler(this, new PatientRecordTransferArg
+            {
+                PatientRecordInputEnum = PatientRecordTransferInputEnum.PatientRecordReceive,
+                NoahLocation = NoahLocation,
+                BusinessSystemUserId = BusinessSystemUserId,
+                patientData = patientData
+            });
         }
     }
 }

@@ -18,11 +18,11 @@ namespace NoahWebIntegration
         }
 
         /// <summary>
-        /// The constructor body is empty, so singletonInstance is not stored and Instance does not
-        /// return it.
+        /// Hosts the one instance; without base addresses the endpoints come from the host program's
+        /// configuration (system.serviceModel).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public NoahServiceHost(object singletonInstance, params Uri[] baseAddresses)
+        public NoahServiceHost(object singletonInstance, params Uri[] baseAddresses) : base(singletonInstance, baseAddresses)
         {
         }
 
@@ -31,14 +31,14 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // Always null, so callers cannot get the hosted singleton back from this property.
-                return null;
+                return SingletonInstance;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void ApplyConfiguration()
         {
+            base.ApplyConfiguration();
         }
     }
 }

@@ -17,7 +17,6 @@ using System.Net.Mail;
 using System.Threading;
 using System.ServiceProcess;
 using System.Timers;
-using NoahWebIntegration.Noah_WELVOLIA_WebExport;
 using System.ComponentModel;
 using System.Text.RegularExpressions;
 using System.Xml.Schema;
@@ -41,7 +40,7 @@ namespace NoahWebIntegration
         public List<Noah4Action> Actions { get; set; }
         public Noah4Session Session { get; set; }
         string bestpid;
-        public string Bestpid { get => null; set { } }
+        public string Bestpid { get => bestpid; set => bestpid = value; }
     }
 
     public class ActionType
@@ -99,7 +98,7 @@ namespace NoahWebIntegration
         private bool bInReloadLicense = false;
         private bool bReloadLicense = false;
         bool ax;
-        WELVOLIALicenseManager lic;
+        WELVOLIALicensMgr lic;
         string _CustomMetaDataAssemblyName = null;
         string _CustomMetaDataControlName = null;
         string _CustomMetaDataAssemblyVersion = null;
@@ -112,7 +111,7 @@ namespace NoahWebIntegration
         {
             internal bool IsSame(PendingExportAction b)
             {
-                return true;
+                return PatientID == b.PatientID && NoahSiteID == b.NoahSiteID && NoahUserID == b.NoahUserID && BusinessSystemUserID == b.BusinessSystemUserID;
             }
             internal DateTime LastTime;
             internal int PatientID;
@@ -179,8 +178,43 @@ namespace NoahWebIntegration
             HIPAALogInit();
         }
 
+        /// <summary>
+        /// Takes its settings from the integration server's database. Without a web service configuration
+        /// there the web integration stays off; otherwise the service for the business system opens and the
+        /// export thread starts.
+        /// </summary>
         public NoahWebIntegrationManager(IWebDatabaseCallback dbcb)
         {
+            m_DatabaseCallback = dbcb;
+            try
+            {
+                if (NoahBSIntegServerDblayer.GetPreference((int)ConfigurationType.WebService) == null)
+                {
+                    _log.Info("No web service configuration: the web integration is off");
+                    return;
+                }
+                GetConfigurationSettingsForWELVOLIA();
+                LicenseInitialize();
+                InitializeCustomMetaDataFromDatabase();
+                InitializeTransmitter();
+
+                _NOAHBSIntegHost = new NOAHBSIntegHost(this);
+                _NOAHBSIntegHost.PatientDataImported += NOAHBSIntegHost_PatientDataImported;
+                _NOAHBSIntegHost.doCancelJob += _NOAHBSIntegHost_doCancelJob;
+                _NOAHBSIntegHost.doHaltTransmitter += _NOAHBSIntegHost_doHaltTransmitter;
+                _NOAHBSIntegHost.doBesQuery += _NOAHBSIntegHost_doBesQuery;
+                _NOAHBSIntegHost.doResendJob += NoahbsIntegHostOnDoResendJob;
+                _NOAHBSIntegHost.doStatusJob += NoahbsIntegHostOnDoStatusJob;
+                _NOAHBSIntegHost.aPatientRecordReceived += _NOAHBSIntegHost_aPatientRecordReceived;
+                _NOAHBSIntegHost.aPatientRecordTranfered += _NOAHBSIntegHost_aPatientRecordTranfered;
+                _NOAHBSIntegHost.Open(_ConfigurationSettings, _PatientRecordTransferSettings);
+
+                StartThread();
+            }
+            catch (Exception e)
+            {
+                _log.Error("NoahWebIntegrationManager: the web integration did not start", e);
+            }
         }
 
         #endregion
@@ -212,16 +246,21 @@ namespace NoahWebIntegration
 
         public void Dispose()
         {
+            InternalDispose(true);
+            GC.SuppressFinalize(this);
         }
         #endregion
         void WSiworkthread()
         {
         }
         #region WELVOLIA License Management Functions
+        /// <summary>
+        /// The WELVOLIA licence gates export and transmission: valid once the licence manager has read a
+        /// licence.
+        /// </summary>
         public bool IsValidLicense
         {
-            get { return true; }
-            private set { }
+            get { return lic != null && lic.licenseinfo != null; }
         }
 
         void SetExpireDate(DateTime ExpireDate)
@@ -233,9 +272,15 @@ namespace NoahWebIntegration
         }
         void StartThread()
         {
+            Thread thread = new Thread(ExportThread) { IsBackground = true, Name = "WebExport" };
+            thread.Start();
         }
         private void LicenseInitialize()
         {
+            lock (LicenseInitilalizeLock)
+            {
+                lic = new WELVOLIALicensMgr();
+            }
         }
 
         private void LicenseFile_Changed(object sender, System.IO.FileSystemEventArgs e)
@@ -244,18 +289,41 @@ namespace NoahWebIntegration
         }
         public NoahDataObjects.LicenseInfo WelvoliaLicenseInfo
         {
-            get { return lic.LicenseInfo; }
+            get { return lic == null ? null : lic.licenseinfo; }
         }
         #endregion
         #region IDisposable
         protected virtual void InternalDispose(Boolean disposing)
         {
+            if (!disposed && disposing)
+            {
+                disposed = true;
+                if (_NOAHBSIntegHost != null)
+                {
+                    _NOAHBSIntegHost.Close();
+                    _NOAHBSIntegHost.Dispose();
+                }
+                if (transmitter != null)
+                {
+                    transmitter.Dispose();
+                }
+                if (m_DatabaseCallback != null)
+                {
+                    m_DatabaseCallback.Dispose();
+                }
+            }
         }
         #endregion
         #region WELVOLIA
 
         internal static void PutOUTBOXLogData(OUTBOXLogType logtype, string msg, System.Exception exception)
         {
+            switch (logtype)
+            {
+                case OUTBOXLogType.Error: _log.Error(msg, exception); break;
+                case OUTBOXLogType.Warning: _log.Warn(msg, exception); break;
+                default: _log.Info(msg, exception); break;
+            }
         }
         private bool _NOAHBSIntegHost_doCancelJob(string jobid)
         {
@@ -263,6 +331,10 @@ namespace NoahWebIntegration
         }
         private void _NOAHBSIntegHost_doHaltTransmitter(bool bHalt)
         {
+            if (transmitter != null)
+            {
+                transmitter.Halted = bHalt;
+            }
         }
         private string _NOAHBSIntegHost_doBesQuery(string businesssystemuser, string data)
         {
@@ -292,30 +364,112 @@ namespace NoahWebIntegration
         }
         private void InitializeTransmitter()
         {
+            if (!string.IsNullOrEmpty(WebIntegrationSettings.WebExportSettings.BusinessSystemWebServiceUrl))
+            {
+                transmitter = new WebTransmitter(WebIntegrationSettings.WebExportSettings.BusinessSystemWebServiceUrl);
+            }
         }
         private void GetConfigurationSettingsForWELVOLIA()
         {
+            WebIntegrationSettings.UpdateWebConfigSettings();
+            _ConfigurationSettings = WebIntegrationSettings.WebConfigSettings;
+            _ImportConfigurationSettings = (ImportConfigurationSettings)DeserializeObject(ConfigurationType.Import, NoahBSIntegServerDblayer.GetPreference((int)ConfigurationType.Import)) ?? new ImportConfigurationSettings();
+            _EmailConfigurationSettings = (EmailConfigurationSettings)DeserializeObject(ConfigurationType.Email, NoahBSIntegServerDblayer.GetPreference((int)ConfigurationType.Email)) ?? new EmailConfigurationSettings();
+            _PatientRecordTransferSettings = (PatientRecordTransferSettings)DeserializeObject(ConfigurationType.PatientRecordTransfer, NoahBSIntegServerDblayer.GetPreference((int)ConfigurationType.PatientRecordTransfer)) ?? new PatientRecordTransferSettings();
         }
         private object DeserializeObject(ConfigurationType type, byte[] preference)
         {
-            return null;
+            return preference == null ? null : NoahBSIntegServerDblayer.Deserialize(type, preference);
         }
 
 
         private void NOAHBSIntegHost_PatientDataImported(object obj, PatientDataReceivedArg e)
         {
+            switch (e.WebInputEnum)
+            {
+                case WebInputEnum.PatientImport:
+                    PatientDataImport(e);
+                    break;
+                case WebInputEnum.PatientUpdate:
+                    PatientUpdate(e);
+                    break;
+                case WebInputEnum.ConfigurationImport:
+                    ConfigurationImport(e);
+                    break;
+            }
         }
 
+        /// <summary>
+        /// The business system gave a patient another ID.
+        /// </summary>
         private void PatientUpdate(PatientDataReceivedArg patientDataReceivedArg)
         {
+            m_DatabaseCallback.UpdatePatientId(patientDataReceivedArg.OldBesPid, patientDataReceivedArg.BesPid);
         }
 
+        /// <summary>
+        /// Stores a configuration the business system sent (after checking that it reads) and takes it in.
+        /// </summary>
         private void ConfigurationImport(PatientDataReceivedArg patientDataReceivedArg)
         {
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(patientDataReceivedArg.Data);
+            DeserializeObject(patientDataReceivedArg.TypeOfConfiguration, data);
+            new NoahBSIntegServerDblayer().PutPreference((int)patientDataReceivedArg.TypeOfConfiguration, data);
+            GetConfigurationSettingsForWELVOLIA();
+            InitializeCustomMetaDataFromDatabase();
         }
 
+        /// <summary>
+        /// Takes each patient of the import in: a new one is added, a known one updated; one that cannot be
+        /// matched safely is added and waits for the user to resolve it. Its session and actions follow. The
+        /// inbox row is marked done and logged.
+        /// </summary>
         private void PatientDataImport(PatientDataReceivedArg dataReceivedArg)
         {
+            NoahBSIntegServerDblayer db = new NoahBSIntegServerDblayer();
+            try
+            {
+                foreach (PatientSessionActions psa in GetPatientFromImport(dataReceivedArg.Data))
+                {
+                    Noah4Patient patient = psa.Patient;
+                    int[] patientIds = null;
+                    ImportPatientType ipt = GetImportPatientType(patient, ref patientIds);
+                    switch (ipt)
+                    {
+                        case ImportPatientType.Update:
+                            patient.ID = patientIds[0];
+                            break;
+                        case ImportPatientType.UpdateIncludingBespid:
+                            patient.ID = m_DatabaseCallback.GetPatientIdByBackEndSystemPatientId(patient.BackEndSystemPatientId);
+                            break;
+                        default:
+                            patient.ID = 0;
+                            break;
+                    }
+                    patient.ID = m_DatabaseCallback.PutNoah4Patient(patient);
+                    if (ipt == ImportPatientType.Resolve)
+                    {
+                        db.PutImportTransaction(dataReceivedArg.InboxId, patient.ID, patient.FirstName, patient.MiddleName, patient.LastName, true);
+                    }
+                    if (psa.Actions != null && psa.Actions.Count > 0)
+                    {
+                        Noah4Session session = m_DatabaseCallback.GetPutNoah4Session(new Noah4Session { PatientID = patient.ID, CreateDate = psa.Session != null ? psa.Session.CreateDate : DateTime.Now });
+                        foreach (Noah4Action action in psa.Actions)
+                        {
+                            action.ID = 0;
+                            action.SessionID = session.ID;
+                            m_DatabaseCallback.PutNoah4Action(action);
+                        }
+                    }
+                    db.PutINBOXLogData(dataReceivedArg.InboxId, patient.BackEndSystemPatientId, null, ipt.ToString(), 0, null, dataReceivedArg.BusinessSystemUser, null);
+                }
+                db.UpdateTriggerFlagIFInbox(dataReceivedArg.InboxId, true);
+            }
+            catch (Exception e)
+            {
+                _log.Error("PatientDataImport", e);
+                db.PutINBOXLogData(dataReceivedArg.InboxId, null, null, "Error", -1, e.Message, dataReceivedArg.BusinessSystemUser, dataReceivedArg.Data);
+            }
         }
 
         static private void HIPAALogInit()
@@ -329,7 +483,7 @@ namespace NoahWebIntegration
             List<Noah4WELVOLIAPatientActions> listN4WSIPA = new List<Noah4WELVOLIAPatientActions>();
             // This list is read before the transaction scope opens. Only the per-patient reads in
             // the loop run under the read-uncommitted isolation below.
-            List<ImportTransactionView> its = m_DatabaseCallback.GetImportTransactionsViewWhereNeqStatus();
+            List<ImportTransactionView> its = new NoahBSIntegServerDblayer().GetImportTransactionsViewWhereNeqStatus();
 
             // Read-uncommitted lets these lookups proceed without waiting on locks held by
             // concurrent imports. The price is that they may see rows that are not yet committed.
@@ -342,7 +496,7 @@ namespace NoahWebIntegration
                 {
                     n4WSIPA = new Noah4WELVOLIAPatientActions();
 
-                    Noah4Patient n4Patient = m_DatabaseCallback.GetPatientObjectById(it.PatientId);
+                    Noah4Patient n4Patient = m_DatabaseCallback.GetNoah4Patient(it.PatientId);
 
 
                     // Name fields and the highlight flag come from the import transaction view,
@@ -352,10 +506,10 @@ namespace NoahWebIntegration
                     n4Patient.MiddleName = it.MiddleName;
                     n4Patient.LastName = it.LastName;
                     n4Patient.IsHighLight = it.isHighLight;
-                    n4WSIPA.WELVOLIAPatient = n4Patient;
+                    n4WSIPA.Noah4Patient = n4Patient;
 
-                    List<Noah4Action> n4Actions = m_DatabaseCallback.GetActionsByPatientId(it.PatientId);
-                    n4WSIPA.WELVOLIAActions = n4Actions;
+                    List<Noah4Action> n4Actions = GetActionsByPatientId(it.PatientId);
+                    n4WSIPA.Noah4Actions = n4Actions.ToArray();
                     listN4WSIPA.Add(n4WSIPA);
                 }
                 // Nothing is written here. Completing the scope just ends the ambient transaction
@@ -365,17 +519,28 @@ namespace NoahWebIntegration
 
             return listN4WSIPA;
         }
+        /// <summary>
+        /// The patient's imports are resolved; returns how many were waiting.
+        /// </summary>
         public int UpdateResolvedPatientInWELVOLIA(int id)
         {
-            return 0;
-
+            return new NoahBSIntegServerDblayer().UpdateImportTransactionResolved(id);
         }
 
 
         public Boolean IsResolveNeeded()
         {
-            return true;
+            return new NoahBSIntegServerDblayer().IsResolveNeeded();
+        }
 
+        private List<Noah4Action> GetActionsByPatientId(int patientId)
+        {
+            List<Noah4Action> actions = new List<Noah4Action>();
+            foreach (Noah4Session session in m_DatabaseCallback.GetNoah4SessionsForPatient(patientId) ?? new Noah4Session[0])
+            {
+                actions.AddRange(m_DatabaseCallback.GetNoah4ActionsForSession(session.ID) ?? new Noah4Action[0]);
+            }
+            return actions;
         }
 
         /// <summary>
@@ -387,23 +552,23 @@ namespace NoahWebIntegration
         {
             int iType;
 
-            DateTime? dob = ConvertToDateTime(noah4Patient.PatientData.dob);
+            DateTime? dob = ConvertToDateTime(noah4Patient.BirthDate);
 
             // An empty back-end system patient id means the back end has never seen this patient,
             // so it is treated as new without a lookup. Any other value is checked against the id
             // first.
-            ImportPatientType ipt = noah4Patient.BackEndSystemPatientId == string.Empty ?
-                                                                            ImportPatientType.WELVOLIAImportNewPatient :
+            ImportPatientType ipt = string.IsNullOrEmpty(noah4Patient.BackEndSystemPatientId) ?
+                                                                            ImportPatientType.Insert :
                                                                             CheckBespidForSelectedPatient(noah4Patient.BackEndSystemPatientId);
 
-            if (ipt != ImportPatientType.WELVOLIAImportMatched)
+            if (ipt != ImportPatientType.UpdateIncludingBespid)
             {
                 // Matching falls back to name, date of birth and the three phone numbers. The
                 // callback returns both the candidate ids and the match type as an int, cast
                 // below.
-                m_DatabaseCallback.FindMatchPatients(noah4Patient.LastName, noah4Patient.FirstName, dob,
-                                                            noah4Patient.PatientData.homephone, noah4Patient.PatientData.workphone,
-                                                            noah4Patient.PatientData.mobilephone, out patientIds, out iType);
+                FindMatchPatients(noah4Patient.LastName, noah4Patient.FirstName, dob,
+                                                            noah4Patient.HomePhone, noah4Patient.WorkPhone,
+                                                            noah4Patient.MobilePhone, out patientIds, out iType);
 
 
                 ipt = (ImportPatientType)iType;
@@ -411,38 +576,38 @@ namespace NoahWebIntegration
 
                 // For an update, the candidates from the search are discarded. The single id comes
                 // from the member table, keyed by the back-end id.
-                if (ipt == ImportPatientType.WELVOLIAImportPatientUpdate)
+                if (ipt == ImportPatientType.Update)
                 {
-                    // retrieve patient id from Member table by bspid
-                    patientIds = new int[] { m_DatabaseCallback.GetBesIdByPatientId(noah4Patient.BackEndSystemPatientId) };
+                    // retrieve patient id by bspid
+                    patientIds = new int[] { m_DatabaseCallback.GetPatientIdByBackEndSystemPatientId(noah4Patient.BackEndSystemPatientId) };
                 }
-                else if (ipt == ImportPatientType.WELVOLIAImportMatched)
+                else if (ipt == ImportPatientType.UpdateIncludingBespid)
                 {
                     // Only the first candidate is verified. A candidate id that no longer loads is
                     // reported as no match rather than failing.
-                    Noah4Patient n4Patient = m_DatabaseCallback.GetPatientObjectById(patientIds[0]);
+                    Noah4Patient n4Patient = m_DatabaseCallback.GetNoah4Patient(patientIds[0]);
                     if (n4Patient == null)
-                        return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                        return ImportPatientType.Resolve;
                     // The stored candidate is re-checked field by field, because the search
                     // criteria are looser than CheckMatch.
                     ipt = CheckMatch(noah4Patient, n4Patient);
 
-                    if (ipt == ImportPatientType.WELVOLIAImportMatched)
+                    if (ipt == ImportPatientType.UpdateIncludingBespid)
                     {
-                        // A verified match is only linked when the stored patient has no Noah
-                        // patient id yet. The incoming id is written to the member row and the
-                        // result becomes an update. A stored patient that already carries an id is
+                        // A verified match is only linked when the stored patient has no back-end
+                        // system patient id yet. The incoming id is written to it and the result
+                        // becomes an update. A stored patient that already carries an id is
                         // reported as no match, so an existing link is never replaced here.
-                        if (n4Patient.NoahPatientId.Trim() == string.Empty)
+                        if (string.IsNullOrWhiteSpace(n4Patient.BackEndSystemPatientId))
                         {
-                            m_DatabaseCallback.UpdateMemberNoahPatientId(noah4Patient.NoahPatientId,
-                                                                                n4Patient.PatientData.bespatientid);
+                            m_DatabaseCallback.UpdatePatientIdBackEndSystemPatientId(n4Patient.ID,
+                                                                                noah4Patient.BackEndSystemPatientId);
 
-                            return ImportPatientType.WELVOLIAImportPatientUpdate;
+                            return ImportPatientType.Update;
                         }
                         else
                         {
-                            return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                            return ImportPatientType.Resolve;
                         }
                     }
                 }
@@ -452,9 +617,32 @@ namespace NoahWebIntegration
         }
 
 
+        /// <summary>
+        /// A back-end system patient id Noah already holds is a match.
+        /// </summary>
         private ImportPatientType CheckBespidForSelectedPatient(string backEndSystemPatientId)
         {
-            return default;
+            return m_DatabaseCallback.GetPatientIdByBackEndSystemPatientId(backEndSystemPatientId) > 0 ?
+                ImportPatientType.UpdateIncludingBespid : ImportPatientType.Insert;
+        }
+
+        /// <summary>
+        /// Candidates by first and last name, narrowed by the birth date and the phone numbers the import
+        /// gives. None: a new patient; one: a match still to be verified; more: no safe match.
+        /// </summary>
+        private void FindMatchPatients(string lastName, string firstName, DateTime? dob, string homePhone, string workPhone, string mobilePhone, out int[] patientIds, out int iType)
+        {
+            patientIds = (m_DatabaseCallback.GetPatientIdsByPatientFirstLastName(firstName, lastName) ?? new int[0]).Where(id =>
+            {
+                Noah4Patient candidate = m_DatabaseCallback.GetNoah4Patient(id);
+                return candidate != null
+                    && (dob == null || ConvertToDateTime(candidate.BirthDate) == dob)
+                    && (string.IsNullOrEmpty(homePhone) || homePhone == candidate.HomePhone)
+                    && (string.IsNullOrEmpty(workPhone) || workPhone == candidate.WorkPhone)
+                    && (string.IsNullOrEmpty(mobilePhone) || mobilePhone == candidate.MobilePhone);
+            }).ToArray();
+            iType = (int)(patientIds.Length == 0 ? ImportPatientType.Insert :
+                          patientIds.Length == 1 ? ImportPatientType.UpdateIncludingBespid : ImportPatientType.Resolve);
         }
 
         /// <summary>
@@ -465,52 +653,63 @@ namespace NoahWebIntegration
         private ImportPatientType CheckMatch(Noah4Patient noah4Patient, Noah4Patient n4Patient)
         {
             if (noah4Patient.LastName != n4Patient.LastName)
-                return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                return ImportPatientType.Resolve;
 
             if (noah4Patient.FirstName != n4Patient.FirstName)
-                return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                return ImportPatientType.Resolve;
 
             if (noah4Patient.MiddleName != n4Patient.MiddleName)
-                return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                return ImportPatientType.Resolve;
 
-            if (noah4Patient.PatientData.sex != n4Patient.PatientData.sex)
-                return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+            if (noah4Patient.Gender != n4Patient.Gender)
+                return ImportPatientType.Resolve;
 
             // Date of birth is compared only when the incoming record supplies one. A missing
             // incoming date never rejects a match.
-            DateTime? noah4Patientdob = ConvertToDateTime(noah4Patient.PatientData.dob);
-            DateTime? dob = ConvertToDateTime(n4Patient.PatientData.dob);
+            DateTime? noah4Patientdob = ConvertToDateTime(noah4Patient.BirthDate);
+            DateTime? dob = ConvertToDateTime(n4Patient.BirthDate);
 
             if (noah4Patientdob != null && noah4Patientdob != dob)
-                return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                return ImportPatientType.Resolve;
 
             // Without an SSN, all three phone numbers must agree exactly, including formatting.
             // With an SSN, the SSN alone decides and the phones are ignored.
-            if (noah4Patient.PatientData.ssn == string.Empty)
+            if (string.IsNullOrEmpty(noah4Patient.SSNumber))
             {
-                if (noah4Patient.PatientData.homephone != n4Patient.PatientData.homephone)
-                    return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                if (noah4Patient.HomePhone != n4Patient.HomePhone)
+                    return ImportPatientType.Resolve;
 
-                if (noah4Patient.PatientData.mobilephone != n4Patient.PatientData.mobilephone)
-                    return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                if (noah4Patient.MobilePhone != n4Patient.MobilePhone)
+                    return ImportPatientType.Resolve;
 
-                if (noah4Patient.PatientData.workphone != n4Patient.PatientData.workphone)
-                    return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+                if (noah4Patient.WorkPhone != n4Patient.WorkPhone)
+                    return ImportPatientType.Resolve;
 
             }
-            else if (noah4Patient.PatientData.ssn != n4Patient.PatientData.ssn)
-                return ImportPatientType.WELVOLIAImportNoMatchOrMultiMatches;
+            else if (noah4Patient.SSNumber != n4Patient.SSNumber)
+                return ImportPatientType.Resolve;
 
-            return ImportPatientType.WELVOLIAImportMatched;
+            return ImportPatientType.UpdateIncludingBespid;
         }
 
-        private DateTime ConvertToDateTime(string dateTime)
+        /// <summary>
+        /// An unknown birth date travels as DateTime.MinValue; it is no date.
+        /// </summary>
+        private DateTime? ConvertToDateTime(DateTime dateTime)
         {
-            return default;
+            return dateTime == DateTime.MinValue ? (DateTime?)null : dateTime.Date;
         }
+
+        /// <summary>
+        /// The import is the XML serialization of the list: each entry a patient (Noah4Patient's element
+        /// names), its session and its actions.
+        /// </summary>
         private List<PatientSessionActions> GetPatientFromImport(string data)
         {
-            return null;
+            using (StringReader reader = new StringReader(data))
+            {
+                return (List<PatientSessionActions>)new XmlSerializer(typeof(List<PatientSessionActions>)).Deserialize(reader);
+            }
         }
 
 
@@ -524,35 +723,35 @@ namespace NoahWebIntegration
         }
         public bool IsPatientExportEnabled
         {
-            get { return true; }
+            get { return WebIntegrationSettings.WebExportSettings.EnablePatientExport; }
         }
         public bool IsAutomaticTransmitEnabled
         {
-            get { return true; }
+            get { return WebIntegrationSettings.WebExportSettings.AutomaticTransmit; }
         }
         public bool IsManuelTransmitEnabled
         {
-            get { return true; }
+            get { return WebIntegrationSettings.WebExportSettings.ManuelTransmit; }
         }
 
         public Boolean IsValidDataTypeCode4Export(int datatypecode)
         {
-            return true;
+            return ValidWebExportDataTypes.Contains(datatypecode);
         }
 
         private List<ActionType> _ActionTypes = new List<ActionType>();
         public int[] ValidWebExportDataTypes
         {
-            get { return null; }
+            get { return WebIntegrationSettings.WebExportSettings.ValidWebExportDataTypes ?? new int[0]; }
         }
         public string NoahSiteID
         {
-            get { return null; }
+            get { return WebIntegrationSettings.WebExportSettings.NoahSiteID; }
         }
 
         public string DefaultBusinessSystemUserID
         {
-            get { return null; }
+            get { return WebIntegrationSettings.WebExportSettings.DefaultBusinessSystemUserID; }
         }
         private static XmlElement CreateElement(XmlDocument doc, string name, string value, Boolean bRequired = true)
         {
@@ -565,14 +764,25 @@ namespace NoahWebIntegration
         void CustomMetaDataConfiguration()
         {
         }
+        /// <summary>
+        /// The custom metadata assembly the configuration tool stored.
+        /// </summary>
         void InitializeCustomMetaDataFromDatabase()
         {
+            CustomMetaData customMetaData = (CustomMetaData)NoahBSIntegServerDblayer.GetConfiguration(ConfigurationType.CustomMetaData);
+            if (customMetaData != null && customMetaData.Count > 0)
+            {
+                _CustomMetaDataAssemblyName = customMetaData[0].AssemblyName;
+                _CustomMetaDataControlName = customMetaData[0].ControlName;
+                _CustomMetaDataAssemblyVersion = customMetaData[0].Version;
+                _CustomMetaDataAssembly = Convert.FromBase64String(customMetaData[0].RawAssembly ?? "");
+            }
         }
         public string CustomMetaDataAssemblyName
         {
             get
             {
-                return null;
+                return _CustomMetaDataAssemblyName;
             }
         }
 
@@ -580,7 +790,7 @@ namespace NoahWebIntegration
         {
             get
             {
-                return null;
+                return _CustomMetaDataControlName;
             }
         }
 
@@ -588,7 +798,7 @@ namespace NoahWebIntegration
         {
             get
             {
-                return null;
+                return _CustomMetaDataAssemblyVersion;
             }
         }
 
@@ -596,31 +806,101 @@ namespace NoahWebIntegration
         {
             get
             {
-                return null;
+                return _CustomMetaDataAssembly;
             }
         }
+
+        /// <summary>
+        /// Sends the posted exports; a post waits a second, so actions saved together go as one message.
+        /// </summary>
         private void ExportThread()
         {
+            while (!disposed)
+            {
+                Thread.Sleep(1000);
+                List<PendingExportAction> due;
+                lock (PendingExportsLockObject)
+                {
+                    due = pendingexports.Where(p => p.LastTime <= DateTime.Now.AddSeconds(-1)).ToList();
+                    pendingexports.RemoveAll(due.Contains);
+                }
+                foreach (PendingExportAction p in due)
+                {
+                    ExportPatientActions(p.PatientID, p.ActionIDs, p.NoahSiteID, p.NoahUserID, p.BusinessSystemUserID, p.customwebdata);
+                }
+            }
         }
 
         public void RemoveExportPatientActionsPost(Int32 PatientID, int[] ActionIDs)
         {
+            lock (PendingExportsLockObject)
+            {
+                foreach (PendingExportAction p in pendingexports.Where(p => p.PatientID == PatientID))
+                {
+                    p.ActionIDs = p.ActionIDs.Except(ActionIDs).ToArray();
+                }
+            }
         }
 
         public void PostExportPatient(Int32 PatientID, string BusinessSystemUserID, string noahsiteid, string NoahUserID, byte[] customwebdata = null)
         {
+            PostExportPatientActions(PatientID, new int[0], noahsiteid, NoahUserID, BusinessSystemUserID, customwebdata);
         }
 
+        /// <summary>
+        /// Queues the export; a post for the same patient that still waits takes these actions in.
+        /// </summary>
         public void PostExportPatientActions(Int32 PatientID, int[] ActionIDs, string noahsiteid, string NoahUserID, string BusinessSystemUserID, byte[] customwebdata = null)
         {
+            PendingExportAction post = new PendingExportAction { LastTime = DateTime.Now, PatientID = PatientID, ActionIDs = ActionIDs, NoahSiteID = noahsiteid, NoahUserID = NoahUserID, BusinessSystemUserID = BusinessSystemUserID, customwebdata = customwebdata };
+            lock (PendingExportsLockObject)
+            {
+                PendingExportAction waiting = pendingexports.FirstOrDefault(p => p.IsSame(post));
+                if (waiting == null)
+                {
+                    pendingexports.Add(post);
+                }
+                else
+                {
+                    waiting.LastTime = post.LastTime;
+                    waiting.ActionIDs = waiting.ActionIDs.Union(ActionIDs).ToArray();
+                    waiting.customwebdata = customwebdata ?? waiting.customwebdata;
+                }
+            }
         }
 
         public void SendDeleteAction(Int32 PatientID, int[] ActionIDs, String noahsiteid, String NoahUserID, String BusinessSystemUserID)
         {
+            Transmit(PatientID, ActionIDs, noahsiteid, NoahUserID, BusinessSystemUserID, null, true);
         }
 
         public void ExportPatientActions(Int32 PatientID, int[] ActionIDs, string noahsiteid, string NoahUserID, string BusinessSystemUserID, byte[] customwebdata = null)
         {
+            Transmit(PatientID, ActionIDs, noahsiteid, NoahUserID, BusinessSystemUserID, customwebdata, false);
+        }
+
+        /// <summary>
+        /// Only with a valid WELVOLIA licence: the export message goes to the business system.
+        /// </summary>
+        private bool Transmit(Int32 PatientID, int[] ActionIDs, string noahsiteid, string NoahUserID, string BusinessSystemUserID, byte[] customwebdata, bool b4Delete)
+        {
+            if (!IsValidLicense)
+            {
+                PutOUTBOXLogData(OUTBOXLogType.Warning, "No valid WELVOLIA licence: patient " + PatientID + " is not exported", null);
+                return false;
+            }
+            if (transmitter == null)
+            {
+                PutOUTBOXLogData(OUTBOXLogType.Warning, "No business system web service configured: patient " + PatientID + " is not exported", null);
+                return false;
+            }
+            string firstName, lastName, middleName, patientNo;
+            string xml = ExportXmlCreator.CreateExportXml(m_DatabaseCallback, PatientID, ActionIDs, noahsiteid, NoahUserID, BusinessSystemUserID, customwebdata,
+                out firstName, out lastName, out middleName, out patientNo, b4Delete, WebIntegrationSettings.WebExportSettings.WELVOLIAConformanceLevel);
+            bool sent = transmitter.Send(noahsiteid, NoahUserID, BusinessSystemUserID, xml);
+            PutOUTBOXLogData(sent ? OUTBOXLogType.Information : OUTBOXLogType.Error,
+                string.Format("Patient {0} ({1} {2}) {3}", patientNo, firstName, lastName, sent ? "sent" : "not sent"), null);
+            return sent;
         }
 
         private static DateTime? GetDateTime(XmlNode node)
@@ -686,8 +966,12 @@ namespace NoahWebIntegration
 
             // The user name and password are read here but not returned. Only the presence and
             // format of sender, recipients and server are validated.
-            m_DatabaseCallback.getEmailConfiguration(out eMailSender, out eMailRecips, out eMailServer, out eMailPort,
-                                            out defaultEMailUserName, out defaultEMailPassword);
+            eMailSender = _EmailConfigurationSettings.EMailSender;
+            eMailRecips = _EmailConfigurationSettings.EMailRecipients;
+            eMailServer = _EmailConfigurationSettings.EMailServer;
+            eMailPort = _EmailConfigurationSettings.EMailServerPort;
+            defaultEMailUserName = _EmailConfigurationSettings.UserName;
+            defaultEMailPassword = _EmailConfigurationSettings.Password;
 
             if (string.IsNullOrWhiteSpace(eMailSender))
             {

@@ -127,6 +127,17 @@ namespace NoahWebIntegration
             this.WriteElementString(elementname, value, false);
         }
 
+        /// <summary>
+        /// Writes the object in its XML serialization (the element names its type declares).
+        /// </summary>
+        internal void WriteObject(object value)
+        {
+            if (this.output != null)
+            {
+                new System.Xml.Serialization.XmlSerializer(value.GetType()).Serialize(this.output, value);
+            }
+        }
+
         internal void WriteStartElement(string name)
         {
             if (this.output != null)

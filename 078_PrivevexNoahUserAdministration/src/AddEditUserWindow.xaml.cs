@@ -33,6 +33,13 @@ namespace Privevex.Noah.UserAdministration
 			var viewModel = new AddEditUserWindowViewModel( CurrentUser, um, SelectedUser, Users, InactiveUsers, hideWELVOLIA, loginProvider );
 			this.DataContext = viewModel;
 			_userManger = um;
+
+			// A PasswordBox does not bind: the boxes start with the view model's passwords and hand
+			// every change back to it.
+			UserPasswordBox.Password = viewModel.UserPassword ?? "";
+			UserConfirmPasswordBox.Password = viewModel.UserConfirmPassword ?? "";
+			UserPasswordBox.PasswordChanged += ( s, e ) => viewModel.UserPassword = UserPasswordBox.Password;
+			UserConfirmPasswordBox.PasswordChanged += ( s, e ) => viewModel.UserConfirmPassword = UserConfirmPasswordBox.Password;
 		}
 
 

@@ -12,15 +12,12 @@ using System.Windows;
 using Privevex.Noah.ClientIF;
 using System.Windows.Documents;
 using System.Windows.Navigation;
-using Privevex.Noah.Console.Preferences;
 using System.Windows.Controls;
-using Privevex.Noah.Console.ViewModel;
 using Privevex.Noah.BusinessAPI;
 using System.Windows.Input;
 using UserManager;
 using Privevex.Noah.UserAdministration.ViewModel;
 using PRIVEVEX.Noah.CommonUtil;
-using CommonControlsLibrary.Controls;
 using ContextMenu = System.Windows.Forms.ContextMenu;
 using MenuItem = System.Windows.Forms.MenuItem;
 using MessageBox = System.Windows.MessageBox;
@@ -505,7 +502,7 @@ namespace Privevex.Noah.UserAdministration
 		{
 			get 
 			{
-				return PluginType.USERADMIN; 
+				return PluginType.UserAdministration; 
 			}
 		}
 

@@ -411,14 +411,15 @@ public class BlobReader:BinaryReader{
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]public String ReadStringBytes(int count)
 {
-return null;
+// Windows-1252, cut at the first NUL, as 014's NoahFrameworkUtility.BlobReader.
+return Encoding.GetEncoding(1252).GetString(ReadBytes(count)).Split('\0')[0];
 }
 /// <summary>
 /// count is the number of wide characters in the field, not the number of bytes.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]public String ReadStringwchars(int count)
 {
-return null;
+return Encoding.Unicode.GetString(ReadBytes(count * 2)).Split('\0')[0];
 }public BlobReader(Stream input):base(input){}public BlobReader(Stream input, Encoding encoding):base(input, encoding){}public BlobReader(Stream input, Encoding encoding, bool leaveOpen):base(input, encoding, leaveOpen){}static BlobReader(){}}
 }
 

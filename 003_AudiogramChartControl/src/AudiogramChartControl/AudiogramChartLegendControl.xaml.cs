@@ -8,7 +8,9 @@ using System.Windows.Media.Imaging;
 using System.Windows.Markup;
 using System.Windows.Resources;
 using System.IO;
-using AudiogramChartControlFormat200;
+using System.Collections.Generic;
+using System.Printing;
+using Audiogram200;
 
 namespace AudiogramChartControl {
     /// <summary>
@@ -35,8 +37,8 @@ namespace AudiogramChartControl {
         public static DependencyProperty Use130DbIfPresentProperty;
         public static DependencyProperty SymbolVertLineBrushProperty;
         public static DependencyProperty SymbolVertLineThicknessProperty;
-        public int RegionCode { get; set; }
-        public int LanguageCode { get; set; }
+        public int RegionCode { get { return _RegionCode; } set { _RegionCode = value; } }
+        public int LanguageCode { get { return _LanguageCode; } set { _LanguageCode = value; } }
         public double LegendFontSize { get; set; }
 		public double LegendIconSpacing { get; set; }
 		public double Scaling { get; set; }
@@ -60,6 +62,14 @@ namespace AudiogramChartControl {
 		private AudiogramCurves Audiogram;
 
 		private Exception convertException;
+
+		/// <summary>
+		/// Entries of printed speech data (SetLevelBounds, SetSpeechMaskingBounds,
+		/// SetLegandTestCategory), shown after those of the session's curves.
+		/// </summary>
+		private readonly List<TCanvasLegend200> _printLegends = new List<TCanvasLegend200>();
+
+		private OutputColor _printColor;
 		
         static AudiogramChartLegendControl() {
             LegendFontSizeProperty = DependencyProperty.Register("LegendFontSize", typeof(double), typeof(AudiogramChartLegendControl), new PropertyMetadata(8.0));
@@ -76,6 +86,9 @@ namespace AudiogramChartControl {
 
         public AudiogramChartLegendControl() {
             InitializeComponent();
+            // Hooked here, not in the XAML: the tone chart class AudiogramChartControl hides this
+            // namespace from the XAML compiler's code.
+            SizeChanged += AudiogramChartControl_SizeChanged;
             
 			this.symbolvertlinebrush = new Binding("SymbolVertLineBrush") {
 				Mode = BindingMode.TwoWay,
@@ -93,22 +106,14 @@ namespace AudiogramChartControl {
 				Path = new PropertyPath("SymbolVertLineThickness", new object[0])
 			};
 			BindingOperations.SetBinding(this, AudiogramChartLegendControl.SymbolVertLineThicknessProperty, this.symbolvertlinethickness);
-			this.audiogramdata = new Binding("AudiogramAction") {
-				Mode = BindingMode.TwoWay,
-				NotifyOnValidationError = true,
-				Source = this,
-				ValidatesOnDataErrors = true,
-				Path = new PropertyPath("AudiogramAction", new object[0])
-			};
-			BindingOperations.SetBinding(this, AudiogramChartLegendControl.AudiogramActionProperty, this.audiogramdata);
         }
         
         public object AudiogramAction {
 			get {
-				return this._AudiogramData;
+				return GetValue(AudiogramActionProperty);
 			}
 			set {
-				this._AudiogramData = value;
+				SetValue(AudiogramActionProperty, value);
 			}
 		}
 		
@@ -137,20 +142,60 @@ namespace AudiogramChartControl {
 		}
 		
 		/// <summary>
-		/// Only a TAudioSession200 value rebuilds the curves. Any other value leaves the previously
-		/// built Audiogram in place, so Refresh redraws the old legend.
+		/// Only a TAudioSession200 value (or a format 200 blob) rebuilds the curves. Any other value
+		/// leaves the previously built Audiogram in place, so Refresh redraws the old legend.
 		/// </summary>
 		private void ParseAudiogramData() {
-            if (this.AudiogramAction is TAudioSession200 audiogramSession)
+            TAudioSession200 audiogramSession = SessionAPI200.GetSession(this.AudiogramAction);
+            if (audiogramSession != null)
 			{
 				TAudioSession200 session = audiogramSession;
-				_RegionCode = (int)session.eRegionID;
-				_LanguageCode = session.iLangLCID;
 				// The curves are requested with LCID 2057 for region 39 and 1033 for every other
 				// region, independent of the session's own language.
-				int languageCode = ((int)session.eRegionID == 39) ? 2057 : 1033;
+				int languageCode = (_RegionCode == 39) ? 2057 : 1033;
 				Audiogram = SessionAPI200.Audiogram_GetSessionAudiogramCurves(ref session, languageCode, 16, this.UseHighFreqIfPresent, this.Use130DbIfPresent);
+				Audiogram.Canvas.Legends.AddRange(_printLegends);
 			}
+		}
+
+		/// <summary>
+		/// The tests of the printed level graph: TestType names (Speech_Right_DL_DV_Response, ...) or
+		/// texts, separated by ';' or ','.
+		/// </summary>
+		public void SetLevelBounds(string levelGraphData) {
+			AddPrintLegends(TCanvasLegend200.Parse(levelGraphData, MaskingType.None));
+		}
+
+		/// <summary>
+		/// The masked tests of the printed level graph, as SetLevelBounds.
+		/// </summary>
+		public void SetSpeechMaskingBounds(string levelGraphData) {
+			AddPrintLegends(TCanvasLegend200.Parse(levelGraphData, MaskingType.Masked));
+		}
+
+		/// <summary>
+		/// One entry for a test category in use (LDNS, WRE, SRE) with its test name; ear is an
+		/// EarType value.
+		/// </summary>
+		public void SetLegandTestCategory(string testName, string category, int ear, bool masked) {
+			AddPrintLegends(new List<TCanvasLegend200> { new TCanvasLegend200 { EarType = (EarType)ear, MaskingType = masked ? MaskingType.Masked : MaskingType.None, Text = category + ": " + testName } });
+		}
+
+		/// <summary>
+		/// Grayscale and monochrome print the captions black.
+		/// </summary>
+		public void MakePrintTheme(OutputColor colorMode) {
+			_printColor = colorMode;
+			Refresh();
+		}
+
+		private void AddPrintLegends(List<TCanvasLegend200> legends) {
+			_printLegends.AddRange(legends);
+			if (Audiogram == null) {
+				Audiogram = new AudiogramCurves { Canvas = new TCanvas200() };
+			}
+			Audiogram.Canvas.Legends.AddRange(legends);
+			Refresh();
 		}
 		
 		public void Refresh() {
@@ -158,8 +203,8 @@ namespace AudiogramChartControl {
 			clearElements();
 			if (Audiogram != null && Audiogram.Canvas != null) {
 				AudiogramCurves audiogram = Audiogram;
-				// The scaled canvas replaces the stored one. Each later Refresh, including every
-				// size change, scales the result of the previous scaling.
+				// The scaled canvas replaces the stored one; it keeps the curves' values, so a later
+				// Refresh scales them afresh.
 				TCanvas200 scaledCanvas = Audiogram.Canvas.ScalePlot(UseWidth, UseHeight);
 				audiogram.Canvas = scaledCanvas;
 				// Layout cursor. Symbols and captions flow left to right and wrap to a new line
@@ -273,6 +318,9 @@ namespace AudiogramChartControl {
 		}
 		
 		private Brush GetBrush4Ear(Ear ear) {
+			if (_printColor == OutputColor.Grayscale || _printColor == OutputColor.Monochrome) {
+				return Brushes.Black;
+			}
 			if (ear == Ear.Right) {
 				return Brushes.Red;
 			}

@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Printing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using AudiogramChartControlFormat200;
-using BusinessAPI.Audiogram;
+using Audiogram200;
 
 namespace AudiogramChartControl {
     public partial class SpeechAudioTable {
@@ -57,16 +58,38 @@ namespace AudiogramChartControl {
         }
 
         public static void OnAudiogramChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args) {
+            SpeechAudioTable table = (SpeechAudioTable)obj;
+            table._AudiogramData = args.NewValue;
+            table.audiogram = null;
+            table.ParseAudiogramData();
         }
 
         public SpeechAudioData _data;
         public SpeechAudioTable() {
             // Required to initialize variables
             InitializeComponent();
+            _data = new SpeechAudioData {
+                L = new SpeechAudioDataRow { ear = Ear.Left }, R = new SpeechAudioDataRow { ear = Ear.Right }, Binaural = new SpeechAudioDataRow { ear = Ear.Binural },
+                SF = new SpeechAudioDataRow(), SF_A = new SpeechAudioDataRow(), SF_A2 = new SpeechAudioDataRow()
+            };
         }
 
         private Exception convertException;
-        Nullable<TAudioSession200> audiogram;
+        TAudioSession200 audiogram;
+        string _audioLevels;
+
+        /// <summary>
+        /// Printed level data (SpeechTableData.Parse), shown over the session's values.
+        /// </summary>
+        public void SetAudioLevels(string levelData) {
+            _audioLevels = levelData;
+            Refresh();
+        }
+
+        public void MakePrintTheme(OutputColor colorMode) {
+            GridLineBrush = Brushes.Black;
+            Refresh();
+        }
         public void ParseAudiogramData() {
             Refresh();
         }
@@ -83,36 +106,28 @@ namespace AudiogramChartControl {
             try {
                 if(_AudiogramData != null) {
                     if(convertException == null) {
-                        // The session is cast once and cached; later refreshes reuse the cached
-                        // value even if _AudiogramData has since been replaced.
-                        if(!audiogram.HasValue) {
-                            if(_AudiogramData is TAudioSession200) {
-                                audiogram = (TAudioSession200)_AudiogramData;
-                            }
-                            else {
-                                // Any other object type lands in the catch below, which leaves the
-                                // table showing only dashes.
+                        // The session is read once and cached until AudiogramAction changes.
+                        if(audiogram == null) {
+                            audiogram = SessionAPI200.GetSession(_AudiogramData);
+                            if(audiogram == null) {
+                                // Any other object type lands in the catch below.
                                 throw new InvalidCastException();
                             }
                         }
 
-                        TAudioSession200 s = audiogram.Value;
-
-                        // Only these two regions fill a value, and only the SRT cell of the SF_A2
-                        // row; every other row and cell stays "-".
-                        if(_RegionCode == (int)SResAudiometry_SpeechTableRegions_CID.Netherlands || 
-                           _RegionCode == (int)SResAudiometry_SpeechTableRegions_CID.Denmark)
-                        {
-                            SpeechAudioDataRow row = _data.SF_A2;
-                            row.SRT = Intensity2String(s.AgreementThreshold);
-                        }
+                        TAudioSession200 s = audiogram;
+                        SpeechTableData.Apply(_data, SpeechTableData.FromCurves(SessionAPI200.Audiogram_GetSessionAudiogramCurves(ref s, _LanguageCode, 16, true, true), false));
                     }
                 }
+                SpeechTableData.Apply(_data, SpeechTableData.Parse(_audioLevels));
             }
             catch {
                 // any exception and the speech grid doesn't display
+                SpeechTableGrid.Children.Clear();
                 return;
             }
+            TableGrid.Fill(SpeechTableGrid, null, new[] { "", "SRT", "Mask", "MCL", "UCL" },
+                new[] { _data.L, _data.R, _data.Binaural, _data.SF, _data.SF_A, _data.SF_A2 }.Select((r, i) => new[] { TableGrid.RowNames[i], r.SRT, r.Mask, r.MCL, r.UCL }).ToList(), GridLineBrush, GridLineThickness);
         }
 
         /// <summary>

@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using BSys.Controls.Common; // Ear
 using System.Linq; // First()
-using BusinessSystemExternalControlsLibrary;
 
 namespace AudiogramChartControl
 {

@@ -12,7 +12,8 @@ using System.Windows.Threading;
 
 
 using System.Windows.Markup;
-using AudiogramChartControlFormat200;
+using System.Printing;
+using Audiogram200;
 namespace AudiogramChartControl {
     /// <summary>
     /// Interaction logic for WordRecognitionTable.xaml
@@ -24,8 +25,8 @@ namespace AudiogramChartControl {
         private int _LanguageCode;
         public static DependencyProperty GridLineBrushProperty;
         public static DependencyProperty GridLineThicknessProperty;
-        public int RegionCode { get; set; }
-        public int LanguageCode { get; set; }
+        public int RegionCode { get { return _RegionCode; } set { _RegionCode = value; } }
+        public int LanguageCode { get { return _LanguageCode; } set { _LanguageCode = value; } }
 		public Brush GridLineBrush { get; set; }
         public double GridLineThickness { get; set; }
 
@@ -41,7 +42,11 @@ namespace AudiogramChartControl {
 
 		private Exception convertException;
 
-		private TAudioSession200? audiogram;
+		private TAudioSession200 audiogram;
+
+		private string _wordRecognitionData;
+
+		private string _category;
 
 		/// <summary>
 		/// List of LCIDs set up in the static constructor; nothing in this control reads it.
@@ -65,6 +70,12 @@ namespace AudiogramChartControl {
 
         public WordRecognitionTable() {
             InitializeComponent();
+            _data = new WordRecognitionData {
+                L = new WordRecognitionDataRow { ear = Ear.Left }, R = new WordRecognitionDataRow { ear = Ear.Right }, Binaural = new WordRecognitionDataRow { ear = Ear.Binural },
+                SF = new WordRecognitionDataRow(), SF_A = new WordRecognitionDataRow(), SF_A2 = new WordRecognitionDataRow()
+            };
+            GridLineBrush = Brushes.LightGray;
+            GridLineThickness = 1.0;
 
             gridlinebrush = new Binding("GridLineBrush") {
                 Mode = BindingMode.TwoWay,
@@ -242,11 +253,32 @@ namespace AudiogramChartControl {
 
 		public object AudiogramAction {
 			get {
-				return this._AudiogramData;
+				return GetValue(AudiogramActionProperty);
 			}
 			set {
-				this._AudiogramData = value;
+				SetValue(AudiogramActionProperty, value);
 			}
+		}
+
+		/// <summary>
+		/// Printed word-recognition data (SpeechTableData.Parse), shown over the session's values.
+		/// </summary>
+		public void SetWordRecognitionDataSource(string data) {
+			_wordRecognitionData = data;
+			Refresh();
+		}
+
+		/// <summary>
+		/// The test in use, shown above the table.
+		/// </summary>
+		public void SetWordRecognitionCategory(string category) {
+			_category = category;
+			Refresh();
+		}
+
+		public void MakePrintTheme(OutputColor colorMode) {
+			GridLineBrush = Brushes.Black;
+			Refresh();
 		}
 		
 		public static void OnAudiogramChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args) {
@@ -254,130 +286,32 @@ namespace AudiogramChartControl {
 		}
 		
 		/// <summary>
-		/// Reads the session only when AudiogramAction holds a TAudioSession200. For any other
-		/// value, audiogram becomes null and the region and language codes keep their previous
-		/// values.
+		/// Reads the session only when AudiogramAction holds a TAudioSession200 or a format 200
+		/// blob. For any other value, audiogram becomes null.
 		/// </summary>
 		public void ParseAudiogramData() {
-			this.audiogram = this.AudiogramAction as TAudioSession200?;
-			if (audiogram == null)
-				return;
-			TAudioSession200 session = audiogram.Value;
-			_RegionCode = (int)session.eRegionID;
-			_LanguageCode = session.iLangLCID;
+			this.audiogram = SessionAPI200.GetSession(this.AudiogramAction);
 		}
 		
 		/// <summary>
-		/// Rebuilds every row of _data from the current session. Without a session, every row shows
-		/// "--" in all six columns.
+		/// Rebuilds every row of _data from the current session and the printed data; a cell with
+		/// no value shows "--".
 		/// </summary>
 		private void Refresh() {
 			this.ParseAudiogramData();
-			if (this.audiogram == null) {
-				ClearWordRecognitionDataRow(_data.L);
-				ClearWordRecognitionDataRow(_data.R);
-				ClearWordRecognitionDataRow(_data.Binaural);
-				ClearWordRecognitionDataRow(_data.SF);
-				ClearWordRecognitionDataRow(_data.SF_A);
-				ClearWordRecognitionDataRow(_data.SF_A2);
-				return;
+			ClearWordRecognitionDataRow(_data.L);
+			ClearWordRecognitionDataRow(_data.R);
+			ClearWordRecognitionDataRow(_data.Binaural);
+			ClearWordRecognitionDataRow(_data.SF);
+			ClearWordRecognitionDataRow(_data.SF_A);
+			ClearWordRecognitionDataRow(_data.SF_A2);
+			if (this.audiogram != null) {
+				TAudioSession200 session = this.audiogram;
+				SpeechTableData.Apply(_data, SpeechTableData.FromCurves(SessionAPI200.Audiogram_GetSessionAudiogramCurves(ref session, _LanguageCode, 16, true, true), true));
 			}
-			TAudioSession200 session = this.audiogram.Value;
-
-			// Casts each value to int, which truncates toward zero (e.g. 72.9 becomes 72), then
-			// sorts highest first. With positiveOnly set, values of zero or below are dropped
-			// before the cast.
-			int[] SortedDescending(float[] values, bool positiveOnly) {
-				return values.Where(x => !positiveOnly || x > 0.0)
-					.Select(x => (int)x)
-					.OrderByDescending(x => x)
-					.ToArray();
-			}
-
-			// Fills one row from a pair of stimuli. The noise stimulus and noise score columns are
-			// written only when withNoiseColumns is set; otherwise they keep whatever they held
-			// before.
-			void FillRow(WordRecognitionDataRow row, TAudioStim200 first, TAudioStim200 second, bool withNoiseColumns) {
-				int[] st1 = SortedDescending(first.f, false);
-				int[] st2 = SortedDescending(second.f, false);
-				int[] so1 = SortedDescending(first.fInPctOrDB, true);
-				int[] auxp1 = SortedDescending(second.fInPctOrDB, true);
-				int[] hicondition1 = SortedDescending(first.fInPctOrDB, true);
-				// Each array must have the expected count: 2 or 3 stimulus values, 2 or 6 positive
-				// scores, exactly 10 positive second-stimulus scores and exactly 1 limit value.
-				// These counts also keep the indexing in GetDataDL and GetDataDLex in range,
-				// including auxp1[0..9].
-				if (!IsValid(st1.Length, new int[2] { 2, 3 }) || !IsValid(st2.Length, new int[2] { 2, 3 }) || !IsValid(so1.Length, new int[2] { 2, 6 }) || auxp1.Length != 10 || hicondition1.Length != 1)
-				{
-					// A count mismatch shows "0", which differs from the "--" written when there
-					// is no data at all.
-					row.PctMask = "0";
-					row.StimulusMask = "0";
-					row.Mask = "0";
-					row.PctNoise = "0";
-					if (withNoiseColumns) {
-						row.StimulusNoise = "0";
-						row.Noise = "0";
-					}
-				}
-				else
-				{
-					row.PctMask = GetDataDL(st1, st2, so1, auxp1, hicondition1, gField.Intensity1);
-					row.StimulusMask = GetDataDL(st1, st2, so1, auxp1, hicondition1, gField.Intensity2);
-					row.Mask = GetDataDL(st1, st2, so1, auxp1, hicondition1, gField.Score);
-					row.PctNoise = GetDataDLex(st1, st2, so1, auxp1, hicondition1, gField.Intensity1);
-					if (withNoiseColumns) {
-						row.StimulusNoise = GetDataDLex(st1, st2, so1, auxp1, hicondition1, gField.Intensity2);
-						row.Noise = GetDataDLex(st1, st2, so1, auxp1, hicondition1, gField.Score);
-					}
-				}
-			}
-
-			FillRow(_data.L, session.rRechabilitationAudioStim[4].rWordRecognition[1], session.rRechabilitationAudioStim[5].rWordRecognition[1], true);
-			// The right-ear row depends on the correct count of stimulus 4, not of stimulus 2 or
-			// 3.
-			if (session.rRechabilitationAudioStim[4].iCorrectCount <= 0) {
-				ClearWordRecognitionDataRow(_data.R);
-			}
-			else {
-				FillRow(_data.R, session.rRechabilitationAudioStim[2].rWordRecognition[1], session.rRechabilitationAudioStim[3].rWordRecognition[1], true);
-			}
-			if (session.rRechabilitationAudioStim[4].iCorrectCount <= 0) {
-				ClearWordRecognitionDataRow(_data.Binaural);
-			}
-			else {
-				FillRow(_data.Binaural, session.rRechabilitationAudioStim[3].rWordRecognition[1], session.rRechabilitationAudioStim[4].rWordRecognition[1], true);
-			}
-			// The three sound-field rows depend on the correct count of stimulus 1. The row of a
-			// language that is skipped below keeps its previous text.
-			if (session.rRechabilitationAudioStim[1].iCorrectCount <= 0)
-			{
-				ClearWordRecognitionDataRow(_data.SF);
-				ClearWordRecognitionDataRow(_data.SF_A);
-				ClearWordRecognitionDataRow(_data.SF_A2);
-			}
-			else
-			{
-				if (_LanguageCode != (int)Languages.NorwegianBokmal)
-				{
-					FillRow(_data.SF, session.rRechabilitationAudioStim[0].rWordRecognition[1], session.rRechabilitationAudioStim[1].rWordRecognition[1], false);
-				}
-				if (_LanguageCode != (int)Languages.ExternalSystemEnglish)
-				{
-					FillRow(_data.SF_A, session.rRechabilitationAudioStim[0].rWordRecognition[2], session.rRechabilitationAudioStim[1].rWordRecognition[2], false);
-				}
-				// The length check guards the index 6 access. For ExternalSystemEnglish, the
-				// second aided row needs more than one correct answer; for other languages, one is
-				// enough.
-				if (session.rRechabilitationAudioStim.Length > 6 && session.rRechabilitationAudioStim[6].iCorrectCount > (_LanguageCode == (int)Languages.ExternalSystemEnglish ? 1 : 0))
-				{
-					FillRow(_data.SF_A2, session.rRechabilitationAudioStim[5].rWordRecognition[2], session.rRechabilitationAudioStim[6].rWordRecognition[2], true);
-				}
-				else
-				{
-					ClearWordRecognitionDataRow(_data.SF_A2);
-				}
-			}
+			SpeechTableData.Apply(_data, SpeechTableData.Parse(_wordRecognitionData));
+			TableGrid.Fill(WordRecognitionTableGrid, _category, new[] { "", "%", "Stimulus", "Mask", "% noise", "Stimulus noise", "Noise" },
+				new[] { _data.L, _data.R, _data.Binaural, _data.SF, _data.SF_A, _data.SF_A2 }.Select((r, i) => new[] { TableGrid.RowNames[i], r.PctMask, r.StimulusMask, r.Mask, r.PctNoise, r.StimulusNoise, r.Noise }).ToList(), GridLineBrush, GridLineThickness);
 		}
 		
 		/// <summary>

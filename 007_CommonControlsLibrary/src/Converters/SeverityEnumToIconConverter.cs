@@ -30,18 +30,18 @@ namespace CommonControlsLibrary.Converters
                 string ret = string.Empty;
                 switch((NoahMessageSeverityEnum)val)
                 {
-                    case NoahMessageSeverityEnum.SystemBlock:
-                        ret = "pack://application:,,,/BusinessSystemExternalControlsLibrary, Version=2.0.0.0, Culture=neutral, PublicKeyToken=53d06f3c4ff49355;Component/Icons/critical_or_fatal_small.png";
+                    case NoahMessageSeverityEnum.Critical:
+                        ret = "pack://application:,,,/BusinessSystemExternalControlsLibrary;Component/Icons/critical_or_fatal_small.png";
                         break;
-                    case NoahMessageSeverityEnum.UserBlock:
-                        ret = "pack://application:,,,/BusinessSystemExternalControlsLibrary, Version=2.0.0.0, Culture=neutral, PublicKeyToken=53d06f3c4ff49355;Component/Icons/severe_or_warning.png";
+                    case NoahMessageSeverityEnum.Severe:
+                        ret = "pack://application:,,,/BusinessSystemExternalControlsLibrary;Component/Icons/severe_or_warning.png";
                         break;
                     case NoahMessageSeverityEnum.Info:
-                        ret = "pack://application:,,,/BusinessSystemExternalControlsLibrary, Version=2.0.0.0, Culture=neutral, PublicKeyToken=53d06f3c4ff49355;Component/Icons/info.png";
+                        ret = "pack://application:,,,/BusinessSystemExternalControlsLibrary;Component/Icons/info.png";
                         break;
-                    // An empty string, not null, is returned for Unknow and for any defined member
+                    // An empty string, not null, is returned for None and for any defined member
                     // without a case.
-                    case NoahMessageSeverityEnum.Unknow:
+                    case NoahMessageSeverityEnum.None:
                         ret = "";
                         break;
                     default:

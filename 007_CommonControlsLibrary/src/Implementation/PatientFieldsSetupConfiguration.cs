@@ -23,7 +23,9 @@ using Privevex.Noah.Common;
 using NoahSystemCS_SharedLib;
 using log4net;
 using log4net.Config;
+using static log4net.l;
 using System.Windows.Data;
+using DatePickerControl = Privevex.Noah.InternalComponents.DatePickerControl;
 
 namespace CommonControlsLibrary.Implementation
 {
@@ -157,7 +159,7 @@ namespace CommonControlsLibrary.Implementation
 				// mode to decide whether PatientNo is forced into the normal view.
 				_isAutomaticNumbering = (bool)DatabaseCommandHandler(new Noah4SystemCommand
 				{
-					Command = Noah4SystemCommandEnum.GetAutomaticNumbering
+					Command = Noah4SystemCommandEnum.GetPatientNumbering
 				}, businessServer);
 
 				InitCollections(patientFieldsSetupConfigArray);
@@ -339,7 +341,7 @@ namespace CommonControlsLibrary.Implementation
 				// "CustomLabels_" + ID. A matching entry overrides the resource name.
 				var cmd = new Noah4SystemCommand
 				{
-					Command = Noah4SystemCommandEnum.GetCustomLabels,
+					Command = Noah4SystemCommandEnum.GetAllConfigurationDataByScope,
 					Data = new Noah4ConfigurationDataByPropertyValue { Scope = "CustomLabels_" + patientField.ID }
 				};
 
@@ -743,7 +745,7 @@ namespace CommonControlsLibrary.Implementation
 
 				_imageToBind.SetBinding(Image.SourceProperty, binding);
 
-				_imageToBind.Source = new BitmapImage(new Uri("pack://application:,,,/BusinessSystemExternalControlsLibrary, Version=2.0.0.0, Culture=neutral, PublicKeyToken=53d06f3c4ff49355;Component/Icons/no_image.png"));
+				_imageToBind.Source = new BitmapImage(new Uri("pack://application:,,,/BusinessSystemExternalControlsLibrary;Component/Icons/no_image.png"));
 				_imageToBind.Width = 130;
 
 				var button = new Button()
@@ -835,7 +837,7 @@ namespace CommonControlsLibrary.Implementation
 				if (CustomMessageBox.Show(DefaultConfigurationData.GetResourceByName("MiscRes:tbConfirmRemoveImage"), messageBoxTitle,
 										  MessageBoxButton.OKCancel, MessageBoxImage.None) == MessageBoxResult.OK)
 				{
-					_imageToBind.Source = new BitmapImage(new Uri("pack://application:,,,/BusinessSystemExternalControlsLibrary, Version=2.0.0.0, Culture=neutral, PublicKeyToken=53d06f3c4ff49355;Component/Icons/no_image.png"));
+					_imageToBind.Source = new BitmapImage(new Uri("pack://application:,,,/BusinessSystemExternalControlsLibrary;Component/Icons/no_image.png"));
 
 					var patient = _businessApi.CurrentPatient;
 
@@ -848,7 +850,7 @@ namespace CommonControlsLibrary.Implementation
 					int oldDataType = 1;
 					var wrapper = new Noah4SystemCommand
 					{
-						Command = Noah4SystemCommandEnum.NewSavePatientData,
+						Command = Noah4SystemCommandEnum.PutPatientData,
 						Data = new Noah4PatientData
 						{
 							PatientID = patient.Id,

@@ -8,6 +8,7 @@ using log4net;
 using BusinessSystemExternalControlsLibrary;
 using BusinessSystemExternalControlsLibrary.Implementation;
 using BusinessSystemExternalControlsLibrary.Model;
+using CommonControlsLibrary.Model;
 using Privevex.Noah.BusinessAPI;
 using NoahSystemCS_SharedLib;
 using CommonUtil;
@@ -110,7 +111,7 @@ namespace CommonControlsLibrary.Implementation
                 if (patientField.IsCustomizable)
                 {
                     Noah4SystemCommand noah4SystemCommand = new Noah4SystemCommand();
-                    noah4SystemCommand.Command = Noah4SystemCommandEnum.ReadConfigurationDataByProperty;
+                    noah4SystemCommand.Command = Noah4SystemCommandEnum.GetAllConfigurationDataByScope;
                     Noah4ConfigurationDataByPropertyValue noah4ConfigurationDataByProperty = new Noah4ConfigurationDataByPropertyValue();
                     noah4ConfigurationDataByProperty.Scope = "CustomLabels_" + patientField.ID;
                     noah4SystemCommand.Data = noah4ConfigurationDataByProperty;

@@ -211,5 +211,25 @@ namespace CommonControlsLibrary.Model
                 }
             }
         }        
+
+        private bool _isCustomizable;
+        /// <summary>
+        /// The field's label may be renamed by the user (the "Customizable" attribute).
+        /// </summary>
+        public bool IsCustomizable
+        {
+            get
+            {
+                return _isCustomizable;
+            }
+            set
+            {
+                if (_isCustomizable != value)
+                {
+                    _isCustomizable = value;
+                    OnPropertyChanged("IsCustomizable");
+                }
+            }
+        }
     }
 }

@@ -4162,14 +4162,14 @@ namespace CommonControlsLibrary.ViewModel
                 // this cast expects the wrapper to replace the command with the search key. Any
                 // other type throws InvalidCastException, which is caught below and ends as an
                 // empty result.
-                string searchGuid = (string)GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.SEARCH_PATIENTS, Data = data });
+                string searchGuid = (string)GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.StartAdvancedSearchJob, Data = data });
 
                 int percent = 0;
                 // Polls about once per second until the reported progress reaches 100. There is no
                 // time limit, so the loop ends only on completion or when a call throws.
                 while (percent < 100)
                 {
-                    percent = (int)GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GET_SEARCH_PROGRESS, Data = searchGuid });
+                    percent = (int)GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.JobStatus, Data = searchGuid });
                     if (percent < 100)
                     {
                         Thread.Sleep(1000);
@@ -4178,7 +4178,7 @@ namespace CommonControlsLibrary.ViewModel
 
                 // The results are fetched with the same key the search returned; the wrapper is
                 // expected to hand back a List<int> of client numbers.
-                patientIDs = (List<int>)GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GET_SEARCH_RESULTS, Data = searchGuid });
+                patientIDs = (List<int>)GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.FinishJob, Data = searchGuid });
             }
             catch (Exception ex)
             {
@@ -4292,8 +4292,8 @@ namespace CommonControlsLibrary.ViewModel
                         .Select(x => x.CategoryName).ToList();
 
                     data.OtherData.CategoryOperator = IsAND
-                        ? AdvancedSearchData.CategoryOperator.AND
-                        : AdvancedSearchData.CategoryOperator.OR;
+                        ? AdvancedSearchData.CategoryOperator.And
+                        : AdvancedSearchData.CategoryOperator.Or;
                 }
             }
 
@@ -4350,27 +4350,27 @@ namespace CommonControlsLibrary.ViewModel
             {
                 case 2:
                 case 7:
-                    actionType = LastActionType.EnterAudiogram;
+                    actionType = LastActionType.Audiogram;
                     break;
 
                 case 3:
                 case 8:
-                    actionType = LastActionType.EnterHASelection;
+                    actionType = LastActionType.HASelection;
                     break;
 
                 case 4:
                 case 9:
-                    actionType = LastActionType.EnterHAFitting;
+                    actionType = LastActionType.HAFitting;
                     break;
 
                 case 5:
                 case 10:
-                    actionType = LastActionType.EnterJournalActivity;
+                    actionType = LastActionType.JournalEntry;
                     break;
 
                 case 1:
                 case 6:
-                    actionType = LastActionType.EnterGeneral;
+                    actionType = LastActionType.AnyAction;
                     break;
             }
 
@@ -4545,7 +4545,7 @@ namespace CommonControlsLibrary.ViewModel
         private void GetManufacturers()
         {
             var manufacturerList = new List<DevicesManufacturer>();
-            var supportedManufacturers = GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GET_SUPPORTED_MANUFACTURERS, Data = null }) as int[];
+            var supportedManufacturers = GPDPHandler2(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetActionManufacturers, Data = null }) as int[];
 
             if ((supportedManufacturers != null) && (supportedManufacturers.Length > 0))
             {
@@ -4553,7 +4553,7 @@ namespace CommonControlsLibrary.ViewModel
                 {
                     if (supportedManufacturers.Contains(item.Code))
                     {
-                        manufacturerList.Add(new DevicesManufacturer() { Code = item.Code, DisplayName = item.Name });
+                        manufacturerList.Add(new DevicesManufacturer() { Code = (short)item.Code, DisplayName = item.Name });
                     }
                 }
             }
@@ -4840,7 +4840,7 @@ namespace CommonControlsLibrary.ViewModel
                 () => 
                 {
                     IsWaiting = true;
-                    var pmem = new PatientManagerEventArgs(null);
+                    var pmem = new PatientManagerEventArgs((List<int>)null);
                     RaiseAdvancedSearchEvent(pmem);
                     IsWaiting = false;
                 });
@@ -5113,7 +5113,7 @@ namespace CommonControlsLibrary.ViewModel
         private void SetPatientCategories()
         {
             var list = new ThreadSafeObservableCollection<Category>();
-            var categoryList = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GET_CATEGORY_LIST, Data = null, SkipSendEvent = true }) as Noah4Category[];
+            var categoryList = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetCategories, Data = null, SkipSendEvent = true }) as Noah4Category[];
 
             if (categoryList != null)
             {

@@ -1,7 +1,6 @@
 namespace CommonControlsLibrary.ViewModel
 {
 using System.Linq;
-using CommonControlsLibrary.Properties;
 using BusinessSystemExternalControlsLibrary;
 using System.ComponentModel;
 using log4net;

@@ -3,7 +3,6 @@ using BusinessSystemExternalControlsLibrary.Implementation;
 using CommonControlsLibrary.Implementation;
 using Privevex.Noah.BusinessAPI;
 using log4net;
-using Noah.Implementation.Data;
 using NoahDataInterfaces;
 using System;
 using System.Collections.Generic;

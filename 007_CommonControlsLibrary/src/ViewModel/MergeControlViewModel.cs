@@ -18,6 +18,8 @@ using Privevex.Noah.BusinessAPI;
 using log4net;
 using NoahDataObjects;
 using NoahSystemCS_SharedLib;
+using Action = System.Action;
+using log = log4net.l;
 
 namespace CommonControlsLibrary.ViewModel
 {
@@ -96,25 +98,25 @@ namespace CommonControlsLibrary.ViewModel
                     // below relies on matching indexes across patients.
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldFirstName"),
-                            value: patient.FirstName));
+                            name: FieldName("fieldFirstName"),
+                            text: patient.FirstName));
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldMiddleName"),
-                            value: patient.MiddleName));
+                            name: FieldName("fieldMiddleName"),
+                            text: patient.MiddleName));
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldLastName"),
-                            value: patient.LastName));
+                            name: FieldName("fieldLastName"),
+                            text: patient.LastName));
                     // A MinValue birth date means no date is set, so it is shown as empty.
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldBirthDate"),
-                            value: patient.BirthDate == DateTime.MinValue ? null : patient.BirthDate.ToShortDateString()));
+                            name: FieldName("fieldBirthDate"),
+                            text: patient.BirthDate == DateTime.MinValue ? null : patient.BirthDate.ToShortDateString()));
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldSSNumber"),
-                            value: patient.SSNumber));
+                            name: FieldName("fieldSSNumber"),
+                            text: patient.SSNumber));
                     mergePatient.PatientFields.Add(new NameAndValue(FieldName("fieldImage"), null, GetPatientImage(_businessApi, each), null, true));
 
                     // The tooltip holds the full comment text. The shown value is cut to 10
@@ -125,8 +127,8 @@ namespace CommonControlsLibrary.ViewModel
                         comments = comments.Substring(0, 10) + "...";
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldComments"),
-                            value: comments,
+                            name: FieldName("fieldComments"),
+                            text: comments,
                             toolTip: toolTip));
 
                     string gender = "";
@@ -137,12 +139,12 @@ namespace CommonControlsLibrary.ViewModel
 
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldGender"),
-                            value: gender));
+                            name: FieldName("fieldGender"),
+                            text: gender));
                     mergePatient.PatientFields.Add(
                         new NameAndValue(
-                            text: FieldName("fieldCity"),
-                            value: patient.City));
+                            name: FieldName("fieldCity"),
+                            text: patient.City));
 
                     foreach(var each1 in mergePatient.PatientFields)
                     {
@@ -338,7 +340,7 @@ namespace CommonControlsLibrary.ViewModel
         {
             try
             {
-                patient = DatabaseCommandHandler(businessApi, new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientWithCategories, Data = patientID }) as Noah4Patient;
+                patient = DatabaseCommandHandler(businessApi, new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = patientID }) as Noah4Patient;
             }
             catch (Exception ex)
             {
@@ -674,7 +676,7 @@ namespace CommonControlsLibrary.ViewModel
 
             object cmd = new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.CreateSessionForPatient,
+                Command = Noah4SystemCommandEnum.GetPutNoah4Session,
                 Data = session
             };
 
@@ -691,7 +693,7 @@ namespace CommonControlsLibrary.ViewModel
             var noActions = DefaultConfigurationData.GetResourceByName("MiscRes:mergeActionNoActions");
 
             // The journal action goes into a new session created for the master patient. Its
-            // SessionID comes from the session that CreateSessionForPatient returned, so the
+            // SessionID comes from the session that GetPutNoah4Session returned, so the
             // session must be created first.
             var action = new Noah4Action
             {
@@ -769,7 +771,7 @@ namespace CommonControlsLibrary.ViewModel
 
             cmd = new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.AddActionToSession,
+                Command = Noah4SystemCommandEnum.PutNoah4Action,
                 Data = action
             };
             _businessApi.HandleNoahDataWrapper(ref cmd);

@@ -1,6 +1,5 @@
 namespace CommonControlsLibrary.ViewModel
 {
-using CommonControlsLibrary.Properties;
 using BusinessSystemExternalControlsLibrary;
 using log4net;
 

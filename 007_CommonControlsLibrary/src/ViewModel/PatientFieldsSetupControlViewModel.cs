@@ -7,16 +7,18 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using BusinessSystemExternalControlsLibrary;
 using BusinessSystemExternalControlsLibrary.Model;
+using CommonControlsLibrary.Model;
 using BusinessSystemExternalControlsLibrary.Implementation;
 using System.Windows;
 using CommonControlsLibrary.Implementation;
-using Controls = BusinessSystemExternalControlsLibrary.Controls;
 using log4net;
 using NoahSystemCS_SharedLib;
 using System.Windows.Media;
 
 namespace CommonControlsLibrary.ViewModel
 {
+    using Controls = BusinessSystemExternalControlsLibrary.Controls;
+
     public class PatientFieldsSetupControlViewModel : ViewModelBase
     {
         #region properties
@@ -675,7 +677,7 @@ namespace CommonControlsLibrary.ViewModel
         #endregion
 
         /// <summary>
-        /// Returns only the categories linked to the patient, in the order GetAllCategories returns
+        /// Returns only the categories linked to the patient, in the order GetCategories returns
         /// them, each with IsSelected set to true. If the reference lookup returns null, the result
         /// is an empty list.
         /// </summary>
@@ -684,8 +686,8 @@ namespace CommonControlsLibrary.ViewModel
             List< PatientCategory> tempList= new List<PatientCategory>();
             
             //get all the categories
-            Noah4Category[] categories = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetAllCategories, Data = null, SkipSendEvent = true}) as Noah4Category[];
-            Noah4CategoryReference[] categoriesReference = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetCategoryReferencesByPatientId , Data = patientId, SkipSendEvent = true}) as Noah4CategoryReference[];
+            Noah4Category[] categories = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetCategories, Data = null, SkipSendEvent = true}) as Noah4Category[];
+            Noah4CategoryReference[] categoriesReference = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetCategoryReferenceBypatientId , Data = patientId, SkipSendEvent = true}) as Noah4CategoryReference[];
            List<Noah4CategoryReference> listCategoriesReference = null;
             // The array is copied into a List so that List.Exists can test each category id
             // against the patient's references.
@@ -765,7 +767,7 @@ namespace CommonControlsLibrary.ViewModel
                 data.Name = cat.Name;
                 data.id = cat.ID;
                 data.Order = cat.Order;
-                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.CreateNoah4Category, Data = data, SkipSendEvent = true });
+                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.PutCategory, Data = data, SkipSendEvent = true });
             }
            SetPatientCategories();
         }
@@ -968,7 +970,7 @@ namespace CommonControlsLibrary.ViewModel
             }
 
             //find how many pateints are using the category
-            Noah4CategoryReference[] categoriesReferences = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetCategoryReferencesByCategoryId, Data = patCat.ID, SkipSendEvent = true }) as Noah4CategoryReference[];
+            Noah4CategoryReference[] categoriesReferences = DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetCategoryReferenceByCategoryId, Data = patCat.ID, SkipSendEvent = true }) as Noah4CategoryReference[];
             if (categoriesReferences != null)
             {
                 // The confirmation resource takes {0} as the category name and {1} as the
@@ -994,7 +996,7 @@ namespace CommonControlsLibrary.ViewModel
                 cat.Name = patCat.Name;
                 cat.id = patCat.ID;
                 cat.Order = patCat.Order;
-                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.DeleteNoah4Category, Data = cat, SkipSendEvent = true });
+                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.DeleteCategory, Data = cat, SkipSendEvent = true });
                 SetPatientCategories();
             }
             RefreshCategoryButtonStates();
@@ -1319,13 +1321,13 @@ namespace CommonControlsLibrary.ViewModel
                 if (_selectedItem != null)
                 {
                     Noah4SystemCommand customNameCommand = new Noah4SystemCommand();
-                    customNameCommand.Command = Noah4SystemCommandEnum.DeleteConfigurationDataByPropertyValue;
+                    customNameCommand.Command = Noah4SystemCommandEnum.DeleteConfigurationDatabyScope;
                     Noah4ConfigurationDataByPropertyValue deleteCustomNameInfo = new Noah4ConfigurationDataByPropertyValue();
                     deleteCustomNameInfo.Scope = "CustomLabels_" + _selectedItem.ID;
                     customNameCommand.Data = deleteCustomNameInfo;
                     DatabaseCommandHandler(customNameCommand);
 
-                    customNameCommand.Command = Noah4SystemCommandEnum.CreateConfigurationDataByPropertyValue;
+                    customNameCommand.Command = Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue;
                     Noah4ConfigurationDataByPropertyValue createCustomNameInfo = new Noah4ConfigurationDataByPropertyValue();
                     createCustomNameInfo.Scope = "CustomLabels_"  + _selectedItem.ID;
                     createCustomNameInfo.Property = _selectedItem.ID;
@@ -1742,7 +1744,7 @@ namespace CommonControlsLibrary.ViewModel
         private void SetPatientCategories()
         {
             NormalPatientCategories = new ObservableCollection<PatientCategory>();
-            Noah4SystemCommand cmd = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetAllCategories, Data = null, SkipSendEvent = true };
+            Noah4SystemCommand cmd = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetCategories, Data = null, SkipSendEvent = true };
             Noah4Category[] result = DatabaseCommandHandler(cmd) as Noah4Category[];
             foreach (var noah4Category in result)
             {

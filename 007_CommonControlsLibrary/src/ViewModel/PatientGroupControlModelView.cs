@@ -7,7 +7,6 @@ using BusinessSystemExternalControlsLibrary.Implementation;
 using CommonControlsLibrary.Implementation;
 using NoahDataInterfaces;
 using Privevex.Noah.BusinessAPI;
-using Noah.Implementation.Data;
 using log4net;
 
 namespace CommonControlsLibrary.ViewModel

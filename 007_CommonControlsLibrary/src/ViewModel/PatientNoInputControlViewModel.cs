@@ -167,7 +167,7 @@ namespace CommonControlsLibrary.ViewModel
 
                 object noah4PatientIdObj = DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.NSCMD_CHK_PATNO,
+                    Command = Noah4SystemCommandEnum.CheckUniquepatientNo,
                     Data = PatientNo
                 });
 

@@ -8,7 +8,6 @@ using BusinessSystemExternalControlsLibrary;
 using BusinessSystemExternalControlsLibrary.Controls;
 using BusinessSystemExternalControlsLibrary.Implementation;
 
-using CommonControlsLibrary.CommandHandler;
 
 namespace CommonControlsLibrary.ViewModel
 {

@@ -1,7 +1,6 @@
 namespace CommonControlsLibrary.ViewModel
 {
 using System;
-using CommonControlsLibrary.Properties;
 using BusinessSystemExternalControlsLibrary;
 using System.ComponentModel;
 using log4net;

@@ -24,7 +24,7 @@ namespace NoahMessagePlugin.DatabaseAccessLayer
 
         public List<Noah4Message> GetAllMessages()
         {
-            var obj = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.CMD_GPDP_SHOW_MESSAGES };
+            var obj = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetAllMessages };
             // Null when the API is null or the result is not a List of Noah4Message; the caller's
             // foreach then throws.
             return DatabaseCommandHandler(obj) as List<Noah4Message>;
@@ -34,7 +34,7 @@ namespace NoahMessagePlugin.DatabaseAccessLayer
         {
             // SkipSendEvent is false, so the delete raises a MessageDeleted notification that the
             // view model shows.
-            Noah4SystemCommand cmd = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.CMD_GPDP_DELETE_MESSAGE, Data = id, SkipSendEvent = false };
+            Noah4SystemCommand cmd = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.DeleteMessage, Data = id, SkipSendEvent = false };
             DatabaseCommandHandler(cmd);
         }
                 

@@ -200,6 +200,7 @@ namespace NoahMessagePlugin.ViewModel
                 // message are offered.
                 InitMessageGroups();
                 InitSeverities();
+                EnableDropDown = true;
 
             }
             catch (Exception ex)
@@ -306,11 +307,11 @@ namespace NoahMessagePlugin.ViewModel
         /// </summary>
         private void OnMessageGroupSelectionChangedAction(object obj)
         {
-            if (SelectedMessageGroup == NoahMessageGroupEnum.All && SelectedSeverity == NoahMessageSeverityEnum.All)
+            if (SelectedMessageGroup == NoahMessageGroupEnum.None && SelectedSeverity == NoahMessageSeverityEnum.None)
             {
                 MessagesCollection.Filter = null;
             }
-            else if (SelectedMessageGroup != NoahMessageGroupEnum.All && SelectedSeverity != NoahMessageSeverityEnum.All)
+            else if (SelectedMessageGroup != NoahMessageGroupEnum.None && SelectedSeverity != NoahMessageSeverityEnum.None)
             {
                 MessagesCollection.Filter = item =>
                                            {
@@ -319,12 +320,12 @@ namespace NoahMessagePlugin.ViewModel
                                                // warnings, and Info shows all three.
                                                switch (SelectedSeverity)
                                                { 
-                                                   case NoahMessageSeverityEnum.SevereOrWarning:
-                                                       return ((Noah4MessageModel)item).MessageGroup == (int)SelectedMessageGroup && (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.SevereOrWarning || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.CriticalOrFatal);
-                                                   case NoahMessageSeverityEnum.CriticalOrFatal:
-                                                       return ((Noah4MessageModel)item).MessageGroup == (int)SelectedMessageGroup && ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.CriticalOrFatal;
+                                                   case NoahMessageSeverityEnum.Severe:
+                                                       return ((Noah4MessageModel)item).MessageGroup == (int)SelectedMessageGroup && (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Severe || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Critical);
+                                                   case NoahMessageSeverityEnum.Critical:
+                                                       return ((Noah4MessageModel)item).MessageGroup == (int)SelectedMessageGroup && ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Critical;
                                                    case NoahMessageSeverityEnum.Info:
-                                                       return ((Noah4MessageModel)item).MessageGroup == (int)SelectedMessageGroup && (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.SevereOrWarning || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.CriticalOrFatal || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Info);
+                                                       return ((Noah4MessageModel)item).MessageGroup == (int)SelectedMessageGroup && (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Severe || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Critical || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Info);
                                                    default:
                                                        break;
                                                }
@@ -332,19 +333,19 @@ namespace NoahMessagePlugin.ViewModel
                                            };
 
             }
-            else if (SelectedMessageGroup == NoahMessageGroupEnum.All && SelectedSeverity != NoahMessageSeverityEnum.All)
+            else if (SelectedMessageGroup == NoahMessageGroupEnum.None && SelectedSeverity != NoahMessageSeverityEnum.None)
             {
 
                 MessagesCollection.Filter = item =>
                                            {
                                                switch (SelectedSeverity)
                                                {
-                                                   case NoahMessageSeverityEnum.SevereOrWarning:
-                                                       return (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.SevereOrWarning || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.CriticalOrFatal);
-                                                   case NoahMessageSeverityEnum.CriticalOrFatal:
-                                                       return ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.CriticalOrFatal;
+                                                   case NoahMessageSeverityEnum.Severe:
+                                                       return (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Severe || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Critical);
+                                                   case NoahMessageSeverityEnum.Critical:
+                                                       return ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Critical;
                                                    case NoahMessageSeverityEnum.Info:
-                                                       return (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.SevereOrWarning || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.CriticalOrFatal || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Info);
+                                                       return (((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Severe || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Critical || ((Noah4MessageModel)item).Severity == (int)NoahMessageSeverityEnum.Info);
                                                    default:
                                                        break;
                                                }
@@ -353,7 +354,7 @@ namespace NoahMessagePlugin.ViewModel
 
 
             }
-            else if (SelectedMessageGroup != NoahMessageGroupEnum.All && SelectedSeverity == NoahMessageSeverityEnum.All)
+            else if (SelectedMessageGroup != NoahMessageGroupEnum.None && SelectedSeverity == NoahMessageSeverityEnum.None)
             {
 
                 // Group only; severity is not checked when All is chosen.
@@ -395,7 +396,7 @@ namespace NoahMessagePlugin.ViewModel
                         case Noah4NotificationTypeEnum.MessageDeleted:
                             CustomMessageBox.Show(string.Format("Message with ID:{0}  deleted", notification.MessageID));
                             break;
-                        case Noah4NotificationTypeEnum.MessageSolved:
+                        case Noah4NotificationTypeEnum.MessageIssueResolved:
                             CustomMessageBox.Show(string.Format("Message with ID:{0}  resolved ", notification.MessageID));
                             break;
                     }
@@ -428,7 +429,7 @@ namespace NoahMessagePlugin.ViewModel
             {
                 var sev = (int)severityType;
                 // All is always offered, even when no message carries that group number.
-                if (Messages.Where(m => m.MessageGroup == sev).FirstOrDefault() != null || (NoahMessageGroupEnum)severityType == NoahMessageGroupEnum.All)
+                if (Messages.Where(m => m.MessageGroup == sev).FirstOrDefault() != null || (NoahMessageGroupEnum)severityType == NoahMessageGroupEnum.None)
                 {
                     MessageGroups.Add((NoahMessageGroupEnum)severityType);
                 }

@@ -110,7 +110,7 @@ namespace NoahServerAdministration.ViewModel
         {
             if ((bool)DatabaseCommandHandler(new Noah4SystemCommand
                                                    {
-                                                       Command = Noah4SystemCommandEnum.GetPatientNumberingSetting
+                                                       Command = Noah4SystemCommandEnum.GetPatientNumbering
                                                    }))
             {
                 PatientNumberingAutoSelected = true;
@@ -119,7 +119,7 @@ namespace NoahServerAdministration.ViewModel
 
             else if (!(bool)DatabaseCommandHandler(new Noah4SystemCommand
                                                          {
-                                                             Command = Noah4SystemCommandEnum.GetPatientNumberingSetting
+                                                             Command = Noah4SystemCommandEnum.GetPatientNumbering
                                                          }))
             {
                 PatientNumberingManuallySelected = true;
@@ -148,7 +148,7 @@ namespace NoahServerAdministration.ViewModel
         {
            return (bool)DatabaseCommandHandler(new Noah4SystemCommand
                                                    {
-                                                        Command = Noah4SystemCommandEnum.GetPatientNumberingSetting
+                                                        Command = Noah4SystemCommandEnum.GetPatientNumbering
                                                    });
         }
 
@@ -162,7 +162,7 @@ namespace NoahServerAdministration.ViewModel
             {
                 DatabaseCommandHandler(new Noah4SystemCommand
                                            {
-                                                Command = Noah4SystemCommandEnum.SetPatientNumberingSetting,
+                                                Command = Noah4SystemCommandEnum.PutPatientNumbering,
                                                 Data = true
                                            });
             }
@@ -170,7 +170,7 @@ namespace NoahServerAdministration.ViewModel
             {
                 DatabaseCommandHandler(new Noah4SystemCommand
                                            {
-                                                Command = Noah4SystemCommandEnum.SetPatientNumberingSetting,
+                                                Command = Noah4SystemCommandEnum.PutPatientNumbering,
                                                 Data = false
                                            });
             }

@@ -20,14 +20,17 @@ namespace NOAHDatabaseCore
     {
         private readonly ILog log = LogManager.GetLogger(typeof(NoahSystemDatabase));
         private DepartmentSettings m_DepartmentSettings = new DepartmentSettings();
+        private NoahWebIntegration.NoahWebIntegrationManager m_NoahWebIntegrationManager;
 
         /// <summary>
         /// The data manager on the database the settings name (Settings); no connection is opened yet.
+        /// The web integration (070) works on it through the web database callback.
         /// </summary>
         private void Init()
         {
             Settings.Load();
             m_DataManager = new MSSQL2000DataManager(Settings.ConnectionString, Settings.CommandTimeout);
+            m_NoahWebIntegrationManager = new NoahWebIntegration.NoahWebIntegrationManager(new WebDbWrapper(m_DataManager, this));
             watchJobs = new Thread(MonitorJobs);
             watchJobs.IsBackground = true;
             watchJobs.Start();

@@ -76,6 +76,10 @@ namespace NOAHDatabaseCore
                 if (watchJobs != null && watchJobs.IsAlive)
                     watchJobs.Abort();
 
+                if (m_NoahWebIntegrationManager != null)
+                    m_NoahWebIntegrationManager.Dispose();
+                m_NoahWebIntegrationManager = null;
+
                 if (m_DataManager != null)
                     m_DataManager.Dispose();
                 m_DataManager = null;

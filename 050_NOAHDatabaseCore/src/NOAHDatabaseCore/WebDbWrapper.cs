@@ -1,5 +1,4 @@
 using PRIVEVEX.Noah.CommonUtil;
-using NOAHDatabaseCore.MigrationClasses;
 using NoahCfgDatabaseInterface;
 using NoahDataInterfaces;
 using NoahDataObjects;
@@ -299,6 +298,24 @@ namespace NOAHDatabaseCore
 
         public void FireGPDPEvent(DatabaseNotification Event)
         {
+        }
+
+        /// <summary>
+        /// This database is never merged or initialised again, and keeps no remote patient ID.
+        /// </summary>
+        public int isDBMergeingMode()
+        {
+            return 0;
+        }
+
+        public string LatestPatientRemoteID()
+        {
+            return string.Empty;
+        }
+
+        public int InitializationCounter()
+        {
+            return 0;
         }
 
         #endregion

@@ -47,9 +47,17 @@ namespace PRIVEVEX.Noah.TorreRexUtil.ViewModel
 
                 //Read the debug parameters from the config file
                 doObject.ConfigFileName = exec;
-                doObject.LogFileName = getSetConfigValueCaller.getlogfileName(exec);
-                
-                string debugcontent = getSetConfigValueCaller.getConfigValue(exec);
+                string debugcontent;
+                try
+                {
+                    doObject.LogFileName = getSetConfigValueCaller.getlogfileName(exec);
+                    debugcontent = getSetConfigValueCaller.getConfigValue(exec);
+                }
+                catch (System.Exception)
+                {
+                    // A config file without a log file and a debugLevel is no log configuration.
+                    continue;
+                }
                 // Exact, case-sensitive match; any other value leaves all five flags false and no
                 // radio button checked.
                 if (debugcontent == "DEBUG")
@@ -77,6 +85,23 @@ namespace PRIVEVEX.Noah.TorreRexUtil.ViewModel
         
             }
 
+        }
+
+        /// <summary>
+        /// Writes each row's chosen level into its config file; a row with no level chosen keeps
+        /// its value.
+        /// </summary>
+        public void Save()
+        {
+            getSetConfigValues getSetConfigValueCaller = new getSetConfigValues();
+            foreach (var doObject in ListObjects)
+            {
+                string level = doObject.IsDebug ? "DEBUG" : doObject.IsInfo ? "INFO" : doObject.IsWarn ? "WARN" : doObject.IsError ? "ERROR" : doObject.IsFatal ? "FATAL" : null;
+                if (level != null)
+                {
+                    getSetConfigValueCaller.setConfigValue(doObject.ConfigFileName, level);
+                }
+            }
         }
 
    

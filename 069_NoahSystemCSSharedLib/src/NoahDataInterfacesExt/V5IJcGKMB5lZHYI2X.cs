@@ -55,6 +55,15 @@ namespace NoahDataInterfacesExt {
 		List<byte[]> m_ScopeValues;
 		List<int> m_Ids;
 		List<DateTime> m_LastMods;
+		/// <summary>
+		/// The scope's values read as property sets (the cloud configuration database fills it).
+		/// </summary>
+		public List<CfgProperty[]> scopePropertyList;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public CfgScopeValues() {
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public CfgScopeValues(string scope, List<byte[]> values, List<int> ids, List<DateTime> lastMods) {
 			m_Scope = scope;

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using BusinessSystemExternalControlsLibrary;
 using System.Windows;
 using UserManager;
+using CoreUtil;
 using CommonControlsLibrary;
 using CommonControlsLibrary.Model;
 using PRIVEVEX.Noah.CommonUtil;
@@ -438,12 +439,12 @@ namespace Privevex.Noah.UserAdministration.ViewModel
             UserLevels.Add(userLevel);
 
             userLevel = new UserLevel();
-            userLevel.ID = (int)RoleID.Technical_1;
+            userLevel.ID = (int)RoleID.Level1;
             userLevel.TranslatedName = Text.Get("UserAdministrationRes:tbLevel1");
             UserLevels.Add(userLevel);
 
             userLevel = new UserLevel();
-            userLevel.ID = (int)RoleID.Technical_2;
+            userLevel.ID = (int)RoleID.Level2;
             userLevel.TranslatedName = Text.Get("UserAdministrationRes:tbLevel2");
             UserLevels.Add(userLevel);
 
@@ -488,14 +489,14 @@ namespace Privevex.Noah.UserAdministration.ViewModel
             }
 
             // A non-administrator editing an existing user can change only the password, and only
-            // with the CHANGE_PASSWORD right. Adding a new user leaves all fields enabled, and
+            // with the SetUserPassword right. Adding a new user leaves all fields enabled, and
             // BusinessSystemUserID stays read-only for everyone except administrators.
             if (_currentUser.Role.RoleID != RoleID.Administrator)
             {
                 if (selectedUser != null)
                 {
                     // check if password is permitted
-                    if (!_currentUser.Role.HasRight(UserRights.CHANGE_PASSWORD))
+                    if (!_currentUser.Role.HasRight(UserRights.SetUserPassword))
                     {
                         IsPasswordsEnabled = false;
                     }

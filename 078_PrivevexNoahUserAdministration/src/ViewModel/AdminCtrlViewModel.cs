@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using UserManager;
+using CoreUtil;
 
 namespace Privevex.Noah.UserAdministration.ViewModel
 {
@@ -862,7 +863,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
                 if (this._isDbAdmEnabled1 != value)
                 {
                     this._isDbAdmEnabled1 = value;
-                    this.OnPropertyChanged("IsInstUinstModulesEnabled1");
+                    this.OnPropertyChanged("IsDbAdmEnabled1");
                 }
             }
         }
@@ -879,7 +880,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
                 if (this._isDbAdmEnabled2 != value)
                 {
                     this._isDbAdmEnabled2 = value;
-                    this.OnPropertyChanged("IsInstUinstModulesEnabled2");
+                    this.OnPropertyChanged("IsDbAdmEnabled2");
                 }
             }
         }
@@ -1735,7 +1736,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
                         this.Users[i].RoleName = this.UserRoleNames[(int)this.Users[i].Role.RoleID];
                         // Service-account logins are active users, but they are hidden from the
                         // list.
-                        if (Util.IsServiceAppLoginName(this.Users[i].UserName))
+                        if (NoahSystemCS_SharedLib.Util.IsServiceAppLoginName(this.Users[i].UserName))
                         {
                             this.Users.RemoveAt(i);
                         }
@@ -1757,7 +1758,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
         /// </summary>
         private bool ToBool(UserRights ur, UserRights Selected)
         {
-            if ((ur & Selected) == UserRights.NoRight)
+            if ((ur & Selected) == UserRights.None)
             {
                 return false;
             }
@@ -1769,7 +1770,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
         {
             if (!ItemSet)
             {
-                return UserRights.NoRight;
+                return UserRights.None;
             }
 
             return Bit;
@@ -1783,34 +1784,34 @@ namespace Privevex.Noah.UserAdministration.ViewModel
         {
             UserRights tur;
 
-            tur = UserRights.NoRight;
+            tur = UserRights.None;
 
             tur |= this.ToBit(this.SetUserPassword1, UserRights.SetUserPassword);
-            tur |= this.ToBit(this.ImportExportNative1, UserRights.ImportExportNative);
-            tur |= this.ToBit(this.ImportExportOther1, UserRights.ImportExportOther);
+            tur |= this.ToBit(this.ImportExportNative1, UserRights.ImpExpNativeNoahFormat);
+            tur |= this.ToBit(this.ImportExportOther1, UserRights.ImpExpOtherFormat);
             tur |= this.ToBit(this.DeleteData1, UserRights.DeleteData);
-            tur |= this.ToBit(this.PrintPatientDemoData1, UserRights.PrintPatientDemoData);
+            tur |= this.ToBit(this.PrintPatientDemoData1, UserRights.PrintClientDemographicData);
             // The PrintNoahRelatedActions checkbox maps to the ViewNoahRelatedActions right, and
-            // DbAdm maps to InstUinstModules.
+            // DbAdm maps to InstUInstModules.
             tur |= this.ToBit(this.PrintNoahRelatedActions1, UserRights.ViewNoahRelatedActions);
-            tur |= this.ToBit(this.DbAdm1, UserRights.InstUinstModules);
-            tur |= this.ToBit(this.SetupPatientDemoData1, UserRights.SetupPatientDemoData);
-            tur |= this.ToBit(this.ViewActivityFile1, UserRights.ViewActivityFiles);
+            tur |= this.ToBit(this.DbAdm1, UserRights.InstUInstModules);
+            tur |= this.ToBit(this.SetupPatientDemoData1, UserRights.SetupClientDemographicData);
+            tur |= this.ToBit(this.ViewActivityFile1, UserRights.ViewActivityLogFile);
 
 
             this.userRoles[1].Rights = tur;
 
-            tur = UserRights.NoRight;
+            tur = UserRights.None;
 
             tur |= this.ToBit(this.SetUserPassword2, UserRights.SetUserPassword);
-            tur |= this.ToBit(this.ImportExportNative2, UserRights.ImportExportNative);
-            tur |= this.ToBit(this.ImportExportOther2, UserRights.ImportExportOther);
+            tur |= this.ToBit(this.ImportExportNative2, UserRights.ImpExpNativeNoahFormat);
+            tur |= this.ToBit(this.ImportExportOther2, UserRights.ImpExpOtherFormat);
             tur |= this.ToBit(this.DeleteData2, UserRights.DeleteData);
-            tur |= this.ToBit(this.PrintPatientDemoData2, UserRights.PrintPatientDemoData);
+            tur |= this.ToBit(this.PrintPatientDemoData2, UserRights.PrintClientDemographicData);
             tur |= this.ToBit(this.PrintNoahRelatedActions2, UserRights.ViewNoahRelatedActions);
-            tur |= this.ToBit(this.DbAdm2, UserRights.InstUinstModules);
-            tur |= this.ToBit(this.SetupPatientDemoData2, UserRights.SetupPatientDemoData);
-            tur |= this.ToBit(this.ViewActivityFile2, UserRights.ViewActivityFiles);
+            tur |= this.ToBit(this.DbAdm2, UserRights.InstUInstModules);
+            tur |= this.ToBit(this.SetupPatientDemoData2, UserRights.SetupClientDemographicData);
+            tur |= this.ToBit(this.ViewActivityFile2, UserRights.ViewActivityLogFile);
 
             this.userRoles[2].Rights = tur;
 
@@ -1828,26 +1829,26 @@ namespace Privevex.Noah.UserAdministration.ViewModel
                 UserRights tur = ur[1].Rights;
 
                 this.SetUserPassword1 = this.ToBool(tur, UserRights.SetUserPassword);
-                this.ImportExportNative1 = this.ToBool(tur, UserRights.ImportExportNative);
-                this.ImportExportOther1 = this.ToBool(tur, UserRights.ImportExportOther);
+                this.ImportExportNative1 = this.ToBool(tur, UserRights.ImpExpNativeNoahFormat);
+                this.ImportExportOther1 = this.ToBool(tur, UserRights.ImpExpOtherFormat);
                 this.DeleteData1 = this.ToBool(tur, UserRights.DeleteData);
-                this.PrintPatientDemoData1 = this.ToBool(tur, UserRights.PrintPatientDemoData);
+                this.PrintPatientDemoData1 = this.ToBool(tur, UserRights.PrintClientDemographicData);
                 this.PrintNoahRelatedActions1 = this.ToBool(tur, UserRights.ViewNoahRelatedActions);
-                this.DbAdm1 = this.ToBool(tur, UserRights.InstUinstModules);
-                this.SetupPatientDemoData1 = this.ToBool(tur, UserRights.SetupPatientDemoData);
-                this.ViewActivityFile1 = this.ToBool(tur, UserRights.ViewActivityFiles);
+                this.DbAdm1 = this.ToBool(tur, UserRights.InstUInstModules);
+                this.SetupPatientDemoData1 = this.ToBool(tur, UserRights.SetupClientDemographicData);
+                this.ViewActivityFile1 = this.ToBool(tur, UserRights.ViewActivityLogFile);
 
                 tur = ur[2].Rights;
 
                 this.SetUserPassword2 = this.ToBool(tur, UserRights.SetUserPassword);
-                this.ImportExportNative2 = this.ToBool(tur, UserRights.ImportExportNative);
-                this.ImportExportOther2 = this.ToBool(tur, UserRights.ImportExportOther);
+                this.ImportExportNative2 = this.ToBool(tur, UserRights.ImpExpNativeNoahFormat);
+                this.ImportExportOther2 = this.ToBool(tur, UserRights.ImpExpOtherFormat);
                 this.DeleteData2 = this.ToBool(tur, UserRights.DeleteData);
-                this.PrintPatientDemoData2 = this.ToBool(tur, UserRights.PrintPatientDemoData);
+                this.PrintPatientDemoData2 = this.ToBool(tur, UserRights.PrintClientDemographicData);
                 this.PrintNoahRelatedActions2 = this.ToBool(tur, UserRights.ViewNoahRelatedActions);
-                this.DbAdm2 = this.ToBool(tur, UserRights.InstUinstModules);
-                this.SetupPatientDemoData2 = this.ToBool(tur, UserRights.SetupPatientDemoData);
-                this.ViewActivityFile2 = this.ToBool(tur, UserRights.ViewActivityFiles);
+                this.DbAdm2 = this.ToBool(tur, UserRights.InstUInstModules);
+                this.SetupPatientDemoData2 = this.ToBool(tur, UserRights.SetupClientDemographicData);
+                this.ViewActivityFile2 = this.ToBool(tur, UserRights.ViewActivityLogFile);
 
                 // The array passed in replaces userRoles. After Default is used, the default roles
                 // become the object that SaveData sends.
@@ -1923,7 +1924,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
             // are set.
             if (loginSystemInf.UseActiveDirectory)
             {
-                loginProvider = LoginProvider.ActiveDir;
+                loginProvider = LoginProvider.ActiveDirectory;
             }
 
             if (loginSystemInf.UseOpenID)
@@ -1955,7 +1956,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
 
             if (loginSystemInf.UseActiveDirectory)
             {
-                loginProvider = LoginProvider.ActiveDir;
+                loginProvider = LoginProvider.ActiveDirectory;
             }
 
             if (loginSystemInf.UseOpenID)
@@ -2093,6 +2094,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
 
         private void OnOkCommand(object sender)
         {
+            this.SaveData();
         }
 
         private void OnApplyCommand(object sender)
@@ -2186,9 +2188,10 @@ namespace Privevex.Noah.UserAdministration.ViewModel
             if (this.CurrentUser.Role != null)
             {
                 UserRights ur = this.CurrentUser.Role.Rights;
-                // Only an administrator whose role holds the View right gets the controls enabled.
+                // Only an administrator whose role holds the ViewNoahRelatedActions right gets the
+                // controls enabled.
                 // Level 1, Level 2 and any other role always get them disabled.
-                bool enable = this.ToBool(ur, UserRights.View);
+                bool enable = this.ToBool(ur, UserRights.ViewNoahRelatedActions);
                 switch(this.CurrentUser.Role.RoleID)
                 {
                     case RoleID.Administrator:
@@ -2600,7 +2603,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
                 // returns true.
                 this.wsiconfig = this.DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.RequestWELVOLIAConfiguration,
+                    Command = Noah4SystemCommandEnum.GetWELVOLIAConfiguration,
                     Data = null
                 }) as Noah4WELVOLIAConfiguration;
             }

@@ -28,17 +28,17 @@ namespace NoahMessagePlugin.View.Converters
             var path = string.Empty;
             switch ((NoahMessageSeverityEnum)intValue)
             {
-                case NoahMessageSeverityEnum.CriticalOrFatal:
+                case NoahMessageSeverityEnum.Critical:
                     path = "Icons/critical_or_fatal_small.png";
                     break;
-                case NoahMessageSeverityEnum.SevereOrWarning:
+                case NoahMessageSeverityEnum.Severe:
                     path = "Icons/severe_or_warning.png";
                     break;
                 case NoahMessageSeverityEnum.Info:
                     path = "Icons/info.png";
                     break;
                 // All has no icon and maps to an empty path.
-                case NoahMessageSeverityEnum.All:
+                case NoahMessageSeverityEnum.None:
                     path = "";
                     break;
             }
