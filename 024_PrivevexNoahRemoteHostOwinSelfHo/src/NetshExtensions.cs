@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace Privevex.Noah.RemoteHost.OwinSelfHost
@@ -14,7 +15,8 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static IEnumerable<UrlReservation> ParseUrlReservations(this string output)
         {
-            return default(IEnumerable<UrlReservation>);
+            // The heading blocks name no URL.
+            return output.ParseBlocks(UrlReservation.Parse).Where(r => r.Url != null);
         }
 
         /// <summary>
@@ -24,22 +26,39 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static IEnumerable<T> ParseBlocks<T>(this string output, Func<string, T> parserCallback)
         {
-            return null;
+            using (var reader = new StringReader(output))
+            {
+                string block;
+                while ((block = reader.BuildBlock()) != null)
+                {
+                    yield return parserCallback(block);
+                }
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static IEnumerable<SslEntry> ParseSslEntries(this string output)
         {
-            return default(IEnumerable<SslEntry>);
+            return output.ParseBlocks(SslEntry.Parse).Where(e => e.IpPort != null);
         }
 
         /// <summary>
-        /// Reads from the reader to form one block of text for the parsers.
+        /// Reads from the reader to form one block of text for the parsers: the lines up to the
+        /// next blank line, blank lines before them skipped; null at the end of the text.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string BuildBlock(this TextReader reader)
         {
-            return null;
+            var lines = new List<string>();
+            string line;
+            while ((line = reader.ReadLine()) != null && (line.Trim().Length > 0 || lines.Count == 0))
+            {
+                if (line.Trim().Length > 0)
+                {
+                    lines.Add(line);
+                }
+            }
+            return lines.Count == 0 ? null : lines.CombineToString("\n");
         }
 
         /// <summary>
@@ -48,7 +67,7 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string CombineToString(this IEnumerable<string> source, string glue)
         {
-            return null;
+            return string.Join(glue, source);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Security.Principal;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 
 namespace Privevex.Noah.RemoteHost.OwinSelfHost
 {
@@ -24,11 +25,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return ipPort;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                ipPort = value;
             }
         }
 
@@ -40,11 +42,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return hash;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                hash = value;
             }
         }
 
@@ -56,11 +59,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Guid);
+                return appId;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                appId = value;
             }
         }
 
@@ -71,19 +75,35 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SslEntry Parse(string block)
         {
-            return null;
+            var entry = new SslEntry();
+            foreach (string line in block.Split('\n'))
+            {
+                if (line.Contains("IP:port"))
+                {
+                    entry.IpPort = ParseIpPort(line);
+                }
+                else if (line.Contains("Certificate Hash"))
+                {
+                    entry.CertificateHash = ParseCertHash(line);
+                }
+                else if (line.Contains("Application ID"))
+                {
+                    entry.ApplicationId = ParseAppId(line);
+                }
+            }
+            return entry;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string ParseIpPort(string line)
         {
-            return null;
+            return Regex.Match(line, @"port\s*:\s*(.+)$").Groups[1].Value.Trim();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string ParseCertHash(string line)
         {
-            return null;
+            return Regex.Match(line, @":\s*(.+)$").Groups[1].Value.Trim();
         }
 
         /// <summary>
@@ -92,7 +112,8 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static Guid ParseAppId(string line)
         {
-            return default(Guid);
+            Guid appId;
+            return Guid.TryParse(Regex.Match(line, @"\{.+\}").Value, out appId) ? appId : Guid.Empty;
         }
     }
 }

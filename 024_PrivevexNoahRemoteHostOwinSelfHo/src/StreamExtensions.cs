@@ -14,7 +14,9 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] ReadToEnd(this Stream source)
         {
-            return null;
+            var buffer = new MemoryStream();
+            source.CopyTo(buffer);
+            return buffer.ToArray();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Security.Principal;
+using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 
 namespace Privevex.Noah.RemoteHost.OwinSelfHost
@@ -33,7 +34,36 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static UrlReservation Parse(string text)
         {
-            return null;
+            var reservation = new UrlReservation();
+            foreach (string line in text.Split('\n'))
+            {
+                // A line is taken by the first label it contains.
+                if (line.Contains("Reserved URL"))
+                {
+                    reservation.Url = ParseUrl(line);
+                }
+                else if (line.Contains("User"))
+                {
+                    reservation.User = ParseUser(line);
+                }
+                else if (line.Contains("Listen"))
+                {
+                    reservation.Listen = ParseListen(line);
+                }
+                else if (line.Contains("Delegate"))
+                {
+                    reservation.Delegate = ParseDelegate(line);
+                }
+            }
+            return reservation;
+        }
+
+        /// <summary>
+        /// The text after the line's label and colon.
+        /// </summary>
+        private static string Value(string line)
+        {
+            return Regex.Match(line, @".+?:\s*(.*)$").Groups[1].Value.Trim();
         }
 
         /// <summary>
@@ -42,7 +72,7 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool ParseListen(string line)
         {
-            return true;
+            return Value(line).StartsWith("Yes", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
@@ -51,7 +81,7 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool ParseDelegate(string line)
         {
-            return true;
+            return Value(line).StartsWith("Yes", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
@@ -60,7 +90,7 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string ParseUser(string line)
         {
-            return null;
+            return Value(line);
         }
 
         /// <summary>
@@ -69,7 +99,7 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string ParseUrl(string line)
         {
-            return null;
+            return Value(line);
         }
 
         /// <summary>
@@ -80,11 +110,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return url;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                url = value;
             }
         }
 
@@ -93,11 +124,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return user;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                user = value;
             }
         }
 
@@ -106,11 +138,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return listen;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                listen = value;
             }
         }
 
@@ -119,11 +152,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return delgate;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                delgate = value;
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
@@ -24,6 +25,8 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             [MethodImpl(MethodImplOptions.NoInlining)]
             public ProcessExitInfo(int exitCode, string output)
             {
+                this.exitCode = exitCode;
+                this.output = output;
             }
 
             public int ExitCode
@@ -31,11 +34,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return default(int);
+                    return exitCode;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private set
                 {
+                    exitCode = value;
                 }
             }
 
@@ -44,11 +48,12 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return output;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private set
                 {
+                    output = value;
                 }
             }
         }
@@ -62,15 +67,17 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UrlValidator()
         {
+            reservations = GetReservationsAsync().Result;
         }
 
         /// <summary>
-        /// Virtual so that the SSL subclass can add its binding check.
+        /// Virtual so that the SSL subclass can add its binding check. A port without a
+        /// reservation is reserved now.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual bool VerifyPortIsBound(ushort port)
         {
-            return true;
+            return IsReserved(port, reservations) || ReservePort(port).Result;
         }
 
         /// <summary>
@@ -78,15 +85,20 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         /// of the URL.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Task<bool> ReservePort(ushort port, bool ssl = true)
+        private static async Task<bool> ReservePort(ushort port, bool ssl = true)
         {
-            return null;
+            var result = await GetNetshOutputAsync($"http add urlacl url=http{(ssl ? "s" : "")}://+:{port}/ user=\"{System.Security.Principal.WindowsIdentity.GetCurrent().Name}\"");
+            return result.ExitCode == 0;
         }
 
+        /// <summary>
+        /// None when netsh fails.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Task<UrlReservation[]> GetReservationsAsync()
+        private static async Task<UrlReservation[]> GetReservationsAsync()
         {
-            return null;
+            var result = await GetNetshOutputAsync("http show urlacl");
+            return result.ExitCode != 0 ? new UrlReservation[0] : result.Output.ParseUrlReservations().ToArray();
         }
 
         /// <summary>
@@ -95,16 +107,22 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsReserved(ushort port, IEnumerable<UrlReservation> reservations, bool ssl = true)
         {
-            return true;
+            return reservations.Any(r => r.Url.StartsWith(ssl ? "https:" : "http:") && r.Url.Contains(":" + port + "/"));
         }
 
         /// <summary>
         /// Protected so that the SSL subclass can use the same shell runner to read the bindings.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected static Task<ProcessExitInfo> GetNetshOutputAsync(string arguments)
+        protected static async Task<ProcessExitInfo> GetNetshOutputAsync(string arguments)
         {
-            return null;
+            using (Process process = MakeNetshProcess(arguments))
+            {
+                process.Start();
+                string output = await process.StandardOutput.ReadToEndAsync();
+                process.WaitForExit();
+                return new ProcessExitInfo(process.ExitCode, output);
+            }
         }
 
         /// <summary>
@@ -113,7 +131,10 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static Process MakeNetshProcess(string arguments)
         {
-            return null;
+            return new Process
+            {
+                StartInfo = new ProcessStartInfo("netsh", arguments) { RedirectStandardOutput = true, UseShellExecute = false, CreateNoWindow = true }
+            };
         }
     }
 }

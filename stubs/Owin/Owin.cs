@@ -2,8 +2,10 @@
 // Microsoft.Owin.Hosting and Web API's OWIN adapter are not served). WebApp.Start calls the
 // startup class's Configuration(IAppBuilder), listens with HttpListener on the given URL and hands
 // each request to the Web API server the startup registered (UseWebApi), through an
-// HttpMessageInvoker; the caller's address travels in the request as the OWIN context.
+// HttpMessageInvoker; the caller's address travels in the request as the OWIN context. Middleware
+// (OAuth.cs) are DelegatingHandlers in front of the Web API server.
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Threading;
@@ -50,12 +52,42 @@ namespace Microsoft.Owin.Hosting
     {
         private class AppBuilder : global::Owin.IAppBuilder
         {
-            public HttpMessageHandler Handler;
+            private readonly List<HttpMessageHandler> middleware = new List<HttpMessageHandler>();
 
             public global::Owin.IAppBuilder Use(object middleware, params object[] args)
             {
-                Handler = (HttpMessageHandler)middleware;
+                this.middleware.Add((HttpMessageHandler)middleware);
                 return this;
+            }
+
+            /// <summary>
+            /// The pipeline in the order of the Use calls: a DelegatingHandler hands a request it
+            /// does not answer on to the next; one that nothing answers gets 404.
+            /// </summary>
+            public HttpMessageHandler Handler
+            {
+                get
+                {
+                    HttpMessageHandler next = new NotFound();
+                    for (int i = middleware.Count - 1; i >= 0; i--)
+                    {
+                        DelegatingHandler handler = middleware[i] as DelegatingHandler;
+                        if (handler != null)
+                        {
+                            handler.InnerHandler = next;
+                        }
+                        next = middleware[i];
+                    }
+                    return next;
+                }
+            }
+        }
+
+        private class NotFound : HttpMessageHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.NotFound));
             }
         }
 
@@ -156,9 +188,17 @@ namespace Microsoft.Owin.Hosting
         /// </summary>
         public static IDisposable Start<TStartup>(string url)
         {
-            var builder = new AppBuilder();
             object startup = Activator.CreateInstance(typeof(TStartup));
-            typeof(TStartup).GetMethod("Configuration", new[] { typeof(global::Owin.IAppBuilder) }).Invoke(startup, new object[] { builder });
+            return Start(url, builder => typeof(TStartup).GetMethod("Configuration", new[] { typeof(global::Owin.IAppBuilder) }).Invoke(startup, new object[] { builder }));
+        }
+
+        /// <summary>
+        /// The same with the configuration given as a delegate.
+        /// </summary>
+        public static IDisposable Start(string url, Action<global::Owin.IAppBuilder> startup)
+        {
+            var builder = new AppBuilder();
+            startup(builder);
             return new Host(url, builder.Handler);
         }
     }

@@ -26,7 +26,11 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost.Properties
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                if (resourceMan == null)
+                {
+                    resourceMan = new ResourceManager("Privevex.Noah.RemoteHost.OwinSelfHost.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
             }
         }
 
@@ -36,11 +40,36 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost.Properties
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return resourceCulture;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                resourceCulture = value;
+            }
+        }
+
+        internal static string AuthorizationHostStarted
+        {
+            get
+            {
+                return ResourceManager.GetString("AuthorizationHostStarted", resourceCulture);
+            }
+        }
+
+        internal static string UseUrlAsCredentialsServerToken
+        {
+            get
+            {
+                return ResourceManager.GetString("UseUrlAsCredentialsServerToken", resourceCulture);
+            }
+        }
+
+        internal static string UseUrlAsApi
+        {
+            get
+            {
+                return ResourceManager.GetString("UseUrlAsApi", resourceCulture);
             }
         }
     }

@@ -1,0 +1,124 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Runtime.Serialization.Formatters;
+using NoahSystemCS_SharedLib;
+using Privevex.Noah.ClientIF;
+using Privevex.Noah.RemoteHost.OwinSelfHost;
+
+namespace RemoteHost.Tests
+{
+    /// <summary>
+    /// The remote host as its console starts it, in an AppDomain of its own whose settings bind
+    /// both hosts to free loopback ports. Its BusinessAPI reaches the client service over IPC,
+    /// where this fixture answers: the Noah server's names for this host, its settings, and one
+    /// user "anna" with the password "secret".
+    /// </summary>
+    public class RemoteHostFixture : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "RemoteHost.Tests." + Guid.NewGuid().ToString("N"));
+        private readonly IpcChannel channel;
+        private readonly AppDomain hostDomain;
+        private readonly HostSide host;
+        public readonly HttpClient Auth;
+        public readonly HttpClient Api;
+
+        public class HostSide : MarshalByRefObject
+        {
+            public void Start()
+            {
+                OwinSelfHostApp.Start();
+            }
+
+            public void Stop()
+            {
+                OwinSelfHostApp.Stop();
+            }
+        }
+
+        private class ClientService : RealProxy
+        {
+            private static readonly Noah4User Anna = new Noah4User { ID = 7, UserName = "anna", Name = "Anna Berg", Initials = "AB" };
+
+            public ClientService() : base(typeof(INoahClient)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object[] outs = (object[])call.Args.Clone();
+                object result = null;
+                switch (call.MethodName)
+                {
+                    case "ConnectNC": outs[11] = 3; break;
+                    case "GetServerProperties": outs[1] = new NoahVersion(4, 2, 0, 1, null); break;
+                    case "GetNamesForRemoteHost": result = new[] { "Clinic" }; break;
+                    case "GetGlobalClientSettings": result = (string)call.Args[1] != "EditOldActionsAllowed"; break;
+                    case "HIPAALogEnabled": result = true; break;
+                    case "HandleNoahDataWrapper":
+                        var command = (Noah4SystemCommand)call.Args[1];
+                        if (command.Command == Noah4SystemCommandEnum.GetUsers)
+                        {
+                            outs[1] = new[] { Anna };
+                        }
+                        else if (command.Command == Noah4SystemCommandEnum.ValidateUser)
+                        {
+                            var login = (Noah4ValidateUser)command.Data;
+                            bool valid = login.UserName == Anna.UserName && login.PasswordClientHash == PasswordHash.CreateClientHash("secret");
+                            outs[1] = new Noah4ValidateUserReply { Result = valid ? ValidateUserResult.Success : ValidateUserResult.Failure, User = valid ? Anna : null };
+                        }
+                        break;
+                }
+                return new ReturnMessage(result, outs, outs.Length, call.LogicalCallContext, call);
+            }
+        }
+
+        public RemoteHostFixture()
+        {
+            Directory.CreateDirectory(dir);
+            IDictionary props = new Hashtable();
+            props["portName"] = NoahClientConnect.ServerName;
+            channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
+            ChannelServices.RegisterChannel(channel, false);
+            NOAHClientIF.Server = (INoahClient)new ClientService().GetTransparentProxy();
+            RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
+
+            string auth = "http://127.0.0.1:" + FreePort() + "/", api = "http://127.0.0.1:" + FreePort() + "/";
+            string config = Path.Combine(dir, "RemoteHost.config");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"AuthorizationServerUrl\" value=\"" + auth + "\" />" +
+                "<add key=\"ApiServerUrl\" value=\"" + api + "\" /></appSettings></configuration>");
+            hostDomain = AppDomain.CreateDomain("RemoteHost", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            host = (HostSide)hostDomain.CreateInstanceAndUnwrap(typeof(HostSide).Assembly.FullName, typeof(HostSide).FullName);
+            host.Start();
+
+            Auth = new HttpClient { BaseAddress = new Uri(auth) };
+            Api = new HttpClient { BaseAddress = new Uri(api) };
+        }
+
+        public void Dispose()
+        {
+            Auth.Dispose();
+            Api.Dispose();
+            host.Stop();
+            AppDomain.Unload(hostDomain);
+            ChannelServices.UnregisterChannel(channel);
+            Directory.Delete(dir, true);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
