@@ -6,6 +6,7 @@ namespace Velnelin.Cloud.App.ApiClient
 {
     // The API's pages of each resource under their non-generic names, as PagedCollectionOfPatientCategory.
     public class PagedCollectionOfAction : PagedCollection<Action> { }
+    public class PagedCollectionOfActivityLogRecord : PagedCollection<ActivityLogRecord> { }
     public class PagedCollectionOfActionPreviewInfo : PagedCollection<ActionPreviewInfo> { }
     public class PagedCollectionOfAppPermission : PagedCollection<AppPermission> { }
     public class PagedCollectionOfEventSubscription : PagedCollection<EventSubscription> { }
@@ -16,6 +17,8 @@ namespace Velnelin.Cloud.App.ApiClient
     public class PagedCollectionOfPatientPatientGroup : PagedCollection<PatientPatientGroup> { }
     public class PagedCollectionOfPatientSetup : PagedCollection<PatientSetup> { }
     public class PagedCollectionOfSession : PagedCollection<Session> { }
+    public class PagedCollectionOfUnBoundAction : PagedCollection<UnBoundAction> { }
+    public class PagedCollectionOfUserAccount : PagedCollection<UserAccount> { }
     public class PagedCollectionOfUserMetadata : PagedCollection<UserMetadata> { }
     public class PagedCollectionOfUserRole : PagedCollection<UserRole> { }
 }

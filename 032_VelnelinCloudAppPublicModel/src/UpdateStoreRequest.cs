@@ -13,7 +13,7 @@ namespace Velnelin.Cloud.App.Public.Model
 		/// when present.
 		/// </summary>
 		[EmailAddress]
-		[DataType(DataType.EmailAddress)]
+		[DataType(System.ComponentModel.DataAnnotations.DataType.EmailAddress)]
 		public string EmailAddress { get; set; }
 	}
 
@@ -22,7 +22,7 @@ namespace Velnelin.Cloud.App.Public.Model
 		public string Name { get; set; }
 
 		[EmailAddress]
-		[DataType(DataType.EmailAddress)]
+		[DataType(System.ComponentModel.DataAnnotations.DataType.EmailAddress)]
 		public string EmailAddress { get; set; }
 	}
 
@@ -35,7 +35,7 @@ namespace Velnelin.Cloud.App.Public.Model
 		public string Name { get; set; }
 
 		[EmailAddress]
-		[DataType(DataType.EmailAddress)]
+		[DataType(System.ComponentModel.DataAnnotations.DataType.EmailAddress)]
 		public string EmailAddress { get; set; }
 
 		public DateTime Created { get; set; }

@@ -6,7 +6,6 @@ using System.Xml;
 using NoahDataInterfaces;
 using NoahDataInterfacesExt;
 using NoahServerLib;
-using NoahWebIntegration.JSON;
 using BO = Velnelin.Cloud.App.Public.Model;
 
 namespace NoahDatabaseCoreCloud
@@ -15,7 +14,7 @@ namespace NoahDatabaseCoreCloud
     /// Public facade that forwards to the access layer and turns stored blobs into CfgProperty
     /// arrays.
     /// </summary>
-    public class NoahCloudCfgDatabaseInterface
+    public partial class NoahCloudCfgDatabaseInterface
     {
         NoahCloudCfgDatabaseAccesslayer _NoahCfgDatabaseAccesslayer;
 

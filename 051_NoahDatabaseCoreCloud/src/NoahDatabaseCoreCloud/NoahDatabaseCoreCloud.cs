@@ -1,23 +1,9 @@
-using CommonUtil;
-using CoreUtil;
 using log4net;
-using Velnelin.Cloud.App.ApiClient.Api;
 using Velnelin.Cloud.App.Public.Model;
-using Velnelin.Cloud.Bridge.ApiClient.Api;
-using Velnelin.Cloud.Common.Bridge.Public.Model;
 using Velnelin.Cloud.Common.Public.Model;
 using Newtonsoft.Json;
-using NoahAppErrorDatabaseLib;
-using NoahDatabaseCloudLib;
 using NoahDataInterfaces;
 using NoahDataObjects;
-using NoahFatClientResources;
-using NoahGlobalObjects;
-using NoahServerLib;
-using NoahWebIntegration;
-using NoahWebIntegration.CloudAPI;
-using Polly;
-using Polly.Retry;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -28,6 +14,13 @@ using System.Reflection;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
+using AppPermission = NoahDataObjects.AppPermission;
+using DataType = Velnelin.Cloud.App.Public.Model.DataType;
+using ManufacturerSetup = NoahDataObjects.ManufacturerSetup;
+using Patient = NoahDataObjects.Patient;
+using PatientSetup = NoahDataObjects.PatientSetup;
+using Session = NoahDataObjects.Session;
+using UnBoundAction = NoahDataObjects.UnBoundAction;
 
 /// <summary>
 /// interface to the noah cloud database
@@ -59,7 +52,6 @@ namespace NoahDatabaseCoreCloud
         {
             try
             {
-                WebCorsProxy.GetAllValues();
                 this.serverGuid = serverGuid;
 
                 // setup pub model
@@ -74,7 +66,7 @@ namespace NoahDatabaseCoreCloud
                 Debug.Print(ex.Message);
                 Debug.Print(ex.StackTrace);
 
-                ExManager.DoException(Assembly.GetExecutingAssembly(), ex, ExceptionCategory.OTHER, ExceptionOperation.CONSTRUCTOR, new EntryData(), ExceptionExit.THROW);
+                log.Error("NoahDatabaseCoreCloud: the cloud database could not be set up", ex);
                 throw; // after handling an exception, jump out after the code catch block                
             }
         }
@@ -101,14 +93,14 @@ namespace NoahDatabaseCoreCloud
                 }
                 else
                 {
-                    m_DataManager.GetAppFrameworkAsync(result);
+                    await m_DataManager.GetAppFrameworkAsync(result);
                     return result;
                 }
             }
             catch (System.Runtime.Serialization.SerializationException ex)
             {
-                string sMessage = LocalRM.GetString("Er___Corrupt_patient_information_stored_in_the_database,__cannot_get_from_database___PatNo_____1_EQCR");
-                ExManager.DoException(Assembly.GetExecutingAssembly(), ex, ExceptionCategory.APP, ExceptionOperation.NOAHOBJECT, new EntryData(), ex.Message, sMessage, ExceptionExit.THROW);
+                string sMessage = "Corrupt patient information stored in the database, cannot get it from the database";
+                log.Error(sMessage, ex);
                 throw new Exception(sMessage); // after handling an exception, jump out after the code catch block
             }
         }
@@ -134,14 +126,14 @@ namespace NoahDatabaseCoreCloud
                 }
                 else
                 {
-                    m_DataManager.GetAppFrameworkAsync(result);
+                    await m_DataManager.GetAppFrameworkAsync(result);
                     return result;
                 }
             }
             catch (System.Runtime.Serialization.SerializationException ex)
             {
-                string sMessage = LocalRM.GetString("Er___Corrupt_patient_information_stored_in_the_database,__cannot_get_from_database___PatNo_____1_EQCR");
-                ExManager.DoException(Assembly.GetExecutingAssembly(), ex, ExceptionCategory.APP, ExceptionOperation.NOAHOBJECT, new EntryData(), ex.Message, sMessage, ExceptionExit.THROW);
+                string sMessage = "Corrupt patient information stored in the database, cannot get it from the database";
+                log.Error(sMessage, ex);
                 throw new Exception(sMessage); // after handling an exception, jump out after the code catch block
             }
         }
@@ -161,6 +153,7 @@ namespace NoahDatabaseCoreCloud
 
             bool isVerify = await this.m_DataCfgManager.CheckPatientModuleRelation(patientId,moduleId);
 
+            result = await this.m_DataCfgManager.GetPatientsSetupAsync(patientId, moduleId);
             return result;
         }
 
@@ -247,7 +240,7 @@ namespace NoahDatabaseCoreCloud
             }
             else
             {
-                m_DataManager.GetAppFrameworkAsync(result);
+                await m_DataManager.GetAppFrameworkAsync(result);
                 return result;
             }
         }
@@ -270,7 +263,7 @@ namespace NoahDatabaseCoreCloud
             }
             else
             {
-                m_DataManager.GetAppFrameworkAsync(result);
+                await m_DataManager.GetAppFrameworkAsync(result);
                 return result;
             }
         }
@@ -294,16 +287,17 @@ namespace NoahDatabaseCoreCloud
             if (publicData == null)
                 throw new ArgumentException("null is an invalid value for publicData", "publicData");
 
-            m_DataCfgManager.PutActionPrivAsync(action, privateData);
-            m_DataManager.PutActionAsync(action, publicData);
+            // The public part first: a new action gets its id there, under which the rest is stored.
+            action = m_DataManager.PutActionAsync(action, publicData).Result;
+            m_DataCfgManager.PutActionPrivAsync(action, privateData).Wait();
             if (modifyFastView)
             {
-                m_DataManager.PutFastViewAsync(action.SessionId, action.Id, fastView);
+                m_DataManager.PutFastViewAsync(action.sessionId, action.actionId, fastView).Wait();
             }
 
             if (modifyActionRefs)
             {
-                PutActionReferencesAsync(action.Id, actionReferenceIds);
+                PutActionReferencesAsync(action.actionId, actionReferenceIds).Wait();
             }
         }
 
@@ -347,7 +341,7 @@ namespace NoahDatabaseCoreCloud
             if (session == null)
                 throw new ArgumentException("null is an invalid value for session", "session");
 
-            m_DataManager.PutSessionAsync(session.Id, session);
+            m_DataManager.PutSessionAsync(session.Id, session).Wait();
         }
         /// <summary>
         /// 
@@ -425,17 +419,17 @@ namespace NoahDatabaseCoreCloud
                 return null;
             }
 
-            m_DataCfgManager.GetSessionsPrivAsync(patientID, sessArray);
+            await m_DataCfgManager.GetSessionsPrivAsync(patientID, sessArray);
 
             for (int i = 0; i < sessArray.Length; i++)
             {
-                m_DataManager.GetStreamingOptionsAsync(sessArray[i].Id, sessArray[i]);
-                m_DataManager.GetSourceAnalysisAsync(sessArray[i].Id, sessArray[i]);
-                m_DataManager.GetForceIdentificationChangeEventArrayAsync(sessArray[i].Id, sessArray[i]);
+                await m_DataManager.GetStreamingOptionsAsync(sessArray[i].Id, sessArray[i]);
+                await m_DataManager.GetSourceAnalysisAsync(sessArray[i].Id, sessArray[i]);
+                await m_DataManager.GetForceIdentificationChangeEventArrayAsync(sessArray[i].Id, sessArray[i]);
             }
             for (int i = 0; i < sessArray.Length; i++)
             {
-                m_DataManager.GetSessionExtraPublicDataAsync(sessArray[i].Id, sessArray[i]);
+                await m_DataManager.GetSessionExtraPublicDataAsync(sessArray[i].Id, sessArray[i]);
             }
             return sessArray;
         }
@@ -457,12 +451,12 @@ namespace NoahDatabaseCoreCloud
                 return null;
             }
 
-            m_DataCfgManager.GetSessionsPrivAsync(sess);
+            await m_DataCfgManager.GetSessionsPrivAsync(sess);
 
-            m_DataManager.GetStreamingOptionsAsync(sess.Id, sess);
-            m_DataManager.GetSourceAnalysisAsync(sess.Id, sess);
-            m_DataManager.GetForceIdentificationChangeEventArrayAsync(sess.Id, sess);
-            m_DataManager.GetSessionExtraPublicDataAsync(sess.Id, sess);
+            await m_DataManager.GetStreamingOptionsAsync(sess.Id, sess);
+            await m_DataManager.GetSourceAnalysisAsync(sess.Id, sess);
+            await m_DataManager.GetForceIdentificationChangeEventArrayAsync(sess.Id, sess);
+            await m_DataManager.GetSessionExtraPublicDataAsync(sess.Id, sess);
             return sess;
         }
 
@@ -480,7 +474,7 @@ namespace NoahDatabaseCoreCloud
             bool result = await m_DataCfgManager.DelSessionsPrivAsync(sessionID);
             if (result)
             {
-                m_DataCfgManager.DelSesPatRelAsync(sessionID);
+                await m_DataCfgManager.DelSesPatRelAsync(sessionID);
                 await m_DataManager.DelSessionAsync(sessionID);
             }
         }
@@ -589,8 +583,8 @@ namespace NoahDatabaseCoreCloud
 
                 for (int i = 0; i < result.Length; i++)
                 {
-                    m_DataCfgManager.GetActionPrivAsync(result[i]);
-                    sessions[i] = m_DataManager.GetSessionAsync(result[i].SessionId).Result;
+                    await m_DataCfgManager.GetActionPrivAsync(result[i]);
+                    sessions[i] = m_DataManager.GetSessionAsync(result[i].sessionId).Result;
 
                     result[i].AttachSession(sessions[i]);
                 }
@@ -636,7 +630,7 @@ namespace NoahDatabaseCoreCloud
 
             if (string.IsNullOrEmpty(identification))
             {
-                sMessage = LocalRM.GetString("Arg_ParamName_Name") + " " + "\"" + "identification" + "\"" + " " + LocalRM.GetString("Parameter_cannot_be_empty");
+                sMessage = "Parameter name " + "\"" + "identification" + "\"" + ": parameter cannot be empty";
 
                 throw new ArgumentException(sMessage, "identification");
             }
@@ -670,7 +664,7 @@ namespace NoahDatabaseCoreCloud
 
             if (identification != null && identification == string.Empty)
             {
-                sMessage = LocalRM.GetString("Arg_ParamName_Name") + " " + "\"" + "identification" + "\"" + " " + LocalRM.GetString("Parameter_cannot_be_empty");
+                sMessage = "Parameter name " + "\"" + "identification" + "\"" + ": parameter cannot be empty";
 
                 throw new ArgumentException(sMessage, "identification");
             }
@@ -703,7 +697,7 @@ namespace NoahDatabaseCoreCloud
 
             if (identification != null && identification == string.Empty)
             {
-                sMessage = LocalRM.GetString("Arg_ParamName_Name") + "" + "\"" + "identification" + "\"" + "" + LocalRM.GetString("Parameter_cannot_be_empty");
+                sMessage = "Parameter name " + "\"" + "identification" + "\"" + ": parameter cannot be empty";
                 throw new ArgumentException(sMessage, "identification");
             }
 
@@ -860,7 +854,7 @@ namespace NoahDatabaseCoreCloud
         public async Task<object> DataAccessNoLoginAsync(object obj)
         {
 
-            object result = m_DataManager.DataAccessNoLoginAsync(obj);
+            object result = await m_DataManager.DataAccessNoLoginAsync(obj);
             return result;
         }
 
@@ -909,6 +903,9 @@ namespace NoahDatabaseCoreCloud
         /// <param name="privateData"></param>
         public void PutUnBoundAction(ref UnBoundAction action, byte[] publicData, byte[] privateData)
         {
+            // As PutAction: the public part first, which numbers a new unbound action.
+            action = m_DataManager.PutUnBoundActionAsync(action, publicData).Result;
+            m_DataCfgManager.PutUnBoundActionPrivAsync(action, privateData).Wait();
         }
 
 
@@ -958,8 +955,8 @@ namespace NoahDatabaseCoreCloud
             bool result = await m_DataCfgManager.DelUnBoundActionPrivAsync(actionID);
             if (result)
             {
-                m_DataManager.DelUnBoundActionAsync(actionID);
-                this.DeleteUnBoundActionReferencesAsync(actionID);
+                await m_DataManager.DelUnBoundActionAsync(actionID);
+                await this.DeleteUnBoundActionReferencesAsync(actionID);
             }         
         }
 
@@ -1005,7 +1002,7 @@ namespace NoahDatabaseCoreCloud
             bool result = await m_DataCfgManager.DelUnBoundActionReferencesPrivAsync(actionID);
             if (result)
             {
-                await m_DataCfgManager.DelUnBoundActionReferencesPrivAsync(actionID);
+                await m_DataManager.DelUnBoundActionReferencesAsync(actionID);
             }
         }
 
@@ -1077,13 +1074,13 @@ namespace NoahDatabaseCoreCloud
                 result = await m_DataManager.GetActionAsync(actionid);
                 if (result == null)
                     return null;
-                m_DataCfgManager.GetActionPrivAsync(result);
+                await m_DataCfgManager.GetActionPrivAsync(result);
                 return result;
             }
             catch (System.Runtime.Serialization.SerializationException ex)
             {
-                string sMessage = LocalRM.GetString("Er___Corrupt_session_information_stored_in_the_database,__cannot_get_session_from_database___SesNo_____1");
-                ExManager.DoException(Assembly.GetExecutingAssembly(), ex, ExceptionCategory.APP, ExceptionOperation.NOAHOBJECT, new EntryData(), ex.Message, sMessage, ExceptionExit.THROW);
+                string sMessage = "Corrupt session information stored in the database, cannot get the session from the database";
+                log.Error(sMessage, ex);
                 throw new Exception(sMessage); // after handling an exception, jump out after the code catch block
             }
 
@@ -1153,7 +1150,7 @@ namespace NoahDatabaseCoreCloud
                                     {
                                         if ( (now - item.Value.LastPingTime).TotalMilliseconds > 5000 )
                                         {
-                                            ExceptionReporting.Instance.DoException( new TimeoutException("Timeout" ) );
+                                            log.Error("Job timeout", new TimeoutException("Timeout" ) );
                                         }
                                     }
                                 }

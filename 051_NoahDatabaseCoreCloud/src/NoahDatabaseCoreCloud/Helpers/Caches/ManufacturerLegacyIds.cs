@@ -1,4 +1,3 @@
-using Velnelin.Cloud.App.ApiClient.Authorization;
 using Velnelin.Cloud.App.Public.Model;
 using System;
 using System.Collections.Concurrent;

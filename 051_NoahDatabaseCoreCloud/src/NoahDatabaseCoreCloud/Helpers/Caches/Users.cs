@@ -96,10 +96,9 @@ namespace NoahDatabaseCoreCloud.Helpers.Caches
                 ? await GetFreshDstUsersAsync(mapper, client, tenantId)
                 : await GetDstUsersAsync(mapper, client, tenantId);
 
-            // Only the stored name is upper-cased, so loginName must already be upper-case to
-            // match.
+            // Login names match whatever their case.
             return values
-                .Where(x => x.Name.ToUpper() == loginName)
+                .Where(x => x.Name.ToUpper() == loginName.ToUpper())
                 .FirstOrDefault();
         }
 

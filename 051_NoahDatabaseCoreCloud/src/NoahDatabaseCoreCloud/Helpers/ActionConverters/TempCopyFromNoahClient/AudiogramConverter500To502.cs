@@ -41,8 +41,8 @@ namespace NoahDatabaseCoreCloud.Helpers.ActionConverters.TempCopyFromNoahClient
             var speechPoints = from p in doc.Descendants("AdditionalStimulusLevel").ReverseSafe()
                                let currentParentElement = p.Parent.Name.ToString()
                                where currentParentElement == "AdditionalMaskingPoint"
-                               where currentParentElement == "AdditionalMaskingLevel"
-                               where currentParentElement == "AdditionalMaskingPointStatus"
+                                  || currentParentElement == "AdditionalMaskingLevel"
+                                  || currentParentElement == "AdditionalMaskingPointStatus"
                                select p;
             foreach (var speechPoint in speechPoints)
             {
@@ -56,9 +56,18 @@ namespace NoahDatabaseCoreCloud.Helpers.ActionConverters.TempCopyFromNoahClient
             }
         }        
 
+        /// <summary>
+        /// Marks the audiogram as of file format 502, data format 501 and the 502 data set, where it
+        /// carries those attributes (as the client's converter does).
+        /// </summary>
         private void UpdateRootElementAttributes(XDocument doc)
         {
             var audiogram = doc.Element("Audiogram");
+            if (audiogram == null)
+                return;
+            audiogram.Attribute("FileFormat")?.SetValue("502");
+            audiogram.Attribute("DataFormat")?.SetValue("501");
+            audiogram.Attribute("DataSetID")?.SetValue("73a49792-bc2f-490c-a801-bafacba6e453");
         }
     }
 }
