@@ -1,16 +1,16 @@
 using System;
 
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 using Privevex.Noah;
 using Privevex.Noah.ClientIF;
-using Privevex.Noah.DataTypes;
-using Privevex.Noah.Module;
 
-using CommonLib.DataInterface;
-using Common;
-using Privevex.Noah.Module.CommonFrameWork;
+// The server's global objects (manufacturers, data types, module categories) the proxies below wrap.
+using IDataType = NoahDataInterfaces.IDataType;
+using IManufacture = NoahDataInterfaces.IManufacturer;
+using IModuleCategory = NoahDataInterfaces.IModuleCategory;
 
 namespace NOAHClientProxy
 {
@@ -36,11 +36,12 @@ namespace NOAHClientProxy
         }
 
         /// <summary>
-        /// Takes the wrapped protocol and the owning proxy. This body does not store either
-        /// argument, so the fields keep their null defaults.
+        /// Takes the wrapped protocol and the owning proxy, whose instance the protocol's calls name.
         /// </summary>
         public ProtocolProxy(IProtocol protocol, IProxyInternal mainProxy)
         {
+            m_Protocol = protocol;
+            m_MainProxy = mainProxy;
         }
 
 
@@ -48,17 +49,20 @@ namespace NOAHClientProxy
         #region IDataDescr メンバ
 
         /// <summary>
-        /// Gives COM callers a null array rather than an empty one, so they must handle a null
-        /// SAFEARRAY.
+        /// The codes of the data types the protocol carries; null when it names none.
         /// </summary>
         public short[] DataTypes
         {
-            get { return null; }
+            get
+            {
+                List<IDataDescr> types = m_Protocol.DataTypes(m_MainProxy.InstanceID);
+                return types == null ? null : types.Select(t => t.Code).ToArray();
+            }
         }
 
         public short Code
         {
-            get { return 0; }
+            get { return m_Protocol.Code(m_MainProxy.InstanceID); }
         }
 
         #endregion
@@ -89,6 +93,8 @@ namespace NOAHClientProxy
         /// <param name="dataType">データ型の情報クラス</param>
         public DataTypeProxy(IDataType dataType, IProxyInternal mainProxy)
         {
+            m_DataType = dataType;
+            m_MainProxy = mainProxy;
         }
 
         /// <summary>
@@ -96,7 +102,7 @@ namespace NOAHClientProxy
         /// </summary>
         public short Code
         {
-            get { return 0; }
+            get { return m_DataType.Code; }
         }
 
         /// <summary>
@@ -104,8 +110,7 @@ namespace NOAHClientProxy
         /// </summary>
         public short[] Formats
         {
-            // Returns null, not an empty array, so callers must check for null before enumerating.
-            get { return null; }
+            get { return m_DataType.Formats; }
         }
     }
 
@@ -130,6 +135,8 @@ namespace NOAHClientProxy
 
         public ManufacturerProxy(IManufacture manufacturer, IProxyInternal mainProxy)
         {
+            m_Manufacturer = manufacturer;
+            m_MainProxy = mainProxy;
         }
 
 
@@ -141,7 +148,7 @@ namespace NOAHClientProxy
         {
             get
             {
-                return 0;
+                return (short)m_Manufacturer.Code;
             }
         }
 
@@ -153,7 +160,7 @@ namespace NOAHClientProxy
         {
             get
             {
-                return null;
+                return m_Manufacturer.Name;
             }
         }
         #endregion
@@ -179,6 +186,8 @@ namespace NOAHClientProxy
 
         public ModuleCategoryProxy(IModuleCategory moduleCategory, IProxyInternal mainProxy)
         {
+            m_ModuleCategory = moduleCategory;
+            m_MainProxy = mainProxy;
         }
 
         #region IModuleCategory メンバ
@@ -187,7 +196,7 @@ namespace NOAHClientProxy
         {
             get
             {
-                return null;
+                return m_ModuleCategory.Name;
             }
         }
 
@@ -195,18 +204,18 @@ namespace NOAHClientProxy
         {
             get
             {
-                return 0;
+                return m_ModuleCategory.Code;
             }
         }
 
         /// <summary>
-        /// Always 0 as shown, whatever category is wrapped.
+        /// How many modules of the category may run at once.
         /// </summary>
         public int Cardinality
         {
             get
             {
-                return 0;
+                return m_ModuleCategory.Cardinality;
             }
         }
 
@@ -254,6 +263,8 @@ namespace NOAHClientProxy
         /// <param name="module">モジュールの情報クラス</param>
         public ModuleProxy(IModule module, IProxyInternal mainProxy)
         {
+            m_Module = module;
+            m_MainProxy = mainProxy;
         }
 
 
@@ -264,7 +275,7 @@ namespace NOAHClientProxy
         /// </summary>
         public int ModuleCategory
         {
-            get { return 0; }
+            get { return m_Module.Category; }
         }
 
         /// <summary>
@@ -272,7 +283,7 @@ namespace NOAHClientProxy
         /// </summary>
         public int moduleIDx
         {
-            get { return 0; }
+            get { return m_Module.ModuleId; }
         }
 
         /// <summary>
@@ -280,7 +291,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string ModuleName
         {
-            get { return null; }
+            get { return m_Module.Name; }
         }
 
         /// <summary>
@@ -288,7 +299,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string ButtonDLLPath
         {
-            get { return null; }
+            get { return m_Module.LogoDllPath; }
         }
 
         /// <summary>
@@ -305,7 +316,7 @@ namespace NOAHClientProxy
         /// <param name="protocols">通信プロトコル</param>
         public void GetProtocols(out Array protocols)
         {
-            protocols = null;
+            protocols = (m_Module.Protocols ?? new List<IProtocol>()).Select(p => (object)new ProtocolProxy(p, m_MainProxy)).ToArray();
         }
 
         /// <summary>
@@ -313,9 +324,7 @@ namespace NOAHClientProxy
         /// </summary>
         public bool Show
         {
-            // Always true, so every wrapped module is reported as user-facing regardless of the
-            // module passed in.
-            get { return true; }
+            get { return m_Module.Show; }
         }
 
         /// <summary>
@@ -323,7 +332,7 @@ namespace NOAHClientProxy
         /// </summary>
         public List<IDataDescr> ActionMakeList
         {
-            get { return null; }
+            get { return m_Module.ActionMake; }
         }
 
         /// <summary>
@@ -331,7 +340,7 @@ namespace NOAHClientProxy
         /// </summary>
         public List<IDataDescr> ActionShowList
         {
-            get { return null; }
+            get { return m_Module.ActionShow; }
         }
 
         /// <summary>
@@ -339,7 +348,7 @@ namespace NOAHClientProxy
         /// </summary>
         public short[] ActionMake
         {
-            get { return null; }
+            get { return (ActionMakeList ?? new List<IDataDescr>()).Select(d => d.Code).ToArray(); }
         }
 
         /// <summary>
@@ -347,7 +356,7 @@ namespace NOAHClientProxy
         /// </summary>
         public short[] ActionShow
         {
-            get { return null; }
+            get { return (ActionShowList ?? new List<IDataDescr>()).Select(d => d.Code).ToArray(); }
         }
 
         /// <summary>
@@ -363,7 +372,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string CLSID
         {
-            get { return null; }
+            get { return m_Module.ClassId; }
         }
 
         /// <summary>
@@ -371,7 +380,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string Path
         {
-            get { return null; }
+            get { return m_Module.Path; }
         }
 
         /// <summary>
@@ -379,7 +388,25 @@ namespace NOAHClientProxy
         /// </summary>
         public string ProgID
         {
-            get { return null; }
+            get
+            {
+                // A module registered by CLSID alone gets its ProgID from the COM registration.
+                string progID = m_Module.ProgId;
+                Guid clsid;
+                if (String.IsNullOrEmpty(progID) && !String.IsNullOrEmpty(m_Module.ClassId))
+                {
+                    try
+                    {
+                        if (IIDFromString(m_Module.ClassId, out clsid) != 0 || ProgIDFromCLSID(ref clsid, out progID) != 0)
+                            progID = null;
+                    }
+                    catch (Exception e)
+                    {
+                        NoahClientProxy.Log.InfoFormat("ModuleProxy.ProgID: no COM registration to read ({0})", e.Message);
+                    }
+                }
+                return progID;
+            }
         }
 
         /// <summary>
@@ -405,7 +432,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string IMCServer
         {
-            get { return null; }
+            get { return m_Module.IMCServer; }
         }
 
         /// <summary>
@@ -429,8 +456,7 @@ namespace NOAHClientProxy
         /// </summary>
         public short ManufacturerID
         {
-            // Returns 0 for every module.
-            get { return 0; }
+            get { return (short)m_Module.ManufacturerID; }
         }
 
         /// <summary>
@@ -438,7 +464,11 @@ namespace NOAHClientProxy
         /// </summary>
         public string ManufacturerName
         {
-            get { return null; }
+            get
+            {
+                NoahDataInterfaces.IManufacturer m = (m_MainProxy.GetClientIF().GetManufacturers(m_MainProxy.InstanceID) ?? new NoahDataInterfaces.IManufacturer[0]).FirstOrDefault(x => x.Code == m_Module.ManufacturerID);
+                return m == null ? null : m.Name;
+            }
         }
 
         #endregion

@@ -177,6 +177,18 @@ namespace NOAHClientProxy
 		void Refresh([MarshalAs(UnmanagedType.IUnknown)] object cookie);
 	}
 
+	/// <summary>
+	/// A data type and the formats it comes in.
+	/// </summary>
+	[Guid("7A63F188-0EE0-4753-AA2F-5C080FBF124A")]
+	[ComVisible(true)]
+	public interface IDataTypeEx
+	{
+		short Code { get; }
+
+		short[] Formats { get; }
+	}
+
 	[Guid("4741455E-F450-424d-8F1C-DA0DAD7DFA6D")]
 	[ComVisible(true)]
 	public interface IManufacturerEx
