@@ -9,14 +9,6 @@ using System.Windows.Threading;
 
 using log4net;
 
-using BusinessAPI;
-using BusinessAPI._Classes;
-using BusinessAPI._Classes._Util;
-using BusinessAPI._Classes._Util._Logger;
-using BusinessAPI.DAO;
-using BusinessAPI.SettingsAPI;
-using BusinessAPI.SmartMirror;
-
 using MigrationLogic;
 
 
@@ -201,6 +193,13 @@ namespace MigrationUtility
 
         private void Grid_Initialized(object sender, EventArgs e)
         {
+            MigrationUtility.Global.Instance.evProgressUpdate += DatabaseProgress;
+        }
+
+        private void nextButton_Click(object sender, RoutedEventArgs e)
+        {
+            // The local migration's page follows (modules and settings).
+            OnReturn(new ReturnEventArgs<string>("GoMigrationScreen"));
         }
 
         private void backButton_Click(object sender, RoutedEventArgs e)

@@ -1,18 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.ComponentModel;
 
 
-using BusinessAPI;
-using BusinessAPI._Classes;
-using BusinessAPI._Classes._Util;
-using BusinessAPI._Classes._Util._Logger;
-using BusinessAPI.DAO;
-using BusinessAPI.SettingsAPI;
-using BusinessAPI.SmartMirror;
 using MigrationLogic;
-using NoahSystemSettingsAPI;
 
 
 
@@ -36,6 +30,44 @@ namespace MigrationUtility
 
             // Runs once, before any page is shown.
             Noah4Migration.ReadDataSource();
+
+            Show<WelcomeScreen>();
+        }
+
+        /// <summary>
+        /// One page of each kind, made when first shown; the window follows the key it returns.
+        /// </summary>
+        private readonly Dictionary<Type, PageFunction<string>> pages = new Dictionary<Type, PageFunction<string>>();
+
+        private void Show<T>() where T : PageFunction<string>, new()
+        {
+            PageFunction<string> page;
+            if (!pages.TryGetValue(typeof(T), out page))
+            {
+                pages[typeof(T)] = page = new T();
+                page.Return += Page_Return;
+            }
+            Navigate(page);
+        }
+
+        /// <summary>
+        /// Cancel (no key) ends the wizard.
+        /// </summary>
+        private void Page_Return(object sender, ReturnEventArgs<string> e)
+        {
+            switch (e == null ? null : e.Result)
+            {
+                case "GoWelcomeScreen": Show<WelcomeScreen>(); break;
+                case "GoStartControl": Show<StartControl>(); break;
+                case "GoInstructions":
+                case "exitMigExternalInstr": Show<ExternalMigrationStep>(); break;
+                case "goMigExternalInstr":
+                case "exitMigrationScreen":
+                case "exitExternalMigration": Show<MirgratExternalInstructions>(); break;
+                case "GoMigrationScreen": Show<MirgrationScreen>(); break;
+                case "GoExternalMigration": Show<ExternalMigration>(); break;
+                default: Close(); break;
+            }
         }
 
         private void NavigationWindow_Closing(object sender, CancelEventArgs e)

@@ -24,9 +24,9 @@ namespace MigrationUtility
 
         private void nextButton_Click(object sender, RoutedEventArgs e)
         {
-            // Navigation key for the caller. Back and Cancel return "exitMigExternalInstr" and
-            // null.
-            OnReturn(new ReturnEventArgs<string>("GoMigrationScreen"));
+            // Navigation key for the caller: the external migration when its box is checked. Back
+            // and Cancel return "exitMigExternalInstr" and null.
+            OnReturn(new ReturnEventArgs<string>(this.migrateExternal_checkbox.IsChecked == true ? "GoExternalMigration" : "GoMigrationScreen"));
         }
 
         private void backButton_Click(object sender, RoutedEventArgs e)

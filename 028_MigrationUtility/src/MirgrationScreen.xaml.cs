@@ -11,19 +11,10 @@ using System.ComponentModel;
 
 
 
-using BusinessAPI;
-using BusinessAPI._Classes;
-using BusinessAPI._Classes._Util;
-using BusinessAPI._Classes._Util._Logger;
-using BusinessAPI.DAO;
-using BusinessAPI.SettingsAPI;
-using BusinessAPI.SmartMirror;
-using BusinessAPI.LockTimerApi.LockTimerApi;
-using BusinessAPI.LockTimerApi.LockTimerAPIInterface;
 using log4net;
 
 using MigrationLogic;
-using NoahSystemSettingsAPI;
+using PRIVEVEX.Noah.CommonUtil;
 
 namespace MigrationUtility
 {
@@ -244,7 +235,7 @@ namespace MigrationUtility
                         catch
                         {
                             dispOp.BeginInvoke(new Action(() =>
-                                    System.Windows.MessageBox.Show("Error migrating laboratory and biometric data to database server.", "NOAH-4 Migration",
+                                    System.Windows.MessageBox.Show("Error migrating patient data to database server.", "NOAH-4 Migration",
                                         MessageBoxButton.OK)));
                         }
                     }
@@ -255,7 +246,7 @@ namespace MigrationUtility
                         // The log path comes back through the out parameter. If it is null, no log
                         // file is written.
                         string HistoryMigLog;
-                        BusinessAPI._Classes._Util.LocalDBInfo ldi = new BusinessAPI._Classes._Util.LocalDBInfo();
+                        Privevex.Noah.BusinessAPI._Classes._Util.LocalDBInfo ldi = new Privevex.Noah.BusinessAPI._Classes._Util.LocalDBInfo();
 
                         List<string> lMigrationLog  =MigrationUtility.Global.Instance.MigrateLocalHistoryDBs(
                             ldi.CreateNew(),MigrationUtility.Global.Instance.GetNewLocalDBInfo(), out HistoryMigLog);
@@ -434,18 +425,6 @@ namespace MigrationUtility
             {
                 switch (e.operation)
                 {
-                    case ProgressEventArgs.migrationState.copyingTabletPCModuleFilesState:
-                        ProgressText.Content = "Copying Module Files";
-                        migrationProgress.Value = 25;
-                        break;
-                    case ProgressEventArgs.migrationState.copyingTabletPCModuleDatabaseState:
-                        ProgressText.Content = "Copying Module Database";
-                        migrationProgress.Value = 30;
-                        break;
-                    case ProgressEventArgs.migrationState.copyingTabletModuleProgramDatFileState:
-                        ProgressText.Content = "Copying Program Dat File";
-                        migrationProgress.Value = 35;
-                        break;
                     case ProgressEventArgs.migrationState.migrateDatabaseState:
                         ProgressText.Content = "Migration database";
                         break;
@@ -459,14 +438,6 @@ namespace MigrationUtility
                     case ProgressEventArgs.migrationState.noahDatabaseUpgradeMigration:
                         ProgressText.Content = "Migrating previous variables to standard";
                         migrationProgress.Value = 30;
-                        break;
-                    case ProgressEventArgs.migrationState.testResultMigrationHead:
-                        ProgressText.Content = "Migration TestResult Tables...";
-                        migrationProgress.Value = 50;
-                        break;
-                    case ProgressEventArgs.migrationState.measuredValueMigrationHead:
-                        ProgressText.Content = "Migration MeasuredValue Tables...";
-                        migrationProgress.Value = 80;
                         break;
                     case ProgressEventArgs.migrationState.patientMigrationHead:
                         ProgressText.Content = "Migration Patient Tables...";

@@ -79,7 +79,7 @@ namespace Noah4SqlCEReader
 		/// <summary>
 		/// The Noah 4 SQL Server Compact database in the server's database folder.
 		/// </summary>
-		private const string DatabaseFileName = "NOAHDatabaseCoreSqlCompact.sdf";
+		public const string DatabaseFileName = "NOAHDatabaseCoreSqlCompact.sdf";
 
 		#endregion attributes
 
@@ -111,7 +111,14 @@ namespace Noah4SqlCEReader
 			}
 		}
 
-		public SqlCEReader()
+		public SqlCEReader() : this(ServerSettings.GetNoahDatabaseFolder())
+		{
+		}
+
+		/// <summary>
+		/// Reads the database in that folder (a local installation's, or a copy of its backup).
+		/// </summary>
+		public SqlCEReader(string databasePath)
 		{
 			m_CommandTimeoutStd = 30;
 			m_CommandTimeout = m_CommandTimeoutStd;
@@ -119,7 +126,7 @@ namespace Noah4SqlCEReader
 			m_ConnectRetryInterval = 1000;
 			MaxBufferSize = 1024;
 			MaxDatabaseSize = 4091;
-			m_szDatabasePath = ServerSettings.GetNoahDatabaseFolder();
+			m_szDatabasePath = databasePath;
 			m_szServerName = Environment.MachineName;
 			m_szWorkstationID = Environment.MachineName;
 			m_szStationID = Environment.MachineName;
