@@ -7,7 +7,8 @@ runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.
 export MONO_IOMAP=all
 mkdir -p TestResults
 set +e
-mono "$runner" tests/*/bin/Release/net48/*.Tests.dll -noshadow -nologo -parallel none -xml TestResults/results.xml
+tests=$(grep -o '"tests\\[^"]*\.csproj"' All.sln | tr -d '"' | tr '\\' / | sed 's#/\([^/]*\)\.csproj$#/bin/Release/net48/\1.dll#')
+mono "$runner" $tests -noshadow -nologo -parallel none -xml TestResults/results.xml
 code=$?
 set -e
 read -r passed failed < <(grep -o '<assembly [^>]*' TestResults/results.xml | awk '{ for (i = 1; i <= NF; i++) { split($i, kv, "="); gsub(/"/, "", kv[2]); n[kv[1]] += kv[2] } } END { print n["passed"] + 0, n["failed"] + n["errors"] + 0 }')

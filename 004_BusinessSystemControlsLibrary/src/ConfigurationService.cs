@@ -13,7 +13,7 @@ using Privevex.Noah.ExternalComponents.Interfaces;
 using Privevex.Noah.ExternalComponents.Model;
 using PRIVEVEX.Noah.CommonUtil;
 using log4net;
-using Common = Privevex.Noah.Common;
+using Action = System.Action;
 using AccessLevel = Privevex.Noah.ExternalComponents.Model.AccessLevel;
 using DataProcessingAgreementModel = Privevex.Noah.ExternalComponents.Model.DataProcessingAgreementModel;
 using GeoLocation = Privevex.Noah.BusinessAPI.GeoLocation;
@@ -24,6 +24,8 @@ using NoahMobileApp = Privevex.Noah.ExternalComponents.Model.NoahMobileApp;
 
 namespace BusinessSystemControlsLibrary
 {
+	using Common = Privevex.Noah.Common;
+
 	/// <summary>
 	/// Loads the mobile configuration once at construction and keeps the app list and permission ID
 	/// sets fixed for the life of the instance.
@@ -80,7 +82,7 @@ namespace BusinessSystemControlsLibrary
 		{
 			if (businessApi == null)
 			{
-				log.Log.ErrorFormat("ConfigurationService.ConfigurationService: BusinessSer is null");
+				log4net.l.log.ErrorFormat("ConfigurationService.ConfigurationService: BusinessSer is null");
 				return;
 			}
 
@@ -277,7 +279,7 @@ namespace BusinessSystemControlsLibrary
 					return AccessLevel.GrantAll;
 				default:
 					var s = string.Format("Illegal appAccessLevel {0}", appAccessLevel);
-					log.Log.ErrorFormat("ConfigurationService.ToAccessLevel: {0}", s);
+					log4net.l.log.ErrorFormat("ConfigurationService.ToAccessLevel: {0}", s);
 					throw new ArgumentException(s);
 			}
 		}
@@ -325,9 +327,9 @@ namespace BusinessSystemControlsLibrary
                         // lookup stored in the meantime.
                         this.continent = geoLocation.GetContinentFromCurrentCulture();
 
-                        if (log.Log.IsDebugEnabled)
+                        if (log4net.l.log.IsDebugEnabled)
                         {
-                            log.Log.DebugFormat("ConfigurationService.ExecuteWithTimeout: Timeout after {0}, continent {1}", timeOut, this.continent);
+                            log4net.l.log.DebugFormat("ConfigurationService.ExecuteWithTimeout: Timeout after {0}, continent {1}", timeOut, this.continent);
                         }
 
                     }
@@ -335,8 +337,8 @@ namespace BusinessSystemControlsLibrary
             }
             catch (Exception e)
             {
-                log.Log.ErrorFormat("ConfigurationService.ExecuteWithTimeout: Exception caught: {0}", e);
-                this.continent = Continent.UNKNOWN;
+                log4net.l.log.ErrorFormat("ConfigurationService.ExecuteWithTimeout: Exception caught: {0}", e);
+                this.continent = Continent.Unavalible;
             }
         }
 
@@ -352,9 +354,9 @@ namespace BusinessSystemControlsLibrary
                     if (!this.continent.HasValue)
                     {
                         this.continent = geoLocation.GetContinent();
-                        if (log.Log.IsDebugEnabled)
+                        if (log4net.l.log.IsDebugEnabled)
                         {
-                            log.Log.DebugFormat("ConfigurationService.GetGeolocationIpinfo: continent {0}", this.continent);
+                            log4net.l.log.DebugFormat("ConfigurationService.GetGeolocationIpinfo: continent {0}", this.continent);
                         }
                     }
                     // The signal is sent even when the continent was already set, so the waiting
@@ -367,7 +369,7 @@ namespace BusinessSystemControlsLibrary
             }
             catch (Exception e)
             {
-                log.Log.ErrorFormat("ConfigurationService.GetGeolocationIpinfo: Exception caught: {0}", e);
+                log4net.l.log.ErrorFormat("ConfigurationService.GetGeolocationIpinfo: Exception caught: {0}", e);
             }
         }
 
@@ -381,9 +383,9 @@ namespace BusinessSystemControlsLibrary
                     if (!this.continent.HasValue)
                     {
                         this.continent = geoLocation.GetContinent();
-                        if (log.Log.IsDebugEnabled)
+                        if (log4net.l.log.IsDebugEnabled)
                         {
-                            log.Log.DebugFormat("ConfigurationService.GetGeolocationFreegeoip: continent {0}", this.continent);
+                            log4net.l.log.DebugFormat("ConfigurationService.GetGeolocationFreegeoip: continent {0}", this.continent);
                         }
                     }
                     if (ConfigurationService.GeoTaskEndEvent != null)
@@ -394,7 +396,7 @@ namespace BusinessSystemControlsLibrary
             }
             catch (Exception e)
             {
-                log.Log.ErrorFormat("ConfigurationService.GetGeolocationFreegeoip: {0}", e);
+                log4net.l.log.ErrorFormat("ConfigurationService.GetGeolocationFreegeoip: {0}", e);
                 // This rethrow happens on a background thread, which ends the process; the Ipinfo
                 // variant only logs.
                 throw;
@@ -409,9 +411,9 @@ namespace BusinessSystemControlsLibrary
             // Blocks the calling thread for up to 10000 ms, which is 10 seconds.
             ExecuteWithTimeout(10000, GetGeolocationFreegeoip, GetGeolocationIpinfo);
         
-            // Only EU maps to the EU center; UNKNOWN, null and every other continent fall back to
+            // Only Europe maps to the EU center; Unavalible, null and every other continent fall back to
             // NAS.
-            if (this.continent == Continent.EU)
+            if (this.continent == Continent.Europe)
                 return NoahMobileCloudDataCenter.EU;
 
             return NoahMobileCloudDataCenter.NAS;
@@ -467,7 +469,7 @@ namespace BusinessSystemControlsLibrary
 
                 default:
                     var s = string.Format("Illegal DefaultAccessLevel {0}", this.DefaultAccessLevel);
-                    log.Log.ErrorFormat("ConfigurationService.GetDefaultAppAccessLevel: {0}", s);
+                    log4net.l.log.ErrorFormat("ConfigurationService.GetDefaultAppAccessLevel: {0}", s);
                     throw new ArgumentException(s);
             }
         }
@@ -493,7 +495,7 @@ namespace BusinessSystemControlsLibrary
                 default:
                     // The message reports DefaultAccessLevel rather than the accessLevel argument.
                     var s = string.Format("Illegal DefaultAccessLevel {0}", this.DefaultAccessLevel);
-                    log.Log.ErrorFormat("ConfigurationService.GetAppPermissions: {0}", s);
+                    log4net.l.log.ErrorFormat("ConfigurationService.GetAppPermissions: {0}", s);
                     throw new ArgumentException(s);
             }
         }
@@ -509,7 +511,7 @@ namespace BusinessSystemControlsLibrary
 				return manufacturer.Name;
 			}
 
-			log.Log.ErrorFormat("ConfigurationService.GetManufacturerName: ManufacturerID {0} not found", manufacturerId);
+			log4net.l.log.ErrorFormat("ConfigurationService.GetManufacturerName: ManufacturerID {0} not found", manufacturerId);
 			// An unknown manufacturer gives an empty name instead of an exception.
 			return "";
 		}
@@ -612,7 +614,7 @@ namespace BusinessSystemControlsLibrary
 			    }
 			    else
 			    {
-					log.Log.Error(xe);
+					log4net.l.log.Error(xe);
 					var msg = DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailable");
 					var caption = DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailableCaption"); 
 					OnConfigurationComplete(msg, caption, false, false);
@@ -621,7 +623,7 @@ namespace BusinessSystemControlsLibrary
 			}
 			catch (Exception xe)
 			{
-				log.Log.Error(xe);
+				log4net.l.log.Error(xe);
 
 				var msg = DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailable");
 				var caption = DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailableCaption"); 

@@ -322,9 +322,9 @@ namespace BusinessSystemControlsLibrary
 
             try
             {
-                // Use a Noah4SystemCommand with NoahSystemCS_SharedLib.Noah4SystemCommandEnum.GetIdsOfActionsWithFastView
+                // Use a Noah4SystemCommand with NoahSystemCS_SharedLib.Noah4SystemCommandEnum.GetActionIDsWithFastView
                 // because it is so complex to get it to go through Business API (no Noah4SystemSend in BusinessAPI)
-                result = (int[])DatabaseCommandHandler(new NoahSystemCS_SharedLib.Noah4SystemCommand() { Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.GetIdsOfActionsWithFastView, Data = actionIds });
+                result = (int[])DatabaseCommandHandler(new NoahSystemCS_SharedLib.Noah4SystemCommand() { Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.GetActionIDsWithFastView, Data = actionIds });
             }
             catch (Exception ex)
             {
@@ -396,7 +396,7 @@ namespace BusinessSystemControlsLibrary
                 // Get ACT_ACTION_NR
                 NoahSystemCS_SharedLib.Noah4Action action = (NoahSystemCS_SharedLib.Noah4Action)DatabaseCommandHandler(new NoahSystemCS_SharedLib.Noah4SystemCommand()
                 {
-                    Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.GetActionInformation,
+                    Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.GetNoah4Action,
                     Data = actionId.Value
                 });
                 // A lookup that finds nothing falls through, so moduleId can still provide the

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.ExternalComponents.View.Controls;
 using Privevex.Noah.ExternalComponents.Interfaces;
+using BusinessSystemExternalControlsLibrary;
 using BusinessSystemExternalControlsLibrary.Implementation;
 using BusinessSystemExternalControlsLibrary.ViewModel;
 using BusinessSystemExternalControlsLibrary.Controls;

@@ -10,6 +10,7 @@ using log4net;
 using BusinessSystemExternalControlsLibrary.Implementation;
 using BusinessSystemExternalControlsLibrary.ViewModel;
 using BusinessSystemExternalControlsLibrary.Controls;
+using GeoLocation = Privevex.Noah.BusinessAPI.GeoLocation;
 
 namespace BusinessSystemControlsLibrary
 {

@@ -5,18 +5,12 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using BusinessAPI;
 using CommonControlsLibrary;
-using CommonUtil;
 using NoahSystemCS_SharedLib;
-using Noah.MessageBox;
-using Noah.MessageBox.Commands;
+using Privevex.Noah.InternalComponents;
 using UserManager;
 using System.Windows.Threading;
 using System.Security;
-using System.Security.RightsManagement;
-using BusinessSystemExternalControlsLibrary.Security.Notifications;
-using SecureNotification = BusinessSystemExternalControlsLibrary.Security.Notifications.SecureNotification;
 
 namespace DuplicatePatientSearchPlugin
 {
@@ -33,12 +27,10 @@ namespace DuplicatePatientSearchPlugin
         private bool _isWaiting;
         private int _status = 0;
         private bool _firstErrorShown;
-        private string jobid;
         private ICommand _okButtonCommand;
         private bool _stop;
         private bool _getDataSuccess;
         private bool _isFinished;
-        private int _progressStep;
         #endregion
 
         #region Public Properties
@@ -219,8 +211,7 @@ namespace DuplicatePatientSearchPlugin
         public void StartProgress(ProgressBarWindow window)
         {
             _window = window;
-            _progressStep = 0;
-            ProgressBarHeader = "Ara\u015Ft\u0131rma Ba\u015Flad\u0131...";
+            ProgressBarHeader = "Search started...";
             // The search runs on a background thread so the window keeps repainting; every bound
             // property is set through a dispatcher call.
             var searchthread = new Thread(delegate ()
@@ -232,14 +223,14 @@ namespace DuplicatePatientSearchPlugin
                 {
                     Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        this.ProgressBarHeader = "Yinelenen Hasta Ara\u015Ft\u0131r\u0131l\u0131yor L\u00FCtfen Bekleyiniz...";
+                        this.ProgressBarHeader = "Searching for duplicate patients, please wait...";
                     }));
 
                     if (!GetSearchForDuplicatePatientsData(window))
                     {
                         Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            this.ProgressBarDesc = "Hata olu\u015Ftu. " + this.ProgressBarValue.ToString() + " kay\u0131t i\u015Flendi. ";
+                            this.ProgressBarDesc = "An error occurred. " + this.ProgressBarValue.ToString() + " records processed. ";
                         }));
                         suc = false;
                         // These two setters run on the worker thread, not through the dispatcher
@@ -249,28 +240,25 @@ namespace DuplicatePatientSearchPlugin
                         return;
                     }
 
-                    // Reads the shared static list, so it counts leftovers from an earlier run as
-                    // well as this one.
+                    // Reads the shared static list, which the search control clears before each
+                    // run.
                     if (SearchControlData._searchDatas.Count == 0)
                     {
                         Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            var box = NoahMessageBox.Create();
-                            box.Message = "Yinelenen Hasta Bulunamad\u0131";
-                            box.Image = NoahMessageBoxImg.Information;
-                            box.Buttons.Add(new NoahMessageBoxButton("OK", new RelayCommand(_ => { box.SetClose(); _window.Close(); }, null), true, true));
-                            box.Show(this._window);
+                            // The window is closed by the finally block once the box is shut.
+                            CustomMessageBox.Show("No duplicate patients found", _window.Title, MessageBoxButton.OK, MessageBoxImage.Information);
                         }));
                         return;
                     }
 
                     // Ids are collected, sorted and de-duplicated before the single bulk details
                     // request.
-                    List<int> patientsIds = GetDuplicatePatientsIds(SearchControlData._searchDatas);
+                    List<int> patientsIds = SearchControlData.GetDuplicatePatientsIds(SearchControlData._searchDatas);
                     var temp = GetDuplicatePatientsDataCommand(patientsIds);
                     Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        this.ProgressBarHeader = "Yinelenen Hasta Aran\u0131yor. Asl\u0131nda \u00C7ok Var. 40 Tanesini G\u00F6steriyoruz..";
+                        this.ProgressBarHeader = "Getting the duplicate patients' data...";
                     }));
 
                     // _stop is checked only after the details request has returned, so setting it
@@ -284,7 +272,7 @@ namespace DuplicatePatientSearchPlugin
                         }));
                         Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            this.ProgressBarHeader = "Yinelenen Hasta Ara\u015Ft\u0131r\u0131l\u0131yor L\u00FCtfen Bekleyiniz...";
+                            this.ProgressBarHeader = "Searching for duplicate patients, please wait...";
                         }));
                         this.IsOkButtonEnabled = true;
                         this.IsWaiting = true;
@@ -294,7 +282,7 @@ namespace DuplicatePatientSearchPlugin
                     }
                     Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        this.ProgressBarHeader = "Yinelenen Hasta Ara\u015Ft\u0131r\u0131l\u0131yor L\u00FCtfen Bekleyiniz...";
+                        this.ProgressBarHeader = "Searching for duplicate patients, please wait...";
                     }));
 
                     // A null result means the request failed and an error message has already been
@@ -340,15 +328,15 @@ namespace DuplicatePatientSearchPlugin
 
         #region GetSearchForDuplicatePatientsData
         /// <summary>
-        /// Returns false only when an exception escapes. Finding no duplicates and failed search
-        /// calls both return true.
+        /// Returns false when an exception escapes or the search call failed (its error has been
+        /// shown). Finding no duplicates returns true.
         /// </summary>
         private bool GetSearchForDuplicatePatientsData(ProgressBarWindow window)
         {
             try
             {
                 // This runs on the worker thread and sets bound properties without the dispatcher.
-                ProgressBarDesc = "Yinelenen hasta aran\u0131yor...";
+                ProgressBarDesc = "Searching for duplicate patients...";
 
                 ProgressBarValue = 0;
 
@@ -358,35 +346,16 @@ namespace DuplicatePatientSearchPlugin
                 {
                     if (searchDatas.Count == 0)
                     {
-                        ProgressBarHeader = "Yinelenen Hasta Bulunamad\u0131";
+                        ProgressBarHeader = "No duplicate patients found";
                         return true;
                     }
                     SearchControlData._searchDatas.AddRange(searchDatas);
-                    ProgressBarDesc = "Yinelenen hasta bilgileri getiriliyor...";
+                    ProgressBarDesc = "Getting the duplicate patients' data...";
                 }
                 else
                 {
-                    // A null search result falls back to an active background merge-search job.
-                    // With no job number above zero, the method reports success and adds nothing.
-                    int lastjobNo = _businessApi.Search.Patients.GetMergeSearchActiveJobNo();
-                    if (lastjobNo > 0)
-                        jobid = _businessApi.Search.Patients.MergeSearchRetrieve(lastjobNo);
-                    else
-                        return true;
-                    if (jobid == null || jobid == "")
-                        return true;
-                    else
-                    {
-                        ProgressBarHeader = "Yinelenen Hasta Bulunamad\u0131";
-                        ProgressBarDesc = "A\u015Fa\u011F\u0131daki butona t\u0131klayarak i\u015Flemi durdurabilirsiniz.";
-
-                        var mssd = new MergePatientsSearchData();
-                        // PatientIds is appended to, with += on a new object, and takes the job
-                        // result text, which is later split on ';' like any search result.
-                        mssd.PatientIds += jobid;
-                        mssd.SortDate = DateTime.Today;
-                        SearchControlData._searchDatas.Add(mssd);
-                    }
+                    // A null search result means the call failed or was stopped.
+                    return false;
                 }
 
                 // The displayed collections are cleared only when no stop was requested, so a
@@ -410,9 +379,8 @@ namespace DuplicatePatientSearchPlugin
 
         #region SearchForDuplicatePatientsCommand
         /// <summary>
-        /// Searches with a single criteria set, SOURCE=3, and 0 as the second argument. Every
-        /// failure is shown to the user and returned as null, so callers cannot tell an error from
-        /// a stop.
+        /// Every failure is shown to the user and returned as null, so callers cannot tell an error
+        /// from a stop.
         /// </summary>
         private List<MergePatientsSearchData> SearchForDuplicatePatientsCommand()
         {
@@ -421,33 +389,18 @@ namespace DuplicatePatientSearchPlugin
             {
                 if (!_stop)
                 {
-                    List<KeyValuePair<string, int>> account = new List<KeyValuePair<string, int>>();
-                    account.Add(new KeyValuePair<string, int>("SOURCE", 3));
-                    List<List<KeyValuePair<string, int>>> accountList = new List<List<KeyValuePair<string, int>>>();
-                    accountList.Add(account);
-                    return this._businessApi.Search.Patients.GetSearchForDuplicatePatients(accountList, 0);
+                    return SearchControlData.SearchForDuplicatePatients(this._businessApi);
                 }
                 else
                 {
-                    // A stop request is consumed here, and the null return sends the caller down
-                    // the active-job path.
+                    // A stop request is consumed here, and the null return ends the search.
                     _stop = false;
                     return null;
                 }
             }
-            catch (SecurityNotificationException ex)
-            {
-                ShowErrorMsg(SecureNotification.GetText(ex));
-                return null;
-            }
-            catch (ArgumentException ex)
-            {
-                ShowErrorMsg(TXTCommon.ID + ": " + ex.ToNoahExceptionString());
-                return null;
-            }
             catch (Exception ex)
             {
-                ShowErrorMsg(TXTCommon.ERR + ": " + ex.ToNoahExceptionString());
+                ShowErrorMsg("Error: " + ex.Message);
                 return null;
             }
         }
@@ -458,85 +411,20 @@ namespace DuplicatePatientSearchPlugin
         {
             try
             {
-                return this._businessApi.Search.Patients.GetPatientsDataForGPDP2(patientsIds);
-            }
-            catch (SecurityNotificationException ex)
-            {
-                ShowErrorMsg(SecureNotification.GetText(ex));
-                return null;
-            }
-            catch (ArgumentException ex)
-            {
-                ShowErrorMsg(TXTCommon.ID + ": " + ex.ToNoahExceptionString());
-                return null;
+                return SearchControlData.GetDuplicatePatientsData(this._businessApi, patientsIds);
             }
             catch (Exception ex)
             {
-                ShowErrorMsg(TXTCommon.ERR + ": " + ex.ToNoahExceptionString());
+                ShowErrorMsg("Error: " + ex.Message);
                 return null;
             }
-        }
-        #endregion
-
-        #region GetDuplicatePatientsIds
-        /// <summary>
-        /// Takes ';'-separated id strings and silently skips pieces that are not integers. Example:
-        /// "5;3;x;5" gives [3,5].
-        /// </summary>
-        private List<int> GetDuplicatePatientsIds(List<MergePatientsSearchData> searchDatas)
-        {
-            List<int> ids = new List<int>();
-
-            foreach (var item in searchDatas)
-            {
-                foreach (string id in item.PatientIds.Split(';'))
-                {
-                    int value;
-
-                    if (int.TryParse(id, out value))
-                    {
-                        ids.Add(value);
-                    }
-                }
-            }
-
-            ids.Sort();
-
-            // Distinct keeps the order it is given, so the result stays in ascending order.
-            return ids.Distinct().ToList();
-        }
-        #endregion
-
-        #region GPDPHandler2
-        /// <summary>
-        /// Handles a command callback whose method name is "TriggerProgressBar". Each call adds a
-        /// quarter: after three calls the text reads 75%. The bar value is reset to 0 each time,
-        /// and a fifth call would show 125%.
-        /// </summary>
-        private object GPDPHandler2(Noah4SystemCommand cmd)
-        {
-            object cmdResult = null;
-            switch (cmd.Method)
-            {
-                case "TriggerProgressBar":
-                    Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
-                    {
-                        _progressStep++;
-                        this.ProgressBarDesc = string.Format("Ar\u015Fiv Hastalar\u0131... {0}%", Convert.ToInt32((_progressStep * 100) / 4));
-                        this.ProgressBarValue = 0;
-                    }));
-                    break;
-            }
-
-            return cmdResult;
-
         }
         #endregion
 
         #region ShowErrorMsg
         /// <summary>
         /// Shows only the first error for the lifetime of this view model; later calls are dropped.
-        /// Pressing OK on the box also closes the progress window.
+        /// The progress window is closed when the search ends.
         /// </summary>
         public void ShowErrorMsg(string ResID)
         {
@@ -546,11 +434,7 @@ namespace DuplicatePatientSearchPlugin
 
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
-                var box = NoahMessageBox.Create();
-                box.Message = ResID;
-                box.Image = NoahMessageBoxImg.Warning;
-                box.Buttons.Add(new NoahMessageBoxButton("OK", new RelayCommand(_ => { box.SetClose(); _window.Close(); }, null), true, true));
-                box.Show(this._window);
+                CustomMessageBox.Show(ResID, _window.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
             }));
         }
         #endregion
@@ -564,11 +448,7 @@ namespace DuplicatePatientSearchPlugin
         {
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
-                var box = NoahMessageBox.Create();
-                box.Message = string.Format(ResID, VarMsg);
-                box.Image = NoahMessageBoxImg.Warning;
-                box.Buttons.Add(new NoahMessageBoxButton("OK", new RelayCommand(_ => { box.SetClose(); _window.Close(); }, null), true, true));
-                box.Show(this._window);
+                CustomMessageBox.Show(string.Format(ResID, VarMsg), _window.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
             }));
         }
         #endregion

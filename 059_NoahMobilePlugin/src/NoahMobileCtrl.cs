@@ -18,8 +18,7 @@ namespace NoahMobilePlugin
         {
             get
             {
-                // A null caption; the host gets no text to show for this page.
-                return null;
+                return "Noah Mobile";
             }
         }
 
@@ -31,11 +30,14 @@ namespace NoahMobilePlugin
             }
         }
 
+        /// <summary>
+        /// The console lists the plug-ins in the order of NoahConsole.PluginOrder.
+        /// </summary>
         public int Group
         {
             get
             {
-                return 0;
+                return (int)NOAHConsoleLib.NoahConsole.PluginOrder.NoahMobilePlugin;
             }
         }
 
@@ -43,7 +45,7 @@ namespace NoahMobilePlugin
         {
             get
             {
-                return null;
+                return "Noah Mobile";
             }
         }
 
@@ -61,12 +63,12 @@ namespace NoahMobilePlugin
         {
             get
             {
-                return null;
+                return _NOAHConsoleObject;
             }
 
             set
             {
-                
+                _NOAHConsoleObject = value;
             }
         }
 
@@ -74,7 +76,7 @@ namespace NoahMobilePlugin
         {
             get
             {
-                return null;
+                return PluginType.NoahMobilePlugin;
             }
         }
 

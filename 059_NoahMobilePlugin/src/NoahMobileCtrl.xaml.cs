@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using System.ComponentModel;
 using Privevex.Noah.BusinessAPI;
-using com_Privevex_UserManager;
 using UserManager;
 using System.Security;
 using System.Security.Permissions;
@@ -23,6 +22,10 @@ using Privevex.Noah.ExternalComponents.Common;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Privevex.Noah.ExternalComponents.Model;
+using Privevex.Noah.ClientIF;
+using BusinessSystemControlsLibrary;
+using BusinessSystemExternalControlsLibrary.Controls;
+using BusinessSystemExternalControlsLibrary.Implementation;
 
 namespace NoahMobilePlugin
 {
@@ -56,9 +59,27 @@ namespace NoahMobilePlugin
         }
         #endregion
 
+        /// <summary>
+        /// Connects once (the console's plug-in connection) and listens to the API's events; null
+        /// when no connection can be made.
+        /// </summary>
         private Privevex.Noah.BusinessAPI.BusinessAPI InitBusinessApi()
         {
-            return null;
+            if (_businessApi == null)
+            {
+                try
+                {
+                    BusinessAPI businessApi = new BusinessAPI();
+                    businessApi.Initialize(null, NoahAppType.NoahConsoleOptional);
+                    businessApi.BusinessAPIEvent += _businessApi_BusinessAPIEvent;
+                    _businessApi = businessApi;
+                }
+                catch (Exception ex)
+                {
+                    _log.ErrorFormat("NoahMobileCtrl.InitBusinessApi: Exception caught: {0}", ex);
+                }
+            }
+            return _businessApi;
         }
 
         void _businessApi_BusinessAPIEvent(IBusinessAPIEventArg arg)
@@ -106,13 +127,20 @@ namespace NoahMobilePlugin
 
         private void UnInitBusinessApi()
         {
+            if (_businessApi != null)
+            {
+                _businessApi.BusinessAPIEvent -= _businessApi_BusinessAPIEvent;
+                _businessApi.Dispose();
+                _businessApi = null;
+            }
         }
         public NoahMobileCtrl()
         {
             // Must run first, because the named XAML elements such as the settings and apps
             // controls are only created here.
             InitializeComponent();                                  
-            // The returned instance is discarded by this call.
+            InitLog();
+            // The returned instance is kept in _businessApi.
             InitBusinessApi();
             // The menu exists from construction, before Loaded, so it is never null once the
             // constructor finishes.
@@ -123,12 +151,31 @@ namespace NoahMobilePlugin
             this.Unloaded += new RoutedEventHandler(UserControl_Unloaded);
         }
 
+        /// <summary>
+        /// Each load reads the configuration as the server holds it.
+        /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (InitBusinessApi() == null)
+            {
+                return;
+            }
+            try
+            {
+                _provision = _businessApi.ProvisionCreate();
+                ConfigService = new ConfigurationService(_businessApi);
+            }
+            catch (Exception ex)
+            {
+                _log.ErrorFormat("NoahMobileCtrl.UserControl_Loaded: Exception caught: {0}", ex);
+                OnConfigurationComplete(DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailable"),
+                    DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailableCaption"), false, false, MessageBoxImage.Error);
+            }
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
+            UnInitBusinessApi();
         }
 
         #region Plugin Messages und Datenbankanfragen
@@ -137,6 +184,10 @@ namespace NoahMobilePlugin
 
         private void InitLog()
         {
+            if (_log == null)
+            {
+                _log = LogManager.GetLogger(typeof(NoahMobileCtrl));
+            }
         }
 
         private object DatabaseCommandHandler(object cmd)
@@ -170,13 +221,19 @@ namespace NoahMobilePlugin
         #region Public Access-Methods
 
         /// <summary>
-        /// Always yields null, and assignments are dropped, so callers cannot store a service
-        /// through it.
+        /// The configuration both controls show and edit (bound in the XAML).
         /// </summary>
         public INoahMobileConfigurationService ConfigService
         {
-            get { return null; }
-            set { }
+            get { return _configService; }
+            set
+            {
+                _configService = value;
+                if (PropertyChanged != null)
+                {
+                    PropertyChanged(this, new PropertyChangedEventArgs("ConfigService"));
+                }
+            }
         }
 
         public int LanguageId
@@ -185,31 +242,89 @@ namespace NoahMobilePlugin
         }
 
         /// <summary>
-        /// Static, so it depends only on the data-center argument and never on control state.
+        /// Static, so it depends only on the data-center argument and never on control state. The
+        /// server stores EU, or NA for any other centre.
         /// </summary>
         static GeoLocation ToGeoLocation(NoahMobileCloudDataCenter cdc)
         {
-            return null;
+            return cdc != NoahMobileCloudDataCenter.EU ? GeoLocation.NA : GeoLocation.EU;
         }
 
+        /// <summary>
+        /// OK of either control: a changed configuration is submitted, and each app (service apps
+        /// aside) gets the permissions of its access level.
+        /// </summary>
         void NoahMobileSettingsControl_OnOk(object sender, RoutedEventArgs e)
         {           
+            IsEnabled = false;
+            System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
+            try
+            {
+                ConfigurationService cs = (ConfigurationService)ConfigService;
+                if (PutMobileConfiguration(cs))
+                {
+                    _provision.MobileCnf = new MobileCnf(cs.IsProvisioned, cs.IsNoahMobileCloudEnabled, cs.IsNoahMobileLanEnabled, cs.Alias,
+                        cs.GetDefaultAppAccessLevel(), ToGeoLocation(cs.DataCenter), cs.SupportEmail, cs.ProxyHost, cs.ProxyPort, cs.UseProxy,
+                        cs.IsProvisioned, cs.NoahMobileLocalHostAddr, cs.LocalWEVAPIAuthorizationAddr, cs.LocalWEVAPIResourceAddr, cs.ServiceAppsEnabled);
+                    _provision.Submit();
+                }
+                foreach (NoahMobileApp app in cs.Apps)
+                {
+                    if (!app.IsServiceApp)
+                    {
+                        _businessApi.PutMobileAppPermissions(app.Id, cs.GetAppPermissions(app.AccessLevel));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                _log.ErrorFormat("NoahMobileCtrl.NoahMobileSettingsControl_OnOk: Exception caught: {0}", ex);
+                OnConfigurationComplete(DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailable"),
+                    DefaultConfigurationData.GetResourceByName("PatientDataRes:tbNoahMobileServicesAreNotAvailableCaption"), false, false, MessageBoxImage.Error);
+                return;
+            }
+            OnConfigurationComplete(null, "", true, true, MessageBoxImage.None);
         }
 
+        /// <summary>
+        /// True when a compared setting differs from the configuration read on load.
+        /// </summary>
         private bool PutMobileConfiguration(ConfigurationService cs)
         {
-            return true;
+            MobileCnf mc = _provision.MobileCnf;
+            return cs.IsProvisioned != mc.IsProvisioned || cs.IsNoahMobileCloudEnabled != mc.InternetEnabled || cs.IsNoahMobileLanEnabled != mc.LANEnabled
+                || cs.Alias != mc.HostName || ToGeoLocation(cs.DataCenter) != mc.GeoLocation || cs.SupportEmail != mc.EMail
+                || cs.ProxyHost != mc.ProxyHost || cs.ProxyPort != mc.ProxyPort || cs.UseProxy != mc.UseProxy
+                || !cs.GetDefaultAppAccessLevel().Equals(mc.DefaultAccessLevel);
         }     
 
+        /// <summary>
+        /// Ends an OK on the UI thread: the cursor comes back, the message (unless hidden) shows and
+        /// the page is enabled again; the page stays open, so close has nothing to close.
+        /// </summary>
         private void OnConfigurationComplete(string message, string caption, bool close, bool hideMessage, MessageBoxImage MsgImage)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(new System.Action<string, string, bool, bool, MessageBoxImage>(OnConfigurationComplete), message, caption, close, hideMessage, MsgImage);
+                return;
+            }
 
+            System.Windows.Input.Mouse.OverrideCursor = null;
+            if (!string.IsNullOrEmpty(message) && !hideMessage)
+            {
+                CustomMessageBox.Show(message, caption, MessageBoxButton.OK, MsgImage);
+            }
+            IsEnabled = true;
         }
 
 
+        /// <summary>
+        /// Cancel of either control drops the changes: the configuration is read again.
+        /// </summary>
         void NoahMobileSettingsControl_OnCancel(object sender, RoutedEventArgs e)
         {
-           
+            UserControl_Loaded(sender, e);
         }
 
         #endregion        

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using NoahDataObjects;
 using NoahSystemCS_SharedLib;
 using Action = NoahDataObjects.Action;
@@ -105,7 +106,14 @@ namespace NoahDataInterfaces
         DatabaseBlobs GetDatabaseBlobs();
         INoah4HIPAALog GetHIPAALogInterface();
         void Commit();
-        bool AutomaticPatientNumbering { get; }
+        /// <summary>
+        /// Whether the database gives new patients their numbers (the server administration sets it).
+        /// </summary>
+        bool AutomaticPatientNumbering { get; set; }
+        /// <summary>
+        /// What the applications show of the database: "DatabaseType", "DatabaseSize" (text), where known.
+        /// </summary>
+        Dictionary<string, object> GetDatabaseProperties();
         Patient GetPatient(int patientID);
         Patient GetPatient(Guid patientGUID);
         Patient[] GetPatients(string searchText, int Page, int PageSize, out int? QueryTotalNoOfPatients);
@@ -184,6 +192,24 @@ namespace NoahDataInterfaces
         Noah4User[] GetUsers();
         /// <summary>Adds the user (ID 0) or writes all its fields; the login name is unique.</summary>
         void PutUser(Noah4User user);
+    }
+
+    /// <summary>
+    /// The web integration (WELVOLIA) of the database plug-in, where it has one; the system commands
+    /// of the same names are answered through it. The plug-in implements it beside INoah4Database.
+    /// </summary>
+    public interface INoah4WebIntegration
+    {
+        /// <summary>Integration running with a valid WELVOLIA licence.</summary>
+        bool IsWELVOLIAEnabled { get; }
+        List<Noah4WELVOLIAPatientActions> GetPatientsToResolve();
+        /// <summary>The patient's imports are resolved; returns how many were waiting.</summary>
+        int UpdateResolvedPatientInWELVOLIA(int patientID);
+        bool IsResolveNeeded();
+        /// <summary>Sends the patient's actions to the business system; returns when sent (or refused).</summary>
+        void WebExportNoah4Action(Noah4WebExportNoah4Action export);
+        /// <summary>The custom metadata assembly the integration was configured with; null for none.</summary>
+        byte[] GetCustomMetaDataAssembly();
     }
 
     /// <summary>

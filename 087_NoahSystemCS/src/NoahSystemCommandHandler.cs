@@ -23,8 +23,8 @@ namespace NoahSystemCS
     /// unless SkipSendEvent is set; SendNotificationToAll hands its notification on in any case.
     /// Data and answer of each command:
     /// users: ValidateUser Noah4ValidateUser, Noah4ValidateUserReply; GetUsers none, Noah4User[];
-    /// GetUser user ID, Noah4User (null: none); PutUser Noah4User (ID 0 adds, a null Password keeps
-    /// the stored one), the user's ID; GetUserIdFromUserInitials initials, user ID (0: none);
+    /// GetUser user ID, Noah4User (null: none); PutUser Noah4User (ID 0 adds, a null Password, Image,
+    /// PhoneNumber, Notes, ImportedInitials or ImportedUserName keeps the stored one), the user's ID; GetUserIdFromUserInitials initials, user ID (0: none);
     /// GetRoles / GetDefaultRoles none, Noah4UserRole[]; GetRole RoleID, Noah4UserRole;
     /// GetRoleFromUserID user ID, Noah4UserRole; PutRole Noah4UserRole[]; GetLoginSystemInf none,
     /// Noah4LoginSystemInf; SetLoginSystemInf Noah4LoginSystemInf; GetSingleSignOnID
@@ -33,7 +33,28 @@ namespace NoahSystemCS
     /// patients: GetPatient patient ID or GUID, Noah4Patient; PutPatient Noah4Patient, Noah4Patient
     /// as stored; DeletePatient patient ID; GetPatients Noah4GetPatients, Noah4Patient[];
     /// GetPatientsCount Noah4GetPatients, int; GetPatientIdsByPatientFirstLastName { first, last },
-    /// int[]; GetPatientNumbering none, bool (automatic numbering).
+    /// int[]; GetPatientNumbering none, bool (automatic numbering); PutPatientNumbering bool;
+    /// CheckUniquepatientNo patient number, the ID of the patient holding it (0: none);
+    /// MergeDuplicatePatients MergeDuplicatePatientsData (the duplicates' sessions and categories go
+    /// to the master, the duplicates are deleted); PutPatientIdentification Noah4PatientIdentification;
+    /// GetDatabaseProperties none, Dictionary&lt;string, object&gt; (DatabaseType, DatabaseSize).
+    /// kept in the configuration database by patient (ConfigurationScopes.Patient): GetPatientComment
+    /// Noah4PatientComment (PatientID, Format), Noah4PatientComment (null: none); PutPatientComment
+    /// Noah4PatientComment; GetPatientData Noah4PatientData (PatientID, DataType), Noah4PatientData
+    /// (null: none); PutPatientData Noah4PatientData (null Data removes it); categories: GetCategories
+    /// none, Noah4Category[]; PutCategory Noah4Category (id 0 adds), its id; DeleteCategory
+    /// Noah4Category; GetCategoryReferenceBypatientId patient ID and GetCategoryReferenceByCategoryId
+    /// category ID, Noah4CategoryReference[]; PutCategoryRefeence / DeleteCategoryReference
+    /// Noah4CategoryReference. messages: GetAllMessages none, List&lt;Noah4Message&gt;; DeleteMessage
+    /// message ID (announced as MessageDeleted).
+    /// jobs: StartAdvancedSearchJob AdvancedSearchData and WebExportNoah4Action
+    /// Noah4WebExportNoah4Action, the job ID (string); JobStatus job ID, percent done (int, 100 when
+    /// ended); FinishJob job ID, the result (the search: List&lt;int&gt; of patient IDs) or the job's
+    /// fault. GetActionManufacturers none, int[].
+    /// web integration (the plug-in's INoah4WebIntegration): IsWELVOLIAEnabled none, bool (false
+    /// without one); GetPatientsToResolve none, List&lt;Noah4WELVOLIAPatientActions&gt;;
+    /// UpdateResolvedPatientInWELVOLIA patient ID (int or text), int; IsResolveNeeded none, bool;
+    /// GetCustomMetaDataAssembly none, byte[].
     /// sessions and actions: GetNoah4SessionsForPatient patient ID, Noah4Session[];
     /// GetPutNoah4Session Noah4Session, Noah4Session as stored; GetNoah4ActionsForSession session ID,
     /// Noah4Action[] with data; GetNoah4ActionsInclusiveFastViewsForSession the same with fast views;
@@ -44,12 +65,12 @@ namespace NoahSystemCS
     /// PurgeActions int[] (the removed actions lose their archived versions, references and fast view).
     /// export: GetPatientExportData patient ID, PatientExportData (patient, sessions with actions and
     /// their references, module setups; null: none); PutPatientModuleSetupData Noah4PatientModuleSetupData.
-    /// configuration: GetConfigurationData, PutConfigurationDataByPropertyValue,
+    /// configuration: GetConfigurationData, PutConfigurationData, PutConfigurationDataByPropertyValue,
     /// DeleteConfigurationDatabyScope, GetAllConfigurationDataByScope as the engine command of the
-    /// same name (Noah4ConfigurationDataByPropertyValue, Noah4ConfigurationDataByPropertyValue[]);
+    /// same name (Noah4ConfigData, byte[]; Noah4ConfigurationDataByPropertyValue, Noah4ConfigurationDataByPropertyValue[]);
     /// GetPcIdentifier none, string. SendNotificationToAll Noah4Notification.
     /// </summary>
-    public class NoahSystemCommandHandler
+    public partial class NoahSystemCommandHandler
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(NoahSystemCommandHandler));
 
@@ -129,8 +150,7 @@ namespace NoahSystemCS
                 case Noah4SystemCommandEnum.PutPatient:
                     return ToNoah4Patient(db.PutPatient(ToPatient((Noah4Patient)data), callContext));
                 case Noah4SystemCommandEnum.DeletePatient:
-                    db.DeletePatient((int)data, callContext);
-                    Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.PatientDeleted, PatientID = (int)data });
+                    DeletePatient((int)data, cmd);
                     return null;
                 case Noah4SystemCommandEnum.GetPatients:
                     return GetPatients((Noah4GetPatients)data);
@@ -143,13 +163,87 @@ namespace NoahSystemCS
                 case Noah4SystemCommandEnum.GetPatientIdsByPatientFirstLastName:
                     {
                         string[] name = (string[])data;
-                        int? total = null;
-                        return db.GetPatients(name[0] + " " + name[1], 1, int.MaxValue, ref total, callContext)
+                        return AllPatients(name[0] + " " + name[1])
                             .Where(p => string.Equals(p.firstName, name[0], StringComparison.OrdinalIgnoreCase) && string.Equals(p.lastName, name[1], StringComparison.OrdinalIgnoreCase))
                             .Select(p => p.patientID).ToArray();
                     }
                 case Noah4SystemCommandEnum.GetPatientNumbering:
                     return db.AutomaticPatientNumbering;
+                case Noah4SystemCommandEnum.PutPatientNumbering:
+                    db.AutomaticPatientNumbering = (bool)data;
+                    return null;
+                case Noah4SystemCommandEnum.CheckUniquepatientNo:
+                    {
+                        Patient holder = AllPatients(null).FirstOrDefault(p => ToNoah4Patient(p).PatientNo == (string)data);
+                        return holder == null ? 0 : holder.patientID;
+                    }
+                case Noah4SystemCommandEnum.MergeDuplicatePatients:
+                    MergePatients((MergeDuplicatePatientsData)data, cmd);
+                    return null;
+                case Noah4SystemCommandEnum.PutPatientIdentification:
+                    {
+                        Noah4PatientIdentification identification = (Noah4PatientIdentification)data;
+                        db.PutPatientIdentification(identification.PatientID, identification.ManufactureID, identification.IdentificationData, callContext);
+                        return null;
+                    }
+                case Noah4SystemCommandEnum.GetDatabaseProperties:
+                    return db.GetDatabaseProperties();
+                case Noah4SystemCommandEnum.GetPatientComment:
+                    {
+                        Noah4PatientComment comment = (Noah4PatientComment)data;
+                        return GetSetting<Noah4PatientComment>(ConfigurationScopes.Patient + comment.PatientID, "Comment" + comment.Format);
+                    }
+                case Noah4SystemCommandEnum.PutPatientComment:
+                    {
+                        Noah4PatientComment comment = (Noah4PatientComment)data;
+                        comment.LastUpdate = DateTime.Now;
+                        PutSetting(ConfigurationScopes.Patient + comment.PatientID, "Comment" + comment.Format, comment);
+                        return null;
+                    }
+                case Noah4SystemCommandEnum.GetPatientData:
+                    {
+                        Noah4PatientData patientData = (Noah4PatientData)data;
+                        return GetSetting<Noah4PatientData>(ConfigurationScopes.Patient + patientData.PatientID, "Data" + patientData.DataType);
+                    }
+                case Noah4SystemCommandEnum.PutPatientData:
+                    {
+                        Noah4PatientData patientData = (Noah4PatientData)data;
+                        PutSetting(ConfigurationScopes.Patient + patientData.PatientID, "Data" + patientData.DataType, patientData.Data == null ? null : patientData);
+                        return null;
+                    }
+
+                case Noah4SystemCommandEnum.GetCategories:
+                    return GetCategories();
+                case Noah4SystemCommandEnum.PutCategory:
+                    return PutCategory((Noah4Category)data);
+                case Noah4SystemCommandEnum.DeleteCategory:
+                    PutSetting(ConfigurationScopes.Categories, "Categories", GetCategories().Where(c => c.id != ((Noah4Category)data).id).ToArray());
+                    return null;
+                case Noah4SystemCommandEnum.GetCategoryReferenceBypatientId:
+                    return PatientCategories((int)data).Select(c => new Noah4CategoryReference { PatientId = (int)data, CategoryId = c }).ToArray();
+                case Noah4SystemCommandEnum.GetCategoryReferenceByCategoryId:
+                    return (Engine(Noah4EngineCommandEnum.GetConfigurationDataObjects, null) as string[] ?? new string[0]).Where(scope => scope.StartsWith(ConfigurationScopes.Patient)).Distinct()
+                        .Select(scope => int.Parse(scope.Substring(ConfigurationScopes.Patient.Length))).Where(patientID => PatientCategories(patientID).Contains((int)data))
+                        .Select(patientID => new Noah4CategoryReference { PatientId = patientID, CategoryId = (int)data }).ToArray();
+                case Noah4SystemCommandEnum.PutCategoryRefeence:
+                    {
+                        Noah4CategoryReference reference = (Noah4CategoryReference)data;
+                        PutPatientCategories(reference.PatientId, PatientCategories(reference.PatientId).Union(new[] { reference.CategoryId }));
+                        return null;
+                    }
+                case Noah4SystemCommandEnum.DeleteCategoryReference:
+                    {
+                        Noah4CategoryReference reference = (Noah4CategoryReference)data;
+                        PutPatientCategories(reference.PatientId, PatientCategories(reference.PatientId).Where(c => c != reference.CategoryId));
+                        return null;
+                    }
+
+                case Noah4SystemCommandEnum.GetAllMessages:
+                    return (GetSetting<Noah4Message[]>(ConfigurationScopes.Messages, "Messages") ?? new Noah4Message[0]).ToList();
+                case Noah4SystemCommandEnum.DeleteMessage:
+                    PutSetting(ConfigurationScopes.Messages, "Messages", (GetSetting<Noah4Message[]>(ConfigurationScopes.Messages, "Messages") ?? new Noah4Message[0]).Where(m => m.ID != (int)data).ToArray());
+                    Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.MessageDeleted, MessageID = (int)data });
+                    return null;
                 case Noah4SystemCommandEnum.GetPatientExportData:
                     return GetPatientExportData((int)data);
                 case Noah4SystemCommandEnum.PutPatientModuleSetupData:
@@ -212,6 +306,10 @@ namespace NoahSystemCS
 
                 case Noah4SystemCommandEnum.GetConfigurationData:
                     return Engine(Noah4EngineCommandEnum.GetConfigurationData, data);
+                case Noah4SystemCommandEnum.PutConfigurationData:
+                    Engine(Noah4EngineCommandEnum.PutConfigurationData, data);
+                    Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.NoahCfgValuesAdded });
+                    return null;
                 case Noah4SystemCommandEnum.GetAllConfigurationDataByScope:
                     return Engine(Noah4EngineCommandEnum.GetAllConfigurationDataByScope, data);
                 case Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue:
@@ -238,6 +336,32 @@ namespace NoahSystemCS
                     if (notify != null)
                         notify((Noah4Notification)data);
                     return null;
+
+                case Noah4SystemCommandEnum.StartAdvancedSearchJob:
+                    return StartJob(job => AdvancedSearch(data, job));
+                case Noah4SystemCommandEnum.WebExportNoah4Action:
+                    {
+                        INoah4WebIntegration web = Web;
+                        return StartJob(job => { web.WebExportNoah4Action((Noah4WebExportNoah4Action)data); return null; });
+                    }
+                case Noah4SystemCommandEnum.JobStatus:
+                    return JobPercent((string)data);
+                case Noah4SystemCommandEnum.FinishJob:
+                    return FinishJob((string)data);
+                case Noah4SystemCommandEnum.GetActionManufacturers:
+                    // A search by manufacturer reads the devices' data, which this server does not.
+                    return new int[0];
+
+                case Noah4SystemCommandEnum.IsWELVOLIAEnabled:
+                    return db is INoah4WebIntegration && ((INoah4WebIntegration)db).IsWELVOLIAEnabled;
+                case Noah4SystemCommandEnum.GetPatientsToResolve:
+                    return Web.GetPatientsToResolve();
+                case Noah4SystemCommandEnum.UpdateResolvedPatientInWELVOLIA:
+                    return Web.UpdateResolvedPatientInWELVOLIA(Convert.ToInt32(data));
+                case Noah4SystemCommandEnum.IsResolveNeeded:
+                    return Web.IsResolveNeeded();
+                case Noah4SystemCommandEnum.GetCustomMetaDataAssembly:
+                    return Web.GetCustomMetaDataAssembly();
 
                 default:
                     log.WarnFormat("NoahSystemCommandHandler: {0} is not answered here", cmd.Command);
@@ -282,11 +406,21 @@ namespace NoahSystemCS
         }
 
         /// <summary>
-        /// A null password keeps the stored one; a new one dates the change. Returns the user's ID.
+        /// A null password keeps the stored one; a new one dates the change. The image, phone, notes
+        /// and imported name and initials sent as null keep the stored ones (an edit sends a new
+        /// user). Returns the user's ID.
         /// </summary>
         private int PutUser(Noah4User user)
         {
             Noah4User stored = user.ID == 0 ? null : FindUser(user.ID);
+            if (stored != null)
+            {
+                user.Image = user.Image ?? stored.Image;
+                user.PhoneNumber = user.PhoneNumber ?? stored.PhoneNumber;
+                user.Notes = user.Notes ?? stored.Notes;
+                user.ImportedInitials = user.ImportedInitials ?? stored.ImportedInitials;
+                user.ImportedUserName = user.ImportedUserName ?? stored.ImportedUserName;
+            }
             if (user.Password == null)
                 user.Password = stored == null ? null : stored.Password;
             else if (stored == null || stored.Password != user.Password)
@@ -340,8 +474,17 @@ namespace NoahSystemCS
         }
 
         /// <summary>
+        /// Every patient the search finds (all for none), in one page.
+        /// </summary>
+        private Patient[] AllPatients(string search)
+        {
+            int? total = null;
+            return db.GetPatients(search, 1, int.MaxValue, ref total, callContext) ?? new Patient[0];
+        }
+
+        /// <summary>
         /// A page of the patients the search finds; with InIDs, of those patients (that match the
-        /// search, when there is one), pages counted from 0 and page size 0 for all.
+        /// search, when there is one), pages counted from 0; page size 0 for all.
         /// </summary>
         private Noah4Patient[] GetPatients(Noah4GetPatients query)
         {
@@ -351,15 +494,46 @@ namespace NoahSystemCS
             if (query.InIDs != null && query.InIDs.Length > 0)
             {
                 patients = search == null ? query.InIDs.Select(id => db.GetPatient(id, callContext))
-                    : db.GetPatients(search, 1, int.MaxValue, ref total, callContext).Where(p => query.InIDs.Contains(p.patientID));
+                    : AllPatients(search).Where(p => query.InIDs.Contains(p.patientID));
                 if (query.PageSize > 0)
                     patients = patients.Skip(query.Page * query.PageSize).Take(query.PageSize);
             }
             else
             {
-                patients = db.GetPatients(search, query.Page, query.PageSize, ref total, callContext);
+                patients = query.PageSize > 0 ? db.GetPatients(search, query.Page, query.PageSize, ref total, callContext) : AllPatients(search);
             }
             return patients.Select(ToNoah4Patient).ToArray();
+        }
+
+        /// <summary>
+        /// The patient goes with what the configuration database keeps of him.
+        /// </summary>
+        private void DeletePatient(int patientID, Noah4SystemCommand cmd)
+        {
+            db.DeletePatient(patientID, callContext);
+            Engine(Noah4EngineCommandEnum.DeleteConfigurationDatabyScope, ConfigurationScopes.Patient + patientID);
+            Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.PatientDeleted, PatientID = patientID });
+        }
+
+        /// <summary>
+        /// The duplicates' sessions (with their actions) and categories go to the master; then the
+        /// duplicates are deleted.
+        /// </summary>
+        private void MergePatients(MergeDuplicatePatientsData merge, Noah4SystemCommand cmd)
+        {
+            int master = merge.MasterPatientId;
+            foreach (int duplicate in (merge.DuplicatePatientIds ?? new int[0]).Where(id => id != master).Distinct())
+            {
+                foreach (Session session in db.GetSessions(duplicate, callContext) ?? new Session[0])
+                {
+                    Session moved = session;
+                    moved.PatientId = master;
+                    db.PutSession(ref moved, callContext);
+                }
+                PutPatientCategories(master, PatientCategories(master).Union(PatientCategories(duplicate)));
+                DeletePatient(duplicate, cmd);
+            }
+            Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.PatientUpdated, PatientID = master });
         }
 
         /// <summary>
@@ -417,6 +591,38 @@ namespace NoahSystemCS
             n.CreateDate = action.actionDate;
             n.LastModifiedDate = action.actionTime;
             return n;
+        }
+        #endregion
+
+        #region Categories
+        /// <summary>
+        /// In their order.
+        /// </summary>
+        private Noah4Category[] GetCategories()
+        {
+            return (GetSetting<Noah4Category[]>(ConfigurationScopes.Categories, "Categories") ?? new Noah4Category[0]).OrderBy(c => c.Order).ThenBy(c => c.id).ToArray();
+        }
+
+        /// <summary>
+        /// A new category (id 0) gets the next id; returns its id.
+        /// </summary>
+        private int PutCategory(Noah4Category category)
+        {
+            Noah4Category[] categories = GetCategories();
+            if (category.id == 0)
+                category.id = categories.Select(c => c.id).DefaultIfEmpty(0).Max() + 1;
+            PutSetting(ConfigurationScopes.Categories, "Categories", categories.Where(c => c.id != category.id).Concat(new[] { category }).ToArray());
+            return category.id;
+        }
+
+        private int[] PatientCategories(int patientID)
+        {
+            return GetSetting<int[]>(ConfigurationScopes.Patient + patientID, "Categories") ?? new int[0];
+        }
+
+        private void PutPatientCategories(int patientID, IEnumerable<int> categories)
+        {
+            PutSetting(ConfigurationScopes.Patient + patientID, "Categories", categories.ToArray());
         }
         #endregion
 

@@ -3,11 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using CommonUtil;
 using PRIVEVEX.Noah.CommonUtil;
 using PRIVEVEX.Noah.CommonUtil.Audiogram100;
+using Privevex.Utility;
 using Xunit;
 
 namespace CommonUtil.Tests
@@ -156,6 +158,45 @@ namespace CommonUtil.Tests
             Assert.Equal(0, licence.daysleft());
             Assert.Null(licence.GetString(PP_VAR_CHAR.VAR_COMPANY));
             Assert.Equal(default(DateTime), licence.GetDate(PP_VAR_DATE.VAR_EXP_DATE_SOFT));
+        }
+
+        [Fact]
+        public void TextReadsItsResourceWithoutAMessageBox()
+        {
+            // A failed lookup would show a WinForms box and hand back the key.
+            Assert.Equal("This user name is already in use.", Text.Get("UserAdministrationRes:txtUserNameInUse"));
+            Assert.Equal("Noah server ", Text.Get("ConfigWizardRes:noahServer"));
+            Assert.Null(Text.Get("UserAdministrationRes:txtNoSuchText"));
+
+            int id;
+            string title, msg;
+            Text.GetError("tbPatientLockedByUser", out id, out title, out msg);
+            Assert.Equal(new object[] { 8, "PrivevexErrorINtbPatientLockedByUserET", "The patient is in use by the user {0}." }, new object[] { id, title, msg });
+            Text.GetError("NoSuchError;3", out id, out title, out msg);
+            Assert.Equal(new object[] { 0, "PrivevexErrorINNoSuchErrorE3T", "PrivevexErrorINNoSuchErrorE3M" }, new object[] { id, title, msg });
+        }
+
+        [Fact]
+        public void LegacyValidationUncheckedDTIsSavedForTheNextLoad()
+        {
+            PropertyInfo settings = typeof(NoahSettings).GetProperty("Settings", BindingFlags.NonPublic | BindingFlags.Static);
+            object machineSettings = settings.GetValue(null);
+            try
+            {
+                settings.SetValue(null, new SettingsCollection(Path.Combine(_dir, "a.cfg"), "Noah"));
+                NoahSettings.LegacyValidationUncheckedDT = "5,6,15,16";
+                settings.SetValue(null, new SettingsCollection(Path.Combine(_dir, "b.cfg"), "Noah"));
+                NoahSettings.LegacyValidationUncheckedDT = "";
+
+                // NoahConfig -lv has exited; the next program loads the first file.
+                settings.SetValue(null, new SettingsCollection(Path.Combine(_dir, "a.cfg"), "Noah"));
+                typeof(NoahSettings).GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                Assert.Equal(new[] { 5, 6, 15, 16 }, NoahSettings.GetLegacyValidationUncheckedDT());
+            }
+            finally
+            {
+                settings.SetValue(null, machineSettings);
+            }
         }
     }
 }

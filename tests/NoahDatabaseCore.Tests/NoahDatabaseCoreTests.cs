@@ -152,6 +152,14 @@ namespace NoahDatabaseCore.Tests
         }
 
         [Fact]
+        public void WebIntegration_WithoutALicenceIsOff()
+        {
+            UseAbsentServer();
+            using (NoahSystemDatabase db = new NoahSystemDatabase())
+                Assert.False(((INoah4WebIntegration)db).IsWELVOLIAEnabled);
+        }
+
+        [Fact]
         public void Action_ConvertsToNoah4Action()
         {
             DateTime created = new DateTime(2020, 1, 2, 3, 4, 5);

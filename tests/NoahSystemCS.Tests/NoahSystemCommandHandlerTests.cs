@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Threading;
 using CoreUtil;
 using NoahCfgDatabaseInterface;
 using NoahDataInterfaces;
@@ -13,6 +14,8 @@ using NoahDataObjects;
 using NoahSystemCS_SharedLib;
 using Xunit;
 using Action = NoahDataObjects.Action;
+using AdvancedSearchData = PRIVEVEX.Noah.CommonUtil.AdvancedSearchData;
+using LastActionType = PRIVEVEX.Noah.CommonUtil.LastActionType;
 
 namespace NoahSystemCS.Tests
 {
@@ -36,7 +39,7 @@ namespace NoahSystemCS.Tests
     }
 
     /// <summary>
-    /// A database plug-in (with or without its user list) whose calls the test answers by method
+    /// A database plug-in (with or without its user list and web integration) whose calls the test answers by method
     /// name; ref and out arguments are set in the argument array (Mono's proxies pass no nullable
     /// one back, so the search count of GetPatients stays unset).
     /// </summary>
@@ -59,7 +62,7 @@ namespace NoahSystemCS.Tests
 
         public bool CanCastTo(Type fromType, object o)
         {
-            return fromType == typeof(INoah4Database) || (withUsers && fromType == typeof(INoah4UserDatabase));
+            return fromType == typeof(INoah4Database) || (withUsers && (fromType == typeof(INoah4UserDatabase) || fromType == typeof(INoah4WebIntegration)));
         }
 
         public override IMessage Invoke(IMessage msg)
@@ -264,6 +267,182 @@ namespace NoahSystemCS.Tests
             Run(Noah4SystemCommandEnum.SendNotificationToAll, import, skipSendEvent: true);
             Assert.Equal(new[] { Noah4NotificationTypeEnum.NoahCfgValuesAdded, Noah4NotificationTypeEnum.UpdatePatientList }, notified.Select(n => n.NotificationType).ToArray());
             Assert.Same(import, notified[1]);
+        }
+
+        [Fact]
+        public void AnEditedUserKeepsTheStoredValuesItSendsAsNull()
+        {
+            var users = new List<Noah4User> { new Noah4User { ID = 2, UserName = "bob", Image = new byte[] { 1 }, PhoneNumber = "555", Notes = "n", ImportedInitials = "BB", ImportedUserName = "bobby" } };
+            fake.Answers["GetUsers"] = a => users.ToArray();
+            fake.Answers["PutUser"] = a => { users[0] = (Noah4User)a[0]; return null; };
+
+            Run(Noah4SystemCommandEnum.PutUser, new Noah4User { ID = 2, UserName = "bob", Name = "Bob Berg", PhoneNumber = "556" });
+
+            Noah4User stored = users.Single();
+            Assert.Equal(new object[] { "Bob Berg", "556", "n", "BB", "bobby" }, new object[] { stored.Name, stored.PhoneNumber, stored.Notes, stored.ImportedInitials, stored.ImportedUserName });
+            Assert.Equal(new byte[] { 1 }, stored.Image);
+        }
+
+        [Fact]
+        public void ThePatientNumberingIsWrittenToTheDatabase()
+        {
+            bool automatic = false;
+            fake.Answers["set_AutomaticPatientNumbering"] = a => automatic = (bool)a[0];
+            fake.Answers["get_AutomaticPatientNumbering"] = a => automatic;
+
+            Run(Noah4SystemCommandEnum.PutPatientNumbering, true);
+            Assert.True((bool)Run(Noah4SystemCommandEnum.GetPatientNumbering, null));
+        }
+
+        [Fact]
+        public void PageSizeZeroAsksForAllPatients()
+        {
+            var patients = Enumerable.Range(1, 3).Select(i => new Patient(i, "P" + i, null, "Lee")).ToArray();
+            fake.Answers["GetPatients"] = a => patients.Skip(Math.Max((int)a[1] - 1, 0) * (int)a[2]).Take((int)a[2]).ToArray();
+
+            Assert.Equal(new[] { 1, 2, 3 }, ((Noah4Patient[])Run(Noah4SystemCommandEnum.GetPatients, new Noah4GetPatients { Page = 0, PageSize = 0 })).Select(p => p.ID));
+        }
+
+        [Fact]
+        public void AConfigurationBlobIsWrittenAndReadByDataTypeAndKeys()
+        {
+            Run(Noah4SystemCommandEnum.PutConfigurationData, new Noah4ConfigData { DataType = "UISettings", Key1 = 3, Key2 = 1033, Data = new byte[] { 7, 8 } });
+
+            Assert.Equal(new byte[] { 7, 8 }, Run(Noah4SystemCommandEnum.GetConfigurationData, new Noah4ConfigData { DataType = "UISettings", Key1 = 3, Key2 = 1033 }));
+            Assert.Equal(Noah4NotificationTypeEnum.NoahCfgValuesAdded, notified.Single().NotificationType);
+        }
+
+        [Fact]
+        public void CategoriesAndThePatientsReferencesAreKept()
+        {
+            int red = (int)Run(Noah4SystemCommandEnum.PutCategory, new Noah4Category { Name = "Red", Color = "#FF0000", Order = 2 });
+            int blue = (int)Run(Noah4SystemCommandEnum.PutCategory, new Noah4Category { Name = "Blue", Order = 1 });
+            Run(Noah4SystemCommandEnum.PutCategory, new Noah4Category { id = red, Name = "Rose", Order = 2 });
+            Assert.Equal(new[] { "Blue", "Rose" }, ((Noah4Category[])Run(Noah4SystemCommandEnum.GetCategories, null)).Where(c => c.id == red || c.id == blue).Select(c => c.Name));
+
+            Run(Noah4SystemCommandEnum.PutCategoryRefeence, new Noah4CategoryReference { PatientId = 41, CategoryId = red });
+            Run(Noah4SystemCommandEnum.PutCategoryRefeence, new Noah4CategoryReference { PatientId = 41, CategoryId = blue });
+            Run(Noah4SystemCommandEnum.PutCategoryRefeence, new Noah4CategoryReference { PatientId = 42, CategoryId = red });
+            Assert.Equal(new[] { red, blue }, ((Noah4CategoryReference[])Run(Noah4SystemCommandEnum.GetCategoryReferenceBypatientId, 41)).Select(r => r.CategoryId));
+            Assert.Equal(new[] { 41, 42 }, ((Noah4CategoryReference[])Run(Noah4SystemCommandEnum.GetCategoryReferenceByCategoryId, red)).Select(r => r.PatientId).OrderBy(id => id));
+
+            Run(Noah4SystemCommandEnum.DeleteCategoryReference, new Noah4CategoryReference { PatientId = 41, CategoryId = red });
+            Run(Noah4SystemCommandEnum.DeleteCategory, new Noah4Category { id = red });
+            Assert.Equal(new[] { blue }, ((Noah4CategoryReference[])Run(Noah4SystemCommandEnum.GetCategoryReferenceBypatientId, 41)).Select(r => r.CategoryId));
+            Assert.DoesNotContain(red, ((Noah4Category[])Run(Noah4SystemCommandEnum.GetCategories, null)).Select(c => c.id));
+        }
+
+        [Fact]
+        public void APatientsCommentsAndDataAreKeptAndGoWithHim()
+        {
+            Run(Noah4SystemCommandEnum.PutPatientComment, new Noah4PatientComment { PatientID = 51, Format = 1, Comment = new byte[] { 65, 0 } });
+            Run(Noah4SystemCommandEnum.PutPatientData, new Noah4PatientData { PatientID = 51, DataType = 1, Data = new byte[] { 9 } });
+
+            Noah4PatientComment comment = (Noah4PatientComment)Run(Noah4SystemCommandEnum.GetPatientComment, new Noah4PatientComment { PatientID = 51, Format = 1 });
+            Assert.Equal(new byte[] { 65, 0 }, comment.Comment);
+            Assert.NotEqual(DateTime.MinValue, comment.LastUpdate);
+            Assert.Null(Run(Noah4SystemCommandEnum.GetPatientComment, new Noah4PatientComment { PatientID = 51, Format = 2 }));
+            Assert.Equal(new byte[] { 9 }, ((Noah4PatientData)Run(Noah4SystemCommandEnum.GetPatientData, new Noah4PatientData { PatientID = 51, DataType = 1 })).Data);
+
+            // An image removed is sent as null data.
+            Run(Noah4SystemCommandEnum.PutPatientData, new Noah4PatientData { PatientID = 51, DataType = 1 });
+            Assert.Null(Run(Noah4SystemCommandEnum.GetPatientData, new Noah4PatientData { PatientID = 51, DataType = 1 }));
+
+            Run(Noah4SystemCommandEnum.DeletePatient, 51);
+            Assert.Null(Run(Noah4SystemCommandEnum.GetPatientComment, new Noah4PatientComment { PatientID = 51, Format = 1 }));
+        }
+
+        [Fact]
+        public void MessagesAreListedAndADeletedOneIsAnnounced()
+        {
+            Noah4Message[] messages = { new Noah4Message { ID = 1, MessageID = "DbBackupFailed", Severity = 1 }, new Noah4Message { ID = 2, MessageID = "DbSizeHigh", Severity = 2 } };
+            var xml = new StringWriter();
+            new System.Xml.Serialization.XmlSerializer(typeof(Noah4Message[])).Serialize(xml, messages);
+            Run(Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue, new Noah4ConfigurationDataByPropertyValue { Scope = "NoahMessages", Property = "Messages", Value = xml.ToString() }, skipSendEvent: true);
+
+            Assert.Equal(new[] { "DbBackupFailed", "DbSizeHigh" }, ((List<Noah4Message>)Run(Noah4SystemCommandEnum.GetAllMessages, null)).Select(m => m.MessageID));
+            Run(Noah4SystemCommandEnum.DeleteMessage, 1);
+            Assert.Equal(2, ((List<Noah4Message>)Run(Noah4SystemCommandEnum.GetAllMessages, null)).Single().ID);
+            Assert.Equal(1, notified.Single(n => n.NotificationType == Noah4NotificationTypeEnum.MessageDeleted).MessageID);
+        }
+
+        [Fact]
+        public void DuplicatesAreMergedIntoTheMaster()
+        {
+            var sessions = new List<Session> { new Session { Id = 1, PatientId = 61 }, new Session { Id = 2, PatientId = 62 } };
+            var deleted = new List<int>();
+            fake.Answers["GetSessions"] = a => sessions.Where(x => x.PatientId == (int)a[0]).ToArray();
+            fake.Answers["PutSession"] = a => sessions.Single(x => x.Id == ((Session)a[0]).Id).PatientId = ((Session)a[0]).PatientId;
+            fake.Answers["DeletePatient"] = a => { deleted.Add((int)a[0]); return null; };
+            Run(Noah4SystemCommandEnum.PutCategoryRefeence, new Noah4CategoryReference { PatientId = 62, CategoryId = 5 });
+
+            Run(Noah4SystemCommandEnum.MergeDuplicatePatients, new MergeDuplicatePatientsData { MasterPatientId = 61, DuplicatePatientIds = new[] { 62 } });
+
+            Assert.Equal(new[] { 61, 61 }, sessions.Select(x => x.PatientId));
+            Assert.Equal(new[] { 62 }, deleted);
+            Assert.Equal(new[] { 5 }, ((Noah4CategoryReference[])Run(Noah4SystemCommandEnum.GetCategoryReferenceBypatientId, 61)).Select(r => r.CategoryId));
+            Assert.Equal(new[] { Noah4NotificationTypeEnum.PatientDeleted, Noah4NotificationTypeEnum.PatientUpdated }, notified.Select(n => n.NotificationType).ToArray());
+        }
+
+        /// <summary>
+        /// Starts the job, polls it as the applications do and returns its result.
+        /// </summary>
+        private object RunJob(Noah4SystemCommandEnum start, object data)
+        {
+            string job = (string)Run(start, data);
+            while ((int)Run(Noah4SystemCommandEnum.JobStatus, job) < 100)
+                Thread.Sleep(10);
+            return Run(Noah4SystemCommandEnum.FinishJob, job);
+        }
+
+        private static T Section<T>()
+        {
+            return (T)Activator.CreateInstance(typeof(T), true);
+        }
+
+        [Fact]
+        public void TheAdvancedSearchRunsAsAJobOverThePatientsAndTheirActions()
+        {
+            Patient[] patients =
+            {
+                new Patient(71, "Ann", null, "Lee") { sex = 2, birthday = new DateTimeStamp { Date = DateTime.Today.AddYears(-40) } },
+                new Patient(72, "Bo", null, "Lee") { sex = 1, birthday = new DateTimeStamp { Date = DateTime.Today.AddYears(-40) } },
+                new Patient(73, "Cy", null, "Lee") { sex = 2, birthday = new DateTimeStamp { Date = DateTime.Today.AddYears(-20) } },
+            };
+            fake.Answers["GetPatients"] = a => patients;
+            fake.Answers["GetActions"] = a => (int)a[0] == 71 ? new[] { new Action { opcode = 1, actionDate = new DateTime(2020, 1, 1) } } : new Action[0];
+            var asd = new AdvancedSearchData { PersonalData = Section<AdvancedSearchData.InternPersonalData>(), SessionsData = Section<AdvancedSearchData.InternSessionsData>() };
+            asd.PersonalData.Gender = 2;
+            asd.PersonalData.MinAge = 30;
+
+            Assert.Equal(new List<int> { 71 }, RunJob(Noah4SystemCommandEnum.StartAdvancedSearchJob, asd));
+            asd.SessionsData.LastActionType = LastActionType.Audiogram;
+            asd.SessionsData.MinDate = new DateTime(2021, 1, 1);
+            Assert.Empty((List<int>)RunJob(Noah4SystemCommandEnum.StartAdvancedSearchJob, asd));
+
+            // A criterion the database keeps no data for ends the job with its fault.
+            asd.PersonalData.Physician = "Dr. X";
+            Assert.Throws<NotSupportedException>(() => RunJob(Noah4SystemCommandEnum.StartAdvancedSearchJob, asd));
+        }
+
+        [Fact]
+        public void TheWebIntegrationCommandsGoToThePluginsIntegration()
+        {
+            Noah4WebExportNoah4Action exported = null;
+            fake.Answers["get_IsWELVOLIAEnabled"] = a => true;
+            fake.Answers["UpdateResolvedPatientInWELVOLIA"] = a => (int)a[0] == 8 ? 1 : 0;
+            fake.Answers["WebExportNoah4Action"] = a => exported = (Noah4WebExportNoah4Action)a[0];
+
+            Assert.True((bool)Run(Noah4SystemCommandEnum.IsWELVOLIAEnabled, null));
+            Assert.Equal(1, Run(Noah4SystemCommandEnum.UpdateResolvedPatientInWELVOLIA, "8"));
+            var export = new Noah4WebExportNoah4Action { PatientID = 8, ActionIDs = new[] { 3 } };
+            Assert.Null(RunJob(Noah4SystemCommandEnum.WebExportNoah4Action, export));
+            Assert.Same(export, exported);
+
+            // A plug-in without one has it off.
+            object o = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.IsWELVOLIAEnabled };
+            NoahSystemCommandHandler.Handle(new FakeDatabase(false).Database, cfg, null, ref o, null);
+            Assert.False((bool)o);
         }
 
         [Fact]

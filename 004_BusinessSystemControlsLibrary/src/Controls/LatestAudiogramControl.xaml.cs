@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Privevex.Noah.ExternalComponents;
 using BusinessSystemControlsLibrary.ViewModel;
+using AudiogramChart = AudiogramChartControl.AudiogramChartControl;
 
 namespace BusinessSystemControlsLibrary.Controls
 {
@@ -26,7 +27,7 @@ namespace BusinessSystemControlsLibrary.Controls
             if (_vm != null)
             {
                 _vm.RegionChangedEvent += new NoahRegionChanged(_vm_RegionChangedEvent);
-                AudiogramChartControl _audiChart = sender as AudiogramChartControl;
+                AudiogramChart _audiChart = sender as AudiogramChart;
                 if (_audiChart != null)
                 {
                     _audiChart.RegionCode = _vm.CountryCode;

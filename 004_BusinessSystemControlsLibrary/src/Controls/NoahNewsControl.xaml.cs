@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
@@ -29,6 +30,67 @@ namespace BusinessSystemControlsLibrary.Controls
         }
 
         static readonly Guid SID_SWebBrowserApp = new Guid("0002DF05-0000-0000-C000-000000000046");
+
+        /// <summary>
+        /// The browser's DWebBrowserEvents dispinterface; only NewWindow is handled.
+        /// </summary>
+        [Guid("EAB22AC2-30C1-11CF-A7EB-0000C05BAE0B"),
+            InterfaceType(ComInterfaceType.InterfaceIsIDispatch),
+            ComImport()]
+        public interface DWebBrowserEvents
+        {
+            [DispId(107)]
+            void NewWindow(string URL, int Flags, string TargetFrameName, ref object PostData, string Headers, ref bool Processed);
+        }
+
+        /// <summary>
+        /// The sink advised on the browser application; it hands NewWindow to wbEvents_NewWindow.
+        /// </summary>
+        [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
+        private class WebBrowserEventSink : DWebBrowserEvents
+        {
+            private readonly NoahNewsControl _owner;
+
+            public WebBrowserEventSink(NoahNewsControl owner)
+            {
+                _owner = owner;
+            }
+
+            public void NewWindow(string URL, int Flags, string TargetFrameName, ref object PostData, string Headers, ref bool Processed)
+            {
+                _owner.wbEvents_NewWindow(URL, Flags, TargetFrameName, ref PostData, Headers, ref Processed);
+            }
+        }
+
+        private WebBrowserEventSink _eventSink;
+
+        /// <summary>
+        /// Advises the sink once the first page has loaded, since SHDocVw can lock up when asked
+        /// earlier; new windows the page opens then go to the default browser.
+        /// </summary>
+        void webBrowser_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            try
+            {
+                IServiceProvider serviceProvider = webBrowser.Document as IServiceProvider;
+                if (_eventSink != null || serviceProvider == null)
+                    return;
+                Guid service = SID_SWebBrowserApp;
+                Guid iid = typeof(IConnectionPointContainer).GUID;
+                IConnectionPointContainer container = (IConnectionPointContainer)serviceProvider.QueryService(ref service, ref iid);
+                Guid events = typeof(DWebBrowserEvents).GUID;
+                IConnectionPoint connectionPoint;
+                container.FindConnectionPoint(ref events, out connectionPoint);
+                WebBrowserEventSink sink = new WebBrowserEventSink(this);
+                int cookie;
+                connectionPoint.Advise(sink, out cookie);
+                _eventSink = sink;
+            }
+            catch (Exception ex)
+            {
+                log4net.l.log.Error("NoahNewsControl.webBrowser_LoadCompleted: ", ex);
+            }
+        }
         #endregion
 
         public NoahNewsControl()

@@ -75,6 +75,16 @@ namespace BusinessSystemControlsLibrary.Controls
                     startPageViewModel.IsVisible = (Boolean)e.NewValue;
             }
         }
+
+        /// <summary>
+        /// A recent client picked in the list becomes the active client.
+        /// </summary>
+        private void RecentPatients_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            StartPageControlViewModel startPageViewModel = DataContext as StartPageControlViewModel;
+            if (startPageViewModel != null && e.AddedItems.Count > 0)
+                startPageViewModel.RecentPatientsSelectionChangedAction(e.AddedItems[0]);
+        }
     }
 
     /// <summary>

@@ -44,12 +44,6 @@ namespace BusinessSystemControlsLibrary.Implementation
                     if (!action.Removed)
                         switch (action.DataType.Code)
                         {
-                            // Momentary EQI gain actions are passed over, just like any data type
-                            // not listed here.
-                            case DataTypes.RightMomentaryEQIGain:
-                            case DataTypes.LeftMomentaryEQIGain:
-                                break;
-
                             case DataTypes.Audiogram:
                                 if (LatestAudiogramAction == null ||
                                     action.CreateDate > LatestAudiogramAction.CreateDate)

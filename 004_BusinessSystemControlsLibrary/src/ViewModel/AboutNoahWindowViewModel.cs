@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using Privevex.Noah.BusinessAPI;
+using Privevex.Noah.ClientIF;
 
 namespace BusinessSystemControlsLibrary.ViewModel
 {
@@ -201,23 +202,23 @@ namespace BusinessSystemControlsLibrary.ViewModel
             NoahVersion = GetNoahVersion();
             Name = string.Format("{0}: {1} {2}",
                     DefaultConfigurationData.GetResourceByName("MiscRes:tbName"),
-                    licenseInfo.FirstName, licenseInfo.LastName);
+                    licenseInfo.EndUserFirstName, licenseInfo.EndUserLastName);
             Company = string.Format("{0}: {1}",
                     DefaultConfigurationData.GetResourceByName("MiscRes:tbCompany"),
-                    licenseInfo.Company);
+                    licenseInfo.EndUserCompany);
             SerialNo = string.Format("{0}: {1}",
                     DefaultConfigurationData.GetResourceByName("MiscRes:tbSerialNo"),
-                    licenseInfo.SerialNumber);
+                    licenseInfo.N3SerialNumber);
             LicenseType = string.Format("{0}: {1}",
                     DefaultConfigurationData.GetResourceByName("MiscRes:tbLicenseType"),
-                    GetLicenseType(licenseInfo.LicenseType));
+                    GetLicenseType(licenseInfo.N3LicenseType));
 
             // A value of 0 leaves DaysLeft null, so no remaining-days line is shown.
-            if (licenseInfo.DaysLeft != 0)
+            if (licenseInfo.N3DaysLeft != 0)
             {
                 DaysLeft = string.Format("{0}: {1}",
                 DefaultConfigurationData.GetResourceByName("MiscRes:tbDaysLeft"),
-                licenseInfo.DaysLeft);
+                licenseInfo.N3DaysLeft);
             }
 
             // Only a remote server shows the ES logo; every other server type shows the other

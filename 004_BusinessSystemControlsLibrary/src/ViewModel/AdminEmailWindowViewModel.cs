@@ -126,7 +126,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Debug("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.ctor()" + ex);
+                log4net.l.log.Debug("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.ctor()" + ex);
                 throw;
             }
         }
@@ -153,7 +153,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.ErrorFormat("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.OnOkCommand() " + ex);
+                log4net.l.log.ErrorFormat("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.OnOkCommand() " + ex);
                 throw;
             }
         }
@@ -183,11 +183,11 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (NoahDataInterfaces.NoahDatabaseException ex)
             {
-                log4net.Log.log.Error("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.GetConfigData() " + ex);
+                log4net.l.log.Error("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.GetConfigData() " + ex);
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Error("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.GetConfigData() " + ex);
+                log4net.l.log.Error("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.GetConfigData() " + ex);
                 throw;
             }
             return null;
@@ -203,7 +203,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             try
             {
                 object data = new object();
-                NoahSystemCS_SharedLib.Noah4SystemCommand systemCommand = new NoahSystemCS_SharedLib.Noah4SystemCommand() { Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.SetConfigurationData };
+                NoahSystemCS_SharedLib.Noah4SystemCommand systemCommand = new NoahSystemCS_SharedLib.Noah4SystemCommand() { Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue };
                 NoahSystemCS_SharedLib.Noah4ConfigurationDataByPropertyValue putConfigData = new NoahSystemCS_SharedLib.Noah4ConfigurationDataByPropertyValue();
                 putConfigData.Scope = scope;
                 putConfigData.Property = property;
@@ -215,7 +215,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Error("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.PutConfigData() " + ex);
+                log4net.l.log.Error("BusinessSystemControlsLibrary.ViewModel.AdminEmailWindowViewModel.PutConfigData() " + ex);
                 throw;
             }
         }

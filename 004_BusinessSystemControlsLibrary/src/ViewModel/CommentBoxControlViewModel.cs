@@ -114,7 +114,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Debug("BusinessSystemControlsLibrary.ViewModel.CommentBoxControlViewModel.ctor()" + ex);
+                log4net.l.log.Debug("BusinessSystemControlsLibrary.ViewModel.CommentBoxControlViewModel.ctor()" + ex);
                 throw;
             }
         }
@@ -133,14 +133,14 @@ namespace BusinessSystemControlsLibrary.ViewModel
                     // The 1 passed here is the same value LoadComments reads with, so both sides
                     // must change together.
                     _patientManager.PutPatientComments(_businessServer.CurrentPatient.Id, 1, comments, out uidNo);
-                    log4net.Log.log.Info("Patient comments saved");
+                    log4net.l.log.Info("Patient comments saved");
                     // Cleared only after a successful write, so a failed save can be retried.
                     IsDataUnSaved = false;
                 }
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Debug("BusinessSystemControlsLibrary.ViewModel.CommentBoxControlViewModel.OnSaveComments()" + ex);
+                log4net.l.log.Debug("BusinessSystemControlsLibrary.ViewModel.CommentBoxControlViewModel.OnSaveComments()" + ex);
             }
         }
         /// <summary>
@@ -164,7 +164,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Debug("PatientBrowser.ViewModel.MainWindowViewModel.SaveComments():" + ex);
+                log4net.l.log.Debug("PatientBrowser.ViewModel.MainWindowViewModel.SaveComments():" + ex);
             }
 
         }
@@ -204,7 +204,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Debug("BusinessSystemControlsLibrary.ViewModel.CommentBoxControlViewModel.LoadComments()" + ex);
+                log4net.l.log.Debug("BusinessSystemControlsLibrary.ViewModel.CommentBoxControlViewModel.LoadComments()" + ex);
             }
         }
     }

@@ -303,7 +303,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Error("BusinessSystemControlsLibrary.ViewModel.ContactInfoControlViewModel.GetFieldsValues(): " + ex);
+                log4net.l.log.Error("BusinessSystemControlsLibrary.ViewModel.ContactInfoControlViewModel.GetFieldsValues(): " + ex);
             }
 
         }
@@ -317,7 +317,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Error("BusinessSystemControlsLibrary.ViewModel.ContactInfoControlViewModel.OnCollapsedAction(): " + ex);
+                log4net.l.log.Error("BusinessSystemControlsLibrary.ViewModel.ContactInfoControlViewModel.OnCollapsedAction(): " + ex);
             }
         }
 
@@ -329,7 +329,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Log.log.Error("BusinessSystemControlsLibrary.ViewModel.ContactInfoControlViewModel.OnExpandedAction(): " + ex);
+                log4net.l.log.Error("BusinessSystemControlsLibrary.ViewModel.ContactInfoControlViewModel.OnExpandedAction(): " + ex);
             }
         }
     }

@@ -9,11 +9,8 @@ using CommonControlsLibrary.Implementation;
 using CommonControlsLibrary.Model;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.Common;
-using Privevex.Noah.PatientManagerServer;
-using Privevex.Noah.SystemCS;
-using Privevex.Noah.UserManager;
 using log4net;
-using NoahEnum = Privevex.Noah.BusinessAPI.NoahEnum;
+using static log4net.l;
 using System.Data;
 namespace BusinessSystemControlsLibrary.ViewModel
 {

@@ -1,13 +1,11 @@
-using BusinessSystemControlsLibrary.BusinessImplementation;
 using BusinessSystemControlsLibrary.Controls;
 using BusinessSystemExternalControlsLibrary;
 using BusinessSystemExternalControlsLibrary.Controls;
-using BusinessSystemExternalControlsLibrary.Helpers;
 using BusinessSystemExternalControlsLibrary.Implementation;
-using BusinessSystemExternalControlsLibrary.SystemManager;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.Common;
 using Privevex.Noah.ExternalComponents;
+using Audiogram200;
 using Microsoft.Win32;
 using System;
 using System.Drawing;
@@ -165,7 +163,8 @@ namespace BusinessSystemControlsLibrary.ViewModel
                                 actionFormat = 500;
                                 _latestAudiogramAction.ConvertData(actionFormat, out convertedAction);
                             }
-                            LatestAudiogramActionTAudioSession200 = TAudioSession200.Create(_latestAudiogramAction.DataType.Code, actionFormat, convertedAction.PublicData);
+                            // Only format 200 has a session reader (014); other formats give no session.
+                            LatestAudiogramActionTAudioSession200 = actionFormat == 200 ? ParseAudiogramActionData200.ParseData(convertedAction.PublicData) : null;
                         }
                         catch (Exception ex)
                         {

@@ -7,13 +7,9 @@ using System.Windows;
 using System.Windows.Input;
 
 using BusinessSystemControlsLibrary.ViewModel;
-using BusinessSystemControlsLibrary.Controls.MenuBar;
 using BusinessSystemExternalControlsLibrary;
 using BusinessSystemExternalControlsLibrary.Controls;
 using BusinessSystemExternalControlsLibrary.Implementation;
-using BusinessSystemExternalControlsLibrary.Exceptions;
-using BusinessSystemExternalControlsLibrary.ServerProxy;
-using BusinessSystemExternalControlsLibrary.Configuration;
 using BusinessSystemExternalControlsLibrary.Model;
 using CommonControlsLibrary;
 using CommonControlsLibrary.Model;
@@ -22,13 +18,14 @@ using CommonUtil;
 
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.Common;
-using Privevex.Noah.LogViewerBusiness;
 using Privevex.Noah.Exceptions;
 using PRIVEVEX.Noah.CommonUtil;
 
 using Microsoft.Win32;
 
 using PatientManagerServer;
+using Module = Privevex.Noah.BusinessAPI.Module;
+using NoahServerType = Privevex.Noah.ClientIF.NoahServerType;
 
 using UserManager.ViewModel;
 
@@ -173,7 +170,6 @@ namespace BusinessSystemControlsLibrary.ViewModel
         {
             get
             {
-                IsEnableFastViewsChecked = true;
                 return _businessServer.FastViewsEnabled;
             }
             set
@@ -1114,7 +1110,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
         {
             try
             {
-                if (!Text.LoadHelpText(HelpTextID.Noah))
+                if (!Text.LoadHelpText(HelpTextID.IDH_Welcome))
                 {
                     string errorTitle;
                     string errorMessage;

@@ -11,9 +11,7 @@ using log4net;
 using PatientManagerServer;
 using CommonControlsLibrary.Model;
 
-using Util = BusinessSystemControlsLibrary.Common;
 using HO = Privevex.Noah.BusinessAPI;
-using RO = Privevex.Noah.ReportObjects;
 using CommonControlsLibrary;
 
 namespace BusinessSystemControlsLibrary.ViewModel
@@ -261,7 +259,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
                 Action recentPatientsDataLoad = new Action(() =>
                 {
                     List<Patient> patients;
-                    _patientManager.GetPatientSorted(recentPatientCount, 0, _columnsToDisplay, "", out patients, true, _userID);
+                    _patientManager.GetPatientSorted(recentPatientCount, 0, _columnsToDisplay, "", out patients, true, _userID, null);
                     var recentPatients = patients.Take(recentPatientCount).ToList();
                     RecentPatients.Clear();
                     RecentPatients.AddRange(recentPatients);

@@ -35,5 +35,9 @@ namespace CommonControlsLibrary.Controls
     /// </summary>
     public class CheckBoxExtended : CheckBox
     {
+        public bool IsCheckedReal
+        {
+            get { return IsChecked == true; }
+        }
     }
 }

@@ -420,6 +420,11 @@ namespace NOAHDatabaseCore
 
         #region Users and login
 
+        /// <summary>
+        /// The administrator (ADMIN) the schema makes; ID 0 is no user.
+        /// </summary>
+        internal const int AdministratorID = 1;
+
         private const string UserColumns = "[ID], [UserName], [Name], [FirstName], [MiddleName], [LastName], [Initials], [UserGUID]";
 
         private static User ReadUser(IDataRecord r)
@@ -508,17 +513,70 @@ namespace NOAHDatabaseCore
         }
 
         /// <summary>
+        /// The users as the system commands see them (INoah4UserDatabase): Rights is the user's role, the
+        /// first of his UserRoles (Administrator before Level1 before Level2), RoleID.None without one.
+        /// </summary>
+        private const string Noah4UserColumns = "u.[ID], u.[Initials], u.[Password], u.[CreateDate], u.[Name], u.[UserName], u.[LastChangedPswd], u.[UserActive], u.[UserGUID], " +
+            "u.[WebExportSignature], u.[BackEndSystemUserId], u.[Image], u.[PhoneNumber], u.[Notes], u.[ImportedInitials], u.[ImportedUserName], " +
+            "ISNULL((SELECT MIN(r.[RoleID]) FROM [dbo].[UserRoles] r WHERE r.[UserID] = u.[ID]), -1) AS [RoleID] FROM [dbo].[Users] u";
+
+        private static Noah4User ReadNoah4User(IDataRecord r)
+        {
+            return new Noah4User
+            {
+                ID = Field<int>(r, "ID"), Initials = Field<string>(r, "Initials"), Password = Field<string>(r, "Password"), CreateDate = Field<DateTime>(r, "CreateDate"),
+                Name = Field<string>(r, "Name"), Rights = Field<int>(r, "RoleID"), UserName = Field<string>(r, "UserName"), LastChangedPswd = Field<DateTime>(r, "LastChangedPswd"),
+                UserActive = Field<bool>(r, "UserActive"), UserGUID = Field<Guid>(r, "UserGUID"), BusinessSystemSigning = Field<string>(r, "WebExportSignature"),
+                BusinessSystemUserID = Field<string>(r, "BackEndSystemUserId"), Image = Field<byte[]>(r, "Image"), PhoneNumber = Field<string>(r, "PhoneNumber"),
+                Notes = Field<string>(r, "Notes"), ImportedInitials = Field<string>(r, "ImportedInitials"), ImportedUserName = Field<string>(r, "ImportedUserName")
+            };
+        }
+
+        internal Noah4User[] GetNoah4Users()
+        {
+            return Query("SELECT " + Noah4UserColumns + " ORDER BY u.[ID]", ReadNoah4User).ToArray();
+        }
+
+        /// <summary>
+        /// Adds the user (ID 0; user.ID is then his new ID) or writes all his fields (an empty GUID,
+        /// create date or password date keeps the stored one); his role (user.Rights) replaces his roles, and
+        /// Users.Rights becomes that role's right bits.
+        /// </summary>
+        internal void PutNoah4User(Noah4User user)
+        {
+            object[] values =
+            {
+                "@ID", user.ID, "@UserName", user.UserName, "@Initials", user.Initials, "@Password", user.Password, "@Name", user.Name, "@UserActive", user.UserActive,
+                "@UserGUID", user.UserGUID == Guid.Empty ? (object)null : user.UserGUID, "@CreateDate", user.CreateDate == default(DateTime) ? (object)null : user.CreateDate,
+                "@LastChangedPswd", user.LastChangedPswd == default(DateTime) ? (object)null : user.LastChangedPswd, "@WebExportSignature", user.BusinessSystemSigning,
+                "@BackEndSystemUserId", user.BusinessSystemUserID, "@Image", Bin(user.Image), "@PhoneNumber", user.PhoneNumber, "@Notes", user.Notes,
+                "@ImportedInitials", user.ImportedInitials, "@ImportedUserName", user.ImportedUserName
+            };
+            user.ID = Run(t =>
+            {
+                int id = user.ID;
+                if (id == 0)
+                {
+                    id = Convert.ToInt32(Scalar(t, "INSERT INTO [dbo].[Users] ([UserName], [Initials], [Password], [Name], [UserActive], [UserGUID], [CreateDate], [LastChangedPswd], [WebExportSignature], [BackEndSystemUserId], [Image], [PhoneNumber], [Notes], [ImportedInitials], [ImportedUserName]) OUTPUT INSERTED.[ID] " +
+                        "VALUES (@UserName, @Initials, @Password, @Name, @UserActive, COALESCE(@UserGUID, NEWID()), COALESCE(@CreateDate, SYSDATETIME()), @LastChangedPswd, @WebExportSignature, @BackEndSystemUserId, @Image, @PhoneNumber, @Notes, @ImportedInitials, @ImportedUserName)", values));
+                }
+                else if (Execute(t, "UPDATE [dbo].[Users] SET [UserName] = @UserName, [Initials] = @Initials, [Password] = @Password, [Name] = @Name, [UserActive] = @UserActive, [UserGUID] = COALESCE(@UserGUID, [UserGUID]), [CreateDate] = COALESCE(@CreateDate, [CreateDate]), [LastChangedPswd] = COALESCE(@LastChangedPswd, [LastChangedPswd]), " +
+                    "[WebExportSignature] = @WebExportSignature, [BackEndSystemUserId] = @BackEndSystemUserId, [Image] = @Image, [PhoneNumber] = @PhoneNumber, [Notes] = @Notes, [ImportedInitials] = @ImportedInitials, [ImportedUserName] = @ImportedUserName WHERE [ID] = @ID", values) == 0)
+                {
+                    throw NotFound("User", id);
+                }
+                Execute(t, "DELETE FROM [dbo].[UserRoles] WHERE [UserID] = @ID; INSERT INTO [dbo].[UserRoles] ([UserID], [RoleID]) SELECT @ID, [RoleID] FROM [dbo].[UserRole] WHERE [RoleID] = @RoleID; " +
+                    "UPDATE [dbo].[Users] SET [Rights] = ISNULL((SELECT [Rights] FROM [dbo].[UserRole] WHERE [RoleID] = @RoleID), 0) WHERE [ID] = @ID", "@ID", id, "@RoleID", user.Rights);
+                return id;
+            });
+        }
+
+        /// <summary>
         /// The user of the name; when the password is to be checked, only if the client hash matches.
         /// </summary>
         internal Noah4User FindNoah4User(Noah4ValidateUser n4vu)
         {
-            Noah4User user = Query("SELECT [ID], [Initials], [Password], [CreateDate], [Name], [Rights], [UserName], [LastChangedPswd], [UserActive], [UserGUID] FROM [dbo].[Users] WHERE [UserName] = @UserName",
-                r => new Noah4User
-                {
-                    ID = Field<int>(r, "ID"), Initials = Field<string>(r, "Initials"), Password = Field<string>(r, "Password"), CreateDate = Field<DateTime>(r, "CreateDate"),
-                    Name = Field<string>(r, "Name"), Rights = Field<int>(r, "Rights"), UserName = Field<string>(r, "UserName"), LastChangedPswd = Field<DateTime>(r, "LastChangedPswd"),
-                    UserActive = Field<bool>(r, "UserActive"), UserGUID = Field<Guid>(r, "UserGUID")
-                }, "@UserName", n4vu.UserName).FirstOrDefault();
+            Noah4User user = Query("SELECT " + Noah4UserColumns + " WHERE u.[UserName] = @UserName", ReadNoah4User, "@UserName", n4vu.UserName).FirstOrDefault();
             if (user != null && n4vu.ValidatePassword)
             {
                 bool matches = string.IsNullOrEmpty(user.Password) ? n4vu.PasswordClientHash == PasswordHash.CreateClientHash("") : PasswordHash.ValidatePassword(n4vu.PasswordClientHash, user.Password);
@@ -618,6 +676,16 @@ namespace NOAHDatabaseCore
         internal bool AutomaticPatientNumbering
         {
             get { return Convert.ToBoolean(Scalar("SELECT TOP (1) [AutomaticPatientNumbering] FROM [dbo].[DatabaseInfo]")); }
+            set { Execute("UPDATE [dbo].[DatabaseInfo] SET [AutomaticPatientNumbering] = @Value", "@Value", value); }
+        }
+
+        /// <summary>
+        /// The database type and its size (data and log files, MB).
+        /// </summary>
+        internal Dictionary<string, object> GetDatabaseProperties()
+        {
+            object size = Scalar("SELECT SUM(CAST([size] AS bigint)) * 8 / 1024 FROM sys.database_files");
+            return new Dictionary<string, object> { { "DatabaseType", "SQL Server" }, { "DatabaseSize", size + " MB" } };
         }
 
         /// <summary>

@@ -28,12 +28,15 @@ CREATE TABLE [dbo].[PatientIdentification] ([PatientID] int NOT NULL, [Manufactu
     PRIMARY KEY ([PatientID], [ManufactureID], [IdentificationData]))
 GO
 
--- The administrator is user 0 and starts without a password.
-CREATE TABLE [dbo].[Users] ([ID] int IDENTITY(0,1) NOT NULL PRIMARY KEY, [UserName] nvarchar(100) NOT NULL, [Initials] nvarchar(10) NULL,
+-- The administrator is user 1 (ID 0 is no user) and starts without a password. Rights holds the right bits
+-- of the user's roles (UserRoles), the system commands read and write the role.
+CREATE TABLE [dbo].[Users] ([ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [UserName] nvarchar(100) NOT NULL, [Initials] nvarchar(10) NULL,
     [Password] nvarchar(200) NULL, [Name] nvarchar(200) NULL, [FirstName] nvarchar(100) NULL, [MiddleName] nvarchar(100) NULL,
     [LastName] nvarchar(100) NULL, [Rights] int NOT NULL DEFAULT 0, [UserActive] bit NOT NULL DEFAULT 1,
     [UserGUID] uniqueidentifier NOT NULL DEFAULT NEWID(), [ModuleID] int NULL, [CreateDate] datetime2 NOT NULL,
-    [LastChangedPswd] datetime2 NULL, [LastLoginDate] datetime2 NULL)
+    [LastChangedPswd] datetime2 NULL, [LastLoginDate] datetime2 NULL, [WebExportSignature] nvarchar(max) NULL,
+    [BackEndSystemUserId] nvarchar(100) NULL, [Image] varbinary(max) NULL, [PhoneNumber] nvarchar(50) NULL, [Notes] nvarchar(max) NULL,
+    [ImportedInitials] nvarchar(10) NULL, [ImportedUserName] nvarchar(100) NULL)
 GO
 CREATE UNIQUE INDEX [idxUserName] ON [dbo].[Users] ([UserName])
 GO
@@ -48,7 +51,7 @@ INSERT INTO [dbo].[UserRole] ([RoleID], [RoleName], [Rights]) VALUES (0, 'Admini
 GO
 CREATE TABLE [dbo].[UserRoles] ([UserID] int NOT NULL, [RoleID] int NOT NULL, PRIMARY KEY ([UserID], [RoleID]))
 GO
-INSERT INTO [dbo].[UserRoles] ([UserID], [RoleID]) VALUES (0, 0)
+INSERT INTO [dbo].[UserRoles] ([UserID], [RoleID]) VALUES (1, 0)
 GO
 
 CREATE TABLE [dbo].[Session] ([ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [PatientID] int NOT NULL, [CreateDate] datetime2 NOT NULL)

@@ -13,10 +13,11 @@ namespace NOAHDatabaseCore
 {
     /// <summary>
     /// The server's own calls (without a call context; they go through the same jobs with none), the
-    /// login the server asks through INoah4UserInfoDatabase, and the directory (Active Directory) part
-    /// of the login.
+    /// login the server asks through INoah4UserInfoDatabase, the users of the system commands
+    /// (INoah4UserDatabase), the web integration (INoah4WebIntegration) and the directory (Active
+    /// Directory) part of the login.
     /// </summary>
-    public partial class NoahSystemDatabase : INoah4UserInfoDatabase
+    public partial class NoahSystemDatabase : INoah4UserInfoDatabase, INoah4UserDatabase, INoah4WebIntegration
     {
         private readonly ILog log = LogManager.GetLogger(typeof(NoahSystemDatabase));
         private DepartmentSettings m_DepartmentSettings = new DepartmentSettings();
@@ -76,6 +77,24 @@ namespace NOAHDatabaseCore
         public bool AutomaticPatientNumbering
         {
             get { return m_DataManager.AutomaticPatientNumbering; }
+            set { m_DataManager.AutomaticPatientNumbering = value; }
+        }
+
+        public Dictionary<string, object> GetDatabaseProperties()
+        {
+            return m_DataManager.GetDatabaseProperties();
+        }
+
+        public Noah4User[] GetUsers()
+        {
+            m_DataManager.set_dbinterf_call_time();
+            return m_DataManager.GetNoah4Users();
+        }
+
+        public void PutUser(Noah4User user)
+        {
+            m_DataManager.set_dbinterf_call_time();
+            m_DataManager.PutNoah4User(user);
         }
 
         public Patient GetPatient(int patientID)
@@ -299,6 +318,46 @@ namespace NOAHDatabaseCore
         {
             return GetMobileApps(null);
         }
+
+        #region Web integration
+
+        /// <summary>
+        /// Running (a web service is configured) with a valid WELVOLIA licence.
+        /// </summary>
+        public bool IsWELVOLIAEnabled
+        {
+            get { return m_NoahWebIntegrationManager != null && m_NoahWebIntegrationManager.IsValidLicense; }
+        }
+
+        public List<Noah4WELVOLIAPatientActions> GetPatientsToResolve()
+        {
+            return m_NoahWebIntegrationManager.GetPatientsToResolve();
+        }
+
+        public int UpdateResolvedPatientInWELVOLIA(int patientID)
+        {
+            return m_NoahWebIntegrationManager.UpdateResolvedPatientInWELVOLIA(patientID);
+        }
+
+        public bool IsResolveNeeded()
+        {
+            return m_NoahWebIntegrationManager.IsResolveNeeded();
+        }
+
+        /// <summary>
+        /// Sent under this Noah site's ID.
+        /// </summary>
+        public void WebExportNoah4Action(Noah4WebExportNoah4Action export)
+        {
+            m_NoahWebIntegrationManager.ExportPatientActions(export.PatientID, export.ActionIDs ?? new int[0], m_NoahWebIntegrationManager.NoahSiteID, export.NoahUserID, export.BusinessSystemUserID, export.customwebdata);
+        }
+
+        public byte[] GetCustomMetaDataAssembly()
+        {
+            return m_NoahWebIntegrationManager.CustomMetaDataAssembly;
+        }
+
+        #endregion
 
         #region Directory login
 

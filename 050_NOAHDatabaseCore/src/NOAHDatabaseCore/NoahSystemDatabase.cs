@@ -869,7 +869,7 @@ namespace NOAHDatabaseCore
                 isValid = m_DataManager.UsersExists(userInfo.Username, userInfo.Roles);
 
                 //Update administrator in case directory server user/passwords changed
-                this.m_DataManager.UpdateNoahUserByID(0, userInfo.DepartmentUsername, userInfo.DepartmentPassword, noahMobileInfo);
+                this.m_DataManager.UpdateNoahUserByID(MSSQL2000DataManager.AdministratorID, userInfo.DepartmentUsername, userInfo.DepartmentPassword, noahMobileInfo);
 
                 bool newUser = false;
 

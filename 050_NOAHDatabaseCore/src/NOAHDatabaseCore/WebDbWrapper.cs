@@ -7,13 +7,15 @@ using NoahSystemCS_SharedLib;
 using NoahWebIntegration;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace NOAHDatabaseCore
 {
     /// <summary>
     /// Implements the web integration callback over the SQL Server data manager and the system
-    /// database. Every lookup here returns null or 0 and every write does nothing, so callers must
-    /// treat null as "no data" and 0 as "no id".
+    /// database. The patient, his sessions and their actions (with data) are read from the system
+    /// database (null for no patient); the other lookups return null or 0 and the writes do nothing,
+    /// so callers must treat null as "no data" and 0 as "no id".
     /// </summary>
     public class WebDbWrapper : IWebDatabaseCallback, IDisposable
     {
@@ -46,13 +48,12 @@ namespace NOAHDatabaseCore
         #region IWebDatabaseCallback Members
 
         /// <summary>
-        /// The explicit interface members and the public members with the same names return the
-        /// same null result, so callers get the same answer whether they go through
-        /// IWebDatabaseCallback or the class.
+        /// The explicit interface members answer as the public members with the same names, so
+        /// callers get the same answer whether they go through IWebDatabaseCallback or the class.
         /// </summary>
         Noah4Action[] IWebDatabaseCallback.GetNoah4ActionsForSession(int SessionID)
         {
-            return null;
+            return GetNoah4ActionsForSession(SessionID);
         }
 
         Noah4Action IWebDatabaseCallback.GetNoah4ActionFromID(int actionid)
@@ -66,12 +67,17 @@ namespace NOAHDatabaseCore
 
         Noah4Session[] IWebDatabaseCallback.GetNoah4SessionsForPatient(int PatientID)
         {
-            return null;
+            return GetNoah4SessionsForPatient(PatientID);
         }
 
         public Noah4Action[] GetNoah4ActionsForSession(int SessionID)
         {
-            return null;
+            return m_SystemDB.GetActions(SessionID, (object)null).Select(action =>
+            {
+                Noah4Action n = MSSQL2000DataManager.ToNoah4Action(action);
+                m_SystemDB.GetActionData(action.actionId, out n.PublicBlob, out n.PrivateBlob, null);
+                return n;
+            }).ToArray();
         }
 
         /// <summary>
@@ -122,17 +128,33 @@ namespace NOAHDatabaseCore
 
         Noah4Patient IWebDatabaseCallback.GetNoah4Patient(int PatientID)
         {
-            return null;
+            return GetNoah4Patient(PatientID);
         }
 
         public Noah4Session[] GetNoah4SessionsForPatient(int PatientID)
         {
-            return null;
+            return m_SystemDB.GetSessions(PatientID).Select(s => new Noah4Session { ID = s.Id, PatientID = s.PatientId }).ToArray();
         }
 
+        /// <summary>
+        /// 069's conversion with the stored GUID, title, state and user.
+        /// </summary>
         public Noah4Patient GetNoah4Patient(int PatientID)
         {
-            return null;
+            Patient patient;
+            try
+            {
+                patient = m_SystemDB.GetPatient(PatientID);
+            }
+            catch (NoahDatabaseException)
+            {
+                return null;
+            }
+            Noah4Patient p = NoahSystemCS_SharedLib.Util.CreateNoah4PatientObjectFromPatientObject(patient, patient.userID);
+            p.PatientGUID = patient.patientGuid;
+            p.Title = patient.title;
+            p.ActivePatient = patient.Active;
+            return p;
         }
 
         /// <summary>

@@ -195,7 +195,9 @@ namespace NoahDatabaseCoreCloud
         public void Commit() { }
 
         /// <summary>The cloud numbers new patients.</summary>
-        public bool AutomaticPatientNumbering { get { return true; } }
+        public bool AutomaticPatientNumbering { get { return true; } set { throw NotInTheCloud("Setting the patient numbering"); } }
+
+        public Dictionary<string, object> GetDatabaseProperties() { return new Dictionary<string, object> { { "DatabaseType", "Cloud" } }; }
 
         public Patient GetPatient(int patientID) { return GetPatient(patientID, null); }
         public Patient GetPatient(Guid patientGUID) { return GetPatient(patientGUID, null); }

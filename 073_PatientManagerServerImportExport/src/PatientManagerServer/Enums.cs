@@ -5,6 +5,7 @@ namespace PatientManagerServer
     /// </summary>
     public enum PatientDataTypesEnum
     {
+        Image = 1
     }
 
     /// <summary>

@@ -15,5 +15,14 @@ namespace NoahSystemCS.DataDefinitions
         public const string SingleSignOnID = "SingleSignOnID_";
         /// <summary>Property "Guid": the identifier of the PC the database service runs on.</summary>
         public const string PcIdentifier = "PcIdentifier";
+        /// <summary>Property "Categories": the patient categories (Noah4Category[]).</summary>
+        public const string Categories = "NoahCategories";
+        /// <summary>
+        /// Followed by the patient ID; properties "Comment" + format (Noah4PatientComment), "Data" + data
+        /// type (Noah4PatientData) and "Categories" (the patient's category IDs, int[]).
+        /// </summary>
+        public const string Patient = "NoahPatient_";
+        /// <summary>Property "Messages": the system messages (Noah4Message[]).</summary>
+        public const string Messages = "NoahMessages";
     }
 }

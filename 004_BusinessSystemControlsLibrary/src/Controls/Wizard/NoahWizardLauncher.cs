@@ -8,6 +8,8 @@ using CommonControlsLibrary.Model;
 
 namespace BusinessSystemControlsLibrary.Controls.Wizard
 {
+    public delegate void NoahWizardReturnEventHandler(object sender, NoahWizardReturnEventArgs e);
+
     /// <summary>
     /// This page function is used to setup the wizard as the modal dialog. When the wizard return result is arriving the page raise the WizardReturn event.
     /// </summary>

@@ -50,7 +50,7 @@ namespace NoahActionConverters.Impedance
                 }
 
                 var doc501 = XDocumentUtils.GetNewImpedanceDocument(501);
-                var att = XDocumentUtils.GetRootAttribute(doc500, "xsi:noNamespaceSchemaLocation");
+                var att = XDocumentUtils.GetRootAttribute(doc500, "{http://www.w3.org/2001/XMLSchema-instance}noNamespaceSchemaLocation");
                 // The source schema location is carried over as the converted-from marker, falling
                 // back to 500 when the attribute is missing or empty.
                 XDocumentUtils.UpdateConvertedFromDataStandardAttribute(doc501, string.IsNullOrEmpty(att) ? 500.ToString() : att);
@@ -84,7 +84,7 @@ namespace NoahActionConverters.Impedance
             }
             catch (Exception e)
             {
-                log.ErrorFormat("SystemCompatibleTestConverter - Message:[{0}]", e);
+                log4net.l.log.ErrorFormat("SystemCompatibleTestConverter - Message:[{0}]", e);
             }
         }
 

@@ -49,7 +49,7 @@ namespace NoahActionConverters.RemHit
             {
                 // Every failure path ends here, so the caller sees only a null result. The log
                 // entry is the only trace of the cause.
-                log4net.ErrorLog.log.ErrorFormat("ConvertRem500To501::Convert", ex);
+                log4net.l.log.ErrorFormat("ConvertRem500To501::Convert {0}", ex);
             }
 
             return retValue;

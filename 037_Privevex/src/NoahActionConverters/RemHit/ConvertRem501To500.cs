@@ -53,7 +53,7 @@ namespace NoahActionConverters.RemHit
             {
                 // Every failure, including malformed XML, a missing section or an index error in
                 // the gain mapping, is logged here and swallowed.
-                log4net.LogHelper.log.ErrorFormat("HandleActionData caught error while Converting from REM Standard 5.01 to REM Standard 5.0 (HIT/RED Version 11): {0}", ex);
+                log4net.l.log.ErrorFormat("HandleActionData caught error while Converting from REM Standard 5.01 to REM Standard 5.0 (HIT/RED Version 11): {0}", ex);
             }
             return retVal;
         }
@@ -577,7 +577,7 @@ namespace NoahActionConverters.RemHit
                 retVal.UseRealEarCoupler = measurementConditions.UseRealEarCoupler;
                 // Any defined coupler type forces UseRealEarCoupler to true, even when the source
                 // flag was false. The coupler type itself is not carried into the 5.0 conditions.
-                if (measurementConditions.CouplerType != Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501.CouplerType.undefined)
+                if (measurementConditions.CouplerType != Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501.CouplerType.Undefined)
                 {
                     retVal.UseRealEarCoupler = true;
                 }

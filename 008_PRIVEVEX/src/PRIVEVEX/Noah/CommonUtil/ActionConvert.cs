@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using System.Windows;
+using System.Windows.Forms;
 using System.Reflection;
 using System.Diagnostics;
 using System.Collections.Generic;
@@ -35,12 +35,13 @@ namespace PRIVEVEX.Noah.CommonUtil
         public static event EventHandler Updated = (a, e) => { };
 
         /// <summary>
-        /// Runs once, on first use of the class, so every later host update rebuilds the .NET
-        /// converter list.
+        /// Runs once, on first use of the class: reads the converters the host has loaded, and
+        /// every later host update rebuilds the .NET converter list.
         /// </summary>
         static ActionConvert()
         {
             ActionConverterHost.Instance.Updated += ReloadActionConverterInfNET;
+            ReloadActionConverterInfNET(null, EventArgs.Empty);
         }
 
         #region COM CONVERTERS
@@ -97,17 +98,21 @@ namespace PRIVEVEX.Noah.CommonUtil
 
         #region NET CONVERTERS
         /// <summary>
-        /// Order matters: the list is swapped under the lock first, then the log and XML lookup are
-        /// refreshed from it, outside the lock.
+        /// Order matters: the lists are swapped under the lock first, then the log and XML lookup
+        /// are refreshed from them, outside the lock. ActionConvertersCOM, the list Convert
+        /// searches, holds the COM converters (where the COM registry is there) and then the .NET
+        /// ones. Updated tells the subscribers last.
         /// </summary>
         public static void ReloadActionConverterInfNET(object sender, EventArgs e)
         {
             lock (ActionConvertersNETLock)
             {
                 ActionConverters = LoadActionConverterInfNET(true);
+                ActionConvertersCOM = (GetActionConverterInfCOM(true) ?? new List<CActionConverter>()).Concat(ActionConverters).ToList();
             }
 
             UpdateActionConverterInf(false);
+            Updated(null, EventArgs.Empty);
         }
 
         /// <summary>
@@ -284,10 +289,6 @@ namespace PRIVEVEX.Noah.CommonUtil
                             while (i <= stopIndex)
                             {
                                 var actionConverter = ActionConvertersCOM[i];
-                                // Only COM entries in the range are tried; other entries are
-                                // stepped over.
-                                if (!actionConverter.isCOMConverter)
-                                { i++; continue; }
 
                                 LoggerManager.ProcessDataLogger.Info("Looking for dataType: " + dataTypeCode.ToString());
                                 LoggerManager.ProcessDataLogger.Info("Looking for dataFormat: " + fromFormat.ToString());
@@ -299,7 +300,7 @@ namespace PRIVEVEX.Noah.CommonUtil
                                 LoggerManager.ProcessDataLogger.Info("Found ProgID: " + actionConverter.ProgID.ToString());
 
                                 //To dataformat must equal XML or the supplied Hex format!
-                                if (dataType.Code == dataTypeCode
+                                if (actionConverter.DataType == dataTypeCode
                                     && (dataType.Formats[1] == actionConverter.FromDataFmt || fromFormat == 0)
                                     && (dataType.Formats[0] == actionConverter.ToDataFmt || toFormat == 0)
                                 )

@@ -18,6 +18,7 @@ namespace PRIVEVEX.Noah.CommonUtil
         static string SettingsFilePath = Path.Combine(SettingsPath, SettingsFileName);
         static string keyVersion = "Version";
         static string keyNoahInstallationGuid = "NoahInstallationGuid";
+        static string keyLegacyValidationUncheckedDT = "LegacyValidationUncheckedDT";
         /// <summary>
         /// The current settings version; a stored version below this calls UpdateSettings.
         /// </summary>
@@ -107,6 +108,7 @@ namespace PRIVEVEX.Noah.CommonUtil
                         LoggerManager.ProcessDataLogger.Info("Settings" + keyNoahInstallationGuid + ": " + noahInstallationGuid);
                         NoahInstallationGuid = noahInstallationGuid;
                     }
+                    _legacyValidationUncheckedDT = (string)GetSetting(keyLegacyValidationUncheckedDT, "");
                 }
             }
             finally
@@ -141,12 +143,12 @@ namespace PRIVEVEX.Noah.CommonUtil
         }
 
         /// <summary>
-        /// Held in memory only; empty until it is set.
+        /// Every assignment writes through to disk; empty until it is set.
         /// </summary>
         public static string LegacyValidationUncheckedDT
         {
             get { return _legacyValidationUncheckedDT; }
-            set { _legacyValidationUncheckedDT = value; }
+            set { _legacyValidationUncheckedDT = value; SetSetting(NoahSettings.keyLegacyValidationUncheckedDT, value); }
         }
 
         public static string NotValidatedDataTypes

@@ -36,7 +36,7 @@ namespace Privevex.Noah.ActionConverters.HearInstFit
 						{
 							xml.WriteStartDocument();
 							xml.WriteStartElement("Dat");
-							xml.WriteNS("NS_ATTRIBUTE_NAME", "tempuri.org/BSONSchema.xsd");
+							xml.WriteNS("xmlns", "tempuri.org/BSONSchema.xsd");
 							xml.WriteAttributeString("t", 500);
 							xml.WriteAttributeString("nil", false);
 							xml.WriteAttributeString("f", fromFormat);
@@ -66,12 +66,13 @@ namespace Privevex.Noah.ActionConverters.HearInstFit
 					document.Load(stream);
 					XmlNamespaceManager nsmgr = new XmlNamespaceManager(document.NameTable);
 					nsmgr.AddNamespace("d", "tempuri.org/BSONSchema.xsd");
-					XmlNode node = document.SelectSingleNode("/d:Dat/d:HIFit100_V1", nsmgr);
-					// A missing HIFit100_V1 node is only logged; the entity keeps DateOfAudiogram
+					XmlNode node = document.SelectSingleNode("/d:Dat", nsmgr);
+					// The fields are children of the Dat root (Encode writes no record element); a
+					// missing root is only logged; the entity keeps DateOfAudiogram
 					// as MinValue and null arrays.
 					if (node == null)
 					{
-						LogHelper.log.WarnFormat("Unknown XML format. dataType = {0}, fromFormat = {1}, toFormat = {2}", dataType, fromFormat, toFormat);
+						log4net.l.log.WarnFormat("Unknown XML format. dataType = {0}, fromFormat = {1}, toFormat = {2}", dataType, fromFormat, toFormat);
 					}
 					entity.Decode(node, nsmgr);
 				}

@@ -42,7 +42,7 @@ namespace Privevex.Noah.ActionConverters.HearInstSelect
 							// record by namespace.
 							xml.WriteStartDocument();
 							xml.WriteStartElement("Dat");
-							xml.WriteNS("NS_ATTRIBUTE_NAME", "tempuri.org/BSONSchema.xsd");
+							xml.WriteNS("xmlns", "tempuri.org/BSONSchema.xsd");
 							xml.WriteAttributeString("t", 500);
 							xml.WriteAttributeString("nil", false);
 							xml.WriteAttributeString("f", fromFormat);
@@ -72,12 +72,13 @@ namespace Privevex.Noah.ActionConverters.HearInstSelect
 					document.Load(stream);
 					XmlNamespaceManager nsmgr = new XmlNamespaceManager(document.NameTable);
 					nsmgr.AddNamespace("d", "tempuri.org/BSONSchema.xsd");
-					XmlNode node = document.SelectSingleNode("/d:Dat/d:HIDev100_V1", nsmgr);
-					// A missing HIDev100_V1 node is only logged; decoding still runs and leaves
+					XmlNode node = document.SelectSingleNode("/d:Dat", nsmgr);
+					// The fields are children of the Dat root (Encode writes no record element); a
+					// missing root is only logged; decoding still runs and leaves
 					// every field at its default.
 					if (node == null)
 					{
-						LogHelper.log.WarnFormat("Unknown XML format. dataType = {0}, fromFormat = {1}, toFormat = {2}", dataType, fromFormat, toFormat);
+						log4net.l.log.WarnFormat("Unknown XML format. dataType = {0}, fromFormat = {1}, toFormat = {2}", dataType, fromFormat, toFormat);
 					}
 					entity.Decode(node, nsmgr);
 				}

@@ -94,16 +94,15 @@ namespace Privevex.Noah.ActionConverters.RemHit
 
                         XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
                         ns.AddNamespace("nd", "http://www.privevex.com/Measurement/RealEar/501");
-                        // The XPath uses the namespace URI, not the prefix. A document whose
-                        // elements use a different namespace URI will not match, even if the
-                        // element names are the same.
-                        XmlNode remHitNode = doc.SelectSingleNode("//nd:PRIVEVEXRemHit/nd:RealEarHitData", ns);
+                        // The root is matched by name, as the 100/200 to 500 branch writes it
+                        // (no namespace, schemaLocation as an attribute).
+                        XmlNode remHitNode = doc.SelectSingleNode("//PRIVEVEXRemHit", ns);
 
                         // A missing node is only logged. Execution still goes on to Decode with
                         // the null node.
                         if (remHitNode == null)
                         {
-                            log.WarnFormat("Did not find PRIVEVEXRemHit/RealEarHitData node in data ({0}, {1}, {2})",
+                            log.WarnFormat("Did not find PRIVEVEXRemHit node in data ({0}, {1}, {2})",
                                 dataType, fromFormat, toFormat);
                         }
 
@@ -135,11 +134,11 @@ namespace Privevex.Noah.ActionConverters.RemHit
 
                     XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
                     ns.AddNamespace("nd", "http://www.privevex.com/Measurement/RealEar/501");
-                    XmlNode remHitNode = doc.SelectSingleNode("//nd:PRIVEVEXRemHit/nd:RealEarHitData", ns);
+                    XmlNode remHitNode = doc.SelectSingleNode("//PRIVEVEXRemHit", ns);
 
                     if (remHitNode == null)
                     {
-                        log.WarnFormat("Did not find PRIVEVEXRemHit/RealEarHitData node in data ({0}, {1}, {2})",
+                        log.WarnFormat("Did not find PRIVEVEXRemHit node in data ({0}, {1}, {2})",
                             dataType, fromFormat, toFormat);
                     }
 

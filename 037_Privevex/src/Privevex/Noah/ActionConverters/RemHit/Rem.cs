@@ -120,16 +120,16 @@ namespace Privevex.Noah.ActionConverters.RemHit
                         
                         XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
                         ns.AddNamespace("nd", "http://www.privevex.com/Measurement/RealEar/501");
-                        // The RealEarHitData node is matched by namespace URI under the
-                        // PRIVEVEXRemHit root, and the "//" allows that root to appear anywhere in
-                        // the document.
-                        XmlNode remHitNode = doc.SelectSingleNode("//nd:PRIVEVEXRemHit/nd:RealEarHitData", ns);
+                        // The PRIVEVEXRemHit root is matched by name, as the 100/200 to 500 branches
+                        // write it (no namespace, schemaLocation as an attribute); the "//" allows
+                        // that root to appear anywhere in the document.
+                        XmlNode remHitNode = doc.SelectSingleNode("//PRIVEVEXRemHit", ns);
 
                         // A missing node only causes a warning, and the null node is still passed
                         // to Decode.
                         if (remHitNode == null)
                         {
-                            log.WarnFormat("Did not find PRIVEVEXRemHit/RealEarHitData node in data ({0}, {1}, {2})",
+                            log.WarnFormat("Did not find PRIVEVEXRemHit node in data ({0}, {1}, {2})",
                                 dataType, fromFormat, toFormat);
                         }
 
@@ -162,11 +162,11 @@ namespace Privevex.Noah.ActionConverters.RemHit
 
                         XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
                         ns.AddNamespace("nd", "http://www.privevex.com/Measurement/RealEar/501");
-                        XmlNode remHitNode = doc.SelectSingleNode("//nd:PRIVEVEXRemHit/nd:RealEarHitData", ns);
+                        XmlNode remHitNode = doc.SelectSingleNode("//PRIVEVEXRemHit", ns);
 
                         if (remHitNode == null)
                         {
-                            log.WarnFormat("Did not find PRIVEVEXRemHit/RealEarHitData node in data ({0}, {1}, {2})",
+                            log.WarnFormat("Did not find PRIVEVEXRemHit node in data ({0}, {1}, {2})",
                                 dataType, fromFormat, toFormat);
                         }
 

@@ -62,7 +62,7 @@ namespace Privevex.Noah.ActionConverters.RemoteControlSelect
 					// A missing root is only logged; decoding continues and produces a record of
 					// default values.
 					if (srcnode == null)
-						BaseLib.log.WarnFormat(10898.jaF3pdf1Vb(), dataType, fromFormat, toFormat);
+						log4net.l.log.WarnFormat(10898.jaF3pdf1Vb(), dataType, fromFormat, toFormat);
 					rc.Decode(srcnode, nsmgr);
 				}
 				using (var stream = new MemoryStream())

@@ -177,11 +177,11 @@ namespace Privevex.Noah.ActionConverters.Utility
         }
 
         /// <summary>
-        /// Keeps the segment when bCommit is true or stripping is turned off, and returns whether
+        /// Keeps the segment when bCommit is true (the default) or stripping is turned off, and returns whether
         /// it was kept.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool EndBegin(bool bCommit)
+        public bool EndBegin(bool bCommit = true)
         {
             if (bCommit || Definitions.bDontStripUnusedData)
                 Commit();

@@ -9,6 +9,12 @@ namespace Privevex.Noah.ActionConverters.Utility
 {
     public static class Utils
     {
+        /// <summary>Measurement parameter states; Undefined is the value of a field with no data.</summary>
+        public enum eMeasParaf : short
+        {
+            Undefined = Definitions.NOT_AVAILABLE_INT16
+        }
+
         /// <summary>Evaluates whether the datatype is of the specified dataformat version (0,100,200,300,400,500,...)</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Boolean IsOfDataFormat(this Int16 datatype, Int16 dt)

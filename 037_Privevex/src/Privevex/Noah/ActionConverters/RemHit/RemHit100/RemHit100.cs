@@ -40,6 +40,8 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
             ResGain = -32767;
             CouplerType = TCouplerType.Undefined;
             SignalLevel = -32767;
+            // Empty, as a blank binary name reads back, so a curve absent from the XML still encodes.
+            RuleName = "";
             Target = new TTargetPoint[24];
             parseerrors = new List<string>();
             // Each slot is filled so Decode and Encode can index all 24 without null checks.
@@ -87,8 +89,8 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
         /// </summary>
         internal bool Encode(NoahXmlWriter stream)		// returns true if some data are stored
         {
-            bool newState, stored = false;
-            newState = stream.Begin();
+            bool stored = false;
+            stream.Begin();
             stream.WriteElementString(Strings.RHM3_ManufCode, ManufCode, true);
             stream.WriteElementString(Strings.RHM3_DevTypeCode, DevTypeCode, true);
             stream.WriteElementString(Strings.RHM3_FittingRule, FittingRule.ToString(), false);
@@ -259,8 +261,8 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
         /// </summary>
         internal bool Encode(NoahXmlWriter stream)		// returns true if some data are stored
         {
-            bool newState, stored = false;
-            newState = stream.Begin();
+            bool stored = false;
+            stream.Begin();
             stream.WriteStartElement(Strings.RHM3_MeasCond);
             MeasCond.Encode(stream);
             stream.WriteEndElement();
@@ -420,8 +422,8 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
         }
         internal bool Encode(NoahXmlWriter stream)		// returns true if some data are stored
         {
-            bool newState, stored = false;
-            newState = stream.Begin();
+            bool stored = false;
+            stream.Begin();
             stream.WriteStartElement(Strings.RHM3_FreqResp);
             MeasCond.Encode(stream);
             stream.WriteEndElement();

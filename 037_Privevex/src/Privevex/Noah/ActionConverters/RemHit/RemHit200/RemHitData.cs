@@ -1,5 +1,4 @@
 using Privevex.Noah.ActionConverters.Utility;
-using Privevex.Noah.ActionDefinitions;
 using log4net;
 using System;
 using System.Collections.Generic;

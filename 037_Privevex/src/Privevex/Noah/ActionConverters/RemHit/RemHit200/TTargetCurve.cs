@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Privevex.Noah.ActionConverters.Utility;
 using System.Runtime.CompilerServices;
 using System.Xml;
-using Privevex.Noah.DataInterfaces;
 
 namespace Privevex.Noah.ActionConverters.RemHit.RemHit200
 {
@@ -47,6 +46,8 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit200
             ResGain = Definitions.NOT_AVAILABLE_INT16;
             CouplerType = TCouplerType.Undefined;
             SignalLevel = Definitions.NOT_AVAILABLE_INT16;
+            // Empty, as a blank binary name reads back, so a curve absent from the XML still encodes.
+            RuleName = "";
             // Always 24 slots, because the binary layout holds a fixed count of points no matter
             // how many are in use.
             Target = new TTargetPoint[24];

@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using Privevex.Noah.ActionConverters;
+using Privevex.Noah.ActionConverters.RemHit.RemHit200;
+using Xunit;
+using Rem500 = Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard500;
+using Rem501 = Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501;
+
+namespace Privevex.ActionConverters.Tests
+{
+    /// <summary>
+    /// The conversions of 037's ConvertAction, called as the converter host calls it.
+    /// </summary>
+    public class ConverterTests
+    {
+        private readonly ConvertAction converter = new ConvertAction();
+
+        /// <summary>
+        /// A REM record in format 200 with a target curve, an unaided response and extension
+        /// bytes, encoded by RemData200 with the blob writer (014's).
+        /// </summary>
+        internal static byte[] Rem200Blob()
+        {
+            var rem = new RemData200();
+            TTargetCurve target = rem.Target[0];
+            target.ManufCode = 12;
+            target.DevTypeCode = 345;
+            target.FittingRule = TFittingRule.NAL;
+            target.HIType = THIType.BTE;
+            target.CouplerType = TCouplerType.Coupler2cc;
+            target.RuleName = "NAL-R";
+            target.Target[0].TargetFreq = 1000;
+            TRHMeasCond cond = rem.REUR.MeasCond;
+            cond.ManufCode = 12;
+            cond.SignalType = TSignalType.Warble;
+            cond.SignalOutput = TSignalOutput.FreeField;
+            cond.SignalFreq = 1000;
+            cond.BattType = TBattType.ZincAir;
+            cond.BattPill = TBattPill.Battery13;
+            cond.UseRECoupler = 1;
+            cond.MeasMode = TMeasMode.Sweep;
+            cond.Measurement = TMeasurement.UnaidedResponse;
+            rem.REUR.FreqCrv[0].Freq = 250;
+            rem.REUR.FreqCrv[1].Freq = 500;
+            rem.extensiondata = new byte[] { 1, 2, 3 };
+            return ParseRemData200.Encode(rem);
+        }
+
+        [Fact]
+        public void Rem200GoesToXml500AndBackToTheSameBytes()
+        {
+            byte[] blob = Rem200Blob();
+
+            byte[] xml = converter.ConvertData(3, 200, 500, blob);
+            XDocument doc = XDocument.Load(new MemoryStream(xml));
+            Assert.Equal("PRIVEVEXRemHit", doc.Root.Name.LocalName);
+            Assert.Equal("200", (string)doc.Root.Attribute("sourceFormat"));
+            Assert.Equal("NAL-R", doc.Descendants("FittingRuleName").Single().Value);
+            Assert.Equal(new[] { "250", "500" }, doc.Descendants("REUR").Descendants("Freq").Select(e => e.Value));
+
+            Assert.Equal(blob, converter.ConvertData(3, 500, 200, xml));
+        }
+
+        [Fact]
+        public void Rem500GoesTo501AndBack()
+        {
+            var rem500 = new Rem500.PRIVEVEXRemStandard
+            {
+                ValidatedByNOAH = true,
+                ValidatedByNOAHSpecified = true,
+                RealEarData = new Rem500.PRIVEVEXRemStandardRealEarData
+                {
+                    RealEarUnaidedResponse = new Rem500.FrequencyMeasurement
+                    {
+                        MeasurementConditions = new Rem500.MeasurementConditions { ManufacturerCode = "12", SignalType = Rem500.SignalType.Warble, SignalLevel = 65.5m, SignalLevelSpecified = true },
+                        Point = new[] { new Rem500.FrequencyMeasurementPoint { Frequency = "250", Input = 65m, Output = 70.5m } }
+                    }
+                }
+            };
+            var stream = new MemoryStream();
+            new XmlSerializer(typeof(Rem500.PRIVEVEXRemStandard)).Serialize(stream, rem500);
+
+            byte[] xml501 = converter.ConvertData(3, 500, 501, stream.ToArray());
+            var rem501 = (Rem501.PRIVEVEXRemStandard)new XmlSerializer(typeof(Rem501.PRIVEVEXRemStandard)).Deserialize(new MemoryStream(xml501));
+            Assert.Equal("501", rem501.Version);
+            Assert.Equal(Rem501.SignalType.Warble, rem501.RealEarData.Unaided.MeasurementConditions.SignalType);
+            Assert.Equal(70.5m, rem501.RealEarData.Unaided.Points.Single().Output);
+
+            byte[] xml500 = converter.ConvertData(3, 501, 500, xml501);
+            var back = (Rem500.PRIVEVEXRemStandard)new XmlSerializer(typeof(Rem500.PRIVEVEXRemStandard)).Deserialize(new MemoryStream(xml500));
+            Rem500.FrequencyMeasurement unaided = back.RealEarData.RealEarUnaidedResponse;
+            Assert.Equal("12", unaided.MeasurementConditions.ManufacturerCode);
+            Assert.Equal(65.5m, unaided.MeasurementConditions.SignalLevel);
+            Assert.Equal(new[] { "250:65:70.5" }, unaided.Point.Select(p => p.Frequency + ":" + p.Input + ":" + p.Output));
+            Assert.True(back.ValidatedByNOAH);
+        }
+
+        [Fact]
+        public void Audiogram500GoesTo502AndBack()
+        {
+            const string ns500 = "http://www.privevex.com/Measurement/Audiogram";
+            string xml = "<Audiogram xmlns=\"" + ns500 + "\" FileFormat=\"500\" DataFormat=\"500\" DataSetID=\"1\"><PTASpeechPoint><Level>40</Level></PTASpeechPoint></Audiogram>";
+
+            byte[] xml502 = converter.ConvertData(1, 500, 502, Encoding.UTF8.GetBytes(xml));
+            XDocument doc = XDocument.Load(new MemoryStream(xml502));
+            XNamespace ns502 = doc.Root.Name.Namespace;
+            Assert.NotEqual(ns500, ns502.NamespaceName);
+            Assert.Equal("502", (string)doc.Root.Attribute("FileFormat"));
+            Assert.Equal("501", (string)doc.Root.Attribute("DataFormat"));
+            Assert.Equal("1", doc.Root.Element(ns502 + "PTASpeechPoint").Element(ns502 + "SpeechPointTypeStatus").Value);
+
+            doc.Root.Element(ns502 + "PTASpeechPoint").Add(new XElement(ns502 + "AdaptiveParameter", "3"));
+            byte[] back = converter.ConvertData(1, 502, 500, Encoding.UTF8.GetBytes(doc.ToString()));
+            XDocument doc500 = XDocument.Load(new MemoryStream(back));
+            Assert.Equal(ns500, doc500.Root.Name.NamespaceName);
+            Assert.Equal("40", doc500.Root.Element((XNamespace)ns500 + "PTASpeechPoint").Element((XNamespace)ns500 + "Level").Value);
+            Assert.DoesNotContain(doc500.Descendants(), e => e.Name.LocalName == "AdaptiveParameter");
+        }
+
+        [Fact]
+        public void HearingInstrumentRecordsGoToXml500AndBack()
+        {
+            // Selection: type name, device class, vent choice, ..., serial number, reserved bytes.
+            var select = new byte[144];
+            select[0] = (byte)'X';
+            select[41] = 2;
+            select[112] = (byte)'S';
+            byte[] xml = converter.ConvertData(129, 100, 500, select);
+            Assert.Equal("X", XDocument.Load(new MemoryStream(xml)).Root.Elements().First().Value);
+            Assert.Equal(select, converter.ConvertData(129, 500, 100, xml));
+
+            var fit = new byte[20];
+            Assert.Equal(fit, converter.ConvertData(131, 500, 100, converter.ConvertData(131, 100, 500, fit)));
+        }
+
+        [Fact]
+        public void UnsupportedRequestsAreNullOrRejected()
+        {
+            byte[] blob = Rem200Blob();
+            // 100 and 200 are one layout: a copy, never the caller's array.
+            byte[] copy = converter.ConvertData(3, 200, 100, blob);
+            Assert.Equal(blob, copy);
+            Assert.NotSame(blob, copy);
+            Assert.Null(converter.ConvertData(3, 500, 500, blob));
+            Assert.Null(converter.ConvertData(4, 200, 500, new byte[0]));
+            Assert.Throws<ArgumentOutOfRangeException>(() => converter.ConvertData(2, 100, 500, blob));
+            Assert.Throws<ArgumentOutOfRangeException>(() => converter.ConvertData(99, 100, 500, blob));
+        }
+    }
+}
