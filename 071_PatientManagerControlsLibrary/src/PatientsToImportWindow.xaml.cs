@@ -2,16 +2,9 @@ using System.Windows;
 using PatientManagerServer;
 using System.Windows;
 using System.Windows.Controls;
-using BusinessAPI;
-using BusinessAPI.NoahSystem;
 using BusinessSystemExternalControlsLibrary;
-using PatientManagerServer.Import;
-using BusinessAPI.DataModel;
 using NoahSystemCS.DataDefinitions;
-using PatientManagerServer.Export;
-using BusinessAPI.Organizer;
 using NoahSystemCS_SharedLib;
-using BusinessAPI.DDS;
 
 namespace PatientManagerControlsLibrary
 {

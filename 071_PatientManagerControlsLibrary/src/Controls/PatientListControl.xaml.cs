@@ -464,6 +464,41 @@ namespace PatientManagerControlsLibrary.Controls
             thread.Start();
         }
 
+        // The search box, the "show all" box, the sort choice and the list's scrolling hand on to
+        // the view model's actions.
+        private void OnSearch(object sender, RoutedEventArgs e)
+        {
+            RunAction(vm => vm.SearchTextChangedAction, PART_SearchTextBox.Text);
+        }
+
+        private void OnShowAllChecked(object sender, RoutedEventArgs e)
+        {
+            RunAction(vm => vm.ShowAllCheckBoxCheckedAction, null);
+        }
+
+        private void OnShowAllUnchecked(object sender, RoutedEventArgs e)
+        {
+            RunAction(vm => vm.ShowAllCheckBoxUncheckedAction, null);
+        }
+
+        private void OnSortByChanged(object sender, SelectionChangedEventArgs e)
+        {
+            RunAction(vm => vm.SortByDropDownOpenedAction, null);
+        }
+
+        private void OnScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            if (e.VerticalChange > 0)
+                RunAction(vm => vm.ScrollBarValueChangedAction, e.VerticalOffset);
+        }
+
+        private void RunAction(Func<PatientListControlViewModel, Action<object>> action, object parameter)
+        {
+            var vm = DataContext as PatientListControlViewModel;
+            if (vm != null && action(vm) != null)
+                action(vm)(parameter);
+        }
+
         private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)
         {
             var thumb = e.OriginalSource as Thumb;

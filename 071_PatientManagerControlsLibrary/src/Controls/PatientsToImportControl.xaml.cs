@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls;
 
 namespace PatientManagerControlsLibrary.Controls
 {

@@ -58,7 +58,7 @@ namespace PatientManagerControlsLibrary.Implementation
                         // tries again instead of keeping false.
                         _IsWELVOLIAEnabled = (bool)DatabaseCommandHandler(new NoahSystemCS_SharedLib.Noah4SystemCommand()
                         {
-                            Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.NOAH_MODULE_WELVOLIA_ENABLED,
+                            Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.IsWELVOLIAEnabled,
                             SkipSendEvent = true,
                         });
                     }
@@ -88,7 +88,7 @@ namespace PatientManagerControlsLibrary.Implementation
                     {
                         return (bool)DatabaseCommandHandler(new NoahSystemCS_SharedLib.Noah4SystemCommand()
                         {
-                            Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.NOAH_WELVOLIA_IS_RESOLVE_NEEDED,
+                            Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.IsResolveNeeded,
                             SkipSendEvent = true,
                         });
                     }
@@ -121,7 +121,7 @@ namespace PatientManagerControlsLibrary.Implementation
             {
                 return DatabaseCommandHandler(new NoahSystemCS_SharedLib.Noah4SystemCommand()
                 {
-                    Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.NOAH_WELVOLIA_GET_PATIENT_TO_RESOLVE,
+                    Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.GetPatientsToResolve,
                     SkipSendEvent = true,
                 }) as List<NoahSystemCS_SharedLib.Noah4WELVOLIAPatientActions>;
             }

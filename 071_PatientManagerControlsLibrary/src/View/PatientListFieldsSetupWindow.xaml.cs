@@ -1,13 +1,7 @@
 using System.Windows;
-using BusinessAPI.DDS;
-using BusinessAPI.DataModel;
-using BusinessAPI.NoahSystem;
-using BusinessAPI.Organizer;
 using NoahSystemCS.DataDefinitions;
 using NoahSystemCS_SharedLib;
 using PatientManagerServer;
-using PatientManagerServer.Export;
-using PatientManagerServer.Import;
 using BusinessSystemExternalControlsLibrary;
 
 namespace PatientManagerControlsLibrary.View

@@ -17,6 +17,7 @@ using PatientManagerServer.ImportExport;
 using BusinessSystemExternalControlsLibrary.Implementation;
 using Module = Privevex.Noah.BusinessAPI.Module;
 using ModuleAlias = Privevex.Noah.BusinessAPI.ModuleAlias;
+using static log4net.l;
 
 namespace PatientManagerControlsLibrary.ViewModel
 {
@@ -502,31 +503,31 @@ namespace PatientManagerControlsLibrary.ViewModel
 
         private void OnMergeCommand(object obj)
         {
-            SetImportOption(NativeImportOptions.AddToExisting);
+            SetImportOption(NativeImportOptions.Merge);
         }
 
         private void OnMergeAllCommand(object obj)
         {
             _isMergeAll = true;
-            SetImportOption(NativeImportOptions.AddToExisting);
+            SetImportOption(NativeImportOptions.Merge);
             IsConflictResolvingButtonsEnabled = false;
         }
 
         private void OnReplaceCommand(object obj)
         {
-            SetImportOption(NativeImportOptions.ReplaceExisting);
+            SetImportOption(NativeImportOptions.Replace);
         }
 
         private void OnReplaceAllCommand(object obj)
         {
             _isReplaceAll = true;
-            SetImportOption(NativeImportOptions.ReplaceExisting);
+            SetImportOption(NativeImportOptions.Replace);
             IsConflictResolvingButtonsEnabled = false;
         }
 
         private void OnNewCommand(object obj)
         {
-            SetImportOption(NativeImportOptions.NewPatient);
+            SetImportOption(NativeImportOptions.New);
         }
 
         private void OnSkipCommand(object obj)
@@ -607,7 +608,7 @@ namespace PatientManagerControlsLibrary.ViewModel
             Noah4Session[] sessions;
             sessions = DatabaseCommandHandler(new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.GetSessionsForSpecifiedPatient,
+                Command = Noah4SystemCommandEnum.GetNoah4SessionsForPatient,
                 Data = patientID
             }) as Noah4Session[];
 
@@ -618,7 +619,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                     BindableSessionData data = new BindableSessionData();
                     Noah4Action[] actions = DatabaseCommandHandler(new Noah4SystemCommand()
                     {
-                        Command = Noah4SystemCommandEnum.GetAllActionsInAnySession,
+                        Command = Noah4SystemCommandEnum.GetNoah4ActionsForSession,
                         Data = session.ID
                     }) as Noah4Action[];
 
@@ -868,11 +869,11 @@ namespace PatientManagerControlsLibrary.ViewModel
             }
             if (_isMergeAll == true)
             {
-                SetImportOptionForCurrentImportedPatient(NativeImportOptions.AddToExisting);
+                SetImportOptionForCurrentImportedPatient(NativeImportOptions.Merge);
             }
             if (_isReplaceAll == true)
             {
-                SetImportOptionForCurrentImportedPatient(NativeImportOptions.ReplaceExisting);
+                SetImportOptionForCurrentImportedPatient(NativeImportOptions.Replace);
             }
         }
 
@@ -1187,7 +1188,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                             // First is used, so if several local records share the GUID, only one
                             // of them receives the merge.
                             importedPatient.forcedid = probableConflicts.First().ID;
-                            importedPatient.ImportOption = NativeImportOptions.AddToExisting;
+                            importedPatient.ImportOption = NativeImportOptions.Merge;
                             UpdateDescription(string.Format(message, conflictedPatients, Patients2Import.Count));
                         }
                         else if (bForcedUseNhaPatientMatch)
@@ -1300,7 +1301,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                     // cancel flag.
                     switch (_currentImportedPatient.ImportOption)
                     {
-                        case NativeImportOptions.NewPatient:
+                        case NativeImportOptions.New:
                         case NativeImportOptions.Skip:
                             break;
 
@@ -1311,10 +1312,10 @@ namespace PatientManagerControlsLibrary.ViewModel
 
 
                     // check for duplicated patient numbers of new or replacing patients when auto numbering is off
-                    if ((_currentImportedPatient.ImportOption == NativeImportOptions.NewPatient || _currentImportedPatient.ImportOption == NativeImportOptions.ReplaceExisting) && _isAutomaticNumbering == false)
+                    if ((_currentImportedPatient.ImportOption == NativeImportOptions.New || _currentImportedPatient.ImportOption == NativeImportOptions.Replace) && _isAutomaticNumbering == false)
                     {
-                        int currentpatientid = (int)DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientIDFromPatientNumber, Data = _currentImportedPatient.PatientNo });
-                        if (_currentImportedPatient.ImportOption == NativeImportOptions.NewPatient)
+                        int currentpatientid = (int)DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.CheckUniquepatientNo, Data = _currentImportedPatient.PatientNo });
+                        if (_currentImportedPatient.ImportOption == NativeImportOptions.New)
                         {
                             // A new patient has no target record. Zeroing forcedid makes any
                             // existing owner of the same number count as a clash below.
@@ -1443,7 +1444,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                                 break;
                             }
 
-                            if (patient.ImportOption == NativeImportOptions.NewPatient)
+                            if (patient.ImportOption == NativeImportOptions.New)
                             {
                                 // A new patient must not carry a target ID left over from conflict
                                 // resolution.
@@ -1451,9 +1452,9 @@ namespace PatientManagerControlsLibrary.ViewModel
                             }
                             switch (patient.ImportOption)
                             {
-                                case NativeImportOptions.NewPatient:
-                                case NativeImportOptions.ReplaceExisting:
-                                case NativeImportOptions.AddToExisting:
+                                case NativeImportOptions.New:
+                                case NativeImportOptions.Replace:
+                                case NativeImportOptions.Merge:
                                     conflictedResolvedPatients++;
 
                                     bool exceptionFlag = false;
@@ -1465,11 +1466,11 @@ namespace PatientManagerControlsLibrary.ViewModel
                                     {
                                         log.Error(string.Format("CSVImport error on Patient : {0}, {1}, {2}, {3}", patient.PatientNo,
                                             patient.FirstName, patient.LastName, patient.BirthDate), ex);
-                                        // For a missing-file error, the exception message is
-                                        // expected to hold two comma-separated parts, which are
-                                        // placed into the error message. Progress is not advanced
-                                        // when the user acknowledges the box.
-                                        if (ex.NoahError == NoahErrors.NOAH_ERROR_FILE_NOT_FOUND)
+                                        // A field too long for the database: the importer's
+                                        // message is "field,size", both placed into the error
+                                        // message. Progress is not advanced when the user
+                                        // acknowledges the box.
+                                        if (ex.Type == NoahExceptionType.StringTooLongForDBField)
                                         {
                                             string caption = DefaultConfigurationData.GetResourceByName("PatientDataRes:tbErrorImportingPatients");
                                             string messageBoxMessage = DefaultConfigurationData.GetResourceByName("PatientDataRes:tbErrorImportingCSVMessage");
@@ -1513,17 +1514,17 @@ namespace PatientManagerControlsLibrary.ViewModel
                             {
                                 switch (patient.ImportOption)
                                 {
-                                    case NativeImportOptions.NewPatient:
+                                    case NativeImportOptions.New:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.NewPatientImported,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
                                         break;
-                                    case NativeImportOptions.AddToExisting:
+                                    case NativeImportOptions.Merge:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.PatientAppendedViaImport,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
                                         break;
-                                    case NativeImportOptions.ReplaceExisting:
+                                    case NativeImportOptions.Replace:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.PatientReplacedViaImport,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
@@ -1603,15 +1604,15 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                             // A new patient must not carry a target ID left over from conflict
                             // resolution.
-                            if (patient.ImportOption == NativeImportOptions.NewPatient)
+                            if (patient.ImportOption == NativeImportOptions.New)
                             {
                                 patient.forcedid = 0;
                             }
 
                             // check for duplicated patient numbers of new or replacing patients unless auto numbering is on
-                            if ((patient.ImportOption == NativeImportOptions.NewPatient || patient.ImportOption == NativeImportOptions.ReplaceExisting) && _isAutomaticNumbering == false)
+                            if ((patient.ImportOption == NativeImportOptions.New || patient.ImportOption == NativeImportOptions.Replace) && _isAutomaticNumbering == false)
                             {
-                                int currentpatientid = (int)DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientIDFromPatientNumber, Data = patient.PatientNo });
+                                int currentpatientid = (int)DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.CheckUniquepatientNo, Data = patient.PatientNo });
                                 // Skipping the prompt when the number belongs to the target itself
                                 // lets a replace keep its own number.
                                 if ((currentpatientid != 0) && (currentpatientid != patient.forcedid)) // imported patient is not a duplicate edit of the current existing patient
@@ -1640,9 +1641,9 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                             switch (patient.ImportOption)
                             {
-                                case NativeImportOptions.NewPatient:
-                                case NativeImportOptions.AddToExisting:
-                                case NativeImportOptions.ReplaceExisting:
+                                case NativeImportOptions.New:
+                                case NativeImportOptions.Merge:
+                                case NativeImportOptions.Replace:
 
                                     UpdateProgressBar(string.Format(message, patientsCounted, ProgressBarControl.MaxValue), patientsCounted);
                                     patientsCounted++;
@@ -1651,7 +1652,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                                     if (importedPatientID != 0)
                                     {
                                         patient.forcedid = importedPatientID;
-                                        patient.ImportOption = NativeImportOptions.AddToExisting;
+                                        patient.ImportOption = NativeImportOptions.Merge;
                                     }
                                     Cursor oldcursor = SetCursor(Cursors.Wait);
                                     try
@@ -1684,17 +1685,17 @@ namespace PatientManagerControlsLibrary.ViewModel
                             {
                                 switch (patient.ImportOption)
                                 {
-                                    case NativeImportOptions.NewPatient:
+                                    case NativeImportOptions.New:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.NewPatientImported,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
                                         break;
-                                    case NativeImportOptions.AddToExisting:
+                                    case NativeImportOptions.Merge:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.PatientAppendedViaImport,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
                                         break;
-                                    case NativeImportOptions.ReplaceExisting:
+                                    case NativeImportOptions.Replace:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.PatientReplacedViaImport,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
@@ -1778,17 +1779,17 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                             // A new patient must not carry a target ID left over from conflict
                             // resolution.
-                            if (patient.ImportOption == NativeImportOptions.NewPatient)
+                            if (patient.ImportOption == NativeImportOptions.New)
                             {
                                 patient.forcedid = 0;
                             }
 
                             // check for duplicated patient numbers of new or replacing patients unless auto numbering is on
-                            if ((patient.ImportOption == NativeImportOptions.NewPatient || patient.ImportOption == NativeImportOptions.ReplaceExisting) && _isAutomaticNumbering == false)
+                            if ((patient.ImportOption == NativeImportOptions.New || patient.ImportOption == NativeImportOptions.Replace) && _isAutomaticNumbering == false)
                             {
                                 // A number already held by a different local record triggers the
                                 // prompt for a new number.
-                                int currentpatientid = (int)DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatientIDFromPatientNumber, Data = patient.PatientNo });
+                                int currentpatientid = (int)DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.CheckUniquepatientNo, Data = patient.PatientNo });
                                 if ((currentpatientid != 0) && (currentpatientid != patient.forcedid)) // imported patient is not a duplicate edit of the current existing patient
                                 {
                                     patient.ID = patient.forcedid;
@@ -1815,9 +1816,9 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                             switch (patient.ImportOption)
                             {
-                                case NativeImportOptions.NewPatient:
-                                case NativeImportOptions.AddToExisting:
-                                case NativeImportOptions.ReplaceExisting:
+                                case NativeImportOptions.New:
+                                case NativeImportOptions.Merge:
+                                case NativeImportOptions.Replace:
 
                                     if (userSectionNotUpdated == false)
                                     {
@@ -1860,17 +1861,17 @@ namespace PatientManagerControlsLibrary.ViewModel
                             {
                                 switch (patient.ImportOption)
                                 {
-                                    case NativeImportOptions.NewPatient:
+                                    case NativeImportOptions.New:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.NewPatientImported,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
                                         break;
-                                    case NativeImportOptions.AddToExisting:
+                                    case NativeImportOptions.Merge:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.PatientAppendedViaImport,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);
                                         break;
-                                    case NativeImportOptions.ReplaceExisting:
+                                    case NativeImportOptions.Replace:
                                         _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.PatientReplacedViaImport,
                                                                              patient.FirstName, patient.LastName,
                                                                              patient.ID, "", null, patient.MiddleName, patient.PatientNo);

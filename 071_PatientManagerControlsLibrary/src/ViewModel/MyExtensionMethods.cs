@@ -113,10 +113,10 @@ namespace PatientManagerControlsLibrary.ViewModel
             returnValue += GetNoahMatchScore(a.Address2, b.Address2);
             returnValue += GetNoahMatchScore(a.Address3, b.Address3);
             returnValue += GetNoahMatchScore(a.City, b.City);
-            returnValue += GetNoahMatchScore(a.SSNumber, b.City);
+            returnValue += GetNoahMatchScore(a.SSNumber, b.SSNumber);
             returnValue += GetNoahMatchScore(a.Zip, b.Zip);
             returnValue += GetNoahMatchScore(a.EMail, b.EMail);
-            returnValue += GetNoahMatchScore(a.SSNumber, b.City);
+            returnValue += GetNoahMatchScore(a.SSNumber, b.SSNumber);
 
 
             return returnValue;

@@ -29,8 +29,7 @@ using CommonControlsLibrary.ViewModel;
 using PRIVEVEX.Noah.CommonUtil;
 using Privevex.Noah.Common;
 using Privevex.Noah.BusinessAPI;
-using Microsoft.Practices.ObjectBuilder2;
-using Microsoft.Practices.Unity;
+using Unity;
 using NoahSystemCS_SharedLib;
 using PatientManagerServer;
 using PatientManagerServer.ImportExport;
@@ -38,6 +37,9 @@ using PatientManagerControlsLibrary.Controls;
 using PatientManagerControlsLibrary.Implementation;
 using PatientManagerControlsLibrary.View;
 using UserManager;
+using Action = System.Action;
+using Patient = BusinessSystemExternalControlsLibrary.Patient;
+using SearchMode = Privevex.Noah.InternalComponents.SearchMode;
 
 namespace PatientManagerControlsLibrary.ViewModel
 {
@@ -47,7 +49,7 @@ namespace PatientManagerControlsLibrary.ViewModel
 
         public static readonly DependencyProperty SimpleSearchModeProperty = DependencyProperty.Register(
             "SimpleSearchMode", typeof (SearchMode), typeof (PatientListControlViewModel),
-            new UIPropertyMetadata(SearchMode.AutoCompleteMode));
+            new UIPropertyMetadata(SearchMode.Instant));
 
         public static readonly DependencyProperty IsSearchingProperty =
         DependencyProperty.Register("IsSearching", typeof (bool), typeof (PatientListControlViewModel),
@@ -546,7 +548,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                 case BusinessAPI.NOAHEventType.AppEvent:
                     var argNotification = arg.CustomEventData as Noah4Notification;
                     if (argNotification != null && argNotification.NotificationType ==
-                        Noah4NotificationTypeEnum.NewWELVOLIAPatientImported)
+                        Noah4NotificationTypeEnum.ResolvePatient)
                     {
                         View.IsWELVOLIAEnabled = true;
                         this.IsResolveNeeded = true;
@@ -730,7 +732,7 @@ namespace PatientManagerControlsLibrary.ViewModel
         private void OnShowAllCheckBoxCheckedAction(object obj)
         {
             _canIgnore = false;
-            SimpleSearchMode = SearchMode.AutoCompleteMode;
+            SimpleSearchMode = SearchMode.Instant;
             OnSearchAction("");
             if (IsShowAllPatientsChangedEvent != null)
                 IsShowAllPatientsChangedEvent(true);
@@ -740,7 +742,7 @@ namespace PatientManagerControlsLibrary.ViewModel
 
         private void OnShowAllCheckBoxUncheckedAction(object obj)
         {
-            SimpleSearchMode = SearchMode.BrowseMode;
+            SimpleSearchMode = SearchMode.Delayed;
             SearchText = "";
             Patients.Clear();
             if (IsShowAllPatientsChangedEvent != null)
@@ -797,7 +799,7 @@ namespace PatientManagerControlsLibrary.ViewModel
             // every patient.
             if (!this.View.IsShowAllPatientsChecked && SearchText == "")
             {
-                SimpleSearchMode = SearchMode.BrowseMode;
+                SimpleSearchMode = SearchMode.Delayed;
 
                 Patients.Clear();
                 return;
@@ -1641,7 +1643,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                     if ( canImportNativeFormat && canImportOtherFormat )
                     {
                         //the types that are not in the filter must be separately handled
-                        if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.BusinessAPI.NoahServerType.NoahCloud)
+                        if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.ClientIF.NoahServerType.NoahCloud)
                             filter = "All Files (*.enhax ,*.nhax , *.nha, *.csv)|*.enhax;*.nhax;*.nha;*.csv|" +
                             "ENHAX files (*.enhax)|*.enhax|NHAX files (*.nhax)|*.nhax|NOAH 3 Native Files (*.nha)|*.nha|CSV files (*.csv)|*.csv";
                         else
@@ -1650,7 +1652,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                     }
                     else if ( canImportNativeFormat )
                     {
-                        if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.BusinessAPI.NoahServerType.NoahCloud)
+                        if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.ClientIF.NoahServerType.NoahCloud)
                             filter = "ENHAX files (*.enhax)|*.enhax|NHAX files (*.nhax)|*.nhax|NHA files (*.nha)|*.nha";
                         else
                             filter = "ENHAX files (*.enhax)|*.enhax|NHAX files (*.nhax)|*.nhax";
@@ -1674,7 +1676,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                         var ext = Path.GetExtension(openFileDialog1.FileName).ToLower();
                         if (!filter.Contains(ext))
                             continue;
-                        if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.BusinessAPI.NoahServerType.NoahCloud || ext != ".nha")
+                        if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.ClientIF.NoahServerType.NoahCloud || ext != ".nha")
                             break;
                     }
 
@@ -1975,7 +1977,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                 int filterIndex = pBarControlViewModel.PurposeOptionIndex;
 
                 String extensions = "";
-                if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.BusinessAPI.NoahServerType.NoahCloud)
+                if (Privevex.Noah.BusinessAPI.BusinessAPI.GetNoahProperties().ServerType != Privevex.Noah.ClientIF.NoahServerType.NoahCloud)
                     extensions = "|NHA files (*.nha)|*.nha";
                 if(canExportNativeFormat && canExportOtherFormat)
                 {

@@ -1,9 +1,7 @@
 using BusinessSystemExternalControlsLibrary;
 using BusinessSystemExternalControlsLibrary.Implementation;
-using BusinessSystemExternalControlsLibrary.Interfaces;
 using BusinessSystemExternalControlsLibrary.Model;
 using CommonControlsLibrary.Controls;
-using CommonControlsLibrary.EventArgsHelpers;
 using CommonControlsLibrary.Implementation;
 using CommonControlsLibrary.Model;
 using log4net;

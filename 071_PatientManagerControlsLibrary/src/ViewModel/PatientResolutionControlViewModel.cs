@@ -440,7 +440,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                 FirstName = patient.FirstName,
                 LastName = patient.LastName
             };
-            return (List<Noah4Patient>)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.SearchPatientsByBESPIDOrName, SkipSendEvent = true, Data = data });
+            return (List<Noah4Patient>)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetNoah4PatientsToResolve, SkipSendEvent = true, Data = data });
         }
 
         /// <summary>
@@ -632,14 +632,14 @@ namespace PatientManagerControlsLibrary.ViewModel
         public List<CommonControlsLibrary.Model.BindableSessionData> GetSessionsData(int patientID)
         {
             List<CommonControlsLibrary.Model.BindableSessionData> sessionDataList = new List<CommonControlsLibrary.Model.BindableSessionData>();
-            Noah4Session[] patientSessions = DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetSessionsByPatientId, Data = patientID }) as Noah4Session[];
+            Noah4Session[] patientSessions = DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetNoah4SessionsForPatient, Data = patientID }) as Noah4Session[];
             if (patientSessions != null)
             {
                 foreach (Noah4Session patientSession in patientSessions)
                 {
                     CommonControlsLibrary.Model.BindableSessionData session = new CommonControlsLibrary.Model.BindableSessionData();
 
-                    Noah4Action[] sessionData = this.DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetActionsBySessionId, Data = patientSession.ID }) as Noah4Action[];
+                    Noah4Action[] sessionData = this.DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetNoah4ActionsForSession, Data = patientSession.ID }) as Noah4Action[];
                     if (sessionData != null)
                     {
                         List<CommonControlsLibrary.Model.BindableActionData> actionDatas = new List<CommonControlsLibrary.Model.BindableActionData>();
@@ -740,7 +740,7 @@ namespace PatientManagerControlsLibrary.ViewModel
         /// <returns>Updated action</returns>
         private Noah4Action PutNoah4Action(Noah4Action noah4Action)
         {
-           return (Noah4Action)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.PutAction, SkipSendEvent = true, Data = noah4Action });
+           return (Noah4Action)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.PutNoah4Action, SkipSendEvent = true, Data = noah4Action });
         }
         /// <summary>
         /// Method to return the user id corresponding to initials form the data base
@@ -749,7 +749,7 @@ namespace PatientManagerControlsLibrary.ViewModel
         /// <returns>User id</returns>
         private int GetUserIdFromUserInitials(string userInitials)
         {
-            return (int)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetUserIDFromUserInitials, SkipSendEvent = true, Data = userInitials});
+            return (int)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetUserIdFromUserInitials, SkipSendEvent = true, Data = userInitials});
         }
         /// <summary>
         /// Put method to handle session into database
@@ -758,7 +758,7 @@ namespace PatientManagerControlsLibrary.ViewModel
         /// <returns>session resulted from (tho database)post operation</returns>
         private Noah4Session GetPutNoah4Session(Noah4Session noah4Session)
         {
-            return (Noah4Session)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.PutSession, SkipSendEvent = true, Data = noah4Session });
+            return (Noah4Session)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetPutNoah4Session, SkipSendEvent = true, Data = noah4Session });
         }
         /// <summary>
         /// Replaces patient details while resolving conflicts
@@ -814,7 +814,7 @@ namespace PatientManagerControlsLibrary.ViewModel
             Noah4UpdatePatientIdBackEndSystemPatientId Noah4UpdateBespId = new Noah4UpdatePatientIdBackEndSystemPatientId();
             Noah4UpdateBespId.PatientID = patient.ID;
             Noah4UpdateBespId.BackEndSystemPatientID = patient.BackEndSystemPatientId;
-            DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.UpdatePatientIDBackEndSystemPatientID, Data = Noah4UpdateBespId });
+            DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.UpdatePatientIdBackEndSystemPatientId, Data = Noah4UpdateBespId });
             //update actions
             PutActions(patient, actions);
         }
@@ -908,7 +908,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                 _currentPatientToImport = PatientsToImport[_index];                
                 ImportedPatientDetails = PatientsToImport[_index].PatientDescription;
                 string bespID = _currentPatientToImport.Bespid;
-                int patID = (int)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetPatientIDFromBESPID, Data = bespID });
+                int patID = (int)DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.GetPatientIdByBackEndSystemPatientId, Data = bespID });
                 if (patID > 0)
                 {
                     log4net.l.log.ErrorFormat("PatientResolutionControlViewModel.Resolve: Resolve hit existing BESPID in database, this should never happen");
@@ -938,7 +938,7 @@ namespace PatientManagerControlsLibrary.ViewModel
         private void UpdatePatientInWELVOLIA()
         {
             string bespID = _currentPatientToImport.WelvoliaID.ToString();            
-            DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.UpdateWELVOLIAFileStatus, Data = bespID });
+            DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.UpdateResolvedPatientInWELVOLIA, Data = bespID });
         }
         /// <summary>
         /// Closes the window

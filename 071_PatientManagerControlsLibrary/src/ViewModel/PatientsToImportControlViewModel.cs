@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Privevex.Noah.BusinessAPI;
 using CommonControlsLibrary.Model;
 using BusinessSystemExternalControlsLibrary;
-using CommonControlsLibrary.Model.CCLEnum;
 using PatientManagerServer;
 using PatientManagerControlsLibrary.Implementation;
 using NoahSystemCS_SharedLib;
@@ -223,7 +222,7 @@ namespace PatientManagerControlsLibrary.ViewModel
             catch (Exception ex)
             {
                 // Exceptions are logged and then rethrown, so the caller still sees the failure.
-                log4net.Logger.log.Error("PatientManagerControlsLibrary.ViewModel.PatientListFieldsSetupControlViewModel::OnResolveCommand() " + ex);
+                log4net.l.log.Error("PatientManagerControlsLibrary.ViewModel.PatientListFieldsSetupControlViewModel::OnResolveCommand() " + ex);
                 throw;
             }
         }
@@ -238,7 +237,7 @@ namespace PatientManagerControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Logger.log.Error("PatientManagerControlsLibrary.ViewModel.PatientListFieldsSetupControlViewModel::OnResolveAllCommand() " + ex);
+                log4net.l.log.Error("PatientManagerControlsLibrary.ViewModel.PatientListFieldsSetupControlViewModel::OnResolveAllCommand() " + ex);
                 throw;
             }
         }
@@ -252,7 +251,7 @@ namespace PatientManagerControlsLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                log4net.Logger.log.Error("PatientManagerControlsLibrary.ViewModel.PatientListFieldsSetupControlViewModel::OnCancelButtonCommand() " + ex);
+                log4net.l.log.Error("PatientManagerControlsLibrary.ViewModel.PatientListFieldsSetupControlViewModel::OnCancelButtonCommand() " + ex);
                 throw;
             }
         }

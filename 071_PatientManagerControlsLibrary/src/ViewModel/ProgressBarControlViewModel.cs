@@ -17,6 +17,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using UserManager;
+using CommonHelper = Privevex.Noah.InternalComponents.Generic.PropertyHelper;
+using Patient = BusinessSystemExternalControlsLibrary.Patient;
 
 namespace PatientManagerControlsLibrary.ViewModel
 {
@@ -615,12 +617,12 @@ namespace PatientManagerControlsLibrary.ViewModel
                 // ExportPatients.
                 ExternalEventRequest eventData = new ExternalEventRequest();
                 eventData.EventStartedTime = eventStartedTime;
-                eventData.EventType = ExternalEventType.DataExported;
+                eventData.EventType = ExternalEventType.PatientNhaxExport;
                 eventData.ExportedPatients = patients.Count;
 
                 // The handler's result is not used, so a failed event report does not change the
                 // error list returned to the caller.
-                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.ExternalEvent, Data = eventData });
+                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GenerateExternalEvent, Data = eventData });
 
                 return errorList;
             }
@@ -676,7 +678,6 @@ namespace PatientManagerControlsLibrary.ViewModel
                             // client-info table.
                             patSecInf[i].FileOffset = (int)exportNha.ExportPatient(pat.ID);
                             i++;
-                            exportNha.ExportPatient(pat.ID);
                             if (_businessApi.HIPAALogEnabled)
                             {
                                 _businessApi.HIPAALogPatientActivity(HIPAPatientActivityInf.ExportPatients, pat.FirstName, pat.LastName, pat.ID, hipaaMessageExport, null, pat.MiddleName, pat.PatientNo);
@@ -760,10 +761,10 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                 ExternalEventRequest eventData = new ExternalEventRequest();
                 eventData.EventStartedTime = eventStartedTime;
-                eventData.EventType = ExternalEventType.DataExportedOtherFormat;
+                eventData.EventType = ExternalEventType.PatientOtherExport;
                 eventData.ExportedPatients = patients.Count;
 
-                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.ExternalEvent, Data = eventData });
+                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GenerateExternalEvent, Data = eventData });
 
                 return errorList;
             }
@@ -822,10 +823,10 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                 ExternalEventRequest eventData = new ExternalEventRequest();
                 eventData.EventStartedTime = eventStartedTime;
-                eventData.EventType = ExternalEventType.DataExportedOtherFormat;
+                eventData.EventType = ExternalEventType.PatientOtherExport;
                 eventData.ExportedPatients = patients.Count;
 
-                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.ExternalEvent, Data = eventData });
+                DatabaseCommandHandler(new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GenerateExternalEvent, Data = eventData });
 
                 return errorList;
             }
