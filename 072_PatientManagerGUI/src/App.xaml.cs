@@ -13,7 +13,6 @@ using CommonControlsLibrary.Model;
 using BusinessSystemExternalControlsLibrary;
 using UserManager;
 using UserManager.ViewModel;
-using UserManager.Model;
 using System.Windows.Threading;
 using BusinessSystemExternalControlsLibrary.Controls;
 using PatientManagerServer;
@@ -21,12 +20,13 @@ using PatientManagerGUI.ViewModel;
 using System.Runtime.CompilerServices;
 using System.Globalization;
 using BusinessSystemExternalControlsLibrary.Implementation;
-using CommonControlsLibrary.Helper;
 using Microsoft.Win32;
 using System.IO;
 using System.Reflection;
 using CommonUtil;
 using log4net.Config;
+using Privevex.Noah.ClientIF;
+using Action = System.Action;
 
 namespace PatientManagerGUI
 {
@@ -136,7 +136,7 @@ namespace PatientManagerGUI
             try
             {
                 l.log.DebugFormat("PatientManagerGUI.App.PreInitialize() called");
-                Privevex.Noah.BusinessAPI.NoahPreInit.PreInit(new RequestBSConnectNC(ConnectRequestCallback));
+                NoahPreInit.PreInit(new RequestBSConnectNC(ConnectRequestCallback));
             }
             catch (Exception ex)
             {
@@ -149,10 +149,11 @@ namespace PatientManagerGUI
         /// Host callback. It always reports success, even when Initialize finds everything already
         /// built. Exceptions from Initialize propagate to the host.
         /// </summary>
-        bool ConnectRequestCallback()
+        bool ConnectRequestCallback(ref bool connected)
         {
             l.log.ErrorFormat("PatientManagerGUI.App.ConnectRequestCallback() - Noah connect callback called");
             Initialize();
+            connected = true;
             return true;
         }
 
@@ -455,8 +456,9 @@ namespace PatientManagerGUI
         {
             try
             {
-                UserID = 0;
-                return false;
+                // The host asks for a login when a module connects and no user is logged on.
+                _winHelper.GetUserIDFromUserManager(out UserID);
+                return UserID > 0;
             }
             catch (Exception ex)
             {
@@ -479,7 +481,7 @@ namespace PatientManagerGUI
         /// These statics are shared with AppMutex, BSCallBackImp and MainWindow. _patientManager
         /// and _businessServer are set in AppMutex.Initialize and cleared in Cleanup.
         /// </summary>
-        public static Privevex.Noah.BusinessAPI.NoahAppType AppType = Privevex.Noah.BusinessAPI.NoahAppType.PatientManager;
+        public static NoahAppType AppType = NoahAppType.PatientManager;
         public static int CurrentUserID;
         public static int CurrentClientID;
 
@@ -673,7 +675,9 @@ namespace PatientManagerGUI
                     StyleProperties.SetDefaultNoahStyleProperties();
 
                     ShowUserLoginWindow();
-                    ShowPatientManagerWindow();
+                    // The patient list opens only for a logged-in user; a cancelled login ends here.
+                    if (_businessServer.CurrentUser != null)
+                        ShowPatientManagerWindow();
                     Shutdown();
                     return;
                 }
@@ -683,6 +687,8 @@ namespace PatientManagerGUI
             catch (Exception ex)
             {
                 l.log.ErrorFormat("PatientManagerGUI.App::Application_Startup() {0}", ex);
+                // No window is open yet, so the process would otherwise stay on without one.
+                Shutdown();
             }
         }
 
@@ -709,7 +715,6 @@ namespace PatientManagerGUI
                                                                                 m_window.DataContext = viewModel;
                                                                                 Application.Current.MainWindow = m_window;
 
-                                                                                MessageBox.Show("test1");
                                                                                 m_window.ShowDialog();
                                                                                 return;
                                                                             }
@@ -718,7 +723,6 @@ namespace PatientManagerGUI
                                                                         m_window = new UserLoginWindow();
                                                                         m_window.DataContext = viewModel;
 
-                                                                        MessageBox.Show("test2");
                                                                         if (viewModel.IsWindowVisible == false)
                                                                             m_window.ShowDialog();
                                                                     } 

@@ -8,6 +8,7 @@ using static log4net.l;
 using PatientManagerGUI;
 using PatientManagerGUI.ViewModel;
 using UserManager;
+using UserManager.ViewModel;
 
 namespace PatientManagerGUI
 {
@@ -170,7 +171,10 @@ namespace PatientManagerGUI
                     {
                         win = new UserLoginWindow();
                     }
+                    var viewModel = new UserLoginControlViewModel(App._businessServer, false, App._businessSystemSettings, App._bsCallback, App.AppType, false, log);
+                    win.DataContext = viewModel;
                     win.ShowDialog();
+                    userID = viewModel.UserID;
                 }, DispatcherPriority.DataBind);
                 UserID = userID;
             }

@@ -10,7 +10,6 @@ using BusinessSystemExternalControlsLibrary.Model;
 using CommonControlsLibrary.Implementation;
 using CommonControlsLibrary.Model;
 using CommonControlsLibrary.ViewModel;
-using CommonUtil =PRIVEVEX.Noah.CommonUtil;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.Common;
 using log4net;
@@ -19,6 +18,7 @@ using PatientManagerControlsLibrary.ViewModel;
 using PatientManagerServer;
 using UserManager;
 using NoahSystemCS_SharedLib;
+using Privevex.Noah.ClientIF;
 
 namespace PatientManagerGUI.ViewModel
 {
@@ -148,8 +148,8 @@ namespace PatientManagerGUI.ViewModel
                 // "Last, First" ("Lee, Ann").
                 String caption = _businessServer.CurrentPatient == null
                     ? DefaultConfigurationData.GetResourceByName("MiscRes:tbNoActivePatient")
-                    : ((Privevex.Noah.Common.Patient) _businessServer.CurrentPatient).FirstName + " " +
-                      ((Privevex.Noah.Common.Patient) _businessServer.CurrentPatient).LastName;
+                    : _businessServer.CurrentPatient.FirstName + " " +
+                      _businessServer.CurrentPatient.LastName;
                 
                 var noahProperties = BusinessAPI.GetNoahProperties();
                 // Null properties count as not connected to a NoahServer.
@@ -161,7 +161,7 @@ namespace PatientManagerGUI.ViewModel
                 // argument. That value must convert to Int32, or the catch below swallows the
                 // failure.
                 var numPats = Convert.ToInt32(DatabaseCommandHandler(new Noah4SystemCommand()
-                    {Command = Noah4SystemCommandEnum.CNoah4SystemCommandNumPatients, Data = no4GetPatients, SkipSendEvent = true}));
+                    {Command = Noah4SystemCommandEnum.GetPatientsCount, Data = no4GetPatients, SkipSendEvent = true}));
                 _StatusBarControlViewModel = new StatusBarControlViewModel
                 {
                     IsConnectedToNoahES = isNoahES,
@@ -285,33 +285,33 @@ namespace PatientManagerGUI.ViewModel
         /// Rights that drive visibility become Visible or Collapsed; the others stay bool. An
         /// exception stops the sequence and leaves the later rights at their defaults.
         /// </summary>
-        private void SetUserRights(User user)
+        private void SetUserRights(UserManager.User user)
         {
             try
             {
                 _noahUserRights.SetUserPassword =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_CHANGEPASSWORD);
+                    user.Role.HasRight(UserRights.SetUserPassword);
                 _noahUserRights.ImpExpNativeNoahFormat =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_IMPORTEXPORT_NATIVE);
+                    user.Role.HasRight(UserRights.ImpExpNativeNoahFormat);
                 _noahUserRights.ImpExpOtherFormat =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_IMPORTEXPORT_OTHER);
+                    user.Role.HasRight(UserRights.ImpExpOtherFormat);
                 _noahUserRights.DeleteData =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_DELETE) ? Visibility.Visible : Visibility.Collapsed;
+                    user.Role.HasRight(UserRights.DeleteData) ? Visibility.Visible : Visibility.Collapsed;
                 _noahUserRights.PrintClientDemographicData =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_GLOBALOPTIONS) ? Visibility.Visible : Visibility.Collapsed ;
+                    user.Role.HasRight(UserRights.PrintClientDemographicData) ? Visibility.Visible : Visibility.Collapsed ;
                 _noahUserRights.ViewNoahRelatedActions =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_VIEWMODULE);
+                    user.Role.HasRight(UserRights.ViewNoahRelatedActions);
                 _noahUserRights.PrintNoahRelatedActions =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_PRINT) ? Visibility.Visible : Visibility.Collapsed;
+                    user.Role.HasRight(UserRights.PrintNoahRelatedActions) ? Visibility.Visible : Visibility.Collapsed;
                 _noahUserRights.InstUInstModules =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_STARTUP_NONPATMODULE) ? Visibility.Visible : Visibility.Collapsed;
+                    user.Role.HasRight(UserRights.InstUInstModules) ? Visibility.Visible : Visibility.Collapsed;
                 _noahUserRights.DBAdm =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_DBADMIN) ? Visibility.Visible : Visibility.Collapsed;
+                    user.Role.HasRight(UserRights.DBAdm) ? Visibility.Visible : Visibility.Collapsed;
                 _noahUserRights.SetupClientDemographicData =
-                    user.Role.HasRight(UserRights.NOAHRIGHT_SETUP_CLIENTDATA) ? Visibility.Visible : Visibility.Collapsed;
+                    user.Role.HasRight(UserRights.SetupClientDemographicData) ? Visibility.Visible : Visibility.Collapsed;
                 _noahUserRights.ViewActivityLogFile =
-                   user.Role.HasRight(UserRights.NOAHRIGHT_VIEW_ACTIVITYLOG) ? Visibility.Visible : Visibility.Collapsed;
-                _noahUserRights.SetupClientDemographicData = user.Role.HasRight(UserRights.NOAHRIGHT_SETUP_CLIENTDATA) ? Visibility.Visible : Visibility.Collapsed;
+                   user.Role.HasRight(UserRights.ViewActivityLogFile) ? Visibility.Visible : Visibility.Collapsed;
+                _noahUserRights.SetupClientDemographicData = user.Role.HasRight(UserRights.SetupClientDemographicData) ? Visibility.Visible : Visibility.Collapsed;
             }
             catch (Exception ex)
             {
@@ -369,7 +369,7 @@ namespace PatientManagerGUI.ViewModel
                     {
                         // Only marks the list as stale. The 30 s timer does the reload, so a burst
                         // of changes costs one refresh.
-                        case Noah4NotificationTypeEnum.CNoah4NotificationGpdpChanged:
+                        case Noah4NotificationTypeEnum.PatientUpdated:
                             
                             lock (bPatientListShouldUpdateLock)
                             { bPatientListShouldUpdate = true; }
@@ -378,7 +378,7 @@ namespace PatientManagerGUI.ViewModel
 
                         // An empty database refreshes right away and drops any pending timed
                         // refresh.
-                        case Noah4NotificationTypeEnum.CNoah4NotificationGpdpDbEmpty:
+                        case Noah4NotificationTypeEnum.UpdatePatientList:
                             lock (bPatientListShouldUpdateLock)
                             { bPatientListShouldUpdate = false; }
                             this.Dispatcher.InvokeIfRequired(() =>
@@ -523,12 +523,12 @@ namespace PatientManagerGUI.ViewModel
                             // the locking user, shown by name.
                             if (outid == 0)
                             {
-                                CommonUtil.Text.GetError("tbPatientLockedByModule", out iErr, out strMsgI, out strMsgIII);
+                                PRIVEVEX.Noah.CommonUtil.Text.GetError("tbPatientLockedByModule", out iErr, out strMsgI, out strMsgIII);
                                 text = iErr + " " + strMsgIII;
                             }
                             else
                             {
-                                CommonUtil.Text.GetError("tbPatientLockedByUser", out iErr, out strMsgI, out strMsgIII);
+                                PRIVEVEX.Noah.CommonUtil.Text.GetError("tbPatientLockedByUser", out iErr, out strMsgI, out strMsgIII);
                                 String userName = GetUserName(outid);
                                 text = iErr + " " + String.Format(strMsgIII, userName);
                             }
@@ -567,7 +567,7 @@ namespace PatientManagerGUI.ViewModel
             // message.
             if (userID > 0)
             {
-                User user = _userManager.GetUser(userID);
+                UserManager.User user = _userManager.GetUser(userID);
                 userName = user.UserName;
             }
             return userName;
