@@ -34,8 +34,15 @@ namespace Privevex.Noah.RemoteHost.OwinSelfHost
             return new NotSupportedException("The remote host does not serve this operation");
         }
 
-        public void RegisterApp(IdentityContext ctx, AppRegInfo reginfo) { throw NotServed(); }
-        public void UnregisterApp(IdentityContext ctx, int moduleId) { throw NotServed(); }
+        public void RegisterApp(IdentityContext ctx, AppRegInfo reginfo)
+        {
+            businessAPI.RegisterMobileApp(new Privevex.Noah.Common.MobileApp { ModuleID = reginfo.ModuleID, Name = reginfo.Name, Version = reginfo.Version, MobileAppType = (Privevex.Noah.Common.MobileAppType)reginfo.MobileAppType });
+        }
+
+        public void UnregisterApp(IdentityContext ctx, int moduleId)
+        {
+            businessAPI.UnregisterMobileApp(moduleId);
+        }
 
         public List<AppPermission> GetMobileModuleAppPermissions(IdentityContext ctx, int moduleid)
         {

@@ -580,6 +580,8 @@ namespace Privevex.Noah.ClientCore
         public void PutMobileAppPermissions(int InstanceID, int ModuleID, int[] PermissionIDs) { Call(InstanceID, () => Server.PutMobileAppPermissions(ModuleID, PermissionIDs)); }
         public void DelMobileAppPermissions(int InstanceID, int ModuleID, int[] PermissionIDs) { Call(InstanceID, () => Server.DelMobileAppPermissions(ModuleID, PermissionIDs)); }
         public NoahDataObjects.MobileApp[] GetMobileApps(int InstanceID) { return Call(InstanceID, () => Server.GetMobileApps()); }
+        public void RegisterMobileApp(int InstanceID, NoahDataObjects.MobileApp MobileApp) { Call(InstanceID, () => Server.RegisterMobileApp(MobileApp)); }
+        public void UnregisterMobileApp(int InstanceID, int ModuleID) { Call(InstanceID, () => Server.UnregisterMobileApp(ModuleID)); }
         public NoahDataObjects.MobileCnf GetMobileCnf(int InstanceID) { return Call(InstanceID, () => Server.GetMobileCnf()); }
         public void PutMobileCnf(int InstanceID, NoahDataObjects.MobileCnf MobileCnf) { Call(InstanceID, () => Server.PutMobileCnf(MobileCnf)); }
         public bool IsHostNameAvailable(int InstanceID, string HostName) { return Call(InstanceID, () => Server.IsHostNameAvailable(HostName)); }

@@ -103,6 +103,8 @@ namespace Privevex.Noah.ClientIF
         void PutMobileAppPermissions(int InstanceID, int ModuleID, int[] PermissionIDs);
         void DelMobileAppPermissions(int InstanceID, int ModuleID, int[] PermissionIDs);
         NoahDataObjects.MobileApp[] GetMobileApps(int InstanceID);
+        void RegisterMobileApp(int InstanceID, NoahDataObjects.MobileApp MobileApp);
+        void UnregisterMobileApp(int InstanceID, int ModuleID);
         NoahDataObjects.MobileCnf GetMobileCnf(int InstanceID);
         void PutMobileCnf(int InstanceID, NoahDataObjects.MobileCnf MobileCnf);
         bool IsHostNameAvailable(int InstanceID, string HostName);

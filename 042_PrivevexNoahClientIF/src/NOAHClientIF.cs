@@ -102,6 +102,8 @@ namespace Privevex.Noah.ClientIF
         public void PutMobileAppPermissions(int InstanceID, int ModuleID, int[] PermissionIDs) { Target.PutMobileAppPermissions(InstanceID, ModuleID, PermissionIDs); }
         public void DelMobileAppPermissions(int InstanceID, int ModuleID, int[] PermissionIDs) { Target.DelMobileAppPermissions(InstanceID, ModuleID, PermissionIDs); }
         public NoahDataObjects.MobileApp[] GetMobileApps(int InstanceID) { return Target.GetMobileApps(InstanceID); }
+        public void RegisterMobileApp(int InstanceID, NoahDataObjects.MobileApp MobileApp) { Target.RegisterMobileApp(InstanceID, MobileApp); }
+        public void UnregisterMobileApp(int InstanceID, int ModuleID) { Target.UnregisterMobileApp(InstanceID, ModuleID); }
         public NoahDataObjects.MobileCnf GetMobileCnf(int InstanceID) { return Target.GetMobileCnf(InstanceID); }
         public void PutMobileCnf(int InstanceID, NoahDataObjects.MobileCnf MobileCnf) { Target.PutMobileCnf(InstanceID, MobileCnf); }
         public bool IsHostNameAvailable(int InstanceID, string HostName) { return Target.IsHostNameAvailable(InstanceID, HostName); }

@@ -313,6 +313,8 @@ namespace NoahServerProxy
         AppPermission[] GetAppPermissions();
         void DelAppPermissions(AppPermission[] appPermissions);
         MobileApp[] GetMobileApps();
+        void RegisterMobileApp(MobileApp mobileApp);
+        void UnregisterMobileApp(int ModuleID);
         bool IsHostNameAvailable(string hostName);
         void PutMobileCnf(MobileCnf mobileCnf);
         MobileCnf GetMobileCnf();

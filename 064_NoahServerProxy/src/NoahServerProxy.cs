@@ -393,6 +393,8 @@ namespace NoahServerProxy
         public AppPermission[] GetAppPermissions() { return Data.GetAppPermissions(NoahCallContext); }
         public void DelAppPermissions(AppPermission[] appPermissions) { Data.DelAppPermissions(appPermissions, NoahCallContext); }
         public MobileApp[] GetMobileApps() { return Data.GetMobileApps(NoahCallContext); }
+        public void RegisterMobileApp(MobileApp mobileApp) { Data.RegisterMobileApp(mobileApp, NoahCallContext); }
+        public void UnregisterMobileApp(int ModuleID) { Data.UnregisterMobileApp(ModuleID, NoahCallContext); }
         public void PutAppAcceptStates(AppAcceptState[] appAccepts) { Data.PutAppAcceptStates(appAccepts, NoahCallContext); }
         public void PutServiceAppDataRequirements(int ModuleID, AppDataRequirements appDataRequirements) { Data.PutServiceAppDataRequirements(ModuleID, NoahCallContext, appDataRequirements); }
         public void PutStaticCallContext(string CallContext) { Data.PutStaticCallContext(CallContext, NoahCallContext); }

@@ -135,8 +135,9 @@ namespace Privevex.Noah.NoahServerRESTClient
                 this.m_NotifyEventThread.Name = "RESTClient Datachanged";
                 this.m_NotifyEventThread.Start();
 
-                // setup the ping timer used for connection states (will run if needed by IEventSink)
-                int commCheck = Program.NoahConfig.AppSettings.Settings["restCommCheck"] == null ? 90 * 1000 : Math.Max(int.Parse(Program.NoahConfig.AppSettings.Settings["restCommCheck"].Value) * 1000, 500);
+                // setup the ping timer used for connection states (will run if needed by IEventSink);
+                // it checks each ping time, as the server lets a connection go after three unused ones
+                int commCheck = Program.NoahConfig.AppSettings.Settings["restCommCheck"] == null ? this.PingTime : Math.Max(int.Parse(Program.NoahConfig.AppSettings.Settings["restCommCheck"].Value) * 1000, 500);
                 this.pingTimer = new System.Timers.Timer(commCheck);
                 this.pingTimer.Elapsed += pingTimer_Elapsed;
                 // The ping timer starts disabled; it only runs after EnablePingTimer(true) is
@@ -1475,6 +1476,10 @@ namespace Privevex.Noah.NoahServerRESTClient
             var result = client.GetDataResponse<MobileApp[]>(dataRequest.GetResponse);
             return result;
         }
+
+        // The REST API has no route to register or unregister an app.
+        public void RegisterMobileApp(MobileApp mobileApp) { throw new NotSupportedException("The Noah server's REST API cannot register a mobile app"); }
+        public void UnregisterMobileApp(int ModuleID) { throw new NotSupportedException("The Noah server's REST API cannot unregister a mobile app"); }
 
         public bool IsHostNameAvailable(string hostName)
         {

@@ -364,6 +364,21 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         /// <summary>
+        /// The server keeps fitting, measurement and general apps by their type, any other as unknown.
+        /// </summary>
+        public void RegisterMobileApp(Common.MobileApp app)
+        {
+            NoahDataObjects.AppType type = app.MobileAppType >= Common.MobileAppType.FittingApp && app.MobileAppType <= Common.MobileAppType.GeneralApp
+                ? (NoahDataObjects.AppType)(int)app.MobileAppType : NoahDataObjects.AppType.UnknowApp;
+            Client.RegisterMobileApp(m_InstanceID, new NoahDataObjects.MobileApp { ModuleID = app.ModuleID, Name = app.Name, Version = app.Version, MobileAppType = type });
+        }
+
+        public void UnregisterMobileApp(int moduleID)
+        {
+            Client.UnregisterMobileApp(m_InstanceID, moduleID);
+        }
+
+        /// <summary>
         /// Read once per module list, for the actions' MobileApp.
         /// </summary>
         internal MobileApps KnownMobileApps

@@ -36,7 +36,11 @@ namespace NoahSystemCS
     /// int[]; GetPatientNumbering none, bool (automatic numbering); PutPatientNumbering bool;
     /// CheckUniquepatientNo patient number, the ID of the patient holding it (0: none);
     /// MergeDuplicatePatients MergeDuplicatePatientsData (the duplicates' sessions and categories go
-    /// to the master, the duplicates are deleted); PutPatientIdentification Noah4PatientIdentification;
+    /// to the master, the duplicates are deleted); duplicates (the same first name, last name and
+    /// birth date): SearchForDuplicatePatientsAsync none, List&lt;MergePatientsSearchData&gt; (a
+    /// group each); GetDuplicatePatientsDataAsync List&lt;int&gt;, List&lt;DuplicatePatientsData&gt;
+    /// (missing patients left out); CheckDuplicatePatient Noah4Patient (FirstName, LastName,
+    /// BirthDate), bool; PutPatientIdentification Noah4PatientIdentification;
     /// GetDatabaseProperties none, Dictionary&lt;string, object&gt; (DatabaseType, DatabaseSize).
     /// kept in the configuration database by patient (ConfigurationScopes.Patient): GetPatientComment
     /// Noah4PatientComment (PatientID, Format), Noah4PatientComment (null: none); PutPatientComment
@@ -180,6 +184,20 @@ namespace NoahSystemCS
                 case Noah4SystemCommandEnum.MergeDuplicatePatients:
                     MergePatients((MergeDuplicatePatientsData)data, cmd);
                     return null;
+                case Noah4SystemCommandEnum.SearchForDuplicatePatientsAsync:
+                    return AllPatients(null).Select(ToNoah4Patient).GroupBy(DuplicateKey).Where(g => g.Count() > 1)
+                        .Select(g => new MergePatientsSearchData { MatchId = g.Select(p => p.ID).ToList() }).ToList();
+                case Noah4SystemCommandEnum.GetDuplicatePatientsDataAsync:
+                    return ((List<int>)data).Select(id => ToNoah4Patient(db.GetPatient(id, callContext))).Where(p => p != null).Select(p => new DuplicatePatientsData
+                    {
+                        ID = p.ID, FirstName = p.FirstName, LastName = p.LastName, MiddleName = p.MiddleName, BirthDate = p.BirthDate, Gender = p.Gender,
+                        SSNumber = p.SSNumber, City = p.City, PatientNo = p.PatientNo
+                    }).ToList();
+                case Noah4SystemCommandEnum.CheckDuplicatePatient:
+                    {
+                        Noah4Patient patient = (Noah4Patient)data;
+                        return AllPatients(patient.FirstName + " " + patient.LastName).Any(p => DuplicateKey(ToNoah4Patient(p)).Equals(DuplicateKey(patient)));
+                    }
                 case Noah4SystemCommandEnum.PutPatientIdentification:
                     {
                         Noah4PatientIdentification identification = (Noah4PatientIdentification)data;
@@ -513,6 +531,14 @@ namespace NoahSystemCS
             db.DeletePatient(patientID, callContext);
             Engine(Noah4EngineCommandEnum.DeleteConfigurationDatabyScope, ConfigurationScopes.Patient + patientID);
             Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.PatientDeleted, PatientID = patientID });
+        }
+
+        /// <summary>
+        /// Patients are duplicates when first name, last name (either case) and birth date agree.
+        /// </summary>
+        private static object DuplicateKey(Noah4Patient p)
+        {
+            return new { First = (p.FirstName ?? "").ToUpperInvariant(), Last = (p.LastName ?? "").ToUpperInvariant(), p.BirthDate.Date };
         }
 
         /// <summary>

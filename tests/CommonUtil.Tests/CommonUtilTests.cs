@@ -177,6 +177,24 @@ namespace CommonUtil.Tests
         }
 
         [Fact]
+        public void AnAdvancedSearchIsFilledThroughItsSectionsAndCrossesRemoting()
+        {
+            // As 007's search form fills it: nested initializers, then the other sections' members.
+            var data = new AdvancedSearchData { PersonalData = { Name = "Lee", Gender = 2 }, AddressData = { City = "Oslo" }, OtherData = { } };
+            data.SessionsData.LastActionType = LastActionType.Audiogram;
+            data.Devices.AidName = "X1";
+            data.JournalData.Subject = "visit";
+
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, data);
+            stream.Position = 0;
+            var sent = (AdvancedSearchData)formatter.Deserialize(stream);
+            Assert.Equal(new object[] { "Lee", 2, "Oslo", LastActionType.Audiogram, "X1", "visit", null },
+                new object[] { sent.PersonalData.Name, sent.PersonalData.Gender, sent.AddressData.City, sent.SessionsData.LastActionType, sent.Devices.AidName, sent.JournalData.Subject, sent.HearingLossData.AC });
+        }
+
+        [Fact]
         public void LegacyValidationUncheckedDTIsSavedForTheNextLoad()
         {
             PropertyInfo settings = typeof(NoahSettings).GetProperty("Settings", BindingFlags.NonPublic | BindingFlags.Static);

@@ -384,6 +384,30 @@ namespace NoahSystemCS.Tests
             Assert.Equal(new[] { Noah4NotificationTypeEnum.PatientDeleted, Noah4NotificationTypeEnum.PatientUpdated }, notified.Select(n => n.NotificationType).ToArray());
         }
 
+        [Fact]
+        public void DuplicatesAreThePatientsOfTheSameNamesAndBirthDate()
+        {
+            DateTime born = new DateTime(1950, 1, 2);
+            var patients = new List<Patient>
+            {
+                new Patient(81, "Ann", "M", "Lee") { sex = 2, birthday = new DateTimeStamp { Date = born } },
+                new Patient(82, "Bo", null, "Lee") { birthday = new DateTimeStamp { Date = born } },
+                new Patient(83, "ANN", null, "lee") { birthday = new DateTimeStamp { Date = born } },
+                new Patient(84, "Ann", null, "Lee") { birthday = new DateTimeStamp { Date = born.AddDays(1) } },
+            };
+            fake.Answers["GetPatients"] = a => patients.ToArray();
+            fake.Answers["GetPatient"] = a => patients.FirstOrDefault(p => p.patientID == (int)a[0]);
+
+            Assert.Equal(new[] { 81, 83 }, ((List<MergePatientsSearchData>)Run(Noah4SystemCommandEnum.SearchForDuplicatePatientsAsync, null)).Single().MatchId);
+            DuplicatePatientsData ann = ((List<DuplicatePatientsData>)Run(Noah4SystemCommandEnum.GetDuplicatePatientsDataAsync, new List<int> { 81, 99 })).Single();
+            Assert.Equal(new object[] { 81, "Ann", "M", "Lee", born, (short)2 }, new object[] { ann.ID, ann.FirstName, ann.MiddleName, ann.LastName, ann.BirthDate, ann.Gender });
+            Assert.True((bool)Run(Noah4SystemCommandEnum.CheckDuplicatePatient, new Noah4Patient { FirstName = "ann", LastName = "LEE", BirthDate = born.AddDays(1) }));
+            Assert.False((bool)Run(Noah4SystemCommandEnum.CheckDuplicatePatient, new Noah4Patient { FirstName = "Bo", LastName = "Lee", BirthDate = born.AddDays(1) }));
+
+            patients.RemoveAt(2);
+            Assert.Empty((List<MergePatientsSearchData>)Run(Noah4SystemCommandEnum.SearchForDuplicatePatientsAsync, null));
+        }
+
         /// <summary>
         /// Starts the job, polls it as the applications do and returns its result.
         /// </summary>
@@ -393,11 +417,6 @@ namespace NoahSystemCS.Tests
             while ((int)Run(Noah4SystemCommandEnum.JobStatus, job) < 100)
                 Thread.Sleep(10);
             return Run(Noah4SystemCommandEnum.FinishJob, job);
-        }
-
-        private static T Section<T>()
-        {
-            return (T)Activator.CreateInstance(typeof(T), true);
         }
 
         [Fact]
@@ -411,9 +430,9 @@ namespace NoahSystemCS.Tests
             };
             fake.Answers["GetPatients"] = a => patients;
             fake.Answers["GetActions"] = a => (int)a[0] == 71 ? new[] { new Action { opcode = 1, actionDate = new DateTime(2020, 1, 1) } } : new Action[0];
-            var asd = new AdvancedSearchData { PersonalData = Section<AdvancedSearchData.InternPersonalData>(), SessionsData = Section<AdvancedSearchData.InternSessionsData>() };
-            asd.PersonalData.Gender = 2;
-            asd.PersonalData.MinAge = 30;
+            // Filled as 007's search form fills it: every section there, the unused ones empty.
+            var asd = new AdvancedSearchData { PersonalData = { Gender = 2, MinAge = 30 }, AddressData = { City = "" }, OtherData = { } };
+            asd.HearingLossData.AC = new List<PRIVEVEX.Noah.CommonUtil.AudioDataSet>();
 
             Assert.Equal(new List<int> { 71 }, RunJob(Noah4SystemCommandEnum.StartAdvancedSearchJob, asd));
             asd.SessionsData.LastActionType = LastActionType.Audiogram;

@@ -30,6 +30,8 @@ namespace RemoteHost.Tests
         private readonly HostSide host;
         public readonly HttpClient Auth;
         public readonly HttpClient Api;
+        public static readonly System.Collections.Generic.List<int> UnregisteredApps = new System.Collections.Generic.List<int>();
+        public static readonly System.Collections.Generic.List<string> RegisteredApps = new System.Collections.Generic.List<string>();
 
         public class HostSide : MarshalByRefObject
         {
@@ -62,6 +64,8 @@ namespace RemoteHost.Tests
                     case "GetNamesForRemoteHost": result = new[] { "Clinic" }; break;
                     case "GetGlobalClientSettings": result = (string)call.Args[1] != "EditOldActionsAllowed"; break;
                     case "HIPAALogEnabled": result = true; break;
+                    case "UnregisterMobileApp": UnregisteredApps.Add((int)call.Args[1]); break;
+                    case "RegisterMobileApp": var app = (NoahDataObjects.MobileApp)call.Args[1]; RegisteredApps.Add(app.ModuleID + " " + app.Name); break;
                     case "HandleNoahDataWrapper":
                         var command = (Noah4SystemCommand)call.Args[1];
                         if (command.Command == Noah4SystemCommandEnum.GetUsers)

@@ -94,6 +94,24 @@ namespace RemoteHost.Tests
         }
 
         [Fact]
+        public void AnAppIsRegisteredAndUnregisteredWithTheNoahServer()
+        {
+            string token = (string)Json(RequestToken("anna", "secret"))["access_token"];
+            var post = new HttpRequestMessage(HttpMethod.Post, "api/apps") { Content = new StringContent("{\"ModuleID\":5,\"Name\":\"Fit\",\"Version\":\"1.0\",\"MobileAppType\":1}", System.Text.Encoding.UTF8, "application/json") };
+            post.Headers.Add("api-version", "1.0");
+            post.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            Assert.True(host.Api.SendAsync(post).Result.IsSuccessStatusCode);
+            Assert.Equal(new[] { "5 Fit" }, RemoteHostFixture.RegisteredApps);
+
+            var request = new HttpRequestMessage(HttpMethod.Delete, "api/apps/5");
+            request.Headers.Add("api-version", "1.0");
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+
+            Assert.True(host.Api.SendAsync(request).Result.IsSuccessStatusCode);
+            Assert.Equal(new[] { 5 }, RemoteHostFixture.UnregisteredApps);
+        }
+
+        [Fact]
         public void AMissingOrUnservedApiVersionIsRefused()
         {
             HttpResponseMessage missing = Get("api/discovery/clinic/preference/Local", version: null);

@@ -126,6 +126,10 @@ namespace Privevex.Noah.Public.Model
 
 	public class AppRegInfo
 	{
+		public int ModuleID { get; set; }
+		public string Name { get; set; }
+		public string Version { get; set; }
+		public int MobileAppType { get; set; }
 	}
 
 	public class Patient

@@ -13,13 +13,13 @@ namespace PRIVEVEX.Noah.CommonUtil
     [Serializable]
     public class AdvancedSearchData
     {
-        private InternAddressData _addressData = null;
-        private InternPersonalData _personalData = null;
-        private InternHearingLossData _hearingLossData = null;
-        private InternDevicesData _devicesData = null;
-        private InternSessionsData _sessionsData = null;
-        private InternOtherData _otherData = null;
-        private InternJournalData _journalData = null;
+        private InternAddressData _addressData = new InternAddressData();
+        private InternPersonalData _personalData = new InternPersonalData();
+        private InternHearingLossData _hearingLossData = new InternHearingLossData();
+        private InternDevicesData _devicesData = new InternDevicesData();
+        private InternSessionsData _sessionsData = new InternSessionsData();
+        private InternOtherData _otherData = new InternOtherData();
+        private InternJournalData _journalData = new InternJournalData();
         private bool _logNonNullPropertiesOnly = false;
         /// <summary>
         /// These property names are excluded from logging at any depth, and the comparison ignores
