@@ -12,8 +12,9 @@ using log4net;
 using PRIVEVEX.Noah.CommonUtil;
 using BusinessSystemExternalControlsLibrary.Controls;
 using BusinessSystemExternalControlsLibrary.Implementation;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.ComponentModel;
+using SearchTextBox = Privevex.Noah.InternalComponents.SearchTextBox;
 
 namespace PatientBrowser
 {
@@ -305,7 +306,7 @@ namespace PatientBrowser
         //Help command
         private void OnHelpCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            PRIVEVEX.Noah.CommonUtil.Text.LoadHelpText(HelpTextID.PatientBrowser);
+            PRIVEVEX.Noah.CommonUtil.Text.LoadHelpText(HelpTextID.IDH_PatientBrowser);
         }
 
         private void CanHelpCommandExecute(object sender, CanExecuteRoutedEventArgs e)

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using PRIVEVEX.Noah.CommonUtil;
 using Privevex.Noah.BusinessAPI;
-using Privevex.Noah.CommonAPI;
 using Privevex.Noah.Exceptions;
 using Microsoft.Win32;
 using NoahSystemCS_SharedLib;
@@ -12,7 +11,6 @@ using UserManager;
 using CommonControlsLibrary.Implementation;
 using CommonControlsLibrary.Model;
 using CommonControlsLibrary.ViewModel;
-using PatientBrowser.Database;
 using System.Threading;
 using System.Windows.Threading;
 using BusinessSystemExternalControlsLibrary;
@@ -24,11 +22,9 @@ using BusinessSystemPrintLibrary;
 using PatientManagerControlsLibrary;
 using PatientManagerControlsLibrary.ViewModel;
 using BusinessSystemControlsLibrary;
-using BusinessSystemControlsLibrary.View;
 using BusinessSystemControlsLibrary.ViewModel;
 using PatientManagerControlsLibrary.View;
 using System.Collections.Generic;
-using PRIVEVEX.Noah.CommonUtil.Shared;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using BusinessSystemControlsLibrary.Controls;
@@ -40,11 +36,12 @@ using System.IO;
 using CommonControlsLibrary;
 using System.Linq;
 using BusinessSystemControlsLibrary.Implementation;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Timers;
 using System.Configuration;
 using CommonUtil;
 using Privevex.Noah.Common;
+using Privevex.Noah.ClientIF;
 using System.Globalization;
 
 namespace PatientBrowser.ViewModel
@@ -350,7 +347,7 @@ namespace PatientBrowser.ViewModel
                 _noahUserRights = new BindableUserRights();
                 SetUserRights(currentUser);
 
-                _viewSettingsFromDB = new NoahBusinessSystemUISettingsDB(_businessServer, _businessServer.CurrentUser.UserID);
+                _viewSettingsFromDB = new NoahBusinessSystemUISettingsDB(_businessServer, _businessServer.CurrentUser.UserID, 0);
 
                 _languageSettings = UnitySingleton.Instance.Container.Resolve<LanguageSettings>();
 
@@ -437,7 +434,7 @@ namespace PatientBrowser.ViewModel
                 bool isConnectedToNoahES = BusinessAPI.GetNoahProperties() != null && BusinessAPI.GetNoahProperties().ServerType == NoahServerType.NoahES;
                 int noOfPatients = Convert.ToInt32(DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.GetPatientCount,
+                    Command = Noah4SystemCommandEnum.GetPatientsCount,
                     Data = noah4GetPatients,
                     SkipSendEvent = true
                 }));
@@ -548,7 +545,7 @@ namespace PatientBrowser.ViewModel
                 _WelcomeScreenControlViewModel.ImportPatientsCommand = _PatientListControlViewModel.ImportPatientsCommand;
                 _WelcomeScreenControlViewModel.SelectPatientCommand = SelectPatientFromBrowserCommand;
 
-                IDashboardService dashboardService = new DashboardService(_businessServer, _userManager);
+                IDashboardService dashboardService = new DashboardService(_businessServer, _userManager, CreateFastViewWindow, null, null);
 
                 _StartPageControlViewModel = new StartPageControlViewModel(
                 _patientManager,
@@ -887,7 +884,7 @@ namespace PatientBrowser.ViewModel
         {
             return (int[])DatabaseCommandHandler(new Noah4SystemCommand
             {
-                Command = Noah4SystemCommandEnum.GetIdsOfActionsWithFastView,
+                Command = Noah4SystemCommandEnum.GetActionIDsWithFastView,
                 Data = actionIds,
             });
         }
@@ -1121,7 +1118,7 @@ namespace PatientBrowser.ViewModel
                             {
                                 var asm = DatabaseCommandHandler(new Noah4SystemCommand
                                 {
-                                    Command = Noah4SystemCommandEnum.GetCustomDataAssembly,
+                                    Command = Noah4SystemCommandEnum.GetCustomMetaDataAssembly,
                                     Data = null,
                                 }) as byte[];
                                 if (asm != null)
@@ -1165,7 +1162,7 @@ namespace PatientBrowser.ViewModel
 
                                     string reqid = DatabaseCommandHandler(new Noah4SystemCommand
                                     {
-                                        Command = Noah4SystemCommandEnum.StartExportToNoahWebIntegration,
+                                        Command = Noah4SystemCommandEnum.WebExportNoah4Action,
                                         Data = new Noah4WebExportNoah4Action
                                         {
                                             PatientID = _businessServer.CurrentPatient.Id,
@@ -1183,7 +1180,7 @@ namespace PatientBrowser.ViewModel
                                         {
                                             currpercentage = (int)DatabaseCommandHandler(new Noah4SystemCommand
                                             {
-                                                Command = Noah4SystemCommandEnum.GetStatExportToNoahWebIntegration,
+                                                Command = Noah4SystemCommandEnum.JobStatus,
                                                 Data = reqid
                                             });
                                             if (currpercentage < 100)
@@ -1193,7 +1190,7 @@ namespace PatientBrowser.ViewModel
                                         }
                                         DatabaseCommandHandler(new Noah4SystemCommand
                                         {
-                                            Command = Noah4SystemCommandEnum.CleanupExportToNoahWebIntegration,
+                                            Command = Noah4SystemCommandEnum.FinishJob,
                                             Data = reqid
                                         });
 
@@ -1286,7 +1283,7 @@ namespace PatientBrowser.ViewModel
             {
                 procex.WaitForExit();
             }
-            if (CustomMessageBox.Show(head, msg, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+            if (CustomMessageBox.Show(msg, head, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
 
                 Process.Start("shutdown", "/r /t 0"); //restart pc
@@ -1305,7 +1302,7 @@ namespace PatientBrowser.ViewModel
                 //get from server, if running on server.
                 wsiconfig = DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.GetWELVOLIAConfigOnMainGUIStart,
+                    Command = Noah4SystemCommandEnum.GetWELVOLIAConfiguration,
                     Data = null,
                 }) as Noah4WELVOLIAConfiguration;
             }
@@ -1345,7 +1342,7 @@ namespace PatientBrowser.ViewModel
             {
                 var patientsToResolve = DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.GetPatientIds2Re_Check,
+                    Command = Noah4SystemCommandEnum.GetPatientsToResolve,
                     SkipSendEvent = true
                 }) as List<Noah4WELVOLIAPatientActions>;
 
@@ -1415,17 +1412,17 @@ namespace PatientBrowser.ViewModel
             try
             {
                 _noahUserRights.SetUserPassword = user.Role.HasRight(UserRights.SetUserPassword);
-                _noahUserRights.ImpExpNativeNoahFormat = user.Role.HasRight(UserRights.ImportAndExportInNativeNoahFormat);
-                _noahUserRights.ImpExpOtherFormat = user.Role.HasRight(UserRights.ImportAndExportInOtherFormat);
-                _noahUserRights.DeleteData = user.Role.HasRight(UserRights.Delete) ? Visibility.Visible : Visibility.Collapsed;
-                _noahUserRights.PrintClientDemographicData = user.Role.HasRight(UserRights.PrintPatientData) ? Visibility.Visible : Visibility.Collapsed;
+                _noahUserRights.ImpExpNativeNoahFormat = user.Role.HasRight(UserRights.ImpExpNativeNoahFormat);
+                _noahUserRights.ImpExpOtherFormat = user.Role.HasRight(UserRights.ImpExpOtherFormat);
+                _noahUserRights.DeleteData = user.Role.HasRight(UserRights.DeleteData) ? Visibility.Visible : Visibility.Collapsed;
+                _noahUserRights.PrintClientDemographicData = user.Role.HasRight(UserRights.PrintClientDemographicData) ? Visibility.Visible : Visibility.Collapsed;
                 _noahUserRights.ViewNoahRelatedActions = user.Role.HasRight(UserRights.ViewNoahRelatedActions);
                 _noahUserRights.PrintNoahRelatedActions = user.Role.HasRight(UserRights.PrintNoahRelatedActions) ? Visibility.Visible : Visibility.Collapsed;
                 _noahUserRights.AdministrationEnabled = user.Role.RoleID == RoleID.Administrator;
-                _noahUserRights.InstUInstModules = user.Role.HasRight(UserRights.BS_InstUInstModules) ? Visibility.Visible : Visibility.Collapsed;
-                _noahUserRights.DBAdm = user.Role.HasRight(UserRights.BS_DBAdm) ? Visibility.Visible : Visibility.Collapsed;
-                _noahUserRights.SetupClientDemographicData = user.Role.HasRight(UserRights.BS_SetupClientDemographicData) ? Visibility.Visible : Visibility.Collapsed;
-                _noahUserRights.ViewActivityLogFile = user.Role.HasRight(UserRights.BS_ViewActivityLogFile) ? Visibility.Visible : Visibility.Collapsed;
+                _noahUserRights.InstUInstModules = user.Role.HasRight(UserRights.InstUInstModules) ? Visibility.Visible : Visibility.Collapsed;
+                _noahUserRights.DBAdm = user.Role.HasRight(UserRights.DBAdm) ? Visibility.Visible : Visibility.Collapsed;
+                _noahUserRights.SetupClientDemographicData = user.Role.HasRight(UserRights.SetupClientDemographicData) ? Visibility.Visible : Visibility.Collapsed;
+                _noahUserRights.ViewActivityLogFile = user.Role.HasRight(UserRights.ViewActivityLogFile) ? Visibility.Visible : Visibility.Collapsed;
 
             }
             catch (Exception e)
@@ -1895,7 +1892,7 @@ namespace PatientBrowser.ViewModel
 
         private void OnNoahHelp(object obj)
         {
-            PRIVEVEX.Noah.CommonUtil.Text.LoadHelpText(HelpTextID.HelpManager);
+            PRIVEVEX.Noah.CommonUtil.Text.LoadHelpText(HelpTextID.IDH_Welcome);
         }
 
         private void OnMenuCustomReportText(object obj)
@@ -2197,7 +2194,7 @@ namespace PatientBrowser.ViewModel
                 this.Dispatcher.InvokeIfRequired(() =>
                 {
                     var cmd = new Noah4SystemCommand();
-                    cmd.Command = Noah4SystemCommandEnum.GetReadConfigurationValueByProperty;
+                    cmd.Command = Noah4SystemCommandEnum.GetAllConfigurationDataByScope;
                     var req = new Noah4ConfigurationDataByPropertyValue();
                     req.Scope = scope + "_" + property;
                     cmd.Data = req;
@@ -2222,7 +2219,7 @@ namespace PatientBrowser.ViewModel
                 this.Dispatcher.InvokeIfRequired(() =>
                 {
                     var cmd = new Noah4SystemCommand();
-                    cmd.Command = Noah4SystemCommandEnum.SetWriteConfigurationForScopeAndProperty;
+                    cmd.Command = Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue;
                     var req = new Noah4ConfigurationDataByPropertyValue();
                     req.Scope = scope + "_" + property;
                     req.Property = property;
@@ -2546,8 +2543,7 @@ namespace PatientBrowser.ViewModel
 
                 var deleteAllowed = _noahUserRights.DeleteData == Visibility.Visible ? true : false;
                 var printAllowed = _noahUserRights.PrintNoahRelatedActions == Visibility.Visible ? true : false;
-                var refreshAllowed = true;
-                _SessionBrowserControlViewModel.Init(_businessServer, deleteAllowed, printAllowed, refreshAllowed);
+                _SessionBrowserControlViewModel.Init(_businessServer, deleteAllowed, printAllowed, _noahUserRights.ViewNoahRelatedActions);
             }, DispatcherPriority.DataBind);
             StartStopProgressBar(false);
         }
@@ -2693,11 +2689,11 @@ namespace PatientBrowser.ViewModel
                     log4net.l.log.DebugFormat("PatientBrowser.ViewModel.MainWindowViewModel::OnGPDPEventReceived({0}):", noah4NotificationObject.NotificationType);
                     switch (noah4NotificationObject.NotificationType)
                     {
-                        case Noah4NotificationTypeEnum.SettingsChange:
+                        case Noah4NotificationTypeEnum.NoahCfgValuesAdded:
                             {
                                 break; // Not implemented
                             }
-                        case Noah4NotificationTypeEnum.UpdatePatient:
+                        case Noah4NotificationTypeEnum.PatientUpdated:
                             {
                                 var objLock = bPatientListShouldUpdateLock;
                                 lock (objLock)
@@ -2706,7 +2702,7 @@ namespace PatientBrowser.ViewModel
                                 }
                                 break;
                             }
-                        case Noah4NotificationTypeEnum.DeletePatient:
+                        case Noah4NotificationTypeEnum.PatientDeleted:
                             {
                                 {
                                     var objLock = bPatientListShouldUpdateLock;
@@ -2733,9 +2729,9 @@ namespace PatientBrowser.ViewModel
                                 }, DispatcherPriority.Normal);
                                 break;
                             }
-                        case Noah4NotificationTypeEnum.MessageReload:
-                        case Noah4NotificationTypeEnum.MessageResolve:
-                        case Noah4NotificationTypeEnum.MessageArchive:
+                        case Noah4NotificationTypeEnum.MessageAdded:
+                        case Noah4NotificationTypeEnum.MessageIssueResolved:
+                        case Noah4NotificationTypeEnum.MessageDeleted:
                             {
                                 log4net.l.log.DebugFormat("Message event received: {0}", noah4NotificationObject.NotificationType);
                                 this.Dispatcher.InvokeIfRequired(() =>
@@ -2777,7 +2773,7 @@ namespace PatientBrowser.ViewModel
             catch (Exception ex)
             {
                 log4net.l.log.Debug("PatientBrowser.ViewModel.MainWindowViewModel.OnNoahMobileChanged(): " + ex);
-                ShowExceptionErrorMessage(" noah4GuiExceptionReceivedFromBAPI");
+                ShowExceptionErrorMessage("noah4GuiExceptionReceivedFromBAPI");
             }
 
         }
@@ -2792,7 +2788,7 @@ namespace PatientBrowser.ViewModel
             catch (Exception ex)
             {
                 log4net.l.log.Debug("PatientBrowser.ViewModel.MainWindowViewModel.OnGlobalClientSettingsChanged(): " + ex);
-                ShowExceptionErrorMessage(" noah4GuiExceptionReceivedFromBAPI");
+                ShowExceptionErrorMessage("noah4GuiExceptionReceivedFromBAPI");
             }
         }
 
@@ -2810,7 +2806,7 @@ namespace PatientBrowser.ViewModel
             catch (Exception ex)
             {
                 log4net.l.log.Debug("PatientBrowser.ViewModel.MainWindowViewModel.OnActionAdded(): " + ex);
-                ShowExceptionErrorMessage(" noah4GuiExceptionReceivedFromBAPI");
+                ShowExceptionErrorMessage("noah4GuiExceptionReceivedFromBAPI");
             }
         }
 
@@ -3354,13 +3350,13 @@ namespace PatientBrowser.ViewModel
                 var setReturnNrOfMessagesTo0 = 0;
                 var criticalOrSevereMessages = DatabaseCommandHandler(new Noah4SystemCommand
                 {
-                    Command = Noah4SystemCommandEnum.GetLastUnResolvedCriticalOrSevereMessages,
+                    Command = Noah4SystemCommandEnum.GetActiveMessagesByMessageGroup,
                     Data = setReturnNrOfMessagesTo0
                 }) as List<Noah4Message>;
 
-                var unresolvedCriticalAndSevereMessages = criticalOrSevereMessages?.Where(m => m.Severity == 1 || m.Severity == 2).ToList();
+                var unresolvedCriticalAndSevereMessages = criticalOrSevereMessages?.Where(m => m.Severity == 1 || m.Severity == 2).ToList() ?? new List<Noah4Message>();
 
-                string fileName = BusinessAPI.GetNoahProperties().ManagedDbAssemblyName;
+                string fileName = BusinessAPI.GetNoahProperties().ManagedDbName;
                 if (fileName == null || !fileName.ToUpper().Contains("NOAHDATABASECORECE.DLL"))
                 {
                     foreach (var item in unresolvedCriticalAndSevereMessages)
@@ -3609,7 +3605,7 @@ namespace PatientBrowser.ViewModel
 
         private string GetFriendlyName()
         {
-            object result = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPortalInfo };
+            object result = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPortalInfos };
             result = DatabaseCommandHandler(result);
             foreach (PortalInfo info in (List<PortalInfo>)result)
             {
@@ -3694,13 +3690,13 @@ namespace PatientBrowser.ViewModel
             LicenseInfo licenseInfo = businessApi.LicenseInfo;
             Copyright = GetCopyright();
             NoahVersion = GetNoahVersion();
-            Name = string.Format("{0}: {1} {2}", DefaultConfigurationData.GetResourceByName("MiscRes:tbName"), licenseInfo.FirstName, licenseInfo.LastName);
-            Company = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbCompany"), licenseInfo.Company);
-            SerialNo = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbSerialNo"), licenseInfo.SerialNumber);
-            LicenseType = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbLicenseType"), GetLicenseType(licenseInfo.LicenseType));
-            if (licenseInfo.DaysLeft != 0)
+            Name = string.Format("{0}: {1} {2}", DefaultConfigurationData.GetResourceByName("MiscRes:tbName"), licenseInfo.EndUserFirstName, licenseInfo.EndUserLastName);
+            Company = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbCompany"), licenseInfo.EndUserCompany);
+            SerialNo = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbSerialNo"), licenseInfo.N3SerialNumber);
+            LicenseType = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbLicenseType"), GetLicenseType(licenseInfo.N3LicenseType));
+            if (licenseInfo.N3DaysLeft != 0)
             {
-                DaysLeft = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbDaysLeft"), licenseInfo.DaysLeft);
+                DaysLeft = string.Format("{0}: {1}", DefaultConfigurationData.GetResourceByName("MiscRes:tbDaysLeft"), licenseInfo.N3DaysLeft);
             }
             if (BusinessAPI.GetNoahProperties().ServerType == NoahServerType.NoahES)
             {
