@@ -136,6 +136,8 @@ namespace Privevex.Noah.ClientCore
                         m_Proxy = proxy;
                         m_Server = proxy.GetNoahServerManager();
                         m_LockPatient = proxy.GetLockPatientManager();
+                        // The REST shim's ping starts off; the server lets an unpinged connection go.
+                        m_Server.EnablePingTimer(true);
                         m_ServerAvailable = true;
                         GlobalValues.Disconnecting = false;
                         log4net.l.log.InfoFormat("Connected to the NOAH server {0}:{1} ({2})", m_ServerName, port, m.CommType);

@@ -1,16 +1,25 @@
 using Privevex.Noah.NoahServerRESTApi;
+using Privevex.Noah.NoahServerRESTClient.Helpers;
+using Privevex.Noah.NoahServerRESTModel.Authentication;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
+using Privevex.Noah.NoahServerRESTModel.Request;
+using Privevex.Noah.NoahServerRESTModel.Requests;
+using Privevex.Noah.NoahServerRESTModel.Responses;
+using AutoMapper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
+using RESTModel = Privevex.Noah.NoahServerRESTModel;
 
 namespace Privevex.Noah.NoahServerRESTClient
 {
@@ -155,7 +164,7 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         internal void SendRequest(RESTRequest request, object body)
         {
-            Call(request.Resource, body);
+            request.Send(body);
         }
 
         internal T GetAsync<T>(string resource, object body = null)
@@ -169,12 +178,22 @@ namespace Privevex.Noah.NoahServerRESTClient
         }
 
         /// <summary>
-        /// The answer as T, or as its JSON where it is no T (an object for a list).
+        /// The answer as T, or as its JSON where it is no T (an object for a list, a value for a
+        /// type that holds none).
         /// </summary>
         internal dynamic PutAsync<T>(string resource, Func<string, object> body = null, Action<dynamic> response = null)
         {
             string text = Call(resource, body?.Invoke(resource));
-            dynamic result = text.TrimStart().StartsWith("{") && typeof(IEnumerable).IsAssignableFrom(typeof(T)) ? (dynamic)JToken.Parse(text) : Read<T>(text);
+            Func<string, object> answer;
+            dynamic result;
+            try
+            {
+                result = Answers.TryGetValue(Key(resource), out answer) ? answer(text) : Read<T>(text);
+            }
+            catch (JsonException)
+            {
+                result = JToken.Parse(text);
+            }
             response?.Invoke(result);
             return result;
         }
@@ -195,7 +214,9 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         internal T Post<T>(string resource, Func<string, object> body)
         {
-            return Read<T>(Call(resource, body(resource)));
+            string text = Call(resource, body(resource));
+            Func<string, object> answer;
+            return Answers.TryGetValue(Key(resource), out answer) ? (T)answer(text) : Read<T>(text);
         }
 
         internal T Post<T, TRequest>(string resource, TRequest body)
@@ -241,17 +262,38 @@ namespace Privevex.Noah.NoahServerRESTClient
             try
             {
                 int split = resource.IndexOf('|');
-                string[] values = resource.Substring(split + 1).Split('/');
+                string given = resource.Substring(split + 1);
+                string[] values = given.Split('/');
                 string verb = resource.Substring(0, resource.IndexOf(' '));
-                string route = Regex.Replace(resource.Substring(verb.Length + 1, split - verb.Length - 1), @"\{(\w+)\}", m =>
+                bool bodyInRoute = false;
+                string route = Regex.Replace(resource.Substring(verb.Length + 1, split - verb.Length - 1), @"(\w+=)?\{(\w+)(:date)?\}", m =>
                 {
-                    string name = m.Groups[1].Value;
+                    string name = m.Groups[2].Value;
                     int index;
+                    PropertyInfo member = body?.GetType().GetProperty(name);
                     object value = name == "guid" ? connectionGuid
                         : int.TryParse(name, out index) ? (index < values.Length ? values[index] : null)
-                        : body?.GetType().GetProperty(name)?.GetValue(body);
-                    return Uri.EscapeDataString(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) ?? "");
+                        : member != null ? member.GetValue(body)
+                        : body is string || body is byte[] ? body : null;
+                    bodyInRoute |= value != null && value == body;
+                    if (m.Groups[3].Success)
+                    {
+                        value = DateTime.FromBinary(long.Parse((string)value)).ToString("o");
+                    }
+                    if (value is byte[])
+                    {
+                        value = Convert.ToBase64String((byte[])value);
+                    }
+                    // a list is given as the query value repeated
+                    IEnumerable list = value is string ? null : value as IEnumerable;
+                    return string.Join("&", (list ?? new[] { value }).Cast<object>().Select(item => m.Groups[1].Value +
+                        Uri.EscapeDataString(Convert.ToString(item, System.Globalization.CultureInfo.InvariantCulture) ?? "")));
                 });
+                Func<object, string, object> routeBody;
+                if (Bodies.TryGetValue(Key(resource), out routeBody))
+                {
+                    body = routeBody(body, given);
+                }
 
                 var request = new HttpRequestMessage(new HttpMethod(verb), route);
                 if (tokenKey != null)
@@ -262,8 +304,8 @@ namespace Privevex.Noah.NoahServerRESTClient
                 {
                     request.Headers.Add(header.Item1, header.Item2);
                 }
-                // a GET carries its values in the route only
-                if (body != null && verb != "GET")
+                // a GET carries its values in the route only, as does a call whose body went whole into it
+                if (body != null && verb != "GET" && !bodyInRoute)
                 {
                     request.Content = new ObjectContent(body.GetType(), body, new JsonMediaTypeFormatter());
                 }
@@ -315,10 +357,87 @@ namespace Privevex.Noah.NoahServerRESTClient
         }
 
         #endregion
+
+        #region What the routes read
+
+        private static string Key(string resource)
+        {
+            return resource.Substring(0, resource.IndexOf('|') + 1);
+        }
+
+        private static string Base64(byte[] bytes)
+        {
+            return bytes == null ? null : Convert.ToBase64String(bytes);
+        }
+
+        private static object Deserialized(string text)
+        {
+            string serialized = Read<string>(text);
+            return serialized == null ? null : ObjectSerializer.StringToObject(serialized);
+        }
+
+        /// <summary>
+        /// The body a route (065) reads, made of what the shim hands in (the body, the values
+        /// after the '|') where the two differ: the server's objects (actions, sessions, a
+        /// password, a data request) go as base64 of their binary serialization, lists and texts
+        /// bare, single values in the route's request type.
+        /// </summary>
+        private static readonly Dictionary<string, Func<object, string, object>> Bodies = new Dictionary<string, Func<object, string, object>>
+        {
+            { Resources.PutActionRequestor, (body, given) =>
+                {
+                    var p = (PutActionRequestorParams)body;
+                    return new PutActionRequest { OperationType = p.opType, Action = ObjectSerializer.ObjectToString(Mapper.Map<NoahDataObjects.Action>(p.action)), PublicData = Base64(p.publicData), PrivateData = Base64(p.privateData), FastView = p.fastView };
+                } },
+            { Resources.PutUnBoundActionRequestor, (body, given) =>
+                {
+                    var p = (PutUnboundActionRequestorParams)body;
+                    return new PutUnboundAction { OperationType = p.opType, UnboundAction = ObjectSerializer.ObjectToString(Mapper.Map<NoahDataObjects.UnBoundAction>(p.action)), PublicData = Base64(p.publicData), PrivateData = Base64(p.privateData) };
+                } },
+            { Resources.PutSession, (body, given) => ObjectSerializer.ObjectToString(body) },
+            { Resources.ValidateLoginAuthToken, (body, given) => ObjectSerializer.ObjectToString(((ValidateLoginParams)body).password) },
+            { Resources.DataAccessNoLogin, (body, given) => ObjectSerializer.ObjectToString(body) },
+            { Resources.PutActionReferences, (body, given) => ((PutActionReferencesResponse)body).actionReferences },
+            { Resources.PutUnBoundActionReferences, (body, given) => ((PutActionReferencesResponse)body).actionReferences },
+            { Resources.SetPreference, (body, given) => ((SetPreferenceParams)body).preference },
+            { Resources.XmlValidationAudiogram, (body, given) => Encoding.UTF8.GetString(((Tuple<string, string, byte[]>)body).Item3) },
+            { Resources.XmlValidation, (body, given) => Encoding.UTF8.GetString(((Tuple<short, short, byte[]>)body).Item3) },
+            { Resources.PutPatientIdentification, (body, given) =>
+                {
+                    string[] v = given.Split(new[] { '/' }, 3);
+                    return new UpdatePatientIdentification { ManufacturerId = int.Parse(v[1]), Identification = v[2] };
+                } },
+            { Resources.DeletePatientIdentification, (body, given) =>
+                {
+                    string[] v = given.Split(new[] { '/' }, 3);
+                    return new DeletePatientIdentification { ManufacturerId = int.Parse(v[1]), Identification = v[2] };
+                } },
+            { Resources.AddNameToRemoteHost, (body, given) => new AddNameToRemoteHostRequest { HostName = (string)body } },
+            { Resources.DeleteNameForRemoteHost, (body, given) => new DeleteNameForRemoteHostRequest { HostName = (string)body } },
+            { Resources.PutAppPermissions, (body, given) => new PutAppPermissionsRequest { AppPermissions = Mapper.Map<RESTModel.Domain.AppPermission[]>(body) } },
+            { Resources.DelAppPermissions, (body, given) => new DeleteAppPermissionsRequest { AppPermissions = Mapper.Map<List<RESTModel.Domain.AppPermission>>(body) } },
+            { Resources.DelMobileAppPermissions, (body, given) => new DeleteMobileAppPermissionsRequest { AppPermissions = (int[])body } },
+            { Resources.HIPAALogSaveArchivedPath, (body, given) => given },
+            { Resources.HIPAALogBackupActivityLog, (body, given) => given },
+            { Resources.HIPAALogRestoreActivityLog, (body, given) => given },
+        };
+
+        /// <summary>
+        /// What the shim reads of the routes that answer a server object serialized.
+        /// </summary>
+        private static readonly Dictionary<string, Func<string, object>> Answers = new Dictionary<string, Func<string, object>>
+        {
+            { Resources.PutActionRequestor, text => new { action = Deserialized(text) } },
+            { Resources.PutUnBoundActionRequestor, text => new { action = Deserialized(text) } },
+            { Resources.PutSession, text => Tuple.Create(Deserialized(text)) },
+            { Resources.DataAccessNoLogin, text => Deserialized(text) },
+        };
+
+        #endregion
     }
 
     /// <summary>
-    /// A call to one route, sent when its answer is asked for.
+    /// A call to one route, sent when its answer is asked for, or when it is sent with a body.
     /// </summary>
     internal class RESTRequest
     {
@@ -332,9 +451,16 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         internal string Resource { get; private set; }
 
+        private string answer;
+
+        internal void Send(object body)
+        {
+            answer = client.Call(Resource, body);
+        }
+
         internal string GetResponse()
         {
-            return client.Call(Resource, null);
+            return answer ?? client.Call(Resource, null);
         }
     }
 

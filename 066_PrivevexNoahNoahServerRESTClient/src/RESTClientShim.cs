@@ -1421,7 +1421,7 @@ namespace Privevex.Noah.NoahServerRESTClient
             param.keys = keys;
             var dataRequest = client.CreateRequest(Resources.GetManufacturerSetup + (manufacturerid));
 
-            var resp = client.Post<string[], RESTModel.Responses.GetManufacturerSetupParams>(Resources.GetManufacturerSetup + manufacturerid, param);
+            var resp = client.Post<RESTModel.ManufacturerSetup[], RESTModel.Responses.GetManufacturerSetupParams>(Resources.GetManufacturerSetup + manufacturerid, param);
 
             var result = Mapper.Map<ManufacturerSetup[]>(resp);
             return result;
@@ -1580,8 +1580,7 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         public object DataAccessNoLogin(object obj)
         {
-            var dataRequest = client.CreateRequest(Resources.DataAccessNoLogin);
-            var result = client.GetDataResponse<object>(dataRequest.GetResponse);
+            var result = client.Post<object>(Resources.DataAccessNoLogin, que => obj);
             return result;
         }
 

@@ -3,7 +3,9 @@ namespace Privevex.Noah.NoahServerRESTClient
     /// <summary>
     /// The server's routes (065), one a call. Each is "VERB route|": the caller appends the call's
     /// values after the '|', separated by '/', and the route takes them as {0}, {1}, ...; {guid} is
-    /// the client's connection and {Name} the member Name of what the call sends.
+    /// the client's connection and {Name} the member Name of what the call sends (what it sends
+    /// itself where that is a text or bytes); a list goes as the query value repeated, and
+    /// {n:date} is a date the caller gives as DateTime.ToBinary.
     /// </summary>
     internal static class Resources
     {
@@ -28,7 +30,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string ModuleCategories = "GET api/server/module-categories|";
         internal const string Protocols = "GET api/server/protocols|";
         internal const string PutNewStorage = "POST api/server/update-global-objects-storage|";
-        internal const string PutValidationFiles = "PUT api/server/update-schema-validation-files|";
+        internal const string PutValidationFiles = "PUT api/server/update-schema-validation-files?zipFile={zipFile}|";
         internal const string GetLatestNoahGlobalFile = "GET api/server/global-files/{0}/latest|";
 
         // settings
@@ -95,7 +97,7 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         // unbound actions
         internal const string GetUnBoundActionIDs = "GET api/actions/unbound-actions/ids?startDate={0}&endDate={1}|";
-        internal const string GetUnBoundActions = "GET api/actions/unbound-actions?actionIds={0}|";
+        internal const string GetUnBoundActions = "GET api/actions/unbound-actions?actionIds={actionIDs}|";
         internal const string GetUnBoundAction = "GET api/actions/unbound-actions/{0}|";
         internal const string GetUnBoundActionData = "GET api/actions/unbound-actions/{0}/data|";
         internal const string PutUnBoundActionRequestor = "PUT api/actions/unbound-actions/{1}?cookie={0}|";
@@ -113,8 +115,8 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string HIPAALogRetrieveRecsRequest = "POST api/hipaalog/get-paged|";
         internal const string HIPAALogRetrieveArchivedRecords = "POST api/hipaalog/archived/get-paged|";
         internal const string HIPAALogGetArchivedFiles = "GET api/hipaalog/archived-files|";
-        internal const string HIPAALogArchiveRecords = "GET api/hipaalog/archived/count?priorToDate={0}|";
-        internal const string HIPAALogDeleteRecords = "DELETE api/hipaalog?priorToDate={0}|";
+        internal const string HIPAALogArchiveRecords = "GET api/hipaalog/archived/count?priorToDate={0:date}|";
+        internal const string HIPAALogDeleteRecords = "DELETE api/hipaalog?priorToDate={0:date}|";
         internal const string HIPAALogBackupActivityLog = "POST api/hipaalog/backup|";
         internal const string HIPAALogRestoreActivityLog = "POST api/hipaalog/restore-from-backup|";
         internal const string HIPAALogGetCapabilties = "GET api/hipaalog/capabilities|";
@@ -122,7 +124,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         // manufacturers
         internal const string Manufacturers = "GET api/manufacturers/manufacturers|";
         internal const string GetManufacturerSetupKeys = "GET api/manufacturers/manufacturers/{0}/setup-keys|";
-        internal const string GetManufacturerSetup = "GET api/manufacturers/manufacturers/{0}/setup|";
+        internal const string GetManufacturerSetup = "GET api/manufacturers/manufacturers/{0}/setup?keys={keys}|";
         internal const string PutManufacturerSetup = "PUT api/manufacturers/manufacturers/setup?connectionGuid={guid}|";
 
         // mobile and remote host
@@ -142,7 +144,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string AddNameToRemoteHost = "PUT api/noah-mobile/remote-hostnames|";
         internal const string DeleteNameForRemoteHost = "DELETE api/noah-mobile/remote-hostnames|";
         internal const string GetNamesForRemoteHost = "GET api/noah-mobile/remote-hostnames|";
-        internal const string ClaimRemoteHostNames = "GET api/noah-mobile/claim-remote-hostnames|";
+        internal const string ClaimRemoteHostNames = "GET api/noah-mobile/claim-remote-hostnames/{ownershipKey}|";
         internal const string RestartMobileServices = "POST api/noah-mobile/restart-services?internetService={INet}&localService={local}|";
         internal const string SetMobileServicesRunningState = "PUT api/noah-mobile/services-states?runInternetService={INetStart}&runLocalService={localStart}|";
 

@@ -36,6 +36,7 @@ namespace NoahServerRESTApi.Tests
         private readonly string dir = Path.Combine(Path.GetTempPath(), "NoahServerRESTApi.Tests." + Guid.NewGuid().ToString("N"));
         private readonly ServerHost host;
         public readonly FakePlugin Database = new FakePlugin(typeof(INoah4Database));
+        public readonly FakePlugin UnBound = new FakePlugin(typeof(INoah4UnBoundActionDatabase));
         public readonly FakePlugin ActivityLog = new FakePlugin(typeof(INoah4HIPAALog));
         public readonly MemoryAppender Log = new MemoryAppender();
         public readonly HttpClient Http;
@@ -63,6 +64,7 @@ namespace NoahServerRESTApi.Tests
             typeof(ServerManager).GetField("instance", PrivateStatic).SetValue(null, server);
             var dataManager = new NoahDataManager();
             typeof(NoahDataManager).GetField("_noahDatabase", Private).SetValue(dataManager, Database.Proxy);
+            typeof(NoahDataManager).GetField("_unboundactionDatabase", Private).SetValue(dataManager, UnBound.Proxy);
             typeof(NoahDataManager).GetField("_hipaaAccessLog", Private).SetValue(dataManager, ActivityLog.Proxy);
             typeof(ServerManager).GetField("noahDataManager", Private).SetValue(server, dataManager);
             typeof(ServerManager).GetMethod("Initialize", Private).Invoke(server, null);
@@ -162,7 +164,7 @@ namespace NoahServerRESTApi.Tests
             object[] args = call.Args;
             lock (Calls)
             {
-                Calls.Add(new KeyValuePair<string, object[]>(call.MethodName, args));
+                Calls.Add(new KeyValuePair<string, object[]>(call.MethodName, (object[])args.Clone()));
             }
             Type type = ((MethodInfo)call.MethodBase).ReturnType;
             Func<object[], object> answer;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using NoahDataObjects;
 using NoahServerLib;
@@ -37,9 +38,24 @@ namespace NoahServerRESTClient.Tests
             return server.Http.BaseAddress.Port;
         }
 
-        public void Answer(string name, object value)
+        private FakePlugin Plugin(string plugin)
         {
-            server.Database.Answers[name] = args => value;
+            return (FakePlugin)typeof(RestServerFixture).GetField(plugin).GetValue(server);
+        }
+
+        /// <summary>
+        /// The plug-in answers value, and sets its argument refIndex (a ref or out one) to refValue.
+        /// </summary>
+        public void Answer(string name, object value, string plugin = "Database", int refIndex = -1, object refValue = null)
+        {
+            Plugin(plugin).Answers[name] = args =>
+            {
+                if (refIndex >= 0)
+                {
+                    args[refIndex] = refValue;
+                }
+                return value;
+            };
         }
 
         public void Fail(string name, string message)
@@ -47,14 +63,24 @@ namespace NoahServerRESTClient.Tests
             server.Database.Answers[name] = args => { throw new InvalidOperationException(message); };
         }
 
-        public object[] Called(string name)
+        public object[] Called(string name, string plugin = "Database")
         {
-            return server.Database.Called(name);
+            return Plugin(plugin).Called(name);
         }
 
         public bool IsConnected(Guid connectionGuid)
         {
-            return Privevex.Noah.NoahServerRESTApi.NoahServerCS.NoahServerCS.ConnectionManager.FindConnection(connectionGuid) != null;
+            return Privevex.Noah.NoahServerRESTApi.NoahServerCS.NoahServerCS.ConnectionManager.Clients[connectionGuid] != null;
+        }
+
+        /// <summary>
+        /// The server lets the connection go once it was not used for this long (checked as often).
+        /// </summary>
+        public void IdleWindow(Guid connectionGuid, int milliseconds)
+        {
+            System.Timers.Timer timer = Privevex.Noah.NoahServerRESTApi.NoahServerCS.NoahServerCS.ConnectionManager.Clients[connectionGuid].ConnectionTimer;
+            timer.GetType().GetField("interval", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(timer, milliseconds);
+            timer.Interval = milliseconds;
         }
 
         public void LockServer(bool locked, string reason)
@@ -284,6 +310,154 @@ namespace NoahServerRESTClient.Tests
                 Assert.Equal("no such user", error.Response.Message);
                 // the connection stands: the next call is answered
                 Assert.False(shim.GetLockPatientManager().UnlockPatient(77));
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void AnIdleClientCheckingItsConnectionEachPingTimeIsKeptAndOneThatStopsIsLetGo()
+        {
+            Guid connection = Guid.NewGuid();
+            INoahServerProxy shim = Connect(connection);
+            try
+            {
+                // a ping time of 1 s (restCommCheck); the server lets a connection go after three unused ones
+                rest.Server.IdleWindow(connection, 3000);
+                shim.GetNoahServerManager().EnablePingTimer(true);
+                Thread.Sleep(5000);
+                Assert.True(rest.Server.IsConnected(connection));
+
+                shim.GetNoahServerManager().EnablePingTimer(false);
+                for (int i = 0; i < 100 && rest.Server.IsConnected(connection); i++, Thread.Sleep(100)) { }
+                Assert.False(rest.Server.IsConnected(connection));
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void ActionsAndASessionArePutAsTheServersObjectsAndComeBackAsStored()
+        {
+            rest.Server.Answer("PutSession", null, refIndex: 0, refValue: new Session { Id = 12, PatientId = 3 });
+            rest.Server.Answer("PutAction", null, refIndex: 0, refValue: new NoahDataObjects.Action { actionId = 55, sessionId = 12, name = "Audiogram" });
+            rest.Server.Answer("PutUnBoundAction", null, "UnBound", 0, new UnBoundAction { ID = 66, Description = "Hearing test" });
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                INoahServer server = shim.GetNoahServerManager();
+                var session = new Session { PatientId = 3 };
+                server.PutSession(0, ref session);
+                Assert.Equal(3, ((Session)rest.Server.Called("PutSession")[0]).PatientId);
+                Assert.Equal(12, session.Id);
+
+                var action = new NoahDataObjects.Action { sessionId = 12, moduleId = 21, name = "Audiogram" };
+                server.PutAction(0, 0, opType.opUPDATE, ref action, new byte[] { 1, 2 }, null, null);
+                object[] put = rest.Server.Called("PutAction");
+                Assert.Equal(21, ((NoahDataObjects.Action)put[0]).moduleId);
+                Assert.Equal((int)opType.opUPDATE, ((NoahDataObjects.Action)put[0]).opcode);
+                Assert.Equal(new byte[] { 1, 2 }, put[1]);
+                Assert.Null(put[2]);
+                Assert.Equal(55, action.actionId);
+
+                var unbound = new UnBoundAction { Description = "Hearing test" };
+                server.PutUnBoundAction(0, 0, opType.opADD, ref unbound, null, new byte[] { 3 });
+                Assert.Equal("Hearing test", ((UnBoundAction)rest.Server.Called("PutUnBoundAction", "UnBound")[0]).Description);
+                Assert.Equal(new byte[] { 3 }, rest.Server.Called("PutUnBoundAction", "UnBound")[2]);
+                Assert.Equal(66, unbound.ID);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void ActionReferencesAndUnboundActionsGoAsTheListsTheServerTakes()
+        {
+            rest.Server.Answer("GetUnBoundActions", new[] { new UnBoundAction { ID = 4 }, new UnBoundAction { ID = 5 } }, "UnBound");
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                INoahServer server = shim.GetNoahServerManager();
+                server.PutUnBoundActionReferences(0, 9, new[] { 1, 2 });
+                Assert.Equal(9, rest.Server.Called("PutUnBoundActionReferences", "UnBound")[0]);
+                Assert.Equal(new[] { 1, 2 }, rest.Server.Called("PutUnBoundActionReferences", "UnBound")[1]);
+                server.PutActionReferences(0, 8, new[] { 3 });
+                Assert.Equal(new[] { 3 }, rest.Server.Called("PutActionReferences")[1]);
+
+                Assert.Equal(new[] { 4, 5 }, Array.ConvertAll(server.GetUnBoundActions(new[] { 4, 5 }), a => a.ID));
+                Assert.Equal(new[] { 4, 5 }, rest.Server.Called("GetUnBoundActions", "UnBound")[0]);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void ALoginIsValidatedWithThePasswordTheClientGave()
+        {
+            rest.Server.Answer("ValidateLogin", true, refIndex: 2, refValue: 7);
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                int userId;
+                Assert.True(shim.GetNoahServerManager().ValidateLogin("ab", "secret", out userId));
+                Assert.Equal(7, userId);
+                object[] login = rest.Server.Called("ValidateLogin");
+                Assert.Equal("ab", login[0]);
+                Assert.Equal("secret", login[1]);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void ActivityLogRecordsAreArchivedAndDeletedBeforeTheDateGivenAndTheLogBackedUp()
+        {
+            rest.Server.Answer("HIPAALogArchiveRecords", 4, "ActivityLog");
+            rest.Server.Answer("HIPAALogDeleteRecords", 2, "ActivityLog");
+            rest.Server.Answer("HIPAALogBackupActivityLog", "saved", "ActivityLog");
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                INoahServer server = shim.GetNoahServerManager();
+                var prior = new DateTime(2020, 3, 1, 8, 30, 0);
+                Assert.Equal(4, server.HIPAALogArchiveRecords(prior));
+                Assert.Equal(prior, rest.Server.Called("HIPAALogArchiveRecords", "ActivityLog")[0]);
+                Assert.Equal(2, server.HIPAALogDeleteRecords(prior.AddDays(1)));
+                Assert.Equal(prior.AddDays(1), rest.Server.Called("HIPAALogDeleteRecords", "ActivityLog")[0]);
+
+                Assert.Equal("saved", server.HIPAALogBackupActivityLog("/var/backup/log.bak"));
+                Assert.Equal("/var/backup/log.bak", rest.Server.Called("HIPAALogBackupActivityLog", "ActivityLog")[0]);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void PatientsAreQueriedAndCountedByTheServersDatabase()
+        {
+            rest.Server.Answer("GetPatients", new[] { new Patient(3, "Ann", "B", "Smith") });
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                INoahServer server = shim.GetNoahServerManager();
+                Patient found = Assert.Single(server.QueryPatient(new Patient { firstName = "Ann" }));
+                Assert.Equal("Ann", rest.Server.Called("GetPatients")[0]);
+                Assert.Equal(3, found.patientID);
+                Assert.Equal("Smith", found.lastName);
+                Assert.Equal(1, server.QueryPatientCount(new Patient { lastName = "Smith" }));
+                Assert.Equal("Smith", rest.Server.Called("GetPatients")[0]);
             }
             finally
             {

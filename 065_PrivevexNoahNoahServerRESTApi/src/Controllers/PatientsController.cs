@@ -102,6 +102,30 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         }
 
         /// <summary>
+        /// The patients matching the patient in the body (the server's QueryPatient).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [HttpPost]
+        [Route("query")]
+        [ResponseType(typeof(Privevex.Noah.NoahServerRESTModel.Patient[]))]
+        public HttpResponseMessage PostQueryPatient([FromBody] Privevex.Noah.NoahServerRESTModel.Patient patient)
+        {
+            return Request.CreateResponse(HttpStatusCode.OK, Mapper.Map<Privevex.Noah.NoahServerRESTModel.Patient[]>(Connection.NoahDataManager.QueryPatient(Mapper.Map<NoahDataObjects.Patient>(patient), CallContext)));
+        }
+
+        /// <summary>
+        /// How many patients match the patient in the body (the server's QueryPatientCount).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [HttpPost]
+        [Route("query/count")]
+        [ResponseType(typeof(int))]
+        public HttpResponseMessage PostQueryPatientCount([FromBody] Privevex.Noah.NoahServerRESTModel.Patient patient)
+        {
+            return Request.CreateResponse(HttpStatusCode.OK, Connection.NoahDataManager.QueryPatientCount(Mapper.Map<NoahDataObjects.Patient>(patient), CallContext));
+        }
+
+        /// <summary>
         /// The URI id and the body object both identify the patient. Nothing in the signature
         /// forces them to agree.
         /// </summary>
