@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Serialization;
 using log4net;
 using NoahDataInterfaces;
@@ -30,11 +31,15 @@ namespace NoahSystemCS
     /// Noah4LoginSystemInf; SetLoginSystemInf Noah4LoginSystemInf; GetSingleSignOnID
     /// Noah4ManageSingleSignOnID, string[]; ManageSingleSignOnID Noah4ManageSingleSignOnID (the keys
     /// replace the stored ones, DeleteID removes them).
-    /// patients: GetPatient patient ID or GUID, Noah4Patient; PutPatient Noah4Patient, Noah4Patient
+    /// patients (the Noah4Patient fields the facade's Patient lacks are kept in his scope, property
+    /// "Patient"): GetPatient patient ID or GUID, Noah4Patient; PutPatient Noah4Patient, Noah4Patient
     /// as stored; DeletePatient patient ID; GetPatients Noah4GetPatients, Noah4Patient[];
     /// GetPatientsCount Noah4GetPatients, int; GetPatientIdsByPatientFirstLastName { first, last },
-    /// int[]; GetPatientNumbering none, bool (automatic numbering); PutPatientNumbering bool;
+    /// int[]; GetNoah4PatientsToResolve PatientResolveData, List&lt;Noah4Patient&gt; (of the names);
+    /// GetPatientNumbering none, bool (automatic numbering); PutPatientNumbering bool;
     /// CheckUniquepatientNo patient number, the ID of the patient holding it (0: none);
+    /// GetPatientIdByBackEndSystemPatientId back-end system patient ID, the same;
+    /// UpdatePatientIdBackEndSystemPatientId Noah4UpdatePatientIdBackEndSystemPatientId;
     /// MergeDuplicatePatients MergeDuplicatePatientsData (the duplicates' sessions and categories go
     /// to the master, the duplicates are deleted); duplicates (the same first name, last name and
     /// birth date): SearchForDuplicatePatientsAsync none, List&lt;MergePatientsSearchData&gt; (a
@@ -49,8 +54,9 @@ namespace NoahSystemCS
     /// none, Noah4Category[]; PutCategory Noah4Category (id 0 adds), its id; DeleteCategory
     /// Noah4Category; GetCategoryReferenceBypatientId patient ID and GetCategoryReferenceByCategoryId
     /// category ID, Noah4CategoryReference[]; PutCategoryRefeence / DeleteCategoryReference
-    /// Noah4CategoryReference. messages: GetAllMessages none, List&lt;Noah4Message&gt;; DeleteMessage
-    /// message ID (announced as MessageDeleted).
+    /// Noah4CategoryReference. messages: GetAllMessages none, List&lt;Noah4Message&gt;;
+    /// GetActiveMessagesByMessageGroup group (0: all), List&lt;Noah4Message&gt;; DeleteMessage
+    /// message ID (announced as MessageDeleted). GetPortalInfos none, List&lt;PortalInfo&gt; (empty).
     /// jobs: StartAdvancedSearchJob AdvancedSearchData and WebExportNoah4Action
     /// Noah4WebExportNoah4Action, the job ID (string); JobStatus job ID, percent done (int, 100 when
     /// ended); FinishJob job ID, the result (the search: List&lt;int&gt; of patient IDs) or the job's
@@ -58,7 +64,7 @@ namespace NoahSystemCS
     /// web integration (the plug-in's INoah4WebIntegration): IsWELVOLIAEnabled none, bool (false
     /// without one); GetPatientsToResolve none, List&lt;Noah4WELVOLIAPatientActions&gt;;
     /// UpdateResolvedPatientInWELVOLIA patient ID (int or text), int; IsResolveNeeded none, bool;
-    /// GetCustomMetaDataAssembly none, byte[].
+    /// GetCustomMetaDataAssembly none, byte[]; GetWELVOLIAConfiguration none, Noah4WELVOLIAConfiguration.
     /// sessions and actions: GetNoah4SessionsForPatient patient ID, Noah4Session[];
     /// GetPutNoah4Session Noah4Session, Noah4Session as stored; GetNoah4ActionsForSession session ID,
     /// Noah4Action[] with data; GetNoah4ActionsInclusiveFastViewsForSession the same with fast views;
@@ -150,9 +156,15 @@ namespace NoahSystemCS
                     }
 
                 case Noah4SystemCommandEnum.GetPatient:
-                    return ToNoah4Patient(data is Guid ? db.GetPatient((Guid)data, callContext) : db.GetPatient((int)data, callContext));
+                    return ReadPatient(data is Guid ? db.GetPatient((Guid)data, callContext) : db.GetPatient((int)data, callContext));
                 case Noah4SystemCommandEnum.PutPatient:
-                    return ToNoah4Patient(db.PutPatient(ToPatient((Noah4Patient)data), callContext));
+                    {
+                        Noah4Patient patient = (Noah4Patient)data;
+                        Patient stored = db.PutPatient(ToPatient(patient), callContext);
+                        patient.ID = stored.patientID;
+                        KeepPatient(patient);
+                        return ReadPatient(stored);
+                    }
                 case Noah4SystemCommandEnum.DeletePatient:
                     DeletePatient((int)data, cmd);
                     return null;
@@ -167,9 +179,15 @@ namespace NoahSystemCS
                 case Noah4SystemCommandEnum.GetPatientIdsByPatientFirstLastName:
                     {
                         string[] name = (string[])data;
-                        return AllPatients(name[0] + " " + name[1])
-                            .Where(p => string.Equals(p.firstName, name[0], StringComparison.OrdinalIgnoreCase) && string.Equals(p.lastName, name[1], StringComparison.OrdinalIgnoreCase))
-                            .Select(p => p.patientID).ToArray();
+                        return PatientsNamed(name[0], name[1]).Select(p => p.patientID).ToArray();
+                    }
+                case Noah4SystemCommandEnum.GetNoah4PatientsToResolve:
+                    {
+                        // Searching for a back-end system patient ID, only those that have none yet
+                        // (as the web integration never replaces a link).
+                        PatientResolveData resolve = (PatientResolveData)data;
+                        return PatientsNamed(resolve.FirstName, resolve.LastName).Select(ReadPatient)
+                            .Where(p => !resolve.SearchBESPID || string.IsNullOrWhiteSpace(p.BackEndSystemPatientId)).ToList();
                     }
                 case Noah4SystemCommandEnum.GetPatientNumbering:
                     return db.AutomaticPatientNumbering;
@@ -177,9 +195,19 @@ namespace NoahSystemCS
                     db.AutomaticPatientNumbering = (bool)data;
                     return null;
                 case Noah4SystemCommandEnum.CheckUniquepatientNo:
+                    return KeptPatientID(p => p.PatientNo, (string)data);
+                case Noah4SystemCommandEnum.GetPatientIdByBackEndSystemPatientId:
+                    return KeptPatientID(p => p.BackEndSystemPatientId, (string)data);
+                case Noah4SystemCommandEnum.UpdatePatientIdBackEndSystemPatientId:
                     {
-                        Patient holder = AllPatients(null).FirstOrDefault(p => ToNoah4Patient(p).PatientNo == (string)data);
-                        return holder == null ? 0 : holder.patientID;
+                        Noah4UpdatePatientIdBackEndSystemPatientId update = (Noah4UpdatePatientIdBackEndSystemPatientId)data;
+                        Noah4Patient patient = ReadPatient(db.GetPatient(update.PatientID, callContext));
+                        if (patient != null)
+                        {
+                            patient.BackEndSystemPatientId = update.BackEndSystemPatientID;
+                            KeepPatient(patient);
+                        }
+                        return null;
                     }
                 case Noah4SystemCommandEnum.MergeDuplicatePatients:
                     MergePatients((MergeDuplicatePatientsData)data, cmd);
@@ -188,7 +216,7 @@ namespace NoahSystemCS
                     return AllPatients(null).Select(ToNoah4Patient).GroupBy(DuplicateKey).Where(g => g.Count() > 1)
                         .Select(g => new MergePatientsSearchData { MatchId = g.Select(p => p.ID).ToList() }).ToList();
                 case Noah4SystemCommandEnum.GetDuplicatePatientsDataAsync:
-                    return ((List<int>)data).Select(id => ToNoah4Patient(db.GetPatient(id, callContext))).Where(p => p != null).Select(p => new DuplicatePatientsData
+                    return ((List<int>)data).Select(id => ReadPatient(db.GetPatient(id, callContext))).Where(p => p != null).Select(p => new DuplicatePatientsData
                     {
                         ID = p.ID, FirstName = p.FirstName, LastName = p.LastName, MiddleName = p.MiddleName, BirthDate = p.BirthDate, Gender = p.Gender,
                         SSNumber = p.SSNumber, City = p.City, PatientNo = p.PatientNo
@@ -240,8 +268,7 @@ namespace NoahSystemCS
                 case Noah4SystemCommandEnum.GetCategoryReferenceBypatientId:
                     return PatientCategories((int)data).Select(c => new Noah4CategoryReference { PatientId = (int)data, CategoryId = c }).ToArray();
                 case Noah4SystemCommandEnum.GetCategoryReferenceByCategoryId:
-                    return (Engine(Noah4EngineCommandEnum.GetConfigurationDataObjects, null) as string[] ?? new string[0]).Where(scope => scope.StartsWith(ConfigurationScopes.Patient)).Distinct()
-                        .Select(scope => int.Parse(scope.Substring(ConfigurationScopes.Patient.Length))).Where(patientID => PatientCategories(patientID).Contains((int)data))
+                    return PatientScopes().Where(patientID => PatientCategories(patientID).Contains((int)data))
                         .Select(patientID => new Noah4CategoryReference { PatientId = patientID, CategoryId = (int)data }).ToArray();
                 case Noah4SystemCommandEnum.PutCategoryRefeence:
                     {
@@ -257,9 +284,12 @@ namespace NoahSystemCS
                     }
 
                 case Noah4SystemCommandEnum.GetAllMessages:
-                    return (GetSetting<Noah4Message[]>(ConfigurationScopes.Messages, "Messages") ?? new Noah4Message[0]).ToList();
+                    return Messages().ToList();
+                case Noah4SystemCommandEnum.GetActiveMessagesByMessageGroup:
+                    // Group 0 (None): the messages of every group.
+                    return Messages().Where(m => Convert.ToInt32(data) == 0 || m.MessageGroup == Convert.ToInt32(data)).ToList();
                 case Noah4SystemCommandEnum.DeleteMessage:
-                    PutSetting(ConfigurationScopes.Messages, "Messages", (GetSetting<Noah4Message[]>(ConfigurationScopes.Messages, "Messages") ?? new Noah4Message[0]).Where(m => m.ID != (int)data).ToArray());
+                    PutSetting(ConfigurationScopes.Messages, "Messages", Messages().Where(m => m.ID != (int)data).ToArray());
                     Notify(cmd, new Noah4Notification { NotificationType = Noah4NotificationTypeEnum.MessageDeleted, MessageID = (int)data });
                     return null;
                 case Noah4SystemCommandEnum.GetPatientExportData:
@@ -380,6 +410,13 @@ namespace NoahSystemCS
                     return Web.IsResolveNeeded();
                 case Noah4SystemCommandEnum.GetCustomMetaDataAssembly:
                     return Web.GetCustomMetaDataAssembly();
+                case Noah4SystemCommandEnum.GetWELVOLIAConfiguration:
+                    // The plug-in's web integration hands out no configuration of its own
+                    // (INoah4WebIntegration): neither transmission is on.
+                    return new Noah4WELVOLIAConfiguration();
+                case Noah4SystemCommandEnum.GetPortalInfos:
+                    // Portal infos come from NoahES alone; this server has none.
+                    return new List<PortalInfo>();
 
                 default:
                     log.WarnFormat("NoahSystemCommandHandler: {0} is not answered here", cmd.Command);
@@ -463,6 +500,63 @@ namespace NoahSystemCS
 
         #region Patients, sessions and actions
         /// <summary>
+        /// The Noah4Patient fields the facade's Patient holds; the others (number, addresses, phones,
+        /// e-mail, SSNumber, insurance, referral, physician, other, dates, back-end system patient ID)
+        /// are kept in the patient's scope.
+        /// </summary>
+        private static readonly string[] FacadeFields = { "ID", "ActivePatient", "PatientGUID", "FirstName", "LastName", "MiddleName", "Gender", "BirthDate", "UserID", "Title" };
+
+        /// <summary>
+        /// The patient whole: what the facade holds, with the fields kept in his scope; null for none.
+        /// </summary>
+        private Noah4Patient ReadPatient(Patient patient)
+        {
+            Noah4Patient p = ToNoah4Patient(patient);
+            Noah4Patient kept = p == null ? null : GetSetting<Noah4Patient>(ConfigurationScopes.Patient + p.ID, "Patient");
+            if (kept != null)
+                foreach (FieldInfo field in typeof(Noah4Patient).GetFields().Where(f => !FacadeFields.Contains(f.Name)))
+                    field.SetValue(p, field.GetValue(kept));
+            return p;
+        }
+
+        /// <summary>
+        /// Keeps the patient (with his ID) in his scope, changed now.
+        /// </summary>
+        private void KeepPatient(Noah4Patient patient)
+        {
+            patient.LastModifiedDate = DateTime.Now;
+            PutSetting(ConfigurationScopes.Patient + patient.ID, "Patient", patient);
+        }
+
+        /// <summary>
+        /// The IDs of the patients with a scope.
+        /// </summary>
+        private IEnumerable<int> PatientScopes()
+        {
+            return (Engine(Noah4EngineCommandEnum.GetConfigurationDataObjects, null) as string[] ?? new string[0]).Where(scope => scope.StartsWith(ConfigurationScopes.Patient)).Distinct()
+                .Select(scope => int.Parse(scope.Substring(ConfigurationScopes.Patient.Length)));
+        }
+
+        /// <summary>
+        /// The patients kept in their scopes that are still in the database and whose field fits
+        /// (one read a patient scope).
+        /// </summary>
+        private IEnumerable<Patient> KeptPatients(Func<Noah4Patient, bool> fits)
+        {
+            return PatientScopes().Select(id => GetSetting<Noah4Patient>(ConfigurationScopes.Patient + id, "Patient"))
+                .Where(p => p != null && fits(p)).Select(p => db.GetPatient(p.ID, callContext)).Where(p => p != null);
+        }
+
+        /// <summary>
+        /// The ID of the patient whose kept field holds the value; 0 for none or no value.
+        /// </summary>
+        private int KeptPatientID(Func<Noah4Patient, string> field, string value)
+        {
+            Patient holder = string.IsNullOrEmpty(value) ? null : KeptPatients(p => field(p) == value).FirstOrDefault();
+            return holder == null ? 0 : holder.patientID;
+        }
+
+        /// <summary>
         /// The conversion of 069's Util, with the stored GUID, title and state kept; null for none.
         /// </summary>
         private static Noah4Patient ToNoah4Patient(Patient patient)
@@ -486,9 +580,13 @@ namespace NoahSystemCS
             return p;
         }
 
+        /// <summary>
+        /// "%" (the list's refresh: any) searches nothing.
+        /// </summary>
         private static string SearchText(Noah4GetPatients query)
         {
-            return query == null || query.Search == null ? null : query.Search.SearchString;
+            string text = query == null || query.Search == null ? null : query.Search.SearchString;
+            return text == "%" ? null : text;
         }
 
         /// <summary>
@@ -501,8 +599,31 @@ namespace NoahSystemCS
         }
 
         /// <summary>
+        /// The patients of the names (either case).
+        /// </summary>
+        private IEnumerable<Patient> PatientsNamed(string first, string last)
+        {
+            return AllPatients(first + " " + last)
+                .Where(p => string.Equals(p.firstName, first, StringComparison.OrdinalIgnoreCase) && string.Equals(p.lastName, last, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Every patient the list's search finds: by name (the plug-in's search) or by the start of
+        /// his patient number (kept in his scope).
+        /// </summary>
+        private Patient[] SearchPatients(string search)
+        {
+            Patient[] byName = AllPatients(search);
+            if (string.IsNullOrWhiteSpace(search))
+                return byName;
+            return byName.Concat(KeptPatients(p => p.PatientNo != null && p.PatientNo.StartsWith(search.Trim(), StringComparison.OrdinalIgnoreCase) && !byName.Any(n => n.patientID == p.ID))).ToArray();
+        }
+
+        /// <summary>
         /// A page of the patients the search finds; with InIDs, of those patients (that match the
-        /// search, when there is one), pages counted from 0; page size 0 for all.
+        /// search, when there is one), pages counted from 0; page size 0 for all. A search for all
+        /// (page size 0 or InIDs) also finds by patient number; one read a patient for the fields
+        /// kept in his scope.
         /// </summary>
         private Noah4Patient[] GetPatients(Noah4GetPatients query)
         {
@@ -512,15 +633,15 @@ namespace NoahSystemCS
             if (query.InIDs != null && query.InIDs.Length > 0)
             {
                 patients = search == null ? query.InIDs.Select(id => db.GetPatient(id, callContext))
-                    : AllPatients(search).Where(p => query.InIDs.Contains(p.patientID));
+                    : SearchPatients(search).Where(p => query.InIDs.Contains(p.patientID));
                 if (query.PageSize > 0)
                     patients = patients.Skip(query.Page * query.PageSize).Take(query.PageSize);
             }
             else
             {
-                patients = query.PageSize > 0 ? db.GetPatients(search, query.Page, query.PageSize, ref total, callContext) : AllPatients(search);
+                patients = query.PageSize > 0 ? db.GetPatients(search, query.Page, query.PageSize, ref total, callContext) : SearchPatients(search);
             }
-            return patients.Select(ToNoah4Patient).ToArray();
+            return patients.Select(ReadPatient).ToArray();
         }
 
         /// <summary>
@@ -568,7 +689,7 @@ namespace NoahSystemCS
         /// </summary>
         private PatientExportData GetPatientExportData(int patientID)
         {
-            Noah4Patient patient = ToNoah4Patient(db.GetPatient(patientID, callContext));
+            Noah4Patient patient = ReadPatient(db.GetPatient(patientID, callContext));
             if (patient == null)
                 return null;
             return new PatientExportData
@@ -653,6 +774,14 @@ namespace NoahSystemCS
         #endregion
 
         #region Configuration
+        /// <summary>
+        /// The system messages kept (every one active until deleted).
+        /// </summary>
+        private Noah4Message[] Messages()
+        {
+            return GetSetting<Noah4Message[]>(ConfigurationScopes.Messages, "Messages") ?? new Noah4Message[0];
+        }
+
         /// <summary>
         /// An engine command of the configuration database; the member of the same name, never the
         /// same value.

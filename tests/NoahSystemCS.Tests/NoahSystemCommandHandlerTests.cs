@@ -206,6 +206,52 @@ namespace NoahSystemCS.Tests
         }
 
         [Fact]
+        public void APatientsFieldsTheDatabaseLacksAreKeptAndFoundByNumberAndBackEndID()
+        {
+            var patients = new Dictionary<int, Patient>();
+            fake.Answers["PutPatient"] = a =>
+            {
+                var p = (Patient)a[0];
+                p.patientID = p.patientID == 0 ? 91 + patients.Count : p.patientID;
+                return patients[p.patientID] = p;
+            };
+            fake.Answers["GetPatient"] = a => patients.TryGetValue((int)a[0], out Patient found) ? found : null;
+            fake.Answers["GetPatients"] = a => patients.Values.Where(p => ((string)a[0] ?? "").Split(' ').All(w => p.firstName.StartsWith(w, StringComparison.OrdinalIgnoreCase) || p.lastName.StartsWith(w, StringComparison.OrdinalIgnoreCase))).ToArray();
+            fake.Answers["DeletePatient"] = a => patients.Remove((int)a[0]);
+
+            int id = ((Noah4Patient)Run(Noah4SystemCommandEnum.PutPatient, new Noah4Patient { FirstName = "Ann", LastName = "Lee", PatientNo = "A-17", Address1 = "Main St 1", Zip = "0150",
+                City = "Oslo", HomePhone = "555", EMail = "ann@lee", SSNumber = "123", Physician = "Dr. X", CreateDate = new DateTime(2020, 1, 2) })).ID;
+            Run(Noah4SystemCommandEnum.PutPatient, new Noah4Patient { FirstName = "Bo", LastName = "Lee" });
+
+            Noah4Patient read = (Noah4Patient)Run(Noah4SystemCommandEnum.GetPatient, id);
+            Assert.Equal(new object[] { "Ann", "A-17", "Main St 1", "0150", "Oslo", "555", "ann@lee", "123", "Dr. X", new DateTime(2020, 1, 2) },
+                new object[] { read.FirstName, read.PatientNo, read.Address1, read.Zip, read.City, read.HomePhone, read.EMail, read.SSNumber, read.Physician, read.CreateDate });
+            Assert.NotEqual(DateTime.MinValue, read.LastModifiedDate);
+            Assert.Equal(id, Run(Noah4SystemCommandEnum.CheckUniquepatientNo, "A-17"));
+            Assert.Equal(0, Run(Noah4SystemCommandEnum.CheckUniquepatientNo, "A-18"));
+
+            // The list's search (all pages) finds by the number's start too; "%" (its refresh) finds all.
+            Assert.Equal(new[] { id }, ((Noah4Patient[])Run(Noah4SystemCommandEnum.GetPatients, new Noah4GetPatients { Search = new SearchColumn { Column = "PatientNo", SearchString = "a-1" } })).Select(p => p.ID));
+            Assert.Equal(2, ((Noah4Patient[])Run(Noah4SystemCommandEnum.GetPatients, new Noah4GetPatients { Search = new SearchColumn { Column = "FirstName", SearchString = "%" } })).Length);
+            DuplicatePatientsData duplicate = ((List<DuplicatePatientsData>)Run(Noah4SystemCommandEnum.GetDuplicatePatientsDataAsync, new List<int> { id })).Single();
+            Assert.Equal(new[] { "123", "Oslo", "A-17" }, new[] { duplicate.SSNumber, duplicate.City, duplicate.PatientNo });
+
+            Run(Noah4SystemCommandEnum.UpdatePatientIdBackEndSystemPatientId, new Noah4UpdatePatientIdBackEndSystemPatientId { PatientID = id, BackEndSystemPatientID = "B-9" });
+            Assert.Equal(id, Run(Noah4SystemCommandEnum.GetPatientIdByBackEndSystemPatientId, "B-9"));
+            Assert.Equal(0, Run(Noah4SystemCommandEnum.GetPatientIdByBackEndSystemPatientId, ""));
+            Noah4Patient linked = (Noah4Patient)Run(Noah4SystemCommandEnum.GetPatient, id);
+            Assert.Equal(new[] { "B-9", "Oslo" }, new[] { linked.BackEndSystemPatientId, linked.City });
+            // To resolve: the patients of the names; searching for a back-end ID, those without one.
+            var resolve = new PatientResolveData { FirstName = "ann", LastName = "Lee" };
+            Assert.Equal(new[] { id }, ((List<Noah4Patient>)Run(Noah4SystemCommandEnum.GetNoah4PatientsToResolve, resolve)).Select(p => p.ID));
+            resolve.SearchBESPID = true;
+            Assert.Empty((List<Noah4Patient>)Run(Noah4SystemCommandEnum.GetNoah4PatientsToResolve, resolve));
+
+            Run(Noah4SystemCommandEnum.DeletePatient, id);
+            Assert.Equal(0, Run(Noah4SystemCommandEnum.CheckUniquepatientNo, "A-17"));
+        }
+
+        [Fact]
         public void SessionsAndActionsAreWrittenAndComeWithTheirDataFastViewsAndReferences()
         {
             var actions = new List<Action>();
@@ -355,12 +401,14 @@ namespace NoahSystemCS.Tests
         [Fact]
         public void MessagesAreListedAndADeletedOneIsAnnounced()
         {
-            Noah4Message[] messages = { new Noah4Message { ID = 1, MessageID = "DbBackupFailed", Severity = 1 }, new Noah4Message { ID = 2, MessageID = "DbSizeHigh", Severity = 2 } };
+            Noah4Message[] messages = { new Noah4Message { ID = 1, MessageID = "DbBackupFailed", MessageGroup = 1, Severity = 1 }, new Noah4Message { ID = 2, MessageID = "DbSizeHigh", MessageGroup = 3, Severity = 2 } };
             var xml = new StringWriter();
             new System.Xml.Serialization.XmlSerializer(typeof(Noah4Message[])).Serialize(xml, messages);
             Run(Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue, new Noah4ConfigurationDataByPropertyValue { Scope = "NoahMessages", Property = "Messages", Value = xml.ToString() }, skipSendEvent: true);
 
             Assert.Equal(new[] { "DbBackupFailed", "DbSizeHigh" }, ((List<Noah4Message>)Run(Noah4SystemCommandEnum.GetAllMessages, null)).Select(m => m.MessageID));
+            Assert.Equal(2, ((List<Noah4Message>)Run(Noah4SystemCommandEnum.GetActiveMessagesByMessageGroup, 3)).Single().ID);
+            Assert.Equal(2, ((List<Noah4Message>)Run(Noah4SystemCommandEnum.GetActiveMessagesByMessageGroup, 0)).Count);
             Run(Noah4SystemCommandEnum.DeleteMessage, 1);
             Assert.Equal(2, ((List<Noah4Message>)Run(Noah4SystemCommandEnum.GetAllMessages, null)).Single().ID);
             Assert.Equal(1, notified.Single(n => n.NotificationType == Noah4NotificationTypeEnum.MessageDeleted).MessageID);
@@ -457,6 +505,8 @@ namespace NoahSystemCS.Tests
             var export = new Noah4WebExportNoah4Action { PatientID = 8, ActionIDs = new[] { 3 } };
             Assert.Null(RunJob(Noah4SystemCommandEnum.WebExportNoah4Action, export));
             Assert.Same(export, exported);
+            // The plug-in hands out no configuration: no manual transmission to offer.
+            Assert.False(((Noah4WELVOLIAConfiguration)Run(Noah4SystemCommandEnum.GetWELVOLIAConfiguration, null)).IsManuelTransmissionEnabled);
 
             // A plug-in without one has it off.
             object o = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.IsWELVOLIAEnabled };

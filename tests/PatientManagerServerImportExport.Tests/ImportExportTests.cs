@@ -23,6 +23,13 @@ namespace PatientManagerServerImportExport.Tests
         {
             Directory.CreateDirectory(folder);
             source.AddPatient();
+            Noah4Patient p = (Noah4Patient)Handle(source, Noah4SystemCommandEnum.GetPatient, 1);
+            p.PatientNo = "P1";
+            p.Address1 = "Main St 1";
+            p.City = "Oslo";
+            p.HomePhone = "555";
+            p.SSNumber = "123";
+            Handle(source, Noah4SystemCommandEnum.PutPatient, p);
         }
 
         public void Dispose()
@@ -31,13 +38,15 @@ namespace PatientManagerServerImportExport.Tests
         }
 
         /// <summary>
-        /// The imported patient, his user (added inactive), session and actions with their data and
-        /// their reference mapped to the new action IDs.
+        /// The imported patient (numbered by his ID, as automatic numbering does, with his address and
+        /// phone), his user (added inactive), session and actions with their data and their
+        /// reference mapped to the new action IDs.
         /// </summary>
         private void AssertImported(int patientID)
         {
             Noah4Patient p = (Noah4Patient)Handle(target, Noah4SystemCommandEnum.GetPatient, patientID);
             Assert.Equal(new object[] { "Anna", "M", "Larsen", (short)2, new DateTime(1950, 3, 4) }, new object[] { p.FirstName, p.MiddleName, p.LastName, p.Gender, p.BirthDate });
+            Assert.Equal(new[] { patientID.ToString("D7"), "Main St 1", "Oslo", "555", "123" }, new[] { p.PatientNo, p.Address1, p.City, p.HomePhone, p.SSNumber });
             Noah4User user = target.Users.Single();
             Assert.Equal(new object[] { "AB", false, user.ID }, new object[] { user.Initials, user.UserActive, p.UserID });
             Assert.Equal(patientID, target.Sessions.Single().PatientId);
@@ -131,7 +140,7 @@ namespace PatientManagerServerImportExport.Tests
                 int id = import.ImportPatient(pd);
                 import.CSV_ImportFinalize();
                 Noah4Patient p = (Noah4Patient)Handle(target, Noah4SystemCommandEnum.GetPatient, id);
-                Assert.Equal(new object[] { "Anna", "M", "Larsen", (short)2, new DateTime(1950, 3, 4), 3 }, new object[] { p.FirstName, p.MiddleName, p.LastName, p.Gender, p.BirthDate, p.UserID });
+                Assert.Equal(new object[] { "Anna", "M", "Larsen", (short)2, new DateTime(1950, 3, 4), 3, "P1", "Oslo" }, new object[] { p.FirstName, p.MiddleName, p.LastName, p.Gender, p.BirthDate, p.UserID, p.PatientNo, p.City });
             }
         }
 

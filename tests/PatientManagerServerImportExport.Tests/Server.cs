@@ -34,6 +34,7 @@ namespace PatientManagerServerImportExport.Tests
         public readonly List<Noah4User> Users = new List<Noah4User>();
         public readonly List<Noah4SystemCommandEnum> Commands = new List<Noah4SystemCommandEnum>();
         public readonly BusinessAPI Api = new BusinessAPI();
+        private readonly CfgDatabase cfg = new CfgDatabase();
 
         public Server() : base(typeof(INoah4Database))
         {
@@ -45,6 +46,41 @@ namespace PatientManagerServerImportExport.Tests
         public bool CanCastTo(Type fromType, object o)
         {
             return fromType == typeof(INoah4Database) || fromType == typeof(INoah4UserDatabase);
+        }
+
+        /// <summary>
+        /// The server's configuration database: the properties of each scope, in memory.
+        /// </summary>
+        private class CfgDatabase : INoah4CfgDatabase
+        {
+            private readonly Dictionary<string, List<Noah4ConfigurationDataByPropertyValue>> scopes = new Dictionary<string, List<Noah4ConfigurationDataByPropertyValue>>();
+
+            public void HandleNoahEngineDataObject(ref object o)
+            {
+                var cmd = (Noah4EngineCommand)o;
+                var value = cmd.Data as Noah4ConfigurationDataByPropertyValue;
+                string scope = value != null ? value.Scope : cmd.Data as string ?? "";
+                List<Noah4ConfigurationDataByPropertyValue> properties;
+                scopes.TryGetValue(scope, out properties);
+                o = null;
+                switch (cmd.Command)
+                {
+                    case Noah4EngineCommandEnum.PutConfigurationDataByPropertyValue:
+                        if (properties == null)
+                            scopes[scope] = properties = new List<Noah4ConfigurationDataByPropertyValue>();
+                        properties.RemoveAll(p => p.Property == value.Property);
+                        properties.Add(value);
+                        break;
+                    case Noah4EngineCommandEnum.GetAllConfigurationDataByScope: o = properties?.ToArray(); break;
+                    case Noah4EngineCommandEnum.GetConfigurationDataObjects: o = scopes.Keys.ToArray(); break;
+                    case Noah4EngineCommandEnum.DeleteConfigurationDatabyScope: scopes.Remove(scope); break;
+                    default: throw new NotSupportedException(cmd.Command.ToString());
+                }
+            }
+
+            public void Dispose()
+            {
+            }
         }
 
         private class Client : RealProxy
@@ -64,7 +100,7 @@ namespace PatientManagerServerImportExport.Tests
                 if (call.MethodName == "HandleNoahDataWrapper")
                 {
                     server.Commands.Add(((Noah4SystemCommand)args[1]).Command);
-                    NoahSystemCommandHandler.Handle((INoah4Database)server.GetTransparentProxy(), null, null, ref args[1], null);
+                    NoahSystemCommandHandler.Handle((INoah4Database)server.GetTransparentProxy(), server.cfg, null, ref args[1], null);
                 }
                 return new ReturnMessage(ret, args, args.Length, call.LogicalCallContext, call);
             }

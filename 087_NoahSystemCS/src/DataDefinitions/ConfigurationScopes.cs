@@ -18,7 +18,8 @@ namespace NoahSystemCS.DataDefinitions
         /// <summary>Property "Categories": the patient categories (Noah4Category[]).</summary>
         public const string Categories = "NoahCategories";
         /// <summary>
-        /// Followed by the patient ID; properties "Comment" + format (Noah4PatientComment), "Data" + data
+        /// Followed by the patient ID; properties "Patient" (the Noah4Patient as last stored, for the
+        /// fields the database's Patient lacks), "Comment" + format (Noah4PatientComment), "Data" + data
         /// type (Noah4PatientData) and "Categories" (the patient's category IDs, int[]).
         /// </summary>
         public const string Patient = "NoahPatient_";
