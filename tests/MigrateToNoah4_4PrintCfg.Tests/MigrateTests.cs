@@ -1,15 +1,11 @@
 using System;
-using System.Collections;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using System.Text;
 using MigrateToNoah4_4PrintCfg;
 using NoahSystemCS_SharedLib;
 using Privevex.Noah.ClientIF;
+using SharedTests;
 using Xunit;
 
 namespace MigrateToNoah4_4PrintCfg.Tests
@@ -21,7 +17,7 @@ namespace MigrateToNoah4_4PrintCfg.Tests
     /// </summary>
     public class MigrateTests
     {
-        public class ServiceSide : MarshalByRefObject
+        public class ServiceSide : IpcClientService
         {
             public static string Calls = "";
             public static string OldConfiguration;
@@ -56,22 +52,14 @@ namespace MigrateToNoah4_4PrintCfg.Tests
                 }
             }
 
-            IpcChannel _channel;
-
-            public void Start(string oldConfiguration)
+            protected override INoahClient Client()
             {
-                OldConfiguration = oldConfiguration;
-                IDictionary props = new Hashtable();
-                props["portName"] = NoahClientConnect.ServerName;
-                _channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-                ChannelServices.RegisterChannel(_channel, false);
-                NOAHClientIF.Server = (INoahClient)new Answers().GetTransparentProxy();
-                RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
+                return (INoahClient)new Answers().GetTransparentProxy();
             }
 
-            public void Stop()
+            public void Answer(string oldConfiguration)
             {
-                ChannelServices.UnregisterChannel(_channel);
+                OldConfiguration = oldConfiguration;
             }
 
             public string Report()
@@ -83,26 +71,13 @@ namespace MigrateToNoah4_4PrintCfg.Tests
         [Fact]
         public void ThePrintConfigurationOfAComponentMovesToItsManufacturerData()
         {
-            AppDomain service = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            try
+            using (var service = new ClientServiceDomain<ServiceSide>())
             {
-                ServiceSide side = (ServiceSide)service.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
-                side.Start(Convert.ToBase64String(Encoding.UTF8.GetBytes("<PrintConfigurationData><HeadLine1>Clinic</HeadLine1></PrintConfigurationData>")));
-                try
-                {
-                    typeof(PrintManufacturerDataAccess).Assembly.EntryPoint.Invoke(null, new object[] { new[] { "/quiet", "/nologging" } });
+                service.Side.Answer(Convert.ToBase64String(Encoding.UTF8.GetBytes("<PrintConfigurationData><HeadLine1>Clinic</HeadLine1></PrintConfigurationData>")));
+                typeof(PrintManufacturerDataAccess).Assembly.EntryPoint.Invoke(null, new object[] { new[] { "/quiet", "/nologging" } });
 
-                    Assert.Equal("Put 1 PrintConfiguration/Noah4GUI/Default <PrintConfigurationData><HeadLine1>Clinic</HeadLine1></PrintConfigurationData>;"
-                        + "DeleteConfigurationDatabyScope NoahInternalComponent/Noah4GUI;", side.Report());
-                }
-                finally
-                {
-                    side.Stop();
-                }
-            }
-            finally
-            {
-                AppDomain.Unload(service);
+                Assert.Equal("Put 1 PrintConfiguration/Noah4GUI/Default <PrintConfigurationData><HeadLine1>Clinic</HeadLine1></PrintConfigurationData>;"
+                    + "DeleteConfigurationDatabyScope NoahInternalComponent/Noah4GUI;", service.Side.Report());
             }
         }
     }

@@ -1,15 +1,11 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using NOAHClientProxy;
 using NoahSystemCS_SharedLib;
 using Privevex.Noah.ClientIF;
+using SharedTests;
 using Xunit;
 
 namespace NOAHClientProxy.Tests
@@ -19,7 +15,7 @@ namespace NOAHClientProxy.Tests
     /// side, a second AppDomain answering the INoahClient calls: module launch, current patient,
     /// adding an action.
     /// </summary>
-    public class NoahClientProxyTests : IClassFixture<NoahClientProxyTests.Service>, IDisposable
+    public class NoahClientProxyTests : IClassFixture<ClientServiceDomain<NoahClientProxyTests.ServiceSide>>, IDisposable
     {
         [Serializable]
         public class LoggedOnUser : IUser
@@ -70,7 +66,7 @@ namespace NOAHClientProxy.Tests
             public List<ISession> Sessions(int InstanceID) { return new List<ISession> { Session }; }
         }
 
-        public class ServiceSide : MarshalByRefObject
+        public class ServiceSide : IpcClientService
         {
             static string Calls = "";
             static NCRCode ConnectCode;
@@ -123,21 +119,9 @@ namespace NOAHClientProxy.Tests
                 }
             }
 
-            IpcChannel _channel;
-
-            public void Start()
+            protected override Privevex.Noah.ClientIF.INoahClient Client()
             {
-                IDictionary props = new Hashtable();
-                props["portName"] = NoahClientConnect.ServerName;
-                _channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-                ChannelServices.RegisterChannel(_channel, false);
-                NOAHClientIF.Server = (Privevex.Noah.ClientIF.INoahClient)new Answers().GetTransparentProxy();
-                RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
-            }
-
-            public void Stop()
-            {
-                ChannelServices.UnregisterChannel(_channel);
+                return (Privevex.Noah.ClientIF.INoahClient)new Answers().GetTransparentProxy();
             }
 
             public void Answer(NCRCode connectCode, bool userLoggedOn, bool patientOpen)
@@ -155,28 +139,10 @@ namespace NOAHClientProxy.Tests
             }
         }
 
-        public class Service : IDisposable
-        {
-            readonly AppDomain _domain = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            public readonly ServiceSide Side;
-
-            public Service()
-            {
-                Side = (ServiceSide)_domain.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
-                Side.Start();
-            }
-
-            public void Dispose()
-            {
-                Side.Stop();
-                AppDomain.Unload(_domain);
-            }
-        }
-
         readonly ServiceSide _side;
         readonly NoahClientProxy _proxy = new NoahClientProxy();
 
-        public NoahClientProxyTests(Service service)
+        public NoahClientProxyTests(ClientServiceDomain<ServiceSide> service)
         {
             _side = service.Side;
             _side.Answer(NCRCode.NCR_OK, true, true);

@@ -7,18 +7,15 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using NoahMessagePlugin.DatabaseAccessLayer;
 using NoahMessagePlugin.Model;
 using NoahMessagePlugin.ViewModel;
 using NoahSystemCS_SharedLib;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.ClientIF;
+using SharedTests;
 using Xunit;
 
 namespace NoahMessagePlugin.Tests
@@ -28,7 +25,7 @@ namespace NoahMessagePlugin.Tests
         /// <summary>
         /// The client service's side, in a second AppDomain: answers the message commands over IPC.
         /// </summary>
-        public class ServiceSide : MarshalByRefObject
+        public class ServiceSide : IpcClientService
         {
             public static string Calls = "";
 
@@ -57,21 +54,9 @@ namespace NoahMessagePlugin.Tests
                 }
             }
 
-            IpcChannel _channel;
-
-            public void Start()
+            protected override INoahClient Client()
             {
-                IDictionary props = new Hashtable();
-                props["portName"] = NoahClientConnect.ServerName;
-                _channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-                ChannelServices.RegisterChannel(_channel, false);
-                NOAHClientIF.Server = (INoahClient)new Answers().GetTransparentProxy();
-                RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
-            }
-
-            public void Stop()
-            {
-                ChannelServices.UnregisterChannel(_channel);
+                return (INoahClient)new Answers().GetTransparentProxy();
             }
 
             public string Report()
@@ -83,32 +68,18 @@ namespace NoahMessagePlugin.Tests
         [Fact]
         public void MessagesAreReadAndDeletedThroughTheBusinessAPI()
         {
-            AppDomain service = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            try
+            using (var service = new ClientServiceDomain<ServiceSide>())
             {
-                ServiceSide side = (ServiceSide)service.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
-                side.Start();
-                try
-                {
-                    BusinessAPI api = new BusinessAPI();
-                    api.Initialize(null, NoahAppType.VisualizationTool);
-                    MessageGPDPManager manager = new MessageGPDPManager(api);
+                BusinessAPI api = new BusinessAPI();
+                api.Initialize(null, NoahAppType.VisualizationTool);
+                MessageGPDPManager manager = new MessageGPDPManager(api);
 
-                    List<Noah4Message> messages = manager.GetAllMessages();
-                    manager.DeleteMessage(2);
-                    api.Dispose();
+                List<Noah4Message> messages = manager.GetAllMessages();
+                manager.DeleteMessage(2);
+                api.Dispose();
 
-                    Assert.Equal(new[] { "1 DbBackupFailed 1 1", "2 DbSizeHigh 3 2" }, messages.Select(m => String.Join(" ", m.ID, m.MessageID, m.MessageGroup, m.Severity)));
-                    Assert.Equal("GetAllMessages  False;DeleteMessage 2 False;", side.Report());
-                }
-                finally
-                {
-                    side.Stop();
-                }
-            }
-            finally
-            {
-                AppDomain.Unload(service);
+                Assert.Equal(new[] { "1 DbBackupFailed 1 1", "2 DbSizeHigh 3 2" }, messages.Select(m => String.Join(" ", m.ID, m.MessageID, m.MessageGroup, m.Severity)));
+                Assert.Equal("GetAllMessages  False;DeleteMessage 2 False;", service.Side.Report());
             }
         }
 

@@ -1,18 +1,14 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using NoahNetworkTool;
 using Privevex.Noah.ClientIF;
 using Privevex.Noah.NoahSettings;
+using SharedTests;
 using Xunit;
 
 // Main takes a named mutex and the tests share the settings file path: one test at a time.
@@ -121,7 +117,7 @@ namespace NoahNetworkTool.Tests
         /// The client service's side: a second AppDomain serving INoahClient at its IPC address, answering
         /// as a client connected to its server, and recording the calls.
         /// </summary>
-        public class ServiceSide : MarshalByRefObject
+        public class ServiceSide : IpcClientService
         {
             public static string Calls = "";
 
@@ -140,46 +136,23 @@ namespace NoahNetworkTool.Tests
                 }
             }
 
-            IpcChannel channel;
-
-            public void Start()
+            protected override INoahClient Client()
             {
-                IDictionary props = new Hashtable();
-                props["portName"] = NoahClientConnect.ServerName;
-                channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-                ChannelServices.RegisterChannel(channel, false);
-                NOAHClientIF.Server = (INoahClient)new Answers().GetTransparentProxy();
-                RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
+                return (INoahClient)new Answers().GetTransparentProxy();
             }
 
-            public string Stop()
+            public string Report()
             {
-                ChannelServices.UnregisterChannel(channel);
                 return Calls;
             }
         }
 
         static string WithClientService(Action run)
         {
-            AppDomain service = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            try
+            using (var service = new ClientServiceDomain<ServiceSide>())
             {
-                ServiceSide side = (ServiceSide)service.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
-                string calls = null;
-                side.Start();
-                try
-                {
-                    run();
-                }
-                finally
-                {
-                    calls = side.Stop();
-                }
-                return calls;
-            }
-            finally
-            {
-                AppDomain.Unload(service);
+                run();
+                return service.Side.Report();
             }
         }
 

@@ -1,21 +1,17 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using CommonUtil;
 using CoreHelper;
 using Privevex.Noah.ActionConverters;
 using Privevex.Noah.ClientIF;
 using PRIVEVEX.Noah.CommonUtil;
 using Privevex.Noah.NoahSettings;
+using SharedTests;
 using Xunit;
 
 namespace Privevex.ActionConverters.Tests
@@ -86,9 +82,7 @@ namespace Privevex.ActionConverters.Tests
             Directory.CreateDirectory(dir);
             SettingsXML.MachineSettingsFile = Path.Combine(dir, "MachineSettings.xml");
             SettingsXML.UserSettingsFile = Path.Combine(dir, "UserSettings.xml");
-            AppDomain domain = AppDomain.CreateDomain("ClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            var client = (ClientSide)domain.CreateInstanceAndUnwrap(typeof(ClientSide).Assembly.FullName, typeof(ClientSide).FullName);
-            client.Start();
+            var service = new ClientServiceDomain<ClientSide>();
             try
             {
                 string converterPath = typeof(ConvertAction).Assembly.Location;
@@ -96,14 +90,13 @@ namespace Privevex.ActionConverters.Tests
                 Assembly.Load("NoahConfig").GetType("NoahConfig.NoahActionConverterInstaller")
                     .GetMethod("install", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { converterPath });
 
-                List<string> registered = client.Registered();
+                List<string> registered = service.Side.Registered();
                 Assert.Equal(48, registered.Count);
                 Assert.Contains("ALL " + converterPath + " 3 200 500 False", registered);
             }
             finally
             {
-                client.Stop();
-                AppDomain.Unload(domain);
+                service.Dispose();
                 Directory.Delete(dir, true);
             }
         }
@@ -113,23 +106,13 @@ namespace Privevex.ActionConverters.Tests
     /// The client service's side of the IPC connection, in its own domain: a client that records
     /// the action converters registered with it.
     /// </summary>
-    public class ClientSide : MarshalByRefObject
+    public class ClientSide : IpcClientService
     {
         private readonly Recorder recorder = new Recorder();
-        private IpcChannel channel;
 
-        public void Start()
+        protected override INoahClient Client()
         {
-            NOAHClientIF.Server = (INoahClient)recorder.GetTransparentProxy();
-            IDictionary properties = new Hashtable { { "portName", NoahClientConnect.ServerName } };
-            channel = new IpcChannel(properties, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-            ChannelServices.RegisterChannel(channel, false);
-            RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
-        }
-
-        public void Stop()
-        {
-            ChannelServices.UnregisterChannel(channel);
+            return (INoahClient)recorder.GetTransparentProxy();
         }
 
         public List<string> Registered()

@@ -1,16 +1,12 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using System.Threading;
 using NoahSystemCS_SharedLib;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.ClientIF;
+using SharedTests;
 using Xunit;
 
 namespace Privevex.Noah.BusinessAPI.Tests
@@ -32,7 +28,7 @@ namespace Privevex.Noah.BusinessAPI.Tests
             public List<ISession> Sessions(int InstanceID) { return new List<ISession>(); }
         }
 
-        public class ServiceSide : MarshalByRefObject
+        public class ServiceSide : IpcClientService
         {
             public static string Calls = "";
 
@@ -66,21 +62,9 @@ namespace Privevex.Noah.BusinessAPI.Tests
                 }
             }
 
-            IpcChannel _channel;
-
-            public void Start()
+            protected override INoahClient Client()
             {
-                IDictionary props = new Hashtable();
-                props["portName"] = NoahClientConnect.ServerName;
-                _channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-                ChannelServices.RegisterChannel(_channel, false);
-                NOAHClientIF.Server = (INoahClient)new Answers().GetTransparentProxy();
-                RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
-            }
-
-            public void Stop()
-            {
-                ChannelServices.UnregisterChannel(_channel);
+                return (INoahClient)new Answers().GetTransparentProxy();
             }
 
             public string Report()
@@ -92,41 +76,27 @@ namespace Privevex.Noah.BusinessAPI.Tests
         [Fact]
         public void InitializeSendsDataCommandsReadsThePatientAndPassesEventsOn()
         {
-            AppDomain service = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            try
+            using (var service = new ClientServiceDomain<ServiceSide>())
             {
-                ServiceSide side = (ServiceSide)service.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
-                side.Start();
-                try
-                {
-                    IBusinessAPIEventArg received = null;
-                    ManualResetEvent got = new ManualResetEvent(false);
-                    BusinessAPI api = new BusinessAPI();
-                    api.BusinessAPIEvent += a => { received = a; got.Set(); };
-                    api.Initialize(null, NoahAppType.USER5);
+                IBusinessAPIEventArg received = null;
+                ManualResetEvent got = new ManualResetEvent(false);
+                BusinessAPI api = new BusinessAPI();
+                api.BusinessAPIEvent += a => { received = a; got.Set(); };
+                api.Initialize(null, NoahAppType.USER5);
 
-                    Patient p = api.CurrentPatient;
-                    Assert.Equal(5, p.Id);
-                    Assert.Equal("Anna", p.FirstName);
-                    Assert.Equal("Maria", p.MiddleName);
-                    Assert.Equal(new DateTime(1950, 3, 4), p.BirthDate);
+                Patient p = api.CurrentPatient;
+                Assert.Equal(5, p.Id);
+                Assert.Equal("Anna", p.FirstName);
+                Assert.Equal("Maria", p.MiddleName);
+                Assert.Equal(new DateTime(1950, 3, 4), p.BirthDate);
 
-                    Assert.True(got.WaitOne(5000));
-                    Assert.Equal(BusinessAPI.NOAHEventType.MetaDataInserted, received.EventType);
-                    Assert.Equal(5, received.PatientId);
-                    Assert.Equal(11, received.ActionId);
+                Assert.True(got.WaitOne(5000));
+                Assert.Equal(BusinessAPI.NOAHEventType.MetaDataInserted, received.EventType);
+                Assert.Equal(5, received.PatientId);
+                Assert.Equal(11, received.ActionId);
 
-                    api.Dispose();
-                    Assert.Equal("Connect;ConnectNC;GetServerProperties;GetCurrentPatient;HandleNoahDataWrapper;Disconnect;", side.Report());
-                }
-                finally
-                {
-                    side.Stop();
-                }
-            }
-            finally
-            {
-                AppDomain.Unload(service);
+                api.Dispose();
+                Assert.Equal("Connect;ConnectNC;GetServerProperties;GetCurrentPatient;HandleNoahDataWrapper;Disconnect;", service.Side.Report());
             }
         }
     }

@@ -1,13 +1,9 @@
 using System;
-using System.Collections;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using System.Threading;
 using Privevex.Noah.ClientIF;
+using SharedTests;
 using Xunit;
 
 namespace Privevex.Noah.ClientIF.Tests
@@ -18,7 +14,7 @@ namespace Privevex.Noah.ClientIF.Tests
     /// </summary>
     public class ClientServiceTests
     {
-        public class ServiceSide : MarshalByRefObject
+        public class ServiceSide : IpcClientService
         {
             public static string Calls = "";
             public static IMSCallBack Callback;
@@ -45,21 +41,9 @@ namespace Privevex.Noah.ClientIF.Tests
                 }
             }
 
-            IpcChannel _channel;
-
-            public void Start()
+            protected override INoahClient Client()
             {
-                IDictionary props = new Hashtable();
-                props["portName"] = NoahClientConnect.ServerName;
-                _channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-                ChannelServices.RegisterChannel(_channel, false);
-                NOAHClientIF.Server = (INoahClient)new Answers().GetTransparentProxy();
-                RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
-            }
-
-            public void Stop()
-            {
-                ChannelServices.UnregisterChannel(_channel);
+                return (INoahClient)new Answers().GetTransparentProxy();
             }
 
             public string Report(bool askCallback)
@@ -77,38 +61,24 @@ namespace Privevex.Noah.ClientIF.Tests
         [Fact]
         public void ConnectHandsOnTheCallbackAndEventsCarryTheInstanceID()
         {
-            AppDomain service = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            try
+            using (var service = new ClientServiceDomain<ServiceSide>())
             {
-                ServiceSide side = (ServiceSide)service.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
-                side.Start();
-                try
-                {
-                    INCEventArgs received = null;
-                    ManualResetEvent got = new ManualResetEvent(false);
-                    int id;
-                    NoahClientConnect cc = new NoahClientConnect();
-                    cc.Connect(ea => { received = ea; got.Set(); }, NoahAppType.USER5, new Module(), out id);
+                INCEventArgs received = null;
+                ManualResetEvent got = new ManualResetEvent(false);
+                int id;
+                NoahClientConnect cc = new NoahClientConnect();
+                cc.Connect(ea => { received = ea; got.Set(); }, NoahAppType.USER5, new Module(), out id);
 
-                    Assert.Equal(7, id);
-                    Assert.Equal("4.2.0.1", NoahClientConnect.GetNoahProperties().ServerVersion.ToString());
-                    Assert.True(got.WaitOne(5000));
-                    Assert.Equal(NCEventType.PatientChanged, received.EventType);
-                    Assert.Equal(7, received.InstanceID);
+                Assert.Equal(7, id);
+                Assert.Equal("4.2.0.1", NoahClientConnect.GetNoahProperties().ServerVersion.ToString());
+                Assert.True(got.WaitOne(5000));
+                Assert.Equal(NCEventType.PatientChanged, received.EventType);
+                Assert.Equal(7, received.InstanceID);
 
-                    Assert.Equal("Connect;ConnectNC;GetServerProperties;callback", side.Report(true));
+                Assert.Equal("Connect;ConnectNC;GetServerProperties;callback", service.Side.Report(true));
 
-                    cc.Disconnect(id);
-                    Assert.Equal("Connect;ConnectNC;GetServerProperties;Disconnect;", side.Report(false));
-                }
-                finally
-                {
-                    side.Stop();
-                }
-            }
-            finally
-            {
-                AppDomain.Unload(service);
+                cc.Disconnect(id);
+                Assert.Equal("Connect;ConnectNC;GetServerProperties;Disconnect;", service.Side.Report(false));
             }
         }
     }

@@ -1,13 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using Privevex.Noah.ClientIF;
+using SharedTests;
 
 namespace Privevex.Noah.Modules.Tests
 {
@@ -65,7 +61,7 @@ namespace Privevex.Noah.Modules.Tests
     /// as the client core does: patient 5 is open with session 31 (action 300), user 3 is logged on,
     /// module 99 is not registered. Calls are recorded in order.
     /// </summary>
-    public class ClientServiceSide : MarshalByRefObject
+    public class ClientServiceSide : IpcClientService
     {
         public static string Calls = "";
         public static bool NoCurrentSession;
@@ -131,21 +127,9 @@ namespace Privevex.Noah.Modules.Tests
             }
         }
 
-        IpcChannel _channel;
-
-        public void Start()
+        protected override INoahClient Client()
         {
-            IDictionary props = new Hashtable();
-            props["portName"] = NoahClientConnect.ServerName;
-            _channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-            ChannelServices.RegisterChannel(_channel, false);
-            NOAHClientIF.Server = (INoahClient)new Answers().GetTransparentProxy();
-            RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
-        }
-
-        public void Stop()
-        {
-            ChannelServices.UnregisterChannel(_channel);
+            return (INoahClient)new Answers().GetTransparentProxy();
         }
 
         public void Reset(bool noCurrentSession, ClientIF.SwitchPatientRes switchResult)
@@ -166,28 +150,6 @@ namespace Privevex.Noah.Modules.Tests
         public void Fire(NCEventType type, int actionId, int sessionId, int patientId)
         {
             s_events(new NCEventArgs(type, actionId, sessionId, patientId));
-        }
-    }
-
-    /// <summary>
-    /// The client service's side for the tests of one class.
-    /// </summary>
-    public sealed class ClientService : IDisposable
-    {
-        private readonly AppDomain _domain;
-        public readonly ClientServiceSide Side;
-
-        public ClientService()
-        {
-            _domain = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
-            Side = (ClientServiceSide)_domain.CreateInstanceAndUnwrap(typeof(ClientServiceSide).Assembly.FullName, typeof(ClientServiceSide).FullName);
-            Side.Start();
-        }
-
-        public void Dispose()
-        {
-            Side.Stop();
-            AppDomain.Unload(_domain);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using Privevex.Noah.ClientIF;
+using SharedTests;
 using Xunit;
 using NCSwitchPatientRes = Privevex.Noah.ClientIF.SwitchPatientRes;
 
@@ -12,11 +13,11 @@ namespace Privevex.Noah.Modules.Tests
     /// A fitting module as it uses the Module API: Connect to the NOAH client service (its side played
     /// by ClientServiceSide over IPC), read what NOAH has open, store actions, get NOAH's events.
     /// </summary>
-    public class ModuleAPITests : IClassFixture<ClientService>
+    public class ModuleAPITests : IClassFixture<ClientServiceDomain<ClientServiceSide>>
     {
         private readonly ClientServiceSide _side;
 
-        public ModuleAPITests(ClientService service)
+        public ModuleAPITests(ClientServiceDomain<ClientServiceSide> service)
         {
             _side = service.Side;
         }

@@ -1,18 +1,14 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization.Formatters;
 using NoahSystemCS_SharedLib;
 using Privevex.Noah.ClientIF;
 using Privevex.Noah.RemoteHost.OwinSelfHost;
+using SharedTests;
 
 namespace RemoteHost.Tests
 {
@@ -25,7 +21,7 @@ namespace RemoteHost.Tests
     public class RemoteHostFixture : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "RemoteHost.Tests." + Guid.NewGuid().ToString("N"));
-        private readonly IpcChannel channel;
+        private readonly ClientServiceSide clientService = new ClientServiceSide();
         private readonly AppDomain hostDomain;
         private readonly HostSide host;
         public readonly HttpClient Auth;
@@ -43,6 +39,14 @@ namespace RemoteHost.Tests
             public void Stop()
             {
                 OwinSelfHostApp.Stop();
+            }
+        }
+
+        private class ClientServiceSide : IpcClientService
+        {
+            protected override INoahClient Client()
+            {
+                return (INoahClient)new ClientService().GetTransparentProxy();
             }
         }
 
@@ -87,12 +91,7 @@ namespace RemoteHost.Tests
         public RemoteHostFixture()
         {
             Directory.CreateDirectory(dir);
-            IDictionary props = new Hashtable();
-            props["portName"] = NoahClientConnect.ServerName;
-            channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-            ChannelServices.RegisterChannel(channel, false);
-            NOAHClientIF.Server = (INoahClient)new ClientService().GetTransparentProxy();
-            RemotingConfiguration.RegisterWellKnownServiceType(typeof(NOAHClientIF), NoahClientConnect.URI, WellKnownObjectMode.Singleton);
+            clientService.Start();
 
             string auth = "http://127.0.0.1:" + FreePort() + "/", api = "http://127.0.0.1:" + FreePort() + "/";
             string config = Path.Combine(dir, "RemoteHost.config");
@@ -112,7 +111,7 @@ namespace RemoteHost.Tests
             Api.Dispose();
             host.Stop();
             AppDomain.Unload(hostDomain);
-            ChannelServices.UnregisterChannel(channel);
+            clientService.Stop();
             Directory.Delete(dir, true);
         }
 
