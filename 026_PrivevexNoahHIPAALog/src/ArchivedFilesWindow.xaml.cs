@@ -131,7 +131,7 @@ namespace Privevex.Noah.HIPAALog
         /// <param name="MsgImage">The Header Imabge to display</param>
         private void ShowMsg(string ResID, MessageBoxButton MsgBut = MessageBoxButton.OK, MessageBoxImage MsgImage = MessageBoxImage.Asterisk)
         {
-            HIPAALogPlugIn._myAfx.ShowMessageBox(GetText(ResID), Application.Current.FindResource("WndCaption") as string, MsgBut, MsgImage);
+            HIPAALogPlugIn._myAfx.ShowMessageBox(GetText(ResID), Properties.Resources.WndCaption, MsgBut, MsgImage);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace Privevex.Noah.HIPAALog
         {
             // VarMsg fills the {n} placeholders in the message text. If the text has more
             // placeholders than arguments, String.Format throws a FormatException.
-            HIPAALogPlugIn._myAfx.ShowMessageBox(String.Format(GetText(ResID), VarMsg), (Application.Current.FindResource("WndCaption")) as string, MessageBoxButton.OK, MessageBoxImage.Error);
+            HIPAALogPlugIn._myAfx.ShowMessageBox(String.Format(GetText(ResID), VarMsg), Properties.Resources.WndCaption, MessageBoxButton.OK, MessageBoxImage.Error);
         }
     }
 

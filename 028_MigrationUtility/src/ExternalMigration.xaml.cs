@@ -17,7 +17,7 @@ namespace MigrationUtility
     /// <summary>
     /// Interaction logic for ExternalMigration.xaml
     /// </summary>
-    public partial class ExternalMigration : PageFunction<string>
+    public partial class ExternalMigration : WizardPage
     {
         /// <summary>
         /// Overall percentage and table name from the last head-level progress event. Only totalpct

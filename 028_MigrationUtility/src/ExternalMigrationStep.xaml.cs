@@ -10,7 +10,7 @@ namespace MigrationUtility
     /// <summary>
     /// Interaction logic for ExternalMigrationStep.xaml
     /// </summary>
-    public partial class ExternalMigrationStep : PageFunction<string>
+    public partial class ExternalMigrationStep : WizardPage
     {
 
         public ExternalMigrationStep()

@@ -37,15 +37,15 @@ namespace MigrationUtility
         /// <summary>
         /// One page of each kind, made when first shown; the window follows the key it returns.
         /// </summary>
-        private readonly Dictionary<Type, PageFunction<string>> pages = new Dictionary<Type, PageFunction<string>>();
+        private readonly Dictionary<Type, WizardPage> pages = new Dictionary<Type, WizardPage>();
 
-        private void Show<T>() where T : PageFunction<string>, new()
+        private void Show<T>() where T : WizardPage, new()
         {
-            PageFunction<string> page;
+            WizardPage page;
             if (!pages.TryGetValue(typeof(T), out page))
             {
                 pages[typeof(T)] = page = new T();
-                page.Return += Page_Return;
+                page.Returned += Page_Return;
             }
             Navigate(page);
         }
@@ -78,6 +78,20 @@ namespace MigrationUtility
                 // Cancelling the close keeps the window open until the busy flag is cleared.
                 e.Cancel = true;
             }
+        }
+    }
+
+    /// <summary>
+    /// A wizard page. WPF hands a page function's Return only to a calling page in the journal,
+    /// so the pages' keys go to the window through this plain event instead.
+    /// </summary>
+    public class WizardPage : PageFunction<string>
+    {
+        public event ReturnEventHandler<string> Returned;
+
+        protected override void OnReturn(ReturnEventArgs<string> e)
+        {
+            Returned?.Invoke(this, e);
         }
     }
 }

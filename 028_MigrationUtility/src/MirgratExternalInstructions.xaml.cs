@@ -9,7 +9,7 @@ namespace MigrationUtility
     /// <summary>
     /// Interaction logic for MirgratExternalInstructions.xaml
     /// </summary>
-    public partial class MirgratExternalInstructions : PageFunction<string>
+    public partial class MirgratExternalInstructions : WizardPage
     {
 
         public MirgratExternalInstructions()

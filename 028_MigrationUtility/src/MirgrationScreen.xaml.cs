@@ -21,7 +21,7 @@ namespace MigrationUtility
     /// <summary>
     /// Interaction logic for MirgrationScreen.xaml
     /// </summary>
-    public partial class MirgrationScreen : PageFunction<string>
+    public partial class MirgrationScreen : WizardPage
     {
         private bool bRestartServices = false;
 

@@ -10,7 +10,7 @@ namespace MigrationUtility
     /// <summary>
     /// Interaction logic for StartControl.xaml
     /// </summary>
-    public partial class StartControl : PageFunction<string>
+    public partial class StartControl : WizardPage
     {
 
         public StartControl()

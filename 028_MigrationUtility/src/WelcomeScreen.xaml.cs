@@ -9,7 +9,7 @@ namespace MigrationUtility
     /// <summary>
     /// Interaction logic for WelcomeScreen.xaml
     /// </summary>
-    public partial class WelcomeScreen : PageFunction<string>
+    public partial class WelcomeScreen : WizardPage
     {
         private bool isNoah3Present = false;
 
@@ -24,7 +24,7 @@ namespace MigrationUtility
 
         private void nextButton_Click(object sender, RoutedEventArgs e)
         {
-            // This is the first page, set as the window's Source. Its Back button is disabled in
+            // This is the first page the window shows. Its Back button is disabled in
             // XAML, so Next and Cancel are the only exits.
             OnReturn(new ReturnEventArgs<string>("GoStartControl"));
         }

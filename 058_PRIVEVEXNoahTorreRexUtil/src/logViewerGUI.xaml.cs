@@ -86,17 +86,15 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         }
 
         /// <summary>
-        /// One tab a file; the document's Tag is the file name the search names. The file is read
-        /// while the logger may still write to it.
+        /// One tab a file; the document's Tag is the file name the search names, the tab's Tag the
+        /// file's reader for the live preview. The file is read while the logger may still write to it.
         /// </summary>
         private void AddTab(FileInfo file)
         {
             tabWindow tab = new tabWindow();
-            using (StreamReader reader = new StreamReader(new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            {
-                tab.tabRichTextBox.Document = new FlowDocument(new Paragraph(new Run(reader.ReadToEnd()))) { Tag = file.Name };
-            }
-            MainTabControl.Items.Add(new TabItem { Header = file.Name, Content = tab });
+            LogTail tail = new LogTail(file.FullName);
+            tab.tabRichTextBox.Document = new FlowDocument(new Paragraph(new Run(tail.ReadNew()))) { Tag = file.Name };
+            MainTabControl.Items.Add(new TabItem { Header = file.Name, Content = tab, Tag = tail });
         }
 
         
@@ -135,7 +133,34 @@ namespace PRIVEVEX.Noah.TorreRexUtil
         /// <param name="e"></param>
         private void liveLogs_Click(object sender, RoutedEventArgs e)
         {
-            
+            if (liveTimer == null)
+            {
+                liveTimer = new DispatcherTimer { Interval = System.TimeSpan.FromSeconds(1) };
+                liveTimer.Tick += (s, a) => ShowNewLines();
+            }
+            liveTimer.IsEnabled = !liveTimer.IsEnabled;
+            label2.Content = liveTimer.IsEnabled ? "Live" : "";
+        }
+
+        private DispatcherTimer liveTimer;
+
+        /// <summary>
+        /// While the live preview is on, the open tab's log gets the lines written since its last read.
+        /// </summary>
+        private void ShowNewLines()
+        {
+            TabItem item = MainTabControl.SelectedItem as TabItem;
+            if (item == null)
+            {
+                return;
+            }
+            string text = ((LogTail)item.Tag).ReadNew();
+            if (text.Length > 0)
+            {
+                RichTextBox box = ((tabWindow)item.Content).tabRichTextBox;
+                box.AppendText(text);
+                box.ScrollToEnd();
+            }
         }
         
     }

@@ -248,6 +248,7 @@ namespace PatientManagerGUI
     {
         private int _patientID = 0;
         readonly WinHelper _winHelper;
+        readonly PatientManagerServer.PatientManager _patientManager;
         public BSCallBackImp()
         {
         }
@@ -255,6 +256,7 @@ namespace PatientManagerGUI
         public BSCallBackImp(PatientManagerServer.PatientManager patientManager)
         {
             _winHelper = new WinHelper();
+            _patientManager = patientManager;
         }
 
         /// <summary>
@@ -446,10 +448,18 @@ namespace PatientManagerGUI
             return PatientIDs.Length == 1;
         }
         
+        /// <summary>
+        /// The patients whose number is the patient ID in the info: the last of {Service, Room, PID}
+        /// (the client's SetPatientByInfo), else the info as text (a module's PID).
+        /// </summary>
         public bool GetPatientIDsByInfo(object PatientInfo, out int[] PatientID)
         {
-            PatientID = null;
-            return false;
+            int[] info = PatientInfo as int[];
+            string pid = info != null ? info[info.Length - 1].ToString() : Convert.ToString(PatientInfo);
+            List<BusinessSystemExternalControlsLibrary.Patient> patients;
+            _patientManager.GetPatients(out patients, null);
+            PatientID = (patients ?? new List<BusinessSystemExternalControlsLibrary.Patient>()).Where(p => p.PatientNo == pid).Select(p => p.ID).ToArray();
+            return PatientID.Length > 0;
         }
 
         public bool Login(out int UserID)

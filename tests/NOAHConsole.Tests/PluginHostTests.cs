@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Threading;
+using log4net.Appender;
+using log4net.Config;
 using NOAHConsoleLib;
 using NOAHConsoleLib.Common;
 using Privevex.Noah.ClientIF;
@@ -156,6 +158,19 @@ namespace NOAHConsole.Tests
                 "WebIntegration|None||-1|-",
             }, actions);
             Assert.Null(host.Find(NoahConsoleAction.LogViewer));
+        }
+
+        [Fact]
+        public void TheConsoleShipsAllSevenPluginsAndFindsThem()
+        {
+            // Mono has no WPF, so a plug-in FindPlugins picks but cannot inspect here is logged by its path.
+            MemoryAppender log = new MemoryAppender();
+            BasicConfigurator.Configure(log);
+            string consoleDir = Path.GetDirectoryName(typeof(PluginHost).Assembly.Location);
+            List<string> found = NoahConsole.FindPlugins(consoleDir, "IPlugin").Select(p => p.AssemblyPath)
+                .Concat(log.GetEvents().Select(e => e.RenderedMessage).Where(m => m.Contains("Unable to load plugin")).Select(m => m.Split('"')[1])).ToList();
+            Assert.Equal(new[] { "DuplicatePatientSearchPlugin", "HIPAALogPlugin", "NoahMessagePlugin", "NoahMobilePlugin", "NoahServerAdministration", "TorreRexUtil", "UserAdministration" },
+                found.Where(f => Path.GetDirectoryName(f) == consoleDir).Select(Path.GetFileNameWithoutExtension).OrderBy(n => n));
         }
 
         [Fact]

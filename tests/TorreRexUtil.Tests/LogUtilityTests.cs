@@ -61,5 +61,25 @@ namespace TorreRexUtil.Tests
                 Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
             }
         }
+
+        [Fact]
+        public void TheLivePreviewReadsWhatTheLoggerWroteSinceTheLastRead()
+        {
+            string file = Path.Combine(_dir, "NoahClient.log");
+            using (StreamWriter logger = new StreamWriter(new FileStream(file, FileMode.Create, FileAccess.Write, FileShare.Read)) { AutoFlush = true })
+            {
+                logger.Write("line 1\n");
+                LogTail tail = new LogTail(file);
+                Assert.Equal("line 1\n", tail.ReadNew());
+                Assert.Equal("", tail.ReadNew());
+                logger.Write("line 2\nline 3\n");
+                Assert.Equal("line 2\nline 3\n", tail.ReadNew());
+
+                // Rolled over: the logger starts the file again.
+                logger.BaseStream.SetLength(0);
+                logger.Write("new\n");
+                Assert.Equal("new\n", tail.ReadNew());
+            }
+        }
     }
 }

@@ -47,5 +47,6 @@ namespace Privevex.Noah.HIPAALog.Properties
         public static string ViewArchived => ResourceManager.GetString("ViewArchived", Culture);
         public static string awaitMsg => ResourceManager.GetString("awaitMsg", Culture);
         public static string awaitMsgText => ResourceManager.GetString("awaitMsgText", Culture);
+        public static string WndCaption => ResourceManager.GetString("WndCaption", Culture);
     }
 }

@@ -175,6 +175,12 @@ namespace PatientManagerGUI.ViewModel
                     StyleProperties = StyleProperties,
                     
                 };
+                _StatusBarControlViewModel.ListViewCommand = new DelegateCommand<object>(OnListViewCommand);
+                _StatusBarControlViewModel.MixedViewCommand = new DelegateCommand<object>(OnMixedViewCommand);
+                _StatusBarControlViewModel.DetailViewCommand = new DelegateCommand<object>(OnDetailViewCommand);
+                _StatusBarControlViewModel.MessagePluginOpenCommand = new DelegateCommand<object>(OnMessagePluginOpenCommand);
+                _StatusBarControlViewModel.AboutNoahPopupCommand = new DelegateCommand<object>(OnMenuAboutNoah);
+                _StatusBarControlViewModel.HelpCommand = new DelegateCommand<object>(OnNoahHelp);
 
                 // GetTooltip
                 if (isNoahES)
@@ -445,8 +451,99 @@ namespace PatientManagerGUI.ViewModel
             }
         }
 
+        /// <summary>
+        /// Another application changed the current patient: the list follows it.
+        /// </summary>
         private void OnPatientChanged(IBusinessAPIEventArg arg)
         {
+            try
+            {
+                this.Dispatcher.InvokeIfRequired(() =>
+                {
+                    if (_businessServer.CurrentPatient != null)
+                    {
+                        BusinessSystemExternalControlsLibrary.Patient newPatient = new BusinessSystemExternalControlsLibrary.Patient();
+                        _patientManager.GetPatient(_businessServer.CurrentPatient.Id, ref newPatient);
+                        _PatientListControlViewModel.ActivePatient = newPatient;
+                    }
+                    else
+                    {
+                        _PatientListControlViewModel.SetNoActivePatient();
+                        _PatientListControlViewModel.SetHighlightedPatient(null);
+                    }
+                }, DispatcherPriority.Normal);
+            }
+            catch (Exception e)
+            {
+                log.Error("PatientManagerGUI.ViewModel.MainWindowViewModel.OnPatientChanged() " + e);
+            }
+        }
+
+        private void OnListViewCommand(object obj)
+        {
+            View.PatientListColumnWidth = new GridLength(1, GridUnitType.Star);
+            View.ContentAreaColumnWidth = new GridLength(0, GridUnitType.Star);
+            View.IsCheckedListView = true;
+            View.IsCheckedCompactListView = false;
+            View.IsCheckedNormalListView = true;
+        }
+
+        private void OnMixedViewCommand(object obj)
+        {
+            View.PatientListColumnWidth = new GridLength(1, GridUnitType.Star);
+            View.ContentAreaColumnWidth = new GridLength(3.5, GridUnitType.Star);
+            View.IsCheckedMixedView = true;
+            View.IsCheckedCompactListView = false;
+            View.IsCheckedNormalListView = true;
+        }
+
+        private void OnDetailViewCommand(object obj)
+        {
+            View.PatientListColumnWidth = new GridLength(0.1, GridUnitType.Star);
+            View.ContentAreaColumnWidth = new GridLength(3.5, GridUnitType.Star);
+            View.IsCheckedDetailView = true;
+            View.IsCheckedCompactListView = true;
+            View.IsCheckedNormalListView = false;
+        }
+
+        /// <summary>
+        /// Opens the console's page for the message's group; with no message, its message board.
+        /// </summary>
+        private void OnMessagePluginOpenCommand(object obj)
+        {
+            var message = obj as Noah4MessageModel;
+            BusinessAPI.NoahConsoleAction noahConsoleAction;
+            switch (message == null ? -1 : message.MessageGroup)
+            {
+                case -1:
+                    noahConsoleAction = BusinessAPI.NoahConsoleAction.MessageBoard;
+                    break;
+                case 1:
+                case 3:
+                    noahConsoleAction = BusinessAPI.NoahConsoleAction.WebIntegration;
+                    break;
+                case 2:
+                    noahConsoleAction = BusinessAPI.NoahConsoleAction.NoahMobileSync;
+                    break;
+                default:
+                    noahConsoleAction = BusinessAPI.NoahConsoleAction.GeneralSystemAndPlugin;
+                    break;
+            }
+            _businessServer.NoahConsoleActionRequest(noahConsoleAction, BusinessAPI.NoahConsoleActionIcon.Information, "", -1);
+        }
+
+        private void OnMenuAboutNoah(object obj)
+        {
+            new BusinessSystemControlsLibrary.AboutNoahWindow
+            {
+                Owner = Application.Current.MainWindow,
+                DataContext = new BusinessSystemControlsLibrary.ViewModel.AboutNoahWindowViewModel(_businessServer.LicenseInfo)
+            }.ShowDialog();
+        }
+
+        private void OnNoahHelp(object obj)
+        {
+            PRIVEVEX.Noah.CommonUtil.Text.LoadHelpText(PRIVEVEX.Noah.CommonUtil.HelpTextID.IDH_Welcome);
         }
         
         /// <summary>
