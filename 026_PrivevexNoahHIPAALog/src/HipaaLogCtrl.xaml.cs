@@ -461,9 +461,12 @@ namespace Privevex.Noah.HIPAALog
         {
         }
 
+        /// <summary>
+        /// The console lists the plug-ins in the order of NoahConsole.PluginOrder.
+        /// </summary>
         public int Group
         {
-            get { return 0; }
+            get { return (int)NOAHConsoleLib.NoahConsole.PluginOrder.HIPAALogPlugin; }
         }
 
         public List<SubItem> SubItems

@@ -34,6 +34,7 @@ namespace MigrationUtility
         /// </summary>
         static void MyUnhandledExceptionHandler(object sender, UnhandledExceptionEventArgs args)
         {
+            log4net.l.log.Fatal("MigrationUtility: unhandled exception", args.ExceptionObject as Exception);
         }
 
         /// <summary>
@@ -43,7 +44,7 @@ namespace MigrationUtility
         public static void Main()
         {
             AppDomain currentDomain = AppDomain.CurrentDomain;
-            // The handler is registered before the application runs. Because its body is empty, an
+            // The handler is registered before the application runs. It logs the exception; an
             // unhandled exception still terminates the process.
             currentDomain.UnhandledException += new UnhandledExceptionEventHandler(MyUnhandledExceptionHandler);
 

@@ -48,14 +48,10 @@ namespace NoahMobilePlugin
 
         Window _CallingWindow;
 
-        /// <summary>
-        /// Always returns null and ignores assigned values; _CallingWindow is never read through
-        /// this property.
-        /// </summary>
         public Window CallingWindow
         {
-            get { return null; }
-            set { }
+            get { return _CallingWindow; }
+            set { _CallingWindow = value; }
         }
         #endregion
 
@@ -190,9 +186,14 @@ namespace NoahMobilePlugin
             }
         }
 
+        /// <summary>
+        /// HandleNoahDataWrapper may replace the command with its answer, which is returned.
+        /// </summary>
         private object DatabaseCommandHandler(object cmd)
         {
-            return null;
+            object obj = cmd;
+            InitBusinessApi().HandleNoahDataWrapper(ref obj);
+            return obj;
         }
 
         #endregion
@@ -206,15 +207,19 @@ namespace NoahMobilePlugin
 
         #region Methods and Logic
 
+        /// <summary>
+        /// The plug-in's texts are the shared ones ("PatientDataRes:tbNoahMobile...").
+        /// </summary>
         private string GetText(string ResID)
         {
-            return null;
+            return DefaultConfigurationData.GetResourceByName(ResID);
         }
         /// <summary>
         /// Defaults to an OK button with an information icon when only the resource id is given.
         /// </summary>
         private void ShowMsg(string ResID, MessageBoxButton MsgBut = MessageBoxButton.OK, MessageBoxImage MsgImage = MessageBoxImage.Asterisk)
         {
+            CustomMessageBox.Show(GetText(ResID), Caption, MsgBut, MsgImage);
         }
       #endregion
 
@@ -238,7 +243,7 @@ namespace NoahMobilePlugin
 
         public int LanguageId
         {
-            get { return 0; }
+            get { return InitBusinessApi().LanguageID; }
         }
 
         /// <summary>
