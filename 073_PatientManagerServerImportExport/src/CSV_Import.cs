@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Privevex.Noah.BusinessAPI;
 using NoahDataInterfaces;
@@ -55,34 +56,19 @@ namespace PatientManagerServer.ImportExport
                     return patientList;
                 }
                 patientList = new List<Noah4PatientDirectory>();
-                //Get no of patient data will be returns on basistept on patient Noah4Patient no of fields.
-                patientList.Capacity = valueList.Count/(_Noah4PatientFieldInfos.Length - 3);
-                int columnCountperpatient = 0;
-                Noah4PatientDirectory noah4Patient = null;
-                noah4Patient = new Noah4PatientDirectory { offset = 0, forcedid = 0, ImportOption = NativeImportOptions.New };
-                foreach (var item in valueList)
+                //One patient a line; a line whose field count differs from the header's would put its values under other columns, so it is reported and skipped.
+                foreach (var line in valueList.GroupBy(v => v.Item2))
                 {
-                    if (columnCountperpatient < this._ColumnsList.Count)
+                    if (line.Count() != this._ColumnsList.Count)
                     {
+                        log4net.l.log.ErrorFormat("CSV import: line {0} of {1} has {2} fields, the header {3}; skipped", line.Key + 1, _FileName, line.Count(), this._ColumnsList.Count);
+                        continue;
+                    }
+                    Noah4PatientDirectory noah4Patient = new Noah4PatientDirectory { offset = 0, forcedid = 0, ImportOption = NativeImportOptions.New };
+                    foreach (var item in line)
                         SetFieldInNoah4Patient(ref noah4Patient,item);
-                        columnCountperpatient++;
-                    }
-                    else
-                    {
-                        //Ensures that UserId always exists in record, if is not set the User manually.
-                        if (noah4Patient.UserID == 0)
-                            noah4Patient.UserID = 4;
-                        
-                        patientList.Add(noah4Patient);                        
-                        noah4Patient = new Noah4PatientDirectory { offset = 0, forcedid = 0, ImportOption = NativeImportOptions.New };
-                        SetFieldInNoah4Patient(ref noah4Patient,item);                        
-                        columnCountperpatient = 1;//reset for new patient fields.
-                    }
-                }
 
-                //Case ,If last record doesn't filled in completly
-                if (columnCountperpatient > 0)
-                {
+                    //Ensures that UserId always exists in record, if is not set the User manually.
                     if (noah4Patient.UserID == 0)
                         noah4Patient.UserID = 4;
 

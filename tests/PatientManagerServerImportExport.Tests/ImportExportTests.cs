@@ -145,6 +145,17 @@ namespace PatientManagerServerImportExport.Tests
         }
 
         [Fact]
+        public void ACsvLineWithAnotherFieldCountThanTheHeaderIsSkipped()
+        {
+            string file = Path.Combine(folder, "p.csv");
+            File.WriteAllLines(file, new[] { "FirstName,LastName,UserID", "Anna,Larsen,3", "Bad,Row", "Per,Berg,3" });
+            using (CSV_Import import = new CSV_Import(file, target.Api, false))
+            {
+                Assert.Equal(new[] { "Anna Larsen 3", "Per Berg 3" }, import.readCSV().Select(p => p.FirstName + " " + p.LastName + " " + p.UserID));
+            }
+        }
+
+        [Fact]
         public void ACsvPatientWithAFieldTooLongForTheDatabaseIsRefused()
         {
             using (CSV_Import import = new CSV_Import(Path.Combine(folder, "none.csv"), target.Api, false))

@@ -117,6 +117,7 @@ namespace Privevex.ActionConverters.Tests
             byte[] back = converter.ConvertData(1, 502, 500, Encoding.UTF8.GetBytes(doc.ToString()));
             XDocument doc500 = XDocument.Load(new MemoryStream(back));
             Assert.Equal(ns500, doc500.Root.Name.NamespaceName);
+            Assert.Equal(new[] { "500", "500" }, new[] { (string)doc500.Root.Attribute("FileFormat"), (string)doc500.Root.Attribute("DataFormat") });
             Assert.Equal("40", doc500.Root.Element((XNamespace)ns500 + "PTASpeechPoint").Element((XNamespace)ns500 + "Level").Value);
             Assert.DoesNotContain(doc500.Descendants(), e => e.Name.LocalName == "AdaptiveParameter");
         }

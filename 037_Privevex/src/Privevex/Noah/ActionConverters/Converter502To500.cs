@@ -174,6 +174,14 @@ namespace Privevex.Noah.ActionConverters
                 {
                     attribute.SetValue("5.00.03.01");
                 }
+                else if (attribute.Name.LocalName.Equals("FileFormat"))
+                {
+                    attribute.SetValue("500");
+                }
+                else if (attribute.Name.LocalName.Equals("DataFormat"))
+                {
+                    attribute.SetValue("500");
+                }
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
