@@ -18,8 +18,7 @@ namespace BusinessSystemPrintLibrary
     {
         #region Constructors
         /// <summary>
-        /// InitializeComponent is never called, so no named control of PatientPrint.xaml is
-        /// created.
+        /// The named controls of PatientPrint.xaml are made by Print.
         /// </summary>
         public PatientPrint()
         {

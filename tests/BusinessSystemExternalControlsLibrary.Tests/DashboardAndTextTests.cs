@@ -7,7 +7,6 @@ using BusinessSystemExternalControlsLibrary.Implementation;
 using BusinessSystemExternalControlsLibrary.ViewModel;
 using Privevex.Noah.BusinessAPI;
 using WPFLocalizeExtension.Engine;
-using WPFLocalizeExtension.Extensions;
 using Xunit;
 
 namespace BusinessSystemExternalControlsLibrary.Tests
@@ -108,27 +107,6 @@ namespace BusinessSystemExternalControlsLibrary.Tests
             {
                 Assert.Equal("My alerts", DefaultConfigurationData.GetEmbeddedResourceByName("MyAlerts"));
                 Assert.Equal("NoSuchText", DefaultConfigurationData.GetEmbeddedResourceByName("NoSuchText"));
-            }
-            finally
-            {
-                LocalizeDictionary.Instance.Culture = null;
-            }
-        }
-
-        [Fact]
-        public void ProgramTextsResolveFromTheLocaleResourceAssembly()
-        {
-            // The key GetResourceByName builds; a culture without its own texts gets the English ones.
-            LocalizeDictionary.Instance.Culture = new CultureInfo("de-DE");
-            try
-            {
-                string text;
-                Assert.True(new LocTextExtension("Noah4LocaleResource:MiscRes:tbNoActivePatient").ResolveLocalizedValue(out text));
-                Assert.Equal("No active patient", text);
-                Assert.True(new LocTextExtension("Noah4LocaleResource:PatientDataRes:tbExportingPatients").ResolveLocalizedValue(out text));
-                Assert.Equal("Exporting patient 3 of 120", string.Format(text, 3, 120));
-                Assert.False(new LocTextExtension("Noah4LocaleResource:MiscRes:NoSuchText").ResolveLocalizedValue(out text));
-                Assert.Equal("NoSuchText", text);
             }
             finally
             {

@@ -195,6 +195,30 @@ namespace CommonUtil.Tests
         }
 
         [Fact]
+        public void AnActionIsValidatedAgainstTheSchemaOfItsDataTypeAndFormat()
+        {
+            string xsd = Path.Combine(Path.GetDirectoryName(typeof(NoahValidateXMLFormat).Assembly.Location), "77_500.xsd");
+            File.WriteAllText(xsd, "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"urn:t\" elementFormDefault=\"qualified\"><xs:element name=\"Level\" type=\"xs:int\"/></xs:schema>");
+            try
+            {
+                string code = null;
+                Assert.True(NoahValidateXMLFormat.ValidateActionBlob(Encoding.UTF8.GetBytes("<Level xmlns=\"urn:t\">40</Level>"), 77, 500, ref code));
+                Assert.Equal("OK", code);
+                Assert.False(NoahValidateXMLFormat.ValidateActionBlob(Encoding.UTF8.GetBytes("<Level xmlns=\"urn:t\">loud</Level>"), 77, 500, ref code));
+                Assert.StartsWith("E_", code);
+                Assert.False(NoahValidateXMLFormat.ValidateActionBlob(Encoding.UTF8.GetBytes("<Level>40</Level>"), 77, 500, ref code));
+                Assert.Equal("CS", code);
+                // No schema for the format: not validated.
+                Assert.True(NoahValidateXMLFormat.ValidateActionBlob(new byte[] { 1, 2 }, 77, 100, ref code));
+                Assert.Equal("NV", code);
+            }
+            finally
+            {
+                File.Delete(xsd);
+            }
+        }
+
+        [Fact]
         public void LegacyValidationUncheckedDTIsSavedForTheNextLoad()
         {
             PropertyInfo settings = typeof(NoahSettings).GetProperty("Settings", BindingFlags.NonPublic | BindingFlags.Static);

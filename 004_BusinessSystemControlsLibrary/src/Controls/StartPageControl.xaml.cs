@@ -47,8 +47,12 @@ namespace BusinessSystemControlsLibrary.Controls
             Loaded += LocalizationInfo_Loaded;
         }
 
+        /// <summary>
+        /// When shown, the page takes the language of the current culture (chosen after the control was made).
+        /// </summary>
         private void LocalizationInfo_Loaded(object sender, RoutedEventArgs e)
         {
+            Language = XmlLanguage.GetLanguage(CurrentCulture.IetfLanguageTag);
         }
 
         public static CultureInfo CurrentCulture

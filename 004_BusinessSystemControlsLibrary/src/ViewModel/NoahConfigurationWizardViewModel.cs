@@ -96,15 +96,11 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
         }
 
-        /// <summary>
-        /// The getter always returns false, so a binding never sees the value the setter stores;
-        /// only the change notification fires.
-        /// </summary>
         public bool UseInternetUpdateServer
         {
             get
             {
-                return false; // global UseInternetUpdate is used
+                return _useInternetUpdateServer;
             }
             set
             {
@@ -176,8 +172,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
                 {
                     _isLocalOrRemoteNoahServer = value;
 
-                    // Setting this also sets UseInternetUpdateServer, whose getter still returns
-                    // false.
+                    // Setting this also sets UseInternetUpdateServer.
                     IsNoahServerTypeSelected = true;
 
                     UseInternetUpdateServer = true;

@@ -25,8 +25,8 @@ namespace CommonUtil
         /// <returns></returns>
         public static bool IsNotValidatedDataType(short dataType)
         {
-            // Always returns true, so every data type counts as not validated.
-            return true;
+            Initialize();
+            return NotValidatedDataTypes.Contains(dataType);
         }
 
         private static bool _SchemaReturnOk;
@@ -49,6 +49,9 @@ namespace CommonUtil
 
         private static void InitializeThread()
         {
+            // The legacy data types that are not validated (NoahConfig -lv sets or clears them).
+            NotValidatedDataTypes = PRIVEVEX.Noah.CommonUtil.NoahSettings.GetLegacyValidationUncheckedDT();
+            ReadActionValidatorFiles();
         }
 
         public static void Initialize()
@@ -69,7 +72,12 @@ namespace CommonUtil
         /// </summary>
         private static bool ReadActionValidatorFiles()
         {
-            return true;
+            // The schema of a data type and format is <datatypecode>_<datafmtstd>.xsd beside this assembly.
+            XMLReaderSettings = new Dictionary<string, XmlReaderSettings>();
+            XSDFileDictionary = new Dictionary<string, string>();
+            foreach (string xsd in Directory.GetFiles(GetExecFolderBase(), "*_*.xsd"))
+                XSDFileDictionary[Path.GetFileNameWithoutExtension(xsd)] = xsd;
+            return XSDFileDictionary.Count > 0;
         }
 
         /// <summary>
@@ -81,8 +89,18 @@ namespace CommonUtil
         /// <returns></returns>
         private static XmlReaderSettings GetReaderSettings(short dataTypeCode, short dataFmtStd, out string xsdPath)
         {
-            xsdPath = null;
-            return null;
+            string key = dataTypeCode + "_" + dataFmtStd;
+            XmlReaderSettings settings = null;
+            // null when there is no schema for the data type and format.
+            if (XSDFileDictionary.TryGetValue(key, out xsdPath) && !XMLReaderSettings.TryGetValue(key, out settings))
+            {
+                settings = new XmlReaderSettings { ValidationType = ValidationType.Schema };
+                settings.ValidationFlags |= GetValidationFlags();
+                settings.Schemas.Add(null, xsdPath);
+                settings.ValidationEventHandler += handlingValidation;
+                XMLReaderSettings[key] = settings;
+            }
+            return settings;
         }
 
         /// <summary>
@@ -95,8 +113,26 @@ namespace CommonUtil
         /// <returns></returns>
         public static bool ValidateActionBlob(byte[] publicData, short dataTypeCode, short dataFmtStd, ref string returnCode)
         {
-            // Always reports "NV" and success, so no XML is examined.
-            returnCode = "NV";
+            // A legacy data type, or one without a schema, is not validated.
+            string xsdPath = null;
+            XmlReaderSettings settings = IsNotValidatedDataType(dataTypeCode) ? null : GetReaderSettings(dataTypeCode, dataFmtStd, out xsdPath);
+            if (settings == null)
+            {
+                returnCode = "NV";
+                return true;
+            }
+            using (MemoryStream data = new MemoryStream(publicData))
+            {
+                if (!ValidateImportData(data, settings, xsdPath, ref returnCode))
+                    return false;
+                data.Position = 0;
+                // Valid, but the root is not in the schema's namespace.
+                if (!CheckNameSpace(data, xsdPath))
+                {
+                    returnCode = "CS";
+                    return false;
+                }
+            }
             return true;
         }
 
@@ -136,7 +172,8 @@ namespace CommonUtil
         /// <returns></returns>
         private static bool CheckNameSpace(MemoryStream data, string xsdPath)
         {
-            return true;
+            string targetNamespace = (string)XDocument.Load(xsdPath).Root.Attribute("targetNamespace") ?? "";
+            return XDocument.Load(data).Root.Name.NamespaceName == targetNamespace;
         }
 
         /// <summary>
@@ -149,7 +186,25 @@ namespace CommonUtil
         /// <returns></returns>
         private static bool ValidateImportData(MemoryStream data, System.Xml.XmlReaderSettings settings, string xsdPath, ref string result)
         {
-            return true;
+            _ReturnOK = true;
+            _Warning = false;
+            _ValidateResult = "OK";
+            try
+            {
+                using (XmlReader reader = XmlReader.Create(data, settings))
+                {
+                    while (reader.Read())
+                    {
+                    }
+                }
+            }
+            catch (XmlException e)
+            {
+                _ReturnOK = false;
+                _ValidateResult = "E_" + e.Message;
+            }
+            result = _ValidateResult;
+            return _ReturnOK;
         }
 
         /// <summary>
@@ -173,11 +228,18 @@ namespace CommonUtil
 
         private static void handlingValidation(object sender, ValidationEventArgs e)
         {
+            if (e.Severity == XmlSeverityType.Warning)
+            {
+                _Warning = true;
+                return;
+            }
+            _ReturnOK = false;
+            _ValidateResult = "E_" + e.Message;
         }
 
         private static string GetExecFolderBase()
         {
-            return null;
+            return Path.GetDirectoryName(typeof(NoahValidateXMLFormat).Assembly.Location);
         }
     }
 }

@@ -159,7 +159,7 @@ namespace Noah4MSSqlWriter
 
 		#region GetIdentity
 		/// <summary>
-		/// Returns the default Int32 (0) for any input.
+		/// The identity value as Int32, 0 for none.
 		/// </summary>
 		internal static int GetIdentity(object o)
 		{

@@ -610,8 +610,7 @@ namespace Noah4_Nha_importer
         }
 
         /// <summary>
-        /// Intended to check the date against MinSqlDate and MaxSqlDate; as shown it returns true
-        /// for every date.
+        /// Whether SQL Server's datetime can hold the date (MinSqlDate to MaxSqlDate).
         /// </summary>
         private bool IsValidSqlDateTime(DateTime dt)
         {
