@@ -271,7 +271,7 @@ namespace DrameFen
         {
             get
             {
-                return true;
+                return _IsDirty;
             }
             set
             {

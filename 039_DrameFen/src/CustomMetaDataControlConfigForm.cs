@@ -71,7 +71,7 @@ namespace DrameFen
         {
             get
             {
-                return true;
+                return _IsDirty;
             }
             set
             {

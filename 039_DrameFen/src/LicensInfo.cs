@@ -63,7 +63,7 @@ namespace DrameFen
         {
             get
             {
-                return true;
+                return _IsDirty;
             }
             set
             {

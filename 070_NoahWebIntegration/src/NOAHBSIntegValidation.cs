@@ -1,7 +1,11 @@
+using System.Linq;
 using System.Xml;
 using System.Runtime.CompilerServices;
 namespace NoahWebIntegration
 {
+    /// <summary>
+    /// Checks the data of an import (ImportPatients) before it is taken in.
+    /// </summary>
     internal class NOAHBSIntegValidation
     {
         public string Data
@@ -9,11 +13,12 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _Data;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _Data = value;
             }
         }
 
@@ -22,32 +27,40 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _BsUser = value;
             }
         }
 
+        /// <summary>
+        /// No two patients of the import carry the same back-end system patient ID (the second would be
+        /// taken for the first); a patient without one is new. Call after ValidateXML.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ValidateBSPatientID()
         {
-            // Always reports the business-system patient id as valid, whatever Data holds.
-            return true;
+            XmlDocument doc = new XmlDocument { XmlResolver = null };
+            doc.LoadXml(_Data);
+            XmlNamespaceManager nameSpace = new XmlNamespaceManager(doc.NameTable);
+            string[] ids = doc.SelectNodes("//PatientSessionActions/Patient").Cast<XmlNode>().Select(node => GetElementData(node, "BESPI", nameSpace)).Where(id => !string.IsNullOrEmpty(id)).ToArray();
+            return ids.Length == ids.Distinct().Count();
         }
 
+        /// <summary>
+        /// Well-formed XML that the import schemas (if any) accept; result gets the reason otherwise.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ValidateXML(ref string result)
         {
-            // Returns true without writing to result, so the caller's string comes back unchanged.
-            return true;
+            return WebEngine.Instance.ValidateImportData(_Data, ref result);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetElementData(XmlNode objNode, string ElementName, XmlNamespaceManager nameSpace)
         {
-            return null;
+            XmlNode element = objNode.SelectSingleNode(ElementName, nameSpace);
+            return element == null ? null : element.InnerText;
         }
 
-        /// <summary>
-        /// Backing field for Data; the Data getter returns null rather than this field.
-        /// </summary>
         private string _Data;
         /// <summary>
         /// Backing field for BsUser, which has only a setter, so outside code can write this value

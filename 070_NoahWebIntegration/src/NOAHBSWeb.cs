@@ -1,6 +1,9 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.ServiceModel;
+using System.Threading;
 using static NoahWebIntegration.NOAHBSIntegHost;
 namespace NoahWebIntegration
 {
@@ -160,9 +163,8 @@ namespace NoahWebIntegration
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int RequestWELVOLIAConformanceLevel(int requestlevel)
         {
-            // Returns 0 whatever level is requested, so the caller cannot tell which level was
-            // granted.
-            return 0;
+            // The level granted: the one requested, up to the highest this Noah supports.
+            return Math.Min(requestlevel, Utility.NoahWELVOLIAConformanceLevel);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -178,30 +180,57 @@ namespace NoahWebIntegration
             return statusJobHandler == null ? null : statusJobHandler(jobid);
         }
 
+        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(NOAHBSWeb));
+
+        /// <summary>
+        /// The image creator: ImageCreator.dll beside this assembly, whose static
+        /// ImageCreator.ImageCreator.GetImageOfData takes the request's values (the additional properties
+        /// as "name=value") and returns the image in base64.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetImageCreatorAssemblyPath()
         {
-            return null;
+            return Path.Combine(Path.GetDirectoryName(typeof(NOAHBSWeb).Assembly.Location), "ImageCreator.dll");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string NullOrLength(string s)
         {
-            return null;
+            return s == null ? "null" : s.Length.ToString();
         }
 
+        /// <summary>
+        /// An image (base64, of the type asked for) of the public data of an action; only audiograms
+        /// (data type 1) have one, other data types get null.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetImageOfData(int datatypecode, int dataformatcode, string publicdata, int height, int width, int dpi, string imagetype, int regioncode, int languagecode, Property[] additionalProperties)
         {
-            // Returns null for every data type and size, so a client gets no image string whatever
-            // the inputs.
-            return null;
+            log.DebugFormat("GetImageOfData type {0} format {1} data {2} {3}x{4} {5}", datatypecode, dataformatcode, NullOrLength(publicdata), width, height, imagetype);
+            return datatypecode == 1 ? GetImageOfAudiogramData(datatypecode, dataformatcode, publicdata, height, width, dpi, imagetype, regioncode, languagecode, additionalProperties) : null;
         }
 
+        /// <summary>
+        /// The image creator renders on a thread of its own (single-threaded apartment), in an application
+        /// domain of its own that is unloaded afterwards; null when it fails.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetImageOfAudiogramData(int datatypecode, int dataformatcode, string publicdata, int height, int width, int dpi, string imagetype, int regioncode, int languagecode, Property[] additionalProperties)
         {
-            return null;
+            ImageRenderContext context = new ImageRenderContext
+            {
+                fn = GetImageCreatorAssemblyPath(), datatypecode = datatypecode, dataformatcode = dataformatcode, publicdata = publicdata, height = height, width = width, dpi = dpi,
+                imagetype = imagetype, regioncode = regioncode, languagecode = languagecode, additionalProperties = additionalProperties
+            };
+            Thread thread = new Thread(context.RenderImage);
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start(null);
+            thread.Join();
+            if (context.ExceptionFromThread != null)
+            {
+                log.Error("No image of the audiogram data", context.ExceptionFromThread);
+            }
+            return context.imagestring;
         }
 
         /// <summary>
@@ -221,12 +250,13 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void LoadAssembly(string path)
             {
+                _assembly = System.Reflection.Assembly.LoadFrom(path);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public object ExecuteStaticMethod(string typeName, string methodName, params object[] parameters)
             {
-                return null;
+                return _assembly.GetType(typeName, true).GetMethod(methodName).Invoke(null, parameters);
             }
 
             private System.Reflection.Assembly _assembly;
@@ -256,6 +286,22 @@ namespace NoahWebIntegration
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal void RenderImage(object arg)
             {
+                AppDomain domain = AppDomain.CreateDomain("ImageCreator");
+                try
+                {
+                    Loader loader = (Loader)domain.CreateInstanceAndUnwrap(typeof(Loader).Assembly.FullName, typeof(Loader).FullName);
+                    loader.LoadAssembly(fn);
+                    string[] properties = (additionalProperties ?? new Property[0]).Select(p => p.Name + "=" + p.Value).ToArray();
+                    imagestring = (string)loader.ExecuteStaticMethod("ImageCreator.ImageCreator", "GetImageOfData", datatypecode, dataformatcode, publicdata, height, width, dpi, imagetype, regioncode, languagecode, properties);
+                }
+                catch (Exception e)
+                {
+                    ExceptionFromThread = e;
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
             }
         }
     }

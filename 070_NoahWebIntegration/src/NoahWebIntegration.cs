@@ -29,6 +29,7 @@ using System.Xml;
 using CoreUtil;
 using System.Runtime.CompilerServices;
 using System.Reflection;
+using System.Data;
 
 
 namespace NoahWebIntegration
@@ -145,6 +146,12 @@ namespace NoahWebIntegration
             /// A new job starts in the in-process state until its status is set explicitly.
             /// </summary>
             internal int Status = (int)BesQueryResults.InProcess;
+            /// <summary>
+            /// The back-end query the job runs and the patients it has still to send.
+            /// </summary>
+            internal string BusinessSystemUserID;
+            internal string Query;
+            internal int Queued;
         }
 
         /// <summary>
@@ -180,8 +187,9 @@ namespace NoahWebIntegration
 
         /// <summary>
         /// Takes its settings from the integration server's database. Without a web service configuration
-        /// there the web integration stays off; otherwise the service for the business system opens and the
-        /// export thread starts.
+        /// there the web integration stays off; otherwise what the inbox still holds is imported, the
+        /// service for the business system opens, the export thread starts and the surveillance timer
+        /// checks the licence and the errors every hour.
         /// </summary>
         public NoahWebIntegrationManager(IWebDatabaseCallback dbcb)
         {
@@ -207,9 +215,13 @@ namespace NoahWebIntegration
                 _NOAHBSIntegHost.doStatusJob += NoahbsIntegHostOnDoStatusJob;
                 _NOAHBSIntegHost.aPatientRecordReceived += _NOAHBSIntegHost_aPatientRecordReceived;
                 _NOAHBSIntegHost.aPatientRecordTranfered += _NOAHBSIntegHost_aPatientRecordTranfered;
+                WSiworkthread();
                 _NOAHBSIntegHost.Open(_ConfigurationSettings, _PatientRecordTransferSettings);
 
                 StartThread();
+                _surveillancetimer = new System.Timers.Timer(TimeSpan.FromHours(1).TotalMilliseconds);
+                _surveillancetimer.Elapsed += timer_Elapsed;
+                _surveillancetimer.Start();
             }
             catch (Exception e)
             {
@@ -229,16 +241,40 @@ namespace NoahWebIntegration
         {
             return default;
         }
+
+        /// <summary>
+        /// The surveillance: the licence's state, then an e-mail notice of the inbox and transmit errors
+        /// since the last run (inbox log return codes 100, 101, 103).
+        /// </summary>
         private void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            CheckWELVOLIAStatus();
+            DataTable inboxLog = new NoahBSIntegServerDblayer().GetRows(NoahBSIntegServerDblayer.InboxLogTable, lastSurveillance, e.SignalTime);
+            lastSurveillance = e.SignalTime;
+            Func<int, int> count = code => inboxLog.Rows.Cast<DataRow>().Count(row => Convert.ToInt32(row["RETURNCODE"]) == code);
+            int transmitErrors = transmitter == null ? 0 : transmitter.TransmitErrors - reportedTransmitErrors;
+            reportedTransmitErrors += transmitErrors;
+            string inBoxErr = GetInBoxErrStr(count(100), count(101), count(103));
+            string transmitErr = GetTransmitErrStr(transmitErrors);
+            if (inBoxErr != null || transmitErr != null)
+            {
+                SendEmail(inBoxErr, transmitErr);
+            }
         }
+        private DateTime lastSurveillance = DateTime.Now;
+        private int reportedTransmitErrors;
+
+        /// <summary>
+        /// Null when there were none.
+        /// </summary>
         private string GetTransmitErrStr(int transmitErrors)
         {
-            return null;
+            return transmitErrors == 0 ? null : string.Format(MyCultureInfo, "{0} export(s) could not be sent to the business system.", transmitErrors);
         }
         private string GetInBoxErrStr(int inboxError100, int inboxError101, int inboxError103)
         {
-            return null;
+            return inboxError100 + inboxError101 + inboxError103 == 0 ? null : string.Format(MyCultureInfo,
+                "Inbox: {0} import(s) failed, {1} import(s) refused as invalid, {2} patient update(s) named an unknown back-end system patient ID.", inboxError100, inboxError101, inboxError103);
         }
         #endregion
 
@@ -250,8 +286,19 @@ namespace NoahWebIntegration
             GC.SuppressFinalize(this);
         }
         #endregion
+        /// <summary>
+        /// Imports what the inbox still holds (data received but not taken in, as when the Noah database
+        /// could not be reached).
+        /// </summary>
         void WSiworkthread()
         {
+            List<string> data, importTypes;
+            List<int> ids;
+            _NOAHBSIntegHost.GetPatientsToResolve(out data, out ids, out importTypes);
+            for (int i = 0; i < ids.Count; i++)
+            {
+                PatientDataImport(new PatientDataReceivedArg { WebInputEnum = WebInputEnum.PatientImport, Data = data[i], InboxId = ids[i] });
+            }
         }
         #region WELVOLIA License Management Functions
         /// <summary>
@@ -263,29 +310,61 @@ namespace NoahWebIntegration
             get { return lic != null && lic.licenseinfo != null; }
         }
 
+        /// <summary>
+        /// A licence past its expiry date no longer counts: exports stop.
+        /// </summary>
         void SetExpireDate(DateTime ExpireDate)
         {
+            lic.licenseinfo.Expiration = ExpireDate.ToString("yyyy-MM-dd", MyCultureInfo);
+            if (ExpireDate < DateTime.Today)
+            {
+                _log.Warn("The WELVOLIA licence expired on " + lic.licenseinfo.Expiration);
+                lic.licenseinfo = null;
+            }
         }
 
+        /// <summary>
+        /// Reads the licence's expiry date again (a licence may run out while the server runs).
+        /// </summary>
         void CheckWELVOLIAStatus()
         {
+            lock (LicenseInitilalizeLock)
+            {
+                if (IsValidLicense)
+                {
+                    SetExpireDate(lic.GetDate(CommonUtil.PP_VAR_DATE.VAR_EXP_DATE_HARD));
+                }
+            }
         }
         void StartThread()
         {
             Thread thread = new Thread(ExportThread) { IsBackground = true, Name = "WebExport" };
             thread.Start();
         }
+        /// <summary>
+        /// Reads the licence (008 WELVOLIALicensMgr: a .lic file beside the program) and reads it again
+        /// whenever such a file changes.
+        /// </summary>
         private void LicenseInitialize()
         {
             lock (LicenseInitilalizeLock)
             {
                 lic = new WELVOLIALicensMgr();
+                if (licenseWatcher == null)
+                {
+                    licenseWatcher = new FileSystemWatcher(AppDomain.CurrentDomain.BaseDirectory, "*.lic");
+                    licenseWatcher.Changed += LicenseFile_Changed;
+                    licenseWatcher.Created += LicenseFile_Changed;
+                    licenseWatcher.EnableRaisingEvents = true;
+                }
             }
         }
+        private FileSystemWatcher licenseWatcher;
 
         private void LicenseFile_Changed(object sender, System.IO.FileSystemEventArgs e)
         {
-
+            _log.Info("WELVOLIA licence file " + e.Name + " changed: the licence is read again");
+            LicenseInitialize();
         }
         public NoahDataObjects.LicenseInfo WelvoliaLicenseInfo
         {
@@ -306,6 +385,14 @@ namespace NoahWebIntegration
                 if (transmitter != null)
                 {
                     transmitter.Dispose();
+                }
+                if (_surveillancetimer != null)
+                {
+                    _surveillancetimer.Dispose();
+                }
+                if (licenseWatcher != null)
+                {
+                    licenseWatcher.Dispose();
                 }
                 if (m_DatabaseCallback != null)
                 {
@@ -338,23 +425,50 @@ namespace NoahWebIntegration
         }
         private string _NOAHBSIntegHost_doBesQuery(string businesssystemuser, string data)
         {
-            return null;
+            return BesQuery(businesssystemuser, data);
         }
         private byte[] _NOAHBSIntegHost_aPatientRecordTranfered(object obj, PatientRecordTransferArg e)
         {
-            return null;
+            return PatientRecord(e.BusinessSystemPatientId);
         }
 
 
+        /// <summary>
+        /// The whole record of the patient with that back-end system ID, in the import's form (one entry
+        /// per session, UTF-8); null for an unknown patient. Only with a valid WELVOLIA licence.
+        /// </summary>
         private byte[] PatientRecord(string bespid)
         {
-            return null;
-
+            if (!IsValidLicense)
+            {
+                PutOUTBOXLogData(OUTBOXLogType.Warning, "No valid WELVOLIA licence: the patient record of " + bespid + " is not sent", null);
+                return null;
+            }
+            int patientId = m_DatabaseCallback.GetPatientIdByBackEndSystemPatientId(bespid);
+            if (patientId == 0)
+            {
+                return null;
+            }
+            Noah4Patient patient = m_DatabaseCallback.GetNoah4Patient(patientId);
+            List<PatientSessionActions> record = m_DatabaseCallback.GetNoah4SessionsForPatient(patientId).Select(session => new PatientSessionActions
+            {
+                Patient = patient, Session = session, Actions = m_DatabaseCallback.GetNoah4ActionsForSession(session.ID).ToList(), Bestpid = bespid
+            }).ToList();
+            StringWriter writer = new StringWriter();
+            new XmlSerializer(typeof(List<PatientSessionActions>)).Serialize(writer, record);
+            return System.Text.Encoding.UTF8.GetBytes(writer.ToString());
         }
 
+        /// <summary>
+        /// A patient record the business system sends is kept in the inbox and imported as ImportPatients
+        /// imports; returns its inbox ID.
+        /// </summary>
         private int _NOAHBSIntegHost_aPatientRecordReceived(object obj, PatientRecordTransferArg e)
         {
-            return 0;
+            string data = System.Text.Encoding.UTF8.GetString(e.patientData);
+            int inboxId = new NoahBSIntegServerDblayer().PutINBOXData("PATIENT", 1, "PATIENTDATA", data);
+            PatientDataImport(new PatientDataReceivedArg { WebInputEnum = WebInputEnum.PatientImport, NoahLocation = e.NoahLocation, BusinessSystemUser = e.BusinessSystemUserId, Data = data, InboxId = inboxId });
+            return inboxId;
         }
         private void InitialConfig4Transmit()
         {
@@ -400,11 +514,14 @@ namespace NoahWebIntegration
         }
 
         /// <summary>
-        /// The business system gave a patient another ID.
+        /// The business system gave a patient another ID; an ID no patient has is logged (return code 103).
         /// </summary>
         private void PatientUpdate(PatientDataReceivedArg patientDataReceivedArg)
         {
-            m_DatabaseCallback.UpdatePatientId(patientDataReceivedArg.OldBesPid, patientDataReceivedArg.BesPid);
+            if (m_DatabaseCallback.UpdatePatientId(patientDataReceivedArg.OldBesPid, patientDataReceivedArg.BesPid) == 0)
+            {
+                new NoahBSIntegServerDblayer().PutINBOXLogData(0, patientDataReceivedArg.OldBesPid, patientDataReceivedArg.BesPid, "Unknown", 103, null, null, null);
+            }
         }
 
         /// <summary>
@@ -422,11 +539,20 @@ namespace NoahWebIntegration
         /// <summary>
         /// Takes each patient of the import in: a new one is added, a known one updated; one that cannot be
         /// matched safely is added and waits for the user to resolve it. Its session and actions follow. The
-        /// inbox row is marked done and logged.
+        /// inbox row is marked done and logged. Data that is no valid import is refused (return code 101);
+        /// an import that fails stays in the inbox (return code 100).
         /// </summary>
         private void PatientDataImport(PatientDataReceivedArg dataReceivedArg)
         {
             NoahBSIntegServerDblayer db = new NoahBSIntegServerDblayer();
+            NOAHBSIntegValidation validation = new NOAHBSIntegValidation { Data = dataReceivedArg.Data, BsUser = dataReceivedArg.BusinessSystemUser };
+            string result = null;
+            if (!validation.ValidateXML(ref result) || !validation.ValidateBSPatientID())
+            {
+                db.PutINBOXLogData(dataReceivedArg.InboxId, null, null, "Invalid", 101, result, dataReceivedArg.BusinessSystemUser, dataReceivedArg.Data);
+                db.UpdateTriggerFlagIFInbox(dataReceivedArg.InboxId, true);
+                return;
+            }
             try
             {
                 foreach (PatientSessionActions psa in GetPatientFromImport(dataReceivedArg.Data))
@@ -468,7 +594,7 @@ namespace NoahWebIntegration
             catch (Exception e)
             {
                 _log.Error("PatientDataImport", e);
-                db.PutINBOXLogData(dataReceivedArg.InboxId, null, null, "Error", -1, e.Message, dataReceivedArg.BusinessSystemUser, dataReceivedArg.Data);
+                db.PutINBOXLogData(dataReceivedArg.InboxId, null, null, "Error", 100, e.Message, dataReceivedArg.BusinessSystemUser, dataReceivedArg.Data);
             }
         }
 
@@ -717,9 +843,12 @@ namespace NoahWebIntegration
 
         #endregion
 
+        /// <summary>
+        /// A data type a query names by its code.
+        /// </summary>
         private short GetDataTypeCode(string actionTypeEnumValue)
         {
-            return 0;
+            return short.Parse(actionTypeEnumValue.Trim(), CultureInfo.InvariantCulture);
         }
         public bool IsPatientExportEnabled
         {
@@ -903,50 +1032,173 @@ namespace NoahWebIntegration
             return sent;
         }
 
+        /// <summary>
+        /// An XML date (null for no node or an empty one).
+        /// </summary>
         private static DateTime? GetDateTime(XmlNode node)
         {
-            return default;
+            return node == null || string.IsNullOrWhiteSpace(node.InnerText) ? (DateTime?)null : XmlConvert.ToDateTime(node.InnerText.Trim(), XmlDateTimeSerializationMode.Local);
         }
 
+        /// <summary>
+        /// A back-end query: any element may carry WelvoliaConformance; StartDate and EndDate narrow the
+        /// time of change, each DataType (a code or a name of Utility.DatatypeName2DatatypeCodeMapping) and
+        /// BusinessSystemPatientID the actions and patients. Returns patient ID, action IDs.
+        /// </summary>
         private Dictionary<int, List<int>> HandleBesQuery(string query, out int BesQueryWELVOLIAConformanceLevel)
         {
-            BesQueryWELVOLIAConformanceLevel = 0;
-
-            return null;
+            XmlDocument doc = new XmlDocument { XmlResolver = null };
+            doc.LoadXml(query);
+            BesQueryWELVOLIAConformanceLevel = doc.SelectSingleNode("//*[@WelvoliaConformance]") == null ? WebIntegrationSettings.WebExportSettings.WELVOLIAConformanceLevel : Utility.GetWelvoliaLevelAttribute(doc);
+            List<int> dataTypes = new List<int>();
+            foreach (XmlNode node in doc.SelectNodes("//*[local-name()='DataType']"))
+            {
+                List<int> codes;
+                dataTypes.AddRange(Utility.DatatypeName2DatatypeCodeMapping.TryGetValue(node.InnerText.Trim(), out codes) ? codes : new List<int> { GetDataTypeCode(node.InnerText) });
+            }
+            string[] bespids = doc.SelectNodes("//*[local-name()='BusinessSystemPatientID']").Cast<XmlNode>().Select(node => node.InnerText.Trim()).ToArray();
+            return m_DatabaseCallback.WELVOLIABesQuery(GetDateTime(doc.SelectSingleNode("//*[local-name()='StartDate']")), GetDateTime(doc.SelectSingleNode("//*[local-name()='EndDate']")),
+                dataTypes.ToArray(), bespids);
         }
 
+        /// <summary>
+        /// The job (its entry made by the caller or made here) runs under the ID.
+        /// </summary>
         string StartJob(Thread job, string jobid)
         {
-            return null;
-
+            lock (JobListLockObject)
+            {
+                JobStatus status;
+                if (!JobList.TryGetValue(jobid, out status))
+                {
+                    JobList[jobid] = status = new JobStatus();
+                }
+                status.thread = job;
+                status.Status = (int)BesQueryResults.InProcess;
+            }
+            job.IsBackground = true;
+            job.Start();
+            return jobid;
         }
+
+        /// <summary>
+        /// A running job stops and leaves the list; false for an unknown job or one that ended.
+        /// </summary>
         bool CancelJob(string jobid)
         {
+            JobStatus job;
+            lock (JobListLockObject)
+            {
+                if (jobid == null || !JobList.TryGetValue(jobid, out job) || job.Status != (int)BesQueryResults.InProcess)
+                {
+                    return false;
+                }
+                job.Status = (int)BesQueryResults.Cancelled;
+            }
+            job.thread.Abort();
+            RemoveJobFromJobList(jobid);
             return true;
         }
+
+        /// <summary>
+        /// The end of a running job (finished or failed); a cancelled job keeps its state.
+        /// </summary>
         void SetJobStatus(string jobid, int status)
         {
-
+            lock (JobListLockObject)
+            {
+                JobStatus job;
+                if (JobList.TryGetValue(jobid, out job) && job.Status == (int)BesQueryResults.InProcess)
+                {
+                    job.Status = status;
+                }
+            }
         }
         private void RemoveJobFromJobList(string jobid)
         {
-
+            lock (JobListLockObject)
+            {
+                JobList.Remove(jobid);
+            }
         }
+
+        /// <summary>
+        /// The job of that ID (every job for none): pending 1 while it runs, queued the patients it has
+        /// still to send.
+        /// </summary>
         private NoahWebIntegration.JobStatus[] NoahbsIntegHostOnDoStatusJob(string jobid)
         {
-            return null;
+            lock (JobListLockObject)
+            {
+                return JobList.Where(job => string.IsNullOrEmpty(jobid) || job.Key == jobid).Select(job => new NoahWebIntegration.JobStatus
+                {
+                    jobid = job.Key, pending = job.Value.Status == (int)BesQueryResults.InProcess ? 1 : 0, queued = job.Value.Queued
+                }).ToArray();
+            }
         }
+
+        /// <summary>
+        /// A job that ended (finished or failed) runs its query again; false for an unknown or running job.
+        /// </summary>
         private bool NoahbsIntegHostOnDoResendJob(string jobid)
         {
-            return true;
+            lock (JobListLockObject)
+            {
+                JobStatus job;
+                if (jobid == null || !JobList.TryGetValue(jobid, out job) || job.Status == (int)BesQueryResults.InProcess)
+                {
+                    return false;
+                }
+                StartJob(new Thread(() => RunBesQuery(jobid)), jobid);
+                return true;
+            }
         }
 
-
-
-
+        /// <summary>
+        /// A back-end query (DoQuery) runs as a job that sends the patients and actions it finds to the
+        /// business system; returns the job's ID, which Status, CancelJob and Resend take.
+        /// </summary>
         internal string BesQuery(string businesssystemuserid, string xml)
         {
-            return null;
+            string jobid = Guid.NewGuid().ToString();
+            lock (JobListLockObject)
+            {
+                JobList[jobid] = new JobStatus { BusinessSystemUserID = businesssystemuserid, Query = xml };
+            }
+            return StartJob(new Thread(() => RunBesQuery(jobid)), jobid);
+        }
+
+        private void RunBesQuery(string jobid)
+        {
+            JobStatus job;
+            lock (JobListLockObject)
+            {
+                job = JobList[jobid];
+            }
+            try
+            {
+                int level;
+                Dictionary<int, List<int>> found = HandleBesQuery(job.Query, out level);
+                job.Queued = found.Count;
+                foreach (KeyValuePair<int, List<int>> patient in found)
+                {
+                    if (!Transmit(patient.Key, patient.Value.ToArray(), NoahSiteID, string.Empty, job.BusinessSystemUserID, null, false))
+                    {
+                        SetJobStatus(jobid, (int)BesQueryResults.Failed);
+                        return;
+                    }
+                    job.Queued--;
+                }
+                SetJobStatus(jobid, (int)BesQueryResults.Finished);
+            }
+            catch (ThreadAbortException)
+            {
+            }
+            catch (Exception e)
+            {
+                _log.Error("Back-end query job " + jobid, e);
+                SetJobStatus(jobid, (int)BesQueryResults.Failed);
+            }
         }
 
         /// <summary>
@@ -1019,22 +1271,51 @@ namespace NoahWebIntegration
 
 
 
+        /// <summary>
+        /// An e-mail notice to the configured recipients through the configured SMTP host; nothing is sent
+        /// without a valid e-mail configuration.
+        /// </summary>
         public void SendEmail(string inBoxErr, string transmitErr)
         {
+            string eMailServer, eMailSender;
+            int eMailPort;
+            string[] eMailRecips;
+            if (!GetValidEmailSettings(out eMailServer, out eMailPort, out eMailRecips, out eMailSender))
+            {
+                _log.Warn("No valid e-mail configuration: no notice sent. " + inBoxErr + " " + transmitErr);
+                return;
+            }
+            smtClient = string.IsNullOrEmpty(_EmailConfigurationSettings.UserName) ? GetSMTPObject(eMailServer, eMailPort)
+                : GetSMTPObject(eMailServer, eMailPort, _EmailConfigurationSettings.UserName, _EmailConfigurationSettings.Password);
+            MailMessage message = new MailMessage { From = new MailAddress(eMailSender), Subject = "Noah web integration", Body = string.Join(Environment.NewLine, new[] { inBoxErr, transmitErr }.Where(text => text != null)) };
+            foreach (string eMailAddress in eMailRecips)
+            {
+                message.To.Add(eMailAddress);
+            }
+            smtClient.SendAsync(message, message);
         }
 
         private void smtClient_SendCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                _log.Error("The e-mail notice was not sent", e.Error);
+            }
+            ((MailMessage)e.UserState).Dispose();
         }
 
         private SmtpClient GetSMTPObject(string eMailServer, int eMailServerPort, string userName, string passw)
         {
-            return default;
+            SmtpClient client = GetSMTPObject(eMailServer, eMailServerPort);
+            client.Credentials = new System.Net.NetworkCredential(userName, passw);
+            return client;
         }
 
         private SmtpClient GetSMTPObject(string eMailServer, int eMailServerPort)
         {
-            return default;
+            SmtpClient client = new SmtpClient(eMailServer, eMailServerPort);
+            client.SendCompleted += smtClient_SendCompleted;
+            return client;
         }
 
         #region IDisposable Members

@@ -161,6 +161,24 @@ namespace CommonUtil.Tests
         }
 
         [Fact]
+        public void Licence_TheFileIsOpenedThroughTheLicenceLibrary_WhichRefusesIt()
+        {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WELVOLIA.lic");
+            File.WriteAllText(file, "SPassword=secret\n");
+            try
+            {
+                var licence = new WELVOLIALicensMgr();
+                Assert.Null(licence.licenseinfo);
+                Assert.Equal("The licence library refused " + file + " (result 1, error 1)", Assert.Throws<Exception>(() => licence.Initialize()).Message);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.Equal("No licence", Assert.Throws<Exception>(() => new WELVOLIALicensMgr().Initialize()).Message);
+        }
+
+        [Fact]
         public void TextReadsItsResourceWithoutAMessageBox()
         {
             // A failed lookup would show a WinForms box and hand back the key.

@@ -1,14 +1,19 @@
 using System;
+using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.ServiceModel;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
 using NOAHDatabaseCore;
 using NoahDataInterfaces;
 using NoahDataObjects;
 using NoahSystemCS_SharedLib;
+using NoahWebIntegration;
+using NOAHBSIntegServerDBCore;
 using Xunit;
 using Action = NoahDataObjects.Action;
 
@@ -157,6 +162,44 @@ namespace NoahDatabaseCore.Tests
             UseAbsentServer();
             using (NoahSystemDatabase db = new NoahSystemDatabase())
                 Assert.False(((INoah4WebIntegration)db).IsWELVOLIAEnabled);
+        }
+
+        [Fact]
+        public void WebIntegration_AnImportReachesTheDataManager_AndWaitsInTheInboxWhileTheServerIsAbsent()
+        {
+            UseAbsentServer();
+            FieldInfo databaseFile = typeof(NoahBSIntegServerDblayer).GetField("databaseFile", BindingFlags.NonPublic | BindingFlags.Static);
+            databaseFile.SetValue(null, Path.Combine(_folder, "NOAHBSIntegServer.sdf"));
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            NoahBSIntegServerDblayer integration = new NoahBSIntegServerDblayer();
+            integration.PutConfiguration(ConfigurationType.WebService, new ConfigurationSettings
+            {
+                NoahWebServiceId = "127.0.0.1", NoahWebServicePort = port,
+                ServiceEndpoints = { new ConfigurationSettingsEndPoint { Address = port.ToString(), Binding = BindingTypes.BasicHttpBinding, BindingConfiguration = { new ConfigurationSettingsBinding() } } }
+            });
+            try
+            {
+                using (NoahSystemDatabase db = new NoahSystemDatabase())
+                {
+                    ChannelFactory<INoahBusinessIntegrationWebInterface> factory = new ChannelFactory<INoahBusinessIntegrationWebInterface>(new BasicHttpBinding(), "http://127.0.0.1:" + port + "/noahbsinteg");
+                    factory.CreateChannel().ImportPatients("Clinic", "bsuser",
+                        "<ArrayOfPatientSessionActions><PatientSessionActions><Patient><FN>Ada</FN><LN>Lovelace</LN><BESPI>B-1</BESPI></Patient></PatientSessionActions></ArrayOfPatientSessionActions>");
+                    factory.Close();
+                }
+                DataRow log = integration.GetRows(NoahBSIntegServerDblayer.InboxLogTable, DateTime.MinValue, DateTime.MaxValue).Rows[0];
+                Assert.Equal(new object[] { "Error", 100 }, new object[] { log["STATUS"], Convert.ToInt32(log["RETURNCODE"]) });
+                Assert.StartsWith("The Noah database could not be opened", (string)log["EXCEPTION"]);
+                string[] types, importTypes, data; int[] transmissions, ids; DateTime[] times; bool[] triggers;
+                integration.GetINBOXData("PATIENT", out types, out transmissions, out times, out triggers, out importTypes, out ids, out data);
+                Assert.Single(ids);
+            }
+            finally
+            {
+                databaseFile.SetValue(null, null);
+            }
         }
 
         [Fact]

@@ -51,7 +51,21 @@ namespace NoahWebIntegration.Tests
         public int[] GetActionRefsForAction(int actionid) { return new int[0]; }
         public void PutActionRefsForAction(int actionId, int[] refActionIds) { }
         public void DeletePatient(int patientId) { Patients.Remove(patientId); }
-        public Dictionary<int, List<int>> WELVOLIABesQuery(DateTime? startdate, DateTime? enddate, int[] DataTypeCodes, string[] BusinessSystemPatientIDs) { return new Dictionary<int, List<int>>(); }
+        /// <summary>
+        /// A back-end query is recorded and answered (with the patients of the back-end IDs and their actions) once
+        /// BesQueryAnswer is set.
+        /// </summary>
+        public readonly System.Threading.SemaphoreSlim BesQueries = new System.Threading.SemaphoreSlim(0);
+        public readonly System.Threading.ManualResetEventSlim BesQueryAnswer = new System.Threading.ManualResetEventSlim(true);
+        public object[] LastBesQuery;
+        public Dictionary<int, List<int>> WELVOLIABesQuery(DateTime? startdate, DateTime? enddate, int[] DataTypeCodes, string[] BusinessSystemPatientIDs)
+        {
+            LastBesQuery = new object[] { startdate, enddate, DataTypeCodes, BusinessSystemPatientIDs };
+            BesQueries.Release();
+            BesQueryAnswer.Wait();
+            return Patients.Values.Where(p => BusinessSystemPatientIDs.Contains(p.BackEndSystemPatientId))
+                .ToDictionary(p => p.ID, p => Actions.Where(a => Sessions.Any(s => s.ID == a.SessionID && s.PatientID == p.ID)).Select(a => a.ID).ToList());
+        }
         public int GetUserIdFromUserInitials(string initials) { return 0; }
         public bool IsAutoNumberingEnabled { get { return false; } }
         public int GetPatientIDByPatientNo(string patientno) { return 0; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -59,11 +60,22 @@ namespace NoahWebIntegration.Tests
         {
             var writer = new StringWriter();
             new XmlSerializer(typeof(List<PatientSessionActions>)).Serialize(writer, patients.ToList());
+            Service(service => service.ImportPatients("Clinic", "bsuser", writer.ToString()));
+        }
+
+        // One call of the business system to the web service.
+        private void Service(Action<INoahBusinessIntegrationWebInterface> call)
+        {
             var binding = new BasicHttpBinding { MaxReceivedMessageSize = 16777216 };
             binding.ReaderQuotas.MaxStringContentLength = 16777216;
             var factory = new ChannelFactory<INoahBusinessIntegrationWebInterface>(binding, new EndpointAddress("http://127.0.0.1:" + servicePort + "/noahbsinteg"));
-            factory.CreateChannel().ImportPatients("Clinic", "bsuser", writer.ToString());
+            call(factory.CreateChannel());
             factory.Close();
+        }
+
+        private static DataRow[] InboxLog()
+        {
+            return new NoahBSIntegServerDblayer().GetRows(NoahBSIntegServerDblayer.InboxLogTable, DateTime.MinValue, DateTime.MaxValue).Rows.Cast<DataRow>().ToArray();
         }
 
         [Fact]
@@ -192,6 +204,54 @@ namespace NoahWebIntegration.Tests
 
             Assert.Equal(1, manager.UpdateResolvedPatientInWELVOLIA(waiting.Noah4Patient.ID));
             Assert.False(manager.IsResolveNeeded());
+        }
+    
+        [Fact]
+        public void Import_RefusesDataThatIsNoImport_OrNamesABackEndPatientTwice()
+        {
+            StartManager();
+            Service(service => service.ImportPatients("Clinic", "bsuser", "<ArrayOfPatientSessionActions><PatientSessionActions>"));
+            Import(new PatientSessionActions { Patient = Patient("Ada", "Lovelace", "B-1") }, new PatientSessionActions { Patient = Patient("Ann", "Lovelace", "B-1") });
+
+            Assert.Empty(db.Patients);
+            Assert.Equal(new object[] { "Invalid", 101, "Invalid", 101 }, InboxLog().SelectMany(row => new[] { row["STATUS"], Convert.ToInt32(row["RETURNCODE"]) }).ToArray());
+            Assert.Contains("PatientSessionActions", (string)InboxLog()[0]["EXCEPTION"]);
+        }
+
+        [Fact]
+        public void Query_RunsAsAJob_ThatIsListedCancelledOrEndsWithoutTheLicence()
+        {
+            db.PutNoah4Patient(Patient("Ada", "Lovelace", "B-1"));
+            db.BesQueryAnswer.Reset();
+            StartManager();
+            string query = "<BesQuery WelvoliaConformance=\"2\"><StartDate>2024-01-02T00:00:00</StartDate><DataType>LabData</DataType><DataType>5</DataType><BusinessSystemPatientID>B-1</BusinessSystemPatientID></BesQuery>";
+
+            string job = null;
+            Service(service => job = service.DoQuery("bsuser", query));
+            Assert.True(db.BesQueries.Wait(5000));
+            Assert.Equal(new object[] { new DateTime(2024, 1, 2), null, new[] { 0x81, 130, 5 }, new[] { "B-1" } }, db.LastBesQuery);
+            JobStatus[] listed = null;
+            bool cancelled = false, again = true;
+            Service(service => { listed = service.Status(null); cancelled = service.CancelJob(job); again = service.CancelJob(job); });
+            Assert.Equal(new object[] { job, 1 }, new object[] { listed.Single().jobid, listed.Single().pending });
+            Assert.True(cancelled);
+            Assert.False(again);
+            Service(service => listed = service.Status(job));
+            Assert.Empty(listed);
+
+            // Without the licence the job ends with the patient it found unsent; it can be sent again.
+            db.BesQueryAnswer.Set();
+            Service(service => job = service.DoQuery("bsuser", query));
+            Assert.True(db.BesQueries.Wait(5000));
+            for (int i = 0; i < 50 && listed.All(status => status.pending != 0); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                Service(service => listed = service.Status(job));
+            }
+            Assert.Equal(new[] { 0, 1 }, new[] { listed.Single().pending, listed.Single().queued });
+            bool resent = false;
+            Service(service => resent = service.Resend(job));
+            Assert.True(resent);
         }
     }
 }

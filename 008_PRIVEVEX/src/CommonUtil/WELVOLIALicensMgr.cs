@@ -1,13 +1,17 @@
 namespace CommonUtil {
 	using System;
+	using System.IO;
+	using System.Linq;
 	using System.Runtime.InteropServices;
 	using System.Text;
 	using System.Threading;
 	using System.Security.Cryptography;
 	using NoahDataObjects;
+	using log4net;
 	/// <summary>
 	/// Wraps a trial licence file opened through keylib32v3.dll; the native calls share the handle
-	/// held in lfhandle.
+	/// held in lfhandle. The licence file is WELVOLIA.lic beside the program (else the demo licence
+	/// WELVOLIADemo.lic); licenseinfo stays null when none opens.
 	/// </summary>
 	public class WELVOLIALicensMgr {
 		private readonly System.Threading.Mutex lfAccess;
@@ -22,6 +26,15 @@ namespace CommonUtil {
 		private int lfhandle;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public WELVOLIALicensMgr() {
+			lfAccess = new Mutex();
+			welvoliaLFFilepath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WELVOLIA.lic");
+			welvoliaDemoLFFilepath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WELVOLIADemo.lic");
+			try {
+				Initialize();
+			}
+			catch (Exception e) {
+				LogManager.GetLogger(typeof(WELVOLIALicensMgr)).Warn("No WELVOLIA licence: " + e.Message);
+			}
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void Uninitialize() {
@@ -30,13 +43,42 @@ namespace CommonUtil {
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void SetProperties() {
+			licenseinfo = new LicenseInfo(GetValue(PP_VAR_NUM.VAR_LAN_LIMIT), GetValue(PP_VAR_NUM.VAR_LAN_COUNT), welvoliaLFFilepath, GetString(PP_VAR_CHAR.VAR_COMPANY), null,
+				GetDate(PP_VAR_DATE.VAR_EXP_DATE_HARD).ToString("yyyy-MM-dd"), 0, null, null);
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private bool IsValidEvenEZreturnsExpired() {
 			return daysleft() > 0;
 		}
+		/// <summary>
+		/// Opens the licence file (else the demo licence) through the licence library with the password
+		/// the file names (SPassword=...) and reads it into licenseinfo; an expired licence is closed
+		/// again. Throws "No licence" when neither file is there, else with the library's refusal.
+		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void Initialize() {
+			lfAccess.WaitOne();
+			try {
+				string file = File.Exists(welvoliaLFFilepath) ? welvoliaLFFilepath : welvoliaDemoLFFilepath;
+				if (!File.Exists(file))
+					throw new Exception("No licence");
+				string password = File.ReadAllLines(file).Where(line => line.StartsWith("SPassword=", StringComparison.Ordinal)).Select(line => line.Substring(10).Trim()).FirstOrDefault();
+				int errorCode = 0;
+				int result = Eztrial1(file, password, ref errorCode);
+				if (result != 0) {
+					lfhandle = 0;
+					throw new Exception(string.Format("The licence library refused {0} (result {1}, error {2})", file, result, errorCode));
+				}
+				if (expired() != 0 && !IsValidEvenEZreturnsExpired()) {
+					Uninitialize();
+					throw new Exception("The licence " + file + " has expired");
+				}
+				welvoliaLFFilepath = file;
+				SetProperties();
+			}
+			finally {
+				lfAccess.ReleaseMutex();
+			}
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private int Eztrial1(string demoLFFilepath, string passWord, ref int errorCode) {

@@ -293,7 +293,7 @@ namespace NOAHDatabaseCore
         }
 
         /// <summary>
-        /// The patient goes with its sessions, actions, setups and identifications.
+        /// The patient goes with its sessions, actions, setups, identifications and what the web integration keeps.
         /// </summary>
         internal object DeletePatient(object args)
         {
@@ -303,6 +303,8 @@ namespace NOAHDatabaseCore
                 DeleteSessions(t, "s.[PatientID] = @ID", id);
                 Execute(t, "DELETE FROM [dbo].[PatientSetup] WHERE [PatientID] = @ID", "@ID", id);
                 Execute(t, "DELETE FROM [dbo].[PatientIdentification] WHERE [PatientID] = @ID", "@ID", id);
+                foreach (string table in new[] { "PatientDetails", "CategoryReferences", "PatientComments", "PatientData" })
+                    Execute(t, "DELETE FROM [dbo].[" + table + "] WHERE [PatientID] = @ID", "@ID", id);
                 return Execute(t, "DELETE FROM [dbo].[Patients] WHERE [ID] = @ID", "@ID", id);
             });
         }

@@ -138,3 +138,28 @@ AS
     SELECT [DataSetupValue] FROM [dbo].[DepartmentSetup]
     WHERE [DatabaseID] = @DatabaseID AND [SetupKey] = @Key AND [UserId] = @UserId AND [ModuleId] = @ModuleId
 GO
+
+-- The web integration (070): the patient fields the Patients table lacks (number, back-end system ID,
+-- address, phones, ...), categories, patient comments (one per format) and patient data (one per type).
+CREATE TABLE [dbo].[PatientDetails] ([PatientID] int NOT NULL PRIMARY KEY, [PatientNo] nvarchar(100) NULL,
+    [BackEndSystemPatientId] nvarchar(100) NULL, [Salutation] nvarchar(50) NULL, [Address1] nvarchar(255) NULL,
+    [Address2] nvarchar(255) NULL, [Address3] nvarchar(255) NULL, [Zip] nvarchar(50) NULL, [City] nvarchar(100) NULL,
+    [Province] nvarchar(100) NULL, [Country] nvarchar(100) NULL, [HomePhone] nvarchar(50) NULL, [WorkPhone] nvarchar(50) NULL,
+    [MobilePhone] nvarchar(50) NULL, [EMail] nvarchar(255) NULL, [SSNumber] nvarchar(50) NULL, [Insurance1] nvarchar(255) NULL,
+    [Insurance2] nvarchar(255) NULL, [Referral] nvarchar(255) NULL, [Physician] nvarchar(255) NULL, [Other1] nvarchar(255) NULL,
+    [Other2] nvarchar(255) NULL, [CreatedBy] nvarchar(100) NULL)
+GO
+CREATE INDEX [idxPatientNo] ON [dbo].[PatientDetails] ([PatientNo])
+GO
+CREATE INDEX [idxBackEndSystemPatientId] ON [dbo].[PatientDetails] ([BackEndSystemPatientId])
+GO
+CREATE TABLE [dbo].[Categories] ([ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [Name] nvarchar(255) NULL, [Color] nvarchar(50) NULL,
+    [Order] int NOT NULL DEFAULT 0)
+GO
+CREATE TABLE [dbo].[CategoryReferences] ([PatientID] int NOT NULL, [CategoryID] int NOT NULL, PRIMARY KEY ([PatientID], [CategoryID]))
+GO
+CREATE TABLE [dbo].[PatientComments] ([ID] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [PatientID] int NOT NULL, [Format] int NOT NULL,
+    [Comment] varbinary(max) NULL, [LastUpdate] datetime2 NOT NULL)
+GO
+CREATE TABLE [dbo].[PatientData] ([PatientID] int NOT NULL, [DataType] int NOT NULL, [Data] varbinary(max) NULL, PRIMARY KEY ([PatientID], [DataType]))
+GO

@@ -8,14 +8,16 @@ using NoahWebIntegration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Action = NoahDataObjects.Action;
 
 namespace NOAHDatabaseCore
 {
     /// <summary>
     /// Implements the web integration callback over the SQL Server data manager and the system
-    /// database. The patient, his sessions and their actions (with data) are read from the system
-    /// database (null for no patient); the other lookups return null or 0 and the writes do nothing,
-    /// so callers must treat null as "no data" and 0 as "no id".
+    /// database: patients, sessions, actions, setups and references go through the system database
+    /// (its notifications included), what the facade's objects lack (the Noah4Patient fields beyond
+    /// the Patients table, categories, comments, patient data) through the data manager. A patient or
+    /// action that is not there reads as null, an ID that is not found as 0.
     /// </summary>
     public class WebDbWrapper : IWebDatabaseCallback, IDisposable
     {
@@ -58,11 +60,18 @@ namespace NOAHDatabaseCore
 
         Noah4Action IWebDatabaseCallback.GetNoah4ActionFromID(int actionid)
         {
-            return null;
+            return GetNoah4ActionFromID(actionid);
         }
         public Noah4Action GetNoah4ActionFromID(int actionid)
         {
-            return null;
+            try
+            {
+                return WithData(m_SystemDB.GetAction(actionid, null));
+            }
+            catch (NoahDatabaseException)
+            {
+                return null;
+            }
         }
 
         Noah4Session[] IWebDatabaseCallback.GetNoah4SessionsForPatient(int PatientID)
@@ -72,49 +81,47 @@ namespace NOAHDatabaseCore
 
         public Noah4Action[] GetNoah4ActionsForSession(int SessionID)
         {
-            return m_SystemDB.GetActions(SessionID, (object)null).Select(action =>
-            {
-                Noah4Action n = MSSQL2000DataManager.ToNoah4Action(action);
-                m_SystemDB.GetActionData(action.actionId, out n.PublicBlob, out n.PrivateBlob, null);
-                return n;
-            }).ToArray();
+            return m_SystemDB.GetActions(SessionID, (object)null).Select(WithData).ToArray();
         }
 
-        /// <summary>
-        /// Returns null rather than an empty array, so callers must check for null before
-        /// enumerating.
-        /// </summary>
+        private Noah4Action WithData(Action action)
+        {
+            Noah4Action n = MSSQL2000DataManager.ToNoah4Action(action);
+            m_SystemDB.GetActionData(action.actionId, out n.PublicBlob, out n.PrivateBlob, null);
+            return n;
+        }
+
         public int[] GetActionRefsForAction(int actionid)
         {
-            return null;
+            return m_SystemDB.GetActionReferences(actionid, null);
         }
 
         Noah4PatientModuleSetupData[] IWebDatabaseCallback.GetPatientModuleSetupData(int PatientID)
         {
-            return null;
+            return GetPatientModuleSetupData(PatientID);
         }
 
         Noah4PatientIdentification[] IWebDatabaseCallback.GetPatientIdentifications(int PatientID)
         {
-            return null;
+            return GetPatientIdentifications(PatientID);
         }
         Noah4PatientComment[] IWebDatabaseCallback.GetPatientComments(int PatientID)
         {
-            return null;
+            return GetPatientComments(PatientID);
         }
 
         public Noah4PatientModuleSetupData[] GetPatientModuleSetupData(int PatientID)
         {
-            return null;
+            return m_SystemDB.GetPatientsSetup(PatientID, 0, null).Select(s => new Noah4PatientModuleSetupData { PatientID = s.PatientId, ModuleID = s.ModuleId, SetupData = s.Setup }).ToArray();
         }
 
         public Noah4PatientIdentification[] GetPatientIdentifications(int PatientID)
         {
-            return null;
+            return m_DataManager.GetPatientIdentifications(PatientID);
         }
         public Noah4PatientComment[] GetPatientComments(int PatientID)
         {
-            return null;
+            return m_DataManager.GetPatientComments(PatientID);
         }
 
         /// <summary>
@@ -137,7 +144,8 @@ namespace NOAHDatabaseCore
         }
 
         /// <summary>
-        /// 069's conversion with the stored GUID, title, state and user.
+        /// 069's conversion with the stored GUID, title, state and user, and the fields the data
+        /// manager keeps beside the patient (number, back-end system ID, address, phones, ...).
         /// </summary>
         public Noah4Patient GetNoah4Patient(int PatientID)
         {
@@ -154,6 +162,7 @@ namespace NOAHDatabaseCore
             p.PatientGUID = patient.patientGuid;
             p.Title = patient.title;
             p.ActivePatient = patient.Active;
+            m_DataManager.GetPatientDetails(p);
             return p;
         }
 
@@ -167,155 +176,184 @@ namespace NOAHDatabaseCore
 
         public void PutPatientIdentification(Noah4PatientIdentification noah4PatientIdentification)
         {
-
+            m_SystemDB.PutPatientIdentification(noah4PatientIdentification.PatientID, noah4PatientIdentification.ManufactureID, noah4PatientIdentification.IdentificationData, null);
         }
 
+        /// <summary>
+        /// Adds the action (ID 0) or writes it, with its data; the server hears of it as of any action.
+        /// </summary>
         public Noah4Action PutNoah4Action(Noah4Action action)
         {
-            return null;
+            m_DataManager.PutNoah4Action(action);
+            m_SystemDB.NotifyActionChange(m_SystemDB.GetAction(action.ID, null), action.PublicBlob);
+            return action;
         }
 
         public Noah4User GetUser(int userID)
         {
-            return null;
+            return GetUsers().FirstOrDefault(user => user.ID == userID);
         }
 
         public Noah4User[] GetUsers()
         {
-            return null;
-
+            return m_SystemDB.GetUsers();
         }
 
         public void PutActionRefsForAction(int actionId, int[] refActionIds)
         {
+            m_SystemDB.PutActionReferences(actionId, refActionIds, null);
         }
 
         public void DeletePatient(int patientId)
         {
-
+            m_SystemDB.DeletePatient(patientId, null);
         }
 
         public void PutPatientComment(Noah4PatientComment noah4PatientComment)
         {
+            m_DataManager.PutPatientComment(noah4PatientComment);
         }
 
         public void PutPatientModuleSetupData(Noah4PatientModuleSetupData noah4PatientModuleSetupData)
         {
+            m_SystemDB.PutPatientSetup(noah4PatientModuleSetupData.PatientID, noah4PatientModuleSetupData.ModuleID, noah4PatientModuleSetupData.SetupData, null);
         }
 
         public void PutUser(Noah4User user)
         {
+            m_SystemDB.PutUser(user);
         }
         /// <summary>
-        /// Returns null for any date range, type codes or patient ids, including null or empty
-        /// arrays.
+        /// Patient ID and action IDs of the current actions changed in the range, of the data types and
+        /// of the patients with those back-end system IDs; a null or empty argument does not narrow.
         /// </summary>
         public Dictionary<int, List<int>> WELVOLIABesQuery(DateTime? startdate, DateTime? enddate, int[] DataTypeCodes, string[] BusinessSystemPatientIDs)
         {
-
-            return null;
+            return m_DataManager.WELVOLIABesQuery(startdate, enddate, DataTypeCodes, BusinessSystemPatientIDs);
         }
 
         /// <summary>
-        /// Returns 0 for every back-end id, including null or empty, so 0 has to be read as "not
-        /// found".
+        /// 0 when no patient has the back-end id (or it is null or empty).
         /// </summary>
         public int GetPatientIdByBackEndSystemPatientId(string bespid)
         {
-            return 0;
+            return m_DataManager.GetPatientIdByDetail("BackEndSystemPatientId", bespid);
         }
 
 
         public int[] GetPatientIdsByPatientFirstLastName(string firstname, string lastname)
         {
-            return null;
+            return m_DataManager.GetPatientIdsByName(firstname, lastname);
         }
 
 
+        /// <summary>
+        /// Adds the session (ID 0) or writes it; returns it with its ID.
+        /// </summary>
         public Noah4Session GetPutNoah4Session(Noah4Session session)
         {
-            return null;
+            Session stored = new Session { Id = session.ID, PatientId = session.PatientID };
+            m_SystemDB.PutSession(ref stored, null);
+            session.ID = stored.Id;
+            return session;
         }
 
         /// <summary>
-        /// Returns 0 for any initials, the same value the other lookups here use for "not found".
+        /// 0 when no user has the initials.
         /// </summary>
         public int GetUserIdFromUserInitials(string initials)
         {
-            return 0;
+            return m_DataManager.GetUserIdFromInitials(initials);
         }
 
         /// <summary>
-        /// Returns 0 as the new patient id, so a caller cannot tell the patient apart from a lookup
-        /// miss.
+        /// Adds the patient (ID 0) or writes him, through the system database (which tells the server)
+        /// and with the fields the data manager keeps beside him; returns his ID. What the Noah4Patient
+        /// does not carry (type, module, device flags) keeps its stored value.
         /// </summary>
         public int PutNoah4Patient(Noah4Patient patient)
         {
-            return 0;
+            Patient p = patient.ID == 0 ? new Patient() : m_SystemDB.GetPatient(patient.ID);
+            Patient given = NoahSystemCS_SharedLib.Util.CreatePatientFronNoah4Patientobject(patient);
+            p.patientID = given.patientID;
+            p.firstName = given.firstName;
+            p.midInit = given.midInit;
+            p.lastName = given.lastName;
+            p.birthday = patient.BirthDate == DateTime.MinValue ? null : given.birthday;
+            p.sex = given.sex;
+            p.title = patient.Title;
+            p.Active = patient.ActivePatient;
+            p.userID = patient.UserID;
+            p.patientGuid = patient.PatientGUID;
+            patient.ID = m_SystemDB.PutPatient(p, null).patientID;
+            m_DataManager.PutPatientDetails(patient);
+            return patient.ID;
         }
 
+        /// <summary>
+        /// The business system gave a patient another ID; returns how many patients had the old one.
+        /// </summary>
         public int UpdatePatientId(string OldBesPid, string BesPid)
         {
-            return 0;
+            return m_DataManager.UpdateBackEndSystemPatientId(OldBesPid, BesPid);
         }
 
         public int UpdatePatientIdBackEndSystemPatientId(int patientid, string BesPid)
         {
-            return 0;
+            return m_DataManager.UpdateBackEndSystemPatientId(patientid, BesPid);
         }
 
-        /// <summary>
-        /// Always reports auto numbering as enabled, whatever the database holds.
-        /// </summary>
-        public bool IsAutoNumberingEnabled { get { return true; } }
+        public bool IsAutoNumberingEnabled { get { return m_SystemDB.AutomaticPatientNumbering; } }
 
         public int GetPatientIDByPatientNo(string patientno)
         {
-            return 0;
+            return m_DataManager.GetPatientIdByDetail("PatientNo", patientno);
         }
 
+        /// <summary>
+        /// The patient's data of pd's type; null when there is none.
+        /// </summary>
         public Noah4PatientData GetPatientData(Noah4PatientData pd)
         {
-            return null;
+            return m_DataManager.GetPatientData(pd.PatientID, pd.DataType);
         }
 
         public void PutPatientData(Noah4PatientData pd)
         {
+            m_DataManager.PutPatientData(pd);
         }
 
-        /// <summary>
-        /// Returns null rather than an empty list.
-        /// </summary>
         public List<Noah4CategoryReference> GetCategoryReferencesBypatientId(int patientId)
         {
-            return null;
+            return m_DataManager.GetCategoryReferences(patientId);
         }
 
         public Noah4Category GetCategoryByID(int categoryId)
         {
-            return null;
+            return GetCategories().FirstOrDefault(category => category.id == categoryId);
         }
 
         public Noah4Category[] GetCategories()
         {
-            return null;
+            return m_DataManager.GetCategories();
         }
 
         /// <summary>
-        /// Returns 0 as the category id for every input, including null.
+        /// Adds the category (id 0) or writes it; returns its id.
         /// </summary>
         public int PutCategory(Noah4Category noah4Category)
         {
-            return 0;
+            return m_DataManager.PutCategory(noah4Category);
         }
 
         public void PutCategoryReference(Noah4CategoryReference noah4CategoryReference)
         {
+            m_DataManager.PutCategoryReference(noah4CategoryReference);
         }
 
         public string GetPatientNoFromBespid(string bespId)
         {
-            return null;
+            return m_DataManager.GetPatientNoFromBespid(bespId);
         }
 
         public void FireGPDPEvent(DatabaseNotification Event)
