@@ -143,7 +143,11 @@ namespace Velnelin.Cloud.App.Public.Model
 
 namespace Velnelin.Cloud.App.Public.Model.AdvancedSearch
 {
-    public class AdvancedSearchInput { }
+    /// <summary>The patients searched for: every word of SearchText begins the first, middle or last name (none: all).</summary>
+    public class AdvancedSearchInput
+    {
+        public string SearchText { get; set; }
+    }
 }
 
 namespace Velnelin.Cloud.Common.Public.Model

@@ -1,16 +1,23 @@
 using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
+using CloudService;
 using CoreUtil;
-using Newtonsoft.Json.Linq;
 using NoahDataInterfaces;
 using NoahDataInterfacesExt;
 using NoahDataObjects;
+using NoahServerCloudProvisioning;
 using NoahServerCore;
+using NoahServerLib;
+using NOAHErrorLib;
 using NoahSystemCS_SharedLib;
 using Xunit;
 using CloudDatabase = global::NoahDatabaseCoreCloud.NoahDatabaseCoreCloud;
@@ -20,64 +27,124 @@ using AudiogramConverter = global::NoahDatabaseCoreCloud.Helpers.ActionConverter
 namespace NoahDatabaseCoreCloud.Tests
 {
     /// <summary>
-    /// The cloud database plug-in against a loopback stand-in of the tenant's cloud App API.
+    /// The cloud database plug-in against the cloud service's stand-in (stubs/CloudService) on a
+    /// loopback port, the tenant's user accounts from a file.
     /// </summary>
     public class NoahDatabaseCoreCloudTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "NoahDatabaseCoreCloud.Tests." + Guid.NewGuid().ToString("N"));
-        private readonly LoopbackCloud cloud = new LoopbackCloud();
+        private readonly int port = FreePort();
+        private readonly CloudServer cloud;
 
         public NoahDatabaseCoreCloudTests()
         {
             Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "users.json"), "[{\"LegacyId\":4,\"Name\":\"Admin\",\"Initials\":\"AD\"},{\"LegacyId\":5,\"Name\":\"Nurse\",\"Initials\":\"NU\"}]");
+            cloud = new CloudServer(new[] { "http://127.0.0.1:" + port + "/" }, new NameValueCollection { { "Users", Path.Combine(dir, "users.json") } });
         }
 
         public void Dispose()
         {
             cloud.Dispose();
+            ServerManager.Cleanup();
             Directory.Delete(dir, true);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         private CloudDatabase Database()
         {
-            return new CloudDatabase(cloud.Host, cloud.Port, cloud.Tenant, cloud.Token, Guid.NewGuid());
+            return new CloudDatabase("127.0.0.1", port, cloud.TenantId, cloud.BpiToken, Guid.NewGuid());
         }
 
+        /// <summary>
+        /// The server as its licence handler leaves it when a licence is accepted (the licence itself
+        /// is refused here), its database plug-in loaded by path and set to the cloud by its
+        /// configuration file; a client's data manager keeps two patients in the cloud, lists, finds,
+        /// reads and deletes them.
+        /// </summary>
         [Fact]
-        public void ThePluginTheServerLoadsByPathWritesAndReadsAPatientInTheCloud()
+        public void TheServerKeepsListsReadsAndDeletesPatientsInTheCloud()
         {
             string config = Path.Combine(dir, "NoahDatabaseCoreCloud.dll.config");
-            File.WriteAllText(config, "<configuration><NoahDatabaseCoreCloud><add key=\"ApiHost\" value=\"" + cloud.Host + "\"/><add key=\"ApiPort\" value=\"" + cloud.Port +
-                "\"/><add key=\"TenantId\" value=\"" + cloud.Tenant + "\"/><add key=\"BpiToken\" value=\"" + cloud.Token + "\"/></NoahDatabaseCoreCloud></configuration>");
+            File.WriteAllText(config, "<configuration><NoahDatabaseCoreCloud><add key=\"ApiHost\" value=\"127.0.0.1\"/><add key=\"ApiPort\" value=\"" + port +
+                "\"/><add key=\"TenantId\" value=\"" + cloud.TenantId + "\"/><add key=\"BpiToken\" value=\"" + cloud.BpiToken + "\"/></NoahDatabaseCoreCloud></configuration>");
             typeof(CloudDatabase).Assembly.GetType("NoahDatabaseCoreCloud.CloudSettings").GetField("ConfigurationPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, config);
             typeof(ServerSettings).GetField("SettingsPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, dir);
             typeof(ServerSettings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             ServerSettings.Instance.ManagedDatabaseInterface = typeof(CloudDatabase).Assembly.Location;
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            var server = (ServerManager)typeof(ServerManager).GetConstructor(Private, null, Type.EmptyTypes, null).Invoke(null);
+            typeof(ServerManager).GetMethod("licenseManager_LicenseFileLoaded", Private).Invoke(server, new object[] { true, NOAHErrorType.NoError });
+            typeof(ServerManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, server);
+            var dataManager = new NoahDataManager();
+            Assert.True(dataManager.Connect());
+            typeof(ServerManager).GetField("noahDataManager", Private).SetValue(server, dataManager);
 
-            using (var dataManager = new NoahDataManager())
+            using (var connector = new ServerManagerConnector())
             {
-                Assert.True(dataManager.Connect());
-                INoah4Database db = dataManager.NoahDatabase;
-                Assert.IsType<CloudDatabase>(db);
-
+                INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
                 var birthday = new DateTimeStamp { Type = DateTimeStamp.dtposType.Exact, Date = new DateTime(1815, 12, 10) };
-                Patient stored = db.PutPatient(new Patient(0, "Ada", "A", "Lovelace") { birthday = birthday, sex = 2 }, null);
-                Patient read = db.GetPatient(stored.patientID, null);
+                Patient ada = data.PutPatient(new Patient(0, "Ada", "A", "Lovelace") { birthday = birthday, sex = 2 }, null);
+                Patient grace = data.PutPatient(new Patient(0, "Grace", "B", "Hopper"), null);
 
-                Assert.Equal(101, stored.patientID);
+                Assert.Equal(new[] { "Hopper", "Lovelace" }, data.QueryPatient(new Patient(), null).Select(p => p.lastName));
+                Assert.Equal(grace.patientID, data.QueryPatient(new Patient(0, "gr", null, "hop"), null).Single().patientID);
+                Patient read = data.GetPatient(ada.patientID, null);
                 Assert.Equal("Lovelace", read.lastName);
                 Assert.Equal(new DateTime(1815, 12, 10), read.birthday.Date);
                 Assert.Equal(2, read.sex);
-                Assert.Null(db.GetPatient(7, null));
-                Assert.Equal(new[] { "PUT /app/v1/t/" + cloud.Tenant + "/patients/0/by-legacy-id " + cloud.Token }, cloud.CallsTo("PUT"));
+
+                data.DeletePatient(ada.patientID, null);
+                Assert.Equal(grace.patientID, data.QueryPatient(new Patient(), null).Single().patientID);
+                Assert.Null(data.GetPatient(ada.patientID, null));
             }
         }
 
+        /// <summary>
+        /// The provisioning client as the server uses it: the remote host got by its id and key, a
+        /// name claimed by a fresh client (the host got last), the names read back; a name another
+        /// host holds is refused.
+        /// </summary>
         [Fact]
-        public void ConfigurationOfAScopeIsReadAsPropertySets()
+        public void ARemoteHostClaimsNamesTheCloudListsAndNoOtherHostGets()
         {
-            cloud.PutMetadata("preferences", Encoding.UTF8.GetBytes("<Preferences><CfgProperty Property=\"Language\" Value=\"de\"/><CfgProperty Property=\"Units\" Value=\"SI\"/></Preferences>"));
-            var cfg = new CfgDatabase("Test", cloud.Tenant, cloud.Token, cloud.Host, cloud.Port, Guid.NewGuid());
+            string provisioning = "http://127.0.0.1:" + port + "/provisioning/";
+            RemoteHost idAndKey = ProvisioningClient.CreateRemoteHostIdAndKey(Guid.NewGuid());
+            new ProvisioningClient(provisioning, "", "").GetOrCreateRemoteHostById(idAndKey);
+            new ProvisioningClient(provisioning, "", "").UpdateRemoteHostAlias("Clinic");
+            new ProvisioningClient(provisioning, "", "").UpdateRemoteHostAlias("Branch");
+
+            Assert.Equal(new[] { "Clinic", "Branch" }, new ProvisioningClient(provisioning, "", "").GetOrCreateRemoteHostById(idAndKey).Aliases);
+            var other = new ProvisioningClient(provisioning, "", "other");
+            other.GetOrCreateRemoteHostById(ProvisioningClient.CreateRemoteHostIdAndKey(Guid.NewGuid()));
+            Assert.Throws<HttpRequestException>(() => other.UpdateRemoteHostAlias("clinic"));
+        }
+
+        private class Client : MarshalByRefObject, INoahClient
+        {
+            public string Name { get { return "CloudPC"; } }
+            public string IPAddress { get { return "127.0.0.1"; } }
+            public int ClientPid { get { return 1; } }
+            public Guid GUID { get; } = Guid.NewGuid();
+            public Guid ConnectionGUID { get; } = Guid.NewGuid();
+            public string ClientVersion { get { return "4.16"; } }
+            public object CallContext { get; set; }
+            public void Notify(NotifyEventArgs args) { }
+        }
+
+        [Fact]
+        public void ConfigurationOfAScopeIsWrittenAndReadAsPropertySets()
+        {
+            var cfg = new CfgDatabase("Test", cloud.TenantId, cloud.BpiToken, "127.0.0.1", port, Guid.NewGuid());
+            cfg.PutConfigurationdataByScopeAsync("Preferences", Encoding.UTF8.GetBytes("<Preferences><CfgProperty Property=\"Language\" Value=\"de\"/><CfgProperty Property=\"Units\" Value=\"SI\"/></Preferences>")).Wait();
 
             CfgProperty[] properties = cfg.GetConfigurationDataAsync("Preferences").Result;
             CfgScopeValues all;
@@ -101,16 +168,14 @@ namespace NoahDatabaseCoreCloud.Tests
             byte[] publicData, privateData;
             db.GetActionData(action.actionId, out publicData, out privateData, null);
 
-            Assert.Equal(101, action.actionId);
+            Assert.Equal(1, action.actionId);
             Assert.Equal(new byte[] { 1, 2 }, publicData);
             Assert.Equal(new byte[] { 7 }, privateData);
-            Assert.Equal("PUT /app/v1/t/" + cloud.Tenant + "/metadata/action.101.private " + cloud.Token, cloud.CallsTo("PUT")[1]);
         }
 
         [Fact]
         public void ALoginNameFindsItsUserWhateverItsCase()
         {
-            cloud.Users = JArray.Parse("[{\"LegacyId\":4,\"Name\":\"Admin\",\"Initials\":\"AD\"},{\"LegacyId\":5,\"Name\":\"Nurse\",\"Initials\":\"NU\"}]");
             CloudDatabase db = Database();
 
             var user = (Noah4User)db.DataAccessNoLogin(new Noah4ValidateUser { UserName = "nurse" });

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Threading.Tasks;
 using Velnelin.Cloud.App.ApiClient;
@@ -98,6 +100,14 @@ namespace VelnelinCloudAppApiClient.Tests
 
                 Assert.Equal(404, error.StatusCode);
                 Assert.Equal(new[] { "DELETE /app/v1/t/BP%201/patients/by-legacy-id?LegacyPatientId=42 Bearer given-token" }, _calls.ToArray());
+
+                // The error crosses remoting (binary serialization) with its status and body.
+                var stream = new MemoryStream();
+                new BinaryFormatter().Serialize(stream, error);
+                stream.Position = 0;
+                var copy = (ApiException)new BinaryFormatter().Deserialize(stream);
+                Assert.Equal(404, copy.StatusCode);
+                Assert.Equal("{}", copy.Response);
             }
         }
 

@@ -50,9 +50,15 @@ namespace NoahDatabaseCoreCloud
         }
 
         /// <summary>
-        /// The mapping of the cloud's user accounts to Noah users.
+        /// The mapping of the cloud's user accounts to Noah users, and of its patients to Noah 4 patients.
         /// </summary>
-        internal static readonly IMapper Mapper = new MapperConfiguration(cfg => cfg.CreateMap<BO.UserAccount, Noah4User>()).CreateMapper();
+        internal static readonly IMapper Mapper = new MapperConfiguration(cfg =>
+        {
+            cfg.CreateMap<BO.UserAccount, Noah4User>();
+            cfg.CreateMap<BO.Patient, Noah4Patient>().ForMember(p => p.ID, o => o.MapFrom(p => p.LegacyPatientId)).ForMember(p => p.PatientGUID, o => o.MapFrom(p => p.PatientGuid))
+                .ForMember(p => p.MiddleName, o => o.MapFrom(p => p.MidInit)).ForMember(p => p.Gender, o => o.MapFrom(p => p.Sex)).ForMember(p => p.ActivePatient, o => o.MapFrom(p => p.Active))
+                .ForMember(p => p.BirthDate, o => o.MapFrom(p => p.BirthdayDate ?? DateTime.MinValue)).ForMember(p => p.UserID, o => o.MapFrom(p => p.UserId));
+        }).CreateMapper();
 
         #region Patients
 
@@ -84,12 +90,23 @@ namespace NoahDatabaseCoreCloud
                 body.BirthdayDate = patient.birthday.Date;
                 body.BirthdaySpecialCode = patient.birthday.SpecialCode;
             }
-            return ConvertPatient(await client.PatientsPutUpdateLegacyAsync(patient.patientID, body, tenantId));
+            Patient stored = ConvertPatient(await client.PatientsPutUpdateLegacyAsync(patient.patientID, body, tenantId));
+            PatientsSearch.Clear();
+            return stored;
         }
 
-        public Task DelPatientAsync(int patientID)
+        public async Task DelPatientAsync(int patientID)
         {
-            return client.PatientsDeleteByLegacyIdAsync(patientID, tenantId);
+            await client.PatientsDeleteByLegacyIdAsync(patientID, tenantId);
+            PatientsSearch.Clear();
+        }
+
+        /// <summary>
+        /// Every patient the cloud's search finds for the terms' search string.
+        /// </summary>
+        public Task<Noah4Patient[]> SearchPatientsAsync(Noah4GetPatients searchTerms)
+        {
+            return PatientsSearch.SearchPatientsAsync(searchTerms, client, tenantId);
         }
 
         /// <summary>

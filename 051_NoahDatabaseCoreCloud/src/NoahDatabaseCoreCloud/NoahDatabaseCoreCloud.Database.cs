@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
 using Action = NoahDataObjects.Action;
@@ -15,9 +16,10 @@ namespace NoahDatabaseCoreCloud
 {
     /// <summary>
     /// The database plug-in as the server loads it (ServerSettings.ManagedDatabaseInterface): the
-    /// server's synchronous calls run the cloud database's asynchronous ones. What the cloud database
-    /// does not hold (dashboard alerts, archives, mobile apps, searches and change lists) is refused
-    /// with NotSupportedException. The call context is not used: the cloud knows the tenant only.
+    /// server's synchronous calls run the cloud database's asynchronous ones; patients are listed (a
+    /// page, from 1) through the cloud's patient search. What the cloud database does not hold
+    /// (dashboard alerts, archives, mobile apps, change lists) is refused with NotSupportedException.
+    /// The call context is not used: the cloud knows the tenant only.
     /// </summary>
     public partial class NoahDatabaseCoreCloud : INoah4Database, INoah4UnBoundActionDatabase, INoah4HIPAALog
     {
@@ -82,7 +84,20 @@ namespace NoahDatabaseCoreCloud
         public Patient GetPatient(Guid patientguid, object callContext) { return Run(GetPatientAsync(patientguid)); }
         public Patient PutPatient(Patient patient, object callContext) { return Run(PutPatientAsync(patient)); }
         public void DeletePatient(int patientId, object callContext) { Run(m_DataManager.DelPatientAsync(patientId)); }
-        public Patient[] GetPatients(string searchText, int Page, int PageSize, ref int? QueryTotalNoOfPatients, object callContext) { throw NotInTheCloud("GetPatients"); }
+        public Patient[] GetPatients(string searchText, int Page, int PageSize, ref int? QueryTotalNoOfPatients, object callContext)
+        {
+            Noah4Patient[] found = Run(m_DataManager.SearchPatientsAsync(new Noah4GetPatients { Search = new SearchColumn { SearchString = searchText } }));
+            QueryTotalNoOfPatients = found.Length;
+            long skip = (long)Math.Max(Page - 1, 0) * PageSize;
+            return found.Skip((int)Math.Min(skip, int.MaxValue)).Take(PageSize).Select(n =>
+            {
+                Patient p = Util.CreatePatientFronNoah4Patientobject(n);
+                p.patientGuid = n.PatientGUID;
+                p.Active = n.ActivePatient;
+                p.userID = n.UserID;
+                return p;
+            }).ToArray();
+        }
         public Patient[] GetUpdatedPatients(int Page, int PageSize, DateTime StartDateTime, DateTime? EndDateTime, object callContext) { throw NotInTheCloud("GetUpdatedPatients"); }
         public PatientSetup[] GetPatientsSetup(int patientId, int moduleId, object callContext) { return Run(GetPatientsSetupAsync(patientId, moduleId)); }
         public byte[] GetPatientSetup(int patientID, int moduleID, object callContext) { return Run(GetPatientSetupAsync(patientID, moduleID)); }
@@ -201,7 +216,7 @@ namespace NoahDatabaseCoreCloud
 
         public Patient GetPatient(int patientID) { return GetPatient(patientID, null); }
         public Patient GetPatient(Guid patientGUID) { return GetPatient(patientGUID, null); }
-        public Patient[] GetPatients(string searchText, int Page, int PageSize, out int? QueryTotalNoOfPatients) { throw NotInTheCloud("GetPatients"); }
+        public Patient[] GetPatients(string searchText, int Page, int PageSize, out int? QueryTotalNoOfPatients) { QueryTotalNoOfPatients = null; return GetPatients(searchText, Page, PageSize, ref QueryTotalNoOfPatients, null); }
         public Patient[] GetPatients(int manufacturerId, string identification, int page, int pageSize, out int? totalNbOfPatients) { throw NotInTheCloud("GetPatients (identification)"); }
         public Patient[] GetUpdatedPatients(int Page, int PageSize, DateTime StartDateTime, DateTime? EndDateTime) { throw NotInTheCloud("GetUpdatedPatients"); }
         public PutResult<Patient> CreateAndPutPatient(Patient patient, string UserName) { return new PutResult<Patient> { Object = PutPatient(patient, null) }; }

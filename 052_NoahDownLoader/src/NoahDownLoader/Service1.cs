@@ -39,6 +39,7 @@ namespace NoahDownLoader
         private ProcessIPCCom myProcessCom;
         private ICallback _Callback;
         private NoahDownLoadHttpServer _HTTPServer;
+        private readonly ServerImp serverImp = new ServerImp();
         private System.Timers.Timer timer;
         private int m_Member;
         private static readonly LicenseManager localLicenseManager = new LicenseManager(false);
@@ -170,7 +171,7 @@ namespace NoahDownLoader
 
             UseInternetUpdate = false;
 
-            ServerImp serverImp = new ServerImp();
+            serverImp.MessageRecived += serverImp_MessageRecived;
             serverImp.Start();
 
             // Only the flag on applog4net decides whether this message is written, not the log
@@ -186,9 +187,23 @@ namespace NoahDownLoader
         {
         }
 
+        /// <summary>
+        /// True when the Noah client service (and the server behind it) answers, so Noah's values can be read.
+        /// </summary>
         private bool CanConnectToServer()
         {
-            return true;
+            try
+            {
+                using (new NoahCfgDatabaseIF())
+                {
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                log.DebugFormat("Noah not reached: {0}", ex.Message);
+                return false;
+            }
         }
 
         public void timer_Elapsed(object sender, ElapsedEventArgs e)
@@ -442,9 +457,13 @@ namespace NoahDownLoader
             get { return System.Threading.Thread.CurrentThread; }
         }
 
+        /// <summary>
+        /// The build number of the newest Noah version on the update server; null when it does not answer.
+        /// </summary>
         private string GetLastestNoahVersion()
         {
-            return null;
+            NoahVersionData noahVersionData = GetLastNoahVersion();
+            return noahVersionData == null ? null : noahVersionData.BuildNumber;
         }
 
         private void GetEnvironmentFromCommon(ref ExecutionEnvironment environment)
@@ -629,9 +648,20 @@ namespace NoahDownLoader
             return values != null && values.Length > 0 ? values[0].Value : null;
         }
 
+        /// <summary>
+        /// The version the update server was last updated with; null when it does not answer.
+        /// </summary>
         private NoahVersionData GetLastNoahVersion()
         {
-            return null;
+            try
+            {
+                return NoahWebUpdate.GetLastUpdatedVersion();
+            }
+            catch (Exception ex)
+            {
+                log.WarnFormat("The update server's last version not read: {0}", ex.Message);
+                return null;
+            }
         }
 
         /// <summary>
@@ -660,6 +690,15 @@ namespace NoahDownLoader
             {
                 PutNoahVersionData(noahVersionData);
             }
+            serverImp.RespondToMessage(status);
+        }
+
+        /// <summary>
+        /// The service's messages go to the caller's callback (the tray program).
+        /// </summary>
+        private void serverImp_MessageRecived(object sender, MessageEventArgs e)
+        {
+            string status = e.Message;
             ICallback callback = _Callback;
             if (callback != null)
             {
@@ -859,7 +898,8 @@ namespace NoahDownLoader
 
         /// <summary>
         /// Until the service stops: in auto mode, checks for updates once PauseTime has passed since the
-        /// last check (while the update server answers); counts the connected clients; pauses.
+        /// last check (while the update server answers): the modules, and Noah itself when the update
+        /// server has a newer build than the one Noah records; counts the connected clients; pauses.
         /// </summary>
         private void AutoMode()
         {
@@ -874,6 +914,11 @@ namespace NoahDownLoader
                     if (UseInternetUpdate && TestForLastIntervalTime())
                     {
                         CheckForNewUpdates();
+                        string latest = GetLastestNoahVersion();
+                        if (latest != null && CanConnectToServer() && CompareData(new NoahVersionData { BuildNumber = latest }))
+                        {
+                            DownloadSpecifBuild("auto", _Callback);
+                        }
                         SetCheckTimeStampInAppConfig();
                     }
                 }
@@ -1022,16 +1067,27 @@ namespace NoahDownLoader
 
         #endregion
 
+        /// <summary>
+        /// The service's messages: once started, each message it responds with is raised as MessageRecived.
+        /// </summary>
         public class ServerImp
         {
+            private volatile bool started;
+
             public event EventHandler<MessageEventArgs> MessageRecived;
 
             public void Start()
             {
+                started = true;
             }
 
             public void RespondToMessage(string p_mes)
             {
+                EventHandler<MessageEventArgs> handler = MessageRecived;
+                if (started && handler != null)
+                {
+                    handler(this, new MessageEventArgs(p_mes));
+                }
             }
         }
 
@@ -1046,7 +1102,7 @@ namespace NoahDownLoader
 
             public string Message
             {
-                get { return null; }
+                get { return m_mes; }
             }
         }
 

@@ -3,11 +3,13 @@ using Velnelin.Cloud.App.ApiClient;
 using Velnelin.Cloud.App.Public.Model;
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using AutoMapper;
 using Velnelin.Cloud.Common.Public.Model;
 using NoahDatabaseCoreCloud.Helpers;
+using Velnelin.Cloud.App.Public.Model.AdvancedSearch;
 
 namespace NoahDatabaseCoreCloud.Helpers.Caches
 {
@@ -17,6 +19,8 @@ namespace NoahDatabaseCoreCloud.Helpers.Caches
     class PatientsSearchCacheItem
     {
         public DateTime ExpiresAt;
+        public string SearchText;
+        public Noah4Patient[] Result;
     }
 
     /// <summary>
@@ -34,7 +38,9 @@ namespace NoahDatabaseCoreCloud.Helpers.Caches
         }
 
         /// <summary>
-        /// Search for patients. Searching is not supported yet; the result is always null.
+        /// Search for patients: all that the cloud's search finds for the search string of the terms
+        /// (every word begins the first, middle or last name; none: all patients). The same search
+        /// within cacheSeconds is answered from the cache.
         /// </summary>
         /// <param name="searchTerms"></param>
         /// <returns></returns>
@@ -42,15 +48,24 @@ namespace NoahDatabaseCoreCloud.Helpers.Caches
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static async Task<Noah4Patient[]> SearchPatientsAsync(Noah4GetPatients searchTerms, NoahCloudAppApiClient client, string tenantId)
         {
-
-            return null;
+            string text = searchTerms.Search == null ? null : searchTerms.Search.SearchString;
+            PatientsSearchCacheItem cached = cachedResults.FirstOrDefault(item => item.SearchText == text && item.ExpiresAt > DateTime.Now);
+            if (cached != null)
+                return cached.Result;
+            var input = new AdvancedSearchInput { SearchText = text };
+            var patients = await CloudDataManager.ReadAllAsync<Patient>(async (skip, take) => await client.PatientsPostAdvancedSearchPagedAsync(skip, take, input, tenantId));
+            Noah4Patient[] result = patients.Select(p => CloudDataManager.Mapper.Map<Noah4Patient>(p)).ToArray();
+            SetValues(searchTerms, result);
+            return result;
         }        
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetValues(Noah4GetPatients searchTerms, Noah4Patient[] result)
         {            
-            
+            string text = searchTerms.Search == null ? null : searchTerms.Search.SearchString;
+            cachedResults = new ConcurrentBag<PatientsSearchCacheItem>(cachedResults.Where(item => item.SearchText != text && item.ExpiresAt > DateTime.Now));
+            cachedResults.Add(new PatientsSearchCacheItem { ExpiresAt = DateTime.Now.AddSeconds(cacheSeconds), SearchText = text, Result = result });
         }
     }
 }
