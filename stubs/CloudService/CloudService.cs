@@ -12,9 +12,10 @@
 // - the OAuth authority 031's client asks: oauth/.well-known/openid-configuration, oauth/jwks and
 //   oauth/token (client credentials of ClientId and ClientSecret).
 // - the provisioning routes, provisioning/remotehosts/<id>: the remote host got or created by id and
-//   key (PUT), its information (PATCH), its names claimed and given back (PUT, DELETE aliases/<name>) or
-//   taken over from the host an ownership key names (POST aliases/claim). "current" is the host last
-//   got with the caller's Consumer-Subscription-Key.
+//   key (PUT), its information (PATCH), its names claimed and given back (PUT, DELETE aliases/<name>),
+//   whether a name is free for it (GET aliases/<name>/available) or taken over from the host an
+//   ownership key names (POST aliases/claim). "current" is the host last got with the caller's
+//   Consumer-Subscription-Key.
 // What it does not hold is answered 404; a call without a valid token 401.
 using System;
 using System.Collections.Generic;
@@ -301,7 +302,7 @@ namespace CloudService
         private int Provisioning(HttpListenerRequest request, string route, string body, out JToken answer)
         {
             answer = null;
-            Match match = Regex.Match(route, "^remotehosts/([^/]+)(/aliases/([^/]+))?$");
+            Match match = Regex.Match(route, "^remotehosts/([^/]+)(/aliases/([^/]+)(/available)?)?$");
             if (subscriptionKey != null && request.Headers["Subscription-Key"] != subscriptionKey)
                 return 401;
             if (!match.Success)
@@ -328,6 +329,11 @@ namespace CloudService
             {
                 foreach (JProperty field in JObject.Parse(body).Properties().Where(p => p.Name != "Id" && p.Name != "Key" && p.Name != "Aliases" && p.Value.Type != JTokenType.Null))
                     host[field.Name] = field.Value;
+            }
+            else if (match.Groups[4].Success && method == "GET")
+            {
+                answer = !hosts.Values.Any(h => h != host && h["Aliases"].Any(a => string.Equals((string)a, alias, StringComparison.OrdinalIgnoreCase)));
+                return 200;
             }
             else if (alias == "claim" && method == "POST")
             {
