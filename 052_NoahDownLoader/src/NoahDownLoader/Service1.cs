@@ -898,8 +898,7 @@ namespace NoahDownLoader
 
         /// <summary>
         /// Until the service stops: in auto mode, checks for updates once PauseTime has passed since the
-        /// last check (while the update server answers): the modules, and Noah itself when the update
-        /// server has a newer build than the one Noah records; counts the connected clients; pauses.
+        /// last check (while the update server answers); counts the connected clients; pauses.
         /// </summary>
         private void AutoMode()
         {
@@ -914,11 +913,6 @@ namespace NoahDownLoader
                     if (UseInternetUpdate && TestForLastIntervalTime())
                     {
                         CheckForNewUpdates();
-                        string latest = GetLastestNoahVersion();
-                        if (latest != null && CanConnectToServer() && CompareData(new NoahVersionData { BuildNumber = latest }))
-                        {
-                            DownloadSpecifBuild("auto", _Callback);
-                        }
                         SetCheckTimeStampInAppConfig();
                     }
                 }
