@@ -74,6 +74,12 @@ namespace NoahServerCloudProvisioning
             return Send<RemoteHost>(add ? HttpMethod.Put : HttpMethod.Delete, "remotehosts/" + hostId + "/aliases/" + Uri.EscapeDataString(alias), null);
         }
 
+        // Whether this host may take the alias (no other host holds it).
+        public bool IsRemoteHostAliasAvailable(string alias)
+        {
+            return Send<bool>(HttpMethod.Get, "remotehosts/" + hostId + "/aliases/" + Uri.EscapeDataString(alias) + "/available", null);
+        }
+
         // Takes over the names an ownership key holds; the host's aliases afterwards.
         public IEnumerable<string> UpdateRemoteHostAliases(string ownershipKey)
         {

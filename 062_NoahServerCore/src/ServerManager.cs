@@ -249,8 +249,18 @@ namespace NoahServerCore
         {
             ManagementObjectSearcher mos =
             new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
+            ManagementObjectCollection os;
+            try
+            {
+                os = mos.Get();
+            }
+            catch (NotImplementedException)
+            {
+                // No WMI here (Mono): the OS the runtime reports.
+                return Environment.OSVersion.ToString();
+            }
 
-            foreach (ManagementObject managementObject in mos.Get())
+            foreach (ManagementObject managementObject in os)
             {
                 if (managementObject[ProtectedStrings.Get(112)] != null)
                 {
@@ -374,7 +384,8 @@ namespace NoahServerCore
 
         /// <summary>
         /// Builds a new client on each call from application settings. The OS string combines the
-        /// WMI caption with the 32/64 architecture value.
+        /// WMI caption (where there is no WMI, the runtime's OS name) with the 32/64 architecture
+        /// value.
         /// </summary>
         private static ProvisioningClient NewProvisioningClient()
         {
@@ -1309,7 +1320,9 @@ namespace NoahServerCore
 
         public bool IsCustomerNameAvailable(string hostName)
         {
-            return true;
+            var api = NewProvisioningClient();
+            api.GetOrCreateRemoteHostById(ProvisioningClient.CreateRemoteHostIdAndKey(GetRemoteHostID()));
+            return api.IsRemoteHostAliasAvailable(hostName);
         }
 
         public void AddNameToRemoteHost(string customerName)

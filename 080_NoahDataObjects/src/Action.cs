@@ -18,6 +18,9 @@ namespace NoahDataObjects
         public DateTime actionTime;
         public DateTime actionDate;
         public string name;
+        public short deviceType;
+        public short dataFmtStd;
+        public short dataFmtExt;
         public bool deleted;
         public bool archived;
         public byte[] publicData;
@@ -50,6 +53,7 @@ namespace NoahDataObjects
     {
         public int Id { get; set; }
         public int PatientId { get; set; }
+        public DateTime CreateDate { get; set; }
     }
 
     /// <summary>

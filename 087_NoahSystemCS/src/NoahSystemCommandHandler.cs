@@ -302,13 +302,14 @@ namespace NoahSystemCS
                     }
 
                 case Noah4SystemCommandEnum.GetNoah4SessionsForPatient:
-                    return db.GetSessions((int)data, callContext).Select(s => new Noah4Session { ID = s.Id, PatientID = s.PatientId }).ToArray();
+                    return db.GetSessions((int)data, callContext).Select(s => new Noah4Session { ID = s.Id, PatientID = s.PatientId, CreateDate = s.CreateDate }).ToArray();
                 case Noah4SystemCommandEnum.GetPutNoah4Session:
                     {
                         Noah4Session n = (Noah4Session)data;
-                        Session session = new Session { Id = n.ID, PatientId = n.PatientID };
+                        Session session = new Session { Id = n.ID, PatientId = n.PatientID, CreateDate = n.CreateDate };
                         db.PutSession(ref session, callContext);
                         n.ID = session.Id;
+                        n.CreateDate = session.CreateDate;
                         return n;
                     }
                 case Noah4SystemCommandEnum.GetNoah4ActionsForSession:
@@ -697,7 +698,7 @@ namespace NoahSystemCS
                 Noah4Patient = patient,
                 Noah4Session = db.GetSessions(patientID, callContext).Select(s => new Noah4SessionEx
                 {
-                    ID = s.Id, PatientID = s.PatientId,
+                    ID = s.Id, PatientID = s.PatientId, CreateDate = s.CreateDate,
                     Noah4Actions = db.GetActions(s.Id, callContext).Select(a => new Noah4ActionEx { Noah4Action = WithData(ToNoah4Action(a), true), Actionrefs = db.GetActionReferences(a.actionId, callContext) }).ToArray()
                 }).ToArray(),
                 Noah4PatientModuleSetupDatas = (db.GetPatientsSetup(patientID, 0, callContext) ?? new PatientSetup[0])
@@ -710,6 +711,7 @@ namespace NoahSystemCS
             return new Noah4Action
             {
                 ID = action.actionId, SessionID = action.sessionId, UserID = action.userId, ModuleID = action.moduleId, DataTypeCode = (short)action.opcode,
+                DeviceType = action.deviceType, DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt,
                 Description = action.name, CreateDate = action.actionDate, LastModifiedDate = action.actionTime, Removed = action.deleted, IsArchived = action.archived,
                 PublicBlob = action.publicData, PrivateBlob = action.privateData
             };
@@ -731,7 +733,7 @@ namespace NoahSystemCS
             Action action = new Action
             {
                 actionId = n.ID, sessionId = n.SessionID, userId = n.UserID, moduleId = n.ModuleID, opcode = n.DataTypeCode, name = n.Description,
-                actionDate = n.CreateDate, actionTime = n.LastModifiedDate, deleted = n.Removed, archived = n.IsArchived
+                deviceType = n.DeviceType, dataFmtStd = n.DataFmtStd, dataFmtExt = n.DataFmtExt, actionDate = n.CreateDate, actionTime = n.LastModifiedDate, deleted = n.Removed, archived = n.IsArchived
             };
             db.PutAction(ref action, n.PublicBlob, n.PrivateBlob, n.FastView, callContext);
             n.ID = action.actionId;

@@ -75,6 +75,45 @@ namespace NoahServerCore.Tests
             }
         }
 
+        // A client that may go without disconnecting: then every call to it fails as remoting does.
+        private class GoneClient : INoahClient
+        {
+            public bool Gone;
+            public readonly Guid Id = Guid.NewGuid();
+            private T Ask<T>(T value) { if (Gone) throw new RemotingException("Connection refused"); return value; }
+            public string Name { get { return Ask("GonePC"); } }
+            public string IPAddress { get { return Ask("127.0.0.1"); } }
+            public int ClientPid { get { return Ask(1); } }
+            public Guid GUID { get { return Ask(Id); } }
+            public Guid ConnectionGUID { get { return Ask(Id); } }
+            public string ClientVersion { get { return Ask("4.16"); } }
+            public object CallContext { get; set; }
+            public void Notify(NotifyEventArgs args) { Ask(0); }
+        }
+
+        [Fact]
+        public void AClientThatHasGoneIsDroppedWhenItsStubIsReleasedAndByABroadcast()
+        {
+            ServerManager server = StartBehindLicenceGate();
+            using (var connector = new ServerManagerConnector())
+            {
+                var released = new GoneClient();
+                var silent = new GoneClient();
+                NoahServerStub stub = connector.GetNewStub(released, ConnectedClientType.Client);
+                connector.GetNewStub(silent, ConnectedClientType.Client);
+                released.Gone = silent.Gone = true;
+
+                stub.Dispose();
+                Assert.False(server.ConnectionManager.Connections.ContainsKey(released.Id));
+
+                // The server goes on; the client the broadcast could not reach is no longer listed.
+                server.LockServer("Maintenance");
+                for (int i = 0; i < 50 && !server.ConnectionManager.Connections.IsEmpty; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Empty(server.ConnectionManager.ConnectedClients);
+            }
+        }
+
         /// <summary>
         /// A client in an application domain of its own: it reaches the server over TCP, locks it
         /// and is notified through its own channel.

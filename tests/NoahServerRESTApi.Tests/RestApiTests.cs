@@ -8,6 +8,7 @@ using System.Threading;
 using Newtonsoft.Json.Linq;
 using NoahDataObjects;
 using NoahServerCore;
+using Privevex.Noah.NoahServerRESTApi.Helpers;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -48,6 +49,22 @@ namespace NoahServerRESTApi.Tests
             // Disconnected, the token no longer opens the server.
             Assert.True((bool)server.Call(HttpMethod.Put, "api/server/disconnect", token));
             Assert.Equal(HttpStatusCode.Unauthorized, server.Send(HttpMethod.Put, "api/server/ping?connectionGuid=" + connection, token).StatusCode);
+        }
+
+        [Fact]
+        public void ARefreshExtendsEachTokenDueForItWhateverOtherTokensWereRefreshed()
+        {
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+            string firstToken = server.Connect(first, "RefreshPC", 21), secondToken = server.Connect(second, "RefreshPC", 22);
+            // Both issued nearly four hours ago: they end in two seconds unless refreshed.
+            HTTPHeaders.TokenInfAdd(first, DateTime.Now.AddSeconds(2));
+            HTTPHeaders.TokenInfAdd(second, DateTime.Now.AddSeconds(2));
+
+            server.Call(HttpMethod.Post, "api/users/RefreshToken", firstToken);
+            server.Call(HttpMethod.Post, "api/users/RefreshToken", secondToken);
+            Thread.Sleep(2500);
+            Assert.True((bool)server.Call(HttpMethod.Put, "api/server/ping?connectionGuid=" + first, firstToken));
+            Assert.True((bool)server.Call(HttpMethod.Put, "api/server/ping?connectionGuid=" + second, secondToken));
         }
 
         [Fact]

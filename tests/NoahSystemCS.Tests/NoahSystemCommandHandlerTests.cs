@@ -256,8 +256,9 @@ namespace NoahSystemCS.Tests
         {
             var actions = new List<Action>();
             var refs = new Dictionary<int, int[]>();
-            fake.Answers["PutSession"] = a => ((Session)a[0]).Id = 7;
-            fake.Answers["GetSessions"] = a => new[] { new Session { Id = 7, PatientId = (int)a[0] } };
+            Session stored = null;
+            fake.Answers["PutSession"] = a => (stored = (Session)a[0]).Id = 7;
+            fake.Answers["GetSessions"] = a => new[] { stored };
             fake.Answers["PutAction"] = a =>
             {
                 var action = (Action)a[0];
@@ -273,14 +274,16 @@ namespace NoahSystemCS.Tests
             fake.Answers["GetActionReferences"] = a => refs.ContainsKey((int)a[0]) ? refs[(int)a[0]] : new int[0];
             fake.Answers["PutActionReferences"] = a => refs[(int)a[0]] = (int[])a[1];
 
-            Assert.Equal(7, ((Noah4Session)Run(Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = 5 })).ID);
+            Assert.Equal(7, ((Noah4Session)Run(Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = 5, CreateDate = new DateTime(2019, 5, 4) })).ID);
             Noah4Session session = ((Noah4Session[])Run(Noah4SystemCommandEnum.GetNoah4SessionsForPatient, 5)).Single();
-            Assert.Equal(new[] { 7, 5 }, new[] { session.ID, session.PatientID });
-            Noah4Action put = (Noah4Action)Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 1, DataFmtStd = 100, PublicBlob = new byte[] { 1 } });
+            Assert.Equal(new object[] { 7, 5, new DateTime(2019, 5, 4) }, new object[] { session.ID, session.PatientID, session.CreateDate });
+            Noah4Action put = (Noah4Action)Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 1, DataFmtStd = 500, DataFmtExt = 3, DeviceType = 2, PublicBlob = new byte[] { 1 } });
             Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 129, PublicBlob = new byte[] { 2 } });
-            Assert.Equal(new object[] { 1, DateTime.Today, (short)100 }, new object[] { put.ID, put.CreateDate, put.DataFmtStd });
+            Assert.Equal(new object[] { 1, DateTime.Today }, new object[] { put.ID, put.CreateDate });
 
+            // The formats and the device type reach the database and come back from it.
             Noah4Action[] read = (Noah4Action[])Run(Noah4SystemCommandEnum.GetNoah4ActionsInclusiveFastViewsForSession, 7);
+            Assert.Equal(new short[] { 500, 3, 2 }, new[] { read[0].DataFmtStd, read[0].DataFmtExt, read[0].DeviceType });
             Assert.Equal(new byte[] { 2 }, read[1].PublicBlob);
             Assert.Equal(new[] { true, false }, read.Select(x => x.FastView != null));
             Assert.Null(((Noah4Action[])Run(Noah4SystemCommandEnum.GetNoah4ActionsForSession, 7))[0].FastView);

@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Net;
 using System.Windows.Forms;
 
@@ -42,9 +41,8 @@ namespace CoreHelper
 
         public Operating()
         {
-            // The licence server comes from the appSettings key of the same name; without it no
-            // server answers and every licence is refused.
-            LicenseWEBServerURL = ConfigurationManager.AppSettings["LicenseWEBServerURL"];
+            // No licence server is known here and none is taken from a setting, so
+            // LicenseWEBServerURL stays unset and every licence is refused.
             VerNoReq = typeof(Operating).Assembly.GetName().Version.ToString();
             Status = (int)ResponceStatus.GeneralError;
         }
@@ -70,9 +68,9 @@ namespace CoreHelper
         }
 
         /// <summary>
-        /// Asks the licence server for the status of the serial number. False when no server
-        /// answers or the answer is an error; the licence state itself is read with IsOK and the
-        /// others.
+        /// Asks the licence server for the status of the serial number. False when no server is
+        /// known or answers, or the answer is an error (GeneralError); the licence state itself is
+        /// read with IsOK and the others.
         /// </summary>
         public bool GetStatus(int SerialNo)
         {

@@ -20,25 +20,30 @@ namespace NOAHDatabaseCore
 
         private static Session ReadSession(IDataRecord r)
         {
-            return new Session { Id = Field<int>(r, "ID"), PatientId = Field<int>(r, "PatientID") };
+            return new Session { Id = Field<int>(r, "ID"), PatientId = Field<int>(r, "PatientID"), CreateDate = Field<DateTime>(r, "CreateDate") };
         }
 
         internal object GetSessions(object args)
         {
-            return Query("SELECT [ID], [PatientID] FROM [dbo].[Session] WHERE [PatientID] = @PatientID ORDER BY [CreateDate], [ID]", ReadSession, "@PatientID", ((object[])args)[0]).ToArray();
+            return Query("SELECT [ID], [PatientID], [CreateDate] FROM [dbo].[Session] WHERE [PatientID] = @PatientID ORDER BY [CreateDate], [ID]", ReadSession, "@PatientID", ((object[])args)[0]).ToArray();
         }
 
         internal object GetSession(object args)
         {
             object key = ((object[])args)[0];
-            return Found(Query("SELECT [ID], [PatientID] FROM [dbo].[Session] WHERE [ID] = @ID", ReadSession, "@ID", key), "Session", key);
+            return Found(Query("SELECT [ID], [PatientID], [CreateDate] FROM [dbo].[Session] WHERE [ID] = @ID", ReadSession, "@ID", key), "Session", key);
         }
 
         internal object PutSession(object args)
         {
             Session session = (Session)((object[])args)[0];
             if (session.Id == 0)
-                session.Id = Convert.ToInt32(Scalar("INSERT INTO [dbo].[Session] ([PatientID], [CreateDate]) OUTPUT INSERTED.[ID] VALUES (@PatientID, @Now)", "@PatientID", session.PatientId, "@Now", DateTime.Now));
+            {
+                // A new session is dated as given, else now.
+                if (session.CreateDate == DateTime.MinValue)
+                    session.CreateDate = DateTime.Now;
+                session.Id = Convert.ToInt32(Scalar("INSERT INTO [dbo].[Session] ([PatientID], [CreateDate]) OUTPUT INSERTED.[ID] VALUES (@PatientID, @CreateDate)", "@PatientID", session.PatientId, "@CreateDate", session.CreateDate));
+            }
             else if (Execute("UPDATE [dbo].[Session] SET [PatientID] = @PatientID WHERE [ID] = @ID", "@ID", session.Id, "@PatientID", session.PatientId) == 0)
                 throw NotFound("Session", session.Id);
             return session;
@@ -72,7 +77,7 @@ namespace NOAHDatabaseCore
 
         #region Actions
 
-        private const string ActionColumns = "a.[ID], a.[SessionID], s.[PatientID], a.[ModuleID], a.[UserID], a.[DataTypeCode], a.[LastModifiedDate], a.[CreateDate], a.[Description], a.[Removed], a.[IsArchived]";
+        private const string ActionColumns = "a.[ID], a.[SessionID], s.[PatientID], a.[ModuleID], a.[UserID], a.[DevTypeCode], a.[DataTypeCode], a.[DataFmtCodeStd], a.[DataFmtCodePriv], a.[LastModifiedDate], a.[CreateDate], a.[Description], a.[Removed], a.[IsArchived]";
         private const string ActionData = ", a.[PublicData], a.[PrivateData], a.[CompressedPublicBlob], a.[CompressedPrivateBlob]";
         private const string ActionTables = " FROM [dbo].[Actions] a JOIN [dbo].[Session] s ON s.[ID] = a.[SessionID]";
         private const string CurrentActions = " a.[IsArchived] = 0 AND a.[Removed] = 0";
@@ -82,7 +87,8 @@ namespace NOAHDatabaseCore
             return new Action
             {
                 actionId = Field<int>(r, "ID"), sessionId = Field<int>(r, "SessionID"), patientId = Field<int>(r, "PatientID"), moduleId = Field<int>(r, "ModuleID"),
-                userId = Field<int>(r, "UserID"), opcode = Field<int>(r, "DataTypeCode"), actionTime = Field<DateTime>(r, "LastModifiedDate"), actionDate = Field<DateTime>(r, "CreateDate"),
+                userId = Field<int>(r, "UserID"), opcode = Field<int>(r, "DataTypeCode"), deviceType = (short)Field<int>(r, "DevTypeCode"),
+                dataFmtStd = (short)Field<int>(r, "DataFmtCodeStd"), dataFmtExt = (short)Field<int>(r, "DataFmtCodePriv"), actionTime = Field<DateTime>(r, "LastModifiedDate"), actionDate = Field<DateTime>(r, "CreateDate"),
                 name = Field<string>(r, "Description"), deleted = Field<bool>(r, "Removed"), archived = Field<bool>(r, "IsArchived")
             };
         }
@@ -109,6 +115,7 @@ namespace NOAHDatabaseCore
             return new Noah4Action
             {
                 ID = action.actionId, SessionID = action.sessionId, UserID = action.userId, ModuleID = action.moduleId, DataTypeCode = (short)action.opcode,
+                DeviceType = action.deviceType, DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt,
                 Description = action.name, CreateDate = action.actionDate, LastModifiedDate = action.actionTime, Removed = action.deleted, IsArchived = action.archived,
                 PublicBlob = action.publicData, PrivateBlob = action.privateData
             };
@@ -179,10 +186,10 @@ namespace NOAHDatabaseCore
                     n.FastView = (FastView)a[3];
                     return SaveNoah4Action(t, n, (byte[])a[1], (byte[])a[2]);
                 }
-                if (Execute(t, "UPDATE [dbo].[Actions] SET [SessionID] = @SessionID, [UserID] = @UserID, [ModuleID] = @ModuleID, [DataTypeCode] = @DataTypeCode, [Description] = @Description, [LastModifiedDate] = @Now, " +
-                    "[PublicData] = @PublicData, [PrivateData] = @PrivateData, [CompressedPublicBlob] = 0, [CompressedPrivateBlob] = 0 WHERE [ID] = @ID",
-                    "@ID", action.actionId, "@SessionID", action.sessionId, "@UserID", action.userId, "@ModuleID", action.moduleId, "@DataTypeCode", action.opcode,
-                    "@Description", action.name, "@Now", DateTime.Now, "@PublicData", Bin((byte[])a[1]), "@PrivateData", Bin((byte[])a[2])) == 0)
+                if (Execute(t, "UPDATE [dbo].[Actions] SET [SessionID] = @SessionID, [UserID] = @UserID, [ModuleID] = @ModuleID, [DevTypeCode] = @DevTypeCode, [DataTypeCode] = @DataTypeCode, [DataFmtCodeStd] = @DataFmtCodeStd, " +
+                    "[DataFmtCodePriv] = @DataFmtCodePriv, [Description] = @Description, [LastModifiedDate] = @Now, [PublicData] = @PublicData, [PrivateData] = @PrivateData, [CompressedPublicBlob] = 0, [CompressedPrivateBlob] = 0 WHERE [ID] = @ID",
+                    "@ID", action.actionId, "@SessionID", action.sessionId, "@UserID", action.userId, "@ModuleID", action.moduleId, "@DevTypeCode", (int)action.deviceType, "@DataTypeCode", action.opcode,
+                    "@DataFmtCodeStd", (int)action.dataFmtStd, "@DataFmtCodePriv", (int)action.dataFmtExt, "@Description", action.name, "@Now", DateTime.Now, "@PublicData", Bin((byte[])a[1]), "@PrivateData", Bin((byte[])a[2])) == 0)
                 {
                     throw NotFound("Action", action.actionId);
                 }

@@ -18,10 +18,14 @@ namespace NoahServerCore
     /// </summary>
     public class ManagerIF : MarshalByRefObject, ICallerInfo, IDisposable{
         /// <summary>
-        /// Stays null when the parameterless constructor is used; the ICallerInfo members and
-        /// disposal dereference it, so they need the client constructor.
+        /// Stays null when the parameterless constructor is used; the ICallerInfo members
+        /// dereference it, so they need the client constructor.
         /// </summary>
         protected INoahClient noahClient = null;
+
+        // The client's GUID as it connected: disposal drops the connection by it, also when the
+        // client has gone and can no longer be asked.
+        private Guid connectionGUID;
 
         #region Constructor
 
@@ -47,7 +51,7 @@ namespace NoahServerCore
             if (loader != null)
             {
                 NConsole.WriteDebug(11001);
-                loader.RemoveClient(noahClient.GUID);
+                loader.RemoveClient(connectionGUID);
                 NConsole.WriteDebug(11002);
                 NConsole.WriteDebug(11003);
                 loader.DecrementNumberOfOptimizingCounter();
@@ -64,6 +68,7 @@ namespace NoahServerCore
         public ManagerIF(INoahClient noahClient)
         {
             this.noahClient = noahClient;
+            connectionGUID = noahClient.GUID;
         }
         #endregion
 

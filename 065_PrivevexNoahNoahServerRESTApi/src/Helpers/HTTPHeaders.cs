@@ -33,7 +33,7 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
     public const int TokenTTLSecs = 240 * 60;
 
     /// <summary>
-    /// Time of last refresh request, used to throttle refresh expiration time in token.
+    /// Time since a token was issued or last refreshed before a refresh extends it.
     /// </summary>
     public const int TokenTTLRefreshSecs = TokenTTLSecs - 1440;
 
@@ -47,9 +47,11 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
     /// </summary>
     public const int TokenTTLShortRefreshSecs = 0;
 
+    /// <summary>
+    /// Each token's expiration time; it was issued or last refreshed TokenTTLSecs before.
+    /// </summary>
     static Dictionary<Guid, DateTime> TokenInf = new Dictionary<Guid, DateTime>();
     static Object TokenInfLock = new object();
-    static DateTime CheckExpireDate = DateTime.MinValue;
     /// <summary>
     /// WebAPIConfiguration TokenKey property.
     /// </summary>
@@ -310,9 +312,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
             if (ExpireTime >= DateTime.Now)
             {
               // refresh if we need to
-              if ((DateTime.Now - CheckExpireDate).TotalSeconds > TokenTTLRefreshSecs)
+              if ((DateTime.Now - ExpireTime.AddSeconds(-TokenTTLSecs)).TotalSeconds > TokenTTLRefreshSecs)
               {
-                CheckExpireDate = DateTime.Now;
                 TokenInfAdd(tokenKeyGUID, DateTime.Now.AddSeconds(TokenTTLSecs));
               }
             }

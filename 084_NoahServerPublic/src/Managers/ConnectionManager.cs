@@ -83,13 +83,14 @@ namespace NoahServerPublic.Managers
             LogHandler.LogInfo("Client connected: " + client.Name + " (" + client.IPAddress + ")");
         }
 
+        // Logged by what the list holds: a client that has gone can no longer be asked.
         public void RemoveConnection(Guid connectionGUID)
         {
             INoahClient client;
             ConnectedClientInfo info;
             clientInfos.TryRemove(connectionGUID, out info);
             if (connections.TryRemove(connectionGUID, out client))
-                LogHandler.LogInfo("Client disconnected: " + client.Name + " (" + client.IPAddress + ")");
+                LogHandler.LogInfo("Client disconnected: " + connectionGUID + " " + info?.ComputerName + " (" + info?.IPAddress + ")");
         }
 
         /// <summary>
@@ -123,7 +124,9 @@ namespace NoahServerPublic.Managers
                     }
                     catch (Exception ex)
                     {
-                        LogHandler.LogError("Broadcast to " + client.Name + " failed", ex);
+                        // A client that has gone without disconnecting is dropped.
+                        LogHandler.LogError("Broadcast to connection " + broadcast.Key + " failed", ex);
+                        RemoveConnection(broadcast.Key);
                     }
                 }
             }
