@@ -134,7 +134,7 @@ namespace Privevex.Noah.BusinessAPI
         /// <summary>
         /// The server's answer: the command with its Data replaced, or the answer in its place.
         /// </summary>
-        private object Send(Noah4SystemCommandEnum command, object data)
+        public object Send(Noah4SystemCommandEnum command, object data)
         {
             object o = new Noah4SystemCommand { Command = command, Data = data };
             HandleNoahDataWrapper(ref o);

@@ -7,6 +7,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using NoahSystemCS_SharedLib;
 using Privevex.Noah.ClientIF;
+using Privevex.Noah.NoahSettings;
 using Privevex.Noah.RemoteHost.OwinSelfHost;
 using SharedTests;
 
@@ -14,13 +15,14 @@ namespace RemoteHost.Tests
 {
     /// <summary>
     /// The remote host as its console starts it, in an AppDomain of its own whose settings bind
-    /// both hosts to free loopback ports. Its BusinessAPI reaches the client service over IPC,
-    /// where this fixture answers: the Noah server's names for this host, its settings, and one
-    /// user "anna" with the password "secret".
+    /// both hosts to free loopback ports (its Noah settings in a temp folder). Its BusinessAPI
+    /// reaches the client service over IPC, where this fixture answers: the Noah server's names for
+    /// this host, its settings, the provisioning calls, a patient search (one patient of 12), and
+    /// one user "anna" with the password "secret".
     /// </summary>
     public class RemoteHostFixture : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "RemoteHost.Tests." + Guid.NewGuid().ToString("N"));
+        protected readonly string dir = Path.Combine(Path.GetTempPath(), "RemoteHost.Tests." + Guid.NewGuid().ToString("N"));
         private readonly ClientServiceSide clientService = new ClientServiceSide();
         private readonly AppDomain hostDomain;
         private readonly HostSide host;
@@ -28,11 +30,15 @@ namespace RemoteHost.Tests
         public readonly HttpClient Api;
         public static readonly System.Collections.Generic.List<int> UnregisteredApps = new System.Collections.Generic.List<int>();
         public static readonly System.Collections.Generic.List<string> RegisteredApps = new System.Collections.Generic.List<string>();
+        public static readonly System.Collections.Generic.List<string> Provisioning = new System.Collections.Generic.List<string>();
+        public static readonly System.Collections.Generic.List<Noah4GetPatients> PatientQueries = new System.Collections.Generic.List<Noah4GetPatients>();
 
         public class HostSide : MarshalByRefObject
         {
-            public void Start()
+            public void Start(string settingsDir)
             {
+                SettingsXML.MachineSettingsFile = Path.Combine(settingsDir, "MachineSettings.xml");
+                SettingsXML.UserSettingsFile = Path.Combine(settingsDir, "UserSettings.xml");
                 OwinSelfHostApp.Start();
             }
 
@@ -70,11 +76,23 @@ namespace RemoteHost.Tests
                     case "HIPAALogEnabled": result = true; break;
                     case "UnregisterMobileApp": UnregisteredApps.Add((int)call.Args[1]); break;
                     case "RegisterMobileApp": var app = (NoahDataObjects.MobileApp)call.Args[1]; RegisteredApps.Add(app.ModuleID + " " + app.Name); break;
+                    case "AddNameToRemoteHost":
+                    case "DeleteNameForRemoteHost":
+                    case "ChangeEmail": Provisioning.Add(call.MethodName + " " + call.Args[1]); break;
                     case "HandleNoahDataWrapper":
                         var command = (Noah4SystemCommand)call.Args[1];
                         if (command.Command == Noah4SystemCommandEnum.GetUsers)
                         {
                             outs[1] = new[] { Anna };
+                        }
+                        else if (command.Command == Noah4SystemCommandEnum.GetPatients)
+                        {
+                            PatientQueries.Add((Noah4GetPatients)command.Data);
+                            outs[1] = new[] { new Noah4Patient { ID = 3, FirstName = "Eva", LastName = "Lind" } };
+                        }
+                        else if (command.Command == Noah4SystemCommandEnum.GetPatientsCount)
+                        {
+                            outs[1] = 12;
                         }
                         else if (command.Command == Noah4SystemCommandEnum.ValidateUser)
                         {
@@ -91,15 +109,20 @@ namespace RemoteHost.Tests
         public RemoteHostFixture()
         {
             Directory.CreateDirectory(dir);
-            clientService.Start();
+            StartNoah();
 
-            string auth = "http://127.0.0.1:" + FreePort() + "/", api = "http://127.0.0.1:" + FreePort() + "/";
+            int authPort = FreePort(), apiPort = FreePort();
+            while (apiPort == authPort)
+            {
+                apiPort = FreePort();
+            }
+            string auth = "http://127.0.0.1:" + authPort + "/", api = "http://127.0.0.1:" + apiPort + "/";
             string config = Path.Combine(dir, "RemoteHost.config");
             File.WriteAllText(config, "<configuration><appSettings><add key=\"AuthorizationServerUrl\" value=\"" + auth + "\" />" +
                 "<add key=\"ApiServerUrl\" value=\"" + api + "\" /></appSettings></configuration>");
             hostDomain = AppDomain.CreateDomain("RemoteHost", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
             host = (HostSide)hostDomain.CreateInstanceAndUnwrap(typeof(HostSide).Assembly.FullName, typeof(HostSide).FullName);
-            host.Start();
+            host.Start(dir);
 
             Auth = new HttpClient { BaseAddress = new Uri(auth) };
             Api = new HttpClient { BaseAddress = new Uri(api) };
@@ -109,13 +132,27 @@ namespace RemoteHost.Tests
         {
             Auth.Dispose();
             Api.Dispose();
+            // The host's domain is not unloaded: Mono aborts when a later remote host starts its
+            // container in a new domain after one was unloaded.
             host.Stop();
-            AppDomain.Unload(hostDomain);
-            clientService.Stop();
+            StopNoah();
             Directory.Delete(dir, true);
         }
 
-        private static int FreePort()
+        /// <summary>
+        /// Starts what the remote host connects to: here the client service's side.
+        /// </summary>
+        protected virtual void StartNoah()
+        {
+            clientService.Start();
+        }
+
+        protected virtual void StopNoah()
+        {
+            clientService.Stop();
+        }
+
+        protected static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

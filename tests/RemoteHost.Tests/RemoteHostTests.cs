@@ -22,9 +22,12 @@ namespace RemoteHost.Tests
             this.host = host;
         }
 
-        private HttpResponseMessage Get(string uri, string version = "1.7", string token = null)
+        /// <summary>
+        /// A call of the API with the version header (none for null), the bearer token and the body as JSON.
+        /// </summary>
+        internal static HttpResponseMessage Send(HttpClient api, HttpMethod method, string uri, string token, object body = null, string version = "1.7")
         {
-            var request = new HttpRequestMessage(HttpMethod.Get, uri);
+            var request = new HttpRequestMessage(method, uri);
             if (version != null)
             {
                 request.Headers.Add("api-version", version);
@@ -33,22 +36,36 @@ namespace RemoteHost.Tests
             {
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
             }
-            return host.Api.SendAsync(request).Result;
+            if (body != null)
+            {
+                request.Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(body), System.Text.Encoding.UTF8, "application/json");
+            }
+            return api.SendAsync(request).Result;
         }
 
-        private static JToken Json(HttpResponseMessage response)
+        private HttpResponseMessage Get(string uri, string version = "1.7", string token = null)
+        {
+            return Send(host.Api, HttpMethod.Get, uri, token, null, version);
+        }
+
+        internal static JToken Json(HttpResponseMessage response)
         {
             string text = response.Content.ReadAsStringAsync().Result;
             Assert.True(response.IsSuccessStatusCode, (int)response.StatusCode + " " + text);
             return JToken.Parse(text);
         }
 
-        private HttpResponseMessage RequestToken(string userName, string password)
+        internal static HttpResponseMessage RequestToken(HttpClient auth, string userName, string password)
         {
-            return host.Auth.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
+            return auth.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
             {
                 { "grant_type", "password" }, { "username", userName }, { "password", password }
             })).Result;
+        }
+
+        private HttpResponseMessage RequestToken(string userName, string password)
+        {
+            return RequestToken(host.Auth, userName, password);
         }
 
         [Fact]
@@ -109,6 +126,41 @@ namespace RemoteHost.Tests
 
             Assert.True(host.Api.SendAsync(request).Result.IsSuccessStatusCode);
             Assert.Equal(new[] { 5 }, RemoteHostFixture.UnregisteredApps);
+        }
+
+        [Fact]
+        public void APatientSearchIsAPageOfTheServersAnswerWithTheServersCount()
+        {
+            string token = (string)Json(RequestToken("anna", "secret"))["access_token"];
+
+            JToken search = Json(Send(host.Api, HttpMethod.Get, "api/patients?searchtext=lind&page=3&pageSize=1", token));
+            Assert.Equal(3, (int)search["Page"]);
+            Assert.Equal(12, (int)search["TotalCount"]);
+            Assert.Equal("Eva", (string)search["Patients"].Single()["FirstName"]);
+            NoahSystemCS_SharedLib.Noah4GetPatients query = RemoteHostFixture.PatientQueries.Single();
+            Assert.Equal("lind", query.Search.SearchString);
+            Assert.Equal(3, query.Page);
+            Assert.Equal(1, query.PageSize);
+        }
+
+        [Fact]
+        public void TheRemoteHostIsProvisionedThroughTheNoahServer()
+        {
+            string token = (string)Json(RequestToken("anna", "secret"))["access_token"];
+            Guid id = Guid.NewGuid();
+
+            JToken config = Json(Send(host.Api, HttpMethod.Get, "api/provisioning/" + id, token));
+            Assert.Equal(id, (Guid)config["RemoteHostId"]);
+            Assert.Equal(new[] { "Clinic" }, config["CustomerNames"].Values<string>());
+            Assert.Equal(HttpStatusCode.Created, Send(host.Api, HttpMethod.Post, "api/provisioning", token, new { RemoteHostId = id, CustomerName = "Lakeside" }).StatusCode);
+            Assert.True(Send(host.Api, HttpMethod.Delete, "api/provisioning/" + id, token).IsSuccessStatusCode);
+
+            JToken info = Json(Send(host.Api, HttpMethod.Get, "api/remotehostinfo/" + id, token));
+            Assert.Equal("4.2.0.1", (string)info["NoahVersion"]);
+            Assert.Contains("1.7", info["WebAPIVersions"].Values<string>());
+            Assert.True(Send(host.Api, HttpMethod.Put, "api/remotehostinfo", token, new { RemoteHostId = id, Email = "owner@clinic.example" }).IsSuccessStatusCode);
+
+            Assert.Equal(new[] { "AddNameToRemoteHost Lakeside", "DeleteNameForRemoteHost Clinic", "ChangeEmail owner@clinic.example" }, RemoteHostFixture.Provisioning);
         }
 
         [Fact]

@@ -18,13 +18,18 @@ namespace Privevex.Noah.Api.Web.Controllers
     {
         /// <summary>
         /// Supplied through constructor injection, so the Web API dependency resolver must be able
-        /// to build an IBusinessManager. No action here reads it yet.
+        /// to build an IBusinessManager.
         /// </summary>
         private readonly IBusinessManager businessManager;
 
         public PatientsController(IBusinessManager businessManager)
         {
             this.businessManager = businessManager;
+        }
+
+        private NoahPublicModel.IdentityContext Context(string callingFct)
+        {
+            return Helper.VersionAndContextHelper.CheckVersionGetContext(Request, User.Identity.Name, callingFct);
         }
 
         /// <summary>
@@ -36,9 +41,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public NoahPublicModel.Patient NewPatient(NoahPublicModel.Patient patient)
         {
-            // A null return from a Web API 2 action is serialized as a null body, so callers
-            // receive no patient.
-            return null;
+            return businessManager.NewPatient(Context("POST PATIENT"), patient);
         }
 
         [FctVersion(Version = "1.0")]
@@ -46,7 +49,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPut]
         public NoahPublicModel.Patient PutPatient(NoahPublicModel.Patient patient)
         {
-            return null;
+            return businessManager.PutPatient(Context("PUT PATIENT"), patient);
         }
 
         /// <summary>
@@ -58,7 +61,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public IEnumerable<NoahPublicModel.Patient> GetPatients()
         {
-            return null;
+            return businessManager.GetPatients(Context("GET PATIENTS"), null, 0, 0).Patients;
         }
 
         [FctVersion(Version = "1.0")]
@@ -66,7 +69,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public NoahPublicModel.PatientSearch GetPatients(string searchtext)
         {
-            return null;
+            return businessManager.GetPatients(Context("GET PATIENTS"), searchtext, 0, 0);
         }
 
         [FctVersion(Version = "1.0")]
@@ -74,7 +77,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public NoahPublicModel.PatientSearch GetPatients(string searchtext, int page, int pageSize)
         {
-            return null;
+            return businessManager.GetPatients(Context("GET PATIENTS"), searchtext, page, pageSize);
         }
 
         /// <summary>
@@ -85,7 +88,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public NoahPublicModel.PatientSearch GetUpdatedPatients(NoahPublicModel.UpdatedPatientsSearchFilter filter)
         {
-            return null;
+            return businessManager.GetUpdatedPatients(Context("POST PATIENTS UPDATES"), filter.StartDateTime, filter.EndDateTime, filter.Page, filter.PageSize);
         }
 
         /// <summary>
@@ -97,7 +100,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPut]
         public string PutPatientIdentification(int patientId, [FromBody] string identification)
         {
-            return null;
+            return businessManager.PutPatientIdentification(Context("PUT PATIENT IDENTIFICATION"), patientId, identification);
         }
 
         /// <summary>
@@ -108,7 +111,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpDelete]
         public string DeletePatientIdentification(int patientId, string identification)
         {
-            return null;
+            return businessManager.DeletePatientIdentification(Context("DELETE PATIENT IDENTIFICATION"), patientId, identification);
         }
 
         [FctVersion(Version = "1.2")]
@@ -116,7 +119,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public NoahPublicModel.PatientSearch GetPatientsFromIdentification(string identification, int page, int pageSize)
         {
-            return null;
+            return businessManager.GetPatientsFromIdentification(Context("GET PATIENTS IDENTIFICATION"), identification, page, pageSize);
         }
 
         /// <summary>
@@ -129,7 +132,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public NoahPublicModel.Patient GetPatient(int patientid)
         {
-            return null;
+            return businessManager.GetPatient(Context("GET PATIENT"), patientid);
         }
 
         [FctVersion(Version = "1.0")]
@@ -137,7 +140,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public IEnumerable<NoahPublicModel.Session> GetSessions(int patientid)
         {
-            return null;
+            return businessManager.GetSessions(Context("GET SESSIONS"), patientid);
         }
 
         [FctVersion(Version = "1.0")]
@@ -145,7 +148,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public NoahPublicModel.Session GetSession(int patientid, int sessionid)
         {
-            return null;
+            return businessManager.GetSession(Context("GET SESSION"), patientid, sessionid);
         }
 
         [FctVersion(Version = "1.0")]
@@ -153,7 +156,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public IEnumerable<NoahPublicModel.Action> GetActions(int patientid, int sessionid)
         {
-            return null;
+            return businessManager.GetActions(Context("GET ACTIONS"), patientid, sessionid);
         }
 
         [FctVersion(Version = "1.0")]
@@ -161,7 +164,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public NoahPublicModel.Action GetAction(int patientid, int sessionid, int actionid, int? format = null)
         {
-            return null;
+            return businessManager.GetAction(Context("GET ACTION"), patientid, sessionid, actionid, format);
         }
 
         /// <summary>
@@ -173,7 +176,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public NoahPublicModel.Action NewAction(int patientId, NoahPublicModel.Action action)
         {
-            return null;
+            return businessManager.NewAction(Context("POST ACTION"), patientId, action);
         }
 
         [FctVersion(Version = "1.1")]
@@ -181,7 +184,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public NoahPublicModel.Action NewAction(int patientId, NoahPublicModel.Action action, string createDate)
         {
-            return null;
+            return businessManager.NewAction(Context("POST ACTION"), patientId, action, createDate);
         }
 
         /// <summary>
@@ -193,7 +196,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public NoahPublicModel.Action NewAction(Guid patientGuid, NoahPublicModel.Action action)
         {
-            return null;
+            return businessManager.NewAction(Context("POST ACTION BYGUID"), patientGuid, action);
         }
 
         [FctVersion(Version = "1.0")]
@@ -201,7 +204,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPut]
         public NoahPublicModel.Action PutAction(int patientId, int sessionId, int actionId, NoahPublicModel.Action action)
         {
-            return null;
+            return businessManager.PutAction(Context("PUT ACTION"), patientId, sessionId, actionId, action);
         }
 
         [FctVersion(Version = "1.0")]
@@ -209,7 +212,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public IEnumerable<NoahPublicModel.Action> GetFilteredActionsForPatient(int patientid, NoahPublicModel.ActionFilter filter)
         {
-            return null;
+            return businessManager.GetFilteredActions(Context("POST ACTIONS FILTER"), patientid, filter);
         }
 
         [FctVersion(Version = "1.0")]
@@ -217,7 +220,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public IEnumerable<NoahPublicModel.Action> GetActionsForPatient(int patientid)
         {
-            return null;
+            return businessManager.GetActionsForPatient(Context("GET PATIENT ACTIONS"), patientid);
         }
 
         [FctVersion(Version = "1.0")]
@@ -225,7 +228,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public NoahPublicModel.ActionSearch GetUpdatedActions(NoahPublicModel.UpdatedActionsSearchFilter filter)
         {
-            return null;
+            return businessManager.GetUpdatedActions(Context("POST ACTIONS UPDATES"), filter.StartDateTime, filter.EndDateTime, filter.DataTypes, filter.Page, filter.PageSize);
         }
 
         [FctVersion(Version = "1.6")]
@@ -233,7 +236,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public NoahPublicModel.FastView GetFastView(int patientid, int sessionid, int actionid)
         {
-            return null;
+            return businessManager.GetFastView(Context("GET FASTVIEW"), patientid, sessionid, actionid);
         }
 
         [FctVersion(Version = "1.6")]
@@ -241,7 +244,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPut]
         public NoahPublicModel.FastView PutFastView(int patientId, int sessionId, int actionId, NoahPublicModel.FastView fastView)
         {
-            return null;
+            return businessManager.PutFastView(Context("PUT FASTVIEW"), patientId, sessionId, actionId, fastView);
         }
 
         /// <summary>
@@ -252,7 +255,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpPost]
         public NoahPublicModel.NotificationResponse NewNotification(Guid patientGuid, NoahPublicModel.Notification notification)
         {
-            return null;
+            return businessManager.NewNotification(Context("POST NOTIFICATION"), patientGuid, notification);
         }
 
         [FctVersion(Version = "1.5")]
@@ -260,7 +263,7 @@ namespace Privevex.Noah.Api.Web.Controllers
         [HttpGet]
         public IEnumerable<string> GetNotificationCategories()
         {
-            return null;
+            return businessManager.GetNotificationCategories(Context("GET NOTIFICATION CATEGORIES"));
         }
     }
 }

@@ -1,6 +1,7 @@
 using Privevex.Noah.Common;
 using Privevex.Noah.Interface;
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 using NoahPublicModel = Privevex.Noah.Public.Model;
@@ -24,22 +25,24 @@ namespace Privevex.Noah.Api.Web.Controllers
         [FctVersion(Version = "1.0")]
         public NoahPublicModel.RemoteHostConfig Get(Guid id)
         {
-            return null;
+            Helper.VersionAndContextHelper.CheckVersion(Request, id, "GET PROVISIONING");
+            return _businessManager.GetRemoteHostConfig(id);
         }
 
         [FctVersion(Version = "1.0")]
         public HttpResponseMessage Post(NoahPublicModel.NewRemoteHostRequest request)
         {
-            return null;
+            Helper.VersionAndContextHelper.CheckVersion(Request, request.RemoteHostId, "POST PROVISIONING");
+            _businessManager.ProvisionNewRemoteHost(request);
+            return Request.CreateResponse(HttpStatusCode.Created);
         }
 
-        /// <summary>
-        /// The parameter is named idG, not id, so a route template with {id} will not bind it by
-        /// name.
-        /// </summary>
         [FctVersion(Version = "1.0")]
-        public void Delete(string idG)
+        public void Delete(string id)
         {
+            Guid remoteHostId = Guid.Parse(id);
+            Helper.VersionAndContextHelper.CheckVersion(Request, remoteHostId, "DELETE PROVISIONING");
+            _businessManager.DeprovisionRemoteHost(remoteHostId);
         }
     }
 }

@@ -2,6 +2,7 @@ using Privevex.Noah.Common;
 using Privevex.Noah.Interface;
 using NoahCloudModel = Privevex.Noah.Cloud.Model;
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 
@@ -23,7 +24,8 @@ namespace Privevex.Noah.Api.Web.Controllers
         [FctVersion(Version = "1.0")]
         public NoahCloudModel.LocalRemoteHostInfo Get(Guid id)
         {
-            return null;
+            Helper.VersionAndContextHelper.CheckVersion(Request, id, "GET REMOTEHOSTINFO");
+            return _businessManager.GetLocalRemoteHostInfo(id);
         }
 
         /// <summary>
@@ -33,14 +35,17 @@ namespace Privevex.Noah.Api.Web.Controllers
         public HttpResponseMessage Post(
             NoahCloudModel.LocalRemoteHostInfo remoteHostInfo)
         {
-            return null;
+            Helper.VersionAndContextHelper.CheckVersion(Request, remoteHostInfo.RemoteHostId, "POST REMOTEHOSTINFO");
+            _businessManager.AddLocalRemoteHostInfo(remoteHostInfo);
+            return Request.CreateResponse(HttpStatusCode.Created);
         }
 
         [FctVersion(Version = "1.0")]
         public HttpResponseMessage Put(
             NoahCloudModel.LocalRemoteHostInfo remoteHostInfo)
         {
-            return null;
+            Helper.VersionAndContextHelper.CheckVersion(Request, remoteHostInfo.RemoteHostId, "PUT REMOTEHOSTINFO");
+            return Request.CreateResponse(_businessManager.UpdateLocalRemoteHostInfo(remoteHostInfo) ? HttpStatusCode.OK : HttpStatusCode.NotFound);
         }
     }
 }

@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 // The remote host's public model: what its Web API (021) takes and answers, and what its business
 // manager (023 IBusinessManager) is called with. It stands in this low assembly because the
 // version check in CoreUtil (013 PublicUtil) takes the IdentityContext, and the contracts above
-// CoreUtil use it too. Classes that the API only passes through carry no members yet.
+// CoreUtil use it too. Classes that the API only passes through carry no members.
 namespace Privevex.Noah.Public.Model
 {
 	/// <summary>
@@ -132,28 +133,106 @@ namespace Privevex.Noah.Public.Model
 		public int MobileAppType { get; set; }
 	}
 
+	/// <summary>
+	/// A patient of the Noah server; Id 0 for one not stored yet
+	/// </summary>
 	public class Patient
 	{
+		public int Id { get; set; }
+
+		public Guid PatientGuid { get; set; }
+
+		public string PatientNo { get; set; }
+
+		public string FirstName { get; set; }
+
+		public string MiddleName { get; set; }
+
+		public string LastName { get; set; }
+
+		public DateTime BirthDate { get; set; }
+
+		public short Gender { get; set; }
+
+		public DateTime CreateDate { get; set; }
 	}
 
+	/// <summary>
+	/// One page of the patients a search finds (page size 0: all of them) and how many it finds in all
+	/// </summary>
 	public class PatientSearch
 	{
+		public int Page { get; set; }
+
+		public int PageSize { get; set; }
+
+		public int TotalCount { get; set; }
+
+		public List<Patient> Patients { get; set; }
 	}
 
 	public class UpdatedPatientsSearchFilter
 	{
+		public string StartDateTime { get; set; }
+
+		public string EndDateTime { get; set; }
+
+		public int Page { get; set; }
+
+		public int PageSize { get; set; }
 	}
 
 	public class Session
 	{
+		public int Id { get; set; }
+
+		public int PatientId { get; set; }
+
+		public DateTime CreateDate { get; set; }
 	}
 
+	/// <summary>
+	/// An action (a measurement, a fitting, ...) of a session: its data type and format, and its data
+	/// </summary>
 	public class Action
 	{
+		public int Id { get; set; }
+
+		public int SessionId { get; set; }
+
+		public Guid ActionGuid { get; set; }
+
+		public int ModuleId { get; set; }
+
+		public int UserId { get; set; }
+
+		public short DataType { get; set; }
+
+		public short DataFmtStd { get; set; }
+
+		public short DataFmtExt { get; set; }
+
+		public short DeviceType { get; set; }
+
+		public string Description { get; set; }
+
+		public DateTime CreateDate { get; set; }
+
+		public DateTime LastModifiedDate { get; set; }
+
+		public bool Hidden { get; set; }
+
+		public byte[] PublicData { get; set; }
+
+		public byte[] PrivateData { get; set; }
 	}
 
+	/// <summary>
+	/// The data types of the actions wanted
+	/// </summary>
 	public class ActionFilter
 	{
+		public int[] DataTypes { get; set; }
 	}
 
 	public class ActionSearch
@@ -162,6 +241,15 @@ namespace Privevex.Noah.Public.Model
 
 	public class UpdatedActionsSearchFilter
 	{
+		public string StartDateTime { get; set; }
+
+		public string EndDateTime { get; set; }
+
+		public int[] DataTypes { get; set; }
+
+		public int Page { get; set; }
+
+		public int PageSize { get; set; }
 	}
 
 	public class FastView
@@ -176,11 +264,23 @@ namespace Privevex.Noah.Public.Model
 	{
 	}
 
+	/// <summary>
+	/// A remote host and the customer names it is reached by
+	/// </summary>
 	public class RemoteHostConfig
 	{
+		public Guid RemoteHostId { get; set; }
+
+		public List<string> CustomerNames { get; set; }
 	}
 
+	/// <summary>
+	/// Provisions a remote host under a customer name
+	/// </summary>
 	public class NewRemoteHostRequest
 	{
+		public Guid RemoteHostId { get; set; }
+
+		public string CustomerName { get; set; }
 	}
 }
