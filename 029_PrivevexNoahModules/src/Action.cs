@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using PRIVEVEX.Noah.CommonUtil;
 using Privevex.Noah.ClientIF;
 using Privevex.Noah.Linq;
 using Privevex.Noah.Modules;
@@ -23,6 +25,10 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private static readonly log4net.ILog log;
         private bool preventInternalUpdates;
+        /// <summary>
+        /// NOAH's data format code of XML.
+        /// </summary>
+        private const short XmlDataFormat = 500;
 		
 		#endregion
 
@@ -183,18 +189,31 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool HasDifferentContent<T>(T[] array1, T[] array2)
         {
-            return true;
+            return array1 == null ? array2 != null : array2 == null || !array1.SequenceEqual(array2);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EqualFastViews(FastView a, FastView b)
         {
-            return true;
+            return a == b || a != null && b != null && a.Format == b.Format && !HasDifferentContent(a.Data, b.Data);
         }
 
+        /// <summary>
+        /// Stores the changed copy (Copy) of this action in NOAH, which archives the version it
+        /// held, and takes the changes over. Only the module that made the action may change it,
+        /// and one of an earlier day only where NOAH allows editing old actions.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(Action item)
-        {}
+        {
+            if (item._description == _description && item._hidden == _hidden && !HasDifferentContent(GetPublicData(), item.GetPublicData())
+                && !HasDifferentContent(GetPrivateData(), item.GetPrivateData()) && !HasDifferentContent(_referencedActions, item._referencedActions) && EqualFastViews(_fastView, item._fastView))
+                return;
+            NoahException.TryThrowNoahException(!IsActionEditable(), NoahErrorDefInt.ncErrNotAllowed);
+            Global.Root.NoahClientInstance.UpdateAction(Global.Root.InstanceId, Id, item._description, item.GetPublicData(), item.GetPrivateData(), item._referencedActions, item._hidden);
+            Update(item._description, item._deviceType, null, item.GetPublicData(), item.GetPrivateData(), item._fastView, item._referencedActions,
+                null, null, null, item._hidden, item._actionGroup, item._actionGroupGUID);
+        }
 
         /// <summary>
         /// The collection below is read-only, so callers cannot add or remove archived actions
@@ -203,13 +222,17 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetArchivedActionsCount()
         {
-            return 0;
+            return GetArchivedActions().Count;
         }
 
+        /// <summary>
+        /// The versions NOAH archived when the action was changed, oldest first.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ReadOnlyCollection<Action> GetArchivedActions()
         {
-            return null;
+            return (Global.Root.NoahClientInstance.GetArchivedActions(Global.Root.InstanceId, Id) ?? new List<IAction>())
+                .Select(a => new Action(a, _parent) { _isArchived = true }).ToList().AsReadOnly();
         }
 
         /// <summary>
@@ -219,7 +242,22 @@ namespace Privevex.Noah.Modules
         internal void Update(string description, short? deviceType, int? moduleId, byte[] publicData, byte[] privateData,
             FastView fastView, int[] refactionIds, short? dataTypeCode, short? dataFormatStd, short? dataFormatExt,
             bool? hidden, DateTime? actionGroup, Guid? actionGroupGUID)
-        {}
+        {
+            _description = description;
+            if (deviceType != null) _deviceType = deviceType.Value;
+            if (moduleId != null) _moduleId = moduleId.Value;
+            if (publicData != null) SetPublicData(publicData);
+            if (privateData != null) SetPrivateData(privateData);
+            if (fastView != null) _fastView = fastView;
+            if (refactionIds != null) _referencedActions = refactionIds;
+            // Any one of the three data type parts makes a new DataType; the others are kept.
+            if (dataTypeCode != null || dataFormatStd != null || dataFormatExt != null)
+                _dataType = new DataType(dataTypeCode ?? _dataType.DataTypeCode, dataFormatStd ?? _dataType.DataFormatStd, dataFormatExt ?? _dataType.DataFormatExt, _dataType == null ? null : _dataType.HtmlOptions);
+            if (hidden != null) _hidden = hidden.Value;
+            _actionGroup = actionGroup ?? _actionGroup;
+            _actionGroupGUID = actionGroupGUID ?? _actionGroupGUID;
+            _lastModifiedDate = DateTime.Now;
+        }
 
         #endregion
 
@@ -255,13 +293,27 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Action ConvertData(short convertToFormat)
         {
-            return null;
+            // The action converters installed with NOAH (beside CommonUtil), with the formats
+            // NOAH lists for each data type; null when none converts the data.
+            List<CDataType> dataTypes = Global.GlobalObjects.NoahDataTypes.GroupBy(d => d.DataTypeCode)
+                .Select(g => new CDataType { Code = g.Key, Formats = g.Select(d => d.DataFormatStd).ToArray() }).ToList();
+            byte[] data = ActionConvert.Convert(dataTypes, _dataType.DataTypeCode, _dataType.DataFormatStd, convertToFormat, GetPublicData());
+            if (data == null)
+                return null;
+            Action converted = Copy();
+            converted._dataType = new DataType(_dataType.DataTypeCode, convertToFormat, 0, _dataType.HtmlOptions);
+            converted.SetPublicData(data);
+            return converted;
         }
 
+        /// <summary>
+        /// Data in the XML format must be NOAH's XML (UTF-8, no prefixed elements).
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ValidateData()
         {
-            
+            NoahException.TryThrowNoahException(_dataType != null && _dataType.DataFormatStd == XmlDataFormat && !ActionConvert.IsPublicBlobXmlDataValid(GetPublicData() ?? new byte[0]),
+                NoahErrorDefInt.ncErrInvalidData);
         }
 
         /// <summary>
@@ -454,19 +506,25 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool CanModuleRemoveAction()
         {
-            return true;
+            return CanModuleEditAction() && !IsReferenced();
         }
 
+        /// <summary>
+        /// Only the module that made the action may change it, and no archived version.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CanModuleEditAction()
         {
-            return true;
+            return !_isArchived && NCClientManager.ConnectedModule != null && _moduleId == NCClientManager.ConnectedModule.ModuleId;
         }
 
+        /// <summary>
+        /// True when another action of the session references this one.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsReferenced()
         {
-            return true;
+            return _parent != null && _parent.Any(a => a != this && a._referencedActions != null && a._referencedActions.Contains(Id));
         }
 
         /// <summary>
@@ -476,19 +534,25 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool ValidateReferencedActionsForNewAction(int[] referencedActionIds)
         {
-            return true;
+            return referencedActionIds == null || referencedActionIds.All(id => id > 0) && referencedActionIds.Distinct().Count() == referencedActionIds.Length;
         }
 
+        /// <summary>
+        /// A stored action references no action twice and not itself.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ValidateReferencedActionIds(int[] referencedActionIds)
         {
-            return true;
+            return ValidateReferencedActionsForNewAction(referencedActionIds) && (referencedActionIds == null || !referencedActionIds.Contains(Id));
         }
 
+        /// <summary>
+        /// An action of an earlier day is old: editable only where NOAH allows editing old actions.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsActionEditable()
         {
-            return true;
+            return CanModuleEditAction() && (_createDate.Date == DateTime.Today || Global.Root.EditOldActions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -520,6 +584,7 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                NoahException.TryThrowNoahException(!(Id == 0 ? ValidateReferencedActionsForNewAction(value) : ValidateReferencedActionIds(value)), NoahErrorDefInt.ncErrInvalidParameter);
                 _referencedActions = value;
             }
         }

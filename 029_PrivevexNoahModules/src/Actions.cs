@@ -193,6 +193,14 @@ namespace Privevex.Noah.Modules
         /// <param name="actionId">Self ActionId</param>
         public void Remove(int actionId)
         {
+            // An action another module made, or one another action references, only leaves this
+            // collection.
+            Action item = Get(actionId, false);
+            if (item != null && !item.CanModuleRemoveAction())
+            {
+                InternalRemove(item);
+                return;
+            }
             // With no parent, session id 0 is sent.
             int sessionId = Parent != null ? Parent.Id : 0;
             NCClientManager.ConnectedModule.DeleteActionCA(this, new int[] { sessionId }, new int[] { actionId });

@@ -4,8 +4,8 @@ using Privevex.Noah.Common;
 
 namespace Privevex.Noah.Modules{
     /// <summary>
-    /// Every member returns a fixed value: null for objects, 0 for ids and counts, true for the
-    /// flags.
+    /// eTONA's ordering service (transactions, accounts, addresses, send/receive) is shipped by no
+    /// part here: its members answer that nothing is there; the database id is the client's.
     /// </summary>
     internal class EtonaModuleAPI : IEtonaModuleAPI {
         public EtonaModuleAPI() {
@@ -62,12 +62,8 @@ namespace Privevex.Noah.Modules{
         public void UpdateAccountsFromWebService(object AccountList) {
         }
 
-        /// <summary>
-        /// Reports true for any id, including null or empty, so it cannot be used to tell known
-        /// accounts from unknown ones.
-        /// </summary>
         public bool ContainsAccount(string accountId) {
-            return true;
+            return false;
         }
 
         #endregion
@@ -76,23 +72,22 @@ namespace Privevex.Noah.Modules{
         /// Gets the current user type of the NOAH client
         /// </summary>
         public UserType CurrentUserType {
-            // Yields the first member of UserType, whatever the real user is.
-            get { return default(UserType); }
+            get { return UserType.Undefined; }
         }
 
         /// <summary>
         /// Gets the database identifier
         /// </summary>
         public string DatabaseId {
-            get { return null; }
+            get { return Global.Root.NoahProperties == null ? null : Global.Root.NoahProperties.ManagedDbName; }
         }
 
         public bool IseTONAEnabled {
-            get { return true; }
+            get { return false; }
         }
 
         public bool IsSendReceiveEnabled {
-            get { return true; }
+            get { return false; }
         }
     }
 }

@@ -86,6 +86,11 @@ namespace Privevex.Noah.Modules {
 				// lists stay null.
 				_canMake = parent != null ? DataTypes.FromCollection(parent.Parent.NoahDataTypes) : null;
 				_canShow = parent != null ? DataTypes.FromCollection(parent.Parent.NoahDataTypes) : null;
+				_protocols = new Protocols();
+				foreach (IProtocol protocol in clone.Protocols ?? new System.Collections.Generic.List<IProtocol>())
+					_protocols.Add(new Protocol(protocol));
+				_protocols.Parent = this;
+				ManufacturerId = clone.ManufacturerID;
 				_classId = clone.ClassId;
 				_code = clone.Code;
 				_exeType = clone.ExeType;
@@ -245,10 +250,32 @@ namespace Privevex.Noah.Modules {
 			}
 		}
 
+		/// <summary>
+		/// The code of the module's manufacturer, as the client registered it.
+		/// </summary>
+		internal int ManufacturerId { get; private set; }
+
+		internal NoahVersionType ExeType => _exeType;
+
+		/// <summary>
+		/// Starts this module as the IMC server of the connected one: the client hands it the IMC
+		/// client when it connects, and the IMC launcher starts it.
+		/// </summary>
 		public void LaunchIMCModule(object imcClient) {
+			ConnectedModule connected = GetInstance();
+			if (connected != null) {
+				NCRCode code = connected.Root.NoahClientInstance.IMCRequest(connected.Root.InstanceId, _moduleId, connected.ModuleId, imcClient);
+				if (code != NCRCode.NCR_OK)
+					throw new NoahException(NoahErrorDefInt.ncErrConnectFailed, code.ToString());
+			}
+			_imcServer = new Launch();
+			_imcServer.LaunchModule(_path, new PRIVEVEX.Noah.CommonUtil.CmdLineModuleAPI(_moduleId, null, null, null, null, null).ToString(), imcClient);
 		}
 
 		public void CloseIMC() {
+			if (_imcServer != null)
+				_imcServer.Close();
+			_imcServer = null;
 		}
 
 		/// <summary>

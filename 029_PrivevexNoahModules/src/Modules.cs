@@ -6,6 +6,7 @@ namespace Privevex.Noah.Modules
     public class Modules : NoahObjectCollection<Module>
     {
         private readonly GlobalObjects _parent;
+        private ModuleFilter _filter;
 
         internal Modules(GlobalObjects parent)
         {
@@ -15,6 +16,24 @@ namespace Privevex.Noah.Modules
         internal GlobalObjects Parent
         {
             get { return _parent; }
+        }
+
+        /// <summary>
+        /// The filter the collection shows the modules of (null: all).
+        /// </summary>
+        public ModuleFilter Filter
+        {
+            get { return _filter; }
+            set
+            {
+                if (_filter != null)
+                    _filter.Parent = null;
+                _filter = value;
+                if (value != null)
+                    value.Parent = this;
+                else
+                    FilterPredicate = null;
+            }
         }
     }
 }

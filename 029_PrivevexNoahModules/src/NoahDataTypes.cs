@@ -3,25 +3,22 @@ using NoahDataInterfaces;
 
 namespace Privevex.Noah.Modules
 {
+	/// <summary>
+	/// The data types NOAH knows, one for each format of each data type code.
+	/// </summary>
 	class NoahDataTypes : INoahDataTypes, System.Collections.IEnumerable
 	{
 		// Methods
 
 		public System.Collections.IEnumerator GetEnumerator()
 		{
-			// Callers that run foreach over this object get a null enumerator, so the loop faults
-			// before any element is read.
-			return null;
+			return Global.GlobalObjects.NoahDataTypes.GetEnumerator();
 		}
 
 		// Properties
 
-		public DataType this[int index] => null;
+		public DataType this[int index] => Global.GlobalObjects.NoahDataTypes[index];
 
-		/// <summary>
-		/// Count is always zero while the indexer always returns null, so index loops end without
-		/// calling it.
-		/// </summary>
-		public int Count => 0;
+		public int Count => Global.GlobalObjects.NoahDataTypes.Count;
 	}
 }

@@ -48,13 +48,44 @@ namespace Privevex.Noah.Modules
 		public TCondition Condition1;
 		public TCondition Condition2;
 
-		/// <summary>
-		/// Every reader constructor here chains to this(), so all fields hold their defaults and no
-		/// bytes are taken from the reader; array fields stay null, not empty.
-		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TMeasCond(System.IO.BinaryReader br) : this()
 		{
+			// 34 shorts in declaration order (014's Audiogram100 layout).
+			SignalType1 = (TSignal)br.ReadInt16();
+			SignalType2 = (TSignal)br.ReadInt16();
+			WarbleModFreq1 = br.ReadInt16();
+			WarbleModFreq2 = br.ReadInt16();
+			WarbleModSize1 = br.ReadInt16();
+			WarbleModSize2 = br.ReadInt16();
+			AUXParm1 = (TAUXParm)br.ReadInt16();
+			AUXParm2 = (TAUXParm)br.ReadInt16();
+			SignalOutput1 = (TSignalOutput)br.ReadInt16();
+			SignalOutput2 = (TSignalOutput)br.ReadInt16();
+			PresentType1 = (TPresentType)br.ReadInt16();
+			PresentType2 = (TPresentType)br.ReadInt16();
+			PulseModFreq1 = br.ReadInt16();
+			PulseModFreq2 = br.ReadInt16();
+			PulseDutyCycle1 = br.ReadInt16();
+			PulseDutyCycle2 = br.ReadInt16();
+			AMModSize1 = br.ReadInt16();
+			AMModSize2 = br.ReadInt16();
+			FMModSize1 = br.ReadInt16();
+			FMModSize2 = br.ReadInt16();
+			OnTime1 = br.ReadInt16();
+			OnTime2 = br.ReadInt16();
+			OffTime1 = br.ReadInt16();
+			OffTime2 = br.ReadInt16();
+			SiSiParm1 = br.ReadInt16();
+			SiSiParm2 = br.ReadInt16();
+			TransType1 = (TTransType)br.ReadInt16();
+			TransType2 = (TTransType)br.ReadInt16();
+			TransCalStand1 = (TTransCalStand)br.ReadInt16();
+			TransCalStand2 = (TTransCalStand)br.ReadInt16();
+			dBWeighting1 = (TdbWeighting)br.ReadInt16();
+			dBWeighting2 = (TdbWeighting)br.ReadInt16();
+			Condition1 = (TCondition)br.ReadInt16();
+			Condition2 = (TCondition)br.ReadInt16();
 		}
 	}
 
@@ -73,6 +104,11 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TTonePoint(System.IO.BinaryReader br) : this()
 		{
+			Freq1 = br.ReadInt16();
+			Intensity1 = br.ReadInt16();
+			Freq2 = br.ReadInt16();
+			Intensity2 = br.ReadInt16();
+			Status = (TPointStatus)br.ReadInt16();
 		}
 	};
 
@@ -87,6 +123,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TToneTHRAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TTonePoint(b));
 		}
 	}
 
@@ -97,6 +135,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TToneMCLAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TTonePoint(b));
 		}
 	}
 
@@ -107,6 +147,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TToneUCLAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TTonePoint(b));
 		}
 	}
 
@@ -117,6 +159,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TABLBAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 192, b => new TTonePoint(b));
 		}
 	}
 
@@ -127,6 +171,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TStengerAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TTonePoint(b));
 		}
 	}
 
@@ -145,6 +191,12 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TDLIPoint(System.IO.BinaryReader br) : this()
 		{
+			Freq1 = br.ReadInt16();
+			Intensity1 = br.ReadInt16();
+			Freq2 = br.ReadInt16();
+			Intensity2 = br.ReadInt16();
+			ModSize = br.ReadInt16();
+			Status = (TPointStatus)br.ReadInt16();
 		}
 	}
 
@@ -156,6 +208,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TDLIAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TDLIPoint(b));
 		}
 	}
 
@@ -171,6 +225,12 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TDLFPoint(System.IO.BinaryReader br) : this()
 		{
+			Freq1 = br.ReadInt16();
+			Intensity1 = br.ReadInt16();
+			Freq2 = br.ReadInt16();
+			Intensity2 = br.ReadInt16();
+			ModSize = br.ReadInt16();
+			Status = (TPointStatus)br.ReadInt16();
 		}
 	}
 
@@ -182,6 +242,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TDLFAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TDLFPoint(b));
 		}
 	}
 
@@ -202,6 +264,13 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TSiSiPoint(System.IO.BinaryReader br) : this()
 		{
+			Freq1 = br.ReadInt16();
+			Intensity1 = br.ReadInt16();
+			Freq2 = br.ReadInt16();
+			Intensity2 = br.ReadInt16();
+			ModSize = br.ReadInt16();
+			NOFHits = br.ReadInt16();
+			NOFIncrements = br.ReadInt16();
 		}
 	}
 
@@ -212,6 +281,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TSiSiAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TSiSiPoint(b));
 		}
 	}
 
@@ -230,6 +301,12 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TDecayPoint(System.IO.BinaryReader br) : this()
 		{
+			Freq1 = br.ReadInt16();
+			Intensity1 = br.ReadInt16();
+			Freq2 = br.ReadInt16();
+			Intensity2 = br.ReadInt16();
+			StartTimeSec = br.ReadInt16();
+			EndTimeSec = br.ReadInt16();
 		}
 	}
 
@@ -241,6 +318,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TDecayAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 50, b => new TDecayPoint(b));
 		}
 	}
 
@@ -258,6 +337,10 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TSpeechPoint(System.IO.BinaryReader br) : this()
 		{
+			Intensity1 = br.ReadInt16();
+			Intensity2 = br.ReadInt16();
+			ScorePct = br.ReadInt16();
+			Words = br.ReadInt16();
 		}
 	}
 
@@ -268,6 +351,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TSpeechDLAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TSpeechPoint(b));
 		}
 	}
 
@@ -278,6 +363,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TSpeechSRTAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 24, b => new TSpeechPoint(b));
 		}
 	}
 
@@ -288,6 +375,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TSpeechMCLAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 1, b => new TSpeechPoint(b));
 		}
 	}
 
@@ -298,6 +387,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TSpeechUCLAudiogram(System.IO.BinaryReader br) : this()
 		{
+			MeasCond = new TMeasCond(br);
+			Curve = Blocks100.Read(br, 1, b => new TSpeechPoint(b));
 		}
 	}
 
@@ -323,12 +414,37 @@ namespace Privevex.Noah.Modules
 		public TSpeechMCLAudiogram[] SpeechMCLAudiogram;
 		public TSpeechUCLAudiogram[] SpeechUCLAudiogram;
 
-		/// <summary>
-		/// The session stays all default here, so each of its arrays is null.
-		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TAudioSession100(System.IO.BinaryReader br) : this()
 		{
+			// The fixed blocks in 014's order; what follows them is not read.
+			ToneTHRAudiogram = Blocks100.Read(br, 6, b => new TToneTHRAudiogram(b));
+			ToneMCLAudiogram = Blocks100.Read(br, 6, b => new TToneMCLAudiogram(b));
+			ToneUCLAudiogram = Blocks100.Read(br, 6, b => new TToneUCLAudiogram(b));
+			ABLBAudiogram = Blocks100.Read(br, 1, b => new TABLBAudiogram(b));
+			StengerAudiogram = Blocks100.Read(br, 1, b => new TStengerAudiogram(b));
+			DLIAudiogram = Blocks100.Read(br, 2, b => new TDLIAudiogram(b));
+			DLFAudiogram = Blocks100.Read(br, 2, b => new TDLFAudiogram(b));
+			SiSiAudiogram = Blocks100.Read(br, 2, b => new TSiSiAudiogram(b));
+			DecayAudiogram = Blocks100.Read(br, 2, b => new TDecayAudiogram(b));
+			SpeechDLAudiogram = Blocks100.Read(br, 12, b => new TSpeechDLAudiogram(b));
+			SpeechSRTAudiogram = Blocks100.Read(br, 12, b => new TSpeechSRTAudiogram(b));
+			SpeechMCLAudiogram = Blocks100.Read(br, 12, b => new TSpeechMCLAudiogram(b));
+			SpeechUCLAudiogram = Blocks100.Read(br, 12, b => new TSpeechUCLAudiogram(b));
+		}
+	}
+
+	static class Blocks100
+	{
+		/// <summary>
+		/// A block of count records read one after the other.
+		/// </summary>
+		internal static T[] Read<T>(System.IO.BinaryReader br, int count, System.Func<System.IO.BinaryReader, T> read)
+		{
+			T[] records = new T[count];
+			for (int i = 0; i < count; i++)
+				records[i] = read(br);
+			return records;
 		}
 	}
 }

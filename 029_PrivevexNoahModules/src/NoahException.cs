@@ -12,6 +12,8 @@ namespace Privevex.Noah.Modules
         ncErrIncompleteModule,
         ncErrNotConnected,
         ncErrConnectFailed,
+        ncErrNotAllowed,
+        ncErrInvalidData,
     }
 
     /// <summary>

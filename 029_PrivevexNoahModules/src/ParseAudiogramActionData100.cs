@@ -1,5 +1,6 @@
 using log4net;
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 
 namespace Privevex.Noah.Modules
@@ -15,9 +16,8 @@ namespace Privevex.Noah.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static TAudioSession100 ParseData(byte[] _data)
 		{
-			// Whatever the input, including null or empty, the result is the default session with
-			// every array null, so callers must check for null before reading.
-			return default(TAudioSession100);
+			using (BinaryReader br = new BinaryReader(new MemoryStream(_data)))
+				return new TAudioSession100(br);
 		}
 
 		#endregion Parsing routines

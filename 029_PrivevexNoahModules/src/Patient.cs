@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonUtil;
+using NoahSystemCS_SharedLib;
 using Privevex.Noah.ClientIF;
 using log4net;
 using System.Reflection;
@@ -93,8 +94,9 @@ namespace Privevex.Noah.Modules
         }
 
         /// <summary>
-        /// Takes over the client's patient: id, number, names, its sessions with their actions, and
-        /// the connected module's setup for it.
+        /// Takes over the client's patient: id, number, names, the rest of its record (the server's
+        /// answer to GetPatient), its sessions with their actions, and the connected module's setup
+        /// for it.
         /// </summary>
         private void Read ( IPatient patient )
         {
@@ -103,6 +105,41 @@ namespace Privevex.Noah.Modules
             _number = patient.PatientNo;
             _firstName = patient.FirstName;
             _lastName = patient.LastName;
+            object data = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = Id };
+            Global.Root.NoahClientInstance.HandleNoahDataWrapper ( instanceId, ref data );
+            Noah4SystemCommand answer = data as Noah4SystemCommand;
+            Noah4Patient record = ( answer != null ? answer.Data : data ) as Noah4Patient;
+            if ( record != null )
+            {
+                _number = _number ?? record.PatientNo;
+                _active = record.ActivePatient;
+                _guid = record.PatientGUID;
+                _middleName = record.MiddleName;
+                _gender = record.Gender;
+                _birthDate = record.BirthDate;
+                _address1 = record.Address1;
+                _address2 = record.Address2;
+                _address3 = record.Address3;
+                _createDate = record.CreateDate;
+                _createdBy = record.CreatedBy;
+                _salutation = record.Salutation;
+                _title = record.Title;
+                _postalCode = record.Zip;
+                _city = record.City;
+                _province = record.Province;
+                _country = record.Country;
+                _homePhone = record.HomePhone;
+                _workPhone = record.WorkPhone;
+                _mobilePhone = record.MobilePhone;
+                _ssNumber = record.SSNumber;
+                _eMail = record.EMail;
+                _insurance1 = record.Insurance1;
+                _insurance2 = record.Insurance2;
+                _referral = record.Referral;
+                _physician = record.Physician;
+                _other1 = record.Other1;
+                _other2 = record.Other2;
+            }
             _sessions = new Sessions ( this );
             foreach ( ISession session in patient.Sessions ( instanceId ) ?? new List<ISession> () )
                 _sessions.Add ( new Session ( session, _sessions ) );

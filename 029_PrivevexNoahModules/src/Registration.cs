@@ -47,7 +47,7 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool RegisterActionConverter(string path, short dataType, short fromDataFmt, short toDataFmt, bool validateFlag)
         {
-            return true;
+            return Call(() => _theClient.RegisterActionConverter(_instanceId, NoahVersionType.NOAH4, path, dataType, fromDataFmt, toDataFmt, validateFlag));
         }
         #endregion
 
@@ -55,19 +55,49 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool RegisterModule(RegistrationData regData)
         {
-            return true;
+            return Call(() => _theClient.RegisterModule(_instanceId, regData.ManufacturerId, regData.ManufacturerModuleId, regData.ModuleName, regData.ModuleCategory,
+                regData.ExePath, regData.ButtonDLLPath, regData.HelpPath, regData.PrintHandler, regData.Show,
+                regData.ActionMake?.ConvertAll(d => (IDataDescr)d), regData.ActionShow?.ConvertAll(d => (IDataDescr)d), regData.Protocols?.ConvertAll(p => (IProtocol)p),
+                regData.ModuleAliases?.ConvertAll(a => (IManufacModulIds)a), regData.IMCServer, regData.UninstallCmd));
         }
         #endregion
 
         #region helpers
+        /// <summary>
+        /// Makes the call over the connection (made by the first call); false when that fails (the
+        /// error is logged).
+        /// </summary>
+        private bool Call(System.Action body, [CallerMemberName] string name = null)
+        {
+            try
+            {
+                Connect();
+                body();
+                return true;
+            }
+            catch (Exception e)
+            {
+                log.ErrorFormat("Registration.{0}: {1}", name, e);
+                return false;
+            }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Connect()
         {
+            if (_theClient != null)
+                return;
+            _noahClientConnection = new NoahClientConnect();
+            _theClient = _noahClientConnection.Connect(null, NoahAppType.USER5, out _instanceId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Disconnect()
         {
+            if (_theClient != null)
+                _noahClientConnection.Disconnect(_instanceId);
+            _theClient = null;
+            _noahClientConnection = null;
         }
         #endregion
 
@@ -79,7 +109,7 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool UnRegisterActionConverter(short dataType, short fromDataFmt, short toDataFmt, bool validateFlag)
         {
-            return true;
+            return Call(() => _theClient.UnregisterActionConverter(_instanceId, dataType, fromDataFmt, toDataFmt, validateFlag));
         }
         #endregion
 
@@ -91,14 +121,14 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool UnRegisterModule(int manufacturerId, int manufacturerModuleId)
         {
-            return true;
+            return Call(() => _theClient.UnRegisterModule(_instanceId, manufacturerId, manufacturerModuleId));
         }
         #endregion
         /// <summary>
         /// Represents the type of data, and the
         /// standard format of this data type
         /// </summary>
-        public class DataType
+        public class DataType : IDataDescr
         {
             /// <summary>
             /// Codes are short, so callers must narrow larger values themselves. An unchecked cast
@@ -115,11 +145,12 @@ namespace Privevex.Noah.Modules
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return _dataTypeCode;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    _dataTypeCode = value;
                 }
             }
 
@@ -131,19 +162,23 @@ namespace Privevex.Noah.Modules
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return _dataFmtStd;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    _dataFmtStd = value;
                 }
             }
+
+            short IDataDescr.Code { get { return _dataTypeCode; } }
+            short[] IDataDescr.Formats { get { return new short[] { _dataFmtStd }; } }
         }
 
         /// <summary>
         /// Represents the transmission protocol, and the respective data types
         /// </summary>
-        public class Protocol
+        public class Protocol : IProtocol
         {
             List<DataType> _dataTypes;
             short _code = 0;
@@ -156,11 +191,12 @@ namespace Privevex.Noah.Modules
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return _dataTypes;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    _dataTypes = value;
                 }
             }
 
@@ -172,19 +208,23 @@ namespace Privevex.Noah.Modules
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return _code;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    _code = value;
                 }
             }
+
+            List<IDataDescr> IProtocol.DataTypes(int InstanceID) { return _dataTypes?.ConvertAll(d => (IDataDescr)d); }
+            short IProtocol.Code(int InstanceID) { return _code; }
         }
 
         /// <summary>
         /// Represent alias name of manufacturer and model
         /// </summary>
-        public class ModuleAlias
+        public class ModuleAlias : IManufacModulIds
         {
             short _manufacturerId;
             short _modelId;
@@ -195,9 +235,9 @@ namespace Privevex.Noah.Modules
             public short ManufacturerId
             {
                 [MethodImpl(MethodImplOptions.NoInlining)]
-                get { return 0; }
+                get { return _manufacturerId; }
                 [MethodImpl(MethodImplOptions.NoInlining)]
-                set { }
+                set { _manufacturerId = value; }
             }
 
             /// <summary>
@@ -206,16 +246,20 @@ namespace Privevex.Noah.Modules
             public short ModuleId
             {
                 [MethodImpl(MethodImplOptions.NoInlining)]
-                get { return 0; }
+                get { return _modelId; }
                 [MethodImpl(MethodImplOptions.NoInlining)]
-                set { }
+                set { _modelId = value; }
             }
+
+            int IManufacModulIds.ManufactId { get { return _manufacturerId; } }
+            int IManufacModulIds.ModulId { get { return _modelId; } }
         }
         #region IDisposable Members
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            Dispose(true);
         }
 
         /// <summary>
@@ -225,6 +269,8 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void Dispose(bool disposing)
         {
+            if (disposing)
+                Disconnect();
         }
 
         #endregion

@@ -55,11 +55,15 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                // The server-wide setting (a business system switches it), read once.
+                if (_editOldActions == null)
+                    _editOldActions = (NoahClientInstance.GetGlobalClientSettings(InstanceId, "EditOldActionsAllowed") as bool?) ?? true;
+                return _editOldActions.Value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _editOldActions = value;
             }
         }
         internal NoahProperties NoahProperties
@@ -156,6 +160,7 @@ namespace Privevex.Noah.Modules
             {
                 Initialized = false;
                 _moduleAPICallBack = null;
+                _editOldActions = null;
                 CloseRemoting();
             }
         }

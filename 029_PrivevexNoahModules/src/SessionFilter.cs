@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using log4net;
 using System.Reflection;
 using IMCLauncher;
@@ -27,6 +28,9 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset()
         {
+            _dataTypes = null;
+            _module = null;
+            Apply();
         }
 
         /// <summary>
@@ -35,7 +39,7 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SessionFilter Copy()
         {
-            return null;
+            return new SessionFilter { _dataTypes = _dataTypes, _module = _module };
         }
 
         /// <summary>
@@ -47,10 +51,14 @@ namespace Privevex.Noah.Modules
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _dataTypes;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set
+            {
+                _dataTypes = value;
+                Apply();
+            }
         }
 
         /// <summary>
@@ -60,9 +68,13 @@ namespace Privevex.Noah.Modules
         public Module Module
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return _module; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set
+            {
+                _module = value;
+                Apply();
+            }
         }
 
         /// <summary>
@@ -71,7 +83,14 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool IncludeItem(Action item)
         {
-            return true;
+            return (_dataTypes == null || _dataTypes.Count == 0 || _dataTypes.Any(d => item.DataType != null && d.DataTypeCode == item.DataType.DataTypeCode))
+                && (_module == null || item.ModuleId == _module.ModuleId);
+        }
+
+        private void Apply()
+        {
+            if (_parent != null)
+                _parent.ApplyFilter(this);
         }
 
         /// <summary>
@@ -80,9 +99,9 @@ namespace Privevex.Noah.Modules
         internal Sessions Parent
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return _parent; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _parent = value; }
         }
     }
 }

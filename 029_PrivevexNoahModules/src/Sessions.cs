@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using log4net;
 using System.Reflection;
 using IMCLauncher;
@@ -53,6 +55,13 @@ namespace Privevex.Noah.Modules
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void ApplyFilter(SessionFilter filter)
         {
+            lock (_filterLock)
+            {
+                // The sessions, and in each its actions, that the filter includes.
+                foreach (Session session in items)
+                    session.Actions.FilterPredicate = filter == null ? null : new Predicate<Action>(filter.IncludeItem);
+                FilterPredicate = filter == null ? null : new Predicate<Session>(s => s.Actions.Any());
+            }
         }
 
         /// <summary>
@@ -61,9 +70,17 @@ namespace Privevex.Noah.Modules
         public SessionFilter Filter
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return _currentFilter; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set
+            {
+                if (_currentFilter != null)
+                    _currentFilter.Parent = null;
+                _currentFilter = value;
+                if (value != null)
+                    value.Parent = this;
+                ApplyFilter(value);
+            }
         }
     }
 }

@@ -215,6 +215,19 @@ namespace Privevex.Noah.Modules
             // returns this snapshot, not the live host value.
             _isArchived = unboundAction.IsArchived;
             index = unboundAction.Index;
+            _description = unboundAction.Description;
+            _deviceType = unboundAction.DeviceType;
+            _hidden = unboundAction.Hidden;
+            _moduleId = unboundAction.ModuleID;
+            _dataType = new DataType(unboundAction.DataTypeCode, unboundAction.DataFmtStd, unboundAction.DataFmtExt, null);
+            _createDate = unboundAction.CreateDate;
+            _lastModifiedDate = unboundAction.LastModifiedDate;
+            _actionGroup = unboundAction.ActionGroup;
+            _userInitials = unboundAction.UserInitials;
+            _actionGUID = unboundAction.ActionGUID;
+            _publicData = unboundAction.PublicData;
+            _privateData = unboundAction.PrivateData;
+            _referencedActions = unboundAction.ReferencedActions;
         }
 
         /// <summary>  

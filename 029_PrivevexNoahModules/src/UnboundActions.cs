@@ -95,9 +95,13 @@ namespace Privevex.Noah.Modules
 
                 var module = Module.GetInstance();
 
-                // The client's unbound action takes no description or data type, and names this
-                // module itself as the one that may edit or remove it.
+                // The client names this module itself as the one that may edit or remove it.
                 var rawUnboundAction = module._noahUnboundActionCollectionReference.Add();
+                rawUnboundAction.Description = item.Description;
+                rawUnboundAction.DataTypeCode = item.DataType.DataTypeCode;
+                rawUnboundAction.DataFmtStd = item.DataType.DataFormatStd;
+                rawUnboundAction.DataFmtExt = item.DataType.DataFormatExt;
+                rawUnboundAction.ActionGroup = item.ActionGroup;
                 rawUnboundAction.DeviceType = item.DeviceType;
                 rawUnboundAction.Hidden = item.Hidden;
                 rawUnboundAction.SetPrivateData(item.GetPrivateData());

@@ -163,6 +163,16 @@ namespace Privevex.Noah.ClientCore
         public byte[] PublicData { get { ReadData(); return ActionInfo.publicData; } }
         public byte[] PrivateData { get { ReadData(); return ActionInfo.privateData; } }
         public int[] ReferencedActions { get; private set; }
+
+        internal void Update(string Description, byte[] PublicData, byte[] PrivateData, bool Hidden, int[] ReferencedActions)
+        {
+            ActionInfo.name = Description;
+            ActionInfo.publicData = PublicData;
+            ActionInfo.privateData = PrivateData;
+            m_DataRead = true;
+            this.Hidden = Hidden;
+            this.ReferencedActions = ReferencedActions ?? this.ReferencedActions;
+        }
     }
 
     /// <summary>
@@ -308,6 +318,8 @@ namespace Privevex.Noah.ClientCore
         public ModuleProtocol[] ProtocolList { get; set; }
         public ManufacModulIds[] Aliases { get; set; }
 
+        List<IManufacModulIds> IModule.ModuleAliases { get { return (Aliases ?? new ManufacModulIds[0]).Cast<IManufacModulIds>().ToList(); } }
+
         List<IDataDescr> IModule.ActionMake { get { return (Make ?? new DataDescr[0]).Cast<IDataDescr>().ToList(); } }
         List<IDataDescr> IModule.ActionShow { get { return (Shows ?? new DataDescr[0]).Cast<IDataDescr>().ToList(); } }
         List<IProtocol> IModule.Protocols
@@ -364,6 +376,34 @@ namespace Privevex.Noah.ClientCore
         public bool IsArchived { get; private set; }
         public short DeviceType { get { return Info.DeviceType; } set { Info.DeviceType = value; } }
         public bool Hidden { get { return Info.Hidden; } set { Info.Hidden = value; } }
+        public string Description { get { return Info.Description; } set { Info.Description = value; } }
+        public short DataTypeCode { get { return Info.DataTypeCode; } set { Info.DataTypeCode = value; } }
+        public short DataFmtStd { get { return Info.DataFmtStd; } set { Info.DataFmtStd = value; } }
+        public short DataFmtExt { get { return Info.DataFmtExt; } set { Info.DataFmtExt = value; } }
+        public DateTime ActionGroup { get { return Info.ActionGroup; } set { Info.ActionGroup = value; } }
+        public DateTime CreateDate { get { return Info.CreateDate; } }
+        public DateTime LastModifiedDate { get { return Info.LastModifiedDate; } }
+        public int ModuleID { get { return Info.ModuleID; } }
+        public int UserID { get { return Info.UserID; } }
+        public string UserInitials { get { return Info.UserInitials; } }
+        public Guid ActionGUID { get { return Info.ActionGUID; } }
+
+        /// <summary>
+        /// The data and references of a stored action are read from the server when first asked.
+        /// </summary>
+        public byte[] PublicData { get { ReadData(); return m_PublicData; } }
+        public byte[] PrivateData { get { ReadData(); return m_PrivateData; } }
+
+        public int[] ReferencedActions
+        {
+            get { return m_ReferencedActions ?? (m_ReferencedActions = Info.ID > 0 ? Global.g_Root.Server.GetUnBoundActionReferences(Info.ID) : null); }
+        }
+
+        private void ReadData()
+        {
+            if (m_PublicData == null && m_PrivateData == null && Info.ID > 0)
+                Global.g_Root.Server.GetUnBoundActionData(Info.ID, out m_PublicData, out m_PrivateData);
+        }
 
         public int GetArchivedActionsCount() { return Global.g_Root.Server.GetArchivedActionsCount(Number, true); }
 

@@ -315,6 +315,44 @@ namespace Privevex.Noah.ClientCore
             });
         }
 
+        private Action FindAction(int InstanceID, int ActionID)
+        {
+            Patient patient = m_Root.CurrentPatient;
+            Action action = patient == null ? null : patient.LoadSessions(InstanceID).Select(s => (Action)s.GetAction(InstanceID, ActionID)).FirstOrDefault(a => a != null);
+            if (action == null)
+                throw new ArgumentException("Action " + ActionID + " is not one of the current patient");
+            return action;
+        }
+
+        /// <summary>
+        /// The server keeps the version it holds as archived (its clients are told the action was
+        /// updated) and stores the new one.
+        /// </summary>
+        public void UpdateAction(int InstanceID, int ActionID, string Description, byte[] PublicData, byte[] PrivateData, int[] ReferencedActions, bool Hidden)
+        {
+            Call(InstanceID, () =>
+            {
+                Action action = FindAction(InstanceID, ActionID);
+                NoahDataObjects.Action a = action.ActionInfo;
+                a.name = Description;
+                Server.ArchiveAction(ActionID);
+                Server.PutAction(InstanceID, ActionID, NoahServerLib.opType.opUPDATE, ref a, PublicData, PrivateData, null);
+                if (ReferencedActions != null)
+                    Server.PutActionReferences(InstanceID, ActionID, ReferencedActions);
+                action.Update(Description, PublicData, PrivateData, Hidden, ReferencedActions);
+            });
+        }
+
+        public List<IAction> GetArchivedActions(int InstanceID, int ActionID)
+        {
+            return Call(InstanceID, () =>
+            {
+                Action action = FindAction(InstanceID, ActionID);
+                return (Server.GetArchivedActions(ActionID) ?? new NoahDataObjects.Action[0])
+                    .Select(a => (IAction)new Action(a, action.DataTypeCode, action.DataFmtStd, action.Hidden, null) { KeepAlive = false }).ToList();
+            });
+        }
+
         public List<IUnBoundAction> GetUnBoundActions(int InstanceID)
         {
             return Call(InstanceID, () =>

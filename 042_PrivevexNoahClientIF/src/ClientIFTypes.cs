@@ -307,6 +307,10 @@ namespace Privevex.Noah.ClientIF
         List<IDataDescr> ActionMake { get; }
         List<IDataDescr> ActionShow { get; }
         List<IProtocol> Protocols { get; }
+        string HelpPath { get; }
+        string PrintHandler { get; }
+        string UninstallCmd { get; }
+        List<IManufacModulIds> ModuleAliases { get; }
     }
 
     public interface IRunningModuleDescr
@@ -327,6 +331,20 @@ namespace Privevex.Noah.ClientIF
         bool IsArchived { get; }
         short DeviceType { get; set; }
         bool Hidden { get; set; }
+        string Description { get; set; }
+        short DataTypeCode { get; set; }
+        short DataFmtStd { get; set; }
+        short DataFmtExt { get; set; }
+        DateTime ActionGroup { get; set; }
+        DateTime CreateDate { get; }
+        DateTime LastModifiedDate { get; }
+        int ModuleID { get; }
+        int UserID { get; }
+        string UserInitials { get; }
+        Guid ActionGUID { get; }
+        byte[] PublicData { get; }
+        byte[] PrivateData { get; }
+        int[] ReferencedActions { get; }
         int GetArchivedActionsCount();
         IUnBoundAction[] GetArchivedActions();
         IManufacModulIds GetInsertChangeModulIds();
@@ -337,6 +355,51 @@ namespace Privevex.Noah.ClientIF
         void Write();
     }
     #endregion
+
+    /// <summary>
+    /// A module's registration lists as they go to the client service: copied into these types, by
+    /// value, as an application's own implementations are not loadable there.
+    /// </summary>
+    [Serializable]
+    public class RegisteredDataType : IDataDescr
+    {
+        public short Code { get; set; }
+        public short[] Formats { get; set; }
+    }
+
+    [Serializable]
+    public class RegisteredProtocol : IProtocol
+    {
+        public short ProtocolCode;
+        public List<IDataDescr> Types;
+        List<IDataDescr> IProtocol.DataTypes(int InstanceID) { return Types; }
+        short IProtocol.Code(int InstanceID) { return ProtocolCode; }
+    }
+
+    [Serializable]
+    public class RegisteredAlias : IManufacModulIds
+    {
+        public int ManufactId { get; set; }
+        public int ModulId { get; set; }
+    }
+
+    internal static class Registered
+    {
+        internal static List<IDataDescr> Copy(List<IDataDescr> Types)
+        {
+            return Types == null ? null : Types.ConvertAll(t => (IDataDescr)new RegisteredDataType { Code = t.Code, Formats = t.Formats });
+        }
+
+        internal static List<IProtocol> Copy(List<IProtocol> Protocols, int InstanceID)
+        {
+            return Protocols == null ? null : Protocols.ConvertAll(p => (IProtocol)new RegisteredProtocol { ProtocolCode = p.Code(InstanceID), Types = Copy(p.DataTypes(InstanceID)) });
+        }
+
+        internal static List<IManufacModulIds> Copy(List<IManufacModulIds> Aliases)
+        {
+            return Aliases == null ? null : Aliases.ConvertAll(a => (IManufacModulIds)new RegisteredAlias { ManufactId = a.ManufactId, ModulId = a.ModulId });
+        }
+    }
 
     #region Exceptions
     [Serializable]

@@ -54,6 +54,11 @@ namespace Privevex.Noah.ClientIF
         #region Actions
         int AddAction(int InstanceID, int SessionID, short DataTypeCode, short DataFmtStd, string Description, byte[] PublicData, byte[] PrivateData, int[] ReferencedActions, bool Hidden, out int NewSessionID);
         void DeleteAction(int InstanceID, int SessionID, int ActionID);
+        /// <summary>
+        /// An action of the current patient changed: the server archives the version it holds and stores this one.
+        /// </summary>
+        void UpdateAction(int InstanceID, int ActionID, string Description, byte[] PublicData, byte[] PrivateData, int[] ReferencedActions, bool Hidden);
+        List<IAction> GetArchivedActions(int InstanceID, int ActionID);
         List<IUnBoundAction> GetUnBoundActions(int InstanceID);
         IUnBoundAction AddUnBoundAction(int InstanceID);
         void DeleteUnBoundAction(int InstanceID, int Number);

@@ -31,8 +31,7 @@ namespace NOAHClientProxy
         }
 
         /// <summary>
-        /// The client's unbound action holds number, device type, hidden flag, archive state and the
-        /// data it is given; what it does not hold reads as 0 or null, and setting it is not supported.
+        /// The client's unbound action, as the server keeps it; its products are not held.
         /// </summary>
         public UnBoundActionProxy(IUnBoundAction action, IProxyInternal mainProxy)
         {
@@ -42,27 +41,27 @@ namespace NOAHClientProxy
 
         public DateTime CreateDate
         {
-            get { return default(DateTime); }
+            get { return m_Action.CreateDate; }
         }
 
         public ushort DataFmtExt
         {
-            get { return 0; }
+            get { return (ushort)m_Action.DataFmtExt; }
         }
 
         public ushort DataFmtStd
         {
-            get { return 0; }
+            get { return (ushort)m_Action.DataFmtStd; }
         }
 
         public ushort DataTypeCode
         {
-            get { return 0; }
+            get { return (ushort)m_Action.DataTypeCode; }
         }
 
         public string Description
         {
-            get { return null; }
+            get { return m_Action.Description; }
         }
 
         public ushort DeviceType
@@ -87,12 +86,12 @@ namespace NOAHClientProxy
 
         public DateTime LastModifiedDate
         {
-            get { return default(DateTime); }
+            get { return m_Action.LastModifiedDate; }
         }
 
         public int moduleIDx
         {
-            get { return 0; }
+            get { return m_Action.ModuleID; }
         }
 
         public void PutActionReferences(object cookie, int[] actionReferenceIDs)
@@ -103,7 +102,10 @@ namespace NOAHClientProxy
 
         public void PutDataType(object cookie, ushort Code, ushort FormatStd, ushort FormatExt)
         {
-            NoahClientProxy.NotSupported("IUnBoundActionEx.PutDataType");
+            m_Action.DataTypeCode = (short)Code;
+            m_Action.DataFmtStd = (short)FormatStd;
+            m_Action.DataFmtExt = (short)FormatExt;
+            m_Action.Write();
         }
 
         public void PutProductReferences(object cookie, int[] productReferenceIDs)
@@ -118,32 +120,32 @@ namespace NOAHClientProxy
 
         public uint UserID
         {
-            get { return 0u; }
+            get { return (uint)m_Action.UserID; }
         }
 
         public string UserInitials
         {
-            get { return null; }
+            get { return m_Action.UserInitials; }
         }
 
         public DateTime actionGroup
         {
-            get { return default(DateTime); }
+            get { return m_Action.ActionGroup; }
         }
 
         public void GetPrivateData(out byte[] privateData)
         {
-            privateData = null;
+            privateData = m_Action.PrivateData;
         }
 
         public void GetPublicData(out byte[] publicData)
         {
-            publicData = null;
+            publicData = m_Action.PublicData;
         }
 
         public void GetReferencedActionIDs(out int[] actionArray)
         {
-            actionArray = null;
+            actionArray = m_Action.ReferencedActions;
         }
 
         public void GetReferencedProductIDs(out int[] referencedProductIDs)
@@ -158,12 +160,14 @@ namespace NOAHClientProxy
 
         public void PutActionGroup(object cookie, DateTime vaDate)
         {
-            NoahClientProxy.NotSupported("IUnBoundActionEx.PutActionGroup");
+            m_Action.ActionGroup = vaDate;
+            m_Action.Write();
         }
 
         public void PutDescription(object cookie, string Val)
         {
-            NoahClientProxy.NotSupported("IUnBoundActionEx.PutDescription");
+            m_Action.Description = Val;
+            m_Action.Write();
         }
 
         public void PutDeviceType(object cookie, ushort Val)
@@ -201,11 +205,13 @@ namespace NOAHClientProxy
         }
 
         /// <summary>
-        /// Stores device type, data and action references; description, module, products and action
-        /// group are not held by the client's unbound action.
+        /// Stores description, device type, data, action references and action group; the module
+        /// stays the one that wrote it, and products are not held by the client's unbound action.
         /// </summary>
         public void Update(object cookie, string description, ushort deviceType, uint moduleID, byte[] publicData, byte[] privateData, int[] actionIDs, int[] productIDs, DateTime actionGroup)
         {
+            m_Action.Description = description;
+            m_Action.ActionGroup = actionGroup;
             m_Action.DeviceType = (short)deviceType;
             m_Action.SetPublicData(publicData);
             m_Action.SetPrivateData(privateData);

@@ -348,8 +348,8 @@ namespace NOAHClientProxy
         }
 
         /// <summary>
-        /// The client keeps no dates on unbound actions and reads them all from the server, so the
-        /// action is found by its number alone and never locally.
+        /// The client reads all unbound actions from the server: the action is found there by its
+        /// number alone, never locally.
         /// </summary>
         public void FindUnBoundAction(object cookie, DateTime startDate, DateTime endDate, uint actionID, out object iunBoundActionEx, out int findLocal)
         {

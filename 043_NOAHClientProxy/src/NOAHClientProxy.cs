@@ -21,7 +21,7 @@ namespace NOAHClientProxy
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("A71E0AC9-1DD0-41fa-9A30-4E701FAADD6B")]
-    public class ProtocolProxy : IProtocolEx
+    public class ProtocolProxy : IProtocolEx, IDataDescr
     {
         private IProtocol m_Protocol = null;
         private IProxyInternal m_MainProxy = null;
@@ -63,6 +63,11 @@ namespace NOAHClientProxy
         public short Code
         {
             get { return m_Protocol.Code(m_MainProxy.InstanceID); }
+        }
+
+        short[] IDataDescr.Formats
+        {
+            get { return DataTypes; }
         }
 
         #endregion
@@ -307,7 +312,7 @@ namespace NOAHClientProxy
         /// </summary>
         public List<IDataDescr> ProtocolsList
         {
-            get { return null; }
+            get { return (m_Module.Protocols ?? new List<IProtocol>()).Select(p => (IDataDescr)new ProtocolProxy(p, m_MainProxy)).ToList(); }
         }
 
         /// <summary>
@@ -361,10 +366,11 @@ namespace NOAHClientProxy
 
         /// <summary>
         /// モジュールの関連モジュール識別子を取得します。
+        /// The registration holds them as the modules this one may stand in for (its aliases).
         /// </summary>
         public int[] SubSelect
         {
-            get { return null; }
+            get { return (m_Module.ModuleAliases ?? new List<IManufacModulIds>()).Select(a => a.ModulId).ToArray(); }
         }
 
         /// <summary>
@@ -414,7 +420,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string HelpPath
         {
-            get { return null; }
+            get { return m_Module.HelpPath; }
         }
 
         /// <summary>
@@ -440,7 +446,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string UninstallCmd
         {
-            get { return null; }
+            get { return m_Module.UninstallCmd; }
         }
 
         /// <summary>
@@ -448,7 +454,7 @@ namespace NOAHClientProxy
         /// </summary>
         public string PrintHandler
         {
-            get { return null; }
+            get { return m_Module.PrintHandler; }
         }
 
         /// <summary>

@@ -119,18 +119,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         internal static string MakeCommandLine(CmdLineModuleAPI c)
         {
-            List<string> parts = new List<string> { CmdLineModuleAPI.NoahKey };
-            if (c.ModuleID != null)
-                parts.Add(CmdLineModuleAPI.ModuleKey + c.ModuleID);
-            if (c.ActionID != null)
-                parts.Add(CmdLineModuleAPI.ActionKey + c.ActionID);
-            if (c.ActionGroup != null && c.ActionGroup.Value != DateTime.MinValue)
-                parts.Add(CmdLineModuleAPI.ActionGroupKey + c.ActionGroup.Value.Ticks);
-            if (c.Print != null)
-                parts.Add(CmdLineModuleAPI.PrintKey + c.Print.Value);
-            if (!String.IsNullOrEmpty(c.CustomCmdLineArg))
-                parts.Add(c.CustomCmdLineArg);
-            return String.Join(" ", parts);
+            return c.ToString();
         }
     }
 

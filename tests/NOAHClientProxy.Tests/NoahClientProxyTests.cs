@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using NOAHClientProxy;
@@ -108,6 +109,13 @@ namespace NOAHClientProxy.Tests
                             Session.Actions.Add(a);
                             outs[9] = 12;
                             ret = 20;
+                            break;
+                        case "GetUnBoundActions":
+                            ret = new List<IUnBoundAction> { new UnboundActionRecord { Number = 40, Description = "Measured", DataTypeCode = 3, DataFmtStd = 200, DataFmtExt = 1, CreateDate = new DateTime(2024, 5, 6), LastModifiedDate = new DateTime(2024, 5, 7), ModuleID = 9, UserID = 4, UserInitials = "AL", PublicData = new byte[] { 1, 2 } } };
+                            break;
+                        case "GetModules":
+                            ret = new List<IModule> { new ModuleRecord { ModuleId = 9, HelpPath = "help.chm", PrintHandler = "print.exe", UninstallCmd = "uninstall.exe",
+                                Protocols = new List<IProtocol> { new DataDescrRecord { Code = 5, Types = new List<IDataDescr> { new DataDescrRecord { Code = 3 } } } }, ModuleAliases = new List<IManufacModulIds> { new DataDescrRecord { ModulId = 8 } } } };
                             break;
                         case "HandleNoahDataWrapper":
                             Noah4SystemCommand cmd = (Noah4SystemCommand)m.Args[1];
@@ -240,6 +248,36 @@ namespace NOAHClientProxy.Tests
             byte[] data;
             action.PublicData(out data);
             Assert.Equal(new byte[] { 1, 2 }, data);
+        }
+
+        [Fact]
+        public void AnUnboundActionIsFoundWithItsFields()
+        {
+            object o;
+            int findLocal;
+            ((INoahClient)_proxy).FindUnBoundAction(null, DateTime.MinValue, DateTime.MaxValue, 40, out o, out findLocal);
+            IUnBoundActionEx action = (IUnBoundActionEx)o;
+            Assert.Equal("Measured", action.Description);
+            Assert.Equal(new ushort[] { 3, 200, 1 }, new[] { action.DataTypeCode, action.DataFmtStd, action.DataFmtExt });
+            Assert.Equal(new DateTime(2024, 5, 6), action.CreateDate);
+            Assert.Equal(new DateTime(2024, 5, 7), action.LastModifiedDate);
+            Assert.Equal(9, action.moduleIDx);
+            Assert.Equal(4u, action.UserID);
+            Assert.Equal("AL", action.UserInitials);
+            byte[] data;
+            action.GetPublicData(out data);
+            Assert.Equal(new byte[] { 1, 2 }, data);
+        }
+
+        [Fact]
+        public void AModuleShowsWhatItRegistered()
+        {
+            ModuleProxy module = (ModuleProxy)((System.Collections.ArrayList)_proxy.GetModules())[0];
+            Assert.Equal("help.chm", module.HelpPath);
+            Assert.Equal("print.exe", module.PrintHandler);
+            Assert.Equal("uninstall.exe", module.UninstallCmd);
+            Assert.Equal(new[] { 8 }, module.SubSelect);
+            Assert.Equal(new short[] { 3 }, module.ProtocolsList.Single().Formats);
         }
     }
 }

@@ -64,7 +64,8 @@ namespace NoahClientService.Tests
             typeof(ServerManager).GetMethod("licenseManager_LicenseFileLoaded", Private).Invoke(Server, new object[] { true, NOAHErrorLib.NOAHErrorType.NoError });
             typeof(ServerManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Server);
             var dataManager = new NoahDataManager();
-            typeof(NoahDataManager).GetField("_noahDatabase", Private).SetValue(dataManager, new FakeDatabase().GetTransparentProxy());
+            typeof(NoahDataManager).GetField("_noahDatabase", Private).SetValue(dataManager, new FakeDatabase(typeof(INoah4Database)).GetTransparentProxy());
+            typeof(NoahDataManager).GetField("_unboundactionDatabase", Private).SetValue(dataManager, new FakeDatabase(typeof(INoah4UnBoundActionDatabase)).GetTransparentProxy());
             typeof(ServerManager).GetField("noahDataManager", Private).SetValue(Server, dataManager);
             connector = new ServerManagerConnector();
 
@@ -102,11 +103,14 @@ namespace NoahClientService.Tests
         }
 
         /// <summary>
-        /// A database plug-in: version 4.16 and a patient for any id.
+        /// A database plug-in: version 4.16, a patient for any id, action 300 stored (its action
+        /// calls recorded), unbound action 40 with its data.
         /// </summary>
-        private class FakeDatabase : RealProxy
+        internal class FakeDatabase : RealProxy
         {
-            public FakeDatabase() : base(typeof(INoah4Database)) { }
+            public static string ActionCalls = "";
+
+            public FakeDatabase(Type type) : base(type) { }
 
             public override IMessage Invoke(IMessage msg)
             {
@@ -119,7 +123,24 @@ namespace NoahClientService.Tests
                     result = new DatabaseBlobs();
                 else if (call.MethodName == "GetPatient" && call.Args[0] is int)
                     result = new Patient((int)call.Args[0], "Anna", null, "Berg");
-                return new ReturnMessage(result, call.Args, call.ArgCount, call.LogicalCallContext, call);
+                else if (call.MethodName == "PutAction")
+                {
+                    var action = (NoahDataObjects.Action)call.Args[0];
+                    ActionCalls += "PutAction(" + action.name + "," + ((byte[])call.Args[1]).Length + ");";
+                    action.actionId = 300;
+                }
+                else if (call.MethodName == "ArchiveAction")
+                    ActionCalls += "ArchiveAction(" + call.Args[0] + ");";
+                else if (call.MethodName == "GetArchivedActions")
+                    result = new[] { new NoahDataObjects.Action { actionId = 299, name = "Audiogram" } };
+                else if (call.MethodName == "GetUnBoundActionIDs")
+                    result = new[] { 40 };
+                else if (call.MethodName == "GetUnBoundActions")
+                    result = new[] { new NoahDataObjects.UnBoundAction { ID = 40, Description = "Measured", DataTypeCode = 3, DataFmtStd = 200, UserInitials = "AL" } };
+                object[] outs = (object[])call.Args.Clone();
+                if (call.MethodName == "GetUnBoundActionData")
+                    outs[1] = new byte[] { 1, 2 };
+                return new ReturnMessage(result, outs, call.ArgCount, call.LogicalCallContext, call);
             }
         }
     }
@@ -303,6 +324,52 @@ namespace NoahClientService.Tests
             Assert.Null(ServiceAtServer());
             fixture.Service.Power(PowerBroadcastStatus.ResumeSuspend);
             Assert.NotNull(ServiceAtServer());
+        }
+
+        [Fact]
+        public void AChangedActionIsArchivedOnTheServerAndStored()
+        {
+            var connect = new NoahClientConnect();
+            int id, lockedBy, sessionID;
+            INoahClient client = connect.Connect(null, NoahAppType.USER5, out id);
+            try
+            {
+                client.SetCurrentPatientID(id, 7, out lockedBy);
+                int actionID = client.AddAction(id, 0, 1, 2, "Audiogram", new byte[] { 1 }, null, null, false, out sessionID);
+                client.UpdateAction(id, actionID, "Audiogram 2", new byte[] { 2, 3 }, null, null, true);
+
+                IAction action = client.GetCurrentSession(id).GetAction(id, actionID);
+                Assert.Equal("Audiogram 2", action.Description);
+                Assert.Equal(new byte[] { 2, 3 }, action.PublicData);
+                Assert.True(action.Hidden);
+                Assert.Equal("PutAction(Audiogram,1);ArchiveAction(300);PutAction(Audiogram 2,2);", ServerAndClientService.FakeDatabase.ActionCalls);
+                Assert.Equal(299, client.GetArchivedActions(id, actionID).Single().ActionID);
+            }
+            finally
+            {
+                client.SetCurrentPatientID(id, 0, out lockedBy);
+                connect.Disconnect(id);
+            }
+        }
+
+        [Fact]
+        public void AnUnboundActionCarriesTheServersFieldsAndData()
+        {
+            var connect = new NoahClientConnect();
+            int id;
+            INoahClient client = connect.Connect(null, NoahAppType.USER5, out id);
+            try
+            {
+                IUnBoundAction action = client.GetUnBoundActions(id).Single();
+                Assert.Equal("Measured", action.Description);
+                Assert.Equal(200, action.DataFmtStd);
+                Assert.Equal("AL", action.UserInitials);
+                Assert.Equal(new byte[] { 1, 2 }, action.PublicData);
+            }
+            finally
+            {
+                connect.Disconnect(id);
+            }
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Remoting.Messaging;
+using System.Linq;
 using System.Runtime.Remoting.Proxies;
+using NoahSystemCS_SharedLib;
 using Privevex.Noah.ClientIF;
 using SharedTests;
 
@@ -59,13 +61,15 @@ namespace Privevex.Noah.Modules.Tests
     /// <summary>
     /// The NOAH client service's side in a second AppDomain, answering the INoahClient calls over IPC
     /// as the client core does: patient 5 is open with session 31 (action 300), user 3 is logged on,
-    /// module 99 is not registered. Calls are recorded in order.
+    /// modules 7 (Fitting, with an alias) and 9 (Viewer) of manufacturer 12 are registered, module 99
+    /// is not; two unbound actions. Calls are recorded in order.
     /// </summary>
     public class ClientServiceSide : IpcClientService
     {
         public static string Calls = "";
         public static bool NoCurrentSession;
         public static ClientIF.SwitchPatientRes SwitchResult = ClientIF.SwitchPatientRes.Success;
+        public static bool EditOldActions = true;
         private static NCEventDelegate s_events;
 
         class Answers : RealProxy
@@ -113,6 +117,54 @@ namespace Privevex.Noah.Modules.Tests
                         outs[6] = SwitchResult == ClientIF.SwitchPatientRes.FailureUserLockedPatient ? 8 : 0;
                         ret = SwitchResult;
                         break;
+                    case "GetModules":
+                        ret = new List<IModule>
+                        {
+                            new ModuleRecord { ModuleId = 7, ManufacturerID = 12, Name = "Fitting", Category = 2, Path = "/opt/fitting/Fitting.exe", Protocols = new List<IProtocol> { new DataDescrRecord { Code = 5, Types = new List<IDataDescr> { new DataDescrRecord { Code = 3, Formats = new short[] { 500 } } } } }, ModuleAliases = new List<IManufacModulIds> { new DataDescrRecord { ManufactId = 12, ModulId = 8 } } },
+                            new ModuleRecord { ModuleId = 9, ManufacturerID = 12, Name = "Viewer", Category = 3, Path = "/opt/viewer/Viewer.exe" },
+                        };
+                        break;
+                    case "GetDataTypes":
+                        ret = new NoahDataInterfaces.IDataType[] { new NoahGlobalObjects.DataType { Code = 1, Formats = new short[] { 2 } }, new NoahGlobalObjects.DataType { Code = 3, Formats = new short[] { 500, 200 } } };
+                        break;
+                    case "GetManufacturers":
+                        ret = new NoahDataInterfaces.IManufacturer[] { new NoahGlobalObjects.Manufacturer { Code = 12, Name = "Acme" } };
+                        break;
+                    case "GetUnBoundActions":
+                        ret = new List<IUnBoundAction>
+                        {
+                            new UnboundActionRecord { Number = 40, Description = "Measured", DataTypeCode = 3, DataFmtStd = 200, CreateDate = new DateTime(2024, 5, 6, 9, 0, 0), ModuleID = 9, UserInitials = "AL", PublicData = new byte[] { 1, 2 } },
+                            new UnboundActionRecord { Number = 41, Description = "Today", DataTypeCode = 1, DataFmtStd = 2, CreateDate = DateTime.Today, ModuleID = 7 },
+                        };
+                        break;
+                    case "HandleNoahDataWrapper":
+                        Noah4SystemCommand cmd = (Noah4SystemCommand)m.Args[1];
+                        if (cmd.Command == Noah4SystemCommandEnum.GetPatient)
+                            outs[1] = new Noah4Patient { ID = (int)cmd.Data, MiddleName = "Maria", BirthDate = new DateTime(1950, 3, 4), Gender = 2, PatientGUID = new Guid("11111111-2222-3333-4444-555555555555"), City = "Oslo" };
+                        break;
+                    case "IsServerConnected":
+                        ret = true;
+                        break;
+                    case "GetGlobalClientSettings":
+                        ret = EditOldActions;
+                        break;
+                    case "UpdateAction":
+                        call += "(" + m.Args[1] + "," + m.Args[2] + "," + ((byte[])m.Args[3]).Length + ")";
+                        break;
+                    case "GetArchivedActions":
+                        ret = new List<IAction> { new OpenAction { ActionID = 299, SessionID = 31, Description = "Audiogram" } };
+                        break;
+                    case "IMCRequest":
+                        call += "(" + m.Args[1] + "," + m.Args[2] + ")";
+                        break;
+                    case "RegisterModule":
+                        call += "(" + string.Join(",", m.Args.Skip(1).Take(9)) + "," + Codes((List<IDataDescr>)m.Args[10])
+                            + "," + string.Join(" ", ((List<IProtocol>)m.Args[12]).Select(p => p.Code(0) + ":" + Codes(p.DataTypes(0))))
+                            + "," + string.Join(" ", ((List<IManufacModulIds>)m.Args[13]).Select(a => a.ManufactId + ":" + a.ModulId)) + "," + m.Args[15] + ")";
+                        break;
+                    case "UnRegisterModule":
+                        call += "(" + m.Args[1] + "," + m.Args[2] + ")";
+                        break;
                     case "AddAction":
                         int sessionId = (int)m.Args[1] == 0 ? 77 : (int)m.Args[1];
                         call += "(" + m.Args[1] + "," + m.Args[2] + "," + m.Args[3] + "," + m.Args[4] + "," + ((byte[])m.Args[5]).Length + ")";
@@ -127,16 +179,22 @@ namespace Privevex.Noah.Modules.Tests
             }
         }
 
+        private static string Codes(List<IDataDescr> types)
+        {
+            return string.Join(" ", types.Select(d => d.Code + "/" + string.Join("/", d.Formats)));
+        }
+
         protected override INoahClient Client()
         {
             return (INoahClient)new Answers().GetTransparentProxy();
         }
 
-        public void Reset(bool noCurrentSession, ClientIF.SwitchPatientRes switchResult)
+        public void Reset(bool noCurrentSession, ClientIF.SwitchPatientRes switchResult, bool editOldActions = true)
         {
             Calls = "";
             NoCurrentSession = noCurrentSession;
             SwitchResult = switchResult;
+            EditOldActions = editOldActions;
         }
 
         public string Report()

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using log4net.Appender;
 using Privevex.Noah.ClientIF;
 using SharedTests;
 using Xunit;
@@ -28,9 +31,9 @@ namespace Privevex.Noah.Modules.Tests
             public bool AcceptToDisconnect() { return true; }
         }
 
-        private ModuleAPI Connect(bool noCurrentSession = false, NCSwitchPatientRes switchResult = NCSwitchPatientRes.Success, params string[] commandLine)
+        private ModuleAPI Connect(bool noCurrentSession = false, NCSwitchPatientRes switchResult = NCSwitchPatientRes.Success, bool editOldActions = true, params string[] commandLine)
         {
-            _side.Reset(noCurrentSession, switchResult);
+            _side.Reset(noCurrentSession, switchResult, editOldActions);
             ModuleAPI api = new ModuleAPI(commandLine);
             api.Connect(7, new Callback());
             return api;
@@ -46,6 +49,11 @@ namespace Privevex.Noah.Modules.Tests
                 Assert.Equal("P5", patient.Number);
                 Assert.Equal("Anna", patient.FirstName);
                 Assert.Equal("Berg", patient.LastName);
+                Assert.Equal("Maria", patient.MiddleName);
+                Assert.Equal(new DateTime(1950, 3, 4), patient.BirthDate);
+                Assert.Equal(2, patient.Gender);
+                Assert.Equal(new Guid("11111111-2222-3333-4444-555555555555"), patient.Guid);
+                Assert.Equal("Oslo", patient.City);
                 Assert.Equal(new[] { 300 }, api.ActionCollection.Select(a => a.Id));
 
                 Session session = api.CurrentSession;
@@ -59,7 +67,7 @@ namespace Privevex.Noah.Modules.Tests
                 Assert.Equal("AL", user.Initials);
                 Assert.Equal(new byte[] { 4 }, user.GetSetupData());
             }
-            Assert.Equal("Connect;ConnectNC;GetServerProperties;ModuleConnect(4,7);GetModules;GetCurrentPatient;GetPatientSetup;" +
+            Assert.Equal("Connect;ConnectNC;GetServerProperties;ModuleConnect(4,7);GetModules;GetDataTypes;GetCurrentPatient;HandleNoahDataWrapper;GetPatientSetup;" +
                 "GetCurrentSession;GetCurrentUser;ModuleDisconnect(21);Disconnect;", _side.Report());
         }
 
@@ -151,12 +159,160 @@ namespace Privevex.Noah.Modules.Tests
         [Fact]
         public void TheActionAModuleWasLaunchedWithIsFoundOnceConnected()
         {
-            using (ModuleAPI api = Connect(false, NCSwitchPatientRes.Success, "Fitting.exe", "-NoahModuleAPI", "Module=7", "Action=300"))
+            using (ModuleAPI api = Connect(false, NCSwitchPatientRes.Success, true, "Fitting.exe", "-NoahModuleAPI", "Module=7", "Action=300"))
             {
                 LaunchInfo info = api.GetLaunchInfo();
                 Assert.Equal(7, info.ModuleId);
                 Assert.Equal("Audiogram", info.Action.Description);
             }
+        }
+
+        [Fact]
+        public void AModuleRegistersWithItsDataProtocolsAndAliasesAndUnregisters()
+        {
+            _side.Reset(false, NCSwitchPatientRes.Success);
+            using (Registration registration = new Registration())
+            {
+                Assert.True(registration.RegisterModule(new RegistrationData
+                {
+                    ManufacturerId = 12, ManufacturerModuleId = 1, ModuleName = "Fitting", ModuleCategory = 2, ExePath = "/opt/fitting/Fitting.exe", HelpPath = "help", PrintHandler = "print", Show = true,
+                    ActionMake = new List<Registration.DataType> { new Registration.DataType { DataTypeCode = 1, DataFmtStd = 2 } },
+                    Protocols = new List<Registration.Protocol> { new Registration.Protocol { Code = 5, DataTypes = new List<Registration.DataType> { new Registration.DataType { DataTypeCode = 3, DataFmtStd = 500 } } } },
+                    ModuleAliases = new List<Registration.ModuleAlias> { new Registration.ModuleAlias { ManufacturerId = 12, ModuleId = 8 } },
+                    UninstallCmd = "uninstall",
+                }));
+                Assert.True(registration.UnRegisterModule(12, 1));
+            }
+            Assert.Equal("Connect;ConnectNC;GetServerProperties;RegisterModule(12,1,Fitting,2,/opt/fitting/Fitting.exe,,help,print,True,1/2,5:3/500,12:8,uninstall);" +
+                "UnRegisterModule(12,1);Disconnect;", _side.Report());
+        }
+
+        [Fact]
+        public void TheModuleSeesItsManufacturerProtocolsDataTypesAndAliasesAndFiltersTheModules()
+        {
+            using (ModuleAPI api = Connect())
+            {
+                Assert.Equal("Acme", api.Manufacturer.Name);
+                Module fitting = api.Modules.Single(m => m.ModuleId == 7);
+                Assert.Equal(new[] { "3/500" }, fitting.Protocols.Single(p => p.Number == 5).DataTypes.Select(d => d.DataTypeCode + "/" + d.DataFormatStd));
+                Assert.Equal(new[] { "1/2", "3/500", "3/200" }, fitting.CanMake.Select(d => d.DataTypeCode + "/" + d.DataFormatStd));
+
+                api.ModuleAlias = 8;
+                Assert.Equal(8, api.ModuleAlias);
+                Assert.Equal(NoahErrorDefInt.ncErrInvalidParameter, Assert.Throws<NoahException>(() => api.ModuleAlias = 9).ErrorCode);
+
+                api.Modules.Filter = new ModuleFilter { Protocol = fitting.Protocols.First() };
+                Assert.Equal(new[] { 7 }, api.Modules.Select(m => m.ModuleId));
+                api.Modules.Filter.Reset();
+                Assert.Equal(new[] { 7, 9 }, api.Modules.Select(m => m.ModuleId));
+                Assert.True(api.IsNoahAlive());
+            }
+        }
+
+        [Fact]
+        public void ASessionFilterShowsTheSessionsWithActionsOfItsDataTypesAndModule()
+        {
+            using (ModuleAPI api = Connect())
+            {
+                Module fitting = api.Modules.Single(m => m.ModuleId == 7);
+                Sessions sessions = api.CurrentPatient.Sessions;
+                sessions.Filter = new SessionFilter { DataTypes = fitting.Protocols.First().DataTypes };
+                Assert.Empty(sessions);
+                sessions.Filter.DataTypes = fitting.CanMake;
+                Assert.Equal(new[] { 31 }, sessions.Select(s => s.Id));
+                sessions.Filter.Module = api.Modules.Single(m => m.ModuleId == 9);
+                Assert.Empty(sessions);
+                sessions.Filter = null;
+                Assert.Single(sessions);
+            }
+        }
+
+        [Fact]
+        public void UnboundActionsAreListedWithTheirFieldsAndDataByDate()
+        {
+            using (ModuleAPI api = Connect())
+            {
+                UnboundAction measured = api.UnboundActions(new DateTime(2024, 5, 6), new DateTime(2024, 5, 7)).Single();
+                Assert.Equal(40, measured.Id);
+                Assert.Equal("Measured", measured.Description);
+                Assert.Equal(200, measured.DataType.DataFormatStd);
+                Assert.Equal(9, measured.ModuleId);
+                Assert.Equal("AL", measured.UserInitials);
+                Assert.Equal(new byte[] { 1, 2 }, measured.GetPublicData());
+                Assert.Equal(2, api.UnboundActions(DateTime.MinValue, DateTime.MaxValue).Count);
+                Assert.Equal(new[] { 41 }, api.UnboundActionCollection.Select(a => a.Id));
+            }
+        }
+
+        [Fact]
+        public void AChangedActionIsStoredAndNoahKeepsTheOldVersion()
+        {
+            using (ModuleAPI api = Connect())
+            {
+                Action stored = api.CurrentSession.Actions[0];
+                Action changed = stored.Copy();
+                changed.Description = "Audiogram 2";
+                changed.SetPublicData(new byte[] { 7 });
+                stored.Update(changed);
+                Assert.Equal("Audiogram 2", stored.Description);
+                Assert.Equal(new byte[] { 7 }, stored.GetPublicData());
+                Assert.Equal(new[] { 299 }, stored.GetArchivedActions().Select(a => a.Id));
+            }
+            Assert.Contains("UpdateAction(300,Audiogram 2,1);GetArchivedActions;", _side.Report());
+        }
+
+        [Fact]
+        public void OnlyTheModuleThatMadeAnActionChangesItAndOldOnesOnlyWhereNoahAllows()
+        {
+            using (ModuleAPI api = Connect(editOldActions: false))
+            {
+                Action stored = api.CurrentSession.Actions[0];
+                Action changed = stored.Copy();
+                changed.Description = "Audiogram 2";
+                Assert.Equal(NoahErrorDefInt.ncErrNotAllowed, Assert.Throws<NoahException>(() => stored.Update(changed)).ErrorCode);
+                // Unchanged, nothing is stored and nothing is checked.
+                stored.Update(stored.Copy());
+                Assert.Equal(NoahErrorDefInt.ncErrInvalidParameter, Assert.Throws<NoahException>(() => changed.ReferencedActions = new[] { 300 }).ErrorCode);
+            }
+            Assert.DoesNotContain("UpdateAction", _side.Report());
+        }
+
+        [Fact]
+        public void AnActionIsReadInAnotherFormatByTheConvertersAndXmlIsValidated()
+        {
+            byte[] rem200 = Privevex.Noah.ActionConverters.RemHit.RemHit200.ParseRemData200.Encode(new Privevex.Noah.ActionConverters.RemHit.RemHit200.RemData200());
+            using (ModuleAPI api = Connect())
+            {
+                Action rem = new Action { DataType = new DataType(3, 200, 0, null), Description = "REM" };
+                rem.SetPublicData(rem200);
+                api.CurrentSession.Actions.Add(rem);
+
+                Action xml = rem.ConvertData(500);
+                Assert.Equal(500, xml.DataType.DataFormatStd);
+                Assert.Equal(new Privevex.Noah.ActionConverters.ConvertAction().ConvertData(3, 200, 500, rem200), xml.GetPublicData());
+                xml.ValidateData();
+                xml.SetPublicData(new byte[] { 0x3C, 0x61, 0xFF, 0x2F, 0x3E });
+                Assert.Equal(NoahErrorDefInt.ncErrInvalidData, Assert.Throws<NoahException>(() => xml.ValidateData()).ErrorCode);
+            }
+        }
+
+        [Fact]
+        public void LaunchingAnotherModuleHandsTheLauncherTheModuleAPICommandLine()
+        {
+            MemoryAppender launcher = new MemoryAppender();
+            log4net.Config.BasicConfigurator.Configure(launcher);
+            using (ModuleAPI api = Connect())
+            {
+                Module viewer = api.Modules.Single(m => m.ModuleId == 9);
+                api.LaunchWithAction(viewer, api.CurrentSession.Actions[0]);
+                viewer.LaunchIMCModule(null);
+                api.CloseAndLaunchWithUnboundAction(viewer, api.UnboundActions(DateTime.MinValue, DateTime.MaxValue).Single(a => a.Id == 40));
+                Assert.Throws<NoahException>(() => api.CurrentPatient);
+            }
+            string[] lines = launcher.GetEvents().Select(e => e.RenderedMessage).Where(m => m.StartsWith("IMC launcher")).ToArray();
+            Assert.Equal(new[] { "/opt/viewer/Viewer.exe -NoahModuleAPI Module=9 Action=300", "/opt/viewer/Viewer.exe -NoahModuleAPI Module=9", "/opt/viewer/Viewer.exe -NoahModuleAPI Module=9 UnboundAction=40" },
+                lines.Select(l => l.Substring(l.IndexOf(':') + 2)));
+            Assert.Contains("IMCRequest(9,7);", _side.Report());
         }
     }
 }

@@ -118,5 +118,29 @@ namespace PRIVEVEX.Noah.CommonUtil
             Print               = print;
             CustomCmdLineArg    = customCmdLineArg;
         }
+
+        /// <summary>
+        /// The command line the Module API reads: "-NoahModuleAPI Module=7 Action=12 Print=True",
+        /// the parts that are set, the caller's argument last.
+        /// </summary>
+        public override string ToString()
+        {
+            var parts = new System.Collections.Generic.List<string> { NoahKey };
+            if (ModuleID != null)
+                parts.Add(ModuleKey + ModuleID);
+            if (ActionID != null)
+                parts.Add(ActionKey + ActionID);
+            if (UnboundActionID != null)
+                parts.Add(UnboundActionKey + UnboundActionID);
+            if (ArchivedActionID != null)
+                parts.Add(ArchivedActionKey + ArchivedActionID);
+            if (ActionGroup != null && ActionGroup.Value != DateTime.MinValue)
+                parts.Add(ActionGroupKey + ActionGroup.Value.Ticks);
+            if (Print != null)
+                parts.Add(PrintKey + Print.Value);
+            if (!String.IsNullOrEmpty(CustomCmdLineArg))
+                parts.Add(CustomCmdLineArg);
+            return String.Join(" ", parts);
+        }
     }
 }
