@@ -244,6 +244,18 @@ namespace Privevex.Noah.ClientIF
         byte[] Data { get; }
     }
 
+    /// <summary>
+    /// Manufacturer setup data an application hands to the client service, sent by value (both
+    /// sides have ClientIF).
+    /// </summary>
+    [Serializable]
+    public class ManufacturerSetupData : IManufacturerSetup
+    {
+        public int ManufacturerID { get; set; }
+        public string Key { get; set; }
+        public byte[] Data { get; set; }
+    }
+
     public interface IAction
     {
         int ActionID { get; }

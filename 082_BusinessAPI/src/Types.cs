@@ -66,14 +66,6 @@ namespace Privevex.Noah.BusinessAPI
         public int PatientId { get; set; }
     }
 
-    [Serializable]
-    internal class ManufacturerSetupData : IManufacturerSetup
-    {
-        public int ManufacturerID { get; set; }
-        public string Key { get; set; }
-        public byte[] Data { get; set; }
-    }
-
     /// <summary>
     /// A manufacturer's own data, kept by the client under string keys (GetManufacturerFactory).
     /// </summary>

@@ -41,6 +41,7 @@ namespace NoahClientService.Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "NoahClientService.Tests." + Guid.NewGuid().ToString("N"));
         public readonly ServerManager Server;
         public readonly ServiceSide Service;
+        public static ManufacturerSetup[] PutSetups;
         private readonly ServerManagerConnector connector;
         private readonly AppDomain domain;
 
@@ -69,7 +70,12 @@ namespace NoahClientService.Tests
             connector = new ServerManagerConnector();
 
             UseSettingsIn(Dir);
-            domain = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
+            // The client service's folder, which has no BusinessAPI.
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ApplicationBase = Directory.CreateDirectory(Path.Combine(Dir, "ClientService")).FullName;
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => Path.GetFileName(f) != "Privevex.Noah.BusinessAPI.dll"))
+                File.Copy(file, Path.Combine(setup.ApplicationBase, Path.GetFileName(file)));
+            domain = AppDomain.CreateDomain("NoahClientService", null, setup);
             Service = (ServiceSide)domain.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
             Service.Start(Dir, tcpPort);
         }
@@ -102,7 +108,7 @@ namespace NoahClientService.Tests
         }
 
         /// <summary>
-        /// A database plug-in: version 4.16 and a patient for any id.
+        /// A database plug-in: version 4.16 and a patient for any id; it keeps the manufacturer setups put.
         /// </summary>
         private class FakeDatabase : RealProxy
         {
@@ -119,6 +125,8 @@ namespace NoahClientService.Tests
                     result = new DatabaseBlobs();
                 else if (call.MethodName == "GetPatient" && call.Args[0] is int)
                     result = new Patient((int)call.Args[0], "Anna", null, "Berg");
+                else if (call.MethodName == "PutManufacturerSetup")
+                    PutSetups = (ManufacturerSetup[])call.Args[0];
                 return new ReturnMessage(result, call.Args, call.ArgCount, call.LogicalCallContext, call);
             }
         }
@@ -212,6 +220,19 @@ namespace NoahClientService.Tests
                 object data = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = 42 };
                 api.HandleNoahDataWrapper(ref data);
                 Assert.Equal("Berg", ((Noah4Patient)data).LastName);
+            }
+        }
+
+        [Fact]
+        public void ManufacturerDataAnApplicationSavesReachesTheServer()
+        {
+            using (var api = new BusinessAPI())
+            {
+                api.Initialize(null, NoahAppType.USER5);
+                Assert.Equal(1, api.GetManufacturerFactory(1).SaveManufacturerData(1, 1, "PrintConfiguration/Noah4GUI/Default", new byte[] { 7, 8 }));
+                ManufacturerSetup put = Assert.Single(ServerAndClientService.PutSetups);
+                Assert.Equal("PrintConfiguration/Noah4GUI/Default", put.Key);
+                Assert.Equal(new byte[] { 7, 8 }, put.SetupData);
             }
         }
 
