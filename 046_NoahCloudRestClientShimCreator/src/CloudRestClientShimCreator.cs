@@ -1,6 +1,7 @@
 using System;
 using NoahServerProxy;
 using NoahCloudRESTClientShim;
+using Privevex.Noah.NoahServerRESTClient;
 
 namespace NoahCloudRestClientShimCreator
 {
@@ -10,14 +11,12 @@ namespace NoahCloudRestClientShimCreator
     public class CloudRestClientShimCreator : MarshalByRefObject, ICloudRestClientShimCreator
     {
         /// <summary>
-        /// Returns the noah server proxy for Cloud Rest Client; none is provided.
+        /// Returns the noah server proxy for Cloud Rest Client: the REST client of the server's API
+        /// (066), which the client connects to the server its machine settings name.
         /// </summary>
-        /// <returns>Always null</returns>
         public INoahServerProxy GetNoahCloudRestClientShim()
         {
-            // Callers must handle null: the host treats it as no cloud link and keeps running
-            // without the cloud service.
-            return null;
+            return new RESTClientShim();
         }
     }
 }

@@ -78,7 +78,8 @@ namespace Privevex.Noah.NoahServerRESTClient
                 cfg.CreateMap<RESTModel.Manufacturer, NoahGlobalObjects.Manufacturer>();
                 cfg.CreateMap<RESTModel.NoahDataObjects.DataProcessingAgreement, NoahServerLib.DataProcessingAgreement>().ReverseMap();
                 cfg.CreateMap<NoahServerLib.AcceptDataProcessingAgreement, RESTModel.NoahDataObjects.AcceptDataProcessingAgreement>();
-                cfg.CreateMap<RESTModel.ManufacturerSetup, ManufacturerSetup>();
+                cfg.CreateMap<RESTModel.ManufacturerSetup, ManufacturerSetup>().ReverseMap();
+                cfg.CreateMap<RESTModel.ConnectedClientInfo, NoahServerLib.ConnectedClientInfo>();
                 cfg.CreateMap<AppPermission, RESTModel.Domain.AppPermission>();
                 #endregion
             });

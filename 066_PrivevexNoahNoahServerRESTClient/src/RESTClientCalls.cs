@@ -418,6 +418,7 @@ namespace Privevex.Noah.NoahServerRESTClient
             { Resources.DelAppPermissions, (body, given) => new DeleteAppPermissionsRequest { AppPermissions = Mapper.Map<List<RESTModel.Domain.AppPermission>>(body) } },
             { Resources.DelMobileAppPermissions, (body, given) => new DeleteMobileAppPermissionsRequest { AppPermissions = (int[])body } },
             { Resources.HIPAALogSaveArchivedPath, (body, given) => given },
+            { Resources.GlobalClientSettings, (body, given) => ((Tuple<string, string>)body).Item2 },
             { Resources.HIPAALogBackupActivityLog, (body, given) => given },
             { Resources.HIPAALogRestoreActivityLog, (body, given) => given },
         };
@@ -431,6 +432,9 @@ namespace Privevex.Noah.NoahServerRESTClient
             { Resources.PutUnBoundActionRequestor, text => new { action = Deserialized(text) } },
             { Resources.PutSession, text => Tuple.Create(Deserialized(text)) },
             { Resources.DataAccessNoLogin, text => Deserialized(text) },
+            { Resources.HandleNoahDataObjectWrapper, text => Deserialized(text) },
+            { Resources.HandleNoahDataObjectWrapperInDb, text => Deserialized(text) },
+            { Resources.HandleNoahEngineDataObject, text => Deserialized(text) },
         };
 
         #endregion

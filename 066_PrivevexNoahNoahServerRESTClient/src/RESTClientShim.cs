@@ -1,4 +1,5 @@
 using Privevex.Noah.NoahServerRESTApi;
+using Privevex.Noah.NoahServerRESTClient.Helpers;
 using Privevex.Noah.NoahServerRESTModel.Authentication;
 using Privevex.Noah.NoahServerRESTModel.Infrastructure;
 using log4net;
@@ -460,9 +461,12 @@ namespace Privevex.Noah.NoahServerRESTClient
         {
         }
 
+        /// <summary>
+        /// Connected until a connection check or a call finds the server gone.
+        /// </summary>
         public bool ServerConnection()
         {
-            return true;
+            return m_connectionState == ConnectionStateType.Connected || m_connectionState == ConnectionStateType.NetPerfNotice;
         }
 
         private void HandleNoahException(RESTModel.Infrastructure.ExceptionResponce exResp)
@@ -539,37 +543,37 @@ namespace Privevex.Noah.NoahServerRESTClient
 
         public Guid FileOpen(string Path, FileMode Mode, FileAccess Access)
         {
-            return Guid.NewGuid();
+            return client.GetAsync<Guid>(Resources.FileOpen, Tuple.Create(Path, Mode, Access));
         }
 
         public byte[] FileRead(Guid FileHandle, Int32 Count)
         {
-            return new byte[16];
+            return client.GetAsync<byte[]>(Resources.FileRead + FileHandle + "/" + Count);
         }
 
         public void FileWrite(Guid FileHandle, byte[] Data)
         {
-            return;
+            client.PutAsync(Resources.FileWrite + FileHandle, que => Data);
         }
 
         public void FileClose(Guid FileHandle)
         {
-            return;
+            client.PutAsync(Resources.FileClose + FileHandle);
         }
 
         public void FileDelete(string Path)
         {
-            return;
+            client.PutAsync(Resources.FileDelete, que => Path);
         }
 
         public void FileCopy(string SourcePath, string DestinationPath)
         {
-            return;
+            client.PutAsync(Resources.FileCopy, que => Tuple.Create(SourcePath, DestinationPath));
         }
 
         public void FileMove(string SourcePath, string DestinationPath)
         {
-            return;
+            client.PutAsync(Resources.FileMove, que => Tuple.Create(SourcePath, DestinationPath));
         }
 
         // Restarts Services (currently only Quartz used to process )
@@ -593,10 +597,9 @@ namespace Privevex.Noah.NoahServerRESTClient
         }
         public void GetMobileServicesRunningState(out bool INETRunning, out bool localRunning)
         {
-            INETRunning = false;
-            localRunning = false;
-
-            return;
+            var states = client.GetAsync<RESTModel.Responses.GetMobileServiceStatesResponse>(Resources.GetMobileServicesRunningState);
+            INETRunning = states.InternetServiceRunning;
+            localRunning = states.LocalServiceRunning;
         }
 
         public ClientRemotingCnf GetClientRemotingCnf()
@@ -614,20 +617,29 @@ namespace Privevex.Noah.NoahServerRESTClient
         {
             pingTimer.Enabled = Enable;
         }
+        /// <summary>
+        /// The server hands the event to every client with o as its text.
+        /// </summary>
         public void ServerEventTrigger(EventType Event, object o)
         {
-
+            client.PutAsync(Resources.SendEventToAll, que => Tuple.Create((int)Event, Convert.ToString(o)));
         }
+        /// <summary>
+        /// The server keeps a setting sent over REST as its text; a flag comes back as the bool it was.
+        /// </summary>
         public void SetGlobalClientSettings(string Key, object o)
         {
-
+            client.PutAsync(Resources.GlobalClientSettings, que => Tuple.Create(Key, Convert.ToString(o)));
         }
         public object GetGlobalClientSettings(string Key)
         {
-            return new object();
+            string value = client.GetAsync<string>(Resources.GetGlobalClientSettings, Key);
+            bool flag;
+            return bool.TryParse(value, out flag) ? (object)flag : value;
         }
         public void RemoveGlobalClientSettings(string Key)
         {
+            client.PutAsync(Resources.RemoveGlobalClientSettings, que => Key);
         }
         public void MobileAppEditPatientsEnable(bool Enable)
         {
@@ -653,10 +665,11 @@ namespace Privevex.Noah.NoahServerRESTClient
         }
         public void PatientSelected(int patientID)
         {
+            client.PutAsync(Resources.SelectPatient + patientID);
         }
         public void UserSelected(int userID)
         {
-
+            client.PutAsync(Resources.SelectUser + userID);
         }
         public Patient GetPatient(int patientID)
         {
@@ -871,16 +884,19 @@ namespace Privevex.Noah.NoahServerRESTClient
             return result;
         }
 
+        /// <summary>
+        /// The request goes serialized to the server's database layer, and its answer replaces it.
+        /// </summary>
         public void HandleNoahDataObjectWrapper(ref object noahDataObjectWrapper)
         {
-            // no-op for direct browser web clients
-            return;
+            string wrapper = ObjectSerializer.ObjectToString(noahDataObjectWrapper);
+            noahDataObjectWrapper = client.Post<object>(Resources.HandleNoahDataObjectWrapperInDb, que => wrapper);
         }
 
         public void HandleNoahEngineDataObject(ref object noahEngineDataObject)
         {
-            // no-op for direct browser web clients
-            return;
+            string engineDataObject = ObjectSerializer.ObjectToString(noahEngineDataObject);
+            noahEngineDataObject = client.Post<object>(Resources.HandleNoahEngineDataObject, que => engineDataObject);
         }
         public void DeleteAction(int cookie, int actionID, int DataTypeCode)
         {
@@ -1430,7 +1446,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         public void PutManufacturerSetup(ManufacturerSetup[] setupdata)
         {
             var dataRequest = client.CreateRequest(Resources.PutManufacturerSetup);
-            client.SendRequest(dataRequest, setupdata);
+            client.SendRequest(dataRequest, Mapper.Map<RESTModel.ManufacturerSetup[]>(setupdata));
         }
 
         public void PutMobileAppPermissions(int ModuleID, int[] PermissionIDs)

@@ -34,8 +34,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// <returns>true if server was locked. Otherwise false</returns>
         public bool LockServer(string lockMessage)
         {
-            return true; // No-op since Noah web client will never modify server settings like
-            // deleting mTree account settings etc.
+            return shim.Client.Post<bool, string>(Resources.LockServer + true, lockMessage);
         }
 
         /// <summary>
@@ -44,7 +43,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// <returns>true if successful. Otherwise false</returns>
         public bool UnlockServer()
         {
-            return true;
+            return shim.Client.Post<bool, string>(Resources.LockServer + false, null);
         }
 
         /// <summary>
@@ -65,6 +64,8 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// </summary>
         public void HandleNoahDataObjectWrapper(ref object noahDataObjectWrapper)
         {
+            string wrapper = Helpers.ObjectSerializer.ObjectToString(noahDataObjectWrapper);
+            noahDataObjectWrapper = shim.Client.Post<object>(Resources.HandleNoahDataObjectWrapper, que => wrapper);
         }
 
         /// <summary>
@@ -73,7 +74,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// </summary>
         public List<ConnectedClientInfo> GetConnectedClientInfos()
         {
-            return null;
+            return AutoMapper.Mapper.Map<List<ConnectedClientInfo>>(shim.Client.GetAsync<NoahServerRESTModel.ConnectedClientInfo[]>(Resources.ConnectedClients));
         }
 
         /// <summary>
@@ -83,11 +84,11 @@ namespace Privevex.Noah.NoahServerRESTClient
         {
             get
             {
-                return true;
+                return shim.Client.GetAsync<bool>(Resources.BroadcastEnabled);
             }
             set
             {
-                // no-op on the client side. This property is therefore unnecessary.
+                shim.Client.PutAsync(Resources.PutBroadcastEnabled + value);
             }
         }
 
@@ -98,6 +99,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// <param name="local">If true then local service will be restarted</param>
         public void RestartMobileServices(bool INet, bool local)
         {
+            shim.RestartMobileServices(INet, local);
         }
 
         /// <summary>
@@ -109,6 +111,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// be stopped. If null then the local service will not be started or stopped</param>
         public void SetMobileServicesRunningState(bool? INetStart, bool? localStart)
         {
+            shim.SetMobileServicesRunningState(INetStart, localStart);
         }
 
         /// <summary>
@@ -118,8 +121,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// <param name="localRunning">If true then the local service will is running</param>
         public void GetMobileServicesRunningState(out bool INETRunning, out bool localRunning)
         {
-            INETRunning = true;
-            localRunning = true;
+            shim.GetMobileServicesRunningState(out INETRunning, out localRunning);
         }
     }
 }

@@ -32,6 +32,21 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string PutNewStorage = "POST api/server/update-global-objects-storage|";
         internal const string PutValidationFiles = "PUT api/server/update-schema-validation-files?zipFile={zipFile}|";
         internal const string GetLatestNoahGlobalFile = "GET api/server/global-files/{0}/latest|";
+        internal const string HandleNoahDataObjectWrapper = "POST api/server/handle-noah-data-object-wrapper?connectionGuid={guid}|";
+        internal const string HandleNoahDataObjectWrapperInDb = "POST api/server/handle-noah-data-object-wrapper-in-db?noahDataObjectWrapper={noahDataObjectWrapper}&connectionGuid={guid}|";
+        internal const string HandleNoahEngineDataObject = "POST api/server/handle-noah-engine-data-object|";
+        internal const string LockServer = "POST api/server/locked?locked={0}|";
+        internal const string ConnectedClients = "GET api/server/connected-clients|";
+        internal const string SendEventToAll = "POST api/server/send-event-to-all?eventType={Item1}&param4={Item2}|";
+
+        // files on the server
+        internal const string FileOpen = "GET api/files/fileopen?path={Item1}&mode={Item2}&access={Item3}|";
+        internal const string FileRead = "GET api/files/fileread?fileHandle={0}&count={1}|";
+        internal const string FileWrite = "PUT api/files/filewrite?fileHandle={0}|";
+        internal const string FileClose = "PUT api/files/fileclose?fileHandle={0}|";
+        internal const string FileDelete = "PUT api/files/filedelete?path={path}|";
+        internal const string FileCopy = "PUT api/files/filecopy?sourcePath={Item1}&destinationPath={Item2}|";
+        internal const string FileMove = "PUT api/files/filemove?sourcePath={Item1}&destinationPath={Item2}|";
 
         // settings
         internal const string EnableHIPAALog = "GET api/settings/enable-hipaalog|";
@@ -45,6 +60,11 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string GetMobileCnf = "GET api/settings/mobile-cnf|";
         internal const string HIPAALogGetArchivedPath = "GET api/settings/hipaalog-archived-path|";
         internal const string HIPAALogSaveArchivedPath = "PUT api/settings/hipaalog-archived-path|";
+        internal const string GlobalClientSettings = "PUT api/settings/global-client-settings/{Item1}|";
+        internal const string GetGlobalClientSettings = "GET api/settings/global-client-settings/{key}|";
+        internal const string RemoveGlobalClientSettings = "DELETE api/settings/global-client-settings/{key}|";
+        internal const string BroadcastEnabled = "GET api/settings/broadcast-enabled|";
+        internal const string PutBroadcastEnabled = "PUT api/settings/broadcast-enabled?enabled={0}|";
 
         // patients, users, setups and locks
         internal const string GetPatientById = "GET api/patients/{0}|";
@@ -53,6 +73,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string GetQueryPatient = "POST api/patients/query|";
         internal const string GetQueryPatientCount = "POST api/patients/query/count|";
         internal const string PatientUpdated = "POST api/patients/{1}/signal-updated?cookie={0}|";
+        internal const string SelectPatient = "PUT api/patients/{0}/select?connectionGuid={guid}|";
         internal const string GetSessions = "GET api/patients/{0}/sessions|";
         internal const string PutSession = "POST api/patients/{PatientId}/sessions?connectionGuid={guid}|";
         internal const string GetPatientSetup = "GET api/patients/{0}/setup?moduleId={1}|";
@@ -69,6 +90,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string GetUserById = "GET api/users/{0}|";
         internal const string GetUserByLoginName = "GET api/users/ByLoginName/{0}|";
         internal const string UserUpdated = "POST api/users/{1}/signal-updated?cookie={0}|";
+        internal const string SelectUser = "PUT api/users/{0}/select?connectionGuid={guid}|";
         internal const string GetUserSetup = "GET api/users/{0}/setup?moduleId={1}|";
         internal const string PutUserSetup = "PUT api/users/{1}/setup?moduleId={2}&connectionGuid={guid}|";
         internal const string DeleteUserSetup = "DELETE api/users/{1}/setup?cookie={0}&moduleId={2}|";
@@ -147,6 +169,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string ClaimRemoteHostNames = "GET api/noah-mobile/claim-remote-hostnames/{ownershipKey}|";
         internal const string RestartMobileServices = "POST api/noah-mobile/restart-services?internetService={INet}&localService={local}|";
         internal const string SetMobileServicesRunningState = "PUT api/noah-mobile/services-states?runInternetService={INetStart}&runLocalService={localStart}|";
+        internal const string GetMobileServicesRunningState = "GET api/noah-mobile/services-states|";
 
         // dashboard
         internal const string CreateDashboardAlert = "POST api/dashboard/alerts|";

@@ -37,6 +37,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         private RESTClientShim shim;
         private bool disposing;
         private bool disposed;
+        private bool started;
         private readonly long MaxLogFileLength;
         #endregion
 
@@ -128,8 +129,19 @@ namespace Privevex.Noah.NoahServerRESTClient
                 eventHubProxy = hubConnection.CreateHubProxy("BroadcastEventHub");
                 sendEventHandler = eventHubProxy.On<string>("SendEvent", (string jsonMessage) => ProcessMessage(jsonMessage));
 
-                if (hubConnection != null)
-                    hubConnection.Start(httpClient).Wait();
+                // The hub gets as long as a transport to start; without one the client goes on
+                // connected to the server, without its events.
+                started = false;
+                try
+                {
+                    started = hubConnection.Start(httpClient).Wait(hubConnection.TransportConnectTimeout);
+                    if (!started)
+                        log4net.l.log.WarnFormat("The server event hub at {0} did not start in time: no server events", hubConnection.Url);
+                }
+                catch (AggregateException e)
+                {
+                    log4net.l.log.WarnFormat("No server event hub at {0} ({1}): no server events", hubConnection.Url, e.InnerException.Message);
+                }
             }
         }
 
@@ -146,13 +158,13 @@ namespace Privevex.Noah.NoahServerRESTClient
         void Reconnected() {}
 
         /// <summary>
-        /// Event handler to deal with SignalR
+        /// A hub that was started and closed is connected again; one that never started is not.
         /// </summary>
         void LostConnection()
         {
             Console.WriteLine("LostConnection to the server");
 
-            if (!disposing)
+            if (!disposing && started)
                 if (hubConnection != null)
                     ReconnectEventHub();
         }
@@ -179,7 +191,7 @@ namespace Privevex.Noah.NoahServerRESTClient
             if (!disposed)
             {
                 string message = connectionGuid.ToString();
-                if (eventHubProxy != null)
+                if (eventHubProxy != null && started)
                     eventHubProxy.Invoke<string>("connectionGuid", message).Wait();
             }
         }

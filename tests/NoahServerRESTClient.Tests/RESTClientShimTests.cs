@@ -5,10 +5,12 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using NoahDataObjects;
 using NoahServerLib;
 using NoahServerRESTApi.Tests;
 using NoahServerProxy;
+using NoahSystemCS_SharedLib;
 using Privevex.Noah.NoahServerRESTApi;
 using Xunit;
 
@@ -71,6 +73,15 @@ namespace NoahServerRESTClient.Tests
         public bool IsConnected(Guid connectionGuid)
         {
             return Privevex.Noah.NoahServerRESTApi.NoahServerCS.NoahServerCS.ConnectionManager.Clients[connectionGuid] != null;
+        }
+
+        /// <summary>
+        /// The patient and the user the connection selected last.
+        /// </summary>
+        public int[] Selected(Guid connectionGuid)
+        {
+            var client = Privevex.Noah.NoahServerRESTApi.NoahServerCS.NoahServerCS.ConnectionManager.Clients[connectionGuid];
+            return new[] { client.PatientID, client.UserID };
         }
 
         /// <summary>
@@ -263,6 +274,92 @@ namespace NoahServerRESTClient.Tests
                 Assert.Equal(9, rest.Server.Called("GetActions")[0]);
                 Assert.Equal(8, action.actionId);
                 Assert.Equal("Audiogram", action.name);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void DataCommandsManufacturerDataTheSelectedPatientAndUserAndTheClientsSettingsReachTheServer()
+        {
+            rest.Server.Answer("GetPatient", new Patient(3, "Ann", "B", "Smith"));
+            Guid connection = Guid.NewGuid();
+            INoahServerProxy shim = Connect(connection);
+            try
+            {
+                INoahServer server = shim.GetNoahServerManager();
+                object command = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = 3 };
+                server.HandleNoahDataObjectWrapper(ref command);
+                Assert.Equal("Smith", ((Noah4Patient)command).LastName);
+                Assert.Equal(3, rest.Server.Called("GetPatient")[0]);
+                command = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = 3 };
+                shim.GetNoahServerSideManager().HandleNoahDataObjectWrapper(ref command);
+                Assert.Equal("Ann", ((Noah4Patient)command).FirstName);
+                // a command answered with nothing
+                command = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.PutConfigurationDataByPropertyValue, Data = new Noah4ConfigurationDataByPropertyValue { Scope = "Test", Property = "A", Value = "1" } };
+                server.HandleNoahDataObjectWrapper(ref command);
+                Assert.Null(command);
+
+                server.PutManufacturerSetup(new[] { new ManufacturerSetup { ManufacturerID = 1, Key = "PrintConfiguration/Noah4GUI/Default", SetupData = new byte[] { 7 } } });
+                ManufacturerSetup setup = ((ManufacturerSetup[])rest.Server.Called("PutManufacturerSetup")[0])[0];
+                Assert.Equal("PrintConfiguration/Noah4GUI/Default", setup.Key);
+                Assert.Equal(new byte[] { 7 }, setup.SetupData);
+
+                server.PatientSelected(3);
+                server.UserSelected(7);
+                Assert.Equal(new[] { 3, 7 }, rest.Server.Selected(connection));
+
+                server.SetGlobalClientSettings("FastViewsEnabled", false);
+                Assert.Equal(false, server.GetGlobalClientSettings("FastViewsEnabled"));
+                server.RemoveGlobalClientSettings("FastViewsEnabled");
+                Assert.Null(server.GetGlobalClientSettings("FastViewsEnabled"));
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void TheServerIsLockedAndItsClientsAreListedThroughTheServerSideManager()
+        {
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                INoahServerSideManager side = shim.GetNoahServerSideManager();
+                string message;
+                Assert.True(side.LockServer("Backup running"));
+                Assert.True(side.IsServerLocked(out message));
+                Assert.Equal("Backup running", message);
+                Assert.True(side.UnlockServer());
+                Assert.False(side.IsServerLocked(out message));
+
+                Assert.Contains(side.GetConnectedClientInfos(), c => c.ComputerName == Environment.MachineName);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void WithNoEventHubTheClientConnectsWithoutServerEvents()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int hubPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            Guid connection = Guid.NewGuid();
+            INoahServerProxy shim = NewShim();
+            Task connect = Task.Run(() => shim.Connect("127.0.0.1", rest.Port, new EventSink(), false, null, 0, connection, "4.16", new ConnectParams { SignalRTCPPort = hubPort }));
+            try
+            {
+                Assert.True(connect.Wait(30000));
+                Assert.True(rest.Server.IsConnected(connection));
+                Assert.True(shim.GetNoahServerManager().ServerConnection());
             }
             finally
             {
