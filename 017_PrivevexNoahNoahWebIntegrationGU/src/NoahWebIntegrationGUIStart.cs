@@ -405,11 +405,16 @@ namespace Privevex.Noah.NoahWebIntegrationGUIStart
                 string.Format("PRIVEVEX{0}Noah{0}ConfigFiles{0}{1}", System.IO.Path.DirectorySeparatorChar, System.IO.Path.GetFileName(_CurrentAssemblyFilename)));
 
             FileInfo fileInfo = new FileInfo(_Filename);
+            // as for the log settings: the shared copy first, else the one beside the assembly
+            if (!fileInfo.Exists)
+            {
+                fileInfo = new FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location + ".config");
+            }
 
             if (fileInfo.Exists)
             {
                 ExeConfigurationFileMap configMap = new ExeConfigurationFileMap();
-                configMap.ExeConfigFilename = _Filename;
+                configMap.ExeConfigFilename = fileInfo.FullName;
                 Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configMap, ConfigurationUserLevel.None);
 
                 ServicesSection services = config.GetSection("system.serviceModel/services") as ServicesSection;

@@ -358,14 +358,15 @@ namespace NoahNetworkVerification
                     }
                 }
             }
-            catch (PingException pingException)
+            catch (Exception pingException) when (pingException is PingException || pingException is SocketException)
             {
                 if (Log.log.IsDebugEnabled)
                 {
                     Log.log.DebugFormat("pingException: {0}", pingException.Message);
                 }
-                // A PingException on any address stops the loop and reports failure even if
-                // earlier addresses answered.
+                // A failed ping (a PingException, under Mono a SocketException for a host it cannot
+                // reach) on any address stops the loop and reports failure even if earlier
+                // addresses answered.
                 return 1; //DNS not available
             }
             return returnValue;
@@ -409,7 +410,7 @@ namespace NoahNetworkVerification
                     }
                 }
             }
-            catch (PingException pingException)
+            catch (Exception pingException) when (pingException is PingException || pingException is SocketException)
             {
                 if (Log.log.IsDebugEnabled)
                 {
