@@ -167,6 +167,15 @@ namespace NoahServerRESTClient.Tests
             return shim;
         }
 
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         private static void Close(INoahServerProxy shim)
         {
             shim.Disconnect();
@@ -347,11 +356,7 @@ namespace NoahServerRESTClient.Tests
         [Fact]
         public void WithNoEventHubTheClientConnectsWithoutServerEvents()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int hubPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
+            int hubPort = FreePort();
             Guid connection = Guid.NewGuid();
             INoahServerProxy shim = NewShim();
             Task connect = Task.Run(() => shim.Connect("127.0.0.1", rest.Port, new EventSink(), false, null, 0, connection, "4.16", new ConnectParams { SignalRTCPPort = hubPort }));
@@ -381,10 +386,7 @@ namespace NoahServerRESTClient.Tests
         [Fact]
         public void WithNoServerTheConnectFailsAndCanBeTriedAgain()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = FreePort();
 
             INoahServerProxy shim = NewShim();
             Assert.ThrowsAny<Exception>(() => shim.Connect("127.0.0.1", port, new EventSink(), false, null, 0, Guid.NewGuid(), "4.16"));
