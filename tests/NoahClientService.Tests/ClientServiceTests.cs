@@ -41,6 +41,7 @@ namespace NoahClientService.Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "NoahClientService.Tests." + Guid.NewGuid().ToString("N"));
         public readonly ServerManager Server;
         public readonly ServiceSide Service;
+        public static ManufacturerSetup[] PutSetups;
         private readonly ServerManagerConnector connector;
         private readonly AppDomain domain;
 
@@ -70,7 +71,12 @@ namespace NoahClientService.Tests
             connector = new ServerManagerConnector();
 
             UseSettingsIn(Dir);
-            domain = AppDomain.CreateDomain("NoahClientService", null, AppDomain.CurrentDomain.SetupInformation);
+            // The client service's folder, which has no BusinessAPI.
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ApplicationBase = Directory.CreateDirectory(Path.Combine(Dir, "ClientService")).FullName;
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => Path.GetFileName(f) != "Privevex.Noah.BusinessAPI.dll"))
+                File.Copy(file, Path.Combine(setup.ApplicationBase, Path.GetFileName(file)));
+            domain = AppDomain.CreateDomain("NoahClientService", null, setup);
             Service = (ServiceSide)domain.CreateInstanceAndUnwrap(typeof(ServiceSide).Assembly.FullName, typeof(ServiceSide).FullName);
             Service.Start(Dir, tcpPort);
         }
@@ -104,7 +110,7 @@ namespace NoahClientService.Tests
 
         /// <summary>
         /// A database plug-in: version 4.16, a patient for any id, action 300 stored (its action
-        /// calls recorded), unbound action 40 with its data.
+        /// calls recorded), unbound action 40 with its data; it keeps the manufacturer setups put.
         /// </summary>
         internal class FakeDatabase : RealProxy
         {
@@ -137,6 +143,8 @@ namespace NoahClientService.Tests
                     result = new[] { 40 };
                 else if (call.MethodName == "GetUnBoundActions")
                     result = new[] { new NoahDataObjects.UnBoundAction { ID = 40, Description = "Measured", DataTypeCode = 3, DataFmtStd = 200, UserInitials = "AL" } };
+                else if (call.MethodName == "PutManufacturerSetup")
+                    PutSetups = (ManufacturerSetup[])call.Args[0];
                 object[] outs = (object[])call.Args.Clone();
                 if (call.MethodName == "GetUnBoundActionData")
                     outs[1] = new byte[] { 1, 2 };
@@ -233,6 +241,19 @@ namespace NoahClientService.Tests
                 object data = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetPatient, Data = 42 };
                 api.HandleNoahDataWrapper(ref data);
                 Assert.Equal("Berg", ((Noah4Patient)data).LastName);
+            }
+        }
+
+        [Fact]
+        public void ManufacturerDataAnApplicationSavesReachesTheServer()
+        {
+            using (var api = new BusinessAPI())
+            {
+                api.Initialize(null, NoahAppType.USER5);
+                Assert.Equal(1, api.GetManufacturerFactory(1).SaveManufacturerData(1, 1, "PrintConfiguration/Noah4GUI/Default", new byte[] { 7, 8 }));
+                ManufacturerSetup put = Assert.Single(ServerAndClientService.PutSetups);
+                Assert.Equal("PrintConfiguration/Noah4GUI/Default", put.Key);
+                Assert.Equal(new byte[] { 7, 8 }, put.SetupData);
             }
         }
 
