@@ -63,6 +63,7 @@ namespace Velnelin.Cloud.App.Public.Model
         public int LegacySessionId { get; set; }
         public Guid PatientId { get; set; }
         public int LegacyPatientId { get; set; }
+        public DateTime CreateDate { get; set; }
     }
     public class TenantIntegrationClientInfo { }
     public class TenantSsoMethod { }
@@ -124,6 +125,7 @@ namespace Velnelin.Cloud.App.Public.Model
     {
         /// <summary>0 lets the service number the session.</summary>
         public int LegacySessionId { get; set; }
+        public DateTime CreateDate { get; set; }
     }
     public class CreateSessionRequest { }
     public class CreateTenantSsoMethodRequest { }

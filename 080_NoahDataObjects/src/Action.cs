@@ -10,6 +10,7 @@ namespace NoahDataObjects
     public class Action
     {
         public int actionId;
+        public Guid actionGuid;
         public int sessionId;
         public int patientId;
         public int moduleId;
@@ -22,6 +23,7 @@ namespace NoahDataObjects
         public short dataFmtStd;
         public short dataFmtExt;
         public bool deleted;
+        public bool hidden;
         public bool archived;
         public byte[] publicData;
         public byte[] privateData;

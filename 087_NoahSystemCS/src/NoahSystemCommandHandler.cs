@@ -711,7 +711,7 @@ namespace NoahSystemCS
             return new Noah4Action
             {
                 ID = action.actionId, SessionID = action.sessionId, UserID = action.userId, ModuleID = action.moduleId, DataTypeCode = (short)action.opcode,
-                DeviceType = action.deviceType, DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt,
+                DeviceType = action.deviceType, DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt, ActionGUID = action.actionGuid, Hidden = action.hidden,
                 Description = action.name, CreateDate = action.actionDate, LastModifiedDate = action.actionTime, Removed = action.deleted, IsArchived = action.archived,
                 PublicBlob = action.publicData, PrivateBlob = action.privateData
             };
@@ -726,17 +726,18 @@ namespace NoahSystemCS
         }
 
         /// <summary>
-        /// The action comes back with the ID and dates it was stored with.
+        /// The action comes back with the ID, GUID and dates it was stored with.
         /// </summary>
         private Noah4Action PutAction(Noah4Action n)
         {
             Action action = new Action
             {
                 actionId = n.ID, sessionId = n.SessionID, userId = n.UserID, moduleId = n.ModuleID, opcode = n.DataTypeCode, name = n.Description,
-                deviceType = n.DeviceType, dataFmtStd = n.DataFmtStd, dataFmtExt = n.DataFmtExt, actionDate = n.CreateDate, actionTime = n.LastModifiedDate, deleted = n.Removed, archived = n.IsArchived
+                deviceType = n.DeviceType, dataFmtStd = n.DataFmtStd, dataFmtExt = n.DataFmtExt, actionDate = n.CreateDate, actionTime = n.LastModifiedDate, deleted = n.Removed, archived = n.IsArchived, actionGuid = n.ActionGUID, hidden = n.Hidden
             };
             db.PutAction(ref action, n.PublicBlob, n.PrivateBlob, n.FastView, callContext);
             n.ID = action.actionId;
+            n.ActionGUID = action.actionGuid;
             n.CreateDate = action.actionDate;
             n.LastModifiedDate = action.actionTime;
             return n;

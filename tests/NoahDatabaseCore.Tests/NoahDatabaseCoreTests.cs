@@ -207,13 +207,14 @@ namespace NoahDatabaseCore.Tests
         {
             DateTime created = new DateTime(2020, 1, 2, 3, 4, 5);
             Action action = new Action { actionId = 5, sessionId = 6, userId = 7, moduleId = 8, opcode = 621, name = "Audiogram", actionDate = created,
-                actionTime = created.AddHours(1), deleted = true, publicData = new byte[] { 9 } };
+                actionTime = created.AddHours(1), deleted = true, hidden = true, publicData = new byte[] { 9 } };
             Noah4Action n = MSSQL2000DataManager.ToNoah4Action(action);
             Assert.Equal(new[] { 5, 6, 7, 8, 621 }, new[] { n.ActionID, n.SessionID, n.UserID, n.ModuleID, (int)n.DataTypeCode });
             Assert.Equal("Audiogram", n.Description);
             Assert.Equal(created, n.CreateDate);
             Assert.Equal(created.AddHours(1), n.LastUpdate);
             Assert.True(n.Removed);
+            Assert.True(n.Hidden);
             Assert.False(n.IsArchived);
             Assert.Same(action.publicData, n.PublicBlob);
             Assert.Null(n.PrivateBlob);

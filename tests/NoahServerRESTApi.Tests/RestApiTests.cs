@@ -183,6 +183,17 @@ namespace NoahServerRESTApi.Tests
         }
 
         [Fact]
+        public void ADataCommandWithoutAnswerIsDoneAndAnsweredNull()
+        {
+            Guid connection = Guid.NewGuid();
+            string token = server.Connect(connection, "CommandPC", 16);
+            var command = new NoahSystemCS_SharedLib.Noah4SystemCommand { Command = NoahSystemCS_SharedLib.Noah4SystemCommandEnum.DeletePatient, Data = 31 };
+
+            Assert.Equal(JTokenType.Null, server.Call(HttpMethod.Post, "api/server/handle-noah-data-object-wrapper?connectionGuid=" + connection, token, Serialized(command)).Type);
+            Assert.Equal(31, server.Database.Called("DeletePatient")[0]);
+        }
+
+        [Fact]
         public void ARequestBreakingTheModelsRulesIsAnsweredBadRequest()
         {
             string token = server.Connect(Guid.NewGuid(), "RulePC", 15);

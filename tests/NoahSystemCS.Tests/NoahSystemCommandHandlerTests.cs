@@ -277,13 +277,14 @@ namespace NoahSystemCS.Tests
             Assert.Equal(7, ((Noah4Session)Run(Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = 5, CreateDate = new DateTime(2019, 5, 4) })).ID);
             Noah4Session session = ((Noah4Session[])Run(Noah4SystemCommandEnum.GetNoah4SessionsForPatient, 5)).Single();
             Assert.Equal(new object[] { 7, 5, new DateTime(2019, 5, 4) }, new object[] { session.ID, session.PatientID, session.CreateDate });
-            Noah4Action put = (Noah4Action)Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 1, DataFmtStd = 500, DataFmtExt = 3, DeviceType = 2, PublicBlob = new byte[] { 1 } });
+            Guid guid = Guid.NewGuid();
+            Noah4Action put = (Noah4Action)Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 1, DataFmtStd = 500, DataFmtExt = 3, DeviceType = 2, ActionGUID = guid, Hidden = true, PublicBlob = new byte[] { 1 } });
             Run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = 7, DataTypeCode = 129, PublicBlob = new byte[] { 2 } });
             Assert.Equal(new object[] { 1, DateTime.Today }, new object[] { put.ID, put.CreateDate });
 
-            // The formats and the device type reach the database and come back from it.
+            // The formats, the device type, the GUID and the hidden flag reach the database and come back from it.
             Noah4Action[] read = (Noah4Action[])Run(Noah4SystemCommandEnum.GetNoah4ActionsInclusiveFastViewsForSession, 7);
-            Assert.Equal(new short[] { 500, 3, 2 }, new[] { read[0].DataFmtStd, read[0].DataFmtExt, read[0].DeviceType });
+            Assert.Equal(new object[] { (short)500, (short)3, (short)2, guid, true }, new object[] { read[0].DataFmtStd, read[0].DataFmtExt, read[0].DeviceType, read[0].ActionGUID, read[0].Hidden });
             Assert.Equal(new byte[] { 2 }, read[1].PublicBlob);
             Assert.Equal(new[] { true, false }, read.Select(x => x.FastView != null));
             Assert.Null(((Noah4Action[])Run(Noah4SystemCommandEnum.GetNoah4ActionsForSession, 7))[0].FastView);

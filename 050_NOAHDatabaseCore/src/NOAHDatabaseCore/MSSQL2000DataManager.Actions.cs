@@ -77,7 +77,7 @@ namespace NOAHDatabaseCore
 
         #region Actions
 
-        private const string ActionColumns = "a.[ID], a.[SessionID], s.[PatientID], a.[ModuleID], a.[UserID], a.[DevTypeCode], a.[DataTypeCode], a.[DataFmtCodeStd], a.[DataFmtCodePriv], a.[LastModifiedDate], a.[CreateDate], a.[Description], a.[Removed], a.[IsArchived]";
+        private const string ActionColumns = "a.[ID], a.[SessionID], s.[PatientID], a.[ModuleID], a.[UserID], a.[DevTypeCode], a.[DataTypeCode], a.[DataFmtCodeStd], a.[DataFmtCodePriv], a.[LastModifiedDate], a.[CreateDate], a.[Description], a.[Removed], a.[Hidden], a.[IsArchived], a.[ActionGUID]";
         private const string ActionData = ", a.[PublicData], a.[PrivateData], a.[CompressedPublicBlob], a.[CompressedPrivateBlob]";
         private const string ActionTables = " FROM [dbo].[Actions] a JOIN [dbo].[Session] s ON s.[ID] = a.[SessionID]";
         private const string CurrentActions = " a.[IsArchived] = 0 AND a.[Removed] = 0";
@@ -89,7 +89,7 @@ namespace NOAHDatabaseCore
                 actionId = Field<int>(r, "ID"), sessionId = Field<int>(r, "SessionID"), patientId = Field<int>(r, "PatientID"), moduleId = Field<int>(r, "ModuleID"),
                 userId = Field<int>(r, "UserID"), opcode = Field<int>(r, "DataTypeCode"), deviceType = (short)Field<int>(r, "DevTypeCode"),
                 dataFmtStd = (short)Field<int>(r, "DataFmtCodeStd"), dataFmtExt = (short)Field<int>(r, "DataFmtCodePriv"), actionTime = Field<DateTime>(r, "LastModifiedDate"), actionDate = Field<DateTime>(r, "CreateDate"),
-                name = Field<string>(r, "Description"), deleted = Field<bool>(r, "Removed"), archived = Field<bool>(r, "IsArchived")
+                name = Field<string>(r, "Description"), deleted = Field<bool>(r, "Removed"), hidden = Field<bool>(r, "Hidden"), archived = Field<bool>(r, "IsArchived"), actionGuid = Field<Guid>(r, "ActionGUID")
             };
         }
 
@@ -115,7 +115,7 @@ namespace NOAHDatabaseCore
             return new Noah4Action
             {
                 ID = action.actionId, SessionID = action.sessionId, UserID = action.userId, ModuleID = action.moduleId, DataTypeCode = (short)action.opcode,
-                DeviceType = action.deviceType, DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt,
+                DeviceType = action.deviceType, DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt, ActionGUID = action.actionGuid, Hidden = action.hidden,
                 Description = action.name, CreateDate = action.actionDate, LastModifiedDate = action.actionTime, Removed = action.deleted, IsArchived = action.archived,
                 PublicBlob = action.publicData, PrivateBlob = action.privateData
             };
@@ -187,8 +187,8 @@ namespace NOAHDatabaseCore
                     return SaveNoah4Action(t, n, (byte[])a[1], (byte[])a[2]);
                 }
                 if (Execute(t, "UPDATE [dbo].[Actions] SET [SessionID] = @SessionID, [UserID] = @UserID, [ModuleID] = @ModuleID, [DevTypeCode] = @DevTypeCode, [DataTypeCode] = @DataTypeCode, [DataFmtCodeStd] = @DataFmtCodeStd, " +
-                    "[DataFmtCodePriv] = @DataFmtCodePriv, [Description] = @Description, [LastModifiedDate] = @Now, [PublicData] = @PublicData, [PrivateData] = @PrivateData, [CompressedPublicBlob] = 0, [CompressedPrivateBlob] = 0 WHERE [ID] = @ID",
-                    "@ID", action.actionId, "@SessionID", action.sessionId, "@UserID", action.userId, "@ModuleID", action.moduleId, "@DevTypeCode", (int)action.deviceType, "@DataTypeCode", action.opcode,
+                    "[DataFmtCodePriv] = @DataFmtCodePriv, [Description] = @Description, [Hidden] = @Hidden, [LastModifiedDate] = @Now, [PublicData] = @PublicData, [PrivateData] = @PrivateData, [CompressedPublicBlob] = 0, [CompressedPrivateBlob] = 0 WHERE [ID] = @ID",
+                    "@ID", action.actionId, "@Hidden", action.hidden, "@SessionID", action.sessionId, "@UserID", action.userId, "@ModuleID", action.moduleId, "@DevTypeCode", (int)action.deviceType, "@DataTypeCode", action.opcode,
                     "@DataFmtCodeStd", (int)action.dataFmtStd, "@DataFmtCodePriv", (int)action.dataFmtExt, "@Description", action.name, "@Now", DateTime.Now, "@PublicData", Bin((byte[])a[1]), "@PrivateData", Bin((byte[])a[2])) == 0)
                 {
                     throw NotFound("Action", action.actionId);

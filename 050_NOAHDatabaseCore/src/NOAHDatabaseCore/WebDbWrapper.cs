@@ -140,7 +140,7 @@ namespace NOAHDatabaseCore
 
         public Noah4Session[] GetNoah4SessionsForPatient(int PatientID)
         {
-            return m_SystemDB.GetSessions(PatientID).Select(s => new Noah4Session { ID = s.Id, PatientID = s.PatientId }).ToArray();
+            return m_SystemDB.GetSessions(PatientID).Select(s => new Noah4Session { ID = s.Id, PatientID = s.PatientId, CreateDate = s.CreateDate }).ToArray();
         }
 
         /// <summary>
@@ -248,13 +248,14 @@ namespace NOAHDatabaseCore
 
 
         /// <summary>
-        /// Adds the session (ID 0) or writes it; returns it with its ID.
+        /// Adds the session (ID 0) or writes it; returns it with its ID and creation date.
         /// </summary>
         public Noah4Session GetPutNoah4Session(Noah4Session session)
         {
-            Session stored = new Session { Id = session.ID, PatientId = session.PatientID };
+            Session stored = new Session { Id = session.ID, PatientId = session.PatientID, CreateDate = session.CreateDate };
             m_SystemDB.PutSession(ref stored, null);
             session.ID = stored.Id;
+            session.CreateDate = stored.CreateDate;
             return session;
         }
 

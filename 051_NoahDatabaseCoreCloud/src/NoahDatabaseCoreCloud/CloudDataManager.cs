@@ -172,8 +172,9 @@ namespace NoahDatabaseCoreCloud
         /// </summary>
         public async Task PutSessionAsync(int sessionID, Session session)
         {
-            BO.Session stored = await client.PatientSessionsLegacyPostCreateAsync(session.PatientId, new BO.CreateSessionLegacyRequest { LegacySessionId = sessionID }, tenantId);
+            BO.Session stored = await client.PatientSessionsLegacyPostCreateAsync(session.PatientId, new BO.CreateSessionLegacyRequest { LegacySessionId = sessionID, CreateDate = session.CreateDate }, tenantId);
             session.Id = stored.LegacySessionId;
+            session.CreateDate = stored.CreateDate;
             SessionLegacyIds.SetValues(stored.SessionId, stored.LegacySessionId);
         }
 
@@ -191,7 +192,7 @@ namespace NoahDatabaseCoreCloud
 
         internal static Session ConvertSession(BO.Session s)
         {
-            return s == null ? null : new Session { Id = s.LegacySessionId, PatientId = s.LegacyPatientId };
+            return s == null ? null : new Session { Id = s.LegacySessionId, PatientId = s.LegacyPatientId, CreateDate = s.CreateDate };
         }
 
         #endregion
@@ -294,7 +295,7 @@ namespace NoahDatabaseCoreCloud
             ActionLegacyIds.SetValues(a.ActionId, a.LegacyActionId);
             return new Action
             {
-                actionId = a.LegacyActionId, sessionId = a.LegacySessionId, patientId = a.LegacyPatientId, moduleId = a.ModuleId, userId = a.UserId,
+                actionId = a.LegacyActionId, sessionId = a.LegacySessionId, patientId = a.LegacyPatientId, moduleId = a.ModuleId, userId = a.UserId, actionGuid = a.ActionId,
                 actionTime = a.ActionTime, actionDate = a.ActionDate, name = a.Name, deleted = a.Deleted, archived = a.Archived, publicData = a.PublicData
             };
         }

@@ -16,6 +16,9 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
 
         public static string ObjectToString(object obj)
         {
+            // a request answered with nothing (a command without result) goes back as null
+            if (obj == null)
+                return null;
             byte[] bytes = ObjectToBytes(obj);
             return Convert.ToBase64String(bytes);
         }
