@@ -1,14 +1,9 @@
-using System;
-using Privevex.Noah.ClientIF;
-
 namespace Privevex.Noah.Modules
 {
 	/// <summary>
-	/// Values are set only by the constructor; Data keeps the array passed in. It is handed to the
-	/// client as it is.
+	/// Values are set only by the constructor; Data keeps the array passed in.
 	/// </summary>
-	[Serializable]
-	public class ManufacturerSetup : IManufacturerSetup
+	public class ManufacturerSetup
 	{
 		public ManufacturerSetup(int manufacturerID, string key, byte[] data)
 		{

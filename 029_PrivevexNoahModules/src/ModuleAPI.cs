@@ -1017,7 +1017,7 @@ namespace Privevex.Noah.Modules
 		/// </summary>
 		private IManufacturerSetup[] ConvertToNoahClientManufacturerSetup(ManufacturerSetup[] Setup)
 		{
-			return Setup == null ? null : Array.ConvertAll(Setup, s => (IManufacturerSetup)s);
+			return Setup == null ? null : Array.ConvertAll(Setup, s => (IManufacturerSetup)new ManufacturerSetupData { ManufacturerID = s.ManufacturerID, Key = s.Key, Data = s.Data });
 		}
 
 		/// <summary>

@@ -113,8 +113,9 @@ namespace Privevex.Noah.ClientCore
     }
 
     /// <summary>
-    /// An action as the applications read it: the server's action and what the client knows of it
-    /// besides (data type, format, references). The data is read from the server when first asked.
+    /// An action as the applications read it: the server's action (its opcode is the data type) and
+    /// what the client knows of it besides (hidden, references). The data is read from the server
+    /// when first asked.
     /// </summary>
     public class Action : BaseObject, IAction, IBaseObject
     {
@@ -213,7 +214,7 @@ namespace Privevex.Noah.ClientCore
                     {
                         Session session = new Session(s);
                         foreach (NoahDataObjects.Action a in server.GetActions(s.Id) ?? new NoahDataObjects.Action[0])
-                            session.AddAction(InstanceID, new Action(a, 0, 0, false, null));
+                            session.AddAction(InstanceID, new Action(a, (short)a.opcode, a.dataFmtStd, false, null));
                         m_Sessions.Add(session);
                     }
                 }

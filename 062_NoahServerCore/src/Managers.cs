@@ -428,8 +428,8 @@ namespace NoahServerCore
             var action = notification.coreNotificationAction;
             if (action != null)
             {
-                EventType type = action.Opcode == (int)opType.opADD ? EventType.ActionAdded
-                    : action.Opcode == (int)opType.opREMOVE ? EventType.ActionDeleted : EventType.ActionUpdated;
+                // Its Opcode is the data type: an update is known where the server put it.
+                EventType type = NoahDataManagerIF.PutOperation == opType.opUPDATE ? EventType.ActionUpdated : EventType.ActionAdded;
                 NotifyAll(new NotifyEventArgs(type, action.PatientId, action.SessionId, action.Objectkey, 0, action.ModuleId, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0) { UserID = action.UserId });
             }
 

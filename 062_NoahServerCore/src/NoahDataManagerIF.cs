@@ -46,6 +46,11 @@ namespace NoahServerCore
         // The audiogram data type the audiogram format is validated as.
         private const short AudiogramDataTypeCode = 621;
 
+        // The operation of the action this thread puts (an action's opcode is its data type), for
+        // the database layer's report of the write.
+        [ThreadStatic]
+        internal static opType? PutOperation;
+
         private INoah4Database Database
         {
             get { return noahDataManager.NoahDatabase; }
@@ -439,8 +444,7 @@ namespace NoahServerCore
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void                 PutAction               ( opType ot, ref Action action, byte[] publicData, byte[] privateData, FastView fastView, object callContext )
         {
-            // The operation travels as the action's opcode; the database layer reports the write.
-            action.opcode = (int)ot;
+            PutOperation = ot;
             try
             {
                 Database.PutAction(ref action, publicData, privateData, fastView, callContext);
@@ -449,6 +453,10 @@ namespace NoahServerCore
             {
                 HandleException(e);
                 throw;
+            }
+            finally
+            {
+                PutOperation = null;
             }
         }
 

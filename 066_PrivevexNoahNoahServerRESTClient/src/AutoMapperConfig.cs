@@ -81,6 +81,13 @@ namespace Privevex.Noah.NoahServerRESTClient
                 cfg.CreateMap<RESTModel.ManufacturerSetup, ManufacturerSetup>().ReverseMap();
                 cfg.CreateMap<RESTModel.ConnectedClientInfo, NoahServerLib.ConnectedClientInfo>();
                 cfg.CreateMap<AppPermission, RESTModel.Domain.AppPermission>();
+                cfg.CreateMap<MobileCnf, RESTModel.MobileCnf>().
+                    ForMember(opt => opt.VersionSopImports, o => o.MapFrom(rn => rn.VersionSopImportsString));
+                cfg.CreateMap<DashboardAlert, RESTModel.DashboardAlert>();
+                cfg.CreateMap<DashboardAlertSearchOptions, RESTModel.DashboardAlertSearchOptions>();
+                cfg.CreateMap<AppAcceptState, RESTModel.AppAcceptState>();
+                cfg.CreateMap<AppDataRequirements, RESTModel.AppDataRequirements>();
+                cfg.CreateMap<AppDataRequirements.RequiredDataType, RESTModel.AppDataRequirements.RequiredDataType>();
                 #endregion
             });
         }

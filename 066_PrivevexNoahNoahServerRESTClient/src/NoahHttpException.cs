@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Net;
+using System.Runtime.Serialization;
 
 namespace Privevex.Noah.NoahServerRESTApi
 {
@@ -30,6 +31,16 @@ namespace Privevex.Noah.NoahServerRESTApi
         public override string Message
         {
             get { return Response != null && Response.Message != null ? base.Message + " (" + Response.Message + ")" : base.Message; }
+        }
+
+        /// <summary>
+        /// The error travels on (by value, to the applications of the client service, which have no
+        /// assembly of this part) as a plain exception with this message.
+        /// </summary>
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            new Exception(Message).GetObjectData(info, context);
+            info.SetType(typeof(Exception));
         }
 
         /// <summary>

@@ -1540,7 +1540,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         public void PutMobileCnf(MobileCnf mobileCnf)
         {
             var dataRequest = client.CreateRequest(Resources.PutMobileCnf);
-            client.SendRequest(dataRequest, mobileCnf);
+            client.SendRequest(dataRequest, Mapper.Map<RESTModel.MobileCnf>(mobileCnf));
         }
 
         public MobileCnf GetMobileCnf()
@@ -1554,25 +1554,25 @@ namespace Privevex.Noah.NoahServerRESTClient
         public void PutAppAcceptStates(AppAcceptState[] appAccepts)
         {
             var dataRequest = client.CreateRequest(Resources.PutAppAcceptStates);
-            client.SendRequest(dataRequest, appAccepts);
+            client.SendRequest(dataRequest, Mapper.Map<RESTModel.AppAcceptState[]>(appAccepts));
         }
 
         public void PutServiceAppDataRequirements(int ModuleID, AppDataRequirements appDataRequirements)
         {
             var dataRequest = client.CreateRequest(Resources.PutServiceAppDataRequirements + ModuleID + '/');
-            client.SendRequest(dataRequest, appDataRequirements);
+            client.SendRequest(dataRequest, Mapper.Map<RESTModel.AppDataRequirements>(appDataRequirements));
         }
 
         public void CreateDashboardAlert(DashboardAlert dashboardAlert)
         {
             var dataRequest = client.CreateRequest(Resources.CreateDashboardAlert);
-            client.SendRequest(dataRequest, dashboardAlert);
+            client.SendRequest(dataRequest, Mapper.Map<RESTModel.DashboardAlert>(dashboardAlert));
         }
 
         public void UpdateDashboardAlert(DashboardAlert dashboardAlert)
         {
             var dataRequest = client.CreateRequest(Resources.UpdateDashboardAlert);
-            client.SendRequest(dataRequest, dashboardAlert);
+            client.SendRequest(dataRequest, Mapper.Map<RESTModel.DashboardAlert>(dashboardAlert));
         }
 
         public void ArchiveDashboardAlert(Guid alertGUID)
@@ -1584,6 +1584,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         public DashboardAlert[] GetDashboardAlerts(DashboardAlertSearchOptions searchOptions)
         {
             var dataRequest = client.CreateRequest(Resources.GetDashboardAlerts);
+            client.SendRequest(dataRequest, Mapper.Map<RESTModel.DashboardAlertSearchOptions>(searchOptions));
             var result = client.GetDataResponse<DashboardAlert[]>(dataRequest.GetResponse);
             return result;
         }

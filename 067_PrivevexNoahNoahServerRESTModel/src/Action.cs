@@ -16,6 +16,9 @@ namespace Privevex.Noah.NoahServerRESTModel
         public DateTime ActionTime { get; set; }
         public DateTime ActionDate { get; set; }
         public string Name { get; set; }
+        public short DeviceType { get; set; }
+        public short DataFmtStd { get; set; }
+        public short DataFmtExt { get; set; }
         public bool Deleted { get; set; }
         public bool Archived { get; set; }
     }

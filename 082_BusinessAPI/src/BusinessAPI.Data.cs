@@ -42,12 +42,15 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         /// <summary>
-        /// The modules that may open other modules' actions (the client's module list does not hand
-        /// the aliases over yet, so there are none).
+        /// The modules that may open other modules' actions: the aliases each module registered.
         /// </summary>
         public List<ModuleAlias> ModuleAliases
         {
-            get { return new List<ModuleAlias>(); }
+            get
+            {
+                return (Client.GetModules(m_InstanceID) ?? new List<IModule>())
+                    .SelectMany(m => (m.ModuleAliases ?? new List<IManufacModulIds>()).Select(a => new ModuleAlias { ModuleID = m.ModuleId, CanReplaceModuleID = a.ModulId })).ToList();
+            }
         }
         #endregion
 

@@ -33,6 +33,7 @@ namespace Privevex.Noah.BusinessAPI
             Path = m.Path;
             LogoDLLPath = m.LogoDllPath;
             Show = m.Show;
+            PrintHandler = m.PrintHandler;
             if (m.ActionShow != null)
                 foreach (IDataDescr d in m.ActionShow)
                     foreach (short f in d.Formats ?? new short[0])
@@ -51,8 +52,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public List<DataType> CanShow { get; private set; }
         /// <summary>
-        /// The print handler the module registered; null when it has none (the client's module
-        /// list does not hand it over yet).
+        /// The print handler the module registered; null when it has none.
         /// </summary>
         public string PrintHandler { get; set; }
         /// <summary>

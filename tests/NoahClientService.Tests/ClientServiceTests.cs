@@ -109,8 +109,9 @@ namespace NoahClientService.Tests
         }
 
         /// <summary>
-        /// A database plug-in: version 4.16, a patient for any id, action 300 stored (its action
-        /// calls recorded), unbound action 40 with its data; it keeps the manufacturer setups put.
+        /// A database plug-in: version 4.16, a patient for any id (patient 8 with session 81 and its
+        /// action 810), action 300 stored (its action calls recorded), unbound action 40 with its
+        /// data; it keeps the manufacturer setups put.
         /// </summary>
         internal class FakeDatabase : RealProxy
         {
@@ -132,11 +133,15 @@ namespace NoahClientService.Tests
                 else if (call.MethodName == "PutAction")
                 {
                     var action = (NoahDataObjects.Action)call.Args[0];
-                    ActionCalls += "PutAction(" + action.name + "," + ((byte[])call.Args[1]).Length + ");";
+                    ActionCalls += "PutAction(" + action.name + "," + ((byte[])call.Args[1]).Length + "," + action.opcode + "/" + action.dataFmtStd + ");";
                     action.actionId = 300;
                 }
                 else if (call.MethodName == "ArchiveAction")
                     ActionCalls += "ArchiveAction(" + call.Args[0] + ");";
+                else if (call.MethodName == "GetSessions" && (int)call.Args[0] == 8)
+                    result = new[] { new NoahDataObjects.Session { Id = 81, PatientId = 8 } };
+                else if (call.MethodName == "GetActions" && call.ArgCount == 2 && (int)call.Args[0] == 81)
+                    result = new[] { new NoahDataObjects.Action { actionId = 810, sessionId = 81, opcode = 621, dataFmtStd = 500 } };
                 else if (call.MethodName == "GetArchivedActions")
                     result = new[] { new NoahDataObjects.Action { actionId = 299, name = "Audiogram" } };
                 else if (call.MethodName == "GetUnBoundActionIDs")
@@ -363,12 +368,31 @@ namespace NoahClientService.Tests
                 Assert.Equal("Audiogram 2", action.Description);
                 Assert.Equal(new byte[] { 2, 3 }, action.PublicData);
                 Assert.True(action.Hidden);
-                Assert.Equal("PutAction(Audiogram,1);ArchiveAction(300);PutAction(Audiogram 2,2);", ServerAndClientService.FakeDatabase.ActionCalls);
+                Assert.Equal("PutAction(Audiogram,1,1/2);ArchiveAction(300);PutAction(Audiogram 2,2,1/2);", ServerAndClientService.FakeDatabase.ActionCalls);
                 Assert.Equal(299, client.GetArchivedActions(id, actionID).Single().ActionID);
             }
             finally
             {
                 client.SetCurrentPatientID(id, 0, out lockedBy);
+                connect.Disconnect(id);
+            }
+        }
+
+        [Fact]
+        public void APatientsActionsAreReadWithTheirDataTypeAndFormat()
+        {
+            var connect = new NoahClientConnect();
+            int id;
+            INoahClient client = connect.Connect(null, NoahAppType.USER5, out id);
+            try
+            {
+                IAction action = client.GetPatient(id, 8).Sessions(id).Single().ActionsIF(id).Single();
+                Assert.Equal(810, action.ActionID);
+                Assert.Equal(621, action.DataTypeCode);
+                Assert.Equal(500, action.DataFmtStd);
+            }
+            finally
+            {
                 connect.Disconnect(id);
             }
         }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Threading.Tasks;
 using NoahDataObjects;
@@ -407,6 +409,14 @@ namespace NoahServerRESTClient.Tests
                 var error = Assert.Throws<NoahHttpException>(() => shim.GetNoahServerManager().GetUser(5));
                 Assert.Equal(HttpStatusCode.InternalServerError, error.StatusCode);
                 Assert.Equal("no such user", error.Response.Message);
+                // by value (to the client service's applications) it is a plain exception with the message
+                var formatter = new BinaryFormatter();
+                var stream = new MemoryStream();
+                formatter.Serialize(stream, error);
+                stream.Position = 0;
+                Exception received = (Exception)formatter.Deserialize(stream);
+                Assert.Equal(typeof(Exception), received.GetType());
+                Assert.Equal(error.Message, received.Message);
                 // the connection stands: the next call is answered
                 Assert.False(shim.GetLockPatientManager().UnlockPatient(77));
             }
@@ -454,11 +464,11 @@ namespace NoahServerRESTClient.Tests
                 Assert.Equal(3, ((Session)rest.Server.Called("PutSession")[0]).PatientId);
                 Assert.Equal(12, session.Id);
 
-                var action = new NoahDataObjects.Action { sessionId = 12, moduleId = 21, name = "Audiogram" };
+                var action = new NoahDataObjects.Action { sessionId = 12, moduleId = 21, name = "Audiogram", opcode = 621, deviceType = 2, dataFmtStd = 500, dataFmtExt = 3 };
                 server.PutAction(0, 0, opType.opUPDATE, ref action, new byte[] { 1, 2 }, null, null);
                 object[] put = rest.Server.Called("PutAction");
-                Assert.Equal(21, ((NoahDataObjects.Action)put[0]).moduleId);
-                Assert.Equal((int)opType.opUPDATE, ((NoahDataObjects.Action)put[0]).opcode);
+                var sent = (NoahDataObjects.Action)put[0];
+                Assert.Equal(new[] { 21, 621, 2, 500, 3 }, new[] { sent.moduleId, sent.opcode, sent.deviceType, sent.dataFmtStd, sent.dataFmtExt });
                 Assert.Equal(new byte[] { 1, 2 }, put[1]);
                 Assert.Null(put[2]);
                 Assert.Equal(55, action.actionId);
@@ -468,6 +478,28 @@ namespace NoahServerRESTClient.Tests
                 Assert.Equal("Hearing test", ((UnBoundAction)rest.Server.Called("PutUnBoundAction", "UnBound")[0]).Description);
                 Assert.Equal(new byte[] { 3 }, rest.Server.Called("PutUnBoundAction", "UnBound")[2]);
                 Assert.Equal(66, unbound.ID);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
+        public void AlertsAndAppAcceptStatesGoAsTheModelsTheRoutesTake()
+        {
+            rest.Server.Answer("GetDashboardAlerts", new[] { new DashboardAlert { Description = "Check hearing aid" } });
+            rest.Server.Answer("GetMobileApps", new[] { new MobileApp { ModuleID = 9 } });
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                INoahServer server = shim.GetNoahServerManager();
+                server.CreateDashboardAlert(new DashboardAlert { Description = "Battery low", Priority = 2 });
+                Assert.Equal(2, ((DashboardAlert)rest.Server.Called("CreateDashboardAlert")[0]).Priority);
+                Assert.Equal("Check hearing aid", server.GetDashboardAlerts(new DashboardAlertSearchOptions(AlertAssignee.Unassigned))[0].Description);
+                Assert.Equal(AlertAssignee.Unassigned, ((DashboardAlertSearchOptions)rest.Server.Called("GetDashboardAlerts")[0]).Assignee);
+                server.PutAppAcceptStates(new[] { new AppAcceptState { ModuleID = 9, AcceptState = AcceptState.Accepted } });
+                Assert.Equal(AcceptState.Accepted, ((MobileApp)rest.Server.Called("RegisterMobileApp")[0]).AcceptState);
             }
             finally
             {

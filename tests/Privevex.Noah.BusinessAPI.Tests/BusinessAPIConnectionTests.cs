@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
@@ -52,6 +53,8 @@ namespace Privevex.Noah.BusinessAPI.Tests
                         outs[1] = new NoahVersion(4, 2, 0, 1, null);
                     if (m.MethodName == "GetCurrentPatient")
                         ret = new OpenPatient();
+                    if (m.MethodName == "GetModules")
+                        ret = new List<IModule> { new ModuleRecord { ModuleId = 7, PrintHandler = "Print.exe", ModuleAliases = new List<IManufacModulIds> { new DataDescrRecord { ManufactId = 12, ModulId = 8 } } } };
                     if (m.MethodName == "HandleNoahDataWrapper")
                     {
                         Noah4SystemCommand cmd = (Noah4SystemCommand)m.Args[1];
@@ -95,8 +98,13 @@ namespace Privevex.Noah.BusinessAPI.Tests
                 Assert.Equal(5, received.PatientId);
                 Assert.Equal(11, received.ActionId);
 
+                // The modules with the print handler and aliases they registered.
+                Assert.Equal("Print.exe", api.Modules.Single().PrintHandler);
+                ModuleAlias alias = api.ModuleAliases.Single();
+                Assert.Equal(new[] { 7, 8 }, new[] { alias.ModuleID, alias.CanReplaceModuleID });
+
                 api.Dispose();
-                Assert.Equal("Connect;ConnectNC;GetServerProperties;GetCurrentPatient;HandleNoahDataWrapper;Disconnect;", service.Side.Report());
+                Assert.Equal("Connect;ConnectNC;GetServerProperties;GetCurrentPatient;HandleNoahDataWrapper;GetModules;GetModules;Disconnect;", service.Side.Report());
             }
         }
     }

@@ -154,6 +154,9 @@ namespace Privevex.Noah.Modules.Tests
                     case "GetArchivedActions":
                         ret = new List<IAction> { new OpenAction { ActionID = 299, SessionID = 31, Description = "Audiogram" } };
                         break;
+                    case "PutManufacturerSetup":
+                        call += "(" + string.Join(",", ((IManufacturerSetup[])m.Args[1]).Select(s => s.GetType().Name + ":" + s.ManufacturerID + ":" + s.Key)) + ")";
+                        break;
                     case "IMCRequest":
                         call += "(" + m.Args[1] + "," + m.Args[2] + ")";
                         break;

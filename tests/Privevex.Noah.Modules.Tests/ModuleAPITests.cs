@@ -262,6 +262,14 @@ namespace Privevex.Noah.Modules.Tests
         }
 
         [Fact]
+        public void ManufacturerSetupReachesTheClientServiceAsClientIFsType()
+        {
+            using (ModuleAPI api = Connect())
+                api.PutManufacturerSetup(new[] { new ManufacturerSetup(12, "Print", new byte[] { 1 }) });
+            Assert.Contains("PutManufacturerSetup(ManufacturerSetupData:12:Print);", _side.Report());
+        }
+
+        [Fact]
         public void OnlyTheModuleThatMadeAnActionChangesItAndOldOnesOnlyWhereNoahAllows()
         {
             using (ModuleAPI api = Connect(editOldActions: false))
