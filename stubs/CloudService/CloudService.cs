@@ -2,13 +2,22 @@
 // provisioning client 061 call. The service belongs to another party and no machine here reaches it;
 // this console program answers, on this machine, only the routes the program's own code calls, from
 // what it was sent (kept in memory while it runs):
-// - the App API of one tenant, app/v1/t/<TenantId>/...: patients, actions and unbound actions written
-//   by legacy id (PUT <kind>/<id>/by-legacy-id, id 0: the next number), read (GET <kind>/by-legacy-id?
-//   Legacy...Id=<id>, GET <kind>/<guid>) and deleted (DELETE <kind>/by-legacy-id?...); the patient
-//   search (POST patients/advanced-search?Skip=&Take=: every word of SearchText begins the first,
-//   middle or last name); metadata by key of the tenant, a patient or a user (GET, PUT, DELETE
-//   [patients|users/<id>/]metadata/<key>); the tenant's user accounts (GET users?Skip=&Take=&Name=...,
-//   from the Users file). Each call carries the tenant's X-BPI-Token or a bearer token handed out here.
+// - the App API of one tenant, app/v1/t/<TenantId>/...: patients, actions, unbound actions and app
+//   permissions written by legacy id (PUT <kind>/<id>/by-legacy-id, id 0: the next number), read (GET
+//   <kind>/by-legacy-id?Legacy...Id=<id>, GET <kind>/<guid>) and deleted (DELETE <kind>/by-legacy-id?...);
+//   a patient's sessions written and listed (POST, GET patient-sessions/by-legacy-patient-id?
+//   LegacyPatientId=), read and deleted like the others (patient-sessions/by-legacy-session-id?...); a
+//   patient's actions, those of his sessions (GET <base>/patients/<id>/actions, outside the tenant's
+//   routes), the actions of a module (actions/by-module-id); the fast view and references of an action
+//   or unbound action (<kind>/<id>/fast-view|references); patient setups (POST patients/<guid>/setups,
+//   PUT, DELETE .../setups/<id>, GET patient-setups/by-legacy-patient-id[-and-module-id], by-module-id);
+//   identifications (PUT, DELETE patient-identifications/by-legacy-id, GET patients/by-identification);
+//   the activity log (POST activity-logs); unbound actions, app permissions and activity records listed
+//   (those of the period From..To); the patient search (POST patients/advanced-search?Skip=&Take=: every
+//   word of SearchText begins the first, middle or last name); metadata by key of the tenant, a patient
+//   or a user (GET, PUT, DELETE [patients|users/<id>/]metadata/<key>); the tenant's user accounts (GET
+//   users?Skip=&Take=&Name=..., from the Users file). Each call carries the tenant's X-BPI-Token or a
+//   bearer token handed out here.
 // - the OAuth authority 031's client asks: oauth/.well-known/openid-configuration, oauth/jwks and
 //   oauth/token (client credentials of ClientId and ClientSecret).
 // - the provisioning routes, provisioning/remotehosts/<id>: the remote host got or created by id and
@@ -16,11 +25,13 @@
 //   whether a name is free for it (GET aliases/<name>/available) or taken over from the host an
 //   ownership key names (POST aliases/claim). "current" is the host last got with the caller's
 //   Consumer-Subscription-Key.
-// What it does not hold is answered 404; a call without a valid token 401.
+// What it does not hold is answered 404 (an action's fast view and references are deleted whether or not
+// it had any); a call without a valid token 401.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -39,14 +50,19 @@ namespace CloudService
         {
             { "patients", new[] { "LegacyPatientId", "PatientGuid" } },
             { "actions", new[] { "LegacyActionId", "ActionId" } },
-            { "unbound-actions", new[] { "LegacyId", "UnBoundActionId" } }
+            { "unbound-actions", new[] { "LegacyId", "UnBoundActionId" } },
+            { "patient-sessions", new[] { "LegacySessionId", "SessionId" } },
+            { "app-permissions", new[] { "LegacyId", "Id" } }
         };
+
+        private const string Kinds = "(patients|actions|unbound-actions|patient-sessions|app-permissions)";
 
         private static readonly JsonSerializerSettings Plain = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
 
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, JObject> resources = new Dictionary<string, JObject>();
         private readonly Dictionary<string, JObject> metadata = new Dictionary<string, JObject>();
+        private readonly Dictionary<string, JToken> parts = new Dictionary<string, JToken>();
         private readonly Dictionary<string, DateTime> tokens = new Dictionary<string, DateTime>();
         private readonly Dictionary<string, JObject> hosts = new Dictionary<string, JObject>();
         private readonly Dictionary<string, string> currentHosts = new Dictionary<string, string>();
@@ -146,6 +162,8 @@ namespace CloudService
             string path = request.Url.AbsolutePath.Trim('/');
             string authority = "http://" + request.Url.Authority + "/oauth";
             string tenant = "app/v1/t/" + TenantId + "/";
+            if (Regex.IsMatch(path, "^patients/\\d+/actions$"))
+                path = tenant + path; // 031 lists a patient's actions outside the tenant's routes
             if (path == "oauth/.well-known/openid-configuration")
                 answer = new JObject { ["issuer"] = authority, ["jwks_uri"] = authority + "/jwks", ["token_endpoint"] = authority + "/token" };
             else if (path == "oauth/jwks")
@@ -209,9 +227,12 @@ namespace CloudService
         {
             answer = null;
             JObject found;
-            Match put = Regex.Match(route, "^(patients|actions|unbound-actions)/(\\d+)/by-legacy-id$");
-            Match byLegacyId = Regex.Match(route, "^(patients|actions|unbound-actions)/by-legacy-id$");
-            Match byGuid = Regex.Match(route, "^(patients|actions|unbound-actions)/([0-9a-fA-F-]{36})$");
+            Match put = Regex.Match(route, "^" + Kinds + "/(\\d+)/by-legacy-id$");
+            Match byLegacyId = Regex.Match(route, "^" + Kinds + "/by-legacy-(session-)?id$");
+            Match byGuid = Regex.Match(route, "^" + Kinds + "/([0-9a-fA-F-]{36})$");
+            Match part = Regex.Match(route, "^(actions|unbound-actions)/(\\d+)/(fast-view|references)$");
+            Match setup = Regex.Match(route, "^patients/([0-9a-fA-F-]{36})/setups(/([0-9a-fA-F-]{36}))?$");
+            Match patientActions = Regex.Match(route, "^patients/(\\d+)/actions$");
             if (Regex.IsMatch(route, "^((patients|users)/[^/]+/)?metadata/[^/]+$"))
                 return Metadata(method, Uri.UnescapeDataString(route), body, out answer);
             if (method == "PUT" && put.Success)
@@ -230,9 +251,7 @@ namespace CloudService
             }
             else if (method == "GET" && byGuid.Success)
             {
-                string kind = byGuid.Groups[1].Value;
-                answer = resources.Where(r => r.Key.StartsWith(kind + "/") && string.Equals((string)r.Value[Ids[kind][1]], byGuid.Groups[2].Value, StringComparison.OrdinalIgnoreCase))
-                    .Select(r => r.Value).FirstOrDefault();
+                answer = ByGuid(byGuid.Groups[1].Value, byGuid.Groups[2].Value);
                 if (answer == null)
                     return 404;
             }
@@ -246,9 +265,112 @@ namespace CloudService
             else if (method == "GET" && route == "users")
                 answer = Page(users.Children<JObject>().Where(u => new[] { "Name", "Initials", "FirstName", "LastName" }
                     .All(f => string.IsNullOrEmpty(query[f]) || string.Equals((string)u[f], query[f], StringComparison.OrdinalIgnoreCase))), query);
+            else if (route == "patient-sessions/by-legacy-patient-id" && (method == "GET" || method == "POST"))
+            {
+                // The sessions of the patient of the legacy id: listed, or one written (LegacySessionId 0: a new one).
+                if (!resources.TryGetValue("patients/" + query["LegacyPatientId"], out found))
+                    return 404;
+                if (method == "GET")
+                    answer = Page(Of("patient-sessions").Where(s => (string)s["LegacyPatientId"] == query["LegacyPatientId"]), query);
+                else
+                {
+                    JObject session = JsonConvert.DeserializeObject<JObject>(body, Plain);
+                    session["LegacyPatientId"] = found["LegacyPatientId"];
+                    session["PatientId"] = found["PatientGuid"];
+                    answer = Put("patient-sessions", (int)session["LegacySessionId"], session);
+                }
+            }
+            else if (method == "GET" && patientActions.Success)
+            {
+                // A patient's actions are those of his sessions.
+                string[] sessions = Of("patient-sessions").Where(s => (string)s["LegacyPatientId"] == patientActions.Groups[1].Value).Select(s => (string)s["LegacySessionId"]).ToArray();
+                answer = Page(Of("actions").Where(a => sessions.Contains((string)a["LegacySessionId"])), query);
+            }
+            else if (method == "GET" && route == "actions/by-module-id")
+                answer = Page(Of("actions").Where(a => (string)a["ModuleId"] == query["ModuleId"]), query);
+            else if (part.Success)
+            {
+                // The fast view or references of an action (or unbound action) held. They are deleted after
+                // the action, whether or not it had any.
+                if (method == "DELETE")
+                {
+                    parts.Remove(route);
+                    return 204;
+                }
+                if (method == "PUT" && resources.ContainsKey(part.Groups[1].Value + "/" + part.Groups[2].Value))
+                    parts[route] = JsonConvert.DeserializeObject<JToken>(body, Plain);
+                else if (method != "GET" || !parts.TryGetValue(route, out answer))
+                    return 404;
+            }
+            else if (setup.Success && (method == "POST" || method == "PUT" || method == "DELETE"))
+            {
+                // A setup of the patient of the cloud id: created, or written or deleted by its id.
+                JObject patient = ByGuid("patients", setup.Groups[1].Value);
+                string key = "patient-setups/" + (setup.Groups[2].Success ? setup.Groups[3].Value : Guid.NewGuid().ToString());
+                if (patient == null || setup.Groups[2].Success && !resources.ContainsKey(key))
+                    return 404;
+                if (method == "DELETE")
+                {
+                    resources.Remove(key);
+                    return 204;
+                }
+                JObject kept = JsonConvert.DeserializeObject<JObject>(body, Plain);
+                kept["Id"] = key.Substring("patient-setups/".Length);
+                kept["PatientId"] = patient["PatientGuid"];
+                kept["LegacyPatientId"] = patient["LegacyPatientId"];
+                answer = resources[key] = kept;
+            }
+            else if (method == "GET" && route.StartsWith("patient-setups/by-"))
+            {
+                // By the patient's legacy id (LegacyId), the module (ModuleId), or both: the one setup.
+                IEnumerable<JObject> setups = Of("patient-setups").Where(s => (query["LegacyId"] == null || (string)s["LegacyPatientId"] == query["LegacyId"])
+                    && (query["ModuleId"] == null || (string)s["ModuleId"] == query["ModuleId"]));
+                answer = route.EndsWith("-and-module-id") ? setups.FirstOrDefault() : Page(setups, query);
+                if (answer == null)
+                    return 404;
+            }
+            else if (route == "patient-identifications/by-legacy-id" && (method == "PUT" || method == "DELETE"))
+            {
+                // A manufacturer's identification of a patient held (PUT the body, DELETE the query).
+                JObject sent = method == "PUT" ? JsonConvert.DeserializeObject<JObject>(body, Plain)
+                    : new JObject { ["LegacyPatientId"] = query["LegacyPatientId"], ["LegacyManufacturerId"] = query["LegacyManufacturerId"], ["Identification"] = query["Identification"] };
+                string key = string.Join("/", "identifications", sent["LegacyPatientId"], sent["LegacyManufacturerId"], sent["Identification"]);
+                if (method == "DELETE")
+                    return parts.Remove(key) ? 204 : 404;
+                if (!resources.ContainsKey("patients/" + sent["LegacyPatientId"]))
+                    return 404;
+                parts[key] = sent;
+            }
+            else if (method == "GET" && route == "patients/by-identification")
+                answer = Page(parts.Where(p => p.Key.StartsWith("identifications/")).Select(p => p.Value)
+                    .Where(i => (string)i["LegacyManufacturerId"] == query["ManufacturerCode"] && (string)i["Identification"] == query["Identification"] && resources.ContainsKey("patients/" + i["LegacyPatientId"]))
+                    .Select(i => resources["patients/" + i["LegacyPatientId"]]), query);
+            else if (method == "POST" && route == "activity-logs")
+            {
+                JObject record = JsonConvert.DeserializeObject<JObject>(body, Plain);
+                record["Id"] = Guid.NewGuid().ToString();
+                answer = resources["activity-logs/" + record["Id"]] = record;
+            }
+            else if (method == "GET" && (route == "unbound-actions" || route == "app-permissions" || route == "activity-logs"))
+            {
+                // Unbound actions created, activity records dated, from From up to To.
+                string date = route == "activity-logs" ? "Date" : "CreateDate";
+                answer = Page(Of(route).Where(r => query["From"] == null
+                    || DateTime.Parse(query["From"], CultureInfo.InvariantCulture) <= (DateTime)r[date] && (DateTime)r[date] <= DateTime.Parse(query["To"], CultureInfo.InvariantCulture)), query);
+            }
             else
                 return 404;
             return 200;
+        }
+
+        private IEnumerable<JObject> Of(string kind)
+        {
+            return resources.Where(r => r.Key.StartsWith(kind + "/")).Select(r => r.Value);
+        }
+
+        private JObject ByGuid(string kind, string guid)
+        {
+            return Of(kind).FirstOrDefault(r => string.Equals((string)r[Ids[kind][1]], guid, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>

@@ -67,11 +67,9 @@ namespace NoahDatabaseCoreCloud.Tests
         /// <summary>
         /// The server as its licence handler leaves it when a licence is accepted (the licence itself
         /// is refused here), its database plug-in loaded by path and set to the cloud by its
-        /// configuration file; a client's data manager keeps two patients in the cloud, lists, finds,
-        /// reads and deletes them.
+        /// configuration file.
         /// </summary>
-        [Fact]
-        public void TheServerKeepsListsReadsAndDeletesPatientsInTheCloud()
+        private ServerManagerConnector StartServer()
         {
             string config = Path.Combine(dir, "NoahDatabaseCoreCloud.dll.config");
             File.WriteAllText(config, "<configuration><NoahDatabaseCoreCloud><add key=\"ApiHost\" value=\"127.0.0.1\"/><add key=\"ApiPort\" value=\"" + port +
@@ -87,8 +85,16 @@ namespace NoahDatabaseCoreCloud.Tests
             var dataManager = new NoahDataManager();
             Assert.True(dataManager.Connect());
             typeof(ServerManager).GetField("noahDataManager", Private).SetValue(server, dataManager);
+            return new ServerManagerConnector();
+        }
 
-            using (var connector = new ServerManagerConnector())
+        /// <summary>
+        /// A client's data manager keeps two patients in the cloud, lists, finds, reads and deletes them.
+        /// </summary>
+        [Fact]
+        public void TheServerKeepsListsReadsAndDeletesPatientsInTheCloud()
+        {
+            using (var connector = StartServer())
             {
                 INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
                 var birthday = new DateTimeStamp { Type = DateTimeStamp.dtposType.Exact, Date = new DateTime(1815, 12, 10) };
@@ -105,6 +111,37 @@ namespace NoahDatabaseCoreCloud.Tests
                 data.DeletePatient(ada.patientID, null);
                 Assert.Equal(grace.patientID, data.QueryPatient(new Patient(), null).Single().patientID);
                 Assert.Null(data.GetPatient(ada.patientID, null));
+            }
+        }
+
+        /// <summary>
+        /// A session with its creation date and an action in it, added and read back by an application's
+        /// data commands (087) over the cloud.
+        /// </summary>
+        [Fact]
+        public void ASessionAndItsActionAreKeptInTheCloud()
+        {
+            using (var connector = StartServer())
+            {
+                INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
+                Patient patient = data.PutPatient(new Patient(0, "Ada", "A", "Lovelace"), null);
+                Func<Noah4SystemCommandEnum, object, object> run = (command, value) =>
+                {
+                    object o = new Noah4SystemCommand { Command = command, Data = value };
+                    data.HandleNoahDataObjectWrapper(ref o);
+                    return o;
+                };
+
+                var session = (Noah4Session)run(Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = patient.patientID, CreateDate = new DateTime(2024, 3, 5, 10, 30, 0) });
+                var action = (Noah4Action)run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = session.ID, ModuleID = 9, Description = "Audiogram", PublicBlob = new byte[] { 1, 2 }, PrivateBlob = new byte[] { 7 } });
+
+                Noah4Session read = ((Noah4Session[])run(Noah4SystemCommandEnum.GetNoah4SessionsForPatient, patient.patientID)).Single();
+                Assert.Equal(session.ID, read.ID);
+                Assert.Equal(new DateTime(2024, 3, 5, 10, 30, 0), read.CreateDate);
+                Noah4Action readAction = ((Noah4Action[])run(Noah4SystemCommandEnum.GetNoah4ActionsForSession, session.ID)).Single();
+                Assert.Equal(action.ID, readAction.ID);
+                Assert.Equal(new byte[] { 1, 2 }, readAction.PublicBlob);
+                Assert.Equal(new byte[] { 7 }, readAction.PrivateBlob);
             }
         }
 
