@@ -33,7 +33,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         internal const string PutValidationFiles = "PUT api/server/update-schema-validation-files?zipFile={zipFile}|";
         internal const string GetLatestNoahGlobalFile = "GET api/server/global-files/{0}/latest|";
         internal const string HandleNoahDataObjectWrapper = "POST api/server/handle-noah-data-object-wrapper?connectionGuid={guid}|";
-        internal const string HandleNoahDataObjectWrapperInDb = "POST api/server/handle-noah-data-object-wrapper-in-db?noahDataObjectWrapper={noahDataObjectWrapper}&connectionGuid={guid}|";
+        internal const string HandleNoahDataObjectWrapperInDb = "POST api/server/handle-noah-data-object-wrapper-in-db?connectionGuid={guid}|";
         internal const string HandleNoahEngineDataObject = "POST api/server/handle-noah-engine-data-object|";
         internal const string LockServer = "POST api/server/locked?locked={0}|";
         internal const string ConnectedClients = "GET api/server/connected-clients|";

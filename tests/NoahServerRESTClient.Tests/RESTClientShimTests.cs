@@ -486,6 +486,30 @@ namespace NoahServerRESTClient.Tests
         }
 
         [Fact]
+        public void AnActionWithLargeDataIsStoredAndReadBackThroughADataCommand()
+        {
+            byte[] data = new byte[200000];
+            new Random(5).NextBytes(data);
+            rest.Server.Answer("GetActions", new[] { new NoahDataObjects.Action { actionId = 56, sessionId = 12 } });
+            rest.Server.Answer("GetActionData", null, refIndex: 1, refValue: data);
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                object command = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.PutNoah4Action, Data = new Noah4Action { SessionID = 12, PublicBlob = data } };
+                shim.GetNoahServerManager().HandleNoahDataObjectWrapper(ref command);
+                Assert.Equal(data, rest.Server.Called("PutAction")[1]);
+
+                command = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.GetNoah4ActionsForSession, Data = 12 };
+                shim.GetNoahServerManager().HandleNoahDataObjectWrapper(ref command);
+                Assert.Equal(data, Assert.Single((Noah4Action[])command).PublicBlob);
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
         public void AlertsAndAppAcceptStatesGoAsTheModelsTheRoutesTake()
         {
             rest.Server.Answer("GetDashboardAlerts", new[] { new DashboardAlert { Description = "Check hearing aid" } });

@@ -315,14 +315,13 @@ namespace Privevex.Noah.NoahServerRESTApi.Controllers
         }
 
         /// <summary>
-        /// This has no [FromBody], unlike the wrapper action above. The wrapper string is therefore
-        /// read from the query string and is subject to URL length limits.
+        /// The wrapper string arrives in the body, as in the wrapper action above.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         [HttpPost]
         [Route("handle-noah-data-object-wrapper-in-db")]
         [ResponseType(typeof(string))]
-        public HttpResponseMessage HandleNoahDataObjectWrapperInDb(string noahDataObjectWrapper, Guid? connectionGuid)
+        public HttpResponseMessage HandleNoahDataObjectWrapperInDb([FromBody] string noahDataObjectWrapper, Guid? connectionGuid)
         {
             object wrapper = ObjectSerializer.StringToObject(noahDataObjectWrapper);
             Connection.NoahDataManager.HandleNoahDataObjectWrapper(ref wrapper);
