@@ -36,6 +36,7 @@ namespace Privevex.Noah.Modules
         private Guid _userGUID;
 
         internal readonly IUnBoundAction _noahUnboundActionReference;
+        private int _id;
         /// <summary>
         /// The position the client gives this action in its list of unbound actions.
         /// </summary>
@@ -49,8 +50,10 @@ namespace Privevex.Noah.Modules
         /// </summary>
         public UnboundAction()
         {
-            // Every public property starts as not cached.
+            // Every public property starts as not cached. An action made here holds its values
+            // until UnboundActions.Add writes them to NOAH.
             RetriveProperties();
+            preventInternalUpdates = true;
         }
         
         void RetriveProperties()
@@ -210,6 +213,7 @@ namespace Privevex.Noah.Modules
             : this()
         {
             _noahUnboundActionReference = unboundAction;
+            preventInternalUpdates = false;
             Parent = parent;
             // The archived flag is read from the host object only once, here. IsArchived later
             // returns this snapshot, not the live host value.
@@ -265,14 +269,16 @@ namespace Privevex.Noah.Modules
         /// </summary>
         public int Id
         {
-            // Id has no local field; reads and writes go straight to the host object's Number.
+            // An action not yet in NOAH keeps the Id Add gives it; otherwise reads and writes go
+            // straight to the host object's Number.
             get
             {
-                return _noahUnboundActionReference.Number;
+                return _noahUnboundActionReference == null ? _id : _noahUnboundActionReference.Number;
             }
             internal set
             {
-                _noahUnboundActionReference.Number = value;
+                if (_noahUnboundActionReference == null) _id = value;
+                else _noahUnboundActionReference.Number = value;
             }
         }
 
@@ -451,7 +457,8 @@ namespace Privevex.Noah.Modules
         {
             get
             {
-                return _module;
+                // An action not yet in NOAH is made for the module connected.
+                return _module ?? (_noahUnboundActionReference == null && Module.GetInstance() != null ? Global.GlobalObjects.Modules.Get(Module.GetInstance().ModuleId, false) : null);
             }
             internal set
             {
@@ -572,10 +579,11 @@ namespace Privevex.Noah.Modules
 
         /// <summary>
         /// Archived actions are never editable; otherwise the insert/change ids must match this
-        /// module.
+        /// module. An action the module made and has not added to NOAH yet is its own.
         /// </summary>
         bool CanModuleEditAction()
         {
+            if (_noahUnboundActionReference == null) return true;
             if (!IsArchived())
             {
                 return GetCombinedModuleId(_noahUnboundActionReference.GetInsertChangeModulIds()) == Module.GetInstance().ModuleConfiguration.CombinedModuleId;

@@ -137,6 +137,9 @@ namespace Privevex.Noah.Modules.Tests
                             new UnboundActionRecord { Number = 41, Description = "Today", DataTypeCode = 1, DataFmtStd = 2, CreateDate = DateTime.Today, ModuleID = 7 },
                         };
                         break;
+                    case "AddUnBoundAction":
+                        ret = new UnboundActionRecord { Number = 42, CreateDate = DateTime.Now, ModuleID = 7 };
+                        break;
                     case "HandleNoahDataWrapper":
                         Noah4SystemCommand cmd = (Noah4SystemCommand)m.Args[1];
                         if (cmd.Command == Noah4SystemCommandEnum.GetPatient)

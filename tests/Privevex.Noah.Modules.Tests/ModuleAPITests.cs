@@ -245,6 +245,29 @@ namespace Privevex.Noah.Modules.Tests
         }
 
         [Fact]
+        public void AModuleAddsAnUnboundActionWithItsFieldsAndData()
+        {
+            using (ModuleAPI api = Connect())
+            {
+                UnboundAction made = new UnboundAction { Description = "Fitted", DataType = new DataType(3, 500, 0, null), DeviceType = 2, Hidden = true, ReferencedActions = new int[0] };
+                made.SetPublicData(new byte[] { 5, 6 });
+                made.SetPrivateData(new byte[] { 7 });
+                UnboundActions today = api.UnboundActionCollection;
+                today.Add(made);
+
+                UnboundAction stored = today[made.Id];
+                Assert.Equal(new[] { 41, 42 }, today.Select(a => a.Id).OrderBy(id => id));
+                Assert.Equal("Fitted", stored.Description);
+                Assert.Equal(500, stored.DataType.DataFormatStd);
+                Assert.Equal(2, stored.DeviceType);
+                Assert.True(stored.Hidden);
+                Assert.Equal(new byte[] { 5, 6 }, stored.GetPublicData());
+                Assert.Equal(new byte[] { 7 }, stored.GetPrivateData());
+            }
+            Assert.Contains("AddUnBoundAction;", _side.Report());
+        }
+
+        [Fact]
         public void AChangedActionIsStoredAndNoahKeepsTheOldVersion()
         {
             using (ModuleAPI api = Connect())
