@@ -51,6 +51,10 @@ namespace Velnelin.Cloud.App.Public.Model
         public DateTime ActionTime { get; set; }
         public DateTime ActionDate { get; set; }
         public string Name { get; set; }
+        public short DeviceType { get; set; }
+        public short DataTypeCode { get; set; }
+        public short DataFmtStd { get; set; }
+        public short DataFmtExt { get; set; }
         public bool Deleted { get; set; }
         public bool Archived { get; set; }
         public byte[] PublicData { get; set; }

@@ -39,7 +39,7 @@ namespace NoahDatabaseCoreCloud.Tests
         public NoahDatabaseCoreCloudTests()
         {
             Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "users.json"), "[{\"LegacyId\":4,\"Name\":\"Admin\",\"Initials\":\"AD\"},{\"LegacyId\":5,\"Name\":\"Nurse\",\"Initials\":\"NU\"}]");
+            File.WriteAllText(Path.Combine(dir, "users.json"), "[{\"LegacyId\":4,\"Name\":\"Admin\",\"Initials\":\"AD\",\"UserActive\":true},{\"LegacyId\":5,\"Name\":\"Nurse\",\"Initials\":\"NU\"}]");
             cloud = new CloudServer(new[] { "http://127.0.0.1:" + port + "/" }, new NameValueCollection { { "Users", Path.Combine(dir, "users.json") } });
         }
 
@@ -143,6 +143,64 @@ namespace NoahDatabaseCoreCloud.Tests
                 Assert.Equal(new byte[] { 1, 2 }, readAction.PublicBlob);
                 Assert.Equal(new byte[] { 7 }, readAction.PrivateBlob);
             }
+        }
+
+        private static object Command(INoahDataManager data, Noah4SystemCommandEnum command, object value)
+        {
+            object o = new Noah4SystemCommand { Command = command, Data = value };
+            data.HandleNoahDataObjectWrapper(ref o);
+            return o;
+        }
+
+        /// <summary>
+        /// The tenant's user accounts are the server's users (087): listed, and one without a password
+        /// signs in with an empty one.
+        /// </summary>
+        [Fact]
+        public void TheTenantsUsersAreListedAndSignInOnTheServer()
+        {
+            using (var connector = StartServer())
+            {
+                INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
+
+                var reply = (Noah4ValidateUserReply)Command(data, Noah4SystemCommandEnum.ValidateUser,
+                    new Noah4ValidateUser { UserName = "admin", ValidatePassword = true, PasswordClientHash = PasswordHash.CreateClientHash("") });
+
+                Assert.Equal(ValidateUserResult.Success, reply.Result);
+                Assert.Equal(4, reply.User.ID);
+                Assert.Equal(new[] { "Admin", "Nurse" }, ((Noah4User[])Command(data, Noah4SystemCommandEnum.GetUsers, null)).Select(u => u.UserName));
+            }
+        }
+
+        /// <summary>
+        /// Actions put with their data type, formats and device type read them back from the cloud.
+        /// </summary>
+        [Fact]
+        public void ActionsKeepTheirDataTypeFormatsAndDeviceTypeInTheCloud()
+        {
+            using (var connector = StartServer())
+            {
+                INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
+                Patient patient = data.PutPatient(new Patient(0, "Ada", "A", "Lovelace"), null);
+                var session = (Noah4Session)Command(data, Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = patient.patientID, CreateDate = DateTime.Now });
+
+                Command(data, Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = session.ID, ModuleID = 9, DataTypeCode = 1, DataFmtStd = 500, DeviceType = 3, PublicBlob = new byte[] { 1 } });
+                Command(data, Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = session.ID, ModuleID = 9, DataTypeCode = 2, DataFmtStd = 1, DataFmtExt = 4, PublicBlob = new byte[] { 2 } });
+
+                Assert.Equal(new[] { "1/500/0/3", "2/1/4/0" }, ((Noah4Action[])Command(data, Noah4SystemCommandEnum.GetNoah4ActionsForSession, session.ID))
+                    .OrderBy(a => a.ID).Select(a => a.DataTypeCode + "/" + a.DataFmtStd + "/" + a.DataFmtExt + "/" + a.DeviceType));
+            }
+        }
+
+        [Fact]
+        public void AnActivityRecordSentWithoutADateIsFoundByTheTimeItWasAdded()
+        {
+            CloudDatabase db = Database();
+
+            db.HIPAALogAddRec(new HIPAALogRec { UserID = "AD", Activity = "Patient opened" }, null);
+            object next = null;
+
+            Assert.Equal("Patient opened", db.HIPAALogRetrieveRecs(ref next, DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1), null).Single().Activity);
         }
 
         /// <summary>

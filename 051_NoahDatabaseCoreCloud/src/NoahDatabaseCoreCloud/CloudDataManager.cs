@@ -54,7 +54,7 @@ namespace NoahDatabaseCoreCloud
         /// </summary>
         internal static readonly IMapper Mapper = new MapperConfiguration(cfg =>
         {
-            cfg.CreateMap<BO.UserAccount, Noah4User>();
+            cfg.CreateMap<BO.UserAccount, Noah4User>().ForMember(u => u.UserName, o => o.MapFrom(a => a.Name));
             cfg.CreateMap<BO.Patient, Noah4Patient>().ForMember(p => p.ID, o => o.MapFrom(p => p.LegacyPatientId)).ForMember(p => p.PatientGUID, o => o.MapFrom(p => p.PatientGuid))
                 .ForMember(p => p.MiddleName, o => o.MapFrom(p => p.MidInit)).ForMember(p => p.Gender, o => o.MapFrom(p => p.Sex)).ForMember(p => p.ActivePatient, o => o.MapFrom(p => p.Active))
                 .ForMember(p => p.BirthDate, o => o.MapFrom(p => p.BirthdayDate ?? DateTime.MinValue)).ForMember(p => p.UserID, o => o.MapFrom(p => p.UserId));
@@ -224,11 +224,10 @@ namespace NoahDatabaseCoreCloud
             var body = new BO.UpdateActionRequest
             {
                 LegacySessionId = action.sessionId, LegacyPatientId = action.patientId, ModuleId = action.moduleId, UserId = action.userId,
-                ActionTime = action.actionTime, ActionDate = action.actionDate, Name = action.name, Deleted = action.deleted,
-                Archived = action.archived, PublicData = publicData
+                ActionTime = action.actionTime, ActionDate = action.actionDate, Name = action.name, DeviceType = action.deviceType, DataTypeCode = (short)action.opcode,
+                DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt, Deleted = action.deleted, Archived = action.archived, PublicData = publicData
             };
             Action stored = ConvertAction(await client.ActionsPutUpdateLegacyAsync(action.actionId, body, tenantId));
-            stored.opcode = action.opcode;
             stored.privateData = action.privateData;
             return stored;
         }
@@ -296,7 +295,8 @@ namespace NoahDatabaseCoreCloud
             return new Action
             {
                 actionId = a.LegacyActionId, sessionId = a.LegacySessionId, patientId = a.LegacyPatientId, moduleId = a.ModuleId, userId = a.UserId, actionGuid = a.ActionId,
-                actionTime = a.ActionTime, actionDate = a.ActionDate, name = a.Name, deleted = a.Deleted, archived = a.Archived, publicData = a.PublicData
+                actionTime = a.ActionTime, actionDate = a.ActionDate, name = a.Name, deviceType = a.DeviceType, opcode = a.DataTypeCode, dataFmtStd = a.DataFmtStd,
+                dataFmtExt = a.DataFmtExt, deleted = a.Deleted, archived = a.Archived, publicData = a.PublicData
             };
         }
 
@@ -372,6 +372,14 @@ namespace NoahDatabaseCoreCloud
             return await Users.GetDstUserByLoginNameAsync(n4vu.UserName, Mapper, client, tenantId);
         }
 
+        /// <summary>
+        /// The tenant's user accounts, the login name also as the user name.
+        /// </summary>
+        public Task<Noah4User[]> GetUsersAsync()
+        {
+            return Users.GetDstUsersAsync(Mapper, client, tenantId);
+        }
+
         public async Task<List<BO.ActionCategory>> GetActionCategoriesAsync()
         {
             return (await client.ActionCategoriesGetAsync(tenantId)).ToList();
@@ -402,11 +410,14 @@ namespace NoahDatabaseCoreCloud
             return (await client.ProtocolsGetAsync(tenantId)).ToList();
         }
 
+        /// <summary>
+        /// A record sent without a date is dated now.
+        /// </summary>
         public Task HIPAALogAddRecAsync(HIPAALogRec hlr)
         {
             var body = new BO.CreateActivityLogRequest
             {
-                Date = hlr.Date, UserID = hlr.UserID, Computer = hlr.Computer, PatientNo = hlr.PatientNo, FirstName = hlr.FirstName,
+                Date = hlr.Date == DateTime.MinValue ? DateTime.Now : hlr.Date, UserID = hlr.UserID, Computer = hlr.Computer, PatientNo = hlr.PatientNo, FirstName = hlr.FirstName,
                 MiddleName = hlr.MiddleName, LastName = hlr.LastName, Activity = hlr.Activity, Version = hlr.Version, Notes = hlr.Notes,
                 Association = hlr.Association
             };

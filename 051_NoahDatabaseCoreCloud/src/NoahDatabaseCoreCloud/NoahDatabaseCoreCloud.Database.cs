@@ -18,10 +18,11 @@ namespace NoahDatabaseCoreCloud
     /// The database plug-in as the server loads it (ServerSettings.ManagedDatabaseInterface): the
     /// server's synchronous calls run the cloud database's asynchronous ones; patients are listed (a
     /// page, from 1) through the cloud's patient search. What the cloud database does not hold
-    /// (dashboard alerts, archives, mobile apps, change lists) is refused with NotSupportedException.
+    /// (dashboard alerts, archives, mobile apps, change lists) is refused with NotSupportedException;
+    /// so are changes to the tenant's users, which the cloud keeps.
     /// The call context is not used: the cloud knows the tenant only.
     /// </summary>
-    public partial class NoahDatabaseCoreCloud : INoah4Database, INoah4UnBoundActionDatabase, INoah4HIPAALog
+    public partial class NoahDatabaseCoreCloud : INoah4Database, INoah4UnBoundActionDatabase, INoah4HIPAALog, INoah4UserDatabase
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(NoahDatabaseCoreCloud));
 
@@ -122,6 +123,8 @@ namespace NoahDatabaseCoreCloud
         public bool ValidateLogin(string username, object password, out int userid, object callContext) { return ValidateLogin(username, password, out userid); }
         public bool ValidateLogin(string username, string password, NoahMobileInfo noahMobileInfo, out int userid, out object callContext) { throw NotInTheCloud("ValidateLogin (mobile)"); }
         public bool ValidateUserSingleSignOn(Noah4ValidateUserSingleSignOn loginUser, out Noah4ValidateUserReply noah4ValidateUserReply) { throw NotInTheCloud("ValidateUserSingleSignOn"); }
+        public Noah4User[] GetUsers() { return Run(m_DataManager.GetUsersAsync()); }
+        public void PutUser(Noah4User user) { throw NotInTheCloud("PutUser"); }
 
         #endregion
 
