@@ -191,8 +191,8 @@ namespace CloudService
         }
 
         /// <summary>
-        /// A bearer token for an hour for the client credentials (form fields, or the Basic header of
-        /// url-encoded client id and secret).
+        /// A bearer token for an hour for the client credentials (form fields, or the Basic header 033
+        /// sends: base64 of tenant:client id and base64 of the secret).
         /// </summary>
         private int Token(string authorization, string body, out JToken answer)
         {
@@ -203,9 +203,10 @@ namespace CloudService
             form.TryGetValue("client_secret", out secret);
             if (authorization != null && authorization.StartsWith("Basic "))
             {
-                string[] basic = Encoding.UTF8.GetString(Convert.FromBase64String(authorization.Substring(6))).Split(new[] { ':' }, 2);
-                id = Uri.UnescapeDataString(basic[0]);
-                secret = basic.Length > 1 ? Uri.UnescapeDataString(basic[1]) : "";
+                Func<string, string> decode = s => Encoding.UTF8.GetString(Convert.FromBase64String(s));
+                string[] basic = decode(authorization.Substring(6)).Split(new[] { ':' }, 2);
+                id = decode(basic[0]).Split(new[] { ':' }, 2).Last();
+                secret = basic.Length > 1 ? decode(basic[1]) : "";
             }
             string grant;
             form.TryGetValue("grant_type", out grant);

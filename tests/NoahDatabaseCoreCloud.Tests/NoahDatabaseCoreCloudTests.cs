@@ -165,6 +165,22 @@ namespace NoahDatabaseCoreCloud.Tests
             Assert.Throws<HttpRequestException>(() => other.UpdateRemoteHostAlias("clinic"));
         }
 
+        /// <summary>
+        /// 031's client with client credentials, as the README gives it, gets its token from the
+        /// stand-in's authority on a port and lists a patient's actions.
+        /// </summary>
+        [Fact]
+        public void TheAppApiClientGetsATokenWithItsClientCredentials()
+        {
+            string url = "http://localhost:" + FreePort();
+            using (new CloudServer(new[] { url + "/" }, new NameValueCollection { { "ClientId", "app" }, { "ClientSecret", "s3cret" } }))
+            {
+                var client = new Velnelin.Cloud.App.ApiClient.NoahCloudAppApiClient(url, true, url + "/oauth", "app", "s3cret", "api");
+
+                Assert.Equal(0, client.GetPatientActionsByPatientIdAsync(7, "", 0, 10, null, null, "1.0", default(System.Threading.CancellationToken)).Result.TotalCount);
+            }
+        }
+
         private class Client : MarshalByRefObject, INoahClient
         {
             public string Name { get { return "CloudPC"; } }
