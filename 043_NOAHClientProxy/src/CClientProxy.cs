@@ -640,7 +640,7 @@ namespace NOAHClientProxy
 
         public string ClientNo
         {
-            get { return m_Patient.PatientNo; }
+            get { return Details.PatientNo; }
         }
 
         public string CreatedBy

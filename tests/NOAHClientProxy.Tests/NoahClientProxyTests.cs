@@ -13,8 +13,7 @@ namespace NOAHClientProxy.Tests
 {
     /// <summary>
     /// The proxy made directly (as COM would make it) and connected over IPC to the client service's
-    /// side, a second AppDomain answering the INoahClient calls: module launch, current patient,
-    /// adding an action.
+    /// side, a second AppDomain answering the INoahClient calls: module launch, adding an action.
     /// </summary>
     public class NoahClientProxyTests : IClassFixture<ClientServiceDomain<NoahClientProxyTests.ServiceSide>>, IDisposable
     {
@@ -117,11 +116,6 @@ namespace NOAHClientProxy.Tests
                             ret = new List<IModule> { new ModuleRecord { ModuleId = 9, HelpPath = "help.chm", PrintHandler = "print.exe", UninstallCmd = "uninstall.exe",
                                 Protocols = new List<IProtocol> { new DataDescrRecord { Code = 5, Types = new List<IDataDescr> { new DataDescrRecord { Code = 3 } } } }, ModuleAliases = new List<IManufacModulIds> { new DataDescrRecord { ModulId = 8 } } } };
                             break;
-                        case "HandleNoahDataWrapper":
-                            Noah4SystemCommand cmd = (Noah4SystemCommand)m.Args[1];
-                            if (cmd.Command == Noah4SystemCommandEnum.GetPatient)
-                                outs[1] = new Noah4Patient { ID = (int)cmd.Data, MiddleName = "Maria", BirthDate = new DateTime(1950, 3, 4) };
-                            break;
                     }
                     return new ReturnMessage(ret, outs, outs.Length, m.LogicalCallContext, m);
                 }
@@ -198,28 +192,6 @@ namespace NOAHClientProxy.Tests
         }
 
         [Fact]
-        public void CurrentClientIsThePatientWithItsRecordAndSessions()
-        {
-            INoahClient client = _proxy;
-            object o;
-            client.GetCurrentClient(out o);
-            IClientEx patient = (IClientEx)o;
-            Assert.Equal(5, patient.ID);
-            Assert.Equal("P5", patient.ClientNo);
-            Assert.Equal("Anna", patient.FirstName);
-            Assert.Equal("Berg", patient.LastName);
-            Assert.Equal("Maria", patient.MiddleName);
-            Assert.Equal(new DateTime(1950, 3, 4), patient.BirthDate);
-            Assert.Equal(1, patient.SessionCount);
-            patient.GetSession(12, out o);
-            Assert.Equal(1, ((ISessionEx)o).ActionCount);
-
-            _side.Answer(NCRCode.NCR_OK, true, false);
-            client.GetCurrentClient(out o);
-            Assert.Null(o);
-        }
-
-        [Fact]
         public void AddedActionIsStoredInTheCurrentSessionAndShownInTheLatestSession()
         {
             INoahClient client = _proxy;
@@ -278,6 +250,47 @@ namespace NOAHClientProxy.Tests
             Assert.Equal("uninstall.exe", module.UninstallCmd);
             Assert.Equal(new[] { 8 }, module.SubSelect);
             Assert.Equal(new short[] { 3 }, module.ProtocolsList.Single().Formats);
+        }
+    }
+
+    /// <summary>
+    /// The proxy over the client service (044 hosting the client core, 041) and the server behind
+    /// its licence gate: the current client is the client core's patient.
+    /// </summary>
+    public class ClientProxyOverClientServiceTests : IClassFixture<ServerAndClientService>
+    {
+        [Fact]
+        public void CurrentClientIsThePatientWithItsRecordAndSessions()
+        {
+            NoahClientConnect connect = new NoahClientConnect();
+            int id, lockedBy;
+            Privevex.Noah.ClientIF.INoahClient client = connect.Connect(null, NoahAppType.USER5, out id);
+            NoahClientProxy proxy = new NoahClientProxy();
+            try
+            {
+                object data = new Noah4SystemCommand { Command = Noah4SystemCommandEnum.PutPatient, Data = new Noah4Patient { ID = 8, FirstName = "Anna", LastName = "Berg", PatientNo = "P8" } };
+                client.HandleNoahDataWrapper(id, ref data);
+                client.SetCurrentPatientID(id, 8, out lockedBy);
+                object o;
+                ((INoahClient)proxy).GetCurrentClient(out o);
+                IClientEx patient = (IClientEx)o;
+                Assert.Equal(8, patient.ID);
+                Assert.Equal("P8", patient.ClientNo);
+                Assert.Equal("Anna", patient.FirstName);
+                Assert.Equal("Berg", patient.LastName);
+                Assert.Equal(1, patient.SessionCount);
+                patient.GetSession(81, out o);
+                Assert.Equal(1, ((ISessionEx)o).ActionCount);
+
+                client.SetCurrentPatientID(id, 0, out lockedBy);
+                ((INoahClient)proxy).GetCurrentClient(out o);
+                Assert.Null(o);
+            }
+            finally
+            {
+                proxy.Uninitialize(false);
+                connect.Disconnect(id);
+            }
         }
     }
 }
