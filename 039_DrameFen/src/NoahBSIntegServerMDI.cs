@@ -194,7 +194,7 @@ namespace DrameFen
             DockPanel.TabPages.Add(page);
             ((IDesignForm)form).TabCtrl = DockPanel;
             ((IDesignForm)form).TabPag = page;
-            form.FormClosed += (s, e) => DockPanel.TabPages.Remove(page);
+            form.FormClosed += (s, e) => { DockPanel.Focus(); DockPanel.TabPages.Remove(page); };
             form.Show();
             DockPanel.SelectedTab = page;
             DockPanel.ActiveDesignForm = form;
