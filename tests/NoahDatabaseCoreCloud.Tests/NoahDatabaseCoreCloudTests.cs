@@ -125,20 +125,14 @@ namespace NoahDatabaseCoreCloud.Tests
             {
                 INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
                 Patient patient = data.PutPatient(new Patient(0, "Ada", "A", "Lovelace"), null);
-                Func<Noah4SystemCommandEnum, object, object> run = (command, value) =>
-                {
-                    object o = new Noah4SystemCommand { Command = command, Data = value };
-                    data.HandleNoahDataObjectWrapper(ref o);
-                    return o;
-                };
 
-                var session = (Noah4Session)run(Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = patient.patientID, CreateDate = new DateTime(2024, 3, 5, 10, 30, 0) });
-                var action = (Noah4Action)run(Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = session.ID, ModuleID = 9, Description = "Audiogram", PublicBlob = new byte[] { 1, 2 }, PrivateBlob = new byte[] { 7 } });
+                var session = (Noah4Session)Command(data, Noah4SystemCommandEnum.GetPutNoah4Session, new Noah4Session { PatientID = patient.patientID, CreateDate = new DateTime(2024, 3, 5, 10, 30, 0) });
+                var action = (Noah4Action)Command(data, Noah4SystemCommandEnum.PutNoah4Action, new Noah4Action { SessionID = session.ID, ModuleID = 9, Description = "Audiogram", PublicBlob = new byte[] { 1, 2 }, PrivateBlob = new byte[] { 7 } });
 
-                Noah4Session read = ((Noah4Session[])run(Noah4SystemCommandEnum.GetNoah4SessionsForPatient, patient.patientID)).Single();
+                Noah4Session read = ((Noah4Session[])Command(data, Noah4SystemCommandEnum.GetNoah4SessionsForPatient, patient.patientID)).Single();
                 Assert.Equal(session.ID, read.ID);
                 Assert.Equal(new DateTime(2024, 3, 5, 10, 30, 0), read.CreateDate);
-                Noah4Action readAction = ((Noah4Action[])run(Noah4SystemCommandEnum.GetNoah4ActionsForSession, session.ID)).Single();
+                Noah4Action readAction = ((Noah4Action[])Command(data, Noah4SystemCommandEnum.GetNoah4ActionsForSession, session.ID)).Single();
                 Assert.Equal(action.ID, readAction.ID);
                 Assert.Equal(new byte[] { 1, 2 }, readAction.PublicBlob);
                 Assert.Equal(new byte[] { 7 }, readAction.PrivateBlob);
