@@ -116,7 +116,8 @@ namespace NoahDatabaseCoreCloud.Tests
 
         /// <summary>
         /// A session with its creation date and an action in it, added and read back by an application's
-        /// data commands (087) over the cloud.
+        /// data commands (087) over the cloud; the action, put without patient and dates, is kept under
+        /// the session's patient, dated when it was put.
         /// </summary>
         [Fact]
         public void ASessionAndItsActionAreKeptInTheCloud()
@@ -136,6 +137,8 @@ namespace NoahDatabaseCoreCloud.Tests
                 Assert.Equal(action.ID, readAction.ID);
                 Assert.Equal(new byte[] { 1, 2 }, readAction.PublicBlob);
                 Assert.Equal(new byte[] { 7 }, readAction.PrivateBlob);
+                Assert.Equal(patient.patientID, data.GetAction(action.ID, null).patientId);
+                Assert.Equal(new[] { DateTime.Today, DateTime.Today }, new[] { readAction.CreateDate.Date, readAction.LastModifiedDate.Date });
             }
         }
 
@@ -163,6 +166,22 @@ namespace NoahDatabaseCoreCloud.Tests
                 Assert.Equal(ValidateUserResult.Success, reply.Result);
                 Assert.Equal(4, reply.User.ID);
                 Assert.Equal(new[] { "Admin", "Nurse" }, ((Noah4User[])Command(data, Noah4SystemCommandEnum.GetUsers, null)).Select(u => u.UserName));
+            }
+        }
+
+        /// <summary>
+        /// The stand-in's own ADMIN (its users.json) has the Administrator role on the server.
+        /// </summary>
+        [Fact]
+        public void TheStandInsAdminIsAnAdministrator()
+        {
+            cloud.Dispose();
+            using (new CloudServer(new[] { "http://127.0.0.1:" + port + "/" }, new NameValueCollection { { "TenantId", cloud.TenantId.ToString() }, { "BpiToken", cloud.BpiToken.ToString() }, { "Users", "users.json" } }))
+            using (var connector = StartServer())
+            {
+                INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
+
+                Assert.Equal(RoleID.Administrator, ((Noah4UserRole)Command(data, Noah4SystemCommandEnum.GetRoleFromUserID, 1))?.RoleID);
             }
         }
 

@@ -216,15 +216,16 @@ namespace NoahDatabaseCoreCloud
         }
 
         /// <summary>
-        /// Writes the action with its public data (id 0: the cloud numbers a new one); the answer is the
-        /// action stored.
+        /// Writes the action with its public data (id 0: the cloud numbers a new one) under its session's
+        /// patient when it names none, dated now when undated; the answer is the action stored.
         /// </summary>
         public async Task<Action> PutActionAsync(Action action, byte[] publicData)
         {
+            DateTime now = DateTime.Now;
             var body = new BO.UpdateActionRequest
             {
-                LegacySessionId = action.sessionId, LegacyPatientId = action.patientId, ModuleId = action.moduleId, UserId = action.userId,
-                ActionTime = action.actionTime, ActionDate = action.actionDate, Name = action.name, DeviceType = action.deviceType, DataTypeCode = (short)action.opcode,
+                LegacySessionId = action.sessionId, LegacyPatientId = action.patientId != 0 ? action.patientId : (await GetSessionAsync(action.sessionId))?.PatientId ?? 0, ModuleId = action.moduleId, UserId = action.userId,
+                ActionTime = action.actionTime == DateTime.MinValue ? now : action.actionTime, ActionDate = action.actionDate == DateTime.MinValue ? now : action.actionDate, Name = action.name, DeviceType = action.deviceType, DataTypeCode = (short)action.opcode,
                 DataFmtStd = action.dataFmtStd, DataFmtExt = action.dataFmtExt, Deleted = action.deleted, Archived = action.archived, PublicData = publicData
             };
             Action stored = ConvertAction(await client.ActionsPutUpdateLegacyAsync(action.actionId, body, tenantId));
