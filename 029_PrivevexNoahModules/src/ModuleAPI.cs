@@ -1122,6 +1122,12 @@ namespace Privevex.Noah.Modules
 				case NCEventType.ModuleUpdated:
 					Global.GlobalObjects.FlushCollections();
 					break;
+				case NCEventType.nceLoadUnboundActionList:
+				case NCEventType.nceAddUnboundAction:
+				case NCEventType.nceChangedUnboundAction:
+				case NCEventType.nceDeletedUnboundAction:
+					Module.GetInstance()?.FlushUnboundActions();
+					break;
 			}
 			_theEventDispatcher.AddEvent(args);
 			return true;

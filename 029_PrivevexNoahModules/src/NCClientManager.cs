@@ -74,7 +74,7 @@ namespace Privevex.Noah.Modules
         }
 
         /// <summary>
-        /// The unbound actions in NOAH, read from the client when first asked.
+        /// The unbound actions in NOAH, read from the client when first asked after connecting or an unbound-action event.
         /// </summary>
         internal UnboundActions UnboundActions
         {
@@ -93,6 +93,14 @@ namespace Privevex.Noah.Modules
                 }
                 return _unboundActions;
             }
+        }
+
+        /// <summary>
+        /// The unbound actions are read again when next asked.
+        /// </summary>
+        internal void FlushUnboundActions()
+        {
+            _unboundActions = null;
         }
 
         internal ClientIF.SwitchPatientRes SetPatientByInfo(int service, int room, int pid, out NCRCode code, out int patientId, out int lockedByUserId)

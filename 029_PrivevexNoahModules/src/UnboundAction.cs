@@ -457,8 +457,9 @@ namespace Privevex.Noah.Modules
         {
             get
             {
-                // An action not yet in NOAH is made for the module connected.
-                return _module ?? (_noahUnboundActionReference == null && Module.GetInstance() != null ? Global.GlobalObjects.Modules.Get(Module.GetInstance().ModuleId, false) : null);
+                // An action not yet in NOAH is made for the module connected; one read from NOAH
+                // is made by the module its ModuleId names.
+                return _module ?? (_noahUnboundActionReference != null ? Global.GlobalObjects.Modules.Get(_moduleId, false) : Module.GetInstance() != null ? Global.GlobalObjects.Modules.Get(Module.GetInstance().ModuleId, false) : null);
             }
             internal set
             {

@@ -62,7 +62,7 @@ namespace Privevex.Noah.Modules.Tests
     /// The NOAH client service's side in a second AppDomain, answering the INoahClient calls over IPC
     /// as the client core does: patient 5 is open with session 31 (action 300), user 3 is logged on,
     /// modules 7 (Fitting, with an alias) and 9 (Viewer) of manufacturer 12 are registered, module 99
-    /// is not; two unbound actions. Calls are recorded in order.
+    /// is not; two unbound actions, and the one added once AddUnBoundAction is called. Calls are recorded in order.
     /// </summary>
     public class ClientServiceSide : IpcClientService
     {
@@ -136,6 +136,8 @@ namespace Privevex.Noah.Modules.Tests
                             new UnboundActionRecord { Number = 40, Description = "Measured", DataTypeCode = 3, DataFmtStd = 200, CreateDate = new DateTime(2024, 5, 6, 9, 0, 0), ModuleID = 9, UserInitials = "AL", PublicData = new byte[] { 1, 2 } },
                             new UnboundActionRecord { Number = 41, Description = "Today", DataTypeCode = 1, DataFmtStd = 2, CreateDate = DateTime.Today, ModuleID = 7 },
                         };
+                        if (Calls.Contains("AddUnBoundAction;"))
+                            ((List<IUnBoundAction>)ret).Add(new UnboundActionRecord { Number = 42, Index = 1, CreateDate = DateTime.Today, ModuleID = 7 });
                         break;
                     case "AddUnBoundAction":
                         ret = new UnboundActionRecord { Number = 42, CreateDate = DateTime.Now, ModuleID = 7 };

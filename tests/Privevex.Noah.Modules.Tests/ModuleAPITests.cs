@@ -237,6 +237,7 @@ namespace Privevex.Noah.Modules.Tests
                 Assert.Equal("Measured", measured.Description);
                 Assert.Equal(200, measured.DataType.DataFormatStd);
                 Assert.Equal(9, measured.ModuleId);
+                Assert.Equal("Viewer", measured.Module.Name);
                 Assert.Equal("AL", measured.UserInitials);
                 Assert.Equal(new byte[] { 1, 2 }, measured.GetPublicData());
                 Assert.Equal(2, api.UnboundActions(DateTime.MinValue, DateTime.MaxValue).Count);
@@ -265,6 +266,26 @@ namespace Privevex.Noah.Modules.Tests
                 Assert.Equal(new byte[] { 7 }, stored.GetPrivateData());
             }
             Assert.Contains("AddUnBoundAction;", _side.Report());
+        }
+
+        [Fact]
+        public void TheUnboundActionsFollowNoahsEventsAboutThem()
+        {
+            using (ModuleAPI api = Connect())
+            {
+                ManualResetEvent got = new ManualResetEvent(false);
+                api.EventPublisher.Notify += (sender, e) => got.Set();
+                Assert.Equal(new[] { 41 }, api.UnboundActionCollection.Select(a => a.Id));
+                UnboundAction made = new UnboundAction { Description = "Fitted", DataType = new DataType(3, 500, 0, null), ReferencedActions = new int[0] };
+                made.SetPublicData(new byte[0]);
+                made.SetPrivateData(new byte[0]);
+                api.UnboundActionCollection.Add(made);
+
+                _side.Fire(NCEventType.nceAddUnboundAction, 42, 0, 0);
+
+                Assert.True(got.WaitOne(5000));
+                Assert.Equal(new[] { 41, 42 }, api.UnboundActionCollection.Select(a => a.Id));
+            }
         }
 
         [Fact]
