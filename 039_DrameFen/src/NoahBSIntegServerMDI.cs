@@ -151,7 +151,8 @@ namespace DrameFen
             MenuStrip menu = new MenuStrip();
             menu.Items.AddRange(new ToolStripItem[] { menuFile, menuConfiguration, menuHelp });
             playPauseButton = new ToolStripButton("Play", null, (s, e) => { playPauseButton.Text = playPauseButton.Text == "Play" ? "Pause" : "Play"; EnableMenus(); });
-            ToolStrip tools = new ToolStrip(playPauseButton);
+            ToolStrip tools = new ToolStrip();
+            tools.Items.Add(playPauseButton);
 
             Controls.Add(DockPanel);
             Controls.Add(tools);
@@ -194,7 +195,7 @@ namespace DrameFen
             DockPanel.TabPages.Add(page);
             ((IDesignForm)form).TabCtrl = DockPanel;
             ((IDesignForm)form).TabPag = page;
-            form.FormClosed += (s, e) => { DockPanel.Focus(); DockPanel.TabPages.Remove(page); };
+            form.FormClosed += (s, e) => { DockPanel.Focus(); DockPanel.TabPages.Remove(page); if (DockPanel.SelectedTab != null) { DockPanel.SelectedTab.Show(); DockPanel.SelectedTab.Focus(); } };
             form.Show();
             DockPanel.SelectedTab = page;
             DockPanel.ActiveDesignForm = form;
