@@ -14,17 +14,17 @@ namespace AudiogramChartControl
   {
     #region Legend
     public static DependencyProperty GridLineBrushProperty;
-    public Brush GridLineBrush { get; set; }
+    public Brush GridLineBrush { get { return (Brush)GetValue(GridLineBrushProperty); } set { SetValue(GridLineBrushProperty, value); } }
 
     public static DependencyProperty GridLineThicknessProperty;
-    public double GridLineThickness { get; set; }
+    public double GridLineThickness { get { return (double)GetValue(GridLineThicknessProperty); } set { SetValue(GridLineThicknessProperty, value); } }
 
     private readonly Binding gridlinebrush;
     private readonly Binding gridlinethickness;
     #endregion
 
     public static DependencyProperty LeftEarSpeechProperty;
-    public List<SpeechTableColumn> LeftEarSpeech { get; set; }
+    public List<SpeechTableColumn> LeftEarSpeech { get { return (List<SpeechTableColumn>)GetValue(LeftEarSpeechProperty); } set { SetValue(LeftEarSpeechProperty, value); } }
     /// <summary>
     /// The rightEar and leftEar fields are plain lists, separate from the LeftEarSpeech dependency
     /// property. Assigning to them does not go through WPF binding.
