@@ -6,6 +6,7 @@ using Audiogram200;
 using BusinessSystemControlsLibrary.Implementation;
 using BusinessSystemControlsLibrary.ViewModel;
 using NoahSystemCS_SharedLib;
+using PatientManagerServer;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.ClientIF;
 using Xunit;
@@ -81,6 +82,26 @@ namespace BusinessSystemControlsLibrary.Tests
             // Format 0 and no data give no device.
             Assert.Null(devices.LeftSelectionAction);
             Assert.Null(devices.RightSelectionAction);
+        }
+
+        [Fact]
+        public void AnEditAfterTheSameCommentWasLoadedAgainIsMarkedUnsaved()
+        {
+            FakeNoahClient client = new FakeNoahClient();
+            client.Answers["GetCurrentPatient"] = a => FakeNoahClient.Stub<IPatient>(new Dictionary<string, object> { ["PatientID"] = 7 });
+            client.Answers["GetPatientComment"] = a => new Noah4PatientComment { Comment = Encoding.Unicode.GetBytes("Wears glasses") };
+            PatientManager patients = new PatientManager();
+            patients.Init(client.Api, null);
+            CommentBoxControlViewModel comments = new CommentBoxControlViewModel(client.Api, patients, null);
+
+            // The next patient's stored comment has the same text.
+            comments.LoadComments();
+            comments.LoadComments();
+            Assert.False(comments.IsDataUnSaved);
+            comments.Comments = "Wears glasses, new aid";
+
+            // Only an edit marked unsaved is written by the save command or on leaving the patient.
+            Assert.True(comments.IsDataUnSaved);
         }
 
         [Fact]

@@ -144,8 +144,8 @@ namespace BusinessSystemControlsLibrary.ViewModel
             }
         }
         /// <summary>
-        /// Asks the user before saving pending edits; answering No drops them, because the flag is
-        /// cleared either way.
+        /// Asks the user before saving pending edits; answering No drops them by clearing the flag,
+        /// while a failed save leaves them pending.
         /// </summary>
         public void SaveComments()
         {
@@ -159,7 +159,10 @@ namespace BusinessSystemControlsLibrary.ViewModel
                     {
                         OnSaveComments(null);
                     }
-                    IsDataUnSaved = false;
+                    else
+                    {
+                        IsDataUnSaved = false;
+                    }
                 }
             }
             catch (Exception ex)
@@ -201,6 +204,7 @@ namespace BusinessSystemControlsLibrary.ViewModel
                     // A missing or differently typed comment shows as an empty box.
                     Comments = string.Empty;
                 }
+                _isLoadedFirstTime = false;
             }
             catch (Exception ex)
             {
