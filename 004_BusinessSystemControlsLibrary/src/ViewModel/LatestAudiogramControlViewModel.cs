@@ -10,6 +10,7 @@ using Microsoft.Win32;
 using System;
 using System.Drawing;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Timers;
 using System.Windows;
 using System.Windows.Input;
@@ -43,6 +44,8 @@ namespace BusinessSystemControlsLibrary.ViewModel
         private bool _isContextMenuOpen;
         private string _noAudiogramCustomText;
         private int _LanguageCode;
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         public event NoahRegionChanged RegionChangedEvent;
         public ICommand MenuCopyImageToClipboardCommand
         {
@@ -317,8 +320,18 @@ namespace BusinessSystemControlsLibrary.ViewModel
                     PngBitmapEncoder enc = new PngBitmapEncoder();
                     enc.Frames.Add(BitmapFrame.Create(cropBmp));
                     enc.Save(outStream);
-                    Bitmap bitmap = new Bitmap(outStream);
-                    System.Windows.Clipboard.SetImage(Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                    using (Bitmap bitmap = new Bitmap(outStream))
+                    {
+                        IntPtr hBitmap = bitmap.GetHbitmap();
+                        try
+                        {
+                            System.Windows.Clipboard.SetImage(Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                        }
+                        finally
+                        {
+                            DeleteObject(hBitmap);
+                        }
+                    }
                 }
                 IsCopiedToClipboardVisible = true;
                 // Shows the copied notice for five seconds; the timer stops itself after its first
