@@ -75,6 +75,7 @@ namespace BusinessSystemExternalControlsLibrary.Controls
             if (viewModel == null)
             {
                 viewModel = new DashboardControlViewModel(dashboardService, obj.SessionListControl);
+                viewModel.LanguageId = obj.LanguageId;
             }
             obj.DataContext = obj.DashboardToolControl.DataContext = obj.AlertListControl.DataContext = obj.AlertControl.DataContext = obj.SessionListControl.DataContext = viewModel;
         }
@@ -94,7 +95,7 @@ namespace BusinessSystemExternalControlsLibrary.Controls
 
         /// <summary>
         /// The new value reaches the view model only if one already exists. A LanguageId set before
-        /// DashboardService is not passed to the view model created later.
+        /// DashboardService is applied when the view model is created later.
         /// </summary>
         private static void OnLanguageIdChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
