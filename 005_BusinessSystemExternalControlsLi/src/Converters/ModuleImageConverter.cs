@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 using Privevex;
 using System.Linq;
 using Privevex.Noah.BusinessAPI;
@@ -118,11 +119,12 @@ namespace BusinessSystemExternalControlsLibrary.Converters
               if (actionCat.Count == 0)
                 return GetGenericLogo();
               Privevex.Noah.BusinessAPI.ActionCategory typeInfo = actionCat[0];
-              // The attachment image chosen here for code 260 is then replaced by the switch's
-              // default case, because 260 has no case of its own.
+              // The attachment image for code 260 is returned here, because 260 has no case of its
+              // own in the switch.
               if (typeInfo != null && typeInfo.Code == 260)
               {
                 LogoDllPath = GetAttachmentLogo();
+                return LogoDllPath;
               }
               switch (typeInfo.Code)
               {
@@ -256,10 +258,18 @@ namespace BusinessSystemExternalControlsLibrary.Converters
           {
             //succeed
             IntPtr hBitmap = bmp.GetHbitmap();
-            return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
-                                                         IntPtr.Zero,
-                                                         Int32Rect.Empty,
-                                                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            try
+            {
+              return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                                                           IntPtr.Zero,
+                                                           Int32Rect.Empty,
+                                                           System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+              DeleteObject(hBitmap);
+              bmp.Dispose();
+            }
           }
         }
         catch (Exception ex)
@@ -294,10 +304,18 @@ namespace BusinessSystemExternalControlsLibrary.Converters
               if (bmp != null)
               {
                 IntPtr hBitmap = bmp.GetHbitmap();
-                return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
-                                                             IntPtr.Zero,
-                                                             Int32Rect.Empty,
-                                                             System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                try
+                {
+                  return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                                                               IntPtr.Zero,
+                                                               Int32Rect.Empty,
+                                                               System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                  DeleteObject(hBitmap);
+                  bmp.Dispose();
+                }
               }
             }
           }
@@ -482,5 +500,8 @@ namespace BusinessSystemExternalControlsLibrary.Converters
     /// share its state.
     /// </summary>
     private MultiIcon mMultiIcon = new MultiIcon();
+
+    [DllImport("gdi32.dll")]
+    private static extern bool DeleteObject(IntPtr hObject);
   }
 }
