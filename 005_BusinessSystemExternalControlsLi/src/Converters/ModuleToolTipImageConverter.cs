@@ -9,6 +9,7 @@ using System.Linq;
 using Privevex.Noah.BusinessAPI;
 using System.Drawing.IconLib;
 using System.IO;
+using System.Runtime.InteropServices;
 using log4net;
 using StaticLog = log4net.l;
 #endregion
@@ -23,6 +24,10 @@ namespace BusinessSystemExternalControlsLibrary.Converters
   {
     #region IValueConverter interface implementation
     private MultiIcon mMultiIcon = new MultiIcon();
+
+    [DllImport("gdi32.dll")]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    private static extern bool DeleteObject(IntPtr hObject);
     ///<summary>
     ///Convert specified value, using a supplied parameter.
     ///Supported typeof(value):
@@ -83,10 +88,18 @@ namespace BusinessSystemExternalControlsLibrary.Converters
         {
           //succeed
           IntPtr hBitmap = bmp.GetHbitmap();
-          return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
-                                                       IntPtr.Zero,
-                                                       Int32Rect.Empty,
-                                                       System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+          try
+          {
+            return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                                                         IntPtr.Zero,
+                                                         Int32Rect.Empty,
+                                                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+          }
+          finally
+          {
+            DeleteObject(hBitmap);
+            bmp.Dispose();
+          }
         }
       }
       catch (Exception ex)
@@ -120,10 +133,17 @@ namespace BusinessSystemExternalControlsLibrary.Converters
         if (bmp != null)
         {
           IntPtr hBitmap = bmp.GetHbitmap();
-          return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
-                                                       IntPtr.Zero,
-                                                       Int32Rect.Empty,
-                                                       System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+          try
+          {
+            return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                                                         IntPtr.Zero,
+                                                         Int32Rect.Empty,
+                                                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+          }
+          finally
+          {
+            DeleteObject(hBitmap);
+          }
         }
       }
       catch (Exception ex)
