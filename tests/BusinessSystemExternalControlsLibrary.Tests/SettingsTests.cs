@@ -55,6 +55,16 @@ namespace BusinessSystemExternalControlsLibrary.Tests
         }
 
         [Fact]
+        public void AProfileOfAnOlderFileWithoutTheLastUsedFlagLeavesTheLastUsedOneReadable()
+        {
+            File.WriteAllText(Path.Combine(folder, "BusinessSystemSettings.xml"),
+                "<Settings><ServerProfiles><Profile ProfileName=\"Old\" ServerName=\"srv01\" PortNo=\"\" />" +
+                "<Profile ProfileName=\"Clinic\" ServerName=\"srv02\" PortNo=\"8080\" LastUsedProfile=\"True\" /></ServerProfiles></Settings>");
+
+            Assert.Equal("Clinic", new BusinessSystemSettings().GetLastUsedProfile().ProfileName);
+        }
+
+        [Fact]
         public void ModuleOrderIsKeptPerUser()
         {
             ModuleBarConfiguration anna = new ModuleBarConfiguration("anna");

@@ -741,7 +741,7 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
             try
             {
                 var nodes = from e in GetElement(SERVER_PROFILES_ELEMENT).Elements(PROFILE_ELEMENT)
-                            where ((string)e.Attribute(LAST_USED_PROFILE_NAME_ATTRIB)).ToLower() == bool.TrueString.ToLower()
+                            where ((string)e.Attribute(LAST_USED_PROFILE_NAME_ATTRIB) ?? string.Empty).ToLower() == bool.TrueString.ToLower()
                             select e;
 
                 if (!nodes.Any())
