@@ -34,17 +34,22 @@ namespace BusinessSystemExternalControlsLibrary.Implementation
             if (dp == null || elem == null)
                 return;
 
-            // Handlers are only added, never removed, so each visibility change (shown or hidden)
-            // subscribes one more PropertyChanged handler and one Value change then runs
-            // UpdateTarget several times.
+            // Each visibility change (shown or hidden) replaces the PropertyChanged handler added
+            // on the previous change, so one Value change runs UpdateTarget once.
+            PropertyChangedEventHandler handler = null;
+            ConvParamBindWrapper wrapper = null;
             elem.IsVisibleChanged += (x,y) =>
             {
                 Binding b = BindingOperations.GetBinding(elem, dp);
                 BindingExpression bindExp = BindingOperations.GetBindingExpression(elem, dp);
-                (b.ConverterParameter as ConvParamBindWrapper).PropertyChanged += (xxx, yyy) =>
+                if (wrapper != null)
+                    wrapper.PropertyChanged -= handler;
+                wrapper = b.ConverterParameter as ConvParamBindWrapper;
+                handler = (xxx, yyy) =>
                 {
                     bindExp.UpdateTarget();
                 };
+                wrapper.PropertyChanged += handler;
             };
         }
 
