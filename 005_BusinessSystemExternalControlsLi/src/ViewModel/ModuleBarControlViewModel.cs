@@ -1086,12 +1086,12 @@ namespace BusinessSystemExternalControlsLibrary.ViewModel
         {
             try
             {
-                // _modules is replaced with the API's collection. Init rebuilds the bar from that
-                // same collection.
-                _modules = _businessApi.Modules;
+                // The API's collection is only read here. Init rebuilds the bar from the API's
+                // modules into its own collection.
+                Modules modules = _businessApi.Modules;
 
                 Module found = null;
-                foreach (Module module in _modules)
+                foreach (Module module in modules)
                 {
                     if (module.ModuleID == moduleID)
                     {
@@ -1104,9 +1104,9 @@ namespace BusinessSystemExternalControlsLibrary.ViewModel
 
                     // When the window had room before (_oldCount), the page grows to fit the new
                     // module.
-                    if (_modules.Count <= _oldCount && _modules.Count > ModuleCount)
+                    if (modules.Count <= _oldCount && modules.Count > ModuleCount)
                     {
-                        ModuleCount = _modules.Count;
+                        ModuleCount = modules.Count;
                     }
 
                     Init();
