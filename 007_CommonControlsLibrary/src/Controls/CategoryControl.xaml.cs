@@ -48,12 +48,17 @@ namespace CommonControlsLibrary.Controls
             }
         }
         /// <summary>
-        /// Throws when Categories is null, including when the callback passes a cleared value.
+        /// Leaves an empty view-model list when Categories is null, including when the callback passes a cleared value.
         /// </summary>
         private void SetCategories()
         {
             // Each name becomes a fresh PatientCategory with only Name set, so colour and
             // selection start at their defaults.
+            if (Categories == null)
+            {
+                categoryControlModelView.Categories = new List<PatientCategory>();
+                return;
+            }
             List<PatientCategory> tmpPatientCategory = new List<PatientCategory>(Categories.Length);
             foreach (string item in Categories)
             {
@@ -132,10 +137,11 @@ namespace CommonControlsLibrary.Controls
                     }
 
                     // Surviving earlier selections are appended after the newly flagged ones,
-                    // skipping any name already present.
+                    // skipping any name already present or arriving unflagged.
                     foreach (PatientCategory category in categoryControlModelView.CategoriesSelected)
                     {
-                        if (tmpPatientCategoriesSelected.Find(item => item.Name == category.Name) == null)
+                        if (tmpPatientCategoriesSelected.Find(item => item.Name == category.Name) == null
+                            && tmpPatientCategories.Find(item => item.Name == category.Name && !item.IsSelected) == null)
                             tmpPatientCategoriesSelected.Add(category);
                     }
                     categoryControlModelView.CategoriesSelected = tmpPatientCategoriesSelected;
