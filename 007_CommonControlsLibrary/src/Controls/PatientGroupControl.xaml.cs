@@ -81,8 +81,9 @@ namespace CommonControlsLibrary.Controls
                 List<PatientGroup> viewGroups = new List<PatientGroup>();
 
                 SetValue(GroupsSelectedProperty, value);
-                // A null value throws here; only groups flagged IsSelected start the new
-                // selection.
+                if (value == null) return;
+                // A null value leaves the current selection as it is; only groups flagged
+                // IsSelected start the new selection.
                 foreach (PatientGroup group in value)
                 {
                     if (group.IsSelected)
