@@ -48,8 +48,8 @@ namespace CommonControlsLibrary.Implementation
 
         private static string ByteArrayToStr(byte[] byteArray)
         {
-            // ASCII decoding turns every byte above 127 into '?', so the stored XML must be ASCII.
-            var enc = new System.Text.ASCIIEncoding();
+            // Latin-1 decoding maps each byte to the char of the same code, matching ConvertToByeArray.
+            var enc = System.Text.Encoding.GetEncoding("iso-8859-1");
             return enc.GetString(byteArray);
         }
 
