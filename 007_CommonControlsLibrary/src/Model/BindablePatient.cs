@@ -81,9 +81,8 @@ namespace CommonControlsLibrary.Model
                 if (_patientID != value)
                 {
                     _patientID = value;
-                    // This setter raises PatientGUIDChanged. PatientIDChanged is changed only
-                    // through SetChangedProperties.
-                    PatientGUIDChanged = true;
+                    // This setter raises PatientIDChanged.
+                    PatientIDChanged = true;
                     OnPropertyChanged("PatientID");
                 }
             }
@@ -311,11 +310,13 @@ namespace CommonControlsLibrary.Model
             }
             set
             {
-                // This setter raises only its own notification, so neither BirthDateChanged nor a
-                // notification for BirthDate is produced here.
+                // This setter raises BirthDateChanged and notifies both BirthDate and its own
+                // property.
                 if (_birthDate != value)
                 {
                     _birthDate = value;
+                    BirthDateChanged = true;
+                    OnPropertyChanged("BirthDate");
                     OnPropertyChanged("BirthDateDateTime");
                 }
             }
