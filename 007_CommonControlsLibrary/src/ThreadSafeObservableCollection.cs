@@ -66,7 +66,15 @@ namespace CommonControlsLibrary
                 // same dispatcher.
                 _dispatcher.InvokeIfRequired(() =>
 				{
-					base.ClearItems();
+					_lock.EnterWriteLock();
+					try
+					{
+						base.ClearItems();
+					}
+					finally
+					{
+						_lock.ExitWriteLock();
+					}
 				}, DispatcherPriority.Send);
 			}
 			catch (Exception ex)
@@ -96,7 +104,15 @@ namespace CommonControlsLibrary
 					{
 						return;
 					}
-					base.InsertItem(index, item);
+					_lock.EnterWriteLock();
+					try
+					{
+						base.InsertItem(index, item);
+					}
+					finally
+					{
+						_lock.ExitWriteLock();
+					}
 				}, DispatcherPriority.DataBind);
 			}
 			catch (Exception ex)
@@ -252,8 +268,7 @@ namespace CommonControlsLibrary
 				if (list == null)
 					throw new ArgumentNullException("list");
 
-				// If an Add throws, the flag stays true and later changes raise no events, because
-				// the catch does not clear it.
+				// If an Add throws, the catch clears the flag so later changes raise events again.
 				_suppressNotification = true;
 
 				foreach (T item in list)
@@ -264,10 +279,14 @@ namespace CommonControlsLibrary
 				_suppressNotification = false;
 
 				//call base class to notify that collection changed
-				OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+				_dispatcher.InvokeIfRequired(() =>
+				{
+					OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+				}, DispatcherPriority.DataBind);
 			}
 			catch (Exception ex)
 			{
+				_suppressNotification = false;
 				log4net.ILog logger = log4net.LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
 				logger.Error("CommonControlsLibrary.ThreadSafeObservableCollection.AddRange() " + ex);
 			}

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -52,6 +54,26 @@ namespace CommonControlsLibrary.Tests
             Assert.Equal(new DateTime(2024, 3, 24), helper.GetIntervalEndDate(intervals[2], "10", "March", birthday));
             Assert.Equal(new DateTime(2024, 4, 10), helper.GetIntervalEndDate(intervals[3], "10", "March", birthday));
             Assert.Null(helper.GetIntervalEndDate(intervals[1], null, null, null));
+        }
+
+        [Fact]
+        public void AListStillReportsChangesAfterAnAddRangeWhoseSourceFails()
+        {
+            var list = new ThreadSafeObservableCollection<string>();
+            int events = 0;
+            list.CollectionChanged += (sender, e) => events++;
+
+            list.AddRange(FailingSource());
+            list.Add("b");
+
+            Assert.Equal(new[] { "a", "b" }, list.ToArray());
+            Assert.Equal(1, events);
+        }
+
+        private static IEnumerable<string> FailingSource()
+        {
+            yield return "a";
+            throw new IOException("source lost");
         }
     }
 }
