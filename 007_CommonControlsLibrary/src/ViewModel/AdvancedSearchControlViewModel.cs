@@ -3040,7 +3040,10 @@ namespace CommonControlsLibrary.ViewModel
                 IsPredefinedDateSelected = true;
             }
 
-            SelectedActivityDateValues = ActivityDateValues[0];
+            if (ActivityDateValues != null)
+            {
+                SelectedActivityDateValues = ActivityDateValues[0];
+            }
         }
         #region Commands
 
