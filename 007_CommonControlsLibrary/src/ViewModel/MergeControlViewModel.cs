@@ -499,6 +499,7 @@ namespace CommonControlsLibrary.ViewModel
                 // plus master. The merge command itself sends only the duplicate IDs.
                 var mergePatientIds = duplicatePatients.ToList();
                 mergePatientIds.Add(masterPatient);
+                var finishedRaised = false;
 
                 try
                 {
@@ -626,6 +627,7 @@ namespace CommonControlsLibrary.ViewModel
 
                         // Fired last, after unlocking and after the dialog, with the master ID and
                         // only the duplicate IDs.
+                        finishedRaised = true;
                         MergeFinished?.Invoke(masterPatient.PatientId, duplicatePatients.Select(x => x.PatientId).ToArray());
                     }
                     else
@@ -648,6 +650,9 @@ namespace CommonControlsLibrary.ViewModel
                 {
                     log.log.Error("PatientManagerControlsLibrary.ViewModel.PatientListControlViewModel::MergeWindowViewModel_Merge() " +
                         ex);
+                    CustomMessageBox.Show(ex.Message, Text.Get("MiscRes:titleMergeWindow"), MessageBoxButton.OK, MessageBoxImage.Error);
+                    if (_isMerged && !finishedRaised)
+                        MergeFinished?.Invoke(masterPatient.PatientId, duplicatePatients.Select(x => x.PatientId).ToArray());
                 }
                 finally
                 {
