@@ -803,8 +803,8 @@ namespace CommonControlsLibrary.ViewModel
         /// <summary>
         /// Every failing rule shows its own message box, so one name can produce several dialogs. A
         /// name of 31 or more characters is rejected, and 30 is allowed. The duplicate check
-        /// compares names case-insensitively through ToUpper and runs only when adding, not when
-        /// editing.
+        /// compares names case-insensitively through ToUpper; when editing, it skips the category
+        /// being edited.
         /// </summary>
         private bool ValidateName(string value)
         {
@@ -827,20 +827,17 @@ namespace CommonControlsLibrary.ViewModel
                 temp = false;
             }
 
-            if (!CategoryEdit)
+            foreach (var cat in NormalPatientCategories)
             {
-                foreach (var cat in NormalPatientCategories)
+                if (cat.Name.ToUpper() == value.ToUpper() && !(CategoryEdit && cat.Name == _nameTextEdit))
                 {
-                    if (cat.Name.ToUpper() == value.ToUpper())
-                    {
-                        string message = DefaultConfigurationData.GetResourceByName("MiscRes:tbPatientCategoryNameAlreadyExsist");
-                        string caption = "Noah 4 - " + DefaultConfigurationData.GetResourceByName("MiscRes:txtNameAlreadyExsist");
-                        Controls.CustomMessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Question);
-                        temp = false;
-                        break;
-                    }
-
+                    string message = DefaultConfigurationData.GetResourceByName("MiscRes:tbPatientCategoryNameAlreadyExsist");
+                    string caption = "Noah 4 - " + DefaultConfigurationData.GetResourceByName("MiscRes:txtNameAlreadyExsist");
+                    Controls.CustomMessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Question);
+                    temp = false;
+                    break;
                 }
+
             }
 
             return temp;
