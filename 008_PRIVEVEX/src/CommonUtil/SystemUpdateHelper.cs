@@ -190,7 +190,7 @@ namespace CommonUtil
                                                 Console.WriteLine("Timer disposed");
                                                 // The result is false when a change is detected, so
                                                 // the restart branch below runs only when the result
-                                                // is true.
+                                                // is false.
                                                 tcs.TrySetResult(false);                                                
                                             }
                                         }
@@ -206,7 +206,7 @@ namespace CommonUtil
                         }
                         bool restart = await timerTask;
                         timerTask = null;
-                        if (restart == true)
+                        if (restart == false)
                         {
                             Console.WriteLine("Restarting");
                             SchemaFilesFromResourceVersion();
@@ -597,7 +597,7 @@ namespace CommonUtil
                                 return null;
                             // A payload with server name AIMXMLDEFAULT skips both checks; any
                             // other payload must match the stored Guid and the decrypted key
-                            // before its entry is returned.
+                            // before the package is returned.
                             if (systemUpdatePayLoad != null && systemUpdatePayLoad.ServerName != "AIMXMLDEFAULT")
                             {
                                 if (string.IsNullOrWhiteSpace(GlobalAppPreferences.Instance.DBServerName) == false &&
@@ -645,12 +645,12 @@ namespace CommonUtil
                                 else
                                 {
                                     // Without a configured server and database both checks are
-                                    // skipped and the entry is returned unchecked.
+                                    // skipped and the package is returned unchecked.
                                     IntegrationAdaptor.LogManager.WriteLogMessage("Skipping payload since Server not found");
                                 }
                             }
-                            // Returns only the PayLoad.json entry bytes, not the whole package.
-                            return zipEntryData;
+                            // Returns the whole package bytes.
+                            return Job.ssqData;
                         }
                     }
                 }
@@ -941,10 +941,10 @@ namespace CommonUtil
         {
             lock (_locker)
             {
-                // The resource path resets _lastUpdateVersion, not _lastResourceVersion.
+                // The resource path resets _lastResourceVersion before reading.
                 if (_lastResourceVersion == -1 || SystemUpdateChange("RES_Schemas.zip") == true)
                 {
-                    _lastUpdateVersion = 0;
+                    _lastResourceVersion = 0;
                     try
                     {
                         byte[] file = GetFileFromEmbeddedResource(GlobalAppPreferences.SchemaVersionLocation);
