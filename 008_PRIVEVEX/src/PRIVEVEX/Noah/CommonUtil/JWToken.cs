@@ -59,6 +59,22 @@ namespace PRIVEVEX.Noah.CommonUtil
             return Encoding.UTF8.GetString(base64EncodedBytes);
         }
 
+        private static bool FixedTimeEquals(byte[] a, byte[] b)
+        {
+            if (a.Length != b.Length)
+            {
+                return false;
+            }
+
+            int diff = 0;
+            for (int i = 0; i < a.Length; i++)
+            {
+                diff |= a[i] ^ b[i];
+            }
+
+            return diff == 0;
+        }
+
         public static string MakeToken(string Key, JWTokenHeader header, JWTokenPayload payload, out JWTSignature signature)
         {
             string serialisedHeader = JsonConvert.SerializeObject(header);
@@ -121,7 +137,7 @@ namespace PRIVEVEX.Noah.CommonUtil
             payload = tokenPayload;
 
             // Compare signatures
-            if (!signature.Signature.SequenceEqual(s))
+            if (!FixedTimeEquals(signature.Signature, s))
             {
                 return false;
             }
