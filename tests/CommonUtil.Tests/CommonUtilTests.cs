@@ -131,6 +131,15 @@ namespace CommonUtil.Tests
         }
 
         [Fact]
+        public void TheWanThresholdStaysWithinThePredefinedLoads()
+        {
+            var network = new NetworkSettingCollections();
+            // The default speed, 12000, is past the last predefined load.
+            Assert.Equal(65000u, network.CalcThressHold(network.NetworkSpeed, 50, true));
+            Assert.Equal(3500u, network.CalcThressHold(2000, 50, true));
+        }
+
+        [Fact]
         public void UtilFindsAHeldPortAndCopiesADirectoryTree()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

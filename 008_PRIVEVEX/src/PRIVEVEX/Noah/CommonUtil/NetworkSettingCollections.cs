@@ -115,9 +115,9 @@ namespace PRIVEVEX.Noah.CommonUtil
                 if (IsWAN)
                 {
                     // Index is one step per 1000 above 3000, so NetworkSpeed 5000 picks
-                    // LoadPreDef[2]; speeds under 3000 wrap around as unsigned, and above 11999
-                    // run past the nine entries.
-                    uint index = (uint)((NetworkSpeed - 3000) / 1000);
+                    // LoadPreDef[2]; speeds under 3000 use the first entry, and higher speeds
+                    // stop at the last entry.
+                    uint index = NetworkSpeed < 3000 ? 0 : Math.Min((NetworkSpeed - 3000) / 1000, (uint)(this.LoadPreDef.Length - 1));
                     uint Offset = this.LoadPreDef[index];
                     // Load / 100 is whole-number division, so any Load below 100 gives zero and
                     // only the Offset is returned.
