@@ -35,14 +35,14 @@ namespace PRIVEVEX.Noah.CommonUtil
 
         private static void UpdateSettings()
         {
-            switch (SettingsVersion)
+            switch ((int)GetSetting(keyVersion, 2))
             {
                 case 2:
                     {
                         SettingsVersion = 3;
                         LoggerManager.ProcessDataLogger.Info("Updating user settings for version 3.");
                         SetSetting(NoahSettings.keyVersion, SettingsVersion);
-                        break;
+                        goto case 3;
                     }
                 case 3:
                     {
