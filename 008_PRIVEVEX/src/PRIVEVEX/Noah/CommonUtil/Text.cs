@@ -187,11 +187,11 @@ namespace PRIVEVEX.Noah.CommonUtil
                 string[] splt = execpath.Split('\\');
                 int num = splt.Length;
                 int index = num;
-                string str = splt[index - 2].ToLower();
+                string str = string.Format("{0}\\{1}", splt[index - 2], splt[index - 1]);
                 bool german = PRIVEVEX.Noah.CommonUtil.Text.GetLanguage() == 1;
                 // When the third-from-last folder is "noahserver4",
                 // "<fourth-from-last>\CommonUtil.DLL" is swapped for the help file. Otherwise
-                // every occurrence of the parent folder name in the path is replaced.
+                // "<parent folder>\<file name>" is replaced.
                 path = german ? (!splt[index - 3].Equals("noahserver4", StringComparison.OrdinalIgnoreCase) ? execpath.Replace(str, "help\\NoahHelp_de.htm") : Assembly.GetExecutingAssembly().Location.Replace(string.Format("{0}\\CommonUtil.DLL", splt[index - 4]), "help\\NoahHelp_de.htm")) : (!splt[index - 3].Equals("noahserver4", StringComparison.OrdinalIgnoreCase) ? execpath.Replace(str, "help\\NoahHelp_en.htm") : Assembly.GetExecutingAssembly().Location.Replace(string.Format("{0}\\CommonUtil.DLL", splt[index - 4]), "help\\NoahHelp_en.htm"));
                 path = path + "#" + PRIVEVEX.Noah.CommonUtil.Text.Get(string.Format("{0};{1}", "HelpIDs", ht.ToString()));
                 Process.Start(path);
