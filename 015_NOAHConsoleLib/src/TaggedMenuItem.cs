@@ -53,13 +53,13 @@ namespace NOAHConsoleLib
         }
 
         /// <summary>
-        /// The clone already carries the tag. It is set again before MergeMenu merges this item's
+        /// The new item is given the tag before MergeMenu merges this item's
         /// subitems into the copy.
         /// </summary>
         public override MenuItem MergeMenu()
         {
 
-            TaggedMenuItem tmenu = this.CloneMenu() as TaggedMenuItem;
+            TaggedMenuItem tmenu = new TaggedMenuItem();
             tmenu._tag = _tag;
             tmenu.MergeMenu(this);
             return tmenu;
