@@ -454,15 +454,15 @@ namespace NoahNetworkVerification
 
             int informationSocketPort = portNumber;
 
-            // Takes the first resolved address; if it is IPv6, the IPv4-only socket below cannot
-            // connect. Resolution failure throws out of this method, because it sits before the
+            // Takes the first resolved address; the socket below uses that address's family.
+            // Resolution failure throws out of this method, because it sits before the
             // try.
             IPAddress serverIpAddres = Dns.GetHostAddresses(NoahServerHost)[0];
 
 
             try
             {
-                Socket testSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                Socket testSocket = new Socket(serverIpAddres.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 // Blocking connect with the system default timeout; a filtered port can hold the
                 // caller for a long time.
                 testSocket.Connect(serverIpAddres, informationSocketPort);

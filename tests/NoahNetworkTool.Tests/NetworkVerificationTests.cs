@@ -37,6 +37,21 @@ namespace NoahNetworkTool.Tests
         }
 
         [Fact]
+        public void ServerCheckConnectsToAnIPv6Address()
+        {
+            TcpListener listener = new TcpListener(IPAddress.IPv6Loopback, 0);
+            listener.Start();
+            try
+            {
+                Assert.True(new NoahNetworkVerification.NetworkTest().IsNoahServerAvailble("::1", ((IPEndPoint)listener.LocalEndpoint).Port));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void ConfiguredPortsAreThoseOfTheCommType()
         {
             NoahNetworkToolTests.WriteMachineSettings("DIRECTTCP", ports.OpenPort, NoahNetworkToolTests.ClosedPort());
