@@ -286,6 +286,10 @@ namespace NoahServerAdministration
         /// </summary>
         private void button1_Click(object sender, RoutedEventArgs e)
         {
+            if (pnvm == null)
+            {
+                return;
+            }
             if (pnvm.PatientNumberingAutoSelected && pnvm.getDBValue())
             {
                 return;
@@ -484,6 +488,10 @@ namespace NoahServerAdministration
         }
         private void Button2_OnClick(object sender, RoutedEventArgs e)
         {
+            if (pnvm == null)
+            {
+                return;
+            }
             // The value is written and audited only when the selection differs from the current
             // setting. The audit text shows the bool as "True" or "False".
             if(_businessAPI.EditOldActionsAllowed == pnvm.AllowEditActionYes)
