@@ -102,12 +102,14 @@ namespace RemoteHost.Tests
         [Fact]
         public void DataChunksAreKeptUntilReadBack()
         {
+            string token = (string)Json(RequestToken("anna", "secret"))["access_token"];
             Guid id = Guid.NewGuid();
             var request = new HttpRequestMessage(HttpMethod.Post, "api/datachunk") { Content = new StringContent("{\"Id\":\"" + id + "\",\"JsonData\":\"[1,2]\"}", System.Text.Encoding.UTF8, "application/json") };
             request.Headers.Add("api-version", "1.0");
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
             Assert.Equal(HttpStatusCode.Created, host.Api.SendAsync(request).Result.StatusCode);
 
-            Assert.Equal("[1,2]", (string)Json(Get("api/datachunk/" + id)));
+            Assert.Equal("[1,2]", (string)Json(Get("api/datachunk/" + id, token: token)));
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using Privevex.Noah.Api.Web.Helper;
 
 namespace Privevex.Noah.Api.Web.Controllers
 {
+    [Authorize]
     public class DataChunkController : ApiController
     {
         private readonly IBusinessManager _businessManager;
