@@ -326,6 +326,10 @@ namespace Privevex.Noah.HIPAALog
                     {
                         ShowErrorMsg("Find_Duplicate_No_Duplicates_Found");
                     }
+                    else
+                    {
+                        return false;
+                    }
                 }
                 catch (Exception ex)
                 {
