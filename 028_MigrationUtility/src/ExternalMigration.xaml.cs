@@ -135,12 +135,19 @@ namespace MigrationUtility
                     {
                     }
 
-                    pctl.DisableWidgetHost();
-                    pctl.DisableDashboardHost();
+                    try
+                    {
+                        pctl.DisableWidgetHost();
+                        pctl.DisableDashboardHost();
 
-                    // Runs only with the service and both hosts stopped; they are started again
-                    // whatever the result.
-                    result = MigrationUtility.Global.Instance.PatientDataMigration(source, false);
+                        // Runs only with the service and both hosts stopped; they are started again
+                        // whatever the result.
+                        result = MigrationUtility.Global.Instance.PatientDataMigration(source, false);
+                    }
+                    catch (Exception)
+                    {
+                        result = false;
+                    }
 
                     try
                     {
