@@ -99,17 +99,17 @@ namespace Privevex.Noah.Modules
 
             if (HasDifferentContent(_privateData, item._privateData))
             {
-                _privateData = (byte[])item._privateData.Clone();
+                _privateData = item._privateData == null ? null : (byte[])item._privateData.Clone();
             }
 
             if (HasDifferentContent(_publicData, item._publicData))
             {
-                _publicData = (byte[])item._publicData.Clone();
+                _publicData = item._publicData == null ? null : (byte[])item._publicData.Clone();
             }
 
             if (HasDifferentContent(_referencedActions, item._referencedActions))
             {
-                _referencedActions = (int[])item._referencedActions.Clone();
+                _referencedActions = item._referencedActions == null ? null : (int[])item._referencedActions.Clone();
             }
 
             if (item._dataType != _dataType)
@@ -259,6 +259,8 @@ namespace Privevex.Noah.Modules
             _actionGUID = clone._actionGUID;
             _actionGroupGUID = clone._actionGroupGUID;
             _userGUID = clone._userGUID;
+            _actionGroup = clone._actionGroup;
+            _isArchived = clone._isArchived;
             preventInternalUpdates = false;
         }
         #endregion

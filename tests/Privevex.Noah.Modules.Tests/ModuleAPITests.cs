@@ -269,6 +269,20 @@ namespace Privevex.Noah.Modules.Tests
         }
 
         [Fact]
+        public void AnUnboundActionsCopyAndUpdateTakeItsGroupDateAndItsMissingData()
+        {
+            UnboundAction made = new UnboundAction { Description = "Fitted", ActionGroup = new DateTime(2024, 5, 6) };
+            Assert.Equal(new DateTime(2024, 5, 6), made.Copy().ActionGroup);
+
+            UnboundAction stored = new UnboundAction { Description = "Old" };
+            stored.SetPrivateData(new byte[] { 7 });
+            stored.Update(made);
+            Assert.Equal("Fitted", stored.Description);
+            Assert.Null(stored.GetPrivateData());
+            Assert.Equal(new DateTime(2024, 5, 6), stored.ActionGroup);
+        }
+
+        [Fact]
         public void TheUnboundActionsFollowNoahsEventsAboutThem()
         {
             using (ModuleAPI api = Connect())
