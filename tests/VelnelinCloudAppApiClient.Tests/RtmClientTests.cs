@@ -87,5 +87,37 @@ namespace VelnelinCloudAppApiClient.Tests
                 Assert.Contains(logged, l => l.StartsWith("Information "));
             }
         }
+
+        [Fact]
+        public async Task WithoutAClosedCallbackAClosedConnectionIsRestartedAndJoinsTheGroupAgain()
+        {
+            var tenant = Guid.NewGuid();
+            var subscription = Guid.NewGuid();
+            var received = new BlockingCollection<VelnelinNowEventMessage>();
+            var errors = new ConcurrentQueue<string>();
+            using (var server = new LoopbackServer(Serve))
+            {
+                var logging = new CustomDelegatingLoggerConfiguration
+                {
+                    LogLevel = CustomDelegatingLoggerLogLevel.Error,
+                    LogCallBack = (level, id, name, state, exception, text) => errors.Enqueue(text + " " + exception)
+                };
+                var client = new RtmClient(tenant, subscription, logging, server.BaseUrl);
+                client.EventCallback = received.Add;
+
+                await client.StartListening(HttpTransportType.LongPolling);
+                Assert.True(received.TryTake(out _, 20000));
+                // The hub ends the connection: the pending poll is answered with 204.
+                _toClient.Add("");
+                Assert.True(received.TryTake(out _, 20000));
+                await client.StopListening();
+                // A stop is not followed by a restart, whatever the random delay.
+                await Task.Delay(5000);
+
+                string join = "JoinGroup " + tenant + " " + subscription;
+                Assert.Equal(new[] { join, join, "LeaveGroup " + tenant + " " + subscription }, _invocations.ToArray());
+                Assert.Empty(errors);
+            }
+        }
     }
 }

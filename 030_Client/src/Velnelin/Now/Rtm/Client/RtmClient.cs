@@ -84,6 +84,7 @@ namespace Velnelin.Now.Rtm.Client
                 _connection = new HubConnectionBuilder()
                     .WithUrl(_eventsBaseUrl + VelnelinNowRteRoute)
                     .ConfigureLogging(ConfigureLogging).Build();
+                var connection = _connection;
 
                 _connection.Closed += async (m) =>
                 {
@@ -94,7 +95,11 @@ namespace Velnelin.Now.Rtm.Client
                         // Random.Next excludes the upper bound, so the wait is 0 to 4 whole
                         // seconds; a result of 3 gives a 3000 ms delay before reconnecting.
                         await Task.Delay(new Random().Next(0, 5) * 1000);
-                        await this._connection.StartAsync();
+                        if (this._connection == connection)
+                        {
+                            await connection.StartAsync();
+                            await connection.InvokeAsync("JoinGroup", _tenantId.ToString(), _eventSubscriptionId.ToString());
+                        }
                     }
                     else
                     {
@@ -126,13 +131,18 @@ namespace Velnelin.Now.Rtm.Client
                 _connection = new HubConnectionBuilder()
                     .WithUrl(_eventsBaseUrl + VelnelinNowRteRoute, transportType)
                     .ConfigureLogging(ConfigureLogging).Build();
+                var connection = _connection;
 
                 _connection.Closed += async (m) =>
                 {
                     if (this.ClosedCallback == null)
                     {
                         await Task.Delay(new Random().Next(0, 5) * 1000);
-                        await this._connection.StartAsync();
+                        if (this._connection == connection)
+                        {
+                            await connection.StartAsync();
+                            await connection.InvokeAsync("JoinGroup", _tenantId.ToString(), _eventSubscriptionId.ToString());
+                        }
                     }
                     else
                     {
@@ -167,10 +177,11 @@ namespace Velnelin.Now.Rtm.Client
                 this._messageEventHandler = null;
             }
 
-            await this._connection.StopAsync();
+            var connection = this._connection;
 
             // Clearing the field lets the next StartListening build a fresh connection.
             this._connection = null;
+            await connection.StopAsync();
         }
 
         private void EventHandler(VelnelinNowEventMessage m)
