@@ -98,12 +98,6 @@ namespace Velnelin.Cloud.App.ApiClient
                             throw new Velnelin.Cloud.Common.Public.Model.ApiException("Resource not found", (int)response_.StatusCode, responseData_, headers_, null);
                         }
                         else
-                        if (status_ == "500")
-                        {
-                            var responseData_ = response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException("Resource not found", (int)response_.StatusCode, responseData_, headers_, null);
-                        }
-                        else
                         if (status_ == "409")
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(response_, headers_).ConfigureAwait(false);
