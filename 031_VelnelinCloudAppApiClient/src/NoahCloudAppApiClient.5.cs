@@ -19,7 +19,7 @@ namespace Velnelin.Cloud.App.ApiClient
             // a null BaseUrl leaves a relative path, which the RelativeOrAbsolute Uri below still
             // accepts.
             urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append("/tenants/{tenantid}/manufacturers/associate/{key}");
-            urlBuilder_.Replace("{code}", System.Uri.EscapeDataString(ConvertToString(code, System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Replace("{key}", System.Uri.EscapeDataString(ConvertToString(code, System.Globalization.CultureInfo.InvariantCulture)));
             // The tenant id is escaped, so a slash or other reserved character in it stays inside
             // one path segment.
             urlBuilder_.Replace("{tenantid}", System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
