@@ -78,7 +78,7 @@ namespace Velnelin.Cloud.App.ApiClient
         {
             if (_httpClient == null)
             {
-                _httpClient = CreateHttpClientAsync(CancellationToken.None).Result;
+                _httpClient = optionalClient ?? CreateHttpClientAsync(CancellationToken.None).Result;
             }
         }
 
