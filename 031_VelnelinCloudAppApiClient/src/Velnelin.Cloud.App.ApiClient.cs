@@ -30,6 +30,7 @@ namespace Velnelin.Cloud.App.ApiClient
             urlBuilder_.Replace("{tenantid}", System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
             
             var client_ = CreateHttpClientAsync(System.Threading.CancellationToken.None).Result;
+            using ((System.IDisposable)client_)
             using (var request_ = new System.Net.Http.HttpRequestMessage())
             {
                 // Header values are added without validation, so values the strict typed header
