@@ -47,6 +47,9 @@ namespace Velnelin.Cloud.App.ApiClient {
 				if (x_Idempotent_ID != null)
 					request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(800), ConvertToString(x_Idempotent_ID, System.Globalization.CultureInfo.InvariantCulture));
 				
+				if (if_Match != null)
+					request_.Headers.TryAddWithoutValidation("If-Match", ConvertToString(if_Match, System.Globalization.CultureInfo.InvariantCulture));
+				
 				if (x_Api_Version != null)
 					request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
 				
