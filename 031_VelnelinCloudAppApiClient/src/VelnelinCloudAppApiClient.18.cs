@@ -26,6 +26,7 @@ namespace Velnelin.Cloud.App.ApiClient
             // only from SendRequest onward.
             var client_ = CreateHttpClientAsync(global::System.Threading.CancellationToken.None).Result;
             using var request_ = new global::System.Net.Http.HttpRequestMessage();
+            request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture));
             // Optional headers are added only when they are non-null. TryAddWithoutValidation lets
             // values through that the typed header parsers would reject.
             if (x_Correlation_ID != null)
