@@ -269,9 +269,9 @@ namespace Velnelin.Cloud.App.ApiClient
                             ProcessResponse(client_, response_);
 
                             var status_ = ((int)response_.StatusCode).ToString();
-                            // Success here is 204, and the typed read still runs; with an empty
-                            // body the returned Object may be null.
-                            if (status_ == "204")
+                            // Success here is 200, and the body is read into the typed response;
+                            // the returned Object may be null.
+                            if (status_ == "200")
                             {
                                 var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.App.Public.Model.ChangeEmailFromKeyResponse>(response_, headers_).ConfigureAwait(false);
                                 return objectResponse_.Object;
@@ -351,7 +351,7 @@ namespace Velnelin.Cloud.App.ApiClient
                                 }
                             }
 
-                            // Reached only for 200, which returns null without reading the body.
+                            // Reached only for 204, which returns null without reading the body.
                             return default(Velnelin.Cloud.App.Public.Model.ChangeEmailFromKeyResponse);
                         }
                         finally

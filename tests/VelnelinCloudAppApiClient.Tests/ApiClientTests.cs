@@ -111,6 +111,24 @@ namespace VelnelinCloudAppApiClient.Tests
             }
         }
 
+        private Task Answer200(HttpListenerContext context, string body)
+        {
+            _calls.Enqueue(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery);
+            LoopbackServer.Reply(context, 200, "{\"Items\":[],\"TotalCount\":0}");
+            return Task.CompletedTask;
+        }
+
+        [Fact]
+        public async Task ChangeEmailFromKeyReturnsTheAnswer()
+        {
+            using (var server = new LoopbackServer(Answer200))
+            {
+                var client = new Velnelin.Cloud.App.ApiClient.VelnelinCloudAppApiClient { BaseUrl = server.BaseUrl };
+
+                Assert.NotNull(await client.ChangeUserEmailFromKeyAsync(new ChangeEmailFromKeyRequest(), "BP0001", null, null, null, CancellationToken.None));
+            }
+        }
+
         [Fact]
         public void PatientDataRoundTripsThroughJsonAndXml()
         {
