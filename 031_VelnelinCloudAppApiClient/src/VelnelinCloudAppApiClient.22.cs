@@ -3,8 +3,7 @@ namespace Velnelin.Cloud.App.ApiClient
 {
     
 
-    [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.18.2.0 (NJsonSchema v10.8.0.0 (Newtonsoft.Json v13.0.0.0))")]
-    public class VelnelinCloudAppApiClient : ApiClientBase,IVelnelinCloudAppApiClient
+    public partial class VelnelinCloudAppApiClient : ApiClientBase,IVelnelinCloudAppApiClient
     {
         public async System.Threading.Tasks.Task UpdateClient(int clientId)
         {
