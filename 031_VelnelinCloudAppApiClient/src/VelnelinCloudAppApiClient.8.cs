@@ -30,7 +30,7 @@ namespace Velnelin.Cloud.App.ApiClient
             urlBuilder_.Replace("{patientGroupId}", global::System.Uri.EscapeDataString(ConvertToString(patientGroupId, global::System.Globalization.CultureInfo.InvariantCulture)));
             urlBuilder_.Replace("{tenantid}", global::System.Uri.EscapeDataString(ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture)));
 
-            var client_ = CreateHttpClientAsync(global::System.Threading.CancellationToken.None).Result;
+            using (var client_ = CreateHttpClientAsync(global::System.Threading.CancellationToken.None).Result)
             using (var request_ = new global::System.Net.Http.HttpRequestMessage())
             {
                 // Each optional header is added only when a value is given, so null means the
