@@ -119,6 +119,22 @@ namespace VelnelinCloudAppApiClient.Tests
         }
 
         [Fact]
+        public async Task MetadataReadsSendThePatientAndTheQuery()
+        {
+            using (var server = new LoopbackServer(Answer200))
+            {
+                var patient = Guid.NewGuid();
+                var noah = new NoahCloudAppApiClient(server.BaseUrl, "given-token", DateTime.UtcNow.AddHours(1));
+                var velnelin = new Velnelin.Cloud.App.ApiClient.VelnelinCloudAppApiClient { BaseUrl = server.BaseUrl };
+
+                await noah.GetPatientMetadataListAsync(patient, 0, 10, "BP0001", null, null, null, CancellationToken.None);
+                await velnelin.GetPatientAsync(7, "setup", "fitting", "BP0001");
+
+                Assert.Equal(new[] { "GET /patients/" + patient + "/metadata?skip=0&take=10", "GET /v2/application/patients/7?context=setup&name=fitting&tenantid=BP0001" }, _calls.ToArray());
+            }
+        }
+
+        [Fact]
         public async Task ChangeEmailFromKeyReturnsTheAnswer()
         {
             using (var server = new LoopbackServer(Answer200))
