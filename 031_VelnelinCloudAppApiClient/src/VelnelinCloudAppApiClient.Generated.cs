@@ -14,12 +14,12 @@ namespace Velnelin.Cloud.App.ApiClient
             var urlzs = new System.Text.StringBuilder();
             urlzs.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append("/patients/{patientId}/sessions?");
             urlzs.Replace("{patientId}", System.Uri.EscapeDataString(ConvertToString(patientId, System.Globalization.CultureInfo.InvariantCulture)));
-            urlzs.Replace("tenantid={tenantid}", System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
+            urlzs.Append(System.Uri.EscapeDataString("tenantid")).Append('=').Append(System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture))).Append('&');
             urlzs.Append(System.Uri.EscapeDataString("$skip")).Append('=').Append(System.Uri.EscapeDataString(ConvertToString(skip, System.Globalization.CultureInfo.InvariantCulture))).Append('&');
             urlzs.Append(System.Uri.EscapeDataString("$take")).Append('=').Append(System.Uri.EscapeDataString(ConvertToString(take, System.Globalization.CultureInfo.InvariantCulture))).Append('&');
             // Drops the trailing '&' left by the last query pair, so skip 0 and take 20 end the
             // URL with the take value rather than an '&'. The '?' in the template always stays,
-            // since both pairs are always appended.
+            // since the query pairs are always appended.
             urlzs.Length--;
             
             var client = CreateHttpClientAsync(System.Threading.CancellationToken.None).Result;
