@@ -47,10 +47,15 @@ namespace NoahActionConverters
             };
 
             // Every split adds one segment. After nPoints - 2 splits there are nPoints - 1
-            // segments, so the result has nPoints points.
+            // segments, so the result has nPoints points. Splitting stops early when no segment
+            // has a point off its chord, so the result may then have fewer points.
             for (int i = 0; i < nPoints - 2; i++)
             {
                 var polynomMaxDistance = polynoms.OrderByDescending(x => x.MaxDistance).First();
+                if (!(polynomMaxDistance.MaxDistance > 0))
+                {
+                    break;
+                }
                 // The left half is inserted before the remainder, so the segments stay in curve
                 // order and their endpoints join up.
                 polynoms.Insert(polynoms.IndexOf(polynomMaxDistance), polynomMaxDistance.SplitAtMaxDistance());
