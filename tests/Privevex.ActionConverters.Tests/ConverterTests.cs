@@ -66,6 +66,17 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Impedance500AdmittanceWithoutCompliancesGoesTo501()
+        {
+            string xml = "<Impedance xmlns=\"http://www.privevex.com/Measurement/Impedance\"><TympTestData><AdmittanceType1><IpsiAsIpsi />"
+                + "<Value><ArgumentComplianceUnit>1046</ArgumentComplianceUnit></Value></AdmittanceType1></TympTestData></Impedance>";
+
+            XDocument doc = XDocument.Load(new MemoryStream(converter.ConvertData(15, 500, 501, Encoding.UTF8.GetBytes(xml))));
+
+            Assert.Equal("0", doc.Descendants().Single(e => e.Name.LocalName == "ArgumentCompliance1").Value);
+        }
+
+        [Fact]
         public void Rem500GoesTo501AndBack()
         {
             var rem500 = new Rem500.PRIVEVEXRemStandard

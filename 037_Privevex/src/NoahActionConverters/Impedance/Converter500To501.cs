@@ -606,12 +606,12 @@ namespace NoahActionConverters.Impedance
                     }) > 0;
 
                 var heightTags = GetComplianceTypeValues(fragment);
-                // When both compliances are missing they are set to DownUp, which Convert.ToInt32
-                // cannot parse, so this path throws.
+                // When both compliances are missing they are set to zero, as missing compliances
+                // are written elsewhere.
                 if (heightTags["SoundPressure"] == null && heightTags["AdmitivtyType"] == null)
                 {
-                    heightTags["SoundPressure"] = "DownUp";
-                    heightTags["AdmitivtyType"] = "DownUp";
+                    heightTags["SoundPressure"] = 0;
+                    heightTags["AdmitivtyType"] = 0;
                 }
 
                 // A nonzero second compliance selects the two-value HIBVolumeForCC layout;
