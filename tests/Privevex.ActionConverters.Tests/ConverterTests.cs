@@ -111,6 +111,19 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Impedance501GoesTo500WithThreeSupportedTympanograms()
+        {
+            // An unsupported result comes first; the conditions lack EarEvaluation and PositivePressureNotValid.
+            string tymp = "<TympTest><TestName>{0}</TestName><Result>{1}</Result><MeasurementCondition><ObtainedIn>1</ObtainedIn></MeasurementCondition></TympTest>";
+            string xml = "<Impedance xmlns=\"http://www.privevex.com/Measurement/Impedance\">" + string.Format(tymp, "T0", "Error")
+                + string.Concat(new[] { "T1", "T2", "T3" }.Select(name => string.Format(tymp, name, "Normal"))) + "</Impedance>";
+
+            XDocument doc = XDocument.Load(new MemoryStream(converter.ConvertData(15, 501, 500, Encoding.UTF8.GetBytes(xml))));
+
+            Assert.Equal(new[] { "T1", "T2", "T3" }, doc.Descendants().Where(e => e.Name.LocalName == "TestName").Select(e => e.Value));
+        }
+
+        [Fact]
         public void Audiogram500GoesTo502AndBack()
         {
             const string ns500 = "http://www.privevex.com/Measurement/Audiogram";

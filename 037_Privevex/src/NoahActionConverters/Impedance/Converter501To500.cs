@@ -107,9 +107,9 @@ namespace NoahActionConverters.Impedance
 			XNamespace ns501 = doc501.Root != null ? doc501.Root.GetDefaultNamespace() : null;
 			XNamespace ns500 = doc500.Root != null ? doc500.Root.GetDefaultNamespace() : null;
 
-			// At most three tympanograms are converted, and skipped unsupported results still
-			// count toward the three.
-			foreach (var tympTest in doc501.Descendants(ns501 + "TympTest").Take(3))
+			// At most three tympanograms are converted; tests with unsupported results are skipped
+			// and do not count toward the three.
+			foreach (var tympTest in doc501.Descendants(ns501 + "TympTest").Where(t => !HasUnsupportedResultEnums(t)).Take(3))
 			{
 				if (HasUnsupportedResultEnums(tympTest))
 				{
@@ -597,9 +597,8 @@ namespace NoahActionConverters.Impedance
 					var curve = reflexTest501.Descendants(ns + "Curve");
 
 					bool isMeasuredCurve = curve.Descendants(ns + "YIs").Any();
-					// GetAdmittanceUnit returns null when no Units element exists;
-					// compliance.Item1 is then dereferenced while points are built, and the
-					// resulting exception is caught per curve below, dropping only that curve.
+					// GetAdmittanceUnit returns null when no Units element exists; the points
+					// are then converted with acousticMmho and no UnitIs is written.
 					var compliance = isMeasuredCurve
 						? GetAdmittanceUnit(curve.Descendants(ns + "YIs").Descendants(ns + "Units").FirstOrDefault())
 						: GetAdmittanceUnit(curve.Descendants(ns + "Calculated").Descendants(ns + "Units").FirstOrDefault());
@@ -631,8 +630,8 @@ namespace NoahActionConverters.Impedance
 							select new
 							{
 								X = (string)x.Element(ns + "Time"),
-								DeltaGP = ValueConverter.GetFormat500ComplianceValue(numericDeltaY, compliance.Item1),
-								GP = ValueConverter.GetFormat500ComplianceValue(0d, compliance.Item2)
+								DeltaGP = ValueConverter.GetFormat500ComplianceValue(numericDeltaY, compliance != null ? compliance.Item1 : "acousticMmho"),
+								GP = ValueConverter.GetFormat500ComplianceValue(0d, compliance != null ? compliance.Item2 : "acousticMmho")
 							};
 					}
 					else
@@ -645,7 +644,7 @@ namespace NoahActionConverters.Impedance
 							.Select(x => new
 							{
 								X = (string)x.Element(ns + "Time"),
-								DeltaGP = ValueConverter.GetFormat500ComplianceValue(x.Element(ns + "ComplianceValueIs"), compliance.Item1),
+								DeltaGP = ValueConverter.GetFormat500ComplianceValue(x.Element(ns + "ComplianceValueIs"), compliance != null ? compliance.Item1 : "acousticMmho"),
 								GP = 0
 							});
 					}
@@ -1041,12 +1040,11 @@ namespace NoahActionConverters.Impedance
 
 			string ObtainedIn = GetFirstOrDefaultValue(fragment.Elements(ns + "ObtainedIn")) ?? "0.00";
 
-			// First() throws when EarEvaluation or PositivePressureNotValid is absent, which
-			// aborts the whole enclosing conversion; Execute logs the error.
-			string earEvaluation = fragment.DescendantsAndSelf().Elements(ns + "EarEvaluation").First().Value;
+			// A missing EarEvaluation yields an empty element.
+			string earEvaluation = GetFirstOrDefaultValue(fragment.DescendantsAndSelf().Elements(ns + "EarEvaluation"));
 
-			// A value that is not an integer becomes 0.
-			int ppnv = Int32.TryParse((fragment.DescendantsAndSelf().Elements(ns + "PositivePressureNotValid").First()).Value, out ppnv) ? ppnv : 0;
+			// A missing value or one that is not an integer becomes 0.
+			int ppnv = Int32.TryParse(GetFirstOrDefaultValue(fragment.DescendantsAndSelf().Elements(ns + "PositivePressureNotValid")), out ppnv) ? ppnv : 0;
 
 			measurementConditionElement.Add(
 				new object[]
