@@ -147,6 +147,45 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Rem501AidedGoesTo500WithItsTargetsAndInsertionResponse()
+        {
+            var aided = new Rem501.FrequencyMeasurementAided
+            {
+                Points = new[] { new Rem501.MeasurementPointInsertionGain { Frequency = "250", Input = 60m, Output = 80m }, new Rem501.MeasurementPointInsertionGain { Frequency = "500", Input = 60m, Output = 85m } },
+                Targets = new Rem501.TargetCurve { TargetConditions = new Rem501.TargetConditions { ManufacturerCode = "12" }, Target = new[] { new Rem501.TargetPoint { Frequency = "250", AidedGain = 20m } } }
+            };
+            var rem501 = new Rem501.PRIVEVEXRemStandard
+            {
+                RealEarData = new Rem501.PRIVEVEXRemStandardRealEarData
+                {
+                    Aided = new Rem501.AidedMeasurement
+                    {
+                        AppliedUnaided = new Rem501.UnaidedMeasurementApplied { Points = new[] { new Rem501.MeasurementPointGain { Frequency = "500", Gain = 10m } } },
+                        Aided = new[] { aided }
+                    },
+                    InputOutput = new[] { new Rem501.InputOutputMeasurement { Points = new[] { new Rem501.InputOutputMeasurementPoint { Input = 50m, Output = 70m } } } }
+                }
+            };
+
+            // The input/output section keeps the aided targets; the insertion input is the aided
+            // output less the unaided gain at the same frequency, else the aided point's own input.
+            Rem500.PRIVEVEXRemStandard rem500 = Rem501To500(rem501);
+            Assert.Equal("12", rem500.RealEarData.Targets.Single().ManufacturersCode);
+            Assert.Equal(new[] { "250:60", "500:75" }, rem500.RealEarData.RealEarInsertionResponse.Single().Point.Select(p => p.Frequency + ":" + p.Input));
+
+            aided.Targets = null;
+            Assert.Equal(2, Rem501To500(rem501).RealEarData.RealEarAidedResponse.Single().Point.Length);
+        }
+
+        private Rem500.PRIVEVEXRemStandard Rem501To500(Rem501.PRIVEVEXRemStandard rem501)
+        {
+            var stream = new MemoryStream();
+            new XmlSerializer(typeof(Rem501.PRIVEVEXRemStandard)).Serialize(stream, rem501);
+            byte[] xml500 = converter.ConvertData(3, 501, 500, stream.ToArray());
+            return (Rem500.PRIVEVEXRemStandard)new XmlSerializer(typeof(Rem500.PRIVEVEXRemStandard)).Deserialize(new MemoryStream(xml500));
+        }
+
+        [Fact]
         public void HearingInstrumentRecordsGoToXml500AndBack()
         {
             // Selection: type name, device class, vent choice, ..., serial number, reserved bytes.

@@ -77,6 +77,7 @@ namespace NoahActionConverters.RemHit
             retVal.ValidatedByNOAHSpecified = remData501.ValidatedByNOAHSpecified;
 
             FullTargetCurve[] targetCurves = null;
+            FullTargetCurve[] otherCurves = null;
             // RealEarData on the input is dereferenced without a null check; a document missing it
             // throws and Convert returns null.
             retVal.RealEarData = new PRIVEVEXRemStandardRealEarData();
@@ -94,15 +95,15 @@ namespace NoahActionConverters.RemHit
             }
             if (remData501.RealEarData.InputOutput != null)
             {
-                retVal.RealEarData.InputOutputMeasurement = GetInputOutputMeasurements(remData501.RealEarData.InputOutput, out targetCurves);
+                retVal.RealEarData.InputOutputMeasurement = GetInputOutputMeasurements(remData501.RealEarData.InputOutput, out otherCurves);
             }
             if (remData501.RealEarData.OcclusionMeasurement != null)
             {
-                retVal.RealEarData.OcclusionMeasurement = GetOcclusionMeasurements(remData501.RealEarData.OcclusionMeasurement, out targetCurves);
+                retVal.RealEarData.OcclusionMeasurement = GetOcclusionMeasurements(remData501.RealEarData.OcclusionMeasurement, out otherCurves);
             }
             if (remData501.RealEarData.RECD != null)
             {
-                retVal.RealEarData.RealEarCoupler = GetRealEarCoupler(remData501.RealEarData.RECD, out targetCurves);
+                retVal.RealEarData.RealEarCoupler = GetRealEarCoupler(remData501.RealEarData.RECD, out otherCurves);
             }
             // Insertion response needs both the applied unaided gain and the aided points; if
             // either section is missing no insertion response is written.
@@ -112,11 +113,10 @@ namespace NoahActionConverters.RemHit
                 // unaided data but no aided entries throws inside the loop.
                 retVal.RealEarData.RealEarInsertionResponse = GetRealEarInsertionResponse(remData501.RealEarData.Aided.AppliedUnaided, remData501.RealEarData.Aided.Aided);
             }
-            // Each Get method above overwrites targetCurves through its out parameter, and every
-            // one except the aided step sets it to null. Only the aided result survives when no
-            // later section is present; any of input/output, occlusion or RECD data present clears
-            // the aided target curves, so reordering these calls changes which curves reach the
-            // output.
+            // The unaided, occluded and aided steps write targetCurves through their out
+            // parameter, and every one except the aided step sets it to null. The input/output,
+            // occlusion and RECD steps write to otherCurves, so they do not clear the aided target
+            // curves; moving the unaided or occluded calls after the aided one would clear them.
             retVal.RealEarData.Targets = targetCurves;
             return retVal;
         }
@@ -358,9 +358,13 @@ namespace NoahActionConverters.RemHit
             List<FullTargetCurve> retVal = new List<FullTargetCurve>();
             foreach (Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501.FrequencyMeasurementAided data in aided)
             {
+                if (data.Targets == null)
+                {
+                    continue;
+                }
                 FullTargetCurve tmp = new FullTargetCurve();
-                // Data.Targets and its TargetConditions are read without a null check, so an aided
-                // entry lacking targets throws here. The FullTargetCurve created on the line above
+                // An aided entry lacking targets is skipped above; TargetConditions is read
+                // without a null check. The FullTargetCurve created on the line above
                 // is replaced by the one the out parameter returns, so fields must be set after
                 // this call, not before.
                 ConvertTargetConditions(data.Targets.TargetConditions, out tmp);
@@ -431,22 +435,25 @@ namespace NoahActionConverters.RemHit
         private FrequencyMeasurementPoint[] GetMeasurementsGain(Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501.MeasurementPointGain[] points, Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501.MeasurementPointInsertionGain[] aided)
         {
             List<FrequencyMeasurementPoint> retVal = new List<FrequencyMeasurementPoint>();
-            int count = 0;
             foreach (Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501.MeasurementPointInsertionGain data in aided)
             {
                 FrequencyMeasurementPoint tmp = new FrequencyMeasurementPoint();
 
                 tmp.Frequency = data.Frequency;
-                // The aided point's own input is dropped; the input is rebuilt as aided output
-                // minus the unaided gain at the same index, e.g. output 95 dB and gain 20 dB give
-                // input 75 dB. Points are paired by position, not by frequency, so both arrays
-                // must list frequencies in the same order, and an aided array longer than the
-                // unaided one throws an index error that Convert logs and turns into a null
-                // result.
-                tmp.Input = data.Output - points[count].Gain;
+                // The input is rebuilt as aided output minus the unaided gain at the same
+                // frequency, e.g. output 95 dB and gain 20 dB give input 75 dB. Without an unaided
+                // point at that frequency the aided point's own input is kept.
+                Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501.MeasurementPointGain unaidedPoint = Array.Find(points, p => p.Frequency == data.Frequency);
+                if (unaidedPoint != null)
+                {
+                    tmp.Input = data.Output - unaidedPoint.Gain;
+                }
+                else
+                {
+                    tmp.Input = data.Input;
+                }
                 tmp.Output = data.Output;
                 retVal.Add(tmp);
-                count++;
             }
             return retVal.ToArray();
         }
