@@ -202,6 +202,17 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Audiogram502MaskingGroupWithoutItsStimulusLevelGoesTo500()
+        {
+            string xml = "<Audiogram FileFormat=\"502\" DataFormat=\"501\"><PTASpeechPoint><BenchmarkStimulusLevel>40</BenchmarkStimulusLevel>"
+                + "<BenchmarkAdditionalMaskLevels><BenchmarkAdditionalMaskLevelGroup>50</BenchmarkAdditionalMaskLevelGroup></BenchmarkAdditionalMaskLevels></PTASpeechPoint></Audiogram>";
+
+            XDocument doc500 = XDocument.Load(new MemoryStream(converter.ConvertData(1, 502, 500, Encoding.UTF8.GetBytes(xml))));
+
+            Assert.Equal(new[] { "40", "50" }, new[] { "BenchmarkStimulusLevel", "BenchmarkMaskingLevel" }.Select(name => doc500.Descendants().Single(e => e.Name.LocalName == name).Value));
+        }
+
+        [Fact]
         public void UnsupportedRequestsAreNullOrRejected()
         {
             byte[] blob = Rem200Blob();

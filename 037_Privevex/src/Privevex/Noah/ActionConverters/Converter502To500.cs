@@ -95,9 +95,9 @@ namespace Privevex.Noah.ActionConverters
             var benchmarkStimulusLevel = elements.SingleOrDefault(x => x.Name.LocalName == "BenchmarkStimulusLevel");
             if (benchmarkStimulusLevel != null)
             {
-                // The stimulus level is overwritten even when it is null; in that case SetValue
-                // throws.
-                benchmarkStimulusLevel.SetValue(additionalMaskingPoint.AdditionalStimulusLevel);
+                // A missing additional stimulus level leaves the existing value untouched.
+                if (additionalMaskingPoint.AdditionalStimulusLevel != null)
+                    benchmarkStimulusLevel.SetValue(additionalMaskingPoint.AdditionalStimulusLevel);
             }
             var benchmarkMaskingLevel = elements.SingleOrDefault(x => x.Name.LocalName == "BenchmarkMaskingLevel");
             if (benchmarkMaskingLevel != null)
