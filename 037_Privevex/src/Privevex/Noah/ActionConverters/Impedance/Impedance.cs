@@ -1009,7 +1009,7 @@ namespace Privevex.Noah.ActionConverters.Impedance
 				{
 					stream.Begin();
 					bret2 = false;
-					if (PressurePoint[i].Encode(stream))
+					if (PressurePoint[i].Encode(stream) || PressurePoint[i].Pressure != -32767)
 					{
 						bret2 = true;
 					}
