@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using Privevex.Noah.ActionConverters;
 using Privevex.Noah.ActionConverters.RemHit.RemHit200;
 using Xunit;
+using Rem100 = Privevex.Noah.ActionConverters.RemHit.RemHit100;
 using Rem500 = Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard500;
 using Rem501 = Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501;
 
@@ -224,6 +225,24 @@ namespace Privevex.ActionConverters.Tests
             Assert.Null(converter.ConvertData(4, 200, 500, new byte[0]));
             Assert.Throws<ArgumentOutOfRangeException>(() => converter.ConvertData(2, 100, 500, blob));
             Assert.Throws<ArgumentOutOfRangeException>(() => converter.ConvertData(99, 100, 500, blob));
+        }
+
+        [Fact]
+        public void Rem100AndHit500KeepTheirFrequenciesAndCurvesThroughXml()
+        {
+            var rem = new Rem100.RemData100();
+            rem.REUR.MeasCond.SignalFreq = 1000;
+            rem.REUR.FreqCrv[0].Freq = 250;
+            rem.REUR.FreqCrv[0].Input = 600;
+            rem.REUR.FreqCrv[0].Output = 600;
+            byte[] xml = converter.ConvertData(3, 100, 500, Rem100.ParseRemData100.Encode(rem));
+            Rem100.RemData100 back = Rem100.ParseRemData100.ParseData(converter.ConvertData(3, 500, 100, xml));
+            Assert.Equal(new[] { 1000, 250 }, new int[] { back.REUR.MeasCond.SignalFreq, back.REUR.FreqCrv[0].Freq });
+
+            // An attack curve of a hit record: its points are OUTPUT elements inside CURVE.
+            string hit = "<PRIVEVEXRemHit><HitGroup><AttackRecover><MeasCond /><AttackCurve><CURVE><OUTPUT>95.3</OUTPUT><OUTPUT>90.0</OUTPUT></CURVE></AttackCurve></AttackRecover></HitGroup></PRIVEVEXRemHit>";
+            byte[] hitXml = converter.ConvertData(5, 200, 500, converter.ConvertData(5, 500, 200, Encoding.UTF8.GetBytes(hit)));
+            Assert.Equal(2, XDocument.Load(new MemoryStream(hitXml)).Descendants("AttackCurve").Descendants("OUTPUT").Count());
         }
     }
 }

@@ -141,7 +141,7 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
             if (SignalLevel != (int)Utils.eMeasParaf.Undefined)
                 stream.WriteElementString(Literal.dB, (SignalLevel / 10.0), 1);
             
-            stream.WriteElementString("SignalFreq", (int)SignalFreq, true);
+            stream.WriteElementString(Literal.Hz, (int)SignalFreq, true);
             
             stream.WriteElementString(Literal.C025_バッテリの種類, BattType.ToString(), false);
             stream.WriteElementString(Literal.C025_内蔵バッテリの型式, BattPill.ToString(), false);
@@ -265,7 +265,7 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool Encode(Utility.NoahXmlWriter stream)
         {
-            stream.WriteElementString("Freq", (int)Freq, true);
+            stream.WriteElementString(Literal.Hz, (int)Freq, true);
             // Input and Output are in tenths of a dB, so 123 is written as 12.3. Undefined values
             // are skipped and leave no element.
             if (Input != (int)Utils.eMeasParaf.Undefined)
