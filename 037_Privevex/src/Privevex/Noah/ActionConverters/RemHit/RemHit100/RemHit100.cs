@@ -424,7 +424,7 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
         {
             bool stored = false;
             stream.Begin();
-            stream.WriteStartElement(Strings.RHM3_FreqResp);
+            stream.WriteStartElement(Strings.RHM3_MeasCond);
             MeasCond.Encode(stream);
             stream.WriteEndElement();
             // Writing stops at the first point whose Freq1 is unset.
