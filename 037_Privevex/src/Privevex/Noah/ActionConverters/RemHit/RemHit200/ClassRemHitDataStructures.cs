@@ -188,7 +188,8 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit200
         internal void Decode(XmlNode n, XmlNamespaceManager nsmgr)
         {
             if (n == null) return;
-            Output = NoahXmlReader.getShortElement(n, "OUTPUT", nsmgr, -32767, 10);
+            // n is the OUTPUT element itself, as TARCurve writes a point, or a node holding one.
+            Output = NoahXmlReader.getShortElement(n, "self::OUTPUT | OUTPUT", nsmgr, -32767, 10);
         }
     }
 
@@ -271,9 +272,9 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit200
             if (n == null) return;
 
 
-            // Reads POINT nodes directly under n, while Encode writes the points inside CURVE, so
-            // the selector path decides whether points written here are found.
-            var points = n.SelectNodes("POINT", nsmgr);
+            // Reads the OUTPUT elements inside CURVE, where Encode writes the points, as well as
+            // POINT nodes directly under n.
+            var points = n.SelectNodes("CURVE/OUTPUT | POINT", nsmgr);
             if (points != null)
             {
                 int i = 0;
