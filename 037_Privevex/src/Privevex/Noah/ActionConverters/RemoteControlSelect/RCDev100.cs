@@ -42,7 +42,7 @@ namespace Privevex.Noah.ActionConverters.RemoteControlSelect
                 TypeName = NoahXmlReader.getElementData(srcnode, 10148.jaF3pdf1Vb(), nsmgr);
                 SerialNo = NoahXmlReader.getElementData(srcnode, 10198.jaF3pdf1Vb(), nsmgr);
                 BatteryType = NoahXmlReader.getShortElement(srcnode.SelectSingleNode(10236.jaF3pdf1Vb(), nsmgr),
-                    10272.jaF3pdf1Vb(), nsmgr, 0, 1);
+                    10272.jaF3pdf1Vb(), nsmgr, -32767, 1);
                 Reserved = NoahXmlReader.GetBlobData(srcnode, 10316.jaF3pdf1Vb(), nsmgr);
                 extensiondata = NoahXmlReader.GetBlobData(srcnode, 10346.jaF3pdf1Vb(), nsmgr);
             }
