@@ -278,8 +278,8 @@ namespace Privevex.Noah.ActionConverters.Utility
                 bool bXmlCleanupDone;
                 value = CleanInvalidXmlChars(value, out bXmlCleanupDone);
                 // Invalid characters were replaced by '?', so a comment marking the change goes
-                // into the output.
-                if (bXmlCleanupDone) WriteComment(9968.jaF3pdf1Vb());
+                // into the output when no start tag is open.
+                if (bXmlCleanupDone && this.output.WriteState != WriteState.Element) WriteComment(9968.jaF3pdf1Vb());
 
                 // Names are qualified with Prefix only while DefaultNameSpace holds non-whitespace
                 // text.
