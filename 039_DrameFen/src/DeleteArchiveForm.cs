@@ -219,7 +219,8 @@ namespace DrameFen
             if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 List<Inbox> list = new List<Inbox>();
-                StreamReader sr = new StreamReader(openFileDialog1.FileName);
+                using (StreamReader sr = new StreamReader(openFileDialog1.FileName))
+                {
                 string strLine = string.Empty;
                 int counter = 0;
                 while ((strLine = sr.ReadLine()) != null)
@@ -232,6 +233,7 @@ namespace DrameFen
                         string[] data = strLine.Split(',');
                         list.Add(new Inbox(data));
                     }
+                }
                 }
 
                 foreach (Inbox inbox in list)
@@ -373,23 +375,34 @@ namespace DrameFen
 
         /// <summary>
         /// Field order: 0 ID, 1 user ID, 2 transmission ID, 3 LMOD, 4 trigger flag, 5 import type,
-        /// and 6 onward data. Text fields keep the leading space left by the ", " separator.
+        /// and 6 onward data. Text fields drop the leading space left by the ", " separator.
         /// </summary>
         public Inbox(string[] data)
         {
             ID = Int32.Parse(data[0]);
-            _BusinessSystemUserID = data[1];
+            _BusinessSystemUserID = StripSeparatorSpace(data[1]);
             _TransmissionID = Int32.Parse(data[2]);
             // DateTime.Parse uses the current culture, so it matches LMOD.ToString() only when
             // both run under the same culture.
             _LMOD = DateTime.Parse(data[3]);
             _Trigger_Flag = Boolean.Parse(data[4]);
-            _Import_Type = data[5];
-            // Each piece gets a trailing comma, e.g. pieces "a" and "b" become "a,b,".
-            for (int i = 6; i < data.Length; i++)
+            _Import_Type = StripSeparatorSpace(data[5]);
+            // Pieces are joined with commas again, e.g. pieces "a" and "b" become "a,b"; the
+            // surrounding quotes are removed and doubled inner quotes are undone.
+            if (data.Length > 6)
             {
-                _Data += data[i] + ",";
+                string joined = StripSeparatorSpace(string.Join(",", data, 6, data.Length - 6));
+                if (joined.Length >= 2 && joined.StartsWith("\"") && joined.EndsWith("\""))
+                {
+                    joined = joined.Substring(1, joined.Length - 2);
+                }
+                _Data = joined.Replace("\"\"", "\"");
             }
+        }
+
+        private static string StripSeparatorSpace(string value)
+        {
+            return value.StartsWith(" ") ? value.Substring(1) : value;
         }
 
         #region Public Attributes

@@ -32,6 +32,17 @@ namespace NoahWebIntegration.Tests
         }
 
         [Fact]
+        public void ArchivedInboxRow_IsRestoredFromItsLineAsItWas()
+        {
+            var row = new Inbox(4, "user", 7, new DateTime(2020, 5, 6, 7, 8, 9), true, "XML", "<a b=\"c\">1, 2</a>");
+
+            // The restore splits each line of the archive file at every comma.
+            var back = new Inbox(row.GetDataInCSVFormat().Split(','));
+
+            Assert.Equal(new[] { "user", "XML", "<a b=\"c\">1, 2</a>" }, new[] { back.BusinessSystemUserID, back.Import_Type, back.Data });
+        }
+
+        [Fact]
         public void Licence_TheLicenceLibraryRefusesTheLicenceFile_TheToolStaysUnlicensed()
         {
             string licenceFolder = Path.Combine(dir, "Licence");
