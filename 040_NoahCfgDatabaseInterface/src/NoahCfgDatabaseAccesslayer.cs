@@ -1001,7 +1001,7 @@ namespace NoahCfgDatabaseInterface
                 {
                     // If the scope exists, every row for it is updated through UpdateScope,
                     // outside the transaction. Otherwise one row is inserted inside a transaction.
-                    // Errors are logged and not rethrown.
+                    // Insert errors are logged and rethrown.
                     if (this.GetScopeCount(scope) > 0)
                     {
                         UpdateScope(scope, scopeValues);
@@ -1028,6 +1028,7 @@ namespace NoahCfgDatabaseInterface
                 {
                     log.Error("NoahCfgDatabaseInterface.NoahCfgDatabaseAccesslayer.PutConfigurationData: " + exc);
                     if (trans != null) { trans.Rollback(); }
+                    throw;
                 }
             }
         }
@@ -1067,6 +1068,7 @@ namespace NoahCfgDatabaseInterface
                 {
                     log.Error("NoahCfgDatabaseInterface.NoahCfgDatabaseAccesslayer.PutConfigurationData: " + exc);
                     if (trans != null) { trans.Rollback(); }
+                    throw;
                 }
             }
         }
@@ -1220,6 +1222,7 @@ namespace NoahCfgDatabaseInterface
                 {
                     log.Error("NoahCfgDatabaseInterface.NoahCfgDatabaseAccesslayer.PutConfigurationData: " + exc);
                     if (trans != null) { trans.Rollback(); }
+                    throw;
                 }
             }
         }
@@ -1550,6 +1553,7 @@ namespace NoahCfgDatabaseInterface
                 catch (Exception exc)
                 {
                     log.ErrorFormat("NoahCfgDatabaseAccesslayer.CreateBackUp: Exception {0}", exc);
+                    return false;
                 }
             }
             return true;
@@ -1600,15 +1604,14 @@ namespace NoahCfgDatabaseInterface
                 FileInfo tempBackup = new FileInfo(tempFilename);
 
                 // The zip file, named after the database with .zip appended, is copied into the
-                // destination folder. File.Copy does not overwrite, so an existing backup there
-                // makes this fail.
+                // destination folder, replacing an existing backup of the same name there.
                 if (zippedBackup.DirectoryName != null)
                 {
                     if (log.IsDebugEnabled)
                     {
                         log.DebugFormat("NoahCfgDatabaseAccesslayer.ZipBackupFile: Cpy {0} {1}", tempFilename, Path.Combine(zippedBackup.DirectoryName, tempBackup.Name));
                     }
-                    File.Copy(tempFilename, Path.Combine(zippedBackup.DirectoryName, tempBackup.Name));
+                    File.Copy(tempFilename, Path.Combine(zippedBackup.DirectoryName, tempBackup.Name), true);
                 }
                 else
                 {
@@ -1867,19 +1870,24 @@ namespace NoahCfgDatabaseInterface
                             log.InfoFormat("NoahCfgDatabaseAccesslayer.DbRestore: {0}", restorePath);
                         }
                         File.Copy(restorePath, DatabaseName, true);
-                        File.Delete(restorePath);
-                        // Removes the folder the restore file was in; this only works when that
-                        // folder is empty.
-                        Directory.Delete(Path.GetDirectoryName(restorePath));
+                        if (restorePath == tempFilename)
+                        {
+                            File.Delete(restorePath);
+                            // Removes the folder the restore file was in; this only works when that
+                            // folder is empty.
+                            Directory.Delete(Path.GetDirectoryName(restorePath));
+                        }
                     }
                     else
                     {
                         log.ErrorFormat("NoahCfgDatabaseAccesslayer.DbRestore: {0} Does not exists", restorePath);
+                        return false;
                     }
                 }
                 catch (Exception exc)
                 {
                     log.ErrorFormat("NoahCfgDatabaseAccesslayer.DbRestore: {0}", exc);
+                    return false;
                 }
                 finally
                 {

@@ -106,6 +106,33 @@ namespace NoahCfgDatabaseInterface.Tests
         }
 
         [Fact]
+        public void ASecondBackupReplacesTheFirst_APlainBackupFileIsKeptByTheRestore()
+        {
+            string backupFolder = Path.Combine(fixture.Folder, "Backups");
+            string temp = Path.Combine(fixture.Folder, "Database", "NoahBackupTemp2");
+            foreach (string value in new[] { "first", "second" })
+            {
+                Put("BackupCheck", "Value", value);
+                Assert.True((bool)Run(Noah4EngineCommandEnum.CreateCFGBackup, backupFolder));
+                // The zip is written by a background thread, which removes its temp folder when done.
+                for (int i = 0; i < 100 && Directory.Exists(temp); i++)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+            Put("BackupCheck", "Value", "third");
+            Assert.True((bool)Run(Noah4EngineCommandEnum.RestoreCFGDB, backupFolder));
+            Assert.Equal("second", Get("BackupCheck").Single().Value);
+
+            // A backup folder holding the database file itself, not zipped.
+            string plain = Path.Combine(fixture.Folder, "Plain", "NoahCfgDatabase.sdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(plain));
+            File.Copy(Path.Combine(fixture.Folder, "Database", "NoahCfgDatabase.sdf"), plain);
+            Assert.True((bool)Run(Noah4EngineCommandEnum.RestoreCFGDB, Path.GetDirectoryName(plain)));
+            Assert.True(File.Exists(plain));
+        }
+
+        [Fact]
         public void ConfigTableDataPrefersExactKeysOverKeyZero()
         {
             Run(Noah4EngineCommandEnum.PutConfigurationData, new Noah4ConfigData { DataType = "Setup", Key1 = 0, Key2 = 0, Data = new byte[] { 1 } });
