@@ -157,7 +157,6 @@ namespace Privevex.Noah.ClientIF
 
         public static string GetSIDName(string sid)
         {
-            int sidSize = 0;
             IntPtr Sid = new IntPtr();
             int nameSize = 0;
             int domainSize = 0;
@@ -166,7 +165,7 @@ namespace Privevex.Noah.ClientIF
             StringBuilder name = null;
             StringBuilder domain = null;
             Common.ConvertStringSidToSid(sid, ref Sid);
-            Common.LookupAccountName(null, sid, Sid, ref sidSize, name, ref nameSize, out accessType);
+            Common.LookupAccountSid(null, Sid, name, ref nameSize, domain, ref domainSize, out accessType);
             name = new StringBuilder(nameSize);
             domain = new StringBuilder(domainSize);
             if (Common.LookupAccountSid(null, Sid, name, ref nameSize, domain, ref domainSize, out accessType))
@@ -182,7 +181,6 @@ namespace Privevex.Noah.ClientIF
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)
                 return "Everyone";
 
-            int sidSize = 0;
             IntPtr Sid = new IntPtr();
             int nameSize = 0;
             int domainSize = 0;
@@ -192,7 +190,7 @@ namespace Privevex.Noah.ClientIF
             StringBuilder domain = null;
             SecurityIdentifier sidEveryone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
             Common.ConvertStringSidToSid(sidEveryone.Value, ref Sid);
-            Common.LookupAccountName(null, sidEveryone.Value, Sid, ref sidSize, name, ref nameSize, out accessType);
+            Common.LookupAccountSid(null, Sid, name, ref nameSize, domain, ref domainSize, out accessType);
             name = new StringBuilder(nameSize);
             domain = new StringBuilder(domainSize);
             if (Common.LookupAccountSid(null, Sid, name, ref nameSize, domain, ref domainSize, out accessType))
