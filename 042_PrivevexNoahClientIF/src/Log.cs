@@ -18,7 +18,7 @@ namespace Privevex.Noah.ClientIF
 
             FileInfo fi = new FileInfo(Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                String.Format("{0}{1}", Path.DirectorySeparatorChar, Path.GetFileName(s))
+                Path.GetFileName(s)
                 ));
 
             if (fi.Exists == false)
