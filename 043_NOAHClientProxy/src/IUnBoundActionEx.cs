@@ -172,7 +172,7 @@ namespace NOAHClientProxy
         /// </summary>
         /// <param name="cookie">Unique user permission.  Retrieved from NOAH</param>
         /// <param name="vaDate">The va date.</param>
-        void PutActionGroup([MarshalAs(UnmanagedType.IUnknown)] object cookie, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_DATE)] DateTime vaDate);
+        void PutActionGroup([MarshalAs(UnmanagedType.IUnknown)] object cookie, DateTime vaDate);
 
         /// <summary>
         /// Sets the user-supplied description for this Unbound Action.
