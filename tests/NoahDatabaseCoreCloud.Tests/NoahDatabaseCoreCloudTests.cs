@@ -282,6 +282,20 @@ namespace NoahDatabaseCoreCloud.Tests
             Assert.Null(cfg.GetConfigurationDataAsync("PatientCategories").Result);
         }
 
+        /// <summary>
+        /// A tenant that never stored client settings reads them with the default edit-old-actions byte.
+        /// </summary>
+        [Fact]
+        public void ClientSettingsNeverStoredAreReadWithTheirDefault()
+        {
+            var cfg = new CfgDatabase("Test", cloud.TenantId, cloud.BpiToken, "127.0.0.1", port, Guid.NewGuid());
+            byte[] data;
+
+            cfg.GetConfigurationData("ClientSettings", 0, 0, out data);
+
+            Assert.Equal("CLIENT_0", Encoding.ASCII.GetString(data));
+        }
+
         [Fact]
         public void AnActionsPrivateDataIsKeptUnderTheIdTheCloudGaveIt()
         {

@@ -295,7 +295,7 @@ namespace NoahDatabaseCoreCloud
 
                     var task_fastViewsEnabled = client.TenantsApi.GetTenantMetadataByKeyAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.FastViewsEnabled);
                     task_fastViewsEnabled.Wait();
-                    var bytearr_fastViewsEnabled = (byte[])task_fastViewsEnabled.Result;
+                    var bytearr_fastViewsEnabled = (byte[])task_fastViewsEnabled.Result ?? new byte[0];
                     
                     // Default used when the edit-old-actions key is missing or empty: one byte,
                     // 48.
@@ -317,8 +317,7 @@ namespace NoahDatabaseCoreCloud
                     // Fixed seven-byte prefix placed before the settings bytes.
                     bytedat.AddRange(new byte[] { 0x43, 0x4c, 0x49, 0x45, 0x4e, 0x54, 0x5f });
                     bytedat.AddRange(bytearr_EditOldActions);
-                    // If the fast-views key is missing the result is null and AddRange throws
-                    // ArgumentNullException.
+                    // If the fast-views key is missing, no fast-views byte is appended.
                     bytedat.AddRange(bytearr_fastViewsEnabled);
 
                     data = bytedat.ToArray();
