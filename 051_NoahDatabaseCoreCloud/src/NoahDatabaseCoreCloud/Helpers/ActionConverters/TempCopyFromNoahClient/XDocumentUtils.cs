@@ -49,10 +49,9 @@ namespace NoahDatabaseCoreCloud.Helpers.ActionConverters.TempCopyFromNoahClient
 
             if (element != null)
             {
-                // Elements in no namespace are never moved, even when the root itself had no
-                // namespace. Those children keep the empty namespace under a root that now has
-                // one.
-                if (element.Name.Namespace != XNamespace.None && element.Name.Namespace == originalNamespace)
+                // Elements in the original namespace are moved, including elements in no
+                // namespace when the root itself had no namespace.
+                if (element.Name.Namespace == originalNamespace)
                 {
                     XName key = newNamespace + element.Name.LocalName;
 
