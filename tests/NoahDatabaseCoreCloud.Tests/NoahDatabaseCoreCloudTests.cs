@@ -323,6 +323,20 @@ namespace NoahDatabaseCoreCloud.Tests
             Assert.Null(db.DataAccessNoLogin("not a login"));
         }
 
+        /// <summary>
+        /// A user whose login name is the same as the initials is loaded with the others.
+        /// </summary>
+        [Fact]
+        public void AUserWhoseLoginNameIsTheInitialsIsFound()
+        {
+            cloud.Dispose();
+            File.WriteAllText(Path.Combine(dir, "users.json"), "[{\"LegacyId\":6,\"Name\":\"TK\",\"Initials\":\"TK\"}]");
+            using (new CloudServer(new[] { "http://127.0.0.1:" + port + "/" }, new NameValueCollection { { "TenantId", cloud.TenantId.ToString() }, { "BpiToken", cloud.BpiToken.ToString() }, { "Users", Path.Combine(dir, "users.json") } }))
+            {
+                Assert.Equal(6, ((Noah4User)Database().DataAccessNoLogin(new Noah4ValidateUser { UserName = "tk" })).ID);
+            }
+        }
+
         [Fact]
         public void TheAudiogramConverterMarksFormat502AndExtendsTheMaskingPoints()
         {

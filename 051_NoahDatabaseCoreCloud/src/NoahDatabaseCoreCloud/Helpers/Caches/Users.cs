@@ -169,8 +169,8 @@ namespace NoahDatabaseCoreCloud.Helpers.Caches
         }
 
         /// <summary>
-        /// Each key is removed before it is added, because Dictionary.Add throws on a duplicate
-        /// key. Null parts of the user are skipped.
+        /// Each key is removed and then set, so a key that is already present is overwritten.
+        /// Null parts of the user are skipped.
         /// </summary>
         internal static void SetValues(Noah4User dstUser)
         {
@@ -183,23 +183,23 @@ namespace NoahDatabaseCoreCloud.Helpers.Caches
             if (dstUser.Name != null)
                 dstCacheUsers.Remove(dstUser.Name.GetHashCode());
             if (dstUser.LegacyId != null)
-                dstCacheUsers.Add(dstUser.LegacyId.Value,
+                dstCacheUsers[dstUser.LegacyId.Value] =
                     new UserCacheItem
                     {
                         ExpiresAt = now.AddMinutes(cacheMinutes)
-                    });
+                    };
             if (dstUser.Initials != null)
-                dstCacheUsers.Add(dstUser.Initials.GetHashCode(),
+                dstCacheUsers[dstUser.Initials.GetHashCode()] =
                     new UserCacheItem
                     {
                         ExpiresAt = now.AddMinutes(cacheMinutes)
-                    });
+                    };
             if (dstUser.Name != null)
-                dstCacheUsers.Add(dstUser.Name.GetHashCode(),
+                dstCacheUsers[dstUser.Name.GetHashCode()] =
                     new UserCacheItem
                     {
                         ExpiresAt = now.AddMinutes(cacheMinutes)
-                    });
+                    };
         }
     }
 }
