@@ -84,7 +84,59 @@ namespace NoahDatabaseCoreCloud.Helpers
                     throw new SerializationException("Type not allowed: " + typeName);
                 }
 
-                return Type.GetType(typeName + ", " + assemblyName, true);
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsAllowed(type))
+                {
+                    throw new SerializationException("Type not allowed: " + typeName);
+                }
+
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+
+                if (type.IsGenericType && !type.IsGenericTypeDefinition)
+                {
+                    foreach (Type arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowed(arg))
+                        {
+                            return false;
+                        }
+                    }
+                    type = type.GetGenericTypeDefinition();
+                }
+
+                if (typeof(Delegate).IsAssignableFrom(type))
+                {
+                    return false;
+                }
+
+                if (type.Assembly.GetName().Name.StartsWith("Noah", StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+
+                if (type.Assembly != typeof(object).Assembly)
+                {
+                    return false;
+                }
+
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                    || type == typeof(DateTime) || type == typeof(DateTimeOffset) || type == typeof(TimeSpan)
+                    || type == typeof(Guid) || type == typeof(Nullable<>) || type == typeof(object))
+                {
+                    return true;
+                }
+
+                string ns = type.Namespace;
+                return ns == "System.Collections" || ns == "System.Collections.Generic"
+                    || ns == "System.Collections.ObjectModel" || ns == "System.Collections.Concurrent";
             }
         }
     }
