@@ -583,6 +583,9 @@ namespace NoahDatabaseCoreCloud
 
             if (m_DataManager.PatientIDExists(session.PatientID, out Guid patientId, out string patientNo))
             {
+                if (session.SessionID > 0 && m_DataManager.SessionExists(session.SessionID, out Guid existingSessionGuid))
+                    existingSessionMap[session.SessionID] = existingSessionGuid;
+
                 var sessionObj = session.ConvertSessionToPublicAPIModel(m_DataManager, sessionMap, patientId);
 
                 if (sessionMap.ContainsKey(session.SessionID))
