@@ -111,12 +111,13 @@ namespace NoahDownLoader
 
                     ConfigurationManager.GetSection(@"NoahDownLoaderSettingsGroup/NoahDownLoaderSettings");
                 }
-                // If an exception is thrown before this line, log is never assigned and stays
-                // null, and later log calls will fail.
+                // If an exception is thrown before this line, the catch below assigns log
+                // instead.
                 log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
             }
             catch (Exception ex)
             {
+                log = log4net.LogManager.GetLogger(typeof(NoahDownloadServer));
                 // Creating an event source needs administrative rights, so a service running under
                 // a restricted account can fail here as well.
                 if (!EventLog.SourceExists(@"Noah 2 Download Manager"))
