@@ -115,8 +115,12 @@ namespace NoahNetworkTool
 				else if (argv[i].StartsWith("/rs"))
                 {
 					// The digits follow /rs with no space, e.g. "/rs3" casts 3 to NetPerfReason; a
-					// non-numeric suffix throws and is not caught.
-					npr = (NetPerfReason)Convert.ToInt32(argv[i].Substring("/rs".Length));
+					// non-numeric suffix is an option error.
+					int rs;
+					if (int.TryParse(argv[i].Substring("/rs".Length), out rs))
+						npr = (NetPerfReason)rs;
+					else
+						ec = ExitCode.OptionError;
                 }
 				else
 				{
@@ -130,8 +134,14 @@ namespace NoahNetworkTool
 							Quiet = true;
 							break;
 						case "/portregkey":
+							int port;
 							if ((ec = CheckArg(i, argv, "Missing port reg key value", Quiet)) == ExitCode.Ok)
-                                Port = Convert.ToInt32(argv[++i]);
+							{
+								if (int.TryParse(argv[++i], out port))
+									Port = port;
+								else
+									ec = ExitCode.OptionError;
+							}
 							break;
 						case "/s":
 							if ((ec = CheckArg(i, argv, "Missing server name or address number", Quiet)) == ExitCode.Ok)

@@ -107,6 +107,8 @@ namespace NoahNetworkTool.Tests
         [InlineData(ExitCode.OptionError, "/ping", "/?")]
         [InlineData(ExitCode.BadArguments, "/s")]
         [InlineData(ExitCode.BadArguments, "/ping", "/portregkey")]
+        [InlineData(ExitCode.OptionError, "/rsx")]
+        [InlineData(ExitCode.OptionError, "/ping", "/portregkey", "x")]
         [InlineData(ExitCode.Ok, "/?")]
         public void ArgumentsAreChecked(ExitCode expected, params string[] args)
         {
