@@ -20,27 +20,31 @@ namespace NoahServerCore.Mobile
             }
             return false;
         }
+        private static T ValueIfPermitted<T>(List<PatientDemographicFielsPermission> fields, string fieldname, T value)
+        {
+            return IsFieldInList(fields, fieldname) ? value : default(T);
+        }
         internal static NoahPatientModel CreateFromNoah4Patient(Patient p, List<PatientDemographicFielsPermission> fields)
         {
             NoahPatientModel model = new NoahPatientModel
             {
-                Aka = p.Aka,
-                Allergies = p.Allergies,
-                DateOfBirth = MobileUtility.HandleEmptyValue(MobileUtility.NoahMobileDateTime2String(p.DateOfBirth)),
-                DeceasedDateTime = p.DeceasedDateTime,
-                Diagnosis = p.Diagnosis,
-                DiagnosisCode = p.DiagnosisCode,
-                FirstName = p.FirstName,
-                LastName = p.LastName,
-                MiddleInitial = p.MiddleInitial,
-                MotherMaidenName = p.MotherMaidenName,
-                NickName = p.NickName,
-                Religion = p.Religion,
-                Salutation = p.Salutation,
-                Sex = p.Sex,
-                SocialSecurityNumber = p.SocialSecurityNumber,
-                Suffix = p.Suffix,
-                OtherPhoneNumber = p.OtherPhoneNumber
+                Aka = ValueIfPermitted(fields, "Aka", p.Aka),
+                Allergies = ValueIfPermitted(fields, "Allergies", p.Allergies),
+                DateOfBirth = ValueIfPermitted(fields, "DateOfBirth", MobileUtility.HandleEmptyValue(MobileUtility.NoahMobileDateTime2String(p.DateOfBirth))),
+                DeceasedDateTime = ValueIfPermitted(fields, "DeceasedDateTime", p.DeceasedDateTime),
+                Diagnosis = ValueIfPermitted(fields, "Diagnosis", p.Diagnosis),
+                DiagnosisCode = ValueIfPermitted(fields, "DiagnosisCode", p.DiagnosisCode),
+                FirstName = ValueIfPermitted(fields, "FirstName", p.FirstName),
+                LastName = ValueIfPermitted(fields, "LastName", p.LastName),
+                MiddleInitial = ValueIfPermitted(fields, "MiddleInitial", p.MiddleInitial),
+                MotherMaidenName = ValueIfPermitted(fields, "MotherMaidenName", p.MotherMaidenName),
+                NickName = ValueIfPermitted(fields, "NickName", p.NickName),
+                Religion = ValueIfPermitted(fields, "Religion", p.Religion),
+                Salutation = ValueIfPermitted(fields, "Salutation", p.Salutation),
+                Sex = ValueIfPermitted(fields, "Sex", p.Sex),
+                SocialSecurityNumber = ValueIfPermitted(fields, "SocialSecurityNumber", p.SocialSecurityNumber),
+                Suffix = ValueIfPermitted(fields, "Suffix", p.Suffix),
+                OtherPhoneNumber = ValueIfPermitted(fields, "OtherPhoneNumber", p.OtherPhoneNumber)
             };
             foreach (Location loc in p.Locations)
             {
