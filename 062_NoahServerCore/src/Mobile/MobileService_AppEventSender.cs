@@ -97,7 +97,7 @@ namespace NoahServerCore.Mobile
             this.EventProcess = new AutoResetEvent(false);
             this.ThreadEvents = new WaitHandle[2] { this.EventStop, this.EventProcess };
             this.WaitErrorState = 60000; // 60sec
-            this.WaitTimeout = Timeout.Infinite;
+            this.WaitTimeout = this.WaitErrorState;
             this.ErrorState = false;
             this.NextFileNo = 0;
 
@@ -198,6 +198,7 @@ namespace NoahServerCore.Mobile
             catch (Exception exc)
             {
                 Program.trace(new TraceMsg(TraceLevel.ERROR, 0, "Exception while saving app event to file", exc));
+                return null;
             }
 
             return fileName;
@@ -248,13 +249,18 @@ namespace NoahServerCore.Mobile
             lock (this.AppEventsLock)
             {
                 // Write event to file
+                List<string> unsavedEvents = new List<string>();
                 foreach (var ev in this.AppEvents)
                 {
                     string fileName = WriteEventToFile(ev);
-                    this.AppEventsFiles.Add(fileName);
+                    if (fileName != null)
+                        this.AppEventsFiles.Add(fileName);
+                    else
+                        unsavedEvents.Add(ev);
                 }
 
                 this.AppEvents.Clear();
+                this.AppEvents.AddRange(unsavedEvents);
             }
         }
 
@@ -323,6 +329,7 @@ namespace NoahServerCore.Mobile
                         {
                             var message = CreateBrokeredMessageWithProperties(eventJSON);
                             topicClient.Send(message);
+                            DeleteEventFile(fileName);
                         }
                         catch (Exception exc)
                         {
@@ -410,7 +417,10 @@ namespace NoahServerCore.Mobile
                 {
                     // Re-send
                     if(topicClient != null)
+                    {
+                        this.ErrorState = false;
                         SendEvents(topicClient);
+                    }
                 }
                 else
                 {
