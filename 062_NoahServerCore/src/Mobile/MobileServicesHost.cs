@@ -81,6 +81,7 @@ namespace NoahServerCore.Mobile
                 if (this.RestartingThreadRunning == false)
                 {
                     Program.trace(new TraceMsg(TraceLevel.INFO, 0, " Mobile Services Instance: " + MyDynDns.Instance.MyFQDomainName + "  Mobile Services Online State: " + MyDynDns.Instance.MyMobileServicesOnlineState));
+                    this.ExpectStopQueue = false;
                     this.StartRestartNoahMobileThread();
                 }
             }
@@ -380,7 +381,7 @@ namespace NoahServerCore.Mobile
         public void ProcessMessages()
         {
 
-            while (true)
+            while (this.ExpectStopQueue == false)
             {
                 BrokeredMessage message = null;
                 try
