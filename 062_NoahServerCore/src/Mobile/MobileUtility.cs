@@ -30,7 +30,7 @@ namespace NoahServerCore.Mobile
         }
         internal static string NoahMobileDateTime2String(DateTime d)
         {
-            return string.Format("{0:yyyy-MM-ddTHH:mm:ss.fffZ}", d);
+            return string.Format("{0:yyyy-MM-ddTHH:mm:ss.fffZ}", d.ToUniversalTime());
         }
         internal static DateTime? NoahMobileParse2DateTimeNullable(string s)
         {
