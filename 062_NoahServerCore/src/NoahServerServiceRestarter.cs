@@ -65,7 +65,7 @@ namespace NoahServerCore
                 {
                     if (IsCurrentTimeWithinValidRange())
                     {
-                        if (IsRestartEnabled())
+                        if (IsRestartEnabled() && !RestartConflictsWithScheduledBackup())
                         {
                             var configFileHandler = new ConfigFileHandler();
 
