@@ -512,7 +512,7 @@ namespace NoahServerCore
                 StopNoahMobileLocalService();
             }
 
-            SetMobileServicesRunningState(INet, local);
+            SetMobileServicesRunningState(INet ? (bool?)true : null, local ? (bool?)true : null);
 
             if (INet)
             {
