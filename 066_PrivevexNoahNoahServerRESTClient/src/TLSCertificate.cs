@@ -75,7 +75,19 @@ namespace Privevex.Noah.NoahServerRESTClient
                 found = GetRootCertificateFromServer(hostname, serverPort,
                     GenerateCertificateName(filenamePrefix, hostname, fileExtension));
 
-                found = true;
+                if (found)
+                {
+                    TryInstallCert(
+                        GenerateCertificateName("Root", "", ""),
+                        Path.Combine(folderPath,
+                            GenerateCertificateName(filenamePrefix, hostname, fileExtension)),
+                        StoreName.Root,
+                        GenerateCertificateName(subjectNamePrefix, hostname, ""),
+                        out certificate);
+                    if (certificate != null)
+                        rootThumbprint = certificate.Thumbprint;
+                    found = rootThumbprint != null;
+                }
             }
             return found;
         }
@@ -176,9 +188,11 @@ namespace Privevex.Noah.NoahServerRESTClient
                     var serverCertificate = LoadCertificate(subjectName, filename);
                     if(serverCertificate != null)
                     {
-                        if(InstallCertificate(new X509Certificate2(serverCertificate), storeName, subjectName))
+                        var rootCertificate = new X509Certificate2(serverCertificate);
+                        rootCertificate.FriendlyName = friendlyName;
+                        if(InstallCertificate(rootCertificate, storeName, subjectName))
                         {
-                            certificate = FindCertificateByFriendlyName(storeName, friendlyName);
+                            certificate = FindCertificateByThumbprint(storeName, rootCertificate.Thumbprint);
                             certificateInstalled = true;
                         }
                     }
