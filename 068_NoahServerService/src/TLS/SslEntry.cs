@@ -20,8 +20,8 @@ namespace NoahServerService.TLS
 
         /// <summary>
         /// Lines without a recognised label are ignored, so a block missing a field leaves that
-        /// property null or Guid.Empty. IpPort stays null too, which IsBound then reads through
-        /// EndsWith.
+        /// property null or Guid.Empty. IpPort stays null too, and IsBound then skips that
+        /// entry.
         /// </summary>
         public static SslEntry Parse(string block)
         {
@@ -135,7 +135,7 @@ namespace NoahServerService.TLS
         {
             // Since the user can alter the ssl settings from the webpage, we have to reload every time from the system
             SslEntry[] sslEntries = GetSslEntriesAsync().Result;
-            return sslEntries.Any(x => x.IpPort.EndsWith(":" + port));
+            return sslEntries.Any(x => x.IpPort != null && x.IpPort.EndsWith(":" + port));
         }
 
         /// <summary>
