@@ -82,7 +82,7 @@ namespace NoahServerService.TLS
             sslbinder.ApplyPrivCAServerCert(srvSubjectName, folderPath + "\\" + srvCertFilename, folderPath + "\\" + srvCertPassphraseFilename, restPortNumber, out var notAfterDateUTC);
             sslbinder.ApplyPrivCAServerCert(srvSubjectName, folderPath + "\\" + srvCertFilename, folderPath + "\\" + srvCertPassphraseFilename, signalRPortNumber, out var notAfterDateUTC2);
 
-            TLSCertificate.SrvCertNotAfterDateUTC = notAfterDateUTC;
+            TLSCertificate.SrvCertNotAfterDateUTC = notAfterDateUTC2 == null ? (DateTime?)null : notAfterDateUTC;
         }
     }
 }
