@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using NoahServerService.TLS;
 using Xunit;
 
@@ -43,6 +44,23 @@ namespace NoahServerService.Tests
             Assert.False(reservations[0].Delegate);
             Assert.Equal("Everyone", reservations[1].User);
             Assert.True(reservations[1].Delegate);
+        }
+
+        // A reservation counts for its own port only (8080 is not 80), and a block without a URL
+        // line, as netsh prints in another language, is passed over.
+        [Fact]
+        public void AReservationCountsForItsOwnPortOnly()
+        {
+            string[] lines = ("\n    URL Reservations:\n    -----------------\n\n" +
+                              "    Reservierte URL         : https://127.0.0.1:8201/\n\n" +
+                              "    Reserved URL            : https://127.0.0.1:8080/\n        User: NT AUTHORITY\\SYSTEM\n\n")
+                .Split('\n');
+            var reservations = BlockSplitter.SplitBlocks(lines, 4).Select(UrlReservation.Parse).ToArray();
+            MethodInfo isReserved = typeof(UrlValidator).GetMethod("IsReserved", BindingFlags.NonPublic | BindingFlags.Static);
+
+            Assert.Null(reservations[0].Url);
+            Assert.True((bool)isReserved.Invoke(null, new object[] { (ushort)8080, reservations, false }));
+            Assert.False((bool)isReserved.Invoke(null, new object[] { (ushort)80, reservations, false }));
         }
     }
 }

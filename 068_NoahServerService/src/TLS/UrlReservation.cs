@@ -150,9 +150,9 @@ namespace NoahServerService.TLS
 
         private static bool IsReserved(ushort port, System.Collections.Generic.IEnumerable<UrlReservation> reservations, bool ssl = true)
         {
-            // Substring match on ":port", so port 80 also matches a URL containing ":8080". A
-            // reservation with a null Url would throw.
-            var result = reservations.Any(x => x.Url.Contains(":" + port));
+            // Matches ":port" only when no further digit follows. A reservation with a null Url is
+            // skipped.
+            var result = reservations.Any(x => x.Url != null && Regex.IsMatch(x.Url, ":" + port + @"(?!\d)"));
             return result;
         }
 
