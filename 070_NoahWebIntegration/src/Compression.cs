@@ -130,7 +130,10 @@ namespace NoahWebIntegration
                 {
                     if (inflater.IsNeedingInput)
                     {
-                        inflater.Reset();
+                        if (inPos >= s.Length)
+                        {
+                            throw new InvalidDataException("Compressed data ended before the stream was complete");
+                        }
                         inflater.SetInput(s, (int)inPos, s.Length-(int)inPos);
                     }
                     int count = inflater.Inflate(buffer);
