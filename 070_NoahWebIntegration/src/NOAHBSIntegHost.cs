@@ -189,7 +189,7 @@ namespace NoahWebIntegration
 
                 var format = _DefaultAddress;
 
-                BaseAddressMachine = _settings.NoahWebServiceId;
+                BaseAddressMachine = _settings != null ? _settings.NoahWebServiceId : null;
 
                 // Only a null id falls back to the machine name; an empty id is used as it stands
                 // and yields a host-less address.
@@ -300,6 +300,8 @@ namespace NoahWebIntegration
                 else
                 {
                     noahServiceHost = new NoahServiceHost(_noahBsWeb, uris.ToArray());
+
+                    _noahBsWeb.PatientDataImported += _noahBsWeb_PatientDataImported;
 
                     _noahBsWeb.doBesQuery += _noahBsWeb_doBesQuery;
 
