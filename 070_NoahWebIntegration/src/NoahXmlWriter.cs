@@ -1,6 +1,7 @@
 namespace NoahWebIntegration
 {
     using System;
+    using System.Globalization;
     using System.IO;
     using System.Xml;
 
@@ -81,7 +82,7 @@ namespace NoahWebIntegration
                 {
                     format = bIncludeTime ? "yyyyMMddTHH:mm:sszzz" : "yyyyMMdd";
                 }
-                this.output.WriteAttributeString(attributename, value.ToString(format));
+                this.output.WriteAttributeString(attributename, value.ToString(format, CultureInfo.InvariantCulture));
             }
         }
 
@@ -118,7 +119,7 @@ namespace NoahWebIntegration
         {
             if (this.output != null)
             {
-                this.output.WriteElementString(elementname, value.ToString(bIncludeTime ? "yyyyMMddTHH:mm:sszzz" : "yyyyMMdd"));
+                this.output.WriteElementString(elementname, value.ToString(bIncludeTime ? "yyyyMMddTHH:mm:sszzz" : "yyyyMMdd", CultureInfo.InvariantCulture));
             }
         }
 
