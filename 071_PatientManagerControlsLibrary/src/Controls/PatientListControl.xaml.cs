@@ -215,10 +215,10 @@ namespace PatientManagerControlsLibrary.Controls
             // ContainerFromIndex returns null for rows that have no generated container, for
             // example ones scrolled out under virtualization; no style is applied then.
             item = container.ItemContainerGenerator.ContainerFromIndex(index) as ListViewItem;
-            Style temp = GetItemStyle(item, backgroundProperty, borderBrushProperty);
 
             if (item != null)
             {
+                Style temp = GetItemStyle(item, backgroundProperty, borderBrushProperty);
                 // Setting null first forces the new style to be applied even when the style system
                 // would treat the replacement as unchanged.
                 item.Style = null;
@@ -228,11 +228,11 @@ namespace PatientManagerControlsLibrary.Controls
 
         private Style GetItemStyle(ListViewItem item, SolidColorBrush backgroundProperty, SolidColorBrush borderBrushProperty)
         {
-            // Copies the target type and resources from the item's current style; item and its
-            // style must not be null here.
-            Style temp = new Style(item.Style.TargetType)
+            // Copies the target type and resources from the item's current style, or targets
+            // ListViewItem when it has none; item must not be null here.
+            Style temp = new Style(item.Style != null ? item.Style.TargetType : typeof(ListViewItem))
             {
-                Resources = item.Style.Resources,
+                Resources = item.Style != null ? item.Style.Resources : new ResourceDictionary(),
                 Setters = 
                 {
                     // apply these to every item, so we keep re-applying the default values
@@ -379,6 +379,7 @@ namespace PatientManagerControlsLibrary.Controls
             // The keyboard cursor follows the mouse or programmatic selection, so the next arrow
             // key moves from the selected row.
             arrowIndex = selectedIndex;
+            isFirstTime = false;
             // Both highlighted rows from arrow navigation are reset to transparent so only the
             // real selection shows as highlighted.
             if (this.oldItem != null)
