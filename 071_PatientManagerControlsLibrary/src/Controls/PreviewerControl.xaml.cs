@@ -70,7 +70,8 @@ namespace PatientManagerControlsLibrary.Controls
                     return;
                 }
                 // Extension match ignores case. Each branch makes only its own viewer visible and
-                // collapses the other two.
+                // collapses the other two. An unhandled extension leaves all three hidden.
+                im1.Visibility = pv1.Visibility = rtf1.Visibility = Visibility.Collapsed;
                 if (fileName.ToLower().EndsWith(".jpg"))
                 {
                     //toon image
