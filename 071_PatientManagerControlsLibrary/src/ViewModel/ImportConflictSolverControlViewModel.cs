@@ -1417,6 +1417,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                     LocateNhaxPatientImportConflicts(Patients2Import, true);
                     if (Patients2Import != null && Patients2Import.Count > 0)
                     {
+                        int importErrorCount = 0;
                         foreach (Noah4PatientDirectory patient in Patients2Import)
                         {
                             // resolve conflict for imported patient directory
@@ -1426,7 +1427,6 @@ namespace PatientManagerControlsLibrary.ViewModel
                             ShowProgressBar = true;
                             ShowProgressBar = showProgress;
 
-                            int importErrorCount = 0;
                             // Skipped patients are excluded from the progress maximum. This value
                             // is recomputed on every pass of the loop.
                             int totalPatients = Patients2Import.Where(p => p.ImportOption != NativeImportOptions.Skip).Count();
@@ -1441,7 +1441,8 @@ namespace PatientManagerControlsLibrary.ViewModel
                                 // Cancel finalizes the importer and stops. Patients already
                                 // imported stay imported.
                                 importer.CSV_ImportFinalize(true);
-                                break;
+                                UnlockPatients();
+                                return;
                             }
 
                             if (patient.ImportOption == NativeImportOptions.New)
@@ -1485,9 +1486,8 @@ namespace PatientManagerControlsLibrary.ViewModel
                                                            exceptionFlag = true;
                                                        }
                                                    }, DispatcherPriority.Normal);
-
-                                            importErrorCount++;
                                         }
+                                        importErrorCount++;
                                     }
                                     catch (Exception ex)
                                     {
@@ -1532,19 +1532,19 @@ namespace PatientManagerControlsLibrary.ViewModel
                                 }
                             }
 
-                            // Finalize and unlock run after every patient here, not once at the
-                            // end of the file.
-                            importer.CSV_ImportFinalize(true);
-                            FinalizeImportSettings();
+                        }
 
-                            if (importErrorCount > 0)
+                        // Finalize and unlock run once at the end of the file.
+                        importer.CSV_ImportFinalize(true);
+                        FinalizeImportSettings();
+
+                        if (importErrorCount > 0)
+                        {
+                            Application.Current.Dispatcher.Invoke(DispatcherPriority.DataBind, new ThreadStart(delegate
                             {
-                                Application.Current.Dispatcher.Invoke(DispatcherPriority.DataBind, new ThreadStart(delegate
-                                {
-                                    ProgressBarControl.ProgressBarDesc = String.Format("The import had {0} errors, see the log file for further information please", importErrorCount);
-                                }));
+                                ProgressBarControl.ProgressBarDesc = String.Format("The import had {0} errors, see the log file for further information please", importErrorCount);
+                            }));
 
-                            }
                         }
                     }
                 }
@@ -1567,6 +1567,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                     string message = "";
                     int importedPatientID = 0;
                     int importUserID = 0;
+                    int importErrorCount = 0;
 
                      Application.Current.Dispatcher.Invoke(DispatcherPriority.DataBind, new ThreadStart(delegate
                     {
@@ -1599,8 +1600,10 @@ namespace PatientManagerControlsLibrary.ViewModel
                             if (_isCancel)
                             {
                                 importer.NHAX_ImportFinalize(true, importedPatientIDs.ToArray());
+                                UnlockPatients();
                                 return;
                             }
+                            bool importFailed = false;
 
                             // A new patient must not carry a target ID left over from conflict
                             // resolution.
@@ -1657,8 +1660,8 @@ namespace PatientManagerControlsLibrary.ViewModel
                                     Cursor oldcursor = SetCursor(Cursors.Wait);
                                     try
                                     {
-                                        // A failure is logged and the loop continues. The patient
-                                        // keeps its previous ID, which is still added to the
+                                        // A failure is logged and counted, and the loop continues.
+                                        // The patient is then left out of the audit log and the
                                         // imported list.
                                         patient.ID = importer.ImportPatient(patient);    
                                     }
@@ -1666,6 +1669,8 @@ namespace PatientManagerControlsLibrary.ViewModel
                                     {
                                         string exeption = ex.ToString();
                                         log.Error("OMITTED # Patient Exception " + exeption);
+                                        importFailed = true;
+                                        importErrorCount++;
                                     }
                                     finally
                                     {
@@ -1681,7 +1686,7 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                             PatientsImported = patientsCounted;
 
-                            if (_businessApi.HIPAALogEnabled)
+                            if (_businessApi.HIPAALogEnabled && !importFailed)
                             {
                                 switch (patient.ImportOption)
                                 {
@@ -1703,7 +1708,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                                 }
                             }
                             // The ID list handed to finalize holds no duplicates.
-                            if (!importedPatientIDs.Contains(patient.ID))
+                            if (!importFailed && !importedPatientIDs.Contains(patient.ID))
                             {
                                 importedPatientIDs.Add(patient.ID);
                             }
@@ -1712,6 +1717,14 @@ namespace PatientManagerControlsLibrary.ViewModel
 
                     importer.NHAX_ImportFinalize(true, importedPatientIDs.ToArray());
                     FinalizeImportSettings();
+
+                    if (importErrorCount > 0)
+                    {
+                        Application.Current.Dispatcher.Invoke(DispatcherPriority.DataBind, new ThreadStart(delegate
+                        {
+                            ProgressBarControl.ProgressBarDesc = String.Format("The import had {0} errors, see the log file for further information please", importErrorCount);
+                        }));
+                    }
                 }
             }
             catch (Exception ex)
@@ -1774,6 +1787,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                             if (_isCancel)
                             {
                                 importer.NHA_ImportFinalize(true, importedPatientIDs.ToArray());
+                                UnlockPatients();
                                 return;
                             }
 
@@ -1948,7 +1962,7 @@ namespace PatientManagerControlsLibrary.ViewModel
                             // Comma-separated files take a separate path from the native formats.
                             // They still go through the same conflict search, forced to fall back
                             // to name matching. Each patient is then imported one at a time and
-                            // finalized as it goes.
+                            // finalized at the end.
                             case ".csv":
                                 CsvImport(fileName);
                                 break;
