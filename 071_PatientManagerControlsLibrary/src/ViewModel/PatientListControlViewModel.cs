@@ -442,6 +442,8 @@ namespace PatientManagerControlsLibrary.ViewModel
                 // Starts true so that the first sort drop-down event, raised when the view first
                 // binds, is ignored.
                 _ignoreSortBy = true;
+                SetValue(PatientsProperty, new ThreadSafeObservableCollection<Patient>());
+                SetValue(DropDownColumnsCollectionProperty, new ThreadSafeObservableCollection<PatientField>());
                 this.SortByColumns = new ObservableCollection<SortableGridViewColumn>();
                 // "MostRecent" is always the first sort choice; it is not a grid column and sorts
                 // by recent activity.
@@ -2230,11 +2232,6 @@ namespace PatientManagerControlsLibrary.ViewModel
                 }
                 else if (Equals(patientListSelectedItems.Count, 1))
                 {
-                    View.CanDeletePatient = true;
-                    View.CanEditPatient = true;
-                    View.CanMergePatients = false;
-                    _selectedPatients = patientListSelectedItems;
-
                     if (_activePatient != null)
                     {
                         // The active patient is replaced only when the ID changes, so clicking the
@@ -2248,6 +2245,11 @@ namespace PatientManagerControlsLibrary.ViewModel
                     {
                         OnActivePatientChanged((Patient) patientListSelectedItems[0]);
                     }
+
+                    View.CanDeletePatient = true;
+                    View.CanEditPatient = true;
+                    View.CanMergePatients = false;
+                    _selectedPatients = patientListSelectedItems;
                 }
             }
             catch (Exception ex)
@@ -2325,6 +2327,7 @@ namespace PatientManagerControlsLibrary.ViewModel
             {
                 _patientManager = patientManager;
                 _patientID = patientID;
+                this._welvoliaHelper = new GPDPForWELVOLIA(this._businessApi);
                 EnableImport();
                 EnableExport();
                 OnListViewCollectionChanged();
