@@ -905,6 +905,8 @@ namespace PatientManagerControlsLibrary.ViewModel
         {
             if (PatientsToImport.Count >= _index + 1)
             {
+                IsConflictResolvingButtonsEnabled = true;
+                IsNewButtonEnabled = true;
                 _currentPatientToImport = PatientsToImport[_index];                
                 ImportedPatientDetails = PatientsToImport[_index].PatientDescription;
                 string bespID = _currentPatientToImport.Bespid;
