@@ -8,6 +8,7 @@ using CommonControlsLibrary.Tests;
 using NoahSystemCS_SharedLib;
 using PatientManagerControlsLibrary.Implementation;
 using PatientManagerControlsLibrary.ViewModel;
+using PatientManagerServer;
 using Xunit;
 
 namespace PatientManagerControlsLibrary.Tests
@@ -57,6 +58,24 @@ namespace PatientManagerControlsLibrary.Tests
 
             Assert.Equal(new[] { Noah4SystemCommandEnum.IsWELVOLIAEnabled, Noah4SystemCommandEnum.IsWELVOLIAEnabled, Noah4SystemCommandEnum.IsResolveNeeded, Noah4SystemCommandEnum.GetPatientsToResolve },
                 server.Sent.Select(c => c.Command).ToArray());
+        }
+
+        [Fact]
+        public void TheReloadedListIsAnnouncedWithThePatientsWaiting()
+        {
+            server.Answer = cmd => cmd.Command == Noah4SystemCommandEnum.GetPatientNumbering ? (object)false
+                : cmd.Command == Noah4SystemCommandEnum.GetPatientsToResolve ? new List<Noah4WELVOLIAPatientActions> { new Noah4WELVOLIAPatientActions { Noah4Patient = new Noah4Patient { FirstName = "Anna" } } }
+                : null;
+            var patientManager = new PatientManager();
+            patientManager.Init(server.Api, new Dictionary<int, string>());
+            var vm = new PatientsToImportControlViewModel(server.Api, patientManager, new GPDPForWELVOLIA(server.Api));
+            int announced = -1;
+            vm.PropertyChanged += (sender, e) => announced = e.PropertyName == "Patients" ? vm.Patients.Count : announced;
+
+            // As after a resolve dialog closes.
+            Call(vm, "GetPatientsFromWelvoliaDb");
+
+            Assert.Equal(1, announced);
         }
 
         [Fact]

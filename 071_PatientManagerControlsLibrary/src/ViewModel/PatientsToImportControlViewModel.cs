@@ -155,15 +155,17 @@ namespace PatientManagerControlsLibrary.ViewModel
         {
             // A new list instance is assigned on every load, so the Patients setter always raises
             // a change and the view rebinds to the reloaded data.
-            Patients = new List<BindablePatientData>();
+            List<BindablePatientData> patients = new List<BindablePatientData>();
             BindablePatientData patientFromWelvolia;
 
             var welvoliaPatients = _welvoliaHelper.GetPatientToResolve();
             foreach (Noah4WELVOLIAPatientActions welvoliaPatient in welvoliaPatients)
             {  
                 patientFromWelvolia = new BindablePatientData(welvoliaPatient);
-                Patients.Add(patientFromWelvolia);
+                patients.Add(patientFromWelvolia);
             }
+
+            Patients = patients;
         }
 
         /// <summary>
