@@ -66,9 +66,10 @@ namespace PatientManagerServer.ImportExport {
         m_wrt.Write(data);
       } catch (Exception ex) {
         log4net.l.log.Error("WriteBlob: " + ex);
+        throw;
       }
       // The returned position is the end of this block, which is where the next block starts.
-      // Errors are logged, not rethrown, so a failed write still returns a position.
+      // Errors are logged and rethrown, so a failed write returns no position.
       return m_wrt.BaseStream.Position;
     }
   }
