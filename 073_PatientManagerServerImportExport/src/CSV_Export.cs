@@ -143,7 +143,7 @@ namespace PatientManagerServer.ImportExport
             }
             /* Handle special characters */
             value = value.Replace("\"", "\"\"");
-            if (value.Contains(CSVSeparator))
+            if (value.Contains(CSVSeparator) || value.Contains("\"") || value.Contains("\n") || value.Contains("\r"))
             {
                 value = "\"" + value + "\"";
             }

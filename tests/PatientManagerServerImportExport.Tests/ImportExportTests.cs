@@ -145,6 +145,23 @@ namespace PatientManagerServerImportExport.Tests
         }
 
         [Fact]
+        public void ACsvFieldWithQuotesIsQuoted()
+        {
+            Noah4Patient p = (Noah4Patient)Handle(source, Noah4SystemCommandEnum.GetPatient, 1);
+            p.Address1 = "Flat \"B\"";
+            Handle(source, Noah4SystemCommandEnum.PutPatient, p);
+            string file = Path.Combine(folder, "p.csv");
+            using (CSV_Export export = new CSV_Export(source.Api))
+            {
+                export.CSV_Initialize(file, false, true);
+                export.ExportPatient(1);
+                export.CSV_ExportFinalize();
+            }
+
+            Assert.Contains(",\"Flat \"\"B\"\"\",", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void ACsvLineWithAnotherFieldCountThanTheHeaderIsSkipped()
         {
             string file = Path.Combine(folder, "p.csv");
