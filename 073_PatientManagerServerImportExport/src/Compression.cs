@@ -63,7 +63,7 @@ namespace PatientManagerServer.ImportExport {
     }
 
     /// <summary>
-    /// Returns null when no library was detected; the password must match the one used for writing,
+    /// Returns the input as is when no library was detected; the password must match the one used for writing,
     /// since it selects the format.
     /// </summary>
     internal static byte[] Decompress(byte[] s, string password) {
@@ -76,7 +76,7 @@ namespace PatientManagerServer.ImportExport {
             return DecompressWithSharpZipLibWithPassword(s, password);
           }
       }
-      return null;
+      return s;
     }
 
     private static byte[] DecompressWithSharpZipLib(byte[] s) {
