@@ -727,6 +727,8 @@ namespace PatientManagerServer.ImportExport
             ct = getDate(objNode, "ActionGroup");
             action.ActionGroup = ct;
             ct = getDate(objNode, "CreateDate");
+            if(ct == DateTime.MinValue)
+                ct = defaultcreatedate;
             action.CreateDate = ct;
             action.DataFmtExt = getShort(objNode, "DataFmtCodePriv", 0);
             action.DataFmtStd = getShort(objNode, "DataFmtCodeStd", 0);

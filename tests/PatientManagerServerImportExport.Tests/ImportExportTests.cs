@@ -94,6 +94,29 @@ namespace PatientManagerServerImportExport.Tests
         }
 
         [Fact]
+        public void AnNhaActionWithoutADateTakesItsSessionsDate()
+        {
+            source.Sessions[0].CreateDate = new DateTime(2020, 5, 1);
+            source.Actions[1].actionDate = DateTime.MinValue;
+            string file = Path.Combine(folder, "p.nha");
+            using (NHA_Writer writer = new NHA_Writer(file, 1033, 1033, source.Api, false))
+            {
+                PatientSectionClientInfo[] dir = writer.InitalizeNhaFile(1);
+                dir[0].FileOffset = (int)writer.ExportPatient(1);
+                writer.rootsection.UserOffset = (int)writer.ExportUsers();
+                writer.WriteClientInfo(dir);
+                writer.NHA_WriterFinalize();
+            }
+
+            using (NHA_Import import = new NHA_Import(file, target.Api, true))
+            {
+                import.NHA_ImportUserSection();
+                import.ImportPatient(import.GetNoah4PatientDirectory(1033, 1033, null).Single(), 1033, 1033);
+            }
+            Assert.Equal(new[] { new DateTime(2020, 5, 6, 7, 8, 9), new DateTime(2020, 5, 1) }, target.Actions.Select(a => a.actionDate));
+        }
+
+        [Fact]
         public void AnEncryptedNhaxFileCarriesThePatientWithHisGuidAndModuleSetups()
         {
             source.Setups.Add(new NoahDataObjects.PatientSetup { PatientId = 1, ModuleId = 7, Setup = new byte[] { 42 } });
