@@ -129,8 +129,8 @@ namespace PatientManagerServer.ImportExport
             var p4Xml = new Patient4XML(p);
             // Actions must be loaded and converted before the patient XML is built, because
             // GetPatientXML reads them from ActionsCollection.
-            AddActionsToXml(p4Xml);
-            return (GetPatientXML(p4Xml, ref doc, element));
+            bool actionsOk = AddActionsToXml(p4Xml);
+            return (GetPatientXML(p4Xml, ref doc, element) && actionsOk);
         }
 
         /// <summary>
