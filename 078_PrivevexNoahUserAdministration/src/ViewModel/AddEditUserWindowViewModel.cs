@@ -39,8 +39,8 @@ namespace Privevex.Noah.UserAdministration.ViewModel
         //Keeps a reference to the list of users to alert for duplicate User Names and Initials with current user list.
         private List<UserManager.User> Users;
         /// <summary>
-        /// Matches here trigger a Yes/No prompt, and on Yes the inactive user's Id and dates are
-        /// reused, rather than a hard duplicate error.
+        /// When adding, matches here trigger a Yes/No prompt, and on Yes the inactive user's Id and
+        /// dates are reused, rather than a hard duplicate error. When editing, they are duplicates.
         /// </summary>
         private List<UserManager.User> InactiveUsers;
 
@@ -619,6 +619,11 @@ namespace Privevex.Noah.UserAdministration.ViewModel
                     // the saved record.
                     if ((inputWindow = InactiveUsers.Find(uu => uu.UserName == _userName)) != null)
                     {
+                        if (EditUser)
+                        {
+                            MessageBox.Show(LoadText("txtUserNameInUse"), MsgCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+                            return; //early exit
+                        }
                         if (MessageBox.Show(String.Format(LoadText("txtUserNameInactive"), _userName), MsgCaption, MessageBoxButton.YesNo, MessageBoxImage.Error) == MessageBoxResult.No)
                         {
                             return; //early exit
@@ -627,6 +632,11 @@ namespace Privevex.Noah.UserAdministration.ViewModel
                     }
                     else if ((inputWindow = InactiveUsers.Find(uu => uu.Initials == _userInitials)) != null)
                     {
+                        if (EditUser)
+                        {
+                            MessageBox.Show(LoadText("txtDuplicatesInitials"), MsgCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+                            return; //early exit
+                        }
                         if (MessageBox.Show(String.Format(LoadText("txtUserInitialsInactive"), _userInitials), MsgCaption, MessageBoxButton.YesNo, MessageBoxImage.Error) == MessageBoxResult.No)
                         {
                             return; //early exit
