@@ -39,13 +39,13 @@ namespace AudiogramChartControl {
         public static DependencyProperty SymbolVertLineThicknessProperty;
         public int RegionCode { get { return _RegionCode; } set { _RegionCode = value; } }
         public int LanguageCode { get { return _LanguageCode; } set { _LanguageCode = value; } }
-        public double LegendFontSize { get; set; }
-		public double LegendIconSpacing { get; set; }
+        public double LegendFontSize { get { return (double)GetValue(LegendFontSizeProperty); } set { SetValue(LegendFontSizeProperty, value); } }
+		public double LegendIconSpacing { get { return (double)GetValue(LegendIconSpacingProperty); } set { SetValue(LegendIconSpacingProperty, value); } }
 		public double Scaling { get; set; }
         public ShowLegendsForAudiogramEnum ShowLegendsForAudiogram { get; set; }
-        public Ear ShowEar { get; set; }
-		public bool UseHighFreqIfPresent { get; set; }
-		public bool Use130DbIfPresent { get; set; }
+        public Ear ShowEar { get { return (Ear)GetValue(ShowEarProperty); } set { SetValue(ShowEarProperty, value); } }
+		public bool UseHighFreqIfPresent { get { return (bool)GetValue(UseHighFreqIfPresentProperty); } set { SetValue(UseHighFreqIfPresentProperty, value); } }
+		public bool Use130DbIfPresent { get { return (bool)GetValue(Use130DbIfPresentProperty); } set { SetValue(Use130DbIfPresentProperty, value); } }
 		public Brush SymbolVertLineBrush { get; set; }
         public double SymbolVertLineThickness { get; set; }
 
