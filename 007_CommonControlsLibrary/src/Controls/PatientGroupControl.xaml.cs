@@ -42,10 +42,15 @@ namespace CommonControlsLibrary.Controls
         }
 
         /// <summary>
-        /// Builds one unselected group per name; a null Groups array throws here.
+        /// Builds one unselected group per name; a null Groups array leaves an empty list.
         /// </summary>
         void SetGroups()
         {
+            if (Groups == null)
+            {
+                groupControlModelView.Groups = new List<PatientGroup>();
+                return;
+            }
             List<PatientGroup> groups = new List<PatientGroup>(Groups.Length);
             foreach (string s in Groups)
             {
@@ -126,10 +131,11 @@ namespace CommonControlsLibrary.Controls
                     }
 
                     // Surviving earlier selections are appended after the flagged ones, skipping
-                    // names already present, so each name appears once.
+                    // names already present or arriving unflagged, so each name appears once.
                     foreach (PatientGroup group in groupControlModelView.GroupsSelected)
                     {
-                        if (selectGroups.Find(item => item.Name == group.Name) == null)
+                        if (selectGroups.Find(item => item.Name == group.Name) == null
+                            && viewGroups.Find(item => item.Name == group.Name && !item.IsSelected) == null)
                         {
                             selectGroups.Add(group);
                         }
