@@ -81,7 +81,7 @@ namespace CommonControlsLibrary.Controls
         }
         /// <summary>
         /// The setter merges the incoming array with the selection already held by the view model
-        /// rather than replacing it; a null value throws in the first loop.
+        /// rather than replacing it; a null value leaves the current selection as it is.
         /// </summary>
         public PatientCategory[] CategoriesSelected
         {
@@ -94,6 +94,7 @@ namespace CommonControlsLibrary.Controls
                 List<PatientCategory> tmpPatientCategoriesSelected = new List<PatientCategory>();
                 List<PatientCategory> tmpPatientCategories = new List<PatientCategory>();
                 SetValue(CategoriesSelectedProperty, value);
+                if (value == null) return;
                 //Populate tmpPatientCategoriesSelected form value
                 //this gets all the categories currently selected
                 foreach (PatientCategory item in value)
