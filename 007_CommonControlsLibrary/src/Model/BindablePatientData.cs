@@ -93,11 +93,11 @@ namespace CommonControlsLibrary.Model
             get { return Convert.ToDateTime(_birthDate); }
             set
             {
-                // Shares the backing field with BirthDate but announces only BirthDateDateTime, so
-                // BirthDate bindings are not refreshed by this setter.
+                // Shares the backing field with BirthDate and announces both properties.
                 if (_birthDate != value)
                 {
                     _birthDate = value;
+                    OnPropertyChanged("BirthDate");
                     OnPropertyChanged("BirthDateDateTime");
                 }
             }
