@@ -21,7 +21,7 @@ namespace NoahServerCore.Mobile
         {
             try
             {
-                return DateTime.Parse(s);
+                return DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception ex1)
             {
@@ -30,7 +30,7 @@ namespace NoahServerCore.Mobile
         }
         internal static string NoahMobileDateTime2String(DateTime d)
         {
-            return string.Format("{0:yyyy-MM-ddTHH:mm:ss.fffZ}", d.ToUniversalTime());
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy-MM-ddTHH:mm:ss.fffZ}", d.ToUniversalTime());
         }
         internal static DateTime? NoahMobileParse2DateTimeNullable(string s)
         {
