@@ -121,11 +121,11 @@ namespace NoahServerService.TLS
             {
                 if (sslbinder.ApplyPrivCAServerCert(srvCertSubjectName, folderPath + "\\" + srvCertFilename, folderPath + "\\" + srvCertPassphraseFilename, restPortNumber, out var notAfterDateUTC))
                 {
-                    // The result for the second port is ignored, and the expiry is taken from the
-                    // first. Both use the same file, so the dates match.
+                    // A failed second binding leaves the expiry unknown, so the renewal timer
+                    // retries it.
                     sslbinder.ApplyPrivCAServerCert(srvCertSubjectName, folderPath + "\\" + srvCertFilename, folderPath + "\\" + srvCertPassphraseFilename, signalRPortNumber, out var notAfterDateUTC2);
 
-                    srvCertNotAfterDateUTC = notAfterDateUTC;
+                    srvCertNotAfterDateUTC = notAfterDateUTC2 == null ? (DateTime?)null : notAfterDateUTC;
 
                     // Only started on the success path, so HTTP-only operation never runs the
                     // renewal timer.
