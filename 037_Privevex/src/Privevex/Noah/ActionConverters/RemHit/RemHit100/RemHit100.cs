@@ -210,18 +210,17 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
             return true;
         }
         /// <summary>
-        /// An element that is absent decodes as 0 here, except Input, which decodes as the unset
-        /// marker.
+        /// An element that is absent decodes as the unset marker, except Freq, which decodes as 0.
         /// </summary>
         internal void Decode(XmlNode n, XmlNamespaceManager nsmgr)
         {
             if (n == null) return;
             Freq = n.getShortElement(Strings.COM_Freq, nsmgr, 0, 1);
             Input = n.getShortElement(Strings.COM_Input, nsmgr, -32767, 10);
-            Output1Harm = n.getShortElement(Strings.RHM3_Output1Harm, nsmgr, 0, 10);
-            Output2Harm = n.getShortElement(Strings.RHM3_Output2Harm, nsmgr, 0, 10);
-            Output3Harm = n.getShortElement(Strings.RHM3_Output3Harm, nsmgr, 0, 10);
-            THDPct = n.getShortElement(Strings.RHM3_THDPct, nsmgr, 0, 100);
+            Output1Harm = n.getShortElement(Strings.RHM3_Output1Harm, nsmgr, -32767, 10);
+            Output2Harm = n.getShortElement(Strings.RHM3_Output2Harm, nsmgr, -32767, 10);
+            Output3Harm = n.getShortElement(Strings.RHM3_Output3Harm, nsmgr, -32767, 10);
+            THDPct = n.getShortElement(Strings.RHM3_THDPct, nsmgr, -32767, 100);
         }
     }
     /// <summary>
@@ -486,9 +485,9 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
         internal void Decode(XmlNode n, XmlNamespaceManager nsmgr)
         {
             if (n == null) return;
-            // An absent element decodes as 0, not as the unset marker.
-            Input = n.getShortElement(Strings.COM_Input, nsmgr, 0, 10);
-            Output = n.getShortElement(Strings.COM_Output, nsmgr, 0, 10);
+            // An absent element decodes as the unset marker.
+            Input = n.getShortElement(Strings.COM_Input, nsmgr, -32767, 10);
+            Output = n.getShortElement(Strings.COM_Output, nsmgr, -32767, 10);
         }
         /// <summary>
         /// Both values start unset, so a pair that is never decoded writes no elements.
