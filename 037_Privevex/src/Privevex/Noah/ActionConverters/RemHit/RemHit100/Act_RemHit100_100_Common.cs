@@ -250,8 +250,8 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit100
                 return;
 
             Freq = NoahXmlReader.getShortElement(n, Literal.Hz, nsmgr, 0, 1);
-            Input = NoahXmlReader.getShortElement(n, Literal.dB, nsmgr, 0, 10);
-            Output = NoahXmlReader.getShortElement(n, Literal.dB, nsmgr, 0, 10);
+            Input = NoahXmlReader.getShortElement(n, Literal.dB, nsmgr, (int)Utils.eMeasParaf.Undefined, 10);
+            Output = NoahXmlReader.getShortElement(n, Literal.dB, nsmgr, (int)Utils.eMeasParaf.Undefined, 10);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
