@@ -282,6 +282,20 @@ namespace NoahDatabaseCoreCloud.Tests
             Assert.Null(cfg.GetConfigurationDataAsync("PatientCategories").Result);
         }
 
+        /// <summary>
+        /// A tenant that never stored client settings reads them with the default edit-old-actions byte.
+        /// </summary>
+        [Fact]
+        public void ClientSettingsNeverStoredAreReadWithTheirDefault()
+        {
+            var cfg = new CfgDatabase("Test", cloud.TenantId, cloud.BpiToken, "127.0.0.1", port, Guid.NewGuid());
+            byte[] data;
+
+            cfg.GetConfigurationData("ClientSettings", 0, 0, out data);
+
+            Assert.Equal("CLIENT_0", Encoding.ASCII.GetString(data));
+        }
+
         [Fact]
         public void AnActionsPrivateDataIsKeptUnderTheIdTheCloudGaveIt()
         {
@@ -307,6 +321,20 @@ namespace NoahDatabaseCoreCloud.Tests
             Assert.Equal(5, user.ID);
             Assert.Equal("NU", db.GetUser(5, null).UserInitials);
             Assert.Null(db.DataAccessNoLogin("not a login"));
+        }
+
+        /// <summary>
+        /// A user whose login name is the same as the initials is loaded with the others.
+        /// </summary>
+        [Fact]
+        public void AUserWhoseLoginNameIsTheInitialsIsFound()
+        {
+            cloud.Dispose();
+            File.WriteAllText(Path.Combine(dir, "users.json"), "[{\"LegacyId\":6,\"Name\":\"TK\",\"Initials\":\"TK\"}]");
+            using (new CloudServer(new[] { "http://127.0.0.1:" + port + "/" }, new NameValueCollection { { "TenantId", cloud.TenantId.ToString() }, { "BpiToken", cloud.BpiToken.ToString() }, { "Users", Path.Combine(dir, "users.json") } }))
+            {
+                Assert.Equal(6, ((Noah4User)Database().DataAccessNoLogin(new Noah4ValidateUser { UserName = "tk" })).ID);
+            }
         }
 
         [Fact]

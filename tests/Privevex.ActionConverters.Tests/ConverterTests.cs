@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using Privevex.Noah.ActionConverters;
 using Privevex.Noah.ActionConverters.RemHit.RemHit200;
 using Xunit;
+using Rem100 = Privevex.Noah.ActionConverters.RemHit.RemHit100;
 using Rem500 = Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard500;
 using Rem501 = Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard501;
 
@@ -66,6 +67,17 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Impedance500AdmittanceWithoutCompliancesGoesTo501()
+        {
+            string xml = "<Impedance xmlns=\"http://www.privevex.com/Measurement/Impedance\"><TympTestData><AdmittanceType1><IpsiAsIpsi />"
+                + "<Value><ArgumentComplianceUnit>1046</ArgumentComplianceUnit></Value></AdmittanceType1></TympTestData></Impedance>";
+
+            XDocument doc = XDocument.Load(new MemoryStream(converter.ConvertData(15, 500, 501, Encoding.UTF8.GetBytes(xml))));
+
+            Assert.Equal("0", doc.Descendants().Single(e => e.Name.LocalName == "ArgumentCompliance1").Value);
+        }
+
+        [Fact]
         public void Rem500GoesTo501AndBack()
         {
             var rem500 = new Rem500.PRIVEVEXRemStandard
@@ -100,6 +112,19 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Impedance501GoesTo500WithThreeSupportedTympanograms()
+        {
+            // An unsupported result comes first; the conditions lack EarEvaluation and PositivePressureNotValid.
+            string tymp = "<TympTest><TestName>{0}</TestName><Result>{1}</Result><MeasurementCondition><ObtainedIn>1</ObtainedIn></MeasurementCondition></TympTest>";
+            string xml = "<Impedance xmlns=\"http://www.privevex.com/Measurement/Impedance\">" + string.Format(tymp, "T0", "Error")
+                + string.Concat(new[] { "T1", "T2", "T3" }.Select(name => string.Format(tymp, name, "Normal"))) + "</Impedance>";
+
+            XDocument doc = XDocument.Load(new MemoryStream(converter.ConvertData(15, 501, 500, Encoding.UTF8.GetBytes(xml))));
+
+            Assert.Equal(new[] { "T1", "T2", "T3" }, doc.Descendants().Where(e => e.Name.LocalName == "TestName").Select(e => e.Value));
+        }
+
+        [Fact]
         public void Audiogram500GoesTo502AndBack()
         {
             const string ns500 = "http://www.privevex.com/Measurement/Audiogram";
@@ -123,6 +148,45 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Rem501AidedGoesTo500WithItsTargetsAndInsertionResponse()
+        {
+            var aided = new Rem501.FrequencyMeasurementAided
+            {
+                Points = new[] { new Rem501.MeasurementPointInsertionGain { Frequency = "250", Input = 60m, Output = 80m }, new Rem501.MeasurementPointInsertionGain { Frequency = "500", Input = 60m, Output = 85m } },
+                Targets = new Rem501.TargetCurve { TargetConditions = new Rem501.TargetConditions { ManufacturerCode = "12" }, Target = new[] { new Rem501.TargetPoint { Frequency = "250", AidedGain = 20m } } }
+            };
+            var rem501 = new Rem501.PRIVEVEXRemStandard
+            {
+                RealEarData = new Rem501.PRIVEVEXRemStandardRealEarData
+                {
+                    Aided = new Rem501.AidedMeasurement
+                    {
+                        AppliedUnaided = new Rem501.UnaidedMeasurementApplied { Points = new[] { new Rem501.MeasurementPointGain { Frequency = "500", Gain = 10m } } },
+                        Aided = new[] { aided }
+                    },
+                    InputOutput = new[] { new Rem501.InputOutputMeasurement { Points = new[] { new Rem501.InputOutputMeasurementPoint { Input = 50m, Output = 70m } } } }
+                }
+            };
+
+            // The input/output section keeps the aided targets; the insertion input is the aided
+            // output less the unaided gain at the same frequency, else the aided point's own input.
+            Rem500.PRIVEVEXRemStandard rem500 = Rem501To500(rem501);
+            Assert.Equal("12", rem500.RealEarData.Targets.Single().ManufacturersCode);
+            Assert.Equal(new[] { "250:60", "500:75" }, rem500.RealEarData.RealEarInsertionResponse.Single().Point.Select(p => p.Frequency + ":" + p.Input));
+
+            aided.Targets = null;
+            Assert.Equal(2, Rem501To500(rem501).RealEarData.RealEarAidedResponse.Single().Point.Length);
+        }
+
+        private Rem500.PRIVEVEXRemStandard Rem501To500(Rem501.PRIVEVEXRemStandard rem501)
+        {
+            var stream = new MemoryStream();
+            new XmlSerializer(typeof(Rem501.PRIVEVEXRemStandard)).Serialize(stream, rem501);
+            byte[] xml500 = converter.ConvertData(3, 501, 500, stream.ToArray());
+            return (Rem500.PRIVEVEXRemStandard)new XmlSerializer(typeof(Rem500.PRIVEVEXRemStandard)).Deserialize(new MemoryStream(xml500));
+        }
+
+        [Fact]
         public void HearingInstrumentRecordsGoToXml500AndBack()
         {
             // Selection: type name, device class, vent choice, ..., serial number, reserved bytes.
@@ -139,6 +203,17 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Audiogram502MaskingGroupWithoutItsStimulusLevelGoesTo500()
+        {
+            string xml = "<Audiogram FileFormat=\"502\" DataFormat=\"501\"><PTASpeechPoint><BenchmarkStimulusLevel>40</BenchmarkStimulusLevel>"
+                + "<BenchmarkAdditionalMaskLevels><BenchmarkAdditionalMaskLevelGroup>50</BenchmarkAdditionalMaskLevelGroup></BenchmarkAdditionalMaskLevels></PTASpeechPoint></Audiogram>";
+
+            XDocument doc500 = XDocument.Load(new MemoryStream(converter.ConvertData(1, 502, 500, Encoding.UTF8.GetBytes(xml))));
+
+            Assert.Equal(new[] { "40", "50" }, new[] { "BenchmarkStimulusLevel", "BenchmarkMaskingLevel" }.Select(name => doc500.Descendants().Single(e => e.Name.LocalName == name).Value));
+        }
+
+        [Fact]
         public void UnsupportedRequestsAreNullOrRejected()
         {
             byte[] blob = Rem200Blob();
@@ -150,6 +225,24 @@ namespace Privevex.ActionConverters.Tests
             Assert.Null(converter.ConvertData(4, 200, 500, new byte[0]));
             Assert.Throws<ArgumentOutOfRangeException>(() => converter.ConvertData(2, 100, 500, blob));
             Assert.Throws<ArgumentOutOfRangeException>(() => converter.ConvertData(99, 100, 500, blob));
+        }
+
+        [Fact]
+        public void Rem100AndHit500KeepTheirFrequenciesAndCurvesThroughXml()
+        {
+            var rem = new Rem100.RemData100();
+            rem.REUR.MeasCond.SignalFreq = 1000;
+            rem.REUR.FreqCrv[0].Freq = 250;
+            rem.REUR.FreqCrv[0].Input = 600;
+            rem.REUR.FreqCrv[0].Output = 600;
+            byte[] xml = converter.ConvertData(3, 100, 500, Rem100.ParseRemData100.Encode(rem));
+            Rem100.RemData100 back = Rem100.ParseRemData100.ParseData(converter.ConvertData(3, 500, 100, xml));
+            Assert.Equal(new[] { 1000, 250 }, new int[] { back.REUR.MeasCond.SignalFreq, back.REUR.FreqCrv[0].Freq });
+
+            // An attack curve of a hit record: its points are OUTPUT elements inside CURVE.
+            string hit = "<PRIVEVEXRemHit><HitGroup><AttackRecover><MeasCond /><AttackCurve><CURVE><OUTPUT>95.3</OUTPUT><OUTPUT>90.0</OUTPUT></CURVE></AttackCurve></AttackRecover></HitGroup></PRIVEVEXRemHit>";
+            byte[] hitXml = converter.ConvertData(5, 200, 500, converter.ConvertData(5, 500, 200, Encoding.UTF8.GetBytes(hit)));
+            Assert.Equal(2, XDocument.Load(new MemoryStream(hitXml)).Descendants("AttackCurve").Descendants("OUTPUT").Count());
         }
     }
 }

@@ -48,12 +48,17 @@ namespace CommonControlsLibrary.Controls
             }
         }
         /// <summary>
-        /// Throws when Categories is null, including when the callback passes a cleared value.
+        /// Leaves an empty view-model list when Categories is null, including when the callback passes a cleared value.
         /// </summary>
         private void SetCategories()
         {
             // Each name becomes a fresh PatientCategory with only Name set, so colour and
             // selection start at their defaults.
+            if (Categories == null)
+            {
+                categoryControlModelView.Categories = new List<PatientCategory>();
+                return;
+            }
             List<PatientCategory> tmpPatientCategory = new List<PatientCategory>(Categories.Length);
             foreach (string item in Categories)
             {
@@ -76,7 +81,7 @@ namespace CommonControlsLibrary.Controls
         }
         /// <summary>
         /// The setter merges the incoming array with the selection already held by the view model
-        /// rather than replacing it; a null value throws in the first loop.
+        /// rather than replacing it; a null value leaves the current selection as it is.
         /// </summary>
         public PatientCategory[] CategoriesSelected
         {
@@ -89,6 +94,7 @@ namespace CommonControlsLibrary.Controls
                 List<PatientCategory> tmpPatientCategoriesSelected = new List<PatientCategory>();
                 List<PatientCategory> tmpPatientCategories = new List<PatientCategory>();
                 SetValue(CategoriesSelectedProperty, value);
+                if (value == null) return;
                 //Populate tmpPatientCategoriesSelected form value
                 //this gets all the categories currently selected
                 foreach (PatientCategory item in value)
@@ -132,10 +138,11 @@ namespace CommonControlsLibrary.Controls
                     }
 
                     // Surviving earlier selections are appended after the newly flagged ones,
-                    // skipping any name already present.
+                    // skipping any name already present or arriving unflagged.
                     foreach (PatientCategory category in categoryControlModelView.CategoriesSelected)
                     {
-                        if (tmpPatientCategoriesSelected.Find(item => item.Name == category.Name) == null)
+                        if (tmpPatientCategoriesSelected.Find(item => item.Name == category.Name) == null
+                            && tmpPatientCategories.Find(item => item.Name == category.Name && !item.IsSelected) == null)
                             tmpPatientCategoriesSelected.Add(category);
                     }
                     categoryControlModelView.CategoriesSelected = tmpPatientCategoriesSelected;

@@ -42,10 +42,15 @@ namespace CommonControlsLibrary.Controls
         }
 
         /// <summary>
-        /// Builds one unselected group per name; a null Groups array throws here.
+        /// Builds one unselected group per name; a null Groups array leaves an empty list.
         /// </summary>
         void SetGroups()
         {
+            if (Groups == null)
+            {
+                groupControlModelView.Groups = new List<PatientGroup>();
+                return;
+            }
             List<PatientGroup> groups = new List<PatientGroup>(Groups.Length);
             foreach (string s in Groups)
             {
@@ -81,8 +86,9 @@ namespace CommonControlsLibrary.Controls
                 List<PatientGroup> viewGroups = new List<PatientGroup>();
 
                 SetValue(GroupsSelectedProperty, value);
-                // A null value throws here; only groups flagged IsSelected start the new
-                // selection.
+                if (value == null) return;
+                // A null value leaves the current selection as it is; only groups flagged
+                // IsSelected start the new selection.
                 foreach (PatientGroup group in value)
                 {
                     if (group.IsSelected)
@@ -125,10 +131,11 @@ namespace CommonControlsLibrary.Controls
                     }
 
                     // Surviving earlier selections are appended after the flagged ones, skipping
-                    // names already present, so each name appears once.
+                    // names already present or arriving unflagged, so each name appears once.
                     foreach (PatientGroup group in groupControlModelView.GroupsSelected)
                     {
-                        if (selectGroups.Find(item => item.Name == group.Name) == null)
+                        if (selectGroups.Find(item => item.Name == group.Name) == null
+                            && viewGroups.Find(item => item.Name == group.Name && !item.IsSelected) == null)
                         {
                             selectGroups.Add(group);
                         }
