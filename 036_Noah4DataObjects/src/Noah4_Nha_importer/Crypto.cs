@@ -3,7 +3,7 @@ namespace Noah4_Nha_importer
 	using System.Security.Cryptography;
 
 	/// <summary>Handles encryption and decryption of password</summary>
-	public class Otpyrc
+	public class Crypto
 	{
 		/// <summary>
 		/// The 8-byte IV and key match the 64-bit block and key size of DES.
