@@ -11,13 +11,13 @@ namespace Privevex.Noah.ClientService
     /// parameterless constructor.
     /// </summary>
     [RunInstaller(true)]
-    public class Installer1 : System.Configuration.Install.Installer
+    public class NCServiceInstaller : System.Configuration.Install.Installer
     {
         private System.ServiceProcess.ServiceInstaller serviceInstaller;
         private System.ServiceProcess.ServiceProcessInstaller processInstaller;
         private IContainer components;
 
-        public Installer1()
+        public NCServiceInstaller()
         {
             InitializeComponent();
 
