@@ -14,8 +14,8 @@ namespace PatientBrowser
 {
     /// <summary>
     /// Connects BusinessAPI to the NOAH client (server of the last used profile), logs the user in,
-    /// registers BusinessAPI and the PatientManager in the Unity container for window1 and its view
-    /// model to resolve, and shows window1. A file named on the command line is imported at start.
+    /// registers BusinessAPI and the PatientManager in the Unity container for MainWindow and its view
+    /// model to resolve, and shows MainWindow. A file named on the command line is imported at start.
     /// </summary>
     public partial class App : Application
     {
@@ -51,7 +51,7 @@ namespace PatientBrowser
                 businessServer.RegionID = businessSystemSettings.GetCountryID();
                 WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture = new CultureInfo(businessSystemSettings.GetLanguageID());
 
-                // The login dialog sets the client's current user; window1 logs it off when it closes.
+                // The login dialog sets the client's current user; MainWindow logs it off when it closes.
                 UserLoginWindow loginWindow = new UserLoginWindow();
                 loginWindow.DataContext = new UserLoginControlViewModel(businessServer, false, businessSystemSettings, null, NoahAppType.CLIENT, false, log4net.l.log);
                 if (loginWindow.ShowDialog() != true || businessServer.CurrentUser == null)
@@ -68,8 +68,8 @@ namespace PatientBrowser
                 UnitySingleton.Instance.Container.RegisterInstance(businessServer);
                 UnitySingleton.Instance.Container.RegisterInstance(patientManager);
 
-                // window1 saves, logs off and disposes BusinessAPI when it closes.
-                window1 window = new window1();
+                // MainWindow saves, logs off and disposes BusinessAPI when it closes.
+                MainWindow window = new MainWindow();
                 MainWindow = window;
                 ShutdownMode = ShutdownMode.OnMainWindowClose;
                 window.Show();

@@ -19,19 +19,19 @@ using SearchTextBox = Privevex.Noah.InternalComponents.SearchTextBox;
 namespace PatientBrowser
 {
     /// <summary>
-    /// Interaction logic for window1.xaml
+    /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class window1 : Window
+    public partial class MainWindow : Window
     {
-        private static readonly ILog log = LogManager.GetLogger(typeof(window1));
+        private static readonly ILog log = LogManager.GetLogger(typeof(MainWindow));
 
         private Privevex.Noah.BusinessAPI.BusinessAPI _businessServer;
         private ViewModel.MainWindowViewModel      _mainWindowViewModel;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="window1"/> class.
+        /// Initializes a new instance of the <see cref="MainWindow"/> class.
         /// </summary>
-        public window1()
+        public MainWindow()
         {
             // Any failure during construction is only logged, so the window can still appear with
             // the view model or business server left null.
@@ -42,7 +42,7 @@ namespace PatientBrowser
             }
             catch (Exception ex)
             {
-                log.ErrorFormat("PatientBrowser.window1.ctor() " + ex);
+                log.ErrorFormat("PatientBrowser.MainWindow.ctor() " + ex);
             }
         }
 
@@ -130,7 +130,7 @@ namespace PatientBrowser
             }
             catch (Exception ex)
             {
-                log.ErrorFormat("PatientBrowser.window1.OnMustDisconnectNoah " + ex);
+                log.ErrorFormat("PatientBrowser.MainWindow.OnMustDisconnectNoah " + ex);
             } 
         }
 
@@ -169,12 +169,12 @@ namespace PatientBrowser
                     // Logoff must follow the save, because the save may still need the business
                     // server and the logged-on user.
                     _businessServer.LogoffCurrentUserID(_mainWindowViewModel._MenuBarControlViewModel.LogoffButtonPressed);
-                    log.DebugFormat("window1.Window_Closing: LogoffCurrentUserID returned, LogoffButtonPressed {0}", _mainWindowViewModel._MenuBarControlViewModel.LogoffButtonPressed);
+                    log.DebugFormat("MainWindow.Window_Closing: LogoffCurrentUserID returned, LogoffButtonPressed {0}", _mainWindowViewModel._MenuBarControlViewModel.LogoffButtonPressed);
                 }
             }
             catch (Exception ex)
             {
-                log.ErrorFormat("PatientBrowser.window1::Window_Closing " + ex);
+                log.ErrorFormat("PatientBrowser.MainWindow::Window_Closing " + ex);
             }
 
             try
@@ -190,7 +190,7 @@ namespace PatientBrowser
             }
             catch (Exception exc)
             {
-                log.ErrorFormat("PatientBrowser.window1::Window_Closing " + exc);
+                log.ErrorFormat("PatientBrowser.MainWindow::Window_Closing " + exc);
             }
         }
 
@@ -246,7 +246,7 @@ namespace PatientBrowser
             }
             catch (Exception ex)
             {
-                log.Error("PatientBrowser.window1::OnPreviousPageCommandExecute() " + ex);
+                log.Error("PatientBrowser.MainWindow::OnPreviousPageCommandExecute() " + ex);
             }
         }
 
@@ -258,7 +258,7 @@ namespace PatientBrowser
             }
             catch (Exception ex)
             {
-                log.Error("PatientBrowser.window1::OnNextPageCommandExecute() " + ex);
+                log.Error("PatientBrowser.MainWindow::OnNextPageCommandExecute() " + ex);
             }
         }
         
@@ -270,7 +270,7 @@ namespace PatientBrowser
             }
             catch (Exception ex)
             {
-                log.Error("PatientBrowser.window1::CanPreviousPageCommandExecute() " + ex);
+                log.Error("PatientBrowser.MainWindow::CanPreviousPageCommandExecute() " + ex);
             }
         }
 
@@ -282,7 +282,7 @@ namespace PatientBrowser
             }
             catch (Exception ex)
             {
-                log.Error("PatientBrowser.window1::CanNextPageCommandExecute() " + ex);
+                log.Error("PatientBrowser.MainWindow::CanNextPageCommandExecute() " + ex);
             }
         }
 
