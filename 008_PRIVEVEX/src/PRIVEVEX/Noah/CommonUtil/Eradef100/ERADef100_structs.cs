@@ -9,7 +9,7 @@ namespace PRIVEVEX.Noah.CommonUtil.Eradef100
     /// Click view of the stimulus union. Four Int16 fields make 8 bytes.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct Anonymous_0c11655e_3752_4a45_9079_46f87a1b3165
+    public struct TERAClickPar
     {
         public Int16 Polarity;
         public Int16 ClkType;
@@ -21,7 +21,7 @@ namespace PRIVEVEX.Noah.CommonUtil.Eradef100
     /// Tone-burst view, also 8 bytes, so both views fill the union exactly.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct Anonymous_d4ff8e40_0667_43af_b2f7_aba4571fdddd
+    public struct TERAToneBurstPar
     {
         public Int16 RiseTime;
         public Int16 DecayTime;
@@ -47,9 +47,9 @@ namespace PRIVEVEX.Noah.CommonUtil.Eradef100
     public struct U
     {
         [FieldOffset(0)]
-        public Anonymous_0c11655e_3752_4a45_9079_46f87a1b3165 Click;
+        public TERAClickPar Click;
         [FieldOffset(0)]
-        public Anonymous_d4ff8e40_0667_43af_b2f7_aba4571fdddd ToneBurst;
+        public TERAToneBurstPar ToneBurst;
     }
     
 

@@ -9,7 +9,7 @@ namespace PRIVEVEX.Noah.CommonUtil.Lsdef
     /// One entry per frequency. TLSMeasurement embeds 11 of these inline.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct Anonymous_e11782d6_8462_4fb6_8681_26b1970d3f70
+    public struct TLSFreqData
     {
         public Int16 Frequency;
 
@@ -31,7 +31,7 @@ namespace PRIVEVEX.Noah.CommonUtil.Lsdef
         /// There are exactly 11 entries, and the array length must match SizeConst.
         /// </summary>
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 11, ArraySubType = UnmanagedType.Struct)]
-        public Anonymous_e11782d6_8462_4fb6_8681_26b1970d3f70[] Data;
+        public TLSFreqData[] Data;
     }
     
     /// <summary>

@@ -8,7 +8,7 @@ namespace PRIVEVEX.Noah.CommonUtil.Oaedef100
     /// stimulus layout.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack =1)]
-    public struct Anonymous_411012c4_3599_4fde_a81c_5d402951a736 
+    public struct TTEOAEClickPar 
     {
         public System.Int16 Polarity;
         public System.Int16 ClkType;
@@ -22,7 +22,7 @@ namespace PRIVEVEX.Noah.CommonUtil.Oaedef100
     /// the union's size.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack =1)]
-    public struct Anonymous_7c31de2b_2c9e_497b_b8ed_fb90cba24290 
+    public struct TTEOAEToneBurstPar 
     {
         public System.Int16 RiseTime;
         public System.Int16 DecayTime;
@@ -178,8 +178,8 @@ namespace PRIVEVEX.Noah.CommonUtil.Oaedef100
     public struct U
     {
         [FieldOffset(0)]
-        public Anonymous_411012c4_3599_4fde_a81c_5d402951a736 Click;
+        public TTEOAEClickPar Click;
         [FieldOffset(0)]
-        public Anonymous_7c31de2b_2c9e_497b_b8ed_fb90cba24290 ToneBurst;
+        public TTEOAEToneBurstPar ToneBurst;
     }
 };
