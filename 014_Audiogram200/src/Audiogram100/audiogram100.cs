@@ -6,8 +6,7 @@ namespace Audiogram100
     {
         /// <summary>
         /// This value marks a numeric field as not set. Default instances use it for every short
-        /// value, and Pulse, AM, On and Off times in TMeasCond use the same number written as a
-        /// literal.
+        /// value.
         /// </summary>
         public const short UndefInt = -32767;
         public const short UnKnown = 0;
@@ -69,18 +68,18 @@ namespace Audiogram100
             SignalOutput2 = TSignalOutput.NoSignalOutput;
             PresentType1 = TPresentType.NoPresentType;
             PresentType2 = TPresentType.NoPresentType;
-            PulseModFreq1 = -32767;
-            PulseModFreq2 = -32767;
-            PulseDutyCycle1 = -32767;
-            PulseDutyCycle2 = -32767;
-            AMModSize1 = -32767;
-            AMModSize2 = -32767;
+            PulseModFreq1 = constants.UndefInt;
+            PulseModFreq2 = constants.UndefInt;
+            PulseDutyCycle1 = constants.UndefInt;
+            PulseDutyCycle2 = constants.UndefInt;
+            AMModSize1 = constants.UndefInt;
+            AMModSize2 = constants.UndefInt;
             FMModSize1 = constants.UndefInt;
             FMModSize2 = constants.UndefInt;
-            OnTime1 = -32767;
-            OnTime2 = -32767;
-            OffTime1 = -32767;
-            OffTime2 = -32767;
+            OnTime1 = constants.UndefInt;
+            OnTime2 = constants.UndefInt;
+            OffTime1 = constants.UndefInt;
+            OffTime2 = constants.UndefInt;
             SiSiParm1 = constants.UndefInt;
             SiSiParm2 = constants.UndefInt;
             TransType1 = TTransType.NoTransType;
