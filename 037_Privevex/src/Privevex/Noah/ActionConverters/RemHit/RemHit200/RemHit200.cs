@@ -40,7 +40,7 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit200 {
 			// LevelStep is held in tenths. A stored 25 is written as 2.5 with one decimal. The
 			// reader is given 10 as its scale to undo this. -32767 means "not measured" and writes
 			// no element.
-			if (LevelStep != -32767) { stream.WriteElementString(Noah.STEPSIZE, LevelStep / 10.0, 1); }
+			if (LevelStep != Definitions.INT16NULL) { stream.WriteElementString(Noah.STEPSIZE, LevelStep / 10.0, 1); }
 			stream.WriteStartElement(Noah.RHEVENT_ATkCRV); if (AttackCrv.Encode(stream)) { dataout = true; }; stream.WriteEndElement();
 			stream.WriteStartElement(Noah.RHEVENT_RECCRV); if (ReleaseCrv.Encode(stream)) { dataout = true; }; stream.WriteEndElement();
 			// dataout tells EndBegin whether either curve carried data. The conditions element
@@ -53,7 +53,7 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit200 {
 			// A missing node leaves every field at its current value.
 			if (n == null) { return; }
 			MeasCond.Decode(n.SelectSingleNode(Noah.TRHMEASCOND, nsmgr), nsmgr);
-			LevelStep = NoahXmlReader.getShortElement(n, Noah.STEPSIZE, nsmgr, -32767, 10);
+			LevelStep = NoahXmlReader.getShortElement(n, Noah.STEPSIZE, nsmgr, Definitions.INT16NULL, 10);
 			AttackCrv.Decode(n.SelectSingleNode(Noah.RHEVENT_ATkCRV, nsmgr), nsmgr);
 			ReleaseCrv.Decode(n.SelectSingleNode(Noah.RHEVENT_RECCRV, nsmgr), nsmgr);
 		}
@@ -108,12 +108,12 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit200 {
 			for (var i = 0; i < EINCrv.Length; i++) {
 				// A point whose Freq is -32767 ends the curve in XML. It and every later point are
 				// skipped even if they hold values.
-				if (EINCrv[i].Freq == -32767) { break; }
+				if (EINCrv[i].Freq == Definitions.INT16NULL) { break; }
 				stream.WriteStartElement(Noah.EINPOINT); if (EINCrv[i].Encode(stream)) { dataout = true; }; stream.WriteEndElement();
 			}
 			// Same tenths scaling and -32767 "not measured" rule as LevelStep. A stored 123 is
 			// written as 12.3.
-			if (EINRMS != -32767) { stream.WriteElementString(Noah.EINRMS, EINRMS / 10.0, 1); }
+			if (EINRMS != Definitions.INT16NULL) { stream.WriteElementString(Noah.EINRMS, EINRMS / 10.0, 1); }
 			return stream.EndBegin(dataout);
 		}
 
@@ -127,9 +127,9 @@ namespace Privevex.Noah.ActionConverters.RemHit.RemHit200 {
 				foreach (XmlNode nc in nl) { EINCrv[i++].Decode(nc, nsmgr); }
 				// Marks the end of the points read from XML with -32767, so a later XML encode
 				// stops at the same place. Slots after the marker keep whatever they held before.
-				if (i < EINCrv.Length) { EINCrv[i].Freq = -32767; }
+				if (i < EINCrv.Length) { EINCrv[i].Freq = Definitions.INT16NULL; }
 			}
-			EINRMS = NoahXmlReader.getShortElement(n, Noah.EINRMS, nsmgr, -32767, 10);
+			EINRMS = NoahXmlReader.getShortElement(n, Noah.EINRMS, nsmgr, Definitions.INT16NULL, 10);
 		}
 	}
 
