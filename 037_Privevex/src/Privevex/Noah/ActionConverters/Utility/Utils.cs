@@ -49,7 +49,7 @@ namespace Privevex.Noah.ActionConverters.Utility
                 return (TEnum) Enum.ToObject(typeof (TEnum), enumValue);
             // 0 and -32767 count as unset, so they fall back to defVal silently with no error
             // recorded.
-            if (enumValue != 0 && enumValue != -32767)
+            if (enumValue != 0 && enumValue != Definitions.NOT_AVAILABLE_INT16)
             {
                 var m = String.Format(10056.jaF3pdf1Vb(), typeof (TEnum).ToString(), enumValue);
                 // A given error default is returned without adding the message to errors.
