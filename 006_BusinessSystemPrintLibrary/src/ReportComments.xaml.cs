@@ -166,9 +166,7 @@ namespace BusinessSystemPrintLibrary
             binForm.Binder = new CommentSerializationBinder();
             memStream.Write(arrBytes, 0, arrBytes.Length);
             memStream.Seek(0, SeekOrigin.Begin);
-            object obj = (object)binForm.Deserialize(memStream);
-
-            return obj;
+            return binForm.Deserialize(memStream);
         }
 
         private void InsertDefaultComment()

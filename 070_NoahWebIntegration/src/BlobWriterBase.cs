@@ -72,7 +72,7 @@ namespace NoahWebIntegration
 
             m_wrt.Write(new Byte[] { 0x42, 0x4C, 0x4F, 0x42 }); //BLOB
             m_wrt.Write(type);
-            m_wrt.Write((int)data.Length);
+            m_wrt.Write(data.Length);
             m_wrt.Write(compressed);
             m_wrt.Write(data);
 

@@ -145,7 +145,7 @@ namespace CommonControlsLibrary.Implementation
             object retVal = null;
             if (_businessApi != null)
             {
-                retVal = (object)noah4SystemCommand;
+                retVal = noah4SystemCommand;
                 _businessApi.HandleNoahDataWrapper(ref retVal);
             }
             return retVal;
