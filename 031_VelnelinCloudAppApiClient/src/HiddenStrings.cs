@@ -3,19 +3,11 @@
 // back the string's number as its text, never the string itself.
 namespace Velnelin.Cloud.App.ApiClient
 {
-    internal static class MYcw9uffxdYPAXmUtn
-    {
-        internal static string pyM1eVFCveMv9BuGJ6(int id)
-        {
-            return id.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        }
-    }
-
     internal static class EncryptedStrings
     {
         internal static string Get(int id)
         {
-            return MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(id);
+            return StringTable.Get(id);
         }
     }
 
@@ -23,7 +15,7 @@ namespace Velnelin.Cloud.App.ApiClient
     {
         internal static string Get(int id)
         {
-            return MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(id);
+            return StringTable.Get(id);
         }
     }
 
@@ -31,12 +23,12 @@ namespace Velnelin.Cloud.App.ApiClient
     {
         internal static string Get(int id)
         {
-            return MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(id);
+            return id.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         internal static string Decode(int id)
         {
-            return MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(id);
+            return StringTable.Get(id);
         }
     }
 }

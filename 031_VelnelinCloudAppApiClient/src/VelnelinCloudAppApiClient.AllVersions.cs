@@ -21,12 +21,12 @@ namespace Velnelin.Cloud.App.ApiClient
         public async System.Threading.Tasks.Task GetAllVersionsAsync(string tenantid, int code, string if_None_Match, string x_Api_Version, CancellationToken cancellationToken)
         {
             if (tenantid == null)
-                throw new System.ArgumentNullException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(14));
+                throw new System.ArgumentNullException(StringTable.Get(14));
 
             var urlBuilder_ = new System.Text.StringBuilder();
-            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(14670));
-            urlBuilder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
-            urlBuilder_.Append(System.Uri.EscapeDataString(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(14752))).Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1134)).Append(System.Uri.EscapeDataString(ConvertToString(code, System.Globalization.CultureInfo.InvariantCulture))).Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1140));
+            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(StringTable.Get(14670));
+            urlBuilder_.Replace(StringTable.Get(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Append(System.Uri.EscapeDataString(StringTable.Get(14752))).Append(StringTable.Get(1134)).Append(System.Uri.EscapeDataString(ConvertToString(code, System.Globalization.CultureInfo.InvariantCulture))).Append(StringTable.Get(1140));
             urlBuilder_.Length--;
 
             var client_ = CreateHttpClientAsync(CancellationToken.None).Result;
@@ -35,10 +35,10 @@ namespace Velnelin.Cloud.App.ApiClient
                 using (var request_ = new HttpRequestMessage())
                 {
                     if (if_None_Match != null)
-                        request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(184), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
+                        request_.Headers.TryAddWithoutValidation(StringTable.Get(184), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
                     if (x_Api_Version != null)
-                        request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
-                    request_.Method = new HttpMethod(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(244));
+                        request_.Headers.TryAddWithoutValidation(StringTable.Get(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
+                    request_.Method = new HttpMethod(StringTable.Get(244));
 
                     PrepareRequest(client_, request_, urlBuilder_);
                     var url_ = urlBuilder_.ToString();
@@ -57,57 +57,57 @@ namespace Velnelin.Cloud.App.ApiClient
                         ProcessResponse(client_, response_);
 
                         var status_ = ((int)response_.StatusCode).ToString();
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314))
+                        if (status_ == StringTable.Get(314))
                         {
                             return;
                         }
                         else
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(456))
+                        if (status_ == StringTable.Get(456))
                         {
                             var responseText_ = response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                            throw new ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, responseText_, headers, null);
+                            throw new ApiException(StringTable.Get(334), (int)response_.StatusCode, responseText_, headers, null);
                         }
                         else
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(278))
+                        if (status_ == StringTable.Get(278))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<ResourceErrorResponse<ModelValidationError>>(response_, headers).ConfigureAwait(false);
-                            throw new ApiException<ResourceErrorResponse<ModelValidationError>>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(288), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
+                            throw new ApiException<ResourceErrorResponse<ModelValidationError>>(StringTable.Get(288), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(324))
+                        if (status_ == StringTable.Get(324))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<HttpStatus402Error>(response_, headers).ConfigureAwait(false);
-                            throw new ApiException<HttpStatus402Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
+                            throw new ApiException<HttpStatus402Error>(StringTable.Get(334), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(362))
+                        if (status_ == StringTable.Get(362))
                         {
                             var responseText_ = response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                            throw new ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(372), (int)response_.StatusCode, responseText_, headers, null);
+                            throw new ApiException(StringTable.Get(372), (int)response_.StatusCode, responseText_, headers, null);
                         }
                         else
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(394))
+                        if (status_ == StringTable.Get(394))
                         {
                             var responseText_ = response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                            throw new ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(404), (int)response_.StatusCode, responseText_, headers, null);
+                            throw new ApiException(StringTable.Get(404), (int)response_.StatusCode, responseText_, headers, null);
                         }
                         else
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(426))
+                        if (status_ == StringTable.Get(426))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<HttpStatus409Conflict>(response_, headers).ConfigureAwait(false);
-                            throw new ApiException<HttpStatus409Conflict>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(436), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
+                            throw new ApiException<HttpStatus409Conflict>(StringTable.Get(436), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(504))
+                        if (status_ == StringTable.Get(504))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<HttpStatus500Error>(response_, headers).ConfigureAwait(false);
-                            throw new ApiException<HttpStatus500Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(514), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
+                            throw new ApiException<HttpStatus500Error>(StringTable.Get(514), (int)response_.StatusCode, objectResponse_.Text, headers, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314) && status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(560))
+                        if (status_ != StringTable.Get(314) && status_ != StringTable.Get(560))
                         {
                             var responseText_ = response_.Content == null ? null : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                            throw new ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(570) + status_ + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(684), (int)response_.StatusCode, responseText_, headers, null);
+                            throw new ApiException(StringTable.Get(570) + status_ + StringTable.Get(684), (int)response_.StatusCode, responseText_, headers, null);
                         }
 
                         return;

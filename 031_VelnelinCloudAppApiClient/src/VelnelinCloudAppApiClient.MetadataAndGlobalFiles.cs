@@ -1,7 +1,7 @@
 
 namespace Velnelin.Cloud.App.ApiClient
 {
-    using EncodedStrings = MYcw9uffxdYPAXmUtn;
+    using EncodedStrings = StringTable;
 
     public partial class VelnelinCloudAppApiClient : Velnelin.Cloud.Common.Public.ApiClientBase, IVelnelinCloudAppApiClient
     {
@@ -15,22 +15,22 @@ namespace Velnelin.Cloud.App.ApiClient
             // All three route values are required. Null throws before any network work, while an
             // empty string passes the check and yields an empty path segment.
             if (context == null)
-                throw new System.ArgumentNullException(EncodedStrings.pyM1eVFCveMv9BuGJ6(3072));
+                throw new System.ArgumentNullException(EncodedStrings.Get(3072));
 
             if (name == null)
-                throw new System.ArgumentNullException(EncodedStrings.pyM1eVFCveMv9BuGJ6(3206));
+                throw new System.ArgumentNullException(EncodedStrings.Get(3206));
 
             if (tenantid == null)
-                throw new System.ArgumentNullException(EncodedStrings.pyM1eVFCveMv9BuGJ6(14));
+                throw new System.ArgumentNullException(EncodedStrings.Get(14));
 
             var urlBuilder_ = new global::System.Text.StringBuilder();
-            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : EncodedStrings.pyM1eVFCveMv9BuGJ6(3162)).Append(EncodedStrings.pyM1eVFCveMv9BuGJ6(3218));
+            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : EncodedStrings.Get(3162)).Append(EncodedStrings.Get(3218));
             // Each placeholder is replaced with an escaped value, so a slash or question mark
             // inside context cannot change the path structure. Replace swaps every occurrence of
             // the placeholder, not just the first.
-            urlBuilder_.Replace(EncodedStrings.pyM1eVFCveMv9BuGJ6(3184), global::System.Uri.EscapeDataString(ConvertToString(context, global::System.Globalization.CultureInfo.InvariantCulture)));
-            urlBuilder_.Replace(EncodedStrings.pyM1eVFCveMv9BuGJ6(3338), global::System.Uri.EscapeDataString(ConvertToString(name, global::System.Globalization.CultureInfo.InvariantCulture)));
-            urlBuilder_.Replace(EncodedStrings.pyM1eVFCveMv9BuGJ6(160), global::System.Uri.EscapeDataString(ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Replace(EncodedStrings.Get(3184), global::System.Uri.EscapeDataString(ConvertToString(context, global::System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Replace(EncodedStrings.Get(3338), global::System.Uri.EscapeDataString(ConvertToString(name, global::System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Replace(EncodedStrings.Get(160), global::System.Uri.EscapeDataString(ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture)));
 
             // Blocking on Result here runs before the first await. On a context with a
             // single-threaded synchronisation context, an override of CreateHttpClientAsync that
@@ -44,12 +44,12 @@ namespace Velnelin.Cloud.App.ApiClient
                     // Optional headers are added only when supplied. TryAddWithoutValidation skips
                     // header format checks, so a malformed ETag is sent exactly as given.
                     if (if_None_Match != null)
-                        request_.Headers.TryAddWithoutValidation(EncodedStrings.pyM1eVFCveMv9BuGJ6(184), ConvertToString(if_None_Match, global::System.Globalization.CultureInfo.InvariantCulture));
+                        request_.Headers.TryAddWithoutValidation(EncodedStrings.Get(184), ConvertToString(if_None_Match, global::System.Globalization.CultureInfo.InvariantCulture));
                     if (x_Api_Version != null)
-                        request_.Headers.TryAddWithoutValidation(EncodedStrings.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, global::System.Globalization.CultureInfo.InvariantCulture));
+                        request_.Headers.TryAddWithoutValidation(EncodedStrings.Get(214), ConvertToString(x_Api_Version, global::System.Globalization.CultureInfo.InvariantCulture));
 
-                    request_.Method = new global::System.Net.Http.HttpMethod(EncodedStrings.pyM1eVFCveMv9BuGJ6(244));
-                    request_.Headers.Accept.Add(global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(EncodedStrings.pyM1eVFCveMv9BuGJ6(254)));
+                    request_.Method = new global::System.Net.Http.HttpMethod(EncodedStrings.Get(244));
+                    request_.Headers.Accept.Add(global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(EncodedStrings.Get(254)));
 
                     // PrepareRequest runs twice. This first call gets the StringBuilder before the
                     // URL is frozen, so an override can still edit the path or query. The second
@@ -82,7 +82,7 @@ namespace Velnelin.Cloud.App.ApiClient
                         // exactly one numeric code. The order of the branches does not matter
                         // because no code can satisfy two of them.
                         var status_ = ((int)response_.StatusCode).ToString();
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(314)) 
+                        if (status_ == EncodedStrings.Get(314)) 
                         {
                             // The success branch returns whatever ReadObjectResponseAsync
                             // deserialised. This can be null if the body is empty, depending on
@@ -91,59 +91,59 @@ namespace Velnelin.Cloud.App.ApiClient
                             return objectResponse_.Object;
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(278))
+                        if (status_ == EncodedStrings.Get(278))
                         {
                             // These branches read the body as plain text and attach it and the
                             // headers to an untyped ApiException, because no typed error model is
                             // read for these codes.
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(288), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(288), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(324))
+                        if (status_ == EncodedStrings.Get(324))
                         {
                             // These branches deserialise the body into a typed error model and
                             // throw ApiException<T>. The model and the raw text both reach the
                             // caller.
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(EncodedStrings.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(EncodedStrings.Get(334), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(362))
+                        if (status_ == EncodedStrings.Get(362))
                         {
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(372), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(372), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(394))
+                        if (status_ == EncodedStrings.Get(394))
                         {
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(404), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(404), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(426))
+                        if (status_ == EncodedStrings.Get(426))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(EncodedStrings.pyM1eVFCveMv9BuGJ6(436), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(EncodedStrings.Get(436), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(456))
+                        if (status_ == EncodedStrings.Get(456))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(EncodedStrings.pyM1eVFCveMv9BuGJ6(466), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(EncodedStrings.Get(466), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(504))
+                        if (status_ == EncodedStrings.Get(504))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(EncodedStrings.pyM1eVFCveMv9BuGJ6(514), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(EncodedStrings.Get(514), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ != EncodedStrings.pyM1eVFCveMv9BuGJ6(314) && status_ != EncodedStrings.pyM1eVFCveMv9BuGJ6(560))
+                        if (status_ != EncodedStrings.Get(314) && status_ != EncodedStrings.Get(560))
                         {
                             var responseData_ = response_.Content == null ? null : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
                             // Any status without its own branch throws a generic ApiException
                             // carrying the numeric code and the raw body, which is null when there
                             // is no content. The two codes excluded in the condition fall through
                             // to return null instead of throwing.
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(570) + ((int)response_.StatusCode).ToString() + EncodedStrings.pyM1eVFCveMv9BuGJ6(684), (int)response_.StatusCode, responseData_, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(570) + ((int)response_.StatusCode).ToString() + EncodedStrings.Get(684), (int)response_.StatusCode, responseData_, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
 
                         // Reached only for the status codes excluded by the condition above. The
@@ -173,11 +173,11 @@ namespace Velnelin.Cloud.App.ApiClient
         public async global::System.Threading.Tasks.Task<Velnelin.Cloud.App.Public.Model.VelnelinGlobalFiles> GetGlobalFilesAsync(string tenantid, global::Velnelin.Cloud.App.Public.Model.VelnelinGlobalFilesType? fileType = default(global::Velnelin.Cloud.App.Public.Model.VelnelinGlobalFilesType?), string if_None_Match = null, string x_Api_Version = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
         {
             if (tenantid == null)
-                throw new System.ArgumentNullException(EncodedStrings.pyM1eVFCveMv9BuGJ6(14));
+                throw new System.ArgumentNullException(EncodedStrings.Get(14));
 
             var urlBuilder_ = new global::System.Text.StringBuilder();
-            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : EncodedStrings.pyM1eVFCveMv9BuGJ6(3162)).Append(EncodedStrings.pyM1eVFCveMv9BuGJ6(3990));
-            urlBuilder_.Replace(EncodedStrings.pyM1eVFCveMv9BuGJ6(160), global::System.Uri.EscapeDataString(ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : EncodedStrings.Get(3162)).Append(EncodedStrings.Get(3990));
+            urlBuilder_.Replace(EncodedStrings.Get(160), global::System.Uri.EscapeDataString(ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture)));
             var queryValues_ = new global::System.Collections.Generic.List<global::System.Collections.Generic.KeyValuePair<string, string>>();
             // The converted fileType is split on commas and each part is trimmed, so a flags-style
             // value becomes repeated fileType query pairs. For example, "A, B" becomes
@@ -200,12 +200,12 @@ namespace Velnelin.Cloud.App.ApiClient
                 using (var request_ = new global::System.Net.Http.HttpRequestMessage())
                 {
                     if (if_None_Match != null)
-                        request_.Headers.TryAddWithoutValidation(EncodedStrings.pyM1eVFCveMv9BuGJ6(184), ConvertToString(if_None_Match, global::System.Globalization.CultureInfo.InvariantCulture));
+                        request_.Headers.TryAddWithoutValidation(EncodedStrings.Get(184), ConvertToString(if_None_Match, global::System.Globalization.CultureInfo.InvariantCulture));
                     if (x_Api_Version != null)
-                        request_.Headers.TryAddWithoutValidation(EncodedStrings.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, global::System.Globalization.CultureInfo.InvariantCulture));
+                        request_.Headers.TryAddWithoutValidation(EncodedStrings.Get(214), ConvertToString(x_Api_Version, global::System.Globalization.CultureInfo.InvariantCulture));
 
-                    request_.Method = new global::System.Net.Http.HttpMethod(EncodedStrings.pyM1eVFCveMv9BuGJ6(244));
-                    request_.Headers.Accept.Add(global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(EncodedStrings.pyM1eVFCveMv9BuGJ6(254)));
+                    request_.Method = new global::System.Net.Http.HttpMethod(EncodedStrings.Get(244));
+                    request_.Headers.Accept.Add(global::System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(EncodedStrings.Get(254)));
 
                     PrepareRequest(client_, request_, urlBuilder_);
 
@@ -227,55 +227,55 @@ namespace Velnelin.Cloud.App.ApiClient
                         ProcessResponse(client_, response_);
 
                         var status_ = ((int)response_.StatusCode).ToString();
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(314)) 
+                        if (status_ == EncodedStrings.Get(314)) 
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.App.Public.Model.VelnelinGlobalFiles>(response_, headers_).ConfigureAwait(false); 
                             return objectResponse_.Object;
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(278))
+                        if (status_ == EncodedStrings.Get(278))
                         {
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(288), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(288), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(324))
+                        if (status_ == EncodedStrings.Get(324))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(EncodedStrings.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(EncodedStrings.Get(334), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(362))
+                        if (status_ == EncodedStrings.Get(362))
                         {
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(372), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(372), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(394))
+                        if (status_ == EncodedStrings.Get(394))
                         {
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(404), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(404), (int)response_.StatusCode, response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false), (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(426))
+                        if (status_ == EncodedStrings.Get(426))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(EncodedStrings.pyM1eVFCveMv9BuGJ6(436), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(EncodedStrings.Get(436), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(456))
+                        if (status_ == EncodedStrings.Get(456))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(EncodedStrings.pyM1eVFCveMv9BuGJ6(466), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(EncodedStrings.Get(466), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ == EncodedStrings.pyM1eVFCveMv9BuGJ6(504))
+                        if (status_ == EncodedStrings.Get(504))
                         {
                             var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(response_, headers_).ConfigureAwait(false); 
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(EncodedStrings.pyM1eVFCveMv9BuGJ6(514), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(EncodedStrings.Get(514), (int)response_.StatusCode, objectResponse_.Text, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
                         }
                         else
-                        if (status_ != EncodedStrings.pyM1eVFCveMv9BuGJ6(314) && status_ != EncodedStrings.pyM1eVFCveMv9BuGJ6(560))
+                        if (status_ != EncodedStrings.Get(314) && status_ != EncodedStrings.Get(560))
                         {
                             var responseData_ = response_.Content == null ? null : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.pyM1eVFCveMv9BuGJ6(570) + ((int)response_.StatusCode).ToString() + EncodedStrings.pyM1eVFCveMv9BuGJ6(684), (int)response_.StatusCode, responseData_, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
+                            throw new Velnelin.Cloud.Common.Public.Model.ApiException(EncodedStrings.Get(570) + ((int)response_.StatusCode).ToString() + EncodedStrings.Get(684), (int)response_.StatusCode, responseData_, (global::System.Collections.Generic.IReadOnlyDictionary<string, global::System.Collections.Generic.IEnumerable<string>>)headers_, null);
                         }
 
                         return null;

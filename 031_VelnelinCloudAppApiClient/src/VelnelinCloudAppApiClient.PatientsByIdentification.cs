@@ -12,20 +12,20 @@ namespace Velnelin.Cloud.App.ApiClient
             // Both string arguments are checked before any URL work because each one is escaped
             // into the path or query and a null could not be converted.
             if (tenantid == null)
-                throw new System.ArgumentNullException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(14));
+                throw new System.ArgumentNullException(StringTable.Get(14));
     
             if (identification == null)
-                throw new System.ArgumentNullException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(11208));
+                throw new System.ArgumentNullException(StringTable.Get(11208));
     
             var urlBuilder_ = new System.Text.StringBuilder();
-            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(11240));
+            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(StringTable.Get(11240));
             // The path placeholders are replaced by escaped values using the invariant culture, so
             // the manufacturer code is written the same way whatever the thread culture.
-            urlBuilder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(9086), System.Uri.EscapeDataString(ConvertToString(manufacturerCode, System.Globalization.CultureInfo.InvariantCulture)));
-            urlBuilder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
-            urlBuilder_.Append(System.Uri.EscapeDataString(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(11208)) + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1134)).Append(System.Uri.EscapeDataString(ConvertToString(identification, System.Globalization.CultureInfo.InvariantCulture))).Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1140));
-            urlBuilder_.Append(System.Uri.EscapeDataString(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1122)) + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1134)).Append(System.Uri.EscapeDataString(ConvertToString(skip, System.Globalization.CultureInfo.InvariantCulture))).Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1140));
-            urlBuilder_.Append(System.Uri.EscapeDataString(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1146)) + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1134)).Append(System.Uri.EscapeDataString(ConvertToString(take, System.Globalization.CultureInfo.InvariantCulture))).Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1140));
+            urlBuilder_.Replace(StringTable.Get(9086), System.Uri.EscapeDataString(ConvertToString(manufacturerCode, System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Replace(StringTable.Get(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Append(System.Uri.EscapeDataString(StringTable.Get(11208)) + StringTable.Get(1134)).Append(System.Uri.EscapeDataString(ConvertToString(identification, System.Globalization.CultureInfo.InvariantCulture))).Append(StringTable.Get(1140));
+            urlBuilder_.Append(System.Uri.EscapeDataString(StringTable.Get(1122)) + StringTable.Get(1134)).Append(System.Uri.EscapeDataString(ConvertToString(skip, System.Globalization.CultureInfo.InvariantCulture))).Append(StringTable.Get(1140));
+            urlBuilder_.Append(System.Uri.EscapeDataString(StringTable.Get(1146)) + StringTable.Get(1134)).Append(System.Uri.EscapeDataString(ConvertToString(take, System.Globalization.CultureInfo.InvariantCulture))).Append(StringTable.Get(1140));
             // Every query pair above ends with the separator appended after it, so this drops the
             // trailing one; with the three pairs always appended, the builder never ends on a path
             // character here.
@@ -37,12 +37,12 @@ namespace Velnelin.Cloud.App.ApiClient
             using (var request_ = new System.Net.Http.HttpRequestMessage())
             {
                 if (if_None_Match != null)
-                    request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(184), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
+                    request_.Headers.TryAddWithoutValidation(StringTable.Get(184), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
                 if (x_Api_Version != null)
-                    request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
+                    request_.Headers.TryAddWithoutValidation(StringTable.Get(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
     
-                request_.Method = new System.Net.Http.HttpMethod(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(244));
-                request_.Headers.Accept.Add(System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(254)));
+                request_.Method = new System.Net.Http.HttpMethod(StringTable.Get(244));
+                request_.Headers.Accept.Add(System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(StringTable.Get(254)));
                 
                 // Both PrepareRequest hooks run, the first while the URL is still a mutable
                 // builder and the second with the final string, so an override can rewrite the URL
@@ -73,7 +73,7 @@ namespace Velnelin.Cloud.App.ApiClient
                     var status_ = ((int)response_.StatusCode).ToString();
                     // Status codes are compared as decimal strings made from the integer code, so
                     // each branch must match that exact text.
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314))
+                    if (status_ == StringTable.Get(314))
                     {
                         // Only this branch returns data; every other listed status reads its body
                         // for the exception and throws.
@@ -81,56 +81,56 @@ namespace Velnelin.Cloud.App.ApiClient
                         return objectResponse_.Object;
                     }
                     else
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(278))
+                    if (status_ == StringTable.Get(278))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.ResourceErrorResponse<Velnelin.Cloud.Common.Public.Model.ModelValidationError>>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.ResourceErrorResponse<Velnelin.Cloud.Common.Public.Model.ModelValidationError>>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(288), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.ResourceErrorResponse<Velnelin.Cloud.Common.Public.Model.ModelValidationError>>(StringTable.Get(288), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
                     else
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(324))
+                    if (status_ == StringTable.Get(324))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(StringTable.Get(334), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
                     else
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(362))
+                    if (status_ == StringTable.Get(362))
                     {
                         // For these statuses the body is passed on as raw text, an empty string
                         // when there is no content, with no typed error object.
                         var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(372), (int)response_.StatusCode, responseText_, headers_, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(372), (int)response_.StatusCode, responseText_, headers_, null);
                     }
                     else
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(394))
+                    if (status_ == StringTable.Get(394))
                     {
                         var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(404), (int)response_.StatusCode, responseText_, headers_, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(404), (int)response_.StatusCode, responseText_, headers_, null);
                     }
                     else
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(426))
+                    if (status_ == StringTable.Get(426))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(436), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(StringTable.Get(436), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
                     else
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(456))
+                    if (status_ == StringTable.Get(456))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(466), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(StringTable.Get(466), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
                     else
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(504))
+                    if (status_ == StringTable.Get(504))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(514), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(StringTable.Get(514), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
                     else
-                    if (status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314) && status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(560))
+                    if (status_ != StringTable.Get(314) && status_ != StringTable.Get(560))
                     {
                         // Here a missing body gives null rather than the empty string the other
                         // raw-text branches use.
                         var responseText_ = (response_.Content == null) ? null : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(570) + status_ + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(684), (int)response_.StatusCode, responseText_, headers_, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(570) + status_ + StringTable.Get(684), (int)response_.StatusCode, responseText_, headers_, null);
                     }
                     
                     // Reached only for the status let through by the catch-all, where the caller

@@ -19,12 +19,12 @@ namespace Velnelin.Cloud.App.ApiClient
         public async System.Threading.Tasks.Task UnboundactionsDelete(System.Guid unboundactionId, string tenantid, string x_Correlation_ID = null, string x_Idempotent_ID = null, string x_Api_Version = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
 		{
 			if (tenantid == null)
-				throw new System.ArgumentNullException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(14));
+				throw new System.ArgumentNullException(StringTable.Get(14));
 
 			var builder_ = new StringBuilder();
-			builder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(15188));
-			builder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(15286), System.Uri.EscapeDataString(ConvertToString(unboundactionId, System.Globalization.CultureInfo.InvariantCulture)));
-			builder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
+			builder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(StringTable.Get(15188));
+			builder_.Replace(StringTable.Get(15286), System.Uri.EscapeDataString(ConvertToString(unboundactionId, System.Globalization.CultureInfo.InvariantCulture)));
+			builder_.Replace(StringTable.Get(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
 			
 			var client_ = CreateHttpClientAsync(System.Threading.CancellationToken.None).Result;
 			try
@@ -32,15 +32,15 @@ namespace Velnelin.Cloud.App.ApiClient
 				using (var request_ = new System.Net.Http.HttpRequestMessage())
 				{
 					if (x_Correlation_ID != null)
-						request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(764), ConvertToString(x_Correlation_ID, System.Globalization.CultureInfo.InvariantCulture));
+						request_.Headers.TryAddWithoutValidation(StringTable.Get(764), ConvertToString(x_Correlation_ID, System.Globalization.CultureInfo.InvariantCulture));
 					
 					if (x_Idempotent_ID != null)
-						request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(800), ConvertToString(x_Idempotent_ID, System.Globalization.CultureInfo.InvariantCulture));
+						request_.Headers.TryAddWithoutValidation(StringTable.Get(800), ConvertToString(x_Idempotent_ID, System.Globalization.CultureInfo.InvariantCulture));
 
 					if (x_Api_Version != null)
-						request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
+						request_.Headers.TryAddWithoutValidation(StringTable.Get(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
 					
-					request_.Method = new System.Net.Http.HttpMethod(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1274));
+					request_.Method = new System.Net.Http.HttpMethod(StringTable.Get(1274));
 
 					PrepareRequest(client_, request_, builder_);
 
@@ -61,57 +61,57 @@ namespace Velnelin.Cloud.App.ApiClient
 						ProcessResponse(client_, response_);
 
 						var status_ = ((int)response_.StatusCode).ToString();
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314) == status_)
+						if (StringTable.Get(314) == status_)
 						{
 							return;
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(278) == status_)
+						if (StringTable.Get(278) == status_)
 						{
 							var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(288), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(288), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(324) == status_)
+						if (StringTable.Get(324) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(StringTable.Get(334), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(362) == status_)
+						if (StringTable.Get(362) == status_)
 						{
 							var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(372), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(372), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(394) == status_)
+						if (StringTable.Get(394) == status_)
 						{
 							var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(404), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(404), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(426) == status_)
+						if (StringTable.Get(426) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(436), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(StringTable.Get(436), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(456) == status_)
+						if (StringTable.Get(456) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(466), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(StringTable.Get(466), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(504) == status_)
+						if (StringTable.Get(504) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(514), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(StringTable.Get(514), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314) && status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(560))
+						if (status_ != StringTable.Get(314) && status_ != StringTable.Get(560))
 						{
 							var responseText_ = (response_.Content == null) ? null : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(570) + (int)response_.StatusCode + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(684), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(570) + (int)response_.StatusCode + StringTable.Get(684), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 					}
 					finally
@@ -131,7 +131,7 @@ namespace Velnelin.Cloud.App.ApiClient
         public async System.Threading.Tasks.Task<Velnelin.Cloud.App.Public.Model.UnBoundAction> XLMSappsGetAsync(int legacyUnBoundActionId, string tenantid, string if_None_Match = null, string x_Api_Version = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
 		{
 			if (tenantid == null)
-				throw new System.ArgumentNullException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(14));
+				throw new System.ArgumentNullException(StringTable.Get(14));
 			
 			var client_ = CreateHttpClientAsync(cancellationToken).Result;
 			try
@@ -139,17 +139,17 @@ namespace Velnelin.Cloud.App.ApiClient
 				using (var request_ = new System.Net.Http.HttpRequestMessage())
 				{
 					if (if_None_Match != null)
-						request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1312), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
+						request_.Headers.TryAddWithoutValidation(StringTable.Get(1312), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
 
 					if (x_Api_Version != null)
-						request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
+						request_.Headers.TryAddWithoutValidation(StringTable.Get(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
 					
-					request_.Method = new System.Net.Http.HttpMethod(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1380));
+					request_.Method = new System.Net.Http.HttpMethod(StringTable.Get(1380));
 
 					var builder_ = new StringBuilder();
-					builder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(2580));
-					builder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(2660), System.Uri.EscapeDataString(ConvertToString(legacyUnBoundActionId, System.Globalization.CultureInfo.InvariantCulture)));
-					builder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
+					builder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(StringTable.Get(2580));
+					builder_.Replace(StringTable.Get(2660), System.Uri.EscapeDataString(ConvertToString(legacyUnBoundActionId, System.Globalization.CultureInfo.InvariantCulture)));
+					builder_.Replace(StringTable.Get(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
 
 					PrepareRequest(client_, request_, builder_);
 
@@ -170,58 +170,58 @@ namespace Velnelin.Cloud.App.ApiClient
 						ProcessResponse(client_, response_);
 
 						var status_ = ((int)response_.StatusCode).ToString();
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1404) == status_)
+						if (StringTable.Get(1404) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.App.Public.Model.UnBoundAction>(response_, headers_).ConfigureAwait(false);
 							return objectResponse_.Object;
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(278) == status_)
+						if (StringTable.Get(278) == status_)
 						{
 							var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(288), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(288), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(324) == status_)
+						if (StringTable.Get(324) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(StringTable.Get(334), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(362) == status_)
+						if (StringTable.Get(362) == status_)
 						{
 							var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(372), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(372), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(394) == status_)
+						if (StringTable.Get(394) == status_)
 						{
 							var responseText_ = (response_.Content == null) ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(404), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(404), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(426) == status_)
+						if (StringTable.Get(426) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(436), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(StringTable.Get(436), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(456) == status_)
+						if (StringTable.Get(456) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(466), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(StringTable.Get(466), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(504) == status_)
+						if (StringTable.Get(504) == status_)
 						{
 							var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(response_, headers_).ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(514), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(StringTable.Get(514), (int)response_.StatusCode, objectResponse_.Text, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, objectResponse_.Object, null);
 						}
 						else
-						if (status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314) && status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(560))
+						if (status_ != StringTable.Get(314) && status_ != StringTable.Get(560))
 						{
 							var responseText_ = (response_.Content == null) ? null : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-							throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(570) + response_.StatusCode + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(684), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
+							throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(570) + response_.StatusCode + StringTable.Get(684), (int)response_.StatusCode, responseText_, (System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.IEnumerable<string>>)headers_, null);
 						}
 
 						return default(Velnelin.Cloud.App.Public.Model.UnBoundAction);

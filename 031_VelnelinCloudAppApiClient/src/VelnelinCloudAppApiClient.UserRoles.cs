@@ -24,13 +24,13 @@ namespace Velnelin.Cloud.App.ApiClient
         public async System.Threading.Tasks.Task<PagedCollectionOfUserRole> ListUserRoleAlternativeSpelling2Async(string tenantid, string x_Api_Version, long? skip, long? take, System.Threading.CancellationToken cancellationToken, string if_None_Match = null)
         {
             if (tenantid == null)
-                throw new System.ArgumentNullException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(14));
+                throw new System.ArgumentNullException(StringTable.Get(14));
 
             var urlBuilder_ = new System.Text.StringBuilder();
-            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(17198));
-            urlBuilder_.Replace(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
-            urlBuilder_.Append(System.Uri.EscapeDataString(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1122)) + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1134)).Append(System.Uri.EscapeDataString(ConvertToString(skip, System.Globalization.CultureInfo.InvariantCulture))).Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1140));
-            urlBuilder_.Append(System.Uri.EscapeDataString(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1146)) + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1134)).Append(System.Uri.EscapeDataString(ConvertToString(take, System.Globalization.CultureInfo.InvariantCulture))).Append(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(1140));
+            urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append(StringTable.Get(17198));
+            urlBuilder_.Replace(StringTable.Get(160), System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
+            urlBuilder_.Append(System.Uri.EscapeDataString(StringTable.Get(1122)) + StringTable.Get(1134)).Append(System.Uri.EscapeDataString(ConvertToString(skip, System.Globalization.CultureInfo.InvariantCulture))).Append(StringTable.Get(1140));
+            urlBuilder_.Append(System.Uri.EscapeDataString(StringTable.Get(1146)) + StringTable.Get(1134)).Append(System.Uri.EscapeDataString(ConvertToString(take, System.Globalization.CultureInfo.InvariantCulture))).Append(StringTable.Get(1140));
             urlBuilder_.Length -= 1;
 
             var client_ = CreateHttpClientAsync(System.Threading.CancellationToken.None).Result;
@@ -38,13 +38,13 @@ namespace Velnelin.Cloud.App.ApiClient
             using (var request_ = new System.Net.Http.HttpRequestMessage())
             {
                 if (if_None_Match != null)
-                    request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(184), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
+                    request_.Headers.TryAddWithoutValidation(StringTable.Get(184), ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
 
                 if (x_Api_Version != null)
-                    request_.Headers.TryAddWithoutValidation(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
+                    request_.Headers.TryAddWithoutValidation(StringTable.Get(214), ConvertToString(x_Api_Version, System.Globalization.CultureInfo.InvariantCulture));
 
-                request_.Method = new System.Net.Http.HttpMethod(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(244));
-                request_.Headers.Accept.Add(System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(254)));
+                request_.Method = new System.Net.Http.HttpMethod(StringTable.Get(244));
+                request_.Headers.Accept.Add(System.Net.Http.Headers.MediaTypeWithQualityHeaderValue.Parse(StringTable.Get(254)));
 
                 PrepareRequest(client_, request_, urlBuilder_);
                 var url_ = urlBuilder_.ToString();
@@ -67,50 +67,50 @@ namespace Velnelin.Cloud.App.ApiClient
 
                     var status_ = ((int)response_.StatusCode).ToString();
 
-                    if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314))
+                    if (status_ == StringTable.Get(314))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<PagedCollectionOfUserRole>(response_, headers_).ConfigureAwait(false);
                         return objectResponse_.Object;
                     }
-                    else if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(278))
+                    else if (status_ == StringTable.Get(278))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.ResourceErrorResponse<Velnelin.Cloud.Common.Public.Model.ModelValidationError>>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.ResourceErrorResponse<Velnelin.Cloud.Common.Public.Model.ModelValidationError>>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(288), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.ResourceErrorResponse<Velnelin.Cloud.Common.Public.Model.ModelValidationError>>(StringTable.Get(288), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
-                    else if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(324))
+                    else if (status_ == StringTable.Get(324))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(334), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus402Error>(StringTable.Get(334), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
-                    else if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(362))
+                    else if (status_ == StringTable.Get(362))
                     {
                         string responseData_ = response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(372), (int)response_.StatusCode, responseData_, headers_, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(372), (int)response_.StatusCode, responseData_, headers_, null);
                     }
-                    else if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(394))
+                    else if (status_ == StringTable.Get(394))
                     {
                         string responseData_ = response_.Content == null ? string.Empty : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(404), (int)response_.StatusCode, responseData_, headers_, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(404), (int)response_.StatusCode, responseData_, headers_, null);
                     }
-                    else if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(426))
+                    else if (status_ == StringTable.Get(426))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(436), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus409Conflict>(StringTable.Get(436), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
-                    else if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(456))
+                    else if (status_ == StringTable.Get(456))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(466), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus429TooManyRequestsError>(StringTable.Get(466), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
-                    else if (status_ == MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(504))
+                    else if (status_ == StringTable.Get(504))
                     {
                         var objectResponse_ = await ReadObjectResponseAsync<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(response_, headers_).ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(514), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException<Velnelin.Cloud.Common.Public.Model.HttpStatus500Error>(StringTable.Get(514), (int)response_.StatusCode, objectResponse_.Text, headers_, objectResponse_.Object, null);
                     }
-                    else if (status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(314) && status_ != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(560))
+                    else if (status_ != StringTable.Get(314) && status_ != StringTable.Get(560))
                     {
                         string responseData_ = response_.Content == null ? null : await response_.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(570) + ((int)response_.StatusCode).ToString() + MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(684), (int)response_.StatusCode, responseData_, headers_, null);
+                        throw new Velnelin.Cloud.Common.Public.Model.ApiException(StringTable.Get(570) + ((int)response_.StatusCode).ToString() + StringTable.Get(684), (int)response_.StatusCode, responseData_, headers_, null);
                     }
 
                     return null;
