@@ -6,7 +6,7 @@ namespace RuntimeSupport
     /// </summary>
     internal static class Initializer
     {
-        internal static string jaF3pdf1Vb(int id)
+        internal static string GetString(int id)
         {
             return "_" + id;
         }

@@ -21,39 +21,39 @@ namespace Privevex.Noah.InternalComponents {
   /// <summary>
   /// Defaults to 0.
   /// </summary>
-  public readonly static DependencyProperty LanguageIDProperty = DependencyProperty.Register(RuntimeSupport.Initializer.jaF3pdf1Vb(13176), typeof(int), typeof(SearchTextBox), new PropertyMetadata(0));
+  public readonly static DependencyProperty LanguageIDProperty = DependencyProperty.Register(RuntimeSupport.Initializer.GetString(13176), typeof(int), typeof(SearchTextBox), new PropertyMetadata(0));
   /// <summary>
   /// new bool() is false, so the default is false.
   /// </summary>
-  public readonly static DependencyProperty IsSearchProcessingProperty = DependencyProperty.Register(RuntimeSupport.Initializer.jaF3pdf1Vb(14426), typeof(bool), typeof(SearchTextBox), new UIPropertyMetadata(new bool()));
-  public readonly static DependencyProperty IsDelayedSearchPerformedProperty = DependencyProperty.Register(RuntimeSupport.Initializer.jaF3pdf1Vb(14466), typeof(bool), typeof(SearchTextBox), new UIPropertyMetadata(new bool()));
-  public static DependencyProperty LabelTextProperty = DependencyProperty.Register(RuntimeSupport.Initializer.jaF3pdf1Vb(14518), typeof(string), typeof(SearchTextBox));
-  public static DependencyProperty LabelTextColorProperty = DependencyProperty.Register(RuntimeSupport.Initializer.jaF3pdf1Vb(14540), typeof(Brush), typeof(SearchTextBox));
+  public readonly static DependencyProperty IsSearchProcessingProperty = DependencyProperty.Register(RuntimeSupport.Initializer.GetString(14426), typeof(bool), typeof(SearchTextBox), new UIPropertyMetadata(new bool()));
+  public readonly static DependencyProperty IsDelayedSearchPerformedProperty = DependencyProperty.Register(RuntimeSupport.Initializer.GetString(14466), typeof(bool), typeof(SearchTextBox), new UIPropertyMetadata(new bool()));
+  public static DependencyProperty LabelTextProperty = DependencyProperty.Register(RuntimeSupport.Initializer.GetString(14518), typeof(string), typeof(SearchTextBox));
+  public static DependencyProperty LabelTextColorProperty = DependencyProperty.Register(RuntimeSupport.Initializer.GetString(14540), typeof(Brush), typeof(SearchTextBox));
   /// <summary>
   /// The default mode is SearchMode.Instant.
   /// </summary>
-  public static DependencyProperty SearchModeProperty = DependencyProperty.Register(RuntimeSupport.Initializer.jaF3pdf1Vb(14572), typeof(SearchMode), typeof(SearchTextBox), new PropertyMetadata(SearchMode.Instant));
+  public static DependencyProperty SearchModeProperty = DependencyProperty.Register(RuntimeSupport.Initializer.GetString(14572), typeof(SearchMode), typeof(SearchTextBox), new PropertyMetadata(SearchMode.Instant));
   /// <summary>
   /// The key stays private, so only this class can set HasText. The public HasTextProperty still
   /// lets styles, triggers and bindings read it.
   /// </summary>
-  private static DependencyPropertyKey HasTextPropertyKey = DependencyProperty.RegisterReadOnly(RuntimeSupport.Initializer.jaF3pdf1Vb(14596), typeof(bool), typeof(SearchTextBox), new PropertyMetadata());
+  private static DependencyPropertyKey HasTextPropertyKey = DependencyProperty.RegisterReadOnly(RuntimeSupport.Initializer.GetString(14596), typeof(bool), typeof(SearchTextBox), new PropertyMetadata());
   public static DependencyProperty HasTextProperty = HasTextPropertyKey.DependencyProperty;
   /// <summary>
   /// Same read-only pattern: only this class can set IsMouseLeftButtonDown.
   /// </summary>
-  private static DependencyPropertyKey IsMouseLeftButtonDownPropertyKey = DependencyProperty.RegisterReadOnly(RuntimeSupport.Initializer.jaF3pdf1Vb(14614), typeof(bool), typeof(SearchTextBox), new PropertyMetadata());
+  private static DependencyPropertyKey IsMouseLeftButtonDownPropertyKey = DependencyProperty.RegisterReadOnly(RuntimeSupport.Initializer.GetString(14614), typeof(bool), typeof(SearchTextBox), new PropertyMetadata());
   public static DependencyProperty IsMouseLeftButtonDownProperty = IsMouseLeftButtonDownPropertyKey.DependencyProperty;
   /// <summary>
   /// The default delay is 500 ms, since TimeSpan(0, 0, 0, 0, 500) means 0 days, 0 h, 0 min, 0 s and
   /// 500 ms. Every change goes through OnSearchEventTimeDelayChanged.
   /// </summary>
-  public static DependencyProperty SearchEventTimeDelayProperty = DependencyProperty.Register(RuntimeSupport.Initializer.jaF3pdf1Vb(14660), typeof(Duration), typeof(SearchTextBox), new FrameworkPropertyMetadata(new Duration(new TimeSpan(0, 0, 0, 0, 500)), OnSearchEventTimeDelayChanged));
+  public static DependencyProperty SearchEventTimeDelayProperty = DependencyProperty.Register(RuntimeSupport.Initializer.GetString(14660), typeof(Duration), typeof(SearchTextBox), new FrameworkPropertyMetadata(new Duration(new TimeSpan(0, 0, 0, 0, 500)), OnSearchEventTimeDelayChanged));
   /// <summary>
   /// Bubble routing lets a parent element handle Search for every SearchTextBox inside it.
   /// </summary>
   public static readonly RoutedEvent SearchEvent = EventManager.RegisterRoutedEvent(
-    RuntimeSupport.Initializer.jaF3pdf1Vb(14704),
+    RuntimeSupport.Initializer.GetString(14704),
     RoutingStrategy.Bubble,
     typeof(RoutedEventHandler),
     typeof(SearchTextBox)

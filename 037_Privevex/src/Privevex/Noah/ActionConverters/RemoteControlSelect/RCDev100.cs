@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using Privevex.Noah.ActionConverters.Utility;
-using Privevex.Noah.ActionConverters.Utility.j5wkyNJoEQPLa8Rspw;
 
 namespace Privevex.Noah.ActionConverters.RemoteControlSelect
 {
@@ -39,12 +38,12 @@ namespace Privevex.Noah.ActionConverters.RemoteControlSelect
             // -32767.
             if (srcnode != null)
             {
-                TypeName = NoahXmlReader.getElementData(srcnode, 10148.jaF3pdf1Vb(), nsmgr);
-                SerialNo = NoahXmlReader.getElementData(srcnode, 10198.jaF3pdf1Vb(), nsmgr);
-                BatteryType = NoahXmlReader.getShortElement(srcnode.SelectSingleNode(10236.jaF3pdf1Vb(), nsmgr),
-                    10272.jaF3pdf1Vb(), nsmgr, -32767, 1);
-                Reserved = NoahXmlReader.GetBlobData(srcnode, 10316.jaF3pdf1Vb(), nsmgr);
-                extensiondata = NoahXmlReader.GetBlobData(srcnode, 10346.jaF3pdf1Vb(), nsmgr);
+                TypeName = NoahXmlReader.getElementData(srcnode, 10148.GetString(), nsmgr);
+                SerialNo = NoahXmlReader.getElementData(srcnode, 10198.GetString(), nsmgr);
+                BatteryType = NoahXmlReader.getShortElement(srcnode.SelectSingleNode(10236.GetString(), nsmgr),
+                    10272.GetString(), nsmgr, -32767, 1);
+                Reserved = NoahXmlReader.GetBlobData(srcnode, 10316.GetString(), nsmgr);
+                extensiondata = NoahXmlReader.GetBlobData(srcnode, 10346.GetString(), nsmgr);
             }
         }
 
@@ -66,16 +65,16 @@ namespace Privevex.Noah.ActionConverters.RemoteControlSelect
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Boolean Encode(NoahXmlWriter stream)
         {
-            stream.WriteElementString(10400.jaF3pdf1Vb(), TypeName);
-            stream.WriteElementString(10440.jaF3pdf1Vb(), SerialNo);
-            stream.WriteStartElement(10468.jaF3pdf1Vb());
+            stream.WriteElementString(10400.GetString(), TypeName);
+            stream.WriteElementString(10440.GetString(), SerialNo);
+            stream.WriteStartElement(10468.GetString());
             // Written with omit set, so an undefined battery type can be dropped from the XML.
-            stream.WriteElementString(10494.jaF3pdf1Vb(), BatteryType, true);
+            stream.WriteElementString(10494.GetString(), BatteryType, true);
             stream.WriteEndElement();
             if (Reserved != null && Reserved.Length > 0)
-                stream.WriteBase64Element(10528.jaF3pdf1Vb(), Reserved);
+                stream.WriteBase64Element(10528.GetString(), Reserved);
             if (extensiondata != null && extensiondata.Length > 0)
-                stream.WriteBase64Element(10548.jaF3pdf1Vb(), extensiondata);
+                stream.WriteBase64Element(10548.GetString(), extensiondata);
             return true;
         }
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using Privevex.Noah.ActionConverters.Utility;
-using Privevex.Noah.ActionConverters.Utility.j5wkyNJoEQPLa8Rspw;
 using log4net;
 
 namespace Privevex.Noah.ActionConverters.RemoteControlSelect
@@ -15,7 +14,7 @@ namespace Privevex.Noah.ActionConverters.RemoteControlSelect
 		{
 			// Only data type 133 is handled; any other throws.
 			if (dataType != 133)
-				throw new ArgumentOutOfRangeException(String.Format(10592.jaF3pdf1Vb(), dataType));
+				throw new ArgumentOutOfRangeException(String.Format(10592.GetString(), dataType));
 
 			// Any 1xx source version converts only to exactly 500; other pairs fall through to the
 			// null return.
@@ -30,13 +29,13 @@ namespace Privevex.Noah.ActionConverters.RemoteControlSelect
 						using (var w = new NoahXmlWriter(stream))
 						{
 							w.WriteStartDocument();
-							w.WriteStartElement(10684.jaF3pdf1Vb());
-							w.WriteNS(6672.jaF3pdf1Vb(), 10732.jaF3pdf1Vb());
-							w.WriteAttributeString(5366.jaF3pdf1Vb(), 500);
-							w.WriteAttributeString(5394.jaF3pdf1Vb(), false);
+							w.WriteStartElement(10684.GetString());
+							w.WriteNS(6672.GetString(), 10732.GetString());
+							w.WriteAttributeString(5366.GetString(), 500);
+							w.WriteAttributeString(5394.GetString(), false);
 							// Records the exact source version so the reverse conversion can see
 							// it.
-							w.WriteAttributeString(1448.jaF3pdf1Vb(), fromFormat);
+							w.WriteAttributeString(1448.GetString(), fromFormat);
 							rc.Encode(w);
 							w.WriteEndElement();
 							w.WriteEndDocument();
@@ -57,12 +56,12 @@ namespace Privevex.Noah.ActionConverters.RemoteControlSelect
 					var xml = new XmlDocument();
 					xml.Load(stream);
 					var nsmgr = new XmlNamespaceManager(xml.NameTable);
-					nsmgr.AddNamespace(10826.jaF3pdf1Vb(), 10732.jaF3pdf1Vb());
-					var srcnode = xml.SelectSingleNode(10838.jaF3pdf1Vb(), nsmgr);
+					nsmgr.AddNamespace(10826.GetString(), 10732.GetString());
+					var srcnode = xml.SelectSingleNode(10838.GetString(), nsmgr);
 					// A missing root is only logged; decoding continues and produces a record of
 					// default values.
 					if (srcnode == null)
-						log4net.l.log.WarnFormat(10898.jaF3pdf1Vb(), dataType, fromFormat, toFormat);
+						log4net.l.log.WarnFormat(10898.GetString(), dataType, fromFormat, toFormat);
 					rc.Decode(srcnode, nsmgr);
 				}
 				using (var stream = new MemoryStream())

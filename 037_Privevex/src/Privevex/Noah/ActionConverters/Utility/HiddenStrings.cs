@@ -1,4 +1,4 @@
-namespace Privevex.Noah.ActionConverters.Utility.j5wkyNJoEQPLa8Rspw
+namespace Privevex.Noah.ActionConverters.Utility
 {
     /// <summary>
     /// Stands in for the obfuscator's string table that the converters read hidden strings from
@@ -7,7 +7,7 @@ namespace Privevex.Noah.ActionConverters.Utility.j5wkyNJoEQPLa8Rspw
     /// </summary>
     internal static class HiddenStrings
     {
-        internal static string jaF3pdf1Vb(this int id)
+        internal static string GetString(this int id)
         {
             return "_" + id;
         }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Xml;
-using Privevex.Noah.ActionConverters.Utility.j5wkyNJoEQPLa8Rspw;
 
 namespace Privevex.Noah.ActionConverters.Utility
 {
@@ -279,7 +278,7 @@ namespace Privevex.Noah.ActionConverters.Utility
                 value = CleanInvalidXmlChars(value, out bXmlCleanupDone);
                 // Invalid characters were replaced by '?', so a comment marking the change goes
                 // into the output when no start tag is open.
-                if (bXmlCleanupDone && this.output.WriteState != WriteState.Element) WriteComment(9968.jaF3pdf1Vb());
+                if (bXmlCleanupDone && this.output.WriteState != WriteState.Element) WriteComment(9968.GetString());
 
                 // Names are qualified with Prefix only while DefaultNameSpace holds non-whitespace
                 // text.
@@ -298,14 +297,14 @@ namespace Privevex.Noah.ActionConverters.Utility
             {
                 var formats = new[]
                 {
-                    7796.jaF3pdf1Vb(), 7838.jaF3pdf1Vb(), 7730.jaF3pdf1Vb(), 7862.jaF3pdf1Vb(),
+                    7796.GetString(), 7838.GetString(), 7730.GetString(), 7862.GetString(),
                 };
                 // Selects a second set of format strings; only the first two entries of either set
                 // are used here.
                 if (AsNoah3)
                     formats = new[]
                     {
-                        7672.jaF3pdf1Vb(), 7710.jaF3pdf1Vb(), 7730.jaF3pdf1Vb(), 7750.jaF3pdf1Vb(),
+                        7672.GetString(), 7710.GetString(), 7730.GetString(), 7750.GetString(),
                     };
 
                 if (bIncludeTime)
@@ -324,7 +323,7 @@ namespace Privevex.Noah.ActionConverters.Utility
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteAttributeString(String attributename, Boolean value)
         {
-            WriteAttributeString(attributename, value ? 3156.jaF3pdf1Vb() : 3168.jaF3pdf1Vb());
+            WriteAttributeString(attributename, value ? 3156.GetString() : 3168.GetString());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -346,7 +345,7 @@ namespace Privevex.Noah.ActionConverters.Utility
                 {
                     bool bXmlCleanupDone;
                     value = CleanInvalidXmlChars(value, out bXmlCleanupDone);
-                    if (bXmlCleanupDone) WriteComment(9968.jaF3pdf1Vb());
+                    if (bXmlCleanupDone) WriteComment(9968.GetString());
                 }
                 if (String.IsNullOrWhiteSpace(this.DefaultNameSpace))
                     this.output.WriteElementString(elementname, value);
@@ -365,7 +364,7 @@ namespace Privevex.Noah.ActionConverters.Utility
             {
                 var formats = new[]
                 {
-                    7796.jaF3pdf1Vb(), 7838.jaF3pdf1Vb(), 7730.jaF3pdf1Vb(), 7862.jaF3pdf1Vb(),
+                    7796.GetString(), 7838.GetString(), 7730.GetString(), 7862.GetString(),
                 };
 
                 if (bIncludeTime)
@@ -401,7 +400,7 @@ namespace Privevex.Noah.ActionConverters.Utility
         public void WriteElementString(String elementname, double value, int decimals)
         {
             WriteElementString(elementname,
-                value.ToString(String.Format(10036.jaF3pdf1Vb(), "".PadLeft(decimals, '0')),
+                value.ToString(String.Format(10036.GetString(), "".PadLeft(decimals, '0')),
                     CultureInfo.InvariantCulture));
         }
 
@@ -499,7 +498,7 @@ namespace Privevex.Noah.ActionConverters.Utility
             xmlReader.MoveToContent();
             var settings = new XmlWriterSettings();
             settings.Indent = true;
-            settings.IndentChars = 10050.jaF3pdf1Vb();
+            settings.IndentChars = 10050.GetString();
             settings.Encoding = System.Text.Encoding.UTF8;
             var mem = new MemoryStream();
             var writer = XmlWriter.Create(mem, settings);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Privevex.Noah.ActionConverters.Utility.j5wkyNJoEQPLa8Rspw;
 using log4net;
 
 namespace Privevex.Noah.ActionConverters.Utility
@@ -51,7 +50,7 @@ namespace Privevex.Noah.ActionConverters.Utility
             // recorded.
             if (enumValue != 0 && enumValue != Definitions.NOT_AVAILABLE_INT16)
             {
-                var m = String.Format(10056.jaF3pdf1Vb(), typeof (TEnum).ToString(), enumValue);
+                var m = String.Format(10056.GetString(), typeof (TEnum).ToString(), enumValue);
                 // A given error default is returned without adding the message to errors.
                 if (defaultValueIfError != null)
                     return (TEnum) Enum.ToObject(typeof (TEnum), (Int16) defaultValueIfError);
