@@ -170,6 +170,25 @@ namespace NoahDatabaseCoreCloud.Tests
         }
 
         /// <summary>
+        /// The server's login (ValidateLogin) over the cloud: the tenant's active user signs in with the
+        /// empty password and gets his ID; a wrong password or an inactive user is refused.
+        /// </summary>
+        [Fact]
+        public void TheServersLoginOverTheCloudRefusesAWrongPassword()
+        {
+            using (var connector = StartServer())
+            {
+                INoahDataManager data = connector.GetNewStub(new Client(), ConnectedClientType.Client).NoahDataManager;
+                int userID;
+
+                Assert.True(data.ValidateLogin("admin", "", out userID, null));
+                Assert.Equal(4, userID);
+                Assert.False(data.ValidateLogin("Admin", "wrong", out userID, null));
+                Assert.False(data.ValidateLogin("Nurse", "", out userID, null));
+            }
+        }
+
+        /// <summary>
         /// The stand-in's own ADMIN (its users.json) has the Administrator role on the server.
         /// </summary>
         [Fact]

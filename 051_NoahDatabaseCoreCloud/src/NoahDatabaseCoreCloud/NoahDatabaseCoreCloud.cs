@@ -836,7 +836,8 @@ namespace NoahDatabaseCoreCloud
 
 
         /// <summary>
-        /// 
+        /// The tenant's active user of that login name, whatever its case. The cloud keeps no
+        /// password, so only the empty one signs in.
         /// </summary>
         /// <param name="username"></param>
         /// <param name="password"></param>
@@ -844,8 +845,10 @@ namespace NoahDatabaseCoreCloud
         /// <returns></returns>
         public bool ValidateLogin(string username, object password, out int userid)
         {
-            userid = 0;
-            return true;
+            var user = Array.Find(GetUsers(), u => string.Equals(u.UserName, username, StringComparison.OrdinalIgnoreCase));
+            bool valid = user != null && user.UserActive && string.IsNullOrEmpty(password as string);
+            userid = valid ? user.ID : 0;
+            return valid;
         }
 
 
