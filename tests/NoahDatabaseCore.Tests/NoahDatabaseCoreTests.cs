@@ -77,6 +77,18 @@ namespace NoahDatabaseCore.Tests
         }
 
         [Fact]
+        public void SingleSignOn_IsRefused()
+        {
+            UseAbsentServer();
+            using (NoahSystemDatabase db = new NoahSystemDatabase())
+            {
+                Noah4ValidateUserReply reply;
+                Assert.False(db.ValidateUserSingleSignOn(new Noah4ValidateUserSingleSignOn { UserName = "ADMIN", LoginProvider = LoginProvider.OpenID, ProviderKeys = new[] { "admin@id" } }, out reply));
+                Assert.Equal(ValidateUserResult.Failure, reply.Result);
+            }
+        }
+
+        [Fact]
         public void ServerAbsent_CallsAndLoginAreRefused()
         {
             UseAbsentServer();

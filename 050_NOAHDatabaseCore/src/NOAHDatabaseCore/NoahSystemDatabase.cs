@@ -904,8 +904,9 @@ namespace NOAHDatabaseCore
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool ValidateUserSingleSignOn(Noah4ValidateUserSingleSignOn loginUser, out Noah4ValidateUserReply  noah4ValidateUserReply)
 		{
-            noah4ValidateUserReply = null;
-            return true; 
+            // The request carries no proof from the provider that this database could check, so it is refused.
+            noah4ValidateUserReply = new Noah4ValidateUserReply { Result = ValidateUserResult.Failure };
+            return false; 
 		}
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
