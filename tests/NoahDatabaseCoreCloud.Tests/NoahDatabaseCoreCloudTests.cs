@@ -47,6 +47,7 @@ namespace NoahDatabaseCoreCloud.Tests
         {
             cloud.Dispose();
             ServerManager.Cleanup();
+            typeof(CloudDatabase).Assembly.GetType("NoahDatabaseCoreCloud.Helpers.Caches.ManageLegacyLookups").GetMethod("Clear", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             Directory.Delete(dir, true);
         }
 
@@ -313,6 +314,21 @@ namespace NoahDatabaseCoreCloud.Tests
             cfg.GetConfigurationData("ClientSettings", 0, 0, out data);
 
             Assert.Equal("CLIENT_0", Encoding.ASCII.GetString(data));
+        }
+
+        /// <summary>
+        /// The setup of a patient no longer in the tenant is not read.
+        /// </summary>
+        [Fact]
+        public void TheSetupOfADeletedPatientIsNotRead()
+        {
+            CloudDatabase db = Database();
+            Patient patient = db.PutPatient(new Patient(0, "Ada", "A", "Lovelace"), null);
+            db.PutPatientSetup(patient.patientID, 9, new byte[] { 1 }, null);
+
+            db.DeletePatient(patient.patientID, null);
+
+            Assert.Null(db.GetPatientSetup(patient.patientID, 9, null));
         }
 
         [Fact]

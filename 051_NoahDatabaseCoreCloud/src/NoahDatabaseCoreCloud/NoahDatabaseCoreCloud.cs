@@ -152,6 +152,10 @@ namespace NoahDatabaseCoreCloud
             PatientSetup[] result = null;
 
             bool isVerify = await this.m_DataCfgManager.CheckPatientModuleRelation(patientId,moduleId);
+            if (!isVerify)
+            {
+                return new PatientSetup[0];
+            }
 
             result = await this.m_DataCfgManager.GetPatientsSetupAsync(patientId, moduleId);
             return result;
@@ -169,6 +173,10 @@ namespace NoahDatabaseCoreCloud
         public async Task<byte[]> GetPatientSetupAsync(int patientID, int moduleID)
         {
             bool isVerify = await this.m_DataCfgManager.CheckPatientModuleRelation(patientID,moduleID);
+            if (!isVerify)
+            {
+                return null;
+            }
 
             byte[] result = await this.m_DataCfgManager.GetPatientSetupAsync(patientID, moduleID);
             return result;
@@ -186,6 +194,10 @@ namespace NoahDatabaseCoreCloud
         public async Task DeletePatientSetupAsync(int patientID, int moduleID)
         {
             bool isVerify = await this.m_DataCfgManager.CheckPatientModuleRelation(patientID,moduleID);
+            if (!isVerify)
+            {
+                return;
+            }
 
             await this.m_DataCfgManager.DelPatientSetupAsync(patientID, moduleID);
         }
@@ -203,6 +215,10 @@ namespace NoahDatabaseCoreCloud
         public async Task PutPatientSetupAsync(int patientID, int moduleID, byte[] setupData)
         {
             bool isVerify = await this.m_DataCfgManager.CheckPatientModuleRelation(patientID,moduleID);
+            if (!isVerify)
+            {
+                throw new NoahDatabaseException(NoahErrorEnum.DBERR_ROC_DA_COULD_NOT_OPEN_EXISTING_RECORDSET, "Patient " + patientID + " was not found");
+            }
 
             await this.m_DataCfgManager.PutPatientSetupAsync(patientID, moduleID, setupData);
         }
