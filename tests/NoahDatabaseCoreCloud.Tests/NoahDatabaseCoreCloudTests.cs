@@ -317,6 +317,23 @@ namespace NoahDatabaseCoreCloud.Tests
         }
 
         /// <summary>
+        /// Client settings read and written back as they were read are read the same again.
+        /// </summary>
+        [Fact]
+        public void ClientSettingsWrittenBackAsReadAreReadTheSame()
+        {
+            var cfg = new CfgDatabase("Test", cloud.TenantId, cloud.BpiToken, "127.0.0.1", port, Guid.NewGuid());
+            cfg.PutConfigurationDataAsync("ClientSettings", 0, 0, Encoding.ASCII.GetBytes("CLIENT_010")).Wait();
+            byte[] data;
+            cfg.GetConfigurationData("ClientSettings", 0, 0, out data);
+
+            cfg.PutConfigurationDataAsync("ClientSettings", 0, 0, data).Wait();
+            cfg.GetConfigurationData("ClientSettings", 0, 0, out data);
+
+            Assert.Equal("CLIENT_010", Encoding.ASCII.GetString(data));
+        }
+
+        /// <summary>
         /// The setup of a patient no longer in the tenant is not read.
         /// </summary>
         [Fact]

@@ -355,9 +355,9 @@ namespace NoahDatabaseCoreCloud
         //DATABASEINTERFACE(2)
         internal async Task PutConfigurationDataAsync(string dataType, int key1, int key2, byte[] data)
         {
-            // ClientSettings here reads data[0] as fast-views-enabled and data[1] as
-            // edit-old-actions, so data must hold at least two bytes or IndexOutOfRangeException
-            // is thrown.
+            // ClientSettings here takes the layout GetConfigurationData gives: the prefix CLIENT_0,
+            // edit-old-actions in data[8] and fast-views-enabled in data[9], so data must hold at
+            // least ten bytes or IndexOutOfRangeException is thrown.
             switch (dataType)
             {
                 // NOTE: Pay attention when changing interface, see NoahDatabaseEntityMapping.ResyncMetadata()
@@ -367,8 +367,8 @@ namespace NoahDatabaseCoreCloud
                     break;
 
                 case "ClientSettings":
-                    await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.FastViewsEnabled, new byte[] { data[0] });
-                    await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.EditOldActions, new byte[] { data[1] });
+                    await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.FastViewsEnabled, new byte[] { data[9] });
+                    await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.EditOldActions, new byte[] { data[8] });
                     break;
 
                 default:
