@@ -52,6 +52,16 @@ namespace NoahServerRESTApi.Tests
         }
 
         [Fact]
+        public void TheTokenIsNotMadeWithTheKeyWrittenInTheCode()
+        {
+            Guid connection = Guid.NewGuid();
+            string token = server.Connect(connection, "KeyPC", 17);
+
+            Assert.NotEqual(Privevex.Noah.Util.HelperMethods.Security.Encrypt(Privevex.Noah.Util.ICM.GUIDToString(connection), "123456789ABCDEF9"), token);
+            Assert.True((bool)server.Call(HttpMethod.Put, "api/server/ping?connectionGuid=" + connection, token));
+        }
+
+        [Fact]
         public void ARefreshExtendsEachTokenDueForItWhateverOtherTokensWereRefreshed()
         {
             Guid first = Guid.NewGuid(), second = Guid.NewGuid();

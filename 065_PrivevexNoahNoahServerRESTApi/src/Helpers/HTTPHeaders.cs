@@ -215,7 +215,8 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
     #endregion
 
 
-    private static String bb = "123456789ABCDEF9";
+    // The token key, made per process: only the process that issues a token reads it.
+    private static String bb = Convert.ToBase64String(Guid.NewGuid().ToByteArray(), 0, 12);
 
     #region Authentication specific methods
     /// <summary>
