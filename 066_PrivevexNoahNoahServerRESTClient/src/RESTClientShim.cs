@@ -70,7 +70,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         private Guid connectionGuid;
 
         private Thread m_NotifyEventThread;
-        private AutoResetEvent exitEventThread;
+        private ManualResetEvent exitEventThread;
         private AutoResetEvent postEvent;
         private Object NotifyLockObject;
         private Queue<NotifyEventArgs> eventQueue;
@@ -128,7 +128,7 @@ namespace Privevex.Noah.NoahServerRESTClient
                 this.m_connectionState = ConnectionStateType.Connected;
 
                 // initialize the data notification thread
-                this.exitEventThread = new AutoResetEvent(false);
+                this.exitEventThread = new ManualResetEvent(false);
                 this.postEvent = new AutoResetEvent(false);
                 this.NotifyLockObject = new Object();
                 this.m_NotifyEventThread = new Thread(new ThreadStart(EventThread));
@@ -172,8 +172,7 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// </summary>
         internal void PostNotify(NotifyEventArgs args)
         {
-            // WaitOne(0) checks the state without blocking; because exitEventThread is an
-            // AutoResetEvent, a successful check also resets it.
+            // WaitOne(0) checks the state without blocking; exitEventThread stays set once signaled.
             if (exitEventThread.WaitOne(0))
             {
                 return;

@@ -386,6 +386,39 @@ namespace NoahServerRESTClient.Tests
         }
 
         [Fact]
+        public void DisposeWhileAnEventIsDeliveredEndsTheEventThread()
+        {
+            INoahServerProxy shim = NewShim();
+            Task dispose = null;
+            var sink = new BlockingSink(() =>
+            {
+                dispose = Task.Run(() => shim.Dispose());
+                Thread.Sleep(500);
+            });
+            shim.Connect("127.0.0.1", rest.Port, sink, false, null, 0, Guid.NewGuid(), "4.16");
+            shim.GetType().GetMethod("PostNotify", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(shim, new object[] { new NotifyEventArgs(EventType.PatientAdded) });
+            for (int i = 0; i < 50 && dispose == null; i++, Thread.Sleep(100)) { }
+            bool ended = dispose.Wait(5000);
+            shim.Disconnect();
+            Assert.True(ended);
+        }
+
+        public class BlockingSink : IServerEvents
+        {
+            private readonly System.Action notified;
+
+            public BlockingSink(System.Action notified)
+            {
+                this.notified = notified;
+            }
+
+            public void Notify(INotifyEventArgs Args)
+            {
+                notified();
+            }
+        }
+
+        [Fact]
         public void WithNoServerTheConnectFailsAndCanBeTriedAgain()
         {
             int port = FreePort();
