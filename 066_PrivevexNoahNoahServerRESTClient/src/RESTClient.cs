@@ -40,10 +40,8 @@ namespace Privevex.Noah.NoahServerRESTClient
         /// <exception cref="ApiException">A server side error occurred.</exception>
         public async System.Threading.Tasks.Task<bool> ApiServerPutSchemaValidationFilesAsync(string zipFile, System.Threading.CancellationToken cancellationToken)
         {
-            // The schema zip file is sent through the global objects storage upload; there is no
-            // separate schema endpoint call on this path, so the result and any exceptions are
-            // those of that upload.
-            return (await ApiServerPostGlobalObjectsStorageAsync(zipFile, cancellationToken));
+            // The schema zip file goes to the server's schema validation route as its zipFile value.
+            return (await System.Threading.Tasks.Task.Run(() => (bool)PutAsync<bool>(Resources.PutValidationFiles, que => zipFile), cancellationToken));
         }
 
         /// <summary>
