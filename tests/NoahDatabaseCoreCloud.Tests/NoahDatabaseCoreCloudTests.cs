@@ -303,7 +303,8 @@ namespace NoahDatabaseCoreCloud.Tests
         }
 
         /// <summary>
-        /// A tenant that never stored client settings reads them with the default edit-old-actions byte.
+        /// A tenant that never stored client settings reads them with the default edit-old-actions byte,
+        /// also after writing that default back.
         /// </summary>
         [Fact]
         public void ClientSettingsNeverStoredAreReadWithTheirDefault()
@@ -311,6 +312,8 @@ namespace NoahDatabaseCoreCloud.Tests
             var cfg = new CfgDatabase("Test", cloud.TenantId, cloud.BpiToken, "127.0.0.1", port, Guid.NewGuid());
             byte[] data;
 
+            cfg.GetConfigurationData("ClientSettings", 0, 0, out data);
+            cfg.PutConfigurationDataAsync("ClientSettings", 0, 0, data).Wait();
             cfg.GetConfigurationData("ClientSettings", 0, 0, out data);
 
             Assert.Equal("CLIENT_0", Encoding.ASCII.GetString(data));

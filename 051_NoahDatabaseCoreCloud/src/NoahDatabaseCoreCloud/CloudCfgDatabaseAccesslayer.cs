@@ -356,8 +356,8 @@ namespace NoahDatabaseCoreCloud
         internal async Task PutConfigurationDataAsync(string dataType, int key1, int key2, byte[] data)
         {
             // ClientSettings here takes the layout GetConfigurationData gives: the prefix CLIENT_0,
-            // edit-old-actions in data[8] and fast-views-enabled in data[9], so data must hold at
-            // least ten bytes or IndexOutOfRangeException is thrown.
+            // edit-old-actions in data[8] and fast-views-enabled in data[9]; a value the data does
+            // not hold is left as stored.
             switch (dataType)
             {
                 // NOTE: Pay attention when changing interface, see NoahDatabaseEntityMapping.ResyncMetadata()
@@ -367,8 +367,10 @@ namespace NoahDatabaseCoreCloud
                     break;
 
                 case "ClientSettings":
-                    await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.FastViewsEnabled, new byte[] { data[9] });
-                    await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.EditOldActions, new byte[] { data[8] });
+                    if (data.Length > 9)
+                        await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.FastViewsEnabled, new byte[] { data[9] });
+                    if (data.Length > 8)
+                        await client.TenantsApi.PutTenantMetadataAsync(tenantId, TenantMetadataKeys.ClientSettings.Names.EditOldActions, new byte[] { data[8] });
                     break;
 
                 default:
