@@ -148,8 +148,8 @@ namespace BusinessSystemExternalControlsLibrary
 				if (this._registerForCommandManager == true)
 				{
 					CommandManager.RequerySuggested += value;
-					this._canExecuteChanged += value;
 				}
+				this._canExecuteChanged += value;
 			}
 			remove
 			{
@@ -157,8 +157,8 @@ namespace BusinessSystemExternalControlsLibrary
 				if (this._registerForCommandManager == true)
 				{
 					CommandManager.RequerySuggested -= value;
-					this._canExecuteChanged -= value;
 				}
+				this._canExecuteChanged -= value;
 			}
 		}
 		#endregion
