@@ -204,6 +204,15 @@ namespace CommonUtil.Tests
         }
 
         [Fact]
+        public void AHelpLookupReadsTheTextOfItsId()
+        {
+            Assert.Equal("NoahHelp", Text.Get("HelpString;FileName"));
+            Assert.Equal("IDH_Welcome", Text.Get("HelpIDs;IDH_Welcome"));
+            // A topic without a text of its own gets none, not another topic's.
+            Assert.Null(Text.Get("HelpIDs;IDH_PatientBrowser"));
+        }
+
+        [Fact]
         public void AnAdvancedSearchIsFilledThroughItsSectionsAndCrossesRemoting()
         {
             // As 007's search form fills it: nested initializers, then the other sections' members.

@@ -61,11 +61,10 @@ namespace PRIVEVEX.Noah.CommonUtil
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Get(string ResNameResID)
         {
-            // Only the part before the first ';' is looked up, so "HelpIDs;X" reads the key
-            // "HelpIDs" and the part after ';' is ignored. A null argument throws here, outside
-            // the try.
+            // "HelpIDs;X" reads the key "HelpIDs:X", the "ResName:ResID" form of the other keys.
+            // A null argument throws here, outside the try.
             string[] names = ResNameResID.Split(';');
-            string ResName = names[0];
+            string ResName = string.Join(":", names);
             try
             {
                 return (string)_locText.ResourceManager.GetObject(ResName);
