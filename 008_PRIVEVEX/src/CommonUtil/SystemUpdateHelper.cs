@@ -595,10 +595,10 @@ namespace CommonUtil
 
                             if (zipEntryData == null)
                                 return null;
-                            // A payload with server name AIMXMLDEFAULT skips both checks; any
-                            // other payload must match the stored Guid and the decrypted key
-                            // before the package is returned.
-                            if (systemUpdatePayLoad != null && systemUpdatePayLoad.ServerName != "AIMXMLDEFAULT")
+                            // Every payload, the default server's (AIMXMLDEFAULT) too, must match
+                            // the stored Guid and the decrypted key before the package is returned;
+                            // a package without a readable payload is rejected.
+                            if (systemUpdatePayLoad != null)
                             {
                                 if (string.IsNullOrWhiteSpace(GlobalAppPreferences.Instance.DBServerName) == false &&
                                     string.IsNullOrWhiteSpace(GlobalAppPreferences.Instance.DBDatabaseName) == false)
@@ -648,6 +648,10 @@ namespace CommonUtil
                                     // skipped and the package is returned unchecked.
                                     IntegrationAdaptor.LogManager.WriteLogMessage("Skipping payload since Server not found");
                                 }
+                            }
+                            else
+                            {
+                                return null;
                             }
                             // Returns the whole package bytes.
                             return Job.ssqData;
