@@ -135,6 +135,25 @@ namespace VelnelinCloudAppApiClient.Tests
         }
 
         [Fact]
+        public async Task CallsWithoutTenantInThePathSendItAsHeader()
+        {
+            using (var server = new LoopbackServer((context, body) =>
+            {
+                _calls.Enqueue(context.Request.Url.AbsolutePath + " " + context.Request.Headers["tenantid"]);
+                LoopbackServer.Reply(context, 200, context.Request.Url.AbsolutePath.EndsWith("/ids") ? "[]" : "{\"Items\":[],\"TotalCount\":0}");
+                return Task.CompletedTask;
+            }))
+            {
+                var client = new NoahCloudAppApiClient(server.BaseUrl, "given-token", DateTime.UtcNow.AddHours(1));
+
+                await client.GetPatientActionsByPatientIdAsync(7, "BP0001", 0, 10, null, null, "1.0", CancellationToken.None);
+                await client.ListKeepaliveIdsAsync("BP0001", null);
+
+                Assert.Equal(new[] { "/patients/7/actions BP0001", "/v1/app/keepalive/ids BP0001" }, _calls.ToArray());
+            }
+        }
+
+        [Fact]
         public async Task ChangeEmailFromKeyReturnsTheAnswer()
         {
             using (var server = new LoopbackServer(Answer200))
