@@ -33,6 +33,7 @@ namespace Velnelin.Cloud.App.ApiClient
             var client_ = CreateHttpClientAsync(global::System.Threading.CancellationToken.None).Result;
             using (var request_ = new global::System.Net.Http.HttpRequestMessage())
             {
+                request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture));
                 if (if_None_Match != null)
                     request_.Headers.TryAddWithoutValidation("If-None-Match", ConvertToString(if_None_Match, global::System.Globalization.CultureInfo.InvariantCulture));
                 if (x_Api_Version != null)
