@@ -202,16 +202,13 @@ namespace Velnelin.Cloud.App.ApiClient
         /// <exception cref="ApiException">A server side error occurred.</exception>
         public async System.Threading.Tasks.Task ExecuteAsync(System.Guid actionId, string tenantid, string x_Correlation_ID, string x_Idempotent_ID, string x_Api_Version, System.Threading.CancellationToken cancellationToken)
         {
-            // tenantid is checked for null even though, as the URL is built here, its value never
-            // reaches the request.
+            // tenantid is required in the query string, as in ListAsync.
             if (tenantid == null)
                 throw new System.ArgumentNullException("tenantid");
             
             var urlBuilder_ = new System.Text.StringBuilder();
-            urlBuilder_.Append((BaseUrl != null ? BaseUrl.TrimEnd('/') : "")).Append("/1.0/app/apiV2/action");
-            // The path built above contains no "{actionId}" or "{tenantid}" placeholder, so
-            // neither Replace changes the URL. As written, actionId and tenantid are not sent in
-            // the request at all.
+            urlBuilder_.Append((BaseUrl != null ? BaseUrl.TrimEnd('/') : "")).Append("/1.0/app/apiV2/action/{actionId}?tenantid={tenantid}");
+            // The action id fills the path and the tenant id the query; both are escaped.
             urlBuilder_.Replace("{actionId}", System.Uri.EscapeDataString(ConvertToString(actionId, System.Globalization.CultureInfo.InvariantCulture)));
             urlBuilder_.Replace("{tenantid}", System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
             

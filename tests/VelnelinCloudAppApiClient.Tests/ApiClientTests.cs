@@ -154,6 +154,20 @@ namespace VelnelinCloudAppApiClient.Tests
         }
 
         [Fact]
+        public async Task ExecuteSendsTheActionAndTheTenant()
+        {
+            using (var server = new LoopbackServer(Answer200))
+            {
+                var action = Guid.NewGuid();
+                var client = new Velnelin.Cloud.App.ApiClient.VelnelinCloudAppApiClient { BaseUrl = server.BaseUrl };
+
+                await client.ExecuteAsync(action, "BP0001", null, null, null);
+
+                Assert.Equal(new[] { "POST /1.0/app/apiV2/action/" + action + "?tenantid=BP0001" }, _calls.ToArray());
+            }
+        }
+
+        [Fact]
         public async Task ChangeEmailFromKeyReturnsTheAnswer()
         {
             using (var server = new LoopbackServer(Answer200))
