@@ -31,8 +31,7 @@ namespace Velnelin.Cloud.App.ApiClient
 			urlBuilder_.Replace("{patientId}", System.Uri.EscapeDataString(ConvertToString(patientId, System.Globalization.CultureInfo.InvariantCulture)));
 			urlBuilder_.Replace("{id}", System.Uri.EscapeDataString(ConvertToString(id, System.Globalization.CultureInfo.InvariantCulture)));
 			// The path template has no {tenantid} placeholder, so this replace leaves the URL
-			// unchanged and the tenant id is not put into the URL here; it is only checked for
-			// null above.
+			// unchanged; the tenant id is sent as the tenantid header instead.
 			urlBuilder_.Replace("{tenantid}", System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
 
 			var client_ = await CreateHttpClientAsync(cancellationToken).ConfigureAwait(false);
@@ -40,6 +39,7 @@ namespace Velnelin.Cloud.App.ApiClient
 			{
 				using (var request_ = new System.Net.Http.HttpRequestMessage())
 				{
+					request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
 					// The correlation value goes out under the header name "api-supportKey", not
 					// under a header named after the parameter.
 					if (x_Correlation_ID != null) request_.Headers.TryAddWithoutValidation("api-supportKey", ConvertToString(x_Correlation_ID, System.Globalization.CultureInfo.InvariantCulture));
@@ -177,8 +177,7 @@ namespace Velnelin.Cloud.App.ApiClient
 			urlBuilder_.Append(BaseUrl != null ? BaseUrl.TrimEnd('/') : "").Append("/app/v1/patients/{patientId}/metadata?");
 			urlBuilder_.Replace("{patientId}", System.Uri.EscapeDataString(ConvertToString(patientId, System.Globalization.CultureInfo.InvariantCulture)));
 			// The path template has no {tenantid} placeholder, so this replace leaves the URL
-			// unchanged and the tenant id is not put into the URL here; it is only checked for
-			// null above.
+			// unchanged; the tenant id is sent as the tenantid header instead.
 			urlBuilder_.Replace("{tenantid}", System.Uri.EscapeDataString(ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture)));
 			// The context value is escaped so that characters such as '&' or '=' inside it cannot
 			// split the query.
@@ -209,6 +208,7 @@ namespace Velnelin.Cloud.App.ApiClient
 			{
 				using (var request_ = new System.Net.Http.HttpRequestMessage())
 				{
+					request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
 					// If-None-Match lets the server answer 304. That status is not listed, so it
 					// falls to the generic exception below.
 					if (if_None_Match != null) request_.Headers.TryAddWithoutValidation("If-None-Match", ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));

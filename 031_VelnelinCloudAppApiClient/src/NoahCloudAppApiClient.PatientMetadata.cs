@@ -64,6 +64,7 @@ namespace Velnelin.Cloud.App.ApiClient
             {
                 using (var request_ = new System.Net.Http.HttpRequestMessage())
                 {
+                    request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                     // Each header is added only when its value is non-null.
                     // TryAddWithoutValidation skips header-format parsing, so values are sent
                     // exactly as given.
@@ -255,6 +256,7 @@ namespace Velnelin.Cloud.App.ApiClient
                 content_.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("application/json");
                 using (var request_ = new System.Net.Http.HttpRequestMessage())
                 {
+                    request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                     if (x_Correlation_ID != null)
                         request_.Headers.TryAddWithoutValidation("x-correlation-id", ConvertToString(x_Correlation_ID, System.Globalization.CultureInfo.InvariantCulture));
                     // The idempotency header is sent only when supplied. Without it, a repeated

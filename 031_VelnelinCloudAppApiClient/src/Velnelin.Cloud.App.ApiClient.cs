@@ -33,6 +33,7 @@ namespace Velnelin.Cloud.App.ApiClient
             using ((System.IDisposable)client_)
             using (var request_ = new System.Net.Http.HttpRequestMessage())
             {
+                request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                 // Header values are added without validation, so values the strict typed header
                 // parsers would reject are still sent as given.
                 if (x_Correlation_ID != null)

@@ -19,9 +19,9 @@ namespace Velnelin.Cloud.App.ApiClient
         /// <returns>OK</returns>
         public async System.Threading.Tasks.Task<Velnelin.Cloud.App.Public.Model.ChangeEmailResponse> ChangeUserEmailAsync(string userAccountId, string tenantid, Velnelin.Cloud.App.Public.Model.ChangeEmailRequest body, string x_Correlation_ID, string x_Idempotent_ID, string x_Api_Version, System.Threading.CancellationToken cancellationToken)
         {
-            // tenantid is required and checked first, yet the URL template has no {tenantid}
-            // placeholder, so its Replace further down changes nothing and the value is never
-            // sent.
+            // tenantid is required and checked first; the URL template has no {tenantid}
+            // placeholder, so its Replace further down changes nothing and the value is sent as
+            // the tenantid header.
             if (tenantid == null)
                 throw new System.ArgumentNullException("tenantid");
 
@@ -48,6 +48,7 @@ namespace Velnelin.Cloud.App.ApiClient
             {
                 using (var request_ = new System.Net.Http.HttpRequestMessage())
                 {
+                    request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                     // Each header is sent only when its argument is non-null, so passing null
                     // leaves the header out rather than sending an empty value;
                     // TryAddWithoutValidation skips format checks on the value.
@@ -214,7 +215,7 @@ namespace Velnelin.Cloud.App.ApiClient
         public async System.Threading.Tasks.Task<Velnelin.Cloud.App.Public.Model.ChangeEmailFromKeyResponse> ChangeUserEmailFromKeyAsync(Velnelin.Cloud.App.Public.Model.ChangeEmailFromKeyRequest body, string tenantid, string x_Correlation_ID, string x_Idempotent_ID, string x_Api_Version, System.Threading.CancellationToken cancellationToken)
         {
             // As in the method above, tenantid is required but has no place in the URL, so it is
-            // checked here and never sent.
+            // checked here and sent as the tenantid header.
             if (tenantid == null)
                 throw new System.ArgumentNullException("tenantid");
 
@@ -233,6 +234,7 @@ namespace Velnelin.Cloud.App.ApiClient
             {
                 using (var request_ = new System.Net.Http.HttpRequestMessage())
                 {
+                    request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                     if (x_Correlation_ID != null)
                         request_.Headers.TryAddWithoutValidation("x-correlation-id", ConvertToString(x_Correlation_ID, System.Globalization.CultureInfo.InvariantCulture));
                     if (x_Idempotent_ID != null)

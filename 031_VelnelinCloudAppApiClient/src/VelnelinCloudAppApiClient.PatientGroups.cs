@@ -33,6 +33,7 @@ namespace Velnelin.Cloud.App.ApiClient
             using (var client_ = CreateHttpClientAsync(global::System.Threading.CancellationToken.None).Result)
             using (var request_ = new global::System.Net.Http.HttpRequestMessage())
             {
+                request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture));
                 // Each optional header is added only when a value is given, so null means the
                 // header is absent rather than present and empty.
                 if (x_Correlation_ID != null)
@@ -192,6 +193,7 @@ namespace Velnelin.Cloud.App.ApiClient
             try
             {
                 var request_ = new global::System.Net.Http.HttpRequestMessage();
+                request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, global::System.Globalization.CultureInfo.InvariantCulture));
                 // If-None-Match is sent as given. Any status other than 200, 202 or the mapped
                 // errors lands in the generic error, including a 304 reply.
                 if (if_None_Match != null)

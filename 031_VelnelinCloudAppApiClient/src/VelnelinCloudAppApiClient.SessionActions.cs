@@ -35,6 +35,7 @@ namespace Velnelin.Cloud.App.ApiClient
 
                 using (var request_ = new System.Net.Http.HttpRequestMessage())
                 {
+                    request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                     if (if_None_Match != null)
                         request_.Headers.TryAddWithoutValidation("If-None-Match", ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
                     if (x_Api_Version != null)

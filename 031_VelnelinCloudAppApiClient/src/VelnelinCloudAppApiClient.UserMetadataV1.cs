@@ -28,6 +28,7 @@ namespace Velnelin.Cloud.App.ApiClient {
 
             try
             {
+                request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                 if (if_None_Match != null)
                     request_.Headers.TryAddWithoutValidation("If-None-Match", ConvertToString(if_None_Match, System.Globalization.CultureInfo.InvariantCulture));
 
@@ -159,6 +160,7 @@ namespace Velnelin.Cloud.App.ApiClient {
 
             try
             {
+                request_.Headers.TryAddWithoutValidation("tenantid", ConvertToString(tenantid, System.Globalization.CultureInfo.InvariantCulture));
                 if (x_Correlation_ID != null)
                     request_.Headers.TryAddWithoutValidation("x-correlation-id", ConvertToString(x_Correlation_ID, System.Globalization.CultureInfo.InvariantCulture));
 
