@@ -138,6 +138,7 @@ namespace Privevex.Noah.HIPAALog
         private static LogFilter logFilter = new LogFilter();
 
         private static List<LogRecData> _records;
+        private static readonly object _recordsLock = new object();
 
         private List<object> _pagingSet;
 
@@ -220,7 +221,8 @@ namespace Privevex.Noah.HIPAALog
 
                 _log.Info(this._instanceId + " : Activity Log.UserControl_Loaded");
 
-                _records = new List<LogRecData>();
+                lock (_recordsLock)
+                    _records = new List<LogRecData>();
 
                 _filterSortedRecords = new ObservableCollection<LogRecData>();
 
@@ -422,17 +424,20 @@ namespace Privevex.Noah.HIPAALog
 
         private void FillLog(bool getMoreData = false, int getMoreDataMax = 25000)
         {
-            if (_fillLogRunning)
+            lock (_recordsLock)
             {
-                _log.Debug("Fill log is Already running. skip.");
-                return;
+                if (_fillLogRunning)
+                {
+                    _log.Debug("Fill log is Already running. skip.");
+                    return;
+                }
+                _fillLogRunning = true;
             }
 
             int numberOfLines = 0;
 
             try
             {
-                _fillLogRunning = true;
                 this._noahClient.EnableCurrentThreadTimeout = false;
 
                 _log.Debug("Filtering again.. this is expensive.");
@@ -486,16 +491,19 @@ namespace Privevex.Noah.HIPAALog
                     lastDate = rec.DateTime;
                     recordIndex++;
 
-                    // fetch only the records that havent already been read to prevent duplicates
-                    if (!getMoreData
-                        || (getMoreData &&
-                            (_records.Count == 0 || lastDate < _records[_records.Count - 1].DateTime)))
+                    lock (_recordsLock)
                     {
-                        _records.Add(rec);
-                    }
+                        // fetch only the records that havent already been read to prevent duplicates
+                        if (!getMoreData
+                            || (getMoreData &&
+                                (_records.Count == 0 || lastDate < _records[_records.Count - 1].DateTime)))
+                        {
+                            _records.Add(rec);
+                        }
 
-                    if (_records.Count == screenRecordsToReadFrom + getMoreDataMax)
-                        break;
+                        if (_records.Count == screenRecordsToReadFrom + getMoreDataMax)
+                            break;
+                    }
 
                     // stop reading when the maximum number of records is reached
                     if (numberOfLines + filterNumber >= _maxRecordToRead)
@@ -583,7 +591,8 @@ namespace Privevex.Noah.HIPAALog
         {
             _log.Info("ActivityLogViewControl.ResetLog");
 
-            _records = new List<LogRecData>();
+            lock (_recordsLock)
+                _records = new List<LogRecData>();
 
             FillLog();
         }
@@ -604,29 +613,32 @@ namespace Privevex.Noah.HIPAALog
             _patientsLastNameFilterList = new List<string>();
             _noahVersionFilterList = new List<string>();
 
-            foreach (var data in _records.Select(r => r.User).Distinct().Where(i => i != null))
-                _usersFilterList.Add(data);
+            lock (_recordsLock)
+            {
+                foreach (var data in _records.Select(r => r.User).Distinct().Where(i => i != null))
+                    _usersFilterList.Add(data);
 
-            foreach (var data in _records.Select(r => r.ComputerName).Distinct().Where(i => i != null))
-                _computerNameFilterList.Add(data);
+                foreach (var data in _records.Select(r => r.ComputerName).Distinct().Where(i => i != null))
+                    _computerNameFilterList.Add(data);
 
-            foreach (var data in _records.Select(r => r.PatientNo).Distinct().Where(i => i != null))
-                _patientsNoFilterList.Add(data);
+                foreach (var data in _records.Select(r => r.PatientNo).Distinct().Where(i => i != null))
+                    _patientsNoFilterList.Add(data);
 
-            foreach (var data in _records.Select(r => r.Activity).Distinct().Where(i => i != null))
-                _activitysFilterList.Add(data);
+                foreach (var data in _records.Select(r => r.Activity).Distinct().Where(i => i != null))
+                    _activitysFilterList.Add(data);
 
-            foreach (var data in _records.Select(r => r.PatientFirstName).Distinct().Where(i => i != null))
-                _patientsFirstNameFilterList.Add(data);
+                foreach (var data in _records.Select(r => r.PatientFirstName).Distinct().Where(i => i != null))
+                    _patientsFirstNameFilterList.Add(data);
 
-            foreach (var data in _records.Select(r => r.PatientMiddleName).Distinct().Where(i => i != null))
-                _patientsMiddleNameFilterList.Add(data);
+                foreach (var data in _records.Select(r => r.PatientMiddleName).Distinct().Where(i => i != null))
+                    _patientsMiddleNameFilterList.Add(data);
 
-            foreach (var data in _records.Select(r => r.PatientLastName).Distinct().Where(i => i != null))
-                _patientsLastNameFilterList.Add(data);
+                foreach (var data in _records.Select(r => r.PatientLastName).Distinct().Where(i => i != null))
+                    _patientsLastNameFilterList.Add(data);
 
-            foreach (var data in _records.Select(r => r.NoahVersion).Distinct().Where(i => i != null))
-                _noahVersionFilterList.Add(data);
+                foreach (var data in _records.Select(r => r.NoahVersion).Distinct().Where(i => i != null))
+                    _noahVersionFilterList.Add(data);
+            }
 
             this.cmbUser.ItemsSource = _usersFilterList;
             this.cmbComputerName.ItemsSource = _computerNameFilterList;
@@ -896,14 +908,17 @@ namespace Privevex.Noah.HIPAALog
             if (logFilter.IsEmptyFilter())
             {
                 ResetLog();
-                logFilter.ActivityCount = _records.Where(x => x.Activity != null && !x.Activity.Contains("View Log View")).Select(x => x.Activity).Distinct().Count();
-                logFilter.ComputerNameCount = _records.Where(x => !string.IsNullOrEmpty(x.ComputerName)).Select(x => x.ComputerName).Distinct().Count();
-                logFilter.NoahVersionCount = _records.Where(x => !string.IsNullOrEmpty(x.NoahVersion)).Select(x => x.NoahVersion).Distinct().Count();
-                logFilter.PatientFirstNameCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientFirstName)).Select(x => x.PatientFirstName).Distinct().Count();
-                logFilter.PatientNoCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientNo) && x.PatientNo != "0").Select(x => x.PatientNo).Distinct().Count();
-                logFilter.PatientLastNameCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientLastName)).Select(x => x.PatientLastName).Distinct().Count();
-                logFilter.PatientMiddleNameCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientMiddleName)).Select(x => x.PatientMiddleName).Distinct().Count();
-                logFilter.UserCount = _records.Where(x => !string.IsNullOrEmpty(x.User)).Select(x => x.User).Distinct().Count();
+                lock (_recordsLock)
+                {
+                    logFilter.ActivityCount = _records.Where(x => x.Activity != null && !x.Activity.Contains("View Log View")).Select(x => x.Activity).Distinct().Count();
+                    logFilter.ComputerNameCount = _records.Where(x => !string.IsNullOrEmpty(x.ComputerName)).Select(x => x.ComputerName).Distinct().Count();
+                    logFilter.NoahVersionCount = _records.Where(x => !string.IsNullOrEmpty(x.NoahVersion)).Select(x => x.NoahVersion).Distinct().Count();
+                    logFilter.PatientFirstNameCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientFirstName)).Select(x => x.PatientFirstName).Distinct().Count();
+                    logFilter.PatientNoCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientNo) && x.PatientNo != "0").Select(x => x.PatientNo).Distinct().Count();
+                    logFilter.PatientLastNameCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientLastName)).Select(x => x.PatientLastName).Distinct().Count();
+                    logFilter.PatientMiddleNameCount = _records.Where(x => !string.IsNullOrEmpty(x.PatientMiddleName)).Select(x => x.PatientMiddleName).Distinct().Count();
+                    logFilter.UserCount = _records.Where(x => !string.IsNullOrEmpty(x.User)).Select(x => x.User).Distinct().Count();
+                }
             }
 #endif
             ShowLogDataSortedFiltered(e.OriginalSource as string);
@@ -944,10 +959,13 @@ namespace Privevex.Noah.HIPAALog
 
         private void ShowLogDataSortedFiltered(string columnTag)
         {
-            _filterSortedRecords = new ObservableCollection<LogRecData>(_records);
+            lock (_recordsLock)
+            {
+                _filterSortedRecords = new ObservableCollection<LogRecData>(_records);
 
-            if (!logFilter.IsEmptyFilter())
-                _filterSortedRecords = new ObservableCollection<LogRecData>(_records.Where(logFilter.Matches));
+                if (!logFilter.IsEmptyFilter())
+                    _filterSortedRecords = new ObservableCollection<LogRecData>(_records.Where(logFilter.Matches));
+            }
 
 #if HIDE_RECORD_LIMIT
             lstLog.ItemsSource = _filterSortedRecords;
@@ -1070,10 +1088,14 @@ namespace Privevex.Noah.HIPAALog
 
             // get the contents of the log file
             string[] lines = this._noahClient.ReadFileFromServer(this.SelectedArchive, this.SelectedArchiveNumber) ?? new string[0];
-            _records = lines.Select((line, i) => LogRecData.Parse(line, i + 1)).Where(r => r != null).ToList();
-            int numberOfRecords = archive.NumberOfRecords = _records.Count;
+            int numberOfRecords;
+            lock (_recordsLock)
+            {
+                _records = lines.Select((line, i) => LogRecData.Parse(line, i + 1)).Where(r => r != null).ToList();
+                numberOfRecords = archive.NumberOfRecords = _records.Count;
 
-            this.lstLog.ItemsSource = _records;
+                this.lstLog.ItemsSource = _records;
+            }
             this.btnCloseArchive.Visibility = Visibility.Visible;
 
             SortColumns(ColumnHeaderDateTime);
@@ -1157,7 +1179,8 @@ namespace Privevex.Noah.HIPAALog
         {
 
 #if HIDE_RECORD_LIMIT
-            _records.Clear();
+            lock (_recordsLock)
+                _records.Clear();
             StartFillLog(getMoreData: false, getMoreDataMax: _maxRecGetMoreData);
 #else
             if (_getMoreData == Properties.Resources.GetMoreData)
@@ -1168,7 +1191,8 @@ namespace Privevex.Noah.HIPAALog
 
             else
             {
-                _records.Clear();
+                lock (_recordsLock)
+                    _records.Clear();
                 StartFillLog();
 
                 _getMoreData = Properties.Resources.GetMoreData;
