@@ -141,7 +141,10 @@ namespace DrameFen
 
                     case ConfigurationType.CustomMetaDataControl:
                         CustomMetaDataControl _o = (CustomMetaDataControl)GetSerializerDeserialized(new XmlSerializer(typeof(CustomMetaDataControl)), reader);
-                        _o.Self = self;
+                        if (_o != null)
+                        {
+                            _o.Self = self;
+                        }
                         return _o;
                     default:
                         break;
@@ -231,7 +234,10 @@ namespace DrameFen
 
                 case ConfigurationType.CustomMetaDataControl:
                     CustomMetaDataControl _o = (CustomMetaDataControl)GetSerializerDeserialized(new XmlSerializer(typeof(CustomMetaDataControl)), reader);
-                    _o.Self = Globals.Version;
+                    if (_o != null)
+                    {
+                        _o.Self = Globals.Version;
+                    }
                     return _o;
 	        }
             return null;
