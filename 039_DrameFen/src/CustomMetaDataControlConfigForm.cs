@@ -24,7 +24,7 @@ namespace DrameFen
         private bool _IsDirty = false;
         private string _CustomMetaDataAssemblyName = string.Empty;
         private string _CustomMetaDataControlName = string.Empty;
-        private string _CustomMetaDataAssemblyVersion = string.Empty;
+        private string _CustomMetaDataAssemblyVersion = velnelin.thickclient.integrationserver.Globals.Version;
         private byte[] _CustomMetaDataAssembly = null;
 
         private System.ComponentModel.IContainer components = null;
