@@ -522,13 +522,12 @@ namespace NoahDatabaseBackup
             long freespace = 0;
             try
             {
-                // After GetUncPath the path is only a host name. When it has no "\", the local
-                // machine name is used instead.
-                path = GetUncPath(path);
+                // The drive is looked up by the root of the path ("C:\Backup" gives "C:\").
+                path = Path.GetPathRoot(path);
 
                 DriveInfo drive = null;
-                // DriveInfo is given a path that ends in "\". An empty path throws on Substring
-                // here, and the finally block lets the exception through to the caller.
+                // DriveInfo is given a path that ends in "\". A path without a drive, such as a
+                // network share, has no free space to look up; 0 is returned and the error logged.
                 if (path.Substring(path.Length - 1, 1) == @"\")
                 {
                     drive = new DriveInfo(path);
@@ -539,8 +538,9 @@ namespace NoahDatabaseBackup
                 }
                 freespace = drive.AvailableFreeSpace;
              }
-            finally
+            catch (Exception ex)
             {
+                log.Error(ex.Message);
             }
             return freespace;
         }
@@ -552,12 +552,12 @@ namespace NoahDatabaseBackup
             try
             {
                 dbSize = NDB_BACKUP.GetUsedSpace();
-                // Every "\\" in the stored location is collapsed to "\". This changes the location
-                // permanently, not just for this call.
-                _NoahDatabaseBackupProperties.Location = _NoahDatabaseBackupProperties.Location.Replace(@"\\", @"\");
+                // Every "\\" in the location is collapsed to "\" for this lookup; the stored location
+                // stays as it was.
+                string location = _NoahDatabaseBackupProperties.Location.Replace(@"\\", @"\");
                 // This throws when the location contains no "\", because LastIndexOf returns -1.
                 // The free-space value below is computed but not returned.
-                string truncDBLocation = _NoahDatabaseBackupProperties.Location.Substring(0, _NoahDatabaseBackupProperties.Location.LastIndexOf(@"\"));
+                string truncDBLocation = location.Substring(0, location.LastIndexOf(@"\"));
 
                 long freespace = GetFreeSpaceAtLocation(truncDBLocation);
             }
@@ -572,7 +572,7 @@ namespace NoahDatabaseBackup
         {
             bool retVal = false;
             // The backup must fit with a 10% margin. For a 10,000 MB database, 11,000 MB must be
-            // free. GetDbSize is called twice, and each call also rewrites Location.
+            // free. GetDbSize is called twice.
             if (GetDbSize() + (GetDbSize() / 10) < GetFreeSpaceAtLocation(location))
             {
                 retVal = true;
@@ -634,7 +634,7 @@ namespace NoahDatabaseBackup
                         throw new Exception("Failed to write password");
                     }
                 }
-                // The size is not used. The call is still made for its effect on Location.
+                // The size is not used.
                 long dbSize = GetDbSize();
 
                 string mainCfg = ConfigurationSettings.AppSettings["Noah4MainDir"];

@@ -209,5 +209,20 @@ namespace NoahDatabaseBackup.Tests
             Assert.Equal(properties.Location, rec.Notes);
             Assert.False(NoahAppSettings.Default.SetupNewBackup);
         }
+
+        [Fact]
+        public void BackupToAFolderDirectlyBelowTheRootIsMade()
+        {
+            DatabaseSize(1000);
+            Directory.CreateDirectory(Path.Combine(folder, "Backup"));
+            NoahAppSettings.Default.RLOGIN = "sa";
+            NoahAppSettings.Default.RPASSW = "pw";
+            // the folder stands for the root: "<folder>\Backup" is what "C:\Backup" is on Windows
+            NoahDatabaseBackupProperties properties = new NoahDatabaseBackupProperties { Location = folder + "\\Backup" };
+
+            new NoahDbBackup(null, false).DoBackUp(ref properties);
+
+            Assert.Single(Directory.GetFiles(Path.Combine(folder, "Backup"), "NoahBackup-*.sdf"));
+        }
     }
 }
