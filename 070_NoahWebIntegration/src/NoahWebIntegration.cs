@@ -605,7 +605,8 @@ namespace NoahWebIntegration
         public List<Noah4WELVOLIAPatientActions> GetPatientsToResolve()
         {
             // Builds one entry per import transaction whose status differs from the one the view
-            // query excludes. Each entry is the stored patient plus all of that patient's actions.
+            // query excludes and whose patient still loads. Each entry is the stored patient plus
+            // all of that patient's actions.
             List<Noah4WELVOLIAPatientActions> listN4WSIPA = new List<Noah4WELVOLIAPatientActions>();
             // This list is read before the transaction scope opens. Only the per-patient reads in
             // the loop run under the read-uncommitted isolation below.
@@ -623,7 +624,10 @@ namespace NoahWebIntegration
                     n4WSIPA = new Noah4WELVOLIAPatientActions();
 
                     Noah4Patient n4Patient = m_DatabaseCallback.GetNoah4Patient(it.PatientId);
-
+                    if (n4Patient == null)
+                    {
+                        continue;
+                    }
 
                     // Name fields and the highlight flag come from the import transaction view,
                     // not the stored patient. The caller therefore sees the names as they arrived

@@ -201,6 +201,9 @@ namespace NoahWebIntegration.Tests
             Noah4WELVOLIAPatientActions waiting = manager.GetPatientsToResolve().Single();
             Assert.Equal("B-2", waiting.Noah4Patient.BackEndSystemPatientId);
             Assert.True(waiting.Noah4Patient.IsHighLight);
+            // A waiting patient deleted meanwhile drops out of the list.
+            db.DeletePatient(waiting.Noah4Patient.ID);
+            Assert.Empty(manager.GetPatientsToResolve());
 
             Assert.Equal(1, manager.UpdateResolvedPatientInWELVOLIA(waiting.Noah4Patient.ID));
             Assert.False(manager.IsResolveNeeded());
