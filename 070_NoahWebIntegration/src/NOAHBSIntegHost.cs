@@ -333,6 +333,7 @@ namespace NoahWebIntegration
             catch (Exception exp)
             {
                 log.ErrorFormat("CreateService() Error:{0}", exp);
+                throw;
             }
         }
 

@@ -210,6 +210,24 @@ namespace NoahWebIntegration.Tests
         }
     
         [Fact]
+        public void Start_OnAPortInUse_FailsToTheCaller()
+        {
+            var taken = new System.Net.Sockets.TcpListener(IPAddress.Loopback, servicePort);
+            taken.Start();
+            var settings = new ConfigurationSettings
+            {
+                NoahWebServiceId = "127.0.0.1",
+                NoahWebServicePort = servicePort,
+                ServiceEndpoints = new List<ConfigurationSettingsEndPoint>
+                {
+                    new ConfigurationSettingsEndPoint { Address = servicePort.ToString(), Binding = BindingTypes.BasicHttpBinding, BindingConfiguration = new List<ConfigurationSettingsBinding> { new ConfigurationSettingsBinding() } }
+                }
+            };
+            Assert.ThrowsAny<Exception>(() => new NOAHBSIntegHost(null).Open(settings, new PatientRecordTransferSettings()));
+            taken.Stop();
+        }
+
+        [Fact]
         public void Import_RefusesDataThatIsNoImport_OrNamesABackEndPatientTwice()
         {
             StartManager();
