@@ -69,10 +69,9 @@ namespace NoahWebIntegration
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetPatientsForImportforUser(string userId, out int[] rowIds, out string[] data)
         {
-            // The third query argument "0/1" pairs, by slash position, with the field path
-            // "triggerflag/isnew": rows with triggerflag 0 and isnew 1. The userId argument is not
-            // used in the query.
-            int count = Convert.ToInt32(databaseLayer.QueryData("SNPATIENTIMPORT", "triggerflag/isnew", "0/1", out rowIds, out data, false));
+            // The third query argument "0/1/userId" pairs, by slash position, with the field path
+            // "triggerflag/isnew/userid": rows of this user with triggerflag 0 and isnew 1.
+            int count = Convert.ToInt32(databaseLayer.QueryData("SNPATIENTIMPORT", "triggerflag/isnew/userid", "0/1/" + userId, out rowIds, out data, false));
             // The count comes from converting the data layer's return value, so it can differ from
             // the lengths of rowIds and data if that layer reports them separately.
             return count;
