@@ -851,7 +851,8 @@ namespace PatientManagerControlsLibrary.ViewModel
                 numWindow.ShowDialog();
                 if (backupPatNo == patient.PatientNo)
                 {
-                    //No valid PatNo was given - skip patient
+                    //No valid PatNo was given - remove the patient stored above and skip it
+                    DatabaseCommandHandler(new Noah4SystemCommand() { Command = Noah4SystemCommandEnum.DeletePatient, SkipSendEvent = true, Data = patient.ID });
                     return false;
                 }
                 else
