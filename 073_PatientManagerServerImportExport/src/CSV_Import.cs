@@ -398,6 +398,7 @@ namespace PatientManagerServer.ImportExport
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

@@ -196,6 +196,15 @@ namespace PatientManagerServerImportExport.Tests
         }
 
         [Fact]
+        public void AMissingCsvFileIsReportedAndNotReadAsEmpty()
+        {
+            using (CSV_Import import = new CSV_Import(Path.Combine(folder, "none.csv"), target.Api, false))
+            {
+                Assert.Throws<FileNotFoundException>(() => import.readCSV());
+            }
+        }
+
+        [Fact]
         public void ACsvPatientWithAFieldTooLongForTheDatabaseIsRefused()
         {
             using (CSV_Import import = new CSV_Import(Path.Combine(folder, "none.csv"), target.Api, false))
