@@ -2282,9 +2282,11 @@ namespace Privevex.Noah.UserAdministration.ViewModel
 
                 this.loginSystemInf.LoginSystemEnabled = !this.DisableLoginSystem;
                 this.loginSystemInf.PasswordNeverExpires = this.RButNeverExpires;
-                // int.Parse throws on empty or non-numeric text. That would happen here, after the
-                // roles have already been saved and before any login setting is stored.
-                this.loginSystemInf.PasswordExpiresAfter = int.Parse(this.PasswordExpiresAfter);
+                // Empty or non-numeric text keeps the stored number of days.
+                if (int.TryParse(this.PasswordExpiresAfter, out int expiresAfter))
+                {
+                    this.loginSystemInf.PasswordExpiresAfter = expiresAfter;
+                }
                 this.loginSystemInf.ForcePasswordChange = this.ForcePasswordChange;
                 this.loginSystemInf.ForceStrongPassword = this.ForceStrongPassword;
                 this.loginSystemInf.UseTorreRexin = this.UseTorreRexin;
