@@ -94,5 +94,23 @@ namespace Audiogram.Tests
 
 			Assert.Equal("Müller", new BlobReader(new MemoryStream(bytes)).ReadStringBytes(8));
 		}
+
+		[Fact]
+		public void AStringLongerThanItsFieldIsCutSoTheNextFieldStaysInPlace()
+		{
+			MemoryStream ms = new MemoryStream();
+			BlobWriter bw = new BlobWriter(ms);
+			bw.WriteStringWCharsWithLen("Headphones TDH39P", 16);
+			bw.WriteStringBytes("Oticon", 4);
+			bw.Write((short)7);
+			bw.Flush();
+			Assert.Equal(2 + 32 + 4 + 2, ms.Length);
+
+			BlobReader br = new BlobReader(new MemoryStream(ms.ToArray()));
+			Assert.Equal(16, br.ReadUInt16());
+			Assert.Equal("Headphones TDH39", br.ReadStringWChars(16));
+			Assert.Equal("Otic", br.ReadStringBytes(4));
+			Assert.Equal(7, br.ReadInt16());
+		}
 	}
 }

@@ -22,10 +22,9 @@ namespace NoahFrameworkUtility
 		public void WriteStringBytes(string s, int count)
 		{
 			// Uses the same single-byte code page as the reader (Windows-1252), one byte per
-			// character.
-			byte[] b = System.Text.Encoding.GetEncoding(1252).GetBytes(s);
+			// character. Text longer than count is cut to count, so the field keeps its size.
+			byte[] b = System.Text.Encoding.GetEncoding(1252).GetBytes(s.Length > count ? s.Substring(0, count) : s);
 			base.Write(b);
-			// Text longer than count is written in full and never cut off.
 			for(int i=s.Length;i<count;i++)
 			{
 				base.Write((byte)0x0);
@@ -41,7 +40,8 @@ namespace NoahFrameworkUtility
 			{
 				UnicodeEncoding enUny = new UnicodeEncoding();
 				// Writes 2 bytes per character as little-endian UTF-16 with no byte-order mark.
-				byte [] b = enUny.GetBytes(s);
+				// Text longer than count is cut to count, so the field keeps its size.
+				byte [] b = enUny.GetBytes(s.Length > count ? s.Substring(0, count) : s);
 				base.Write(b);
 				// Pads with 2-byte zeros up to count characters. For example, "Test1" with count
 				// 16 gives 10 bytes of text plus 22 bytes of zeros, 32 in all.
@@ -66,9 +66,8 @@ namespace NoahFrameworkUtility
 		{
 			try
 			{
-				// The length is the real character count and is not limited to count. Above 65535
-				// characters the cast wraps.
-				ushort len = (ushort)s.Length;
+				// The length is the count of characters written, at most count.
+				ushort len = (ushort)Math.Min(s.Length, count);
 				// This 2-byte length comes before the padded text, and the reader expects that
 				// order.
 				base.Write(len);
