@@ -1002,9 +1002,9 @@ namespace Privevex.Noah.HIPAALog
             string columnTag = column.Column.DisplayMemberBinding as Binding == null ?
                 column.Column.Header.ToString() : ((Binding)column.Column.DisplayMemberBinding).Path.Path;
 
-            this.lstLog.Items.SortDescriptions.Add(new SortDescription(columnTag, _listSortDirection));
+            this.lstLog.Items.SortDescriptions.Insert(0, new SortDescription(columnTag, _listSortDirection));
 
-            for (int i = 0; i < this.lstLog.Items.SortDescriptions.Count - 1; i++)
+            for (int i = 1; i < this.lstLog.Items.SortDescriptions.Count; i++)
             {
                 if (this.lstLog.Items.SortDescriptions[i].PropertyName == columnTag)
                     this.lstLog.Items.SortDescriptions.RemoveAt(i);
