@@ -253,15 +253,14 @@ namespace AudiogramChartControl {
 							PixelFormats.Pbgra32);
 						DrawingVisual drawingVisual = new DrawingVisual();
 						DrawingContext drawingContext = drawingVisual.RenderOpen();
-						drawings.Transform = new ScaleTransform(drawings.Bounds.Width * 100.0,
-							drawings.Bounds.Height * 100.0);
+						drawings.Transform = new ScaleTransform(100.0, 100.0);
 						drawingContext.DrawDrawing(drawings);
 						drawingContext.Close();
 						renderTargetBitmap.Render(drawingVisual);
 						Image image = new Image();
 						image.Source = renderTargetBitmap;
-						image.Width = drawings.Bounds.Width * 100.0;
-						image.Height = drawings.Bounds.Height * 100.0;
+						image.Width = pixelWidth;
+						image.Height = pixelHeight;
 						image.Margin = new Thickness(left, top, 100.0, 2.0);
 						image.HorizontalAlignment = HorizontalAlignment.Left;
 						image.VerticalAlignment = VerticalAlignment.Top;
