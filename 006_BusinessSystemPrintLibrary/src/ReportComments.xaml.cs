@@ -273,6 +273,7 @@ namespace BusinessSystemPrintLibrary
                     string comName = (string)((Comment)cmbAvailableComments.Items[i]).CommentText;
                     _businessServer.GetManufacturerFactory(1).DeleteData(comName);
                     this._comments.RemoveAt(i);
+                    this.cmbAvailableComments.Items.Refresh();
                     this.cmbAvailableComments.SelectedIndex = i - 1;
                     return;
                 }
