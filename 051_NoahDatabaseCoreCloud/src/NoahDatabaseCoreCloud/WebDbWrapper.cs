@@ -767,6 +767,7 @@ namespace NoahDatabaseCoreCloud
 
                 var categoryObject = new Category
                 {
+                    Id = noah4Category.CategoryID,
                     Name = noah4Category.Name,
                     Description = noah4Category.CategoryDescription,
                     CreatedOverrideDateTime = noah4Category.CreatedOverrideDateTime,
