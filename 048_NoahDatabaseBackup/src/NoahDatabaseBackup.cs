@@ -615,7 +615,7 @@ namespace NoahDatabaseBackup
 
 
                 // The credentials are stored in the settings only when either RLOGIN or RPASSW is
-                // empty. A failed write throws and ends the whole backup silently.
+                // empty. A failed write throws and ends the whole backup with a logged error.
                 if (NoahServerLib.Properties.Settings.Default.RLOGIN == "" ||
                    NoahServerLib.Properties.Settings.Default.RPASSW == "")
                 {
@@ -656,7 +656,7 @@ namespace NoahDatabaseBackup
                 else
                 {
                     // The failure mail goes through smtpMail without a null check, so calling this
-                    // after Dispose throws. The outer catch then swallows the error, and the steps
+                    // after Dispose throws. The outer catch then logs the error, and the steps
                     // after it are skipped.
                     this.SetMessageBackupFailed();
                 }
@@ -758,8 +758,9 @@ namespace NoahDatabaseBackup
                 NoahServerLib.Properties.Settings.Default.SetupNewBackup = false;
                 NoahServerLib.Properties.Settings.Default.Save();
             }
-            catch
+            catch (Exception ex)
             {
+                log.Error(ex.Message);
             }
         }
 

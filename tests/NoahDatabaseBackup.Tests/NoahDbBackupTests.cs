@@ -5,6 +5,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using log4net.Appender;
+using log4net.Config;
+using log4net.Core;
 using NoahDatabaseBackup;
 using NoahDataInterfaces;
 using NoahDataObjects;
@@ -223,6 +226,19 @@ namespace NoahDatabaseBackup.Tests
             new NoahDbBackup(null, false).DoBackUp(ref properties);
 
             Assert.Single(Directory.GetFiles(Path.Combine(folder, "Backup"), "NoahBackup-*.sdf"));
+        }
+
+        [Fact]
+        public void BackupThatFailsIsLogged()
+        {
+            MemoryAppender appender = new MemoryAppender();
+            BasicConfigurator.Configure(appender);
+            // a location without a "\" stops the backup before it is made
+            NoahDatabaseBackupProperties properties = new NoahDatabaseBackupProperties { Location = folder };
+
+            new NoahDbBackup(null, false).DoBackUp(ref properties);
+
+            Assert.Contains(appender.GetEvents(), e => e.Level == Level.Error);
         }
     }
 }
