@@ -112,6 +112,32 @@ namespace Privevex.ActionConverters.Tests
         }
 
         [Fact]
+        public void Rem500AidedWithInsertionResponsesGoesTo501WithEachEntrysInsertionGain()
+        {
+            Func<string, decimal, decimal, Rem500.FrequencyMeasurementPoint> point = (f, i, o) => new Rem500.FrequencyMeasurementPoint { Frequency = f, Input = i, Output = o };
+            var rem500 = new Rem500.PRIVEVEXRemStandard
+            {
+                RealEarData = new Rem500.PRIVEVEXRemStandardRealEarData
+                {
+                    RealEarAidedResponse = new[] { new Rem500.FrequencyMeasurement { Point = new[] { point("250", 50m, 70m), point("500", 50m, 75m) } },
+                                                   new Rem500.FrequencyMeasurement { Point = new[] { point("250", 65m, 80m) } } },
+                    RealEarInsertionResponse = new[] { new Rem500.FrequencyMeasurement { Point = new[] { point("500", 60m, 72m), point("250", 60m, 70m) } },
+                                                       new Rem500.FrequencyMeasurement { Point = new[] { point("250", 60m, 65m) } } }
+                }
+            };
+            var stream = new MemoryStream();
+            new XmlSerializer(typeof(Rem500.PRIVEVEXRemStandard)).Serialize(stream, rem500);
+
+            byte[] xml501 = converter.ConvertData(3, 500, 501, stream.ToArray());
+
+            // Each aided entry takes the gains (output less input) of the insertion entry at its
+            // position, point by point at the same frequency.
+            var rem501 = (Rem501.PRIVEVEXRemStandard)new XmlSerializer(typeof(Rem501.PRIVEVEXRemStandard)).Deserialize(new MemoryStream(xml501));
+            Assert.Equal(new[] { "250:70:10", "500:75:12", "250:80:5" }, rem501.RealEarData.Aided.Aided.SelectMany(a => a.Points)
+                .Select(p => p.Frequency + ":" + p.Output + ":" + (p.InsertionGainSpecified ? p.InsertionGain.ToString() : "-")));
+        }
+
+        [Fact]
         public void Impedance501GoesTo500WithThreeSupportedTympanograms()
         {
             // An unsupported result comes first; the conditions lack EarEvaluation and PositivePressureNotValid.

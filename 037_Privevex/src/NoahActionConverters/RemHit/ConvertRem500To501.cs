@@ -186,10 +186,11 @@ namespace NoahActionConverters.RemHit
                     frequency.MeasurementConditions = GetMeasurementConditions(aided.MeasurementConditions);
                     // Points is filled only when the 500 record has an insertion response. Without
                     // one, the aided entry carries conditions and possibly targets but no points.
-                    // The point values come from the aided response itself.
+                    // The point values come from the aided response itself, the insertion gains
+                    // from the insertion entry at the same position.
                     if(insertionResponse != null)
                     {
-                        frequency.Points = GetMeasurementInsertionGain(aided.Point, insertionResponse);
+                        frequency.Points = GetMeasurementInsertionGain(aided.Point, insertionResponse.ElementAtOrDefault(aidedMeasurements.Count));
                     }
 
                     // A target is attached only when this measurement's signal level is specified
@@ -266,11 +267,13 @@ namespace NoahActionConverters.RemHit
 
         /// <summary>
         /// Copies frequency, input and output from the aided points, with order and count kept. A
-        /// null points array throws.
+        /// point gets the insertion gain of the insertion response's point at the same frequency;
+        /// without one (or without an insertion response) it has none. A null points array throws.
         /// </summary>
-        private PRIVEVEXRemStandard501.MeasurementPointInsertionGain[] GetMeasurementInsertionGain(Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard500.FrequencyMeasurementPoint[] points, Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard500.FrequencyMeasurement[] insertionResponse)
+        private PRIVEVEXRemStandard501.MeasurementPointInsertionGain[] GetMeasurementInsertionGain(Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard500.FrequencyMeasurementPoint[] points, Privevex.Noah.ActionConverters.RemHit.PRIVEVEXRemStandard500.FrequencyMeasurement insertionResponse)
         {
             List<MeasurementPointInsertionGain> measurementPointInsertionGains = new List<MeasurementPointInsertionGain>();
+            decimal[] insertionGains = insertionResponse != null ? GetInsertionGain(insertionResponse) : new decimal[0];
 
             foreach (var measurement in points)
             {
@@ -278,6 +281,12 @@ namespace NoahActionConverters.RemHit
                 gainMeasurement.Frequency = measurement.Frequency;
                 gainMeasurement.Input = measurement.Input;
                 gainMeasurement.Output = measurement.Output;
+                int index = insertionResponse != null ? Array.FindIndex(insertionResponse.Point, p => p.Frequency == measurement.Frequency) : -1;
+                if (index >= 0)
+                {
+                    gainMeasurement.InsertionGain = insertionGains[index];
+                    gainMeasurement.InsertionGainSpecified = true;
+                }
                 measurementPointInsertionGains.Add(gainMeasurement);
             }
 
