@@ -228,8 +228,8 @@ namespace DrameFen
         }
 
          /// <summary>
-         /// Only the first entry of a stored record is shown, so a stored record is expected to
-         /// hold at least one entry.
+         /// Only the first entry of a stored record is shown and kept for saving, so a stored
+         /// record is expected to hold at least one entry.
          /// </summary>
          private void InitializeCustomMetaDataFromDatabase()
          {
@@ -242,6 +242,9 @@ namespace DrameFen
                  this.txtCustomMetaDataAssemblyPath.Text = obj[0].AssemblyName;
                  this.txtControlName.Text = obj[0].ControlName;
                  this.txtVersion.Text = obj[0].Version;
+                 _CustomMetaDataAssemblyName = obj[0].AssemblyName;
+                 _CustomMetaDataControlName = obj[0].ControlName;
+                 _CustomMetaDataAssembly = Convert.FromBase64String(obj[0].RawAssembly ?? "");
              }
          }
 
