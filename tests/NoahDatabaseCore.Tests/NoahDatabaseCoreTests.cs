@@ -104,6 +104,30 @@ namespace NoahDatabaseCore.Tests
         }
 
         [Fact]
+        public void HybridLogin_WhenTheDirectoryRefuses_AsksTheNoahUsers()
+        {
+            UseAbsentServer();
+            using (NoahSystemDatabase db = new NoahSystemDatabase())
+            {
+                object manager = typeof(NoahSystemDatabase).GetField("m_DataManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(db);
+                manager.GetType().GetField("m_DatabaseId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, -38);
+                AuditSettings.LoginProvider[-38] = LoginProvider.Hybrid;
+                try
+                {
+                    int userID;
+                    object callContext;
+                    // The Noah users are asked, so the absent server shows.
+                    Assert.Throws<NoaDatabaseCoreException>(() => db.ValidateLogin("ADMIN", "", null, out userID, out callContext));
+                }
+                finally
+                {
+                    LoginProvider removed;
+                    AuditSettings.LoginProvider.TryRemove(-38, out removed);
+                }
+            }
+        }
+
+        [Fact]
         public void ChangeRequest_ServerAbsent_ReportsTheError()
         {
             UseAbsentServer();

@@ -758,8 +758,8 @@ namespace NOAHDatabaseCore
                 validate = ValidateLoginByActiveDirectory(username, password, noahMobileInfo, out adUserID);
                 userID = adUserID;
             }
-            //**********************************Internal user authorization*******
-            else if(loginProvider == LoginProvider.Internal)
+            //**********************************Internal user authorization (under hybrid, when the directory refuses)*******
+            if (!validate && (loginProvider == LoginProvider.Internal || loginProvider == LoginProvider.Hybrid))
             {
                 object[] args = { username, password, callContext };
                 validate = (bool)FinishJob(this.StartJob(new AsyncMethodCaller(m_DataManager.ValidateLogin), args));
