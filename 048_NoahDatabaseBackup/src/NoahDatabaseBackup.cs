@@ -502,9 +502,9 @@ namespace NoahDatabaseBackup
                 }
                 else
                 {
-                    // GetUncPath has already turned a UNC host into "\srv", so this gives "\\\srv"
-                    // for UNC sources and "\\srv" for others.
-                    url = "\\\\" + driveToRestore;
+                    // GetUncPath turns a UNC host into "\srv"; its "\" is dropped, so this gives
+                    // "\\srv" for UNC sources and others alike.
+                    url = "\\\\" + driveToRestore.TrimStart('\\');
                 }
                 NetWorkDrive = url;
                 // The derived URL is also written into the application settings, but this method

@@ -229,6 +229,18 @@ namespace NoahDatabaseBackup.Tests
         }
 
         [Fact]
+        public void NetworkDriveOfAShareIsTheHostWithTwoBackslashes()
+        {
+            NoahAppSettings.Default.NOAH_APPL_DIR = @"\\srv\share\Noah";
+            NoahDbBackup backup = new NoahDbBackup(null, false);
+
+            backup.GetNetWorkDrive();
+            NoahAppSettings.Default.NOAH_APPL_DIR = "";
+
+            Assert.Equal(@"\\srv", backup.NetWorkDrive);
+        }
+
+        [Fact]
         public void BackupThatFailsIsLogged()
         {
             MemoryAppender appender = new MemoryAppender();
