@@ -210,7 +210,7 @@ namespace DrameFen
         }
 
         /// <summary>
-        /// The first line is skipped as the header. Each remaining line is inserted through the
+        /// The first line is skipped as the header. Each remaining row is inserted through the
         /// stored procedure with user ID, transmission ID, data and import type only. ID, LMOD and
         /// Trigger_Flag are not sent.
         /// </summary>
@@ -228,6 +228,13 @@ namespace DrameFen
                     counter++;
                     if (counter > 1)
                     {
+                        // A line break inside the quoted data leaves its quotes unbalanced; the row
+                        // goes on over the following lines until they balance again.
+                        string next;
+                        while (strLine.Split('"').Length % 2 == 0 && (next = sr.ReadLine()) != null)
+                        {
+                            strLine += Environment.NewLine + next;
+                        }
                         // Every comma splits, including commas inside the quoted data;
                         // Inbox(string[]) joins fields from index 6 onward again.
                         string[] data = strLine.Split(',');
