@@ -515,20 +515,23 @@ namespace DrameFen
             {
                 // FilterIndex is 1-based, so 2 is the second entry, "csv files".
                 bool csvFormatOutput = saveFileDialog1.FilterIndex == 2;
+                // With nothing stored the grid holds no object; an empty one of the type is saved.
+                object obj = propGridConfig.SelectedObject;
+                GetSerializer(ref obj);
                 StreamWriter writer = new StreamWriter(saveFileDialog1.FileName);
                 if (!csvFormatOutput)
                 {
-                    XmlSerializer serializer = new XmlSerializer(propGridConfig.SelectedObject.GetType());
-                    serializer.Serialize(writer, propGridConfig.SelectedObject);
+                    XmlSerializer serializer = new XmlSerializer(obj.GetType());
+                    serializer.Serialize(writer, obj);
                 }
                 else
                 {
                     // The type must match exactly; a subclass of a listed type matches no branch.
-                    if (propGridConfig.SelectedObject.GetType() == typeof(CustomMetaData))
+                    if (obj.GetType() == typeof(CustomMetaData))
                     {
                         throw (new Exception("Not implemented."));
                     }
-                    else if (propGridConfig.SelectedObject.GetType() == typeof(CustomMetaDataControl))
+                    else if (obj.GetType() == typeof(CustomMetaDataControl))
                     {
                         throw (new Exception("Not implemented."));
                     }
