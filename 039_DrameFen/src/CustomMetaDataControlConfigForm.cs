@@ -292,7 +292,7 @@ namespace DrameFen
         private void FindControlNameImplementing_ICustomMetaDataCtrl(string filename)
         {
             this.txtCustomMetaDataAssemblyPath.Text = filename;
-            using (FileStream fs = new FileStream(filename, FileMode.Open))
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 byte[] buffer = new byte[fs.Length];
 
