@@ -339,7 +339,7 @@ namespace NoahWebIntegration
 
             foreach (XmlAttribute att in noahelem.Attributes)
             {
-                noahelem.SetAttribute(att.Name, string.Empty);
+                noahelem.SetAttribute(att.Name, att.Value);
             }
 
             noahelem.PrependChild(doc.CreateWhitespace("\r\n"));

@@ -137,6 +137,19 @@ namespace NoahWebIntegration.Tests
         }
 
         [Fact]
+        public void Export_KeepsTheRootAttributes()
+        {
+            db.PutNoah4Patient(Patient("Ada", "Lovelace", "B-1"));
+            string first, last, middle, patientNo;
+            var doc = new XmlDocument();
+            doc.LoadXml(ExportXmlCreator.CreateExportXml(db, 1, new[] { 5 }, "SITE", "USER", "BSUSER", null, out first, out last, out middle, out patientNo));
+
+            Assert.Equal("1", doc.DocumentElement.GetAttribute("transaction_type"));
+            Assert.Equal("Noah", doc.DocumentElement.GetAttribute("generator"));
+            Assert.NotEmpty(doc.DocumentElement.GetAttribute("noahexportdate"));
+        }
+
+        [Fact]
         public void Export_WithoutTheWelvoliaLicence_SendsNothing()
         {
             db.PutNoah4Patient(Patient("Ada", "Lovelace", "B-1"));
