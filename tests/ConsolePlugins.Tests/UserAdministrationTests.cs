@@ -57,6 +57,9 @@ namespace ConsolePlugins.Tests
             Assert.Equal(" Login System Disabled, RoleOrGroupAdministrator Admins", Call(vm, "GetChangeInSettingsAsString", before, after));
             after.LoginSystemEnabled = true;
             Assert.Equal(" Strong password has been turned on, RoleOrGroupAdministrator Admins", Call(vm, "GetChangeInSettingsAsString", before, after));
+            after.ForceStrongPassword = false;
+            after.PasswordNeverExpires = true;
+            Assert.Equal(" Password expiration turned off, RoleOrGroupAdministrator Admins", Call(vm, "GetChangeInSettingsAsString", before, after));
         }
     }
 }

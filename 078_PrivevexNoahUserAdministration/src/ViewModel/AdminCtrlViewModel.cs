@@ -2425,7 +2425,7 @@ namespace Privevex.Noah.UserAdministration.ViewModel
             {
                 if (lastLoginSystemInf.PasswordNeverExpires != loginSystemInf.PasswordNeverExpires)
                 {
-                    hL += string.Format(" Password expiration turned {0},", loginSystemInf.PasswordNeverExpires ? "on" : "off");
+                    hL += string.Format(" Password expiration turned {0},", loginSystemInf.PasswordNeverExpires ? "off" : "on");
                 }
 
                 if (lastLoginSystemInf.PasswordExpiresAfter != loginSystemInf.PasswordExpiresAfter)
