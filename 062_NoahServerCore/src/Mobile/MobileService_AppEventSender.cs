@@ -131,7 +131,7 @@ namespace NoahServerCore.Mobile
             var di = new DirectoryInfo(this.ServiceAppPath);
             foreach (FileInfo fi in di.GetFiles())
             {
-                if (fi.Name.StartsWith(this.RemoteHostName))
+                if (fi.Name.StartsWith(this.RemoteHostName) && fi.Length == 0)
                 {
                     fi.Delete();
                 }
