@@ -250,5 +250,17 @@ namespace PatientManagerServerImportExport.Tests
             list.LoadFromBuffer(2);
             Assert.Empty(list.patientsToAdd);
         }
+
+        [Fact]
+        public void ASearchAmongIDsSortedByRecentActionFindsOnlyTheMatchingPatients()
+        {
+            for (int i = 0; i < 2; i++)
+                source.Patients.Add(new NoahDataObjects.Patient(i + 2, "P" + i, null, "Q" + i));
+            PatientManager manager = new PatientManager { PatientListPageSize = 2 };
+            manager.Init(source.Api, new System.Collections.Generic.Dictionary<int, string> { { 1, "Ann Berg" } });
+
+            manager.GetPatientBySearchField("ID,FirstName", "PatientNo", "Q1", "", out var patients, true, 0, new[] { 1, 2, 3 });
+            Assert.Equal(new[] { "P1" }, patients.Select(p => p.FirstName));
+        }
     }
 }

@@ -136,7 +136,8 @@ namespace PatientManagerServerImportExport.Tests
                 case "GetPatients":
                     {
                         int page = (int)a[1], size = (int)a[2];
-                        result = Patients.Skip(Math.Max(page - 1, 0) * size).Take(size).ToArray();
+                        result = Patients.Where(p => a[0] == null || (p.firstName + " " + p.lastName).IndexOf((string)a[0], StringComparison.OrdinalIgnoreCase) >= 0)
+                            .Skip(Math.Max(page - 1, 0) * size).Take(size).ToArray();
                         break;
                     }
                 case "GetSessions": result = Sessions.Where(s => s.PatientId == (int)a[0]).ToArray(); break;

@@ -445,6 +445,7 @@ namespace PatientManagerServer
                                     PageSize = step,
                                     Columns = visibleColumns.Split(','),
                                     InIDs = inIDs,
+                                    Search = new SearchColumn { Column = searchColumn, SearchString = searchText },
                                     SortByRecentActionActivity = sortByRecentActionActivity,
                                     UserID = sortRecentActionUserID
                                 }
