@@ -210,6 +210,9 @@ namespace Privevex.Noah.HIPAALog
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            // Loaded again after Unloaded let the connection go: the view takes a new one.
+            if (_loadedInWindow && _businessApi == null && LogCtrl.checkUserRole != 0)
+                InitializeBusinessApi();
             // The page found that the user may not view the activity log.
             if (_loadedInWindow || LogCtrl.checkUserRole == 0)
                 return;
