@@ -78,6 +78,30 @@ namespace NoahServerRESTApi.Tests
         }
 
         [Fact]
+        public void ARefreshAnswersItsTokenWhileOtherRequestsIssueAndRemoveIt()
+        {
+            Guid connection = Guid.NewGuid();
+            string token = server.Connect(connection, "RefreshPC", 24);
+            var request = new HttpRequestMessage();
+            request.Headers.Add("TokenKey", token);
+            bool done = false;
+            var other = new Thread(() => { while (!Volatile.Read(ref done)) { HTTPHeaders.TokenInfRemove(connection); HTTPHeaders.TokenCreate(connection); } });
+            other.Start();
+            try
+            {
+                for (int i = 0; i < 100000; i++)
+                {
+                    Assert.Equal("TokenExpire:" + token, HTTPHeaders.TokenRefresh(request));
+                }
+            }
+            finally
+            {
+                Volatile.Write(ref done, true);
+                other.Join();
+            }
+        }
+
+        [Fact]
         public void ServerVersionPropertiesAndConnectedClientsAreServed()
         {
             server.Database.Answers["GetDatabaseVersion"] = args => new DatabaseVersion { MajorVersion = 4, MinorVersion = 16 };

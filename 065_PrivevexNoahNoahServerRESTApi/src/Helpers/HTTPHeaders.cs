@@ -307,15 +307,18 @@ namespace Privevex.Noah.NoahServerRESTApi.Helpers
         {
           Guid tokenKeyGUID = ICM.StringToGUID(Privevex.Noah.Util.HelperMethods.Security.Decrypt(headerValues.FirstOrDefault(), HTTPHeaders.bb));
 
-          if (TokenInf.ContainsKey(tokenKeyGUID))
+          lock (TokenInfLock)
           {
-            DateTime ExpireTime = TokenInf[tokenKeyGUID];
-            if (ExpireTime >= DateTime.Now)
+            if (TokenInf.ContainsKey(tokenKeyGUID))
             {
-              // refresh if we need to
-              if ((DateTime.Now - ExpireTime.AddSeconds(-TokenTTLSecs)).TotalSeconds > TokenTTLRefreshSecs)
+              DateTime ExpireTime = TokenInf[tokenKeyGUID];
+              if (ExpireTime >= DateTime.Now)
               {
-                TokenInfAdd(tokenKeyGUID, DateTime.Now.AddSeconds(TokenTTLSecs));
+                // refresh if we need to
+                if ((DateTime.Now - ExpireTime.AddSeconds(-TokenTTLSecs)).TotalSeconds > TokenTTLRefreshSecs)
+                {
+                  TokenInfAdd(tokenKeyGUID, DateTime.Now.AddSeconds(TokenTTLSecs));
+                }
               }
             }
           }
