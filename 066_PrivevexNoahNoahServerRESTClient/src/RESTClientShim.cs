@@ -1284,9 +1284,9 @@ namespace Privevex.Noah.NoahServerRESTClient
         }
         public List<NoahDataObjects.HIPAALogRec> HIPAALogRetrieveArchivedRecords(ref object ObjNextRec, DateTime StartDT, DateTime StopDT, string archiveFile)
         {
-            // Dates are sent as DateTime.ToBinary values, which keep the Kind; the server must
-            // decode them the same way.
-            var dataRequest = client.CreateRequest(Resources.HIPAALogRetrieveArchivedRecords + StartDT.ToBinary() + '/' + StopDT.ToBinary() + '/' + ObjNextRec);
+            // The dates, the position to go on from and the archive file go as the route's request body.
+            var dataRequest = client.CreateRequest(Resources.HIPAALogRetrieveArchivedRecords);
+            client.SendRequest(dataRequest, new RESTModel.Requests.GetArchivedHIPAALogs { StartDateTime = StartDT, EndDateTime = StopDT, ObjectNextRecord = (string)ObjNextRec, ArchiveFile = archiveFile });
             var respPayload = client.GetDataResponse<RESTModel.Responses.GetHIPAALogRetrieveResponse>(dataRequest.GetResponse);
 
             ObjNextRec = respPayload.ObjNextRec;

@@ -633,6 +633,26 @@ namespace NoahServerRESTClient.Tests
         }
 
         [Fact]
+        public void ArchivedActivityLogRecordsAreReadFromTheArchiveFileGiven()
+        {
+            rest.Server.Answer("HIPAALogRetrieveArchivedRecords", new List<HIPAALogRec> { new HIPAALogRec { UserID = "ab", Activity = "Login" } }, "ActivityLog");
+            INoahServerProxy shim = Connect(Guid.NewGuid());
+            try
+            {
+                object next = null;
+                var start = new DateTime(2020, 3, 1, 8, 30, 0);
+                HIPAALogRec record = Assert.Single(shim.GetNoahServerManager().HIPAALogRetrieveArchivedRecords(ref next, start, start.AddDays(1), "Archive2020.log"));
+                Assert.Equal("Login", record.Activity);
+                object[] read = rest.Server.Called("HIPAALogRetrieveArchivedRecords", "ActivityLog");
+                Assert.Equal(new object[] { start, start.AddDays(1), "Archive2020.log" }, new[] { read[1], read[2], read[3] });
+            }
+            finally
+            {
+                Close(shim);
+            }
+        }
+
+        [Fact]
         public void PatientsAreQueriedAndCountedByTheServersDatabase()
         {
             rest.Server.Answer("GetPatients", new[] { new Patient(3, "Ann", "B", "Smith") });
